@@ -1,0 +1,9 @@
+using Startup;
+
+namespace Placeholders
+{
+    class Placeholder
+    {
+        
+    }
+}

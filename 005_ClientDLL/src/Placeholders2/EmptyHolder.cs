@@ -1,0 +1,6 @@
+namespace Placeholders2
+{
+	internal class EmptyHolder
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Startup
+{
+    class Bootstrap2
+    {
+      
+    }
+}

@@ -1,0 +1,43 @@
+using FileVerification.EnvironmentUtil.BaseEnv;
+using FileVerification.WPF.ViewModel;
+using System.Windows;
+using System.Windows.Controls;
+using FileVerification.WPF.Common;
+using FileVerification.Common;
+using Caliburn.Micro;
+using DevExpress.XtraRichEdit;
+using FileVerification.WPFBase.UserControls;
+using FileVerification.WPFBase.CustomControls;
+using FileVerification.WPF.Areas.GenerateTable;
+using FileVerification.Model;
+using FileVerification.WPF.Controls;
+
+namespace FileVerification.WPF.Views
+{
+    /// <summary>
+    /// 输出和预览
+    /// </summary>
+    public partial class OutputFilePreviewView : UserControl
+    {
+        /// <summary>
+        /// The constructor does not call InitializeComponent, so the control builds no XAML content
+        /// of its own here.
+        /// </summary>
+        public OutputFilePreviewView()
+        {
+        }
+
+        private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
+        {
+            // Row headers are 1-based: the row at index 0 shows 1.
+            e.Row.Header = e.Row.GetIndex() + 1;
+        }
+
+        private void Style_RequestBringIntoView(object sender, RequestBringIntoViewEventArgs e)
+        {
+            // Marking the request handled keeps elements from scrolling the view when they take
+            // focus.
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using DevExpress.Data.TreeList;
+using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.Grid.TreeList;
+using FileVerification.Model;
+using FileVerification.WPFBase.CustomControls;
+using FileVerification.WPFBase.Helper;
+
+namespace FileVerification.CustomTemplate.Views
+{
+    /// <summary>
+    /// ChapterListView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChapterListView : UserControl
+    {
+        public ChapterListView()
+        {
+            InitializeComponent();
+        }
+
+        private void tlChapter_RequestBringIntoView(object sender, RequestBringIntoViewEventArgs e)
+        {
+            //不移动
+            e.Handled = true;
+        }
+
+        private void tvChapter_NodeChanged(object sender, TreeListNodeChangedEventArgs e)
+        {
+            if (e.ChangeType == NodeChangeType.Add)
+            {
+                // The expand is deferred so it runs after the tree has attached the new node to
+                // its parent.
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (e.Node.ParentNode != null)
+                    {
+                        e.Node.ParentNode.IsExpanded = true;
+                    }
+                }));
+            }
+        }
+
+        /// <summary>
+        /// The click is handled here instead of by the RadioButton, because the OneWay binding
+        /// would not write a check back; this gives toggle behaviour, turning a checked row off and
+        /// leaving no row required.
+        /// </summary>
+        private void wbtnRequired_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            //获取当前单击行
+            var parent = sender as RadioButton;
+
+            // The row handle comes from the clicked radio button's row data, so the click maps to
+            // the chapter row it sits in.
+            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+
+            // Only visible rows are walked, so a required flag on a row under a collapsed parent
+            // is not cleared. With three visible rows and row 1 clicked while unchecked, rows 0
+            // and 2 become false and row 1 becomes true.
+            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            {
+                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
+
+                if (rowHandle == currentHandle)
+                {
+                    //当前行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsRequired), !parent.IsChecked.GetValueOrDefault());
+                }
+                else
+                {
+                    //其他行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsRequired), false);
+                }
+            }
+
+            // Handling the event keeps the RadioButton from also changing its own check state,
+            // which would undo the toggle set above.
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Same single-selection toggle as the required column, applied to SiteIsOutput.
+        /// </summary>
+        private void wbtnOutput_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            //获取当前单击行
+            var parent = sender as RadioButton;
+
+            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+
+            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            {
+                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
+
+                if (rowHandle == currentHandle)
+                {
+                    //当前行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsOutput), !parent.IsChecked.GetValueOrDefault());
+                }
+                else
+                {
+                    //其他行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsOutput), false);
+                }
+            }
+
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Same single-selection toggle as the required column, applied to SiteIsPageBreak.
+        /// </summary>
+        private void wbtnPageBreak_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            //获取当前单击行
+            var parent = sender as RadioButton;
+
+            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+
+            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            {
+                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
+
+                if (rowHandle == currentHandle)
+                {
+                    //当前行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsPageBreak), !parent.IsChecked.GetValueOrDefault());
+                }
+                else
+                {
+                    //其他行
+                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsPageBreak), false);
+                }
+            }
+
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using Caliburn.Micro;
+using FileVerification.Business.Interface;
+using FileVerification.Common;
+using FileVerification.Model;
+using System;
+using FileVerification.Business.DataManager;
+using FileVerification.WPF.ViewModelBase.Buss;
+
+namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
+{
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
+    {
+        public MainVmBuss_RalvaDex(IWindowManager windowManager, IMessageBoxService messageBoxService)
+           : base(windowManager, messageBoxService)
+        { 
+        }
+
+        /// <summary>
+        /// Returns true only when the file was upgraded and its tender data reloaded; declining an
+        /// optional update or any other update type returns false.
+        /// </summary>
+        public override bool UpdateFile(BidderFileInfo prjFileInfo)
+        {
+            if (prjFileInfo.UpdateType == UpdateType.MaybeUpdate)
+            {
+                string oldFilePath = prjFileInfo.OpenFilePath;
+                string message = string.Empty;
+
+                if (MessageBoxService.YesNo("检测到更高版本 " + prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion + "，是否更新文件？" + message))
+                {
+                    // The backup keeps the original's directory and extension and inserts a
+                    // timestamp into the name; the format uses "hh" (12-hour clock), so a morning
+                    // and an evening backup in the same minute map to the same name and the later
+                    // copy overwrites the earlier one.
+                    System.IO.File.Copy(oldFilePath, System.IO.Path.GetDirectoryName(oldFilePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(oldFilePath) + " 旧版 " + DateTime.Now.ToString("yyyy-MM-dd hh mm ss") + System.IO.Path.GetExtension(oldFilePath), true);
+                    this.UpgradeOldArchives(prjFileInfo, false);
+
+                    ProjectFileManager.Instance.ReadTenderData(prjFileInfo);
+                    return true;
+                }
+                else
+                {
+                    //非要更新文件不是，只更新配置
+                    ProjectFileManager.PrepareTemplateFile(prjFileInfo, string.Empty, prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion);
+                    //如果配置文件更新，则同时更新版本号
+                    if (prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion == prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion
+                        && prjFileInfo.UpdateVersionInfo.ConfigMustUpdateVersion > prjFileInfo.UpdateVersionInfo.CurrentMustUpdateVersion)
+                    {
+                        this.UpgradeOldArchives(prjFileInfo, false);
+                        ProjectFileManager.Instance.ReadTenderData(prjFileInfo);
+                        return true;
+                    }
+                }
+            }
+            else if (prjFileInfo.UpdateType == UpdateType.MustUpdate)
+            {
+                this.UpgradeOldArchives(prjFileInfo, false);
+                ProjectFileManager.Instance.ReadTenderData(prjFileInfo);
+                return true;
+            }
+            return false;
+        }
+
+        public override void LoadData(BidderFileInfo bidderFile, bool isNewFile)
+        {
+            
+            ProjectInfoManager.LoadProjectNumberData(bidderFile);
+            ProjectTableManager.LoadProjectTableData(bidderFile);
+            ProjectFileManager.Instance.LoadAttachmentFileData(bidderFile);
+            this.InitProjectTableSumMoneyData(bidderFile);
+            // Technical evaluation data is read from the file only for existing files, never for
+            // newly created ones.
+            if (isNewFile == false)
+            {
+                EvaluateInfoManager.LoadTechEvaluateInfoFormDataXml(bidderFile);
+            }
+
+
+        }
+    }
+}

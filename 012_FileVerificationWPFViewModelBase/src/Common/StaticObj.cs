@@ -1,0 +1,71 @@
+using FileVerification.Model;
+using FileVerification.WPF.ViewModelBase.Buss;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+
+namespace FileVerification.WPF.ViewModelBase.Common
+{
+    /// <summary>
+    /// Process-wide shared state: every member is static, so all views and checks read and write
+    /// the same instances. The field-value caches are concurrent dictionaries. WordTableCache,
+    /// DiabledWordFields and SyncCanEditWordFieldDict are plain collections with no locking, so
+    /// access from several threads needs outside coordination.
+    /// </summary>
+    public class StaticObj
+    {
+        /// <summary>
+        /// Stays null until assigned. Unlike UnusualBuss, it gets no default instance.
+        /// </summary>
+        private static MainVmBussBase _mainBuss;
+
+        /// <summary>
+        /// 清单模板主要业务对象
+        /// </summary>
+        public static MainVmBussBase MainBuss { get => _mainBuss; set => _mainBuss = value; }
+
+        /// <summary>
+        /// Starts with a default instance, so reading UnusualBuss before any assignment does not
+        /// return null.
+        /// </summary>
+        private static UnusualBussBase _unusualBuss = new UnusualBussBase();
+        /// <summary>
+        /// 清单模板单位工程业务对象
+        /// </summary>
+        public static UnusualBussBase UnusualBuss { get => _unusualBuss; set => _unusualBuss = value; }
+
+        /// <summary>
+        /// 清单WORD文档表格库 
+        /// </summary>
+        public static ConcurrentDictionary<string, string> WordTextFieldValueCache = new ConcurrentDictionary<string, string>();
+
+        /// <summary>
+        /// 清单WORD文档表格库 
+        /// </summary>
+        public static ConcurrentDictionary<string, string> WordCheckBoxValueCache = new ConcurrentDictionary<string, string>();
+
+        /// <summary>
+        /// 清单WORD文档表格库 
+        /// </summary>
+        public static ConcurrentDictionary<string, string> WordTextFieldEmptyValueCache = new ConcurrentDictionary<string, string>();
+
+        /// <summary>
+        /// 清单WORD文档表格库 
+        /// </summary>
+        public static ConcurrentDictionary<string, string> WordRichTextFieldBookmarkCache = new ConcurrentDictionary<string, string>();
+
+        /// <summary>
+        /// 清单WORD文档表格库 
+        /// </summary>
+        public static List<WordDataTable> WordTableCache = new List<WordDataTable>();
+
+        /// <summary>
+        /// 需要禁用的域对象
+        /// </summary>
+        public static List<string> DiabledWordFields = new List<string>();
+
+        /// <summary>
+        /// 需要检查的双向关联域对象
+        /// </summary>
+        public static Dictionary<string, string> SyncCanEditWordFieldDict = new Dictionary<string, string>();
+    }
+}

@@ -1,0 +1,39 @@
+using System.Runtime.CompilerServices;
+using FileVerification.Common;
+using FileVerification.Model;
+using FileVerification.WPFBase.Core;
+using FileVerification.WPFBase.Util;
+using FileVerification.WPF.Bid.Common;
+using FileVerification.WPF.Bid.ViewModel;
+using System.Windows.Controls;
+using FileVerification.WPF.Bid.Areas;
+using System.Xml.Linq;
+
+namespace FileVerification.WPF.Bid.Areas
+{
+	public class ViewTool
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static ViewTool CreateViewTool(TemplateFileType templateFileType)
+		{
+			return templateFileType switch
+			{
+				TemplateFileType.Sj => new FileVerification.WPF.Bid.Areas.Sj.ViewTool_Sj(),
+				TemplateFileType.IxreRa => new FileVerification.WPF.Bid.Areas.IxreRa.ViewTool_IxreRa(),
+				TemplateFileType.Kcsj => new FileVerification.WPF.Bid.Areas.Kcsj.ViewTool_Kcsj(),
+				TemplateFileType.Pelterix => new FileVerification.WPF.Bid.Areas.Pelterix.ViewTool_Pelterix(),
+				_ => new ViewTool(),
+			};
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ViewTool()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual void CreateCustTable(CustTableViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjEditInfo, Grid grid)
+		{
+		}
+	}
+}

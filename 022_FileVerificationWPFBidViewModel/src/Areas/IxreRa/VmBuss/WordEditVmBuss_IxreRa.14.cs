@@ -1,0 +1,10 @@
+using FileVerification.Model;
+using FileVerification.Model.Enum;
+using FileVerification.WPF.ViewModelBase.Buss;
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
+{
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    {
+    }
+}

@@ -1,0 +1,191 @@
+using FileVerification.Model;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
+using FileVerification.Common;
+
+namespace FileVerification.Business.CustomTemplate
+{
+    /// <summary>
+    /// Static facade over ITemplateService plus the unpacking of ".bill" template packages from the
+    /// Template folder under the application base directory.
+    /// </summary>
+    public class TemplateManager
+    {
+        public static string BasePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+        /// <summary>
+        /// BaseDirectory ends with a separator, so plain concatenation gives
+        /// "&lt;base&gt;Template/"; template paths below are built by appending
+        /// "&lt;name&gt;.bill".
+        /// </summary>
+        public static string CustTemplateBaseDir = AppDomain.CurrentDomain.BaseDirectory + "Template/";
+
+        /// <summary>
+        /// Resolved once when the type is first used; every member below shares this single service
+        /// instance.
+        /// </summary>
+        private static IDataService.ITemplateService templateService = DataServiceIoc.GetDataService<IDataService.ITemplateService>();
+        public static List<TemplateInfo> GetTemplateList()
+        {
+            return templateService.GetTemplates();
+        }
+
+        public static void AddOrUpdateTemplateInfo(TemplateInfo templateInfo)
+        {
+            templateService.AddOrUpdateTemplateInfo(templateInfo);
+        }
+
+        public static void DeleteTemplateInfo(TemplateInfo templateInfo)
+        {
+            templateService.DeleteTemplateInfo(templateInfo);
+        }
+
+        public static void SaveTemplateInfoList(IList<TemplateInfo> templateInfos)
+        {
+            templateService.SaveTemplateInfoList(templateInfos);
+        }
+
+        public static List<SelectInfo> GetBaseSelectInfos()
+        {
+            return templateService.GetBaseSelectInfos();
+        }
+
+        public static void SaveBaseSelectInfos(List<SelectInfo> selectInfos)
+        {
+            templateService.SaveBaseSelectInfos(selectInfos);
+        }
+
+        /// <summary>
+        /// 获取章节信息
+        /// </summary>
+        /// <param name="xmlElement"></param>
+        /// <returns></returns>
+        public static IList<WordTemplateConfigInfo> GetChapters(XElement xmlElement)
+        {
+            return templateService.GetChapters(xmlElement);
+        }
+
+        /// <summary>
+        /// 保存章节信息
+        /// </summary>
+        /// <param name="configPath"></param>
+        /// <param name="chapters"></param>
+        public static void SaveChapter(string configPath, IList<WordTemplateConfigInfo> chapters)
+        {
+            templateService.SaveChapter(configPath, chapters);
+        }
+
+        public static IList<ValidateInfo> GetFields(XElement xmlElement)
+        {
+            return templateService.GetFields(xmlElement);
+        }
+
+        public static void SaveField(string configPath, IList<ValidateInfo> fields, bool isAddOrUpdate = false)
+        {
+            templateService.SaveField(configPath, fields, isAddOrUpdate);
+        }
+
+        public static IList<SelectInfo> GetTemplateFileSelects(XElement xmlElement)
+        {
+            return templateService.GetSelectInfos(xmlElement);
+        }
+
+        public static void SaveSelectInfo(string configPath, IList<SelectInfo> selects, bool isAddOrUpdate = false)
+        {
+            templateService.SaveSelectInfo(configPath, selects, isAddOrUpdate);
+        }
+
+
+        public static IList<ProjectTable> GetTables(XElement xmlElement)
+        {
+            return templateService.GetTables(xmlElement);
+        }
+
+
+        public static void SaveTable(string configPath, IList<ProjectTable> selects, bool isAddOrUpdate = false)
+        {
+            templateService.SaveTable(configPath, selects, isAddOrUpdate);
+        }
+        //AttachFileType
+
+        public static IList<AttachmentFileInfo> GetAttachFileType(XElement xmlElement)
+        {
+            return templateService.GetAttachFileType(xmlElement);
+        }
+
+        public static void SaveAttachFileType(string configPath, IList<AttachmentFileInfo> attachmentFileTypes)
+        {
+            templateService.SaveAttachFileType(configPath, attachmentFileTypes);
+
+        }
+        public static TemplateFileInfo OpenTemplateFileInfo(string templateName)
+        {
+            // The flag passed here is forwarded to the TemplateFileInfo constructor; ret.BaseDir
+            // is read right after as the unzip target, so it must be set by construction.
+            var ret = new TemplateFileInfo(true);
+            ret.TemplateName = templateName;
+            var fileName = CustTemplateBaseDir + templateName + ".bill";
+            // A missing package raises CustomError before anything is unzipped, so BaseDir is left
+            // untouched.
+            if (!File.Exists(fileName))
+            {
+                throw new CustomError("模板文件不存在");
+            }
+            // The package is extracted into BaseDir, and bill_config.xml inside it is then the
+            // single source for chapters, fields, selects and tables.
+            FileVerification.Common.ZipHelper.UnZipFiles(fileName, ret.BaseDir, false, "");
+            var xmlElement = XElement.Load(ret.BaseDir + @"\bill_config.xml");
+            ret.TemplateShowName = XmlHelper.GetXmlAttributeValue(xmlElement, "TemplateName");
+            ret.ChapterList.ResetList(GetChapters(xmlElement));
+            ret.FieldList.ResetList(GetFields(xmlElement));
+            ret.SelectInfos.ResetList(GetTemplateFileSelects(xmlElement));
+            ret.TableList.ResetList(GetTables(xmlElement));
+            // Unlike the overload below, this overload does not fill AttachFileTypeList.
+            ret.TableList.ResetList(GetTables(xmlElement));
+            // WaterMark and TemplateShowName are root attributes of bill_config.xml.
+            ret.WaterMark = XmlHelper.GetXmlAttributeValue(xmlElement, "WaterMark");
+            return ret;
+        }
+
+        /// <summary>
+        /// Refills an existing TemplateFileInfo in place, using its TemplateName and BaseDir;
+        /// TemplateShowName and WaterMark are not reread here.
+        /// </summary>
+        public static TemplateFileInfo OpenTemplateFileInfo(TemplateFileInfo templateFileInfo)
+        {
+            var fileName = CustTemplateBaseDir + templateFileInfo.TemplateName + ".bill";
+            if (!File.Exists(fileName))
+            {
+                throw new CustomError("模板文件不存在");
+            }
+            FileVerification.Common.ZipHelper.UnZipFiles(fileName, templateFileInfo.BaseDir, false, "");
+            var xmlElement = XElement.Load(templateFileInfo.BaseDir + @"\bill_config.xml");
+            templateFileInfo.ChapterList.ResetList(GetChapters(xmlElement));
+            templateFileInfo.FieldList.ResetList(GetFields(xmlElement));
+            templateFileInfo.SelectInfos.ResetList(GetTemplateFileSelects(xmlElement));
+            templateFileInfo.TableList.ResetList(GetTables(xmlElement));
+            // Only this overload loads attachment file types.
+            templateFileInfo.AttachFileTypeList.ResetList(GetAttachFileType(xmlElement));
+            return templateFileInfo;
+        }
+        public static List<TitleStyleInfo> GetTitleStyleList()
+        {
+            return templateService.GetTitleStyleList();
+        }
+        public static List<HeaderFooterInfo> GetHeaderFooterList()
+        {
+            return templateService.GetHeaderFooterList();
+        }
+
+        public static void SaveTitleStyle(IList<TitleStyleInfo> list)
+        {
+            templateService.SaveTitleStyle(list);
+        }
+        public static void SaveHeaderFooter(IList<HeaderFooterInfo> list)
+        {
+            templateService.SaveHeaderFooter(list);
+        }
+    }
+}
