@@ -10,7 +10,6 @@ using FileVerification.Common;
 using System.IO;
 using System.Reflection;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.EnvironmentUtil.Modal;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl;
 
 namespace FileVerification.DataService.Areas.Fjjl

@@ -16,7 +16,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
     /// Fills the bid summary XML for this area. It loads the file at destPath, edits it in place,
     /// and saves it back to the same path.
     /// </summary>
-    public class DataGenerateService_Jalnolix : IDataGenerateService
+    public partial class DataGenerateService_Jalnolix : IDataGenerateService
     {
         /// <summary>
         /// 生成投标文件摘要

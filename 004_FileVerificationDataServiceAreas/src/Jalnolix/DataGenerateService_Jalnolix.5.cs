@@ -10,7 +10,6 @@ using FileVerification.Common;
 using FileVerification.DataService;
 using FileVerification.IDataService;
 using FileVerification.EnvironmentUtil;
-using FileVerification.Common.Manager;
 
 namespace FileVerification.DataService.Areas.Jalnolix
 {

@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.DataService.Common.Report;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using Newtonsoft.Json;

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Net.Http;
 using System.Transactions;
 using FileVerification.EnvironmentUtil;
-using FileVerification.DataService.Common;
 
 namespace FileVerification.DataService.Areas.Jaltalin
 {

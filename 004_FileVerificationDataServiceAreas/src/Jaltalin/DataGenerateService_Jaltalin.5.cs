@@ -1,8 +1,6 @@
 using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.Common.LiteDB;
-using FileVerification.DataService.Dao.Jaltalin;
 
 namespace FileVerification.DataService.Areas.Jaltalin
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.EnvironmentUtil.XmlProvider;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System.Xml;

@@ -1,14 +1,5 @@
-using FileVerification.DataService.Util;
-using FileVerification.Common.Mvvm;
 using FileVerification.IDataService;
-using FileVerification.Common.Log;
-using FileVerification.DataService.Common.Xml;
-using FileVerification.Common.Excel;
-using FileVerification.DataService.Common.Business;
-using FileVerification.DataService.Common.ExportRules;
 using System.Xml.XPath;
-using FileVerification.Common.Encrypt;
-using FileVerification.Common.Zip;
 
 namespace FileVerification.DataService.Areas.Jaltalin
 {

@@ -1,6 +1,4 @@
-using FileVerification.BusinessService;
 using FileVerification.Common;
-using FileVerification.DesignService;
 using System;
 using System.Collections.Generic;
 using System.Linq;

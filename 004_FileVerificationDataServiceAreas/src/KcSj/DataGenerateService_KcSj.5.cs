@@ -7,13 +7,9 @@ using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System.Windows;
-using FileVerification.Model.Enumeration;
-using FileVerification.Model.Core;
 using Newtonsoft.Json.Linq;
-using FileVerification.Model.FileMarking;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
-using FileVerification.DataService.AppServices;
 
 namespace FileVerification.DataService.Areas.KcSj
 {

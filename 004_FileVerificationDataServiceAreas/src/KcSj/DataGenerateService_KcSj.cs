@@ -1,12 +1,5 @@
-using FileVerification.Common.Log;
-using FileVerification.Common.Tools;
-using FileVerification.Common.Tools.XmlTool;
-using FileVerification.DataService.Areas.KcSj.Dataset;
-using FileVerification.EnvironmentUtil.db.Entity;
 using FileVerification.IDataService;
-using FileVerification.IDataService.IDataProvider;
 using FileVerification.Model;
-using FileVerification.Model.Dto;
 using LiteDB;
 
 namespace FileVerification.DataService.Areas.KcSj

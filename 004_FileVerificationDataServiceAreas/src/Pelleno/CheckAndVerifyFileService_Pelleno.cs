@@ -9,9 +9,9 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Runtime.CompilerServices;
 
-namespace FileVerification.DataService.Areas.Pelleno
+namespace FileVerification.DataService.Areas.Glyh
 {
-    public class CheckAndVerifyFileService_Pelleno : ICheckAndVerifyFileService
+    public class CheckAndVerifyFileService_Glyh : ICheckAndVerifyFileService
     {
         /// <summary>
         /// 检查标书文件,生成检查报告

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
-using static FileVerification.Common.ServiceLocator;
 using LiteDB;
 using System.IO;
-using FileVerification.Model.Views;
 namespace FileVerification.DataService.Areas.PelterixZgys
 {
     public partial class DataGenerateService_PelterixZgys : FileVerification.IDataService.IDataGenerateService

@@ -7,14 +7,11 @@ using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Linq;
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.Model.QuavoVel;
 using FileVerification.Model;
-using FileVerification.Model.QuavoVel;
 using FileVerification.IDataService;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.EnvironmentUtil;
-using FileVerification.IDataService.Area.QuavoVel;
 
 namespace FileVerification.DataService.Areas.QuavoVel
 {

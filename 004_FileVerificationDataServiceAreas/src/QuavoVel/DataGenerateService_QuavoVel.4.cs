@@ -9,7 +9,6 @@ using System.Xml.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using System.Windows;
-using FileVerification.DataService.Common;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 

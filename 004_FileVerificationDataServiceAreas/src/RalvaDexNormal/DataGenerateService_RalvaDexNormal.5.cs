@@ -17,7 +17,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
     /// Fills a bid file's XML with the bidder's data and saves it back over the same path; destPath
     /// is both the template that is loaded and the output that is written.
     /// </summary>
-    public class DataGenerateService_RalvaDexNormal : IDataGenerateService
+    public partial class DataGenerateService_RalvaDexNormal : IDataGenerateService
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
 

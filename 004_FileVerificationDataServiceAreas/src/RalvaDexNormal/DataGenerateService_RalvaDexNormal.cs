@@ -1,6 +1,4 @@
 using System.Windows;
-using FileVerification.RuleModels.FjStandard;
-using FileVerification.DataModels.RalvaDexNormal;
 
 namespace FileVerification.DataService.Areas.RalvaDexNormal
 {

@@ -13,7 +13,7 @@ using System.Xml.XPath;
 
 namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
 {
-    public class DataGenerateService_RalvaDexNormalZgys : IDataGenerateService
+    public partial class DataGenerateService_RalvaDexNormalZgys : IDataGenerateService
     {
         private static readonly object locker = new object();
         /// <summary>

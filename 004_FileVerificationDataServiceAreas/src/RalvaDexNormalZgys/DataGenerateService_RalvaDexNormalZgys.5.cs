@@ -1,5 +1,4 @@
 using FileVerification.Model;
-using FileVerification.Model.Configuration;
 using FileVerification.Common;
 using FileVerification.IDataService;
 using System.Windows;

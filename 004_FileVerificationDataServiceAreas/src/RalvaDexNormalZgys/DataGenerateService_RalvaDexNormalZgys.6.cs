@@ -8,7 +8,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
     /// <summary>
     /// 附件.非暂估(最高投标限价).管理员 数据处理类
     /// </summary>
-    public class DataGenerateService_RalvaDexNormalZgys : IDataGenerateService
+    public partial class DataGenerateService_RalvaDexNormalZgys : IDataGenerateService
     {
         /// <summary>
         /// Builds the field values for the non-provisional-estimate annex of a tender document,

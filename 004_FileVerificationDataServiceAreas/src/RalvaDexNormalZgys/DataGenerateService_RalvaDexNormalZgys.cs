@@ -1,6 +1,3 @@
-using FileVerification.Common.Areas.RalvaDexNormal;
-using FileVerification.Common.Consts;
-using FileVerification.DataService.Utils;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using FileVerification.Common;
 using FileVerification.IDataService;
-using FileVerification.ViewModel;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 

@@ -5,15 +5,12 @@ namespace FileVerification.DataService.Areas.Sj
     using System.IO;
     using System.Linq;
     using FileVerification.Common;
-    using FileVerification.DataService.Areas.Eltafen;
     using FileVerification.IDataService;
 
     using FileVerification.Model;
-    using WordEntity;
     using Newtonsoft.Json;
 
     using System.Runtime.CompilerServices;
-    using static FileVerification.Common.LoggerHelper;
     using static FileVerification.Common.Helper;
 
     public class CheckAndVerifyFileService_Sj : ICheckAndVerifyFileService

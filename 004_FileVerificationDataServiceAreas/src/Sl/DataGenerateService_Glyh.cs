@@ -8,7 +8,6 @@ using FileVerification.EnvironmentUtil.BaseEnv.Areas.Glyh;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System.Collections.Concurrent;
-using FileVerification.Model.Glyh.Sl;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 

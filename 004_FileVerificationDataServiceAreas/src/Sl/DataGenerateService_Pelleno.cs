@@ -14,7 +14,7 @@ namespace FileVerification.DataService.Areas.Sl
     /// <summary>
     /// 标段文件生成服务
     /// </summary>
-    public partial class DataGenerateService_Pelleno : IDataGenerateService
+    public partial class DataGenerateService_Glyh : IDataGenerateService
     {
 
         /// <summary>

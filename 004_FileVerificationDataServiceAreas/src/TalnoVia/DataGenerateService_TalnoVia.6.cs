@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.DataService.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System;
@@ -14,7 +13,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
     /// info object on each matching entry, then Fill_ZsxxValue flattens those objects into the
     /// ordered LstInfoValue lists that the document template reads.
     /// </summary>
-    public class DataGenerateService_TalnoVia : IDataGenerateService
+    public partial class DataGenerateService_TalnoVia : IDataGenerateService
     {
         /// <summary>
         /// 第一部分

@@ -1,10 +1,5 @@
-using FileVerification.Common.Helper;
-using FileVerification.DataService.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.Model.DTO;
-using FileVerification.Model.Entity.PACS;
-using FileVerification.Model.Entity.YL_YSSJ;
 using LiteDB;
 using System.Collections.Concurrent;
 

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using FileVerification.DataService.Areas.Common;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo;
 
 namespace FileVerification.DataService.Areas.Valnovo

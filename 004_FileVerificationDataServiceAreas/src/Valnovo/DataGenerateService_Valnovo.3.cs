@@ -3,7 +3,6 @@ using System.Linq;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.Common;
-using FileVerification.Model.ErrorModel;
 using System.IO;
 using System.Xml;
 

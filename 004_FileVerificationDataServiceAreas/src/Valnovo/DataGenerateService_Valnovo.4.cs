@@ -1,6 +1,5 @@
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.CommonHelper;
 using FileVerification.EnvironmentUtil;
 using LiteDB;
 

@@ -1,10 +1,5 @@
 using FileVerification.Common;
 using FileVerification.IDataService;
-using FileVerification.Model.Areas.Talrato;
-using FileVerification.Model.Common;
-using FileVerification.Model.Embedded;
-using FileVerification.Model.EnumDefinition;
-using FileVerification.Model.Geo;
 using LiteDB;
 
 namespace FileVerification.DataService.Areas.Valnovo

@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.Base;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System;

@@ -10,11 +10,9 @@ using FileVerification.Model;
 using FileVerification.Common;
 using System.IO;
 using FileVerification.EnvironmentUtil;
-using EnvField = FileVerification.EnvironmentUtil.EnvironmentVariable.Constant;
 using System.Windows;
 using System.Security.Cryptography;
 using System.Reflection;
-using ComFunc = FileVerification.Common.FunctionDelegate;
 using System.Runtime.CompilerServices;
 
 namespace FileVerification.DataService.Areas.Welvovio

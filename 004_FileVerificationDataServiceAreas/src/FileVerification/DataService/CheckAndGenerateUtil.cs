@@ -7,7 +7,6 @@ using FileVerification.Common;
 using FileVerification.Model;
 using System.Xml.Linq;
 using FileVerification.EnvironmentUtil;
-using static FileVerification.EnvironmentUtil.BitConvert;
 using System.Runtime.CompilerServices;
 
 namespace FileVerification.DataService

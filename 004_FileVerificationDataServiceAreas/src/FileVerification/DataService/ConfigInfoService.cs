@@ -26,7 +26,7 @@ namespace FileVerification.DataService
         /// 获取历史文件记录信息
         /// </summary>
         /// <returns></returns>
-        public List<string> GetHistoryFileInfo()
+        public List<KeyValueItem> GetHistoryFileInfo()
         {
             List<string> historyFileList = new List<string>();
             string fileConfigPath = AppDomain.CurrentDomain.BaseDirectory + GlobalConst.HistoryFileOfConfig;
@@ -43,14 +43,14 @@ namespace FileVerification.DataService
                     sr.Close();
                 }
             }
-            return historyFileList;
+            return ToHistoryItems(historyFileList);
         }
         /// <summary>
         /// 增加文件历史记录
         /// </summary>
         /// <param name="filePath"></param>
         /// <returns></returns>
-        public List<string> AddOpenFileHistory(string filePath)
+        public List<KeyValueItem> AddOpenFileHistory(string filePath)
         {
             List<string> historyFileList = new List<string>();
             string fileConfigPath = AppDomain.CurrentDomain.BaseDirectory + GlobalConst.HistoryFileOfConfig;
@@ -105,7 +105,28 @@ namespace FileVerification.DataService
                     sw.Close();
                 }
             }
-            return historyFileList;
+            return ToHistoryItems(historyFileList);
+        }
+        /// <summary>
+        /// 删除历史工程中的信息
+        /// </summary>
+        public List<KeyValueItem> DeleteFileHistory(string filePath)
+        {
+            string fileConfigPath = AppDomain.CurrentDomain.BaseDirectory + GlobalConst.HistoryFileOfConfig;
+            List<string> historyFileList = GetHistoryFileInfo().Select(x => x.Value).Where(x => x != filePath).ToList();
+            if (File.Exists(fileConfigPath))
+            {
+                File.WriteAllLines(fileConfigPath, historyFileList, Encoding.UTF8);
+            }
+            return ToHistoryItems(historyFileList);
+        }
+
+        /// <summary>
+        /// 历史记录: Key 为文件名, Value 为完整路径
+        /// </summary>
+        private static List<KeyValueItem> ToHistoryItems(List<string> historyFileList)
+        {
+            return historyFileList.Select(x => new KeyValueItem { Key = Path.GetFileName(x), Value = x }).ToList();
         }
         /// <summary>
         /// 导入配置信息数据

@@ -6,6 +6,7 @@ using System.Linq;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
 
 namespace FileVerification.DataService
 {
@@ -19,7 +20,7 @@ namespace FileVerification.DataService
             var list = new List<string>();
             // Each call opens and disposes its own database, so no file handle stays open between
             // calls.
-            using (var db = new LiteDatabase(@"Data\" + path + @"\data.sell"))
+            using (var db = new LiteDatabase(Path.Combine(path, "data.sell")))
             {
                 // A key with no stored values gives an empty collection, so the returned list is
                 // empty rather than null.
@@ -37,7 +38,7 @@ namespace FileVerification.DataService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearData(string key)
         {
-            using (var db = new LiteDatabase(@"Data\" + path + @"\data.sell"))
+            using (var db = new LiteDatabase(Path.Combine(path, "data.sell")))
             {
                 var col = db.GetCollection(key);
                 // An empty collection returns early, so DeleteAll runs only when there is
@@ -47,6 +48,58 @@ namespace FileVerification.DataService
                     return;
                 }
                 col.DeleteAll();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public List<FieldHistoryInfo> GetHistoryData(string key, int top = 10)
+        {
+            // Newest first; each stored value is a serialized FieldHistoryInfo.
+            return GetData(key).AsEnumerable().Reverse().Take(top)
+                .Select(x => JsonConvert.DeserializeObject<FieldHistoryInfo>(x)).ToList();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SaveHistoryData(List<KeyValueItem> datas, int limit = 10)
+        {
+            foreach (var item in datas)
+            {
+                SaveHistoryData(item.Key, item.Value, limit);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SaveHistoryData(string key, string value, int limit = 10)
+        {
+            // A value already stored moves to the newest place; only the newest limit values stay.
+            RemoveData(key, value);
+            AddData(key, value);
+            using (var db = new LiteDatabase(Path.Combine(path, "data.sell")))
+            {
+                var col = db.GetCollection(key);
+                var all = col.FindAll().OrderBy(x => x["_id"]).ToList();
+                foreach (var old in all.Take(Math.Max(0, all.Count - limit)))
+                {
+                    col.Delete(old["_id"]);
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RemoveData(string key, string value)
+        {
+            using (var db = new LiteDatabase(Path.Combine(path, "data.sell")))
+            {
+                db.GetCollection(key).DeleteMany(Query.EQ("value", value));
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddData(string key, string value)
+        {
+            using (var db = new LiteDatabase(Path.Combine(path, "data.sell")))
+            {
+                db.GetCollection(key).Insert(new BsonDocument { ["value"] = value });
             }
         }
 
