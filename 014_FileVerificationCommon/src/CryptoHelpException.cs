@@ -1,4 +1,3 @@
-using FileVerification.Web.Util;
 using System;
 using System.Runtime.CompilerServices;
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using Odin;
 
 namespace FileVerification.Model
 {
