@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
@@ -129,7 +128,7 @@ namespace Common
         /// </summary>
         public static string AccordanceHandle(string accordance)
         {
-            var result = accordance.Split("\r\n\r\n", StringSplitOptions.RemoveEmptyEntries);
+            var result = accordance.Split(new[] { "\r\n\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = (i + 1).ToString() + "." + result[i].Trim();
@@ -280,14 +279,14 @@ namespace Common
 
 
             Console.WriteLine($"正在从 {pluginLocation} 加载程序集");
-            // A new collectible context is made per call, named after the file. Loading the same
-            // plug-in twice gives two separate Assembly instances.
-            AssemblyLoadContext loadContext = new(System.IO.Path.GetFileNameWithoutExtension(relativePath), true);
+            // Each call loads a new Assembly instance from the file's bytes.
             // Loading from a stream rather than a path keeps the file from staying locked after
             // the load.
             using (FileStream fs = new FileStream(pluginLocation, FileMode.Open, FileAccess.Read))
             {
-                return loadContext.LoadFromStream(fs);
+                MemoryStream ms = new MemoryStream();
+                fs.CopyTo(ms);
+                return Assembly.Load(ms.ToArray());
             }
         }
     }
@@ -300,7 +299,7 @@ namespace Common
         private static bool IsInsideFolder(string folder, string path)
         {
             string basePath = Path.GetFullPath(folder);
-            if (!basePath.EndsWith(Path.DirectorySeparatorChar) && !basePath.EndsWith(Path.AltDirectorySeparatorChar))
+            if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString()) && !basePath.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
                 basePath += Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);

@@ -6,14 +6,12 @@ using SqlSugar;
 using AutoTransfer.Data.SqlServer;
 using DiffPlex;
 using DiffPlex.Model;
-using Mono.Unix;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Text;
-using RENLAVIK.Data.Redis;
 using RENLAVIK.Repository;
 using static System.Console;
 
