@@ -1,0 +1,15 @@
+namespace FileVerification.DataService
+{
+    /// <summary>
+    /// XML node, attribute and text names read by PelterixZgys/DataGenerateService_PelterixZgys.3.cs.
+    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// </summary>
+    public static class SegmentConstants
+    {
+        public const string EnvelopeTag = "EnvelopeTag";
+        public const string JGCode = "JGCode";
+        public const string RecordTag = "RecordTag";
+        public const string RecordKey = "RecordKey";
+        public const string RecordType = "RecordType";
+    }
+}

@@ -1,0 +1,12 @@
+namespace FileVerification.DataService
+{
+    /// <summary>
+    /// XML node, attribute and text names read by Valnovo/DataGenerateService_Valnovo.2.cs.
+    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// </summary>
+    public static class ZZCode
+    {
+        public const string PSZZ = "PSZZ";
+        public const string ZBWEPSZZ = "ZBWEPSZZ";
+    }
+}
