@@ -5,12 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderQualification
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
 {
     /// <summary>
     /// 施工招标投标类项目编辑器的二级环境
     /// </summary>
-    public class QualificationEnv : BaseEnv
+    public class Env_PelterixZgys : BaseEnv
     {
         public const string TbrKczzTableCode = "QY01010030";
         public const string TbrKczzmsCode = "QY01010026";

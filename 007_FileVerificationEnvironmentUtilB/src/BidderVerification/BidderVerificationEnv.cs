@@ -5,9 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderVerification
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa
 {
-    public class BidderVerificationEnv : BaseEnv
+    public class Env_IxreRa : BaseEnv
     {
         /// <summary>
         ///企业资质原件

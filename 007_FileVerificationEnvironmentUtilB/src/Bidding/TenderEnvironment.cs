@@ -6,9 +6,9 @@ using FileVerification.Common;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Bidding
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex
 {
-    public class TenderEnvironment : BaseEnv
+    public class Env_RalvaDex : BaseEnv
     {
         /// <summary>
         /// 企业资质

@@ -6,7 +6,7 @@ using FileVerification.Common;
 
 namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl
 {
-    public class SupervisionTableEnv : BaseEnv
+    public class Env_FjJl : BaseEnv
     {
         /// <summary>
         /// XmxxMarkTabId

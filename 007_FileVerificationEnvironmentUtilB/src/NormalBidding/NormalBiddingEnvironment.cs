@@ -4,12 +4,12 @@ using System.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.NormalBidding
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormalZgys
 {
     /// <summary>
     /// Same behaviour as the other regional environment; only the table codes differ.
     /// </summary>
-    public class NormalBiddingEnvironment : BaseEnv
+    public class Env_RalvaDexNormalZgys : BaseEnv
     {
         /// <summary>
         /// 企业资质说明表格编码
@@ -74,6 +74,28 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.NormalBidding
         public const string BidderXmyjTableCode = "CS05040016";
 
         public const string BidderZyzjxmqkTableCode = "CS05040017";
+
+        /// <summary>
+        /// 资格审查文件中的节点：项目信息、电子签名、资格审查总则（旧版、新版）、技术特征
+        /// </summary>
+        public const string ProjectInfoNode = "//项目信息";
+        public const string DzqmNode = "电子签名";
+        public const string ZgysNode = "//资格审查总则";
+        public const string ZgysNodeNew = "//资格审查总则新版";
+        public const string TechArticleNode = "技术特征";
+
+        /// <summary>
+        /// 总则文本所读的表：旧版为企业资质表，新版为项目负责人资质表
+        /// </summary>
+        public const string TableCode_ZgysOld = QyzzTableCode;
+        public const string TableCode_ZgysNew = XmfzrzzTableCode;
+
+        /// <summary>
+        /// 技术特征中需要填入项目字段的条目
+        /// </summary>
+        public const string Tech_Article_GL_Field = "GL";
+        public const string Tech_Article_QZ_Field = "QZ";
+        public const string Tech_Article_GLAB_Field = "GLAB";
 
         #endregion
 
@@ -221,7 +243,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.NormalBidding
         public override bool IsTableCanClearData(string code)
         {
             // The project-leader qualification table is the only one allowed to be cleared.
-            var arr = new[] { NormalBiddingEnvironment.XmfzrzzTableCode };
+            var arr = new[] { Env_RalvaDexNormalZgys.XmfzrzzTableCode };
             return arr.Contains(code);
         }
 

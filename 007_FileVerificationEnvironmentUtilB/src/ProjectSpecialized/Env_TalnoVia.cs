@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.ProjectSpecialized
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia
 {
     using FileVerification.Common;
     using FileVerification.Model;
@@ -15,6 +15,13 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.ProjectSpecialized
         public const string XmfzrzzmsCode = "CY03010097";
         public const string DjzgyssqwjdzCode = "CY03010041Ex2";
         public const string KbdzCode = "CY03010051Ex2";
+        // 招标文件类型、投标时间、投标截止时间、开标时间、补正日期时间、补正截止时间的字段
+        public const string ZbFileId = "zbwjId";
+        public const string TbsjId = "tbsjId";
+        public const string TbjzsjId = "tbjzsjId";
+        public const string KbsjId = "kbsjId";
+        public const string BzrqsjId = "bzrqsjId";
+        public const string BzjzsjId = "bzjzsjId";
         /// <summary>
         /// Bookmark name used to repeat the bidder-info template once per bidder.
         /// </summary>

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.JaltaLin
 {
     /// <summary>
     /// Environment for qualification statements: turns the enterprise or project-lead qualification

@@ -3,12 +3,12 @@ using FileVerification.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification2
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix
 {
     /// <summary>
     /// 工程造价包环境类
     /// </summary>
-    public class QualificationEnv : BaseEnv
+    public class Env_Pelterix : BaseEnv
     {
         public const string TbrKczzTableCode = "QZ01010112";
         public const string TbrKczzmsCode = "QZ01010017";
@@ -31,6 +31,22 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification2
         /// 开标时间表代码
         /// </summary>
         public const string HqzbEndTime = "QZ01010029";
+
+        /// <summary>
+        /// 投标报价清单：表名、打包时的文件名（投标方目录下的文件名、接在项目编码后的文件名）
+        /// </summary>
+        public const string BiaoshuSpecializedTableName = "投标报价清单";
+        public const string BiaoshuPositionName = "Biaoshu.xml";
+        public const string BiaoshuDefaultName = "投标报价清单.xml";
+
+        /// <summary>
+        /// 投标报价清单中要核对的项目字段，以及清单中的核对项列和内容列
+        /// </summary>
+        public const string 检测专区枚举_工程清单 = "项目名称";
+        public const string 检测专区枚举_填报时区 = "填报时区";
+        public const string 检测专区枚举_填报辖区 = "填报辖区";
+        public const string 檢測專區枚舉_表格验证列名 = "核对项";
+        public const string 檢測專區枚舉_讀取列名稱 = "内容";
 
         /// <summary>
         /// 投标人自行决定是否开启重载里面有值的编辑框（资格已审投标单位，商务标编制）

@@ -30,6 +30,19 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel
         //获取招标文件时间
         public const string HqzbEndTime= "CZ03010048";
 
+        /// <summary>
+        /// 项目字段的父字段与子字段
+        /// </summary>
+        public static Dictionary<string, string> ProjectNumberParentAndChildFieldMaps = new Dictionary<string, string>();
+
+        /// <summary>
+        /// 复选框缓存中已有的值改为未选中
+        /// </summary>
+        public static string AddWordCheckBoxValue(string key, string oldValue)
+        {
+            return FileVerification.Common.Entities.Constants.WORD_UNCHECK;
+        }
+
         // 招标文件表里的这些编辑器中的数据内容需要重新加载
         public static string[] TenderNeedReloadEditCodes = new string[]{
                 "CZ03010001",//招标公告

@@ -93,6 +93,34 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal
         /// </summary>
         public const string BidTbbjbMarkId = "201909060006";
 
+        /// <summary>
+        /// 评标数据模板文件名及其中评标办法节点
+        /// </summary>
+        public const string XML_Name = "评标办法.xml";
+        public const string XmlName_Spec = "//评标办法";
+
+        /// <summary>
+        /// 主要评审因素、商务标主要评审因素节点
+        /// </summary>
+        public const string PrimaryEvaluate = "//主要评审因素";
+        public const string SwbPrimaryEvaluate = "//商务标主要评审因素";
+
+        /// <summary>
+        /// 招标类型：节点、字段和表名
+        /// </summary>
+        public const string BiddingType_Intensive = "//集中招标评审方法";
+        public const string BiddingType_IsMinpq = "evalIsMinpq";
+        public const string BiddingType_Spare = "evalSpare";
+        public const string BiddingType_TableName = "招标类型";
+        public const string BiddingType_MainIs = "集中";
+
+        /// <summary>
+        /// 招标类型相关的三个评审表节点
+        /// </summary>
+        public const string B0099_SpecalTable = "//B0099_SpecalTable";
+        public const string B0099_SpecalTable1 = "//B0099_SpecalTable1";
+        public const string B0099_SpecalTable2 = "//B0099_SpecalTable2";
+
         public static string[] HideNotOutputCodes = new string[]
         {
             StringResources.Lookup.TolDGIPoP(9528)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO;
 using FileVerification.Model;
 using FileVerification.Common;
+using FileVerification.EnvironmentUtil.BaseEnv.Common;
 
 namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
 {
@@ -32,11 +33,22 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
 
         public const string JsbImageDirName = "CT04020052Images";
         /// <summary>
+        /// 人员表：外委工人、建造师、安全生产管理人员、人工费合同；与对应的定位字段
+        /// </summary>
+        public const string WawGgrTableCode = "CT04020025";
+        public const string WawGgrTableField = "CT04020025Ex";
+        public const string JzsGgrTableCode = "CT04020026";
+        public const string JzsGgrTableField = "CT04020026Ex";
+        public const string RgfhgsTableCode = "CT04020027";
+        public const string RgfhgsTableField = "CT04020027Ex";
+        public const string AqscgrsTableCode = "CT04020028";
+        public const string AqscgrsTableField = "CT04020028Ex";
+        /// <summary>
         /// These are the table codes that IsTableCanClearData checks against.
         /// </summary>
         static string[] dontClearTableCodes = new string[]
         {
-            Env_SL.WawGgrTableCode, Env_SL.JzsGgrTableCode, Env_SL.AqscgrsTableCode
+            Env_Sl.WawGgrTableCode, Env_Sl.JzsGgrTableCode, Env_Sl.AqscgrsTableCode
         };
 
         /// <summary>
@@ -45,10 +57,10 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
         /// </summary>
         static Dictionary<string, string> locationFieldCodeDict = new Dictionary<string, string>
         {
-            {Env_SL.WawGgrTableCode, Env_SL.WawGgrTableField },
-            {Env_SL.JzsGgrTableCode, Env_SL.JzsGgrTableField },
-            {Env_SL.RgfhgsTableCode, Env_SL.RgfhgsTableField },
-            {Env_SL.AqscgrsTableCode, Env_SL.AqscgrsTableField }
+            {Env_Sl.WawGgrTableCode, Env_Sl.WawGgrTableField },
+            {Env_Sl.JzsGgrTableCode, Env_Sl.JzsGgrTableField },
+            {Env_Sl.RgfhgsTableCode, Env_Sl.RgfhgsTableField },
+            {Env_Sl.AqscgrsTableCode, Env_Sl.AqscgrsTableField }
         };
         /// <summary>
         /// This list mixes table dictionary codes with bookmark and section names, and both kinds

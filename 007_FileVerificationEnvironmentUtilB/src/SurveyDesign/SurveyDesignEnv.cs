@@ -4,14 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj
 {
     /// <summary>
     /// Constants and text builders for survey and design bids. Each `*DescCode` constant sits next
     /// to the table code of the same qualification, and the table codes select which bidder tables
     /// `GetZzContent` reads.
     /// </summary>
-    public class SurveyDesignEnv : BaseEnv
+    public class Env_KcSj : BaseEnv
     {
         public const string SurveyQualificationDescCode = "UZ01010025";
         /// <summary>
@@ -23,6 +23,10 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign
         /// 设计企业资质
         /// </summary>
         public const string SjQyzzTableCoe = "UZ01010028";
+        /// <summary>
+        /// 施工企业资质
+        /// </summary>
+        public const string SgZzTableCoe = "UZ01010035";
         public const string ProjectLeadDescCode = "UZ01010029";
         /// <summary>
         /// 项目总负责人资质
@@ -220,13 +224,13 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign
                     // leaves the prefix empty, and the lines are returned without a heading.
                     switch (tableCode)
                     {
-                        case SurveyDesignEnv.SgZzTableCoe:
+                        case Env_KcSj.SgZzTableCoe:
                             errorTips = "应具备如下施工企业资质";
                             break;
-                        case SurveyDesignEnv.KcQyzzTableCoe:
+                        case Env_KcSj.KcQyzzTableCoe:
                             errorTips = "应具备如下勘察资质";
                             break;
-                        case SurveyDesignEnv.SjQyzzTableCoe:
+                        case Env_KcSj.SjQyzzTableCoe:
                             errorTips = "应具备如下设计资质";
                             break;
                     }
@@ -359,13 +363,13 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign
                     var errorTips = "";
                     switch (tableCode)
                     {
-                        case SurveyDesignEnv.SgZzTableCoe:
+                        case Env_KcSj.SgZzTableCoe:
                             errorTips = "应具备如下施工企业资质";
                             break;
-                        case SurveyDesignEnv.KcQyzzTableCoe:
+                        case Env_KcSj.KcQyzzTableCoe:
                             errorTips = "应具备如下勘察资质";
                             break;
-                        case SurveyDesignEnv.SjQyzzTableCoe:
+                        case Env_KcSj.SjQyzzTableCoe:
                             errorTips = "应具备如下设计资质";
                             break;
                     }

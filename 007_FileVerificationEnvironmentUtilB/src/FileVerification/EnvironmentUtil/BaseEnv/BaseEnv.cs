@@ -104,6 +104,23 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         public const string TbhMarkId = "2021101220001";
 
         public const string OutputImageNeedBak = "OutputImageNeedBak";
+
+        /// <summary>
+        /// 核对结果文字：未通过（不影响是否通过）、不通过、警告；核对项名称
+        /// </summary>
+        public const string UnCheckCodeCText = "×";
+        public const string FailCheckCodeCText = "不通过";
+        public const string WarningStr = "警告";
+        public const string CheckAndVerifyFile = "核对投标文件";
+
+        /// <summary>
+        /// 工作目录中导出的文件名，以及打包到日志目录时使用的文件名
+        /// </summary>
+        public const string TenderExportFileXml = "TenderExport.xml";
+        public const string BidderExportFileXml = "BidderExport.xml";
+        public const string QuavoVel_TemplateExportFileXml = "TemplateExport.xml";
+        public const string QuavoVel_BidderTemplateExportFileXml = "BidderTemplateExport.xml";
+        public const string QuavoVel_TmplConfigExportFileXml = "TmplConfigExport.xml";
         public static string[] ORGANIZATIONCODENAMES = new string[] { "王小明", "赵大伟" };
 
         public static string[] BidderInfoFields = new string[] { "tendererTableId",
@@ -432,30 +449,30 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
             switch (templateFileType)
             {
                 case TemplateFileType.FjJl:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl.SupervisionTableEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl.Env_FjJl();
                 case TemplateFileType.RalvaDex:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Bidding.TenderEnvironment();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex.Env_RalvaDex();
                 case TemplateFileType.JaltaLin:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification.Env_JaltaLin();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.JaltaLin.Env_JaltaLin();
                 case TemplateFileType.RalvaDexNormal:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal.Env_RalvaDexNormal();
                 case TemplateFileType.RalvaDexNormalZgys:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.NormalBidding.NormalBiddingEnvironment();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormalZgys.Env_RalvaDexNormalZgys();
                 case TemplateFileType.Jalnolix:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Jalnolix.Env_Jalnolix();
                 case TemplateFileType.KcSj:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign.SurveyDesignEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj.Env_KcSj();
                 case TemplateFileType.Kc:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Kc.Env_Kc();
                 case TemplateFileType.Sj:
                     // KcSj and Sj map to different classes even though both cover survey/design.
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Sj();//勘察设计
                 case TemplateFileType.JzsfzhRalvaDexZz:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderVerification.BidderVerificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa.Env_IxreRa();
                 case TemplateFileType.QuavoVel:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel.Env_QuavoVel();
                 case TemplateFileType.TalnoVia:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.ProjectSpecialized.Env_TalnoVia();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia.Env_TalnoVia();
                 case TemplateFileType.Sl:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl.Env_Sl();
                 case TemplateFileType.ValnoVo:
@@ -465,9 +482,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
                 case TemplateFileType.Welvovio:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Welvovio.Env_Welvovio();
                 case TemplateFileType.Pelterix:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification2.QualificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix.Env_Pelterix();
                 case TemplateFileType.PelterixZgys:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderQualification.QualificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys.Env_PelterixZgys();
                 default:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Normal();
             }
