@@ -29,7 +29,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
             {
                 // Load, edit and Save all happen under _lockFile, so two generations on one
                 // instance cannot interleave writes to the file.
-                lock (_lockFile)
+                lock (m_syncIdRoot)
                 {
                     //读取文件
                     XmlDocument xmlDoc = new XmlDocument();

@@ -29,7 +29,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 			{
 				// Holding the lock across load, edit and save keeps two generations from
 				// interleaving on the same file.
-				lock (lockObject)
+				lock (_syncRoot)
 				{
 					XmlDocument xmlDoc = new XmlDocument();
 					// With no resolver, external DTDs and entities in the loaded file are not

@@ -39,7 +39,7 @@ namespace FileVerification.DataService.Areas.KcSj
             {
                 // The whole load, edit and save runs under one lock, so two calls on the same file
                 // cannot interleave their writes.
-                lock (_lock)
+                lock (s_LockObj)
                 {
                     XmlDocument srcXmlDocument = new XmlDocument();
                     srcXmlDocument.Load(destPath);

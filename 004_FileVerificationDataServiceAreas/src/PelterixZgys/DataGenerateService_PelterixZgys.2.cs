@@ -25,7 +25,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             {
                 // Everything from loading to the final output runs under GenerateLock. This means
                 // two calls never load, change and save the file at the same time.
-                lock (GenerateLock)
+                lock (lockObject)
                 {
                     //加载xml
                     XmlDocument xmlDoc = new XmlDocument();

@@ -35,7 +35,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             {
                 // The whole load, edit and save runs under one lock, so two calls in this process
                 // cannot interleave and overwrite each other's changes to the file.
-                lock (obj)
+                lock (lockObject)
                 {
                     XmlDocument doc = new XmlDocument();
                     doc.Load(destPath);

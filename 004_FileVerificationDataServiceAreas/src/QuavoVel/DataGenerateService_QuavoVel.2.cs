@@ -39,7 +39,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
             {
                 // Whole build runs under RWLock, so concurrent calls cannot interleave reads and
                 // writes of the template file at destPath.
-                lock (RWLock)
+                lock (obj)
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(destPath);

@@ -30,7 +30,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
             {
                 // The lock serializes the whole load, modify and save of destPath, so two
                 // generations cannot interleave edits on the same file.
-                lock (syncRoot)
+                lock (thislocker)
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     xmlDoc.Load(destPath);

@@ -28,7 +28,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
             {
                 // The load, edit and save of destPath run as one unit under _lockObj. Concurrent
                 // calls sharing the lock cannot interleave their writes to the same file.
-                lock (_lockObj)
+                lock (lckData)
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     // A missing or malformed file throws here. The catch below logs it and returns

@@ -28,7 +28,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
             {
                 // The whole load, edit, save and template-export sequence runs under lockThis, so
                 // two calls on the same instance cannot interleave writes to destPath.
-                lock (lockThis)
+                lock (sharedState)
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     // destPath is both the template that is read and the file that is overwritten

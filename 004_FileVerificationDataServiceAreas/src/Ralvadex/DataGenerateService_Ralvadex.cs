@@ -11,6 +11,6 @@ namespace FileVerification.DataService.Areas.Ralvadex
         /// <summary>
         /// Static, so every instance of this partial class shares this one value.
         /// </summary>
-        private static object sharedState;
+        private static object sharedState = new object();
     }
 }

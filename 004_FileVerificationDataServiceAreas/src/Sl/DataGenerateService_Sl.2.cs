@@ -37,7 +37,7 @@ namespace FileVerification.DataService.Areas.Sl
             {
                 // One lock covers loading, filling, saving and building the index files, so two
                 // generations never interleave on the same output file or its index.
-                lock (_generateLock)//锁死。只能一个线程生成一个文档
+                lock (_lockobject)//锁死。只能一个线程生成一个文档
                 {
                     #region 写入文档属性
 

@@ -30,7 +30,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
                 // The load, edit and save all run inside one lock. Two calls on the same file
                 // therefore cannot interleave, and one cannot overwrite the other's half-built
                 // document.
-                lock (_locker)
+                lock (_databaseSave)
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     // destPath is both the input template and the output. The document is read

@@ -35,7 +35,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
                 // All edits happen under lockObj, so two calls never interleave their load, edit
                 // and save on the shared file. A concurrent call waits rather than reading a
                 // half-edited document.
-                lock (lockObj)
+                lock (_databaseSave)
                 {
                     var document = new XmlDocument();
                     document.Load(destPath);

@@ -22,7 +22,7 @@ namespace FileVerification.DataService.Areas.Valnovo
             {
                 // The whole read, modify and save of the destination file runs under _lockObject.
                 // Two calls sharing that lock cannot interleave edits to the document.
-                lock (_lockObject)
+                lock (_lockData)
                 {
                     var docXml = new XmlDocument();
                     // destPath is both read here and overwritten by Save at the end, so the file

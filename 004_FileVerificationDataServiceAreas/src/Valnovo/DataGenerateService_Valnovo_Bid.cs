@@ -34,7 +34,7 @@ namespace FileVerification.DataService.Areas.Valnovo
             {
                 // Loading, editing and saving the same file at destPath all happen under lockObj,
                 // so two calls cannot interleave their edits and overwrite each other's result.
-                lock (lockObj)
+                lock (obj)
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     // The document is edited in place. The Save at the end writes it back over

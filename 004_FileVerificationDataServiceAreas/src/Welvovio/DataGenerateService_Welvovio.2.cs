@@ -28,7 +28,7 @@ namespace FileVerification.DataService.Areas.Welvovio
             {
                 // The lock spans the whole load, modify and save, so two calls writing the same
                 // file cannot interleave and lose each other's changes.
-                lock (lockHelper_File)
+                lock (_syncLock)
                 {
                     //加载目标XML文件，按一定规则生成;
                     XmlDocument xmlDoc = new XmlDocument();

@@ -293,6 +293,16 @@ namespace FileVerification.DataService
             #endregion
         }
 
+        /// <summary>
+        /// 检查不通过的结果文字, GetErrorData 的默认结果
+        /// </summary>
+        public const string ERROR = "不通过";
+
+        /// <summary>
+        /// 配置根节点上的项目编号属性名
+        /// </summary>
+        public const string ProjectCode = "ProjectCode";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static CheckAndVerifyFileInfo GetErrorData(string checkContent, string wordFieldName, string idx = "", string errorInfo = "不能为空", string checkResult = "不通过")
         {

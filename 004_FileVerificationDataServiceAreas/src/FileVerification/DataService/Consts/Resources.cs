@@ -1,13 +1,26 @@
+using System.Collections.Generic;
+
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Kc/CheckAndVerifyFileService_Kc.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Text tables read by Kc/CheckAndVerifyFileService_Kc.cs, keyed as the callers key them.
+    /// The texts are not known from any other file, so each entry holds its own key.
     /// </summary>
     public static class Resources
     {
-        public const string CONST_CN_Res = "CONST_CN_Res";
-        public const string CONST_Page_Detected_Content = "CONST_Page_Detected_Content";
-        public const string CONST_Content_Detected_Title = "CONST_Content_Detected_Title";
+        public static readonly Dictionary<string, string> CONST_CN_Res = new Dictionary<string, string>
+        {
+            ["Text_Error"] = "Text_Error",
+        };
+
+        public static readonly Dictionary<string, string> CONST_Content_Detected_Title = new Dictionary<string, string>
+        {
+            ["4"] = "4",
+        };
+
+        public static readonly Dictionary<string, string> CONST_Page_Detected_Content = new Dictionary<string, string>
+        {
+            ["15"] = "15", ["16"] = "16", ["17"] = "17", ["18"] = "18", ["19"] = "19", ["20"] = "20", ["21"] = "21",
+        };
     }
 }

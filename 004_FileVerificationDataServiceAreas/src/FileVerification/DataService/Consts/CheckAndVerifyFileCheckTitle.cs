@@ -1,0 +1,11 @@
+namespace FileVerification.DataService
+{
+    /// <summary>
+    /// XML node, attribute and text names read by Jalnolix/CheckAndVerifyFileService_Jalnolix.cs.
+    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// </summary>
+    public static class CheckAndVerifyFileCheckTitle
+    {
+        public const string 附件名称异常 = "附件名称异常";
+    }
+}
