@@ -110,6 +110,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         /// </summary>
         public const string UnCheckCodeCText = "×";
         public const string FailCheckCodeCText = "不通过";
+        public const string FailStr = "不通过";
         public const string WarningStr = "警告";
         public const string CheckAndVerifyFile = "核对投标文件";
 
@@ -121,6 +122,38 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         public const string QuavoVel_TemplateExportFileXml = "TemplateExport.xml";
         public const string QuavoVel_BidderTemplateExportFileXml = "BidderTemplateExport.xml";
         public const string QuavoVel_TmplConfigExportFileXml = "TmplConfigExport.xml";
+
+        /// <summary>
+        /// 模板目录、工程工作目录（相对程序目录），工程配置中模板版本的属性名
+        /// </summary>
+        public const string TemplateDir = @"Template\";
+        public const string ProjectIdDir = @"ProjectFile\";
+        public const string VersionCode = "VersionCode";
+
+        /// <summary>
+        /// 工程工作目录中的文件：招标清单（接在目录后）、投标工程保存文件
+        /// </summary>
+        public const string BidderTableBuildFileZbqdXml = @"\BillZbqd.xml";
+        public const string BidderProjectSave = "BidderProject.xml";
+        public const string QuavoVel_BidderProjectXmlSave = "QuavoVel_BidderProject.xml";
+
+        /// <summary>
+        /// 生成投标文件时的压缩目录及其子目录
+        /// </summary>
+        public const string BidderExportDirName = "BidderExport";
+        public const string ProjectLogInfoSaveDir = "Log";
+        public const string ProjectTmpZipSaveDir = "Tmp";
+        public const string BidderTenderInPortalXmlSaveDir = "Portal";
+
+        /// <summary>
+        /// 项目经理身份证件接在项目编码后的文件名
+        /// </summary>
+        public const string FileProjectManagerDoc = "_项目经理身份证件";
+
+        /// <summary>
+        /// 生成结果提示：MD5、模板名、身份校验、包标识、归属
+        /// </summary>
+        public const string GenerateFileHint = "MD5：{0}\r\n模板：{1}\r\n身份校验：{2}\r\n包标识：{3}\r\n归属：{4}";
         public static string[] ORGANIZATIONCODENAMES = new string[] { "王小明", "赵大伟" };
 
         public static string[] BidderInfoFields = new string[] { "tendererTableId",

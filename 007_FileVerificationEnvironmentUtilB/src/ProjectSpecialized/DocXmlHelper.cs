@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia
 {
     /// <summary>
     /// Pieces used when building Word XML content.

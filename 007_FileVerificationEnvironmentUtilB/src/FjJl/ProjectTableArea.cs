@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl
 {
     /// <summary>
     /// Column names and table codes of the supervision bid tables.

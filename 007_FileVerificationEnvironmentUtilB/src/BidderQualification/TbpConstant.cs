@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
 {
     /// <summary>
     /// Table codes of the bidder qualification templates.

@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix
 {
     /// <summary>
     /// Headings put in front of the personal qualification text, one per leader role.

@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv
+namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.JaltaLin
 {
     /// <summary>
     /// Separators used when joining qualification rows into one sentence.
