@@ -1,4 +1,4 @@
-namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
+namespace FileVerification.EnvironmentUtil.EnvUtil
 {
     /// <summary>
     /// Table codes of the bidder qualification templates.
