@@ -357,7 +357,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                     CheckAndGenerateUtil.SetXmlContent(xmlDocument, "safetyContent", safeContent);
                     //进度计划输出xml文件
                     string outDir = AppDomain.CurrentDomain.BaseDirectory + "Output/" + currentProjectInfo.ProjectID + "/";
-                    string outputXml = GenerateJDJHXml(currentProjectInfo, outDir, validInfoList, xElementConfig, templateXmlPath);
+                    string outputXml = ReplaceResultFileTemplate(currentProjectInfo, outDir, validInfoList, xElementConfig, templateXmlPath);
                     XmlNode outputXMLDir = xmlDocument.SelectSingleNode("//projectBaseInfo/ContractFile");
                     if (outputXMLDir != null)
                     {
@@ -482,7 +482,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                     // throws, the saved XML stays on disk but the method still returns false.
                     xmlDocument.Save(destPath);
 
-                    ValidateAndModifyAttachment(currentProjectInfo, templateXmlPath);
+                    GenerateCheckFile(currentProjectInfo, templateXmlPath);
 
                     isGenerateSucc = true;
                 }

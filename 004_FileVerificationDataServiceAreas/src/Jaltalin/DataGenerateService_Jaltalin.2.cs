@@ -333,15 +333,15 @@ namespace FileVerification.DataService.Areas.Jaltalin
                             {
                                 firstContent = firstContent + Environment.NewLine + "";
                             }
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "水利工程", firstContent, "Text"));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", "", ""));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "电气", GetProjectValue(currentProjectInfo, ""), "Text"));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "", ""));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "其它", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), "Text"));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), "Text"));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
-                            qualFileNode.AppendChild(WriteFileNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "水利工程", firstContent, "Text"));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", "", ""));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "电气", GetProjectValue(currentProjectInfo, ""), "Text"));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "", ""));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "其它", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), "Text"));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), "Text"));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
+                            qualFileNode.AppendChild(CreateTbxxNode(xmlDoc, KvDefine.QianGeQingKuang, "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
                         }
                     }
 
@@ -361,11 +361,11 @@ namespace FileVerification.DataService.Areas.Jaltalin
                         {
                             firstContent = firstContent + Environment.NewLine + "";
                         }
-                        addFileNode.AppendChild(WriteFileNode(xmlDoc, "", "", count++, "", "水利工程", firstContent, "Text"));
-                        addFileNode.AppendChild(WriteFileNode(xmlDoc, "", "", count++, "", "其它", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
-                        addFileNode.AppendChild(WriteFileNode(xmlDoc, "", "", count++, "", "", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
-                        addFileNode.AppendChild(WriteFileNode(xmlDoc, "", "", count++, "", "电气", GetProjectValue(currentProjectInfo, ""), "Text"));
-                        addFileNode.AppendChild(WriteFileNode(xmlDoc, "", "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
+                        addFileNode.AppendChild(CreateTbxxNode(xmlDoc, "", "", count++, "", "水利工程", firstContent, "Text"));
+                        addFileNode.AppendChild(CreateTbxxNode(xmlDoc, "", "", count++, "", "其它", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
+                        addFileNode.AppendChild(CreateTbxxNode(xmlDoc, "", "", count++, "", "", GetProjectValue(currentProjectInfo, "") + Environment.NewLine + "" + Environment.NewLine + "", "Text"));
+                        addFileNode.AppendChild(CreateTbxxNode(xmlDoc, "", "", count++, "", "电气", GetProjectValue(currentProjectInfo, ""), "Text"));
+                        addFileNode.AppendChild(CreateTbxxNode(xmlDoc, "", "", count++, "", "", GetProjectValue(currentProjectInfo, ""), ""));
                     }
 
                     //结果文件----结果表
@@ -642,7 +642,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 
                     // An exception here is handled by the catch, and the call returns false even
                     // though the file is already saved.
-                    ValidateTemplate(currentProjectInfo, templateXmlPath);
+                    AddProjectItemToXml(currentProjectInfo, templateXmlPath);
 
                     flag = true;
                 }
@@ -665,15 +665,15 @@ namespace FileVerification.DataService.Areas.Jaltalin
         /// </summary>
         private int AppendCommonFileNodes(XmlDocument xmlDoc, XmlNode parentNode, string sheetName, int count)
         {
-            parentNode.AppendChild(WriteFileNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "" + Environment.NewLine + "", "Text"));
-            parentNode.AppendChild(WriteFileNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "", ""));
-            parentNode.AppendChild(WriteFileNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "", ""));
+            parentNode.AppendChild(CreateTbxxNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "" + Environment.NewLine + "", "Text"));
+            parentNode.AppendChild(CreateTbxxNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "", ""));
+            parentNode.AppendChild(CreateTbxxNode(xmlDoc, sheetName, "A", count++, "文件名称", "", "", ""));
             // The number of entries sets how many rows are added and therefore the count returned.
             // Changing the number of entries shifts every row appended after this call.
             string[] rowContents = { "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
             foreach (string rowContent in rowContents)
             {
-                parentNode.AppendChild(WriteFileNode(xmlDoc, sheetName, "A", count++, "文件名称", "", rowContent, "Text"));
+                parentNode.AppendChild(CreateTbxxNode(xmlDoc, sheetName, "A", count++, "文件名称", "", rowContent, "Text"));
             }
             return count;
         }

@@ -351,7 +351,7 @@ namespace FileVerification.DataService.Areas.KcSj
                     // The price data file is tied to the project ID under binFile in the
                     // application base directory, so each project reads and writes its own file.
                     var _zzName = AppDomain.CurrentDomain.BaseDirectory + "\\binFile\\" + currentProjectInfo.ProjectID + "_zz.txt";
-                    string prices = GenerateCubage(currentProjectInfo, _zzName, validInfoList, xElementConfig, templateXmlPath);
+                    string prices = GenerateMunicipalBidderXml(currentProjectInfo, _zzName, validInfoList, xElementConfig, templateXmlPath);
                     // The price text is computed even when the template has no 固化商务报价 node, and in
                     // that case it is simply not written.
                     var businessQuotationPrice = srcXmlDocument.SelectSingleNode("XML/固化商务报价");
@@ -449,7 +449,7 @@ namespace FileVerification.DataService.Areas.KcSj
                     // The document is saved to the file it was loaded from, and only after that is
                     // ChangeCanDeleteNodeName run against the template path.
                     srcXmlDocument.Save(destPath);
-                    ChangeCanDeleteNodeName(currentProjectInfo, templateXmlPath);
+                    FillProjectInfoXml(currentProjectInfo, templateXmlPath);
                     flag = true;
                 }
             }

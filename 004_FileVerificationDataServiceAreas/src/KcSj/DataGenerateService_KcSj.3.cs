@@ -3,6 +3,7 @@ using FileVerification.IDataService;
 using FileVerification.Model;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml;

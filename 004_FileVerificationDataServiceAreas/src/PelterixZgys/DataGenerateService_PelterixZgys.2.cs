@@ -546,7 +546,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
                     // stays updated even though false is returned.
                     xmlDoc.Save(destPath);
 
-                    MakeGczcbzgysFinalFile(currentProjectInfo, templateXmlPath);
+                    UpdateLogoFile(currentProjectInfo, templateXmlPath);
 
                     result = true;
                 }

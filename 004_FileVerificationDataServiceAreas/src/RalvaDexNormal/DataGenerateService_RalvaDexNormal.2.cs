@@ -431,7 +431,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
 
                     // The folder is per project, under the application base directory.
                     string projectFolder = AppDomain.CurrentDomain.BaseDirectory + "ZhongZhangTemp\\" + currentProjectInfo.ProjectID + "\\";
-                    string desDocFileName = DealWithSqbFileName(currentProjectInfo, projectFolder, validInfoList, validTableList, xElementConfig, templateXmlPath);
+                    string desDocFileName = SaveXml(currentProjectInfo, projectFolder, validInfoList, validTableList, xElementConfig, templateXmlPath);
                     // The SQB node receives the document file name returned by
                     // DealWithSqbFileName, which is called even when the node is absent.
                     XmlNode sqbNode = xmlDoc.SelectSingleNode("//BidderInfo/SQB");
@@ -540,7 +540,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                     // throws, the saved file remains on disk but the method returns false.
                     xmlDoc.Save(destPath);
 
-                    DealWithDaGuaHaoCAInfo(currentProjectInfo, templateXmlPath);
+                    CreateZtbnbbh(currentProjectInfo, templateXmlPath);
 
                     rslt = true;
                 }

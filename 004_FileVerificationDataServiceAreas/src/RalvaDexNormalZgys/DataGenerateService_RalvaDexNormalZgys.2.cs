@@ -424,7 +424,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
                     xmlDocument.Save(destPath);
                     // The file is saved before HideConfidentialInfo runs. If that call throws, the
                     // saved XML stays on disk even though the method returns false.
-                    HideConfidentialInfo(currentProjectInfo, templateXmlPath);
+                    FillProjectInfo(currentProjectInfo, templateXmlPath);
                     result = true;
                 }
             }

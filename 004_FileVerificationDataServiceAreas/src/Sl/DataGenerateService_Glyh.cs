@@ -301,7 +301,7 @@ namespace FileVerification.DataService.Areas.Sl
                     var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\";
 
                     //现代账户
-                    var xianDaiTemp = ExportXMLAccountFNS(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);
+                    var xianDaiTemp = ExportSymmaryXmlByProj(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);
                     // The account text is written only when the template contains this node.
                     // Otherwise it is computed but dropped.
                     var otherNode = xmlDoc.SelectSingleNode("/投标承诺区/账户/现代账户");
@@ -391,7 +391,7 @@ namespace FileVerification.DataService.Areas.Sl
                     // filling or saving throws, the JSON step is never reached.
                     xmlDoc.Save(destPath);
                     //保证jsonConfig中的保证金额xml与xml一致
-                    jsonConfigFNS(currentProjectInfo, templateXmlPath);
+                    GenerateKaBiaoJiLu(currentProjectInfo, templateXmlPath);
                     result = true;
                 }
             }

@@ -615,7 +615,7 @@ namespace FileVerification.DataService.Areas.Sl
                     doc.Save(destPath);
 
                     //生成后验证文件是否准确
-                    CreateIdxAndValidFile(currentProjectInfo, templateXmlPath, XmlHelper.GetXmlAttributeValue(root, "ProjectId"));
+                    UpdateManufacturingCodeto(currentProjectInfo, templateXmlPath, XmlHelper.GetXmlAttributeValue(root, "ProjectId"));
 
                     #endregion
                     // true is returned only after a full fill, save and index build. A template

@@ -316,26 +316,26 @@ namespace FileVerification.DataService.Areas.TalnoVia
                         {
                             reviewTableList.InnerXml = "";
                             int ii = 1;
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A1111",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A1111",
                                 "投标函及投标函附录(格式见附件1)" + Environment.NewLine + "投标人名称：", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A411", "一、序列一", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A412", "一、序列二", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列三", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列四", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列五", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A411", "一、序列一", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A412", "一、序列二", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列三", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列四", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列五", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
                             string qualificationText = "" + Environment.NewLine +
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault() + "";
                             // The extra line is appended to the qualification text only when the
@@ -344,21 +344,21 @@ namespace FileVerification.DataService.Areas.TalnoVia
                             {
                                 qualificationText = qualificationText + Environment.NewLine + "";
                             }
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", qualificationText, ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "费用计算表",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", qualificationText, ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "费用计算表",
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault(), ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "",
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault() +
                                 Environment.NewLine + "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "供应商资格条件",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "供应商资格条件",
                                 "" + Environment.NewLine + "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "",
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault(), ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", "", ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", "", ""));
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "",
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault(), ""));
-                            reviewTableList.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "",
+                            reviewTableList.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "",
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault(), ""));
                         }
 
@@ -373,38 +373,38 @@ namespace FileVerification.DataService.Areas.TalnoVia
                             pingshenIdxNode.InnerXml = "";
                             reviewTableList.InnerXml = "";
                             int ii = 1;
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A1111",
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A1111",
                                 "投标函及投标函附录(格式见附件1)" + Environment.NewLine + "投标人名称：", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A411", "一、序列一", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A412", "一、序列二", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列三", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列四", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列五", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A411", "一、序列一", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A412", "一、序列二", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列三", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列四", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "一、序列五", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "1", ii++, "2", "_A413", "", ""));
                             string techQualificationText = "" + Environment.NewLine +
                                 currentProjectInfo.ProjectInfoList.Where(k => k.FieldCode == "").Select(k => k.Context).FirstOrDefault() + "";
                             if (FormatHelper.SortIdxCompare(XmlHelper.GetXmlAttributeValue(currentProjectInfo.XElementConfig, ""), "", true))
                             {
                                 techQualificationText = techQualificationText + Environment.NewLine + "";
                             }
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", techQualificationText, ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "供应商资格条件",
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", techQualificationText, ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "供应商资格条件",
                                 "" + Environment.NewLine + "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "费用计算表", "", ""));
-                            pingshenIdxNode.AppendChild(CreatePingShenItem(xmlDoc, "1", "", ii++, "", "", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "费用计算表", "", ""));
+                            pingshenIdxNode.AppendChild(GetBiaoDuanNode(xmlDoc, "1", "", ii++, "", "", "", ""));
                         }
                     }
 
@@ -719,7 +719,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
                     // The file is saved before UpInstructionJs runs. If that call throws, the
                     // saved XML stays on disk, but the method still returns false.
                     xmlDoc.Save(destPath);
-                    UpInstructionJs(currentProjectInfo, templateXmlPath);
+                    BiaoDuanKongJianSet(currentProjectInfo, templateXmlPath);
                     generateResult = true;
                 }
             }

@@ -169,7 +169,7 @@ namespace FileVerification.DataService.Areas.Welvovio
                     }
 
                     //获取下载地址：这个是根据不同招标方式有不同的下载地址  这个下载地址是公共的
-                    string helpDownLoadAddress = GetDownLoadAddressValue(currentProjectInfo, projectTypeItem, egbidDownLoadAddress, validInfoList, validTableList, xElementConfig, templateXmlPath);
+                    string helpDownLoadAddress = SaveRewriteSynthDelXmlInfo(currentProjectInfo, projectTypeItem, egbidDownLoadAddress, validInfoList, validTableList, xElementConfig, templateXmlPath);
                     //根据不同的招标方式设置电子投标帮助下载文档
                     XmlNode xmlNodeDownLoadAddress = xmlDoc.SelectSingleNode("/Election/SendBidInfo/HelpDocumentPath");
                     // The address is written even when it is empty, so the template's placeholder
