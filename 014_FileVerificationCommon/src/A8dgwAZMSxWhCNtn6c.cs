@@ -29,6 +29,11 @@ namespace FileVerification.Common
         PDF = 10,
         最高投标限价 = 11,
         技术标资料 = 12,
+        /// <summary>
+        /// No kind chosen yet: the same value as 自定义, which is also what EnumHelper.ParseEnum gives
+        /// for text that names no kind.
+        /// </summary>
+        Unknown = 自定义,
     }
 
     /// <summary>
@@ -81,6 +86,10 @@ namespace FileVerification.Common
         测量与试验 = 8,
         服务承诺 = 9,
         其他材料 = 10,
+        /// <summary>
+        /// The file-tree root, where new review items start.
+        /// </summary>
+        结构文件树 = 0,
     }
     /// <summary>
     /// 综合计算法
@@ -123,7 +132,8 @@ namespace FileVerification.Common
         /// <summary>
         /// With no explicit value, this member takes the value after 全部更新, which is 21.
         /// </summary>
-        附件
+        附件,
+        全文,
     }
 
     public enum CheckAndVerifyFileType
@@ -417,6 +427,12 @@ namespace FileVerification.Common
         工程总承包电子资格预审文本,
         其他行业工程施工电子资格预审文本,
         建筑师负责制设计电子招投标应用文本,
+        施工B,
+        施工C,
+        施工BBbh,
+        施工CBbh,
+        监理,
+        监理Bbh,
     }
 
     /// <summary>

@@ -579,7 +579,7 @@ namespace FileVerification.Common
         /// <param name="obj">要转换的类型obj</param>
         /// <returns>转换后的bool类型</returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static bool ToBool(object obj)
+        public static bool ToBool(this object obj)
         {
             // Null, unparsable and non-"true" values all return false. Only text that
             // bool.TryParse accepts, such as "True" or "true", returns true.
@@ -604,7 +604,7 @@ namespace FileVerification.Common
         /// <param name="obj">要转换的类型obj</param>
         /// <returns>转换后的int类型</returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static int ToInt(object obj)
+        public static int ToInt(this object obj)
         {
             // Null, non-integer text and out-of-range numbers all return 0, so a real 0 cannot be
             // told apart from a failure.
@@ -620,7 +620,7 @@ namespace FileVerification.Common
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static int ToInt(object obj, int defaultValue)
+        public static int ToInt(this object obj, int defaultValue)
         {
             // The parse result is 0 both on failure and when the input really is 0, so both cases
             // return defaultValue.
@@ -665,7 +665,7 @@ namespace FileVerification.Common
         /// <param name="obj">要转换的类型obj</param>
         /// <returns>转换后的decimal类型</returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static decimal ToDecimal(object obj)
+        public static decimal ToDecimal(this object obj)
         {
             // Null or unparsable input returns 0. Parsing uses the current culture's decimal
             // separator.
@@ -690,7 +690,7 @@ namespace FileVerification.Common
         /// <param name="obj">要转换的类型obj</param>
         /// <returns>转换后的double类型</returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static double ToDouble(object obj)
+        public static double ToDouble(this object obj)
         {
             // Null or unparsable input returns 0. Parsing uses the current culture.
             if (obj != null)
@@ -1694,7 +1694,7 @@ namespace FileVerification.Common
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static long ToLong(object obj)
+        public static long ToLong(this object obj)
         {
             // Null, non-integer text and overflow all return 0.
             if (obj != null)

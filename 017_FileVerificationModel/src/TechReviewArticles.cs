@@ -440,9 +440,9 @@ namespace FileVerification.Model
 
         /// <summary>
         /// Starts at the height described by the ItemHeight.三级节点 enum value, read from its
-        /// description through EnumTool.
+        /// description through EnumHelper.
         /// </summary>
-        private string _Height = EnumTool.GetDescriptionFromEnumValue(ItemHeight.三级节点);
+        private string _Height = EnumHelper.GetEnumDescription(ItemHeight.三级节点);
         [ValidateXmlAttribute(Name = "height")]
         public string Height
         {

@@ -6,6 +6,7 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using FileVerification.Common;
 using Newtonsoft.Json;
@@ -245,6 +246,38 @@ namespace FileVerification.Model
             {
                 handler(this, eventArgs);
             }
+        }
+
+        protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
+        {
+            RaisePropertyChanged(eventArgs);
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            RaisePropertyChanged(propertyExpression);
+        }
+
+        public void NotifyOfPropertyChange<T>(Expression<Func<T>> propertyExpression)
+        {
+            RaisePropertyChanged(propertyExpression);
+        }
+
+        public void NotifyOfPropertyChange([CallerMemberName] string propertyName = null)
+        {
+            RaisePropertyChanged(new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Stores the value and raises the change notice, only when it differs from the field's.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+                return false;
+            field = value;
+            RaisePropertyChanged(new PropertyChangedEventArgs(propertyName));
+            return true;
         }
     }
 }
