@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System;
 using foxit.pdf.annots;
 using System.Text;
-using Dm.util;
 using System.Linq;
 using RENLAVIK.ModelsDto;
 using netcoreConsole;
@@ -153,7 +152,7 @@ public class PdfHighlighter
             page.StartParse((int)PDFPage.ParseFlags.e_ParsePageNormal, null, true);
             using var textpage = new TextPage(page, (int)TextPage.Flags.e_ParseTextNormal);
             string pageText = textpage.GetChars(0, textpage.GetCharCount());
-            var lines = pageText.Split("\n").ToList();
+            var lines = pageText.Split('\n').ToList();
             if (lines.Count > 1)
             {
                 lines.Remove(lines[lines.Count - 1]);
@@ -460,6 +459,6 @@ public class PdfHighlighter
             return string.Empty;
         }
 
-        return docStr.Substring(start, (end - start) + endText.length()).Trim();
+        return docStr.Substring(start, (end - start) + endText.Length).Trim();
     }
 }

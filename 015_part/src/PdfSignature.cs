@@ -1,5 +1,3 @@
-using DM.DmProvider;
-using Dm.util;
 using foxit.pdf;
 using foxit.pdf.objects;
 using foxit.common.fxcrt;
@@ -89,7 +87,7 @@ public class PdfSignature
             var matchedSign = matchedSigns.Where(c => c.Item1.Contains(compareName)).FirstOrDefault();
             if (matchedSign == default)
             {
-                messageList1.add(compareName);
+                messageList1.Add(compareName);
                 continue;
             }
             if (DateTime.TryParse(matchedSign.Item2, out DateTime signingTime))

@@ -18,7 +18,7 @@ namespace BidVerificationCore.CheckItems
         /// 项目管理类
         /// </summary>
         [JsonIgnore]
-        public ProjectManage ProjManage { get; set; }
+        public ProjectManage.ProjectManage ProjManage { get; set; }
 
         /// <summary>
         /// 投标报价文件
@@ -36,7 +36,7 @@ namespace BidVerificationCore.CheckItems
         /// <param name="projManage">项目管理类</param>
         /// <param name="bidFilePath">投标报价文件</param>
         /// <param name="tenderFilePaths">招标清单文件</param>
-        public BussinessBidsCheckItem(ProjectManage projManage, string bidFilePath,List<string> tenderFilePaths)
+        public BussinessBidsCheckItem(ProjectManage.ProjectManage projManage, string bidFilePath,List<string> tenderFilePaths)
         {
             ProjManage = projManage;
             BidFilePath = bidFilePath;
@@ -86,14 +86,16 @@ namespace BidVerificationCore.CheckItems
                 RedirectStandardOutput = true,
                 CreateNoWindow = true,
             };
-            startInfo.ArgumentList.Add("fhxfx");
-            startInfo.ArgumentList.Add($"-ZB={bidFilePath}");
-            startInfo.ArgumentList.Add($"-TB={string.Join(";", tenderFilePaths)}");
+            var argumentList = new List<string>();
+            argumentList.Add("fhxfx");
+            argumentList.Add($"-ZB={bidFilePath}");
+            argumentList.Add($"-TB={string.Join(";", tenderFilePaths)}");
             // -XJ is passed as read, in 万元. It is an empty value when ProjManage or the item is
             // missing.
-            startInfo.ArgumentList.Add($"-XJ={temp}");
-            startInfo.ArgumentList.Add($"-HT={(isDj ? "单价" : "总价")}");
-            startInfo.ArgumentList.Add("-SR=CALC_TOOL_SECRET_PLACEHOLDER");
+            argumentList.Add($"-XJ={temp}");
+            argumentList.Add($"-HT={(isDj ? "单价" : "总价")}");
+            argumentList.Add("-SR=CALC_TOOL_SECRET_PLACEHOLDER");
+            startInfo.Arguments = string.Join(" ", argumentList.Select(a => "\"" + a + "\""));
 
             using (Process process = Process.Start(startInfo))
             {

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.Repository;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PDFFxOperate;
 using System.Linq;
 
 namespace BidVerificationCore.CheckItems;
@@ -101,7 +100,7 @@ public class BussinessLicenseUrlCheckItem : UrlCheckItem
         return resp ?? GetResponseInfo("", "通过", true);
     }
 
-    public override List<(string Value, string ItemCode, string Ext1, string Ext2, List<EnterprisePerformance> EnterprisePerformances)> GetParameter(string parameterName)
+    public override List<(string, string, string, string, List<EnterprisePerformance>)> GetParameter(string parameterName)
     {
         // Each bidder unit name becomes one parameter under the fixed item code "TBDW"; a missing
         // column yields an empty list rather than null.

@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
-using BidVerificationCore.Common;
-using BidVerificationCore.ModelsDto;
+using Common;
+using RENLAVIK.ModelsDto;
 
 namespace BidVerificationCore.CheckItems
 {

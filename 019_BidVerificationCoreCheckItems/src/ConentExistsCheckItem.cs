@@ -1,5 +1,5 @@
 using BidVerificationCore.Base;
-using BidVerificationCore.ModelsDto;
+using RENLAVIK.ModelsDto;
 
 namespace BidVerificationCore.CheckItems
 {

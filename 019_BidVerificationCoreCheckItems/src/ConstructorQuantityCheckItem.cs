@@ -1,5 +1,5 @@
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.ModelsDto;
-using RENLAVIK.PDFFxOperate;
 using System.Linq;
 
 namespace BidVerificationCore.CheckItems
@@ -43,7 +42,7 @@ namespace BidVerificationCore.CheckItems
                 resp = Project.TenderMainTextPdfOperate?.ContentIsEmpty(CheckItemParamsDto.Pattern, pages);
                 // Replaces the message from the PDF search, so the text lists every enterprise
                 // with the blank figure.
-                resp.Message = string.Join(',', smallEpsTemp) + "中小企业，在投标XML文件中缺失该单位的" + CheckItemParamsDto.CheckItemName + "。";
+                resp.Message = string.Join(",", smallEpsTemp) + "中小企业，在投标XML文件中缺失该单位的" + CheckItemParamsDto.CheckItemName + "。";
             }
             SetResponseDetails(resp, resp.Message, true);
             return resp??new ResponseInfoDto();

@@ -1,7 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.ModelsDto;
-using RENLAVIK.PDFFxOperate;
 using RENLAVIK.Repository;
 using RENLAVIK.Utility;
 

@@ -1,7 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.ModelsDto;
-using RENLAVIK.PDFFxOperate;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Common;
 using Common.Interface;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

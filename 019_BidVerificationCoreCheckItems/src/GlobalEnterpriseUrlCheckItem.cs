@@ -17,8 +17,8 @@ namespace BidVerificationCore.CheckItems
         /// 项目管理类
         /// </summary>
         [JsonIgnore]
-        public ProjectManage ProjManage { get; set; }
-        public GlobalEnterpriseUrlCheckItem(ProjectManage projManage)
+        public ProjectManage.ProjectManage ProjManage { get; set; }
+        public GlobalEnterpriseUrlCheckItem(ProjectManage.ProjectManage projManage)
         {
             this.ProjManage = projManage;
         }

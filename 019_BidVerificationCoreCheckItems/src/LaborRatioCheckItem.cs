@@ -1,7 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.ModelsDto;
-using RENLAVIK.PDFFxOperate;
 
 namespace BidVerificationCore.CheckItems
 {

@@ -1,7 +1,5 @@
 using Common;
-using RENLAVIK.Utility.Interface.Communication.Http;
-using RENLAVIK.Utility.Service.Communication.Http;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,7 +1,7 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.Repository;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using SqlSugar;
 using System;
 using System.Data;

@@ -1,5 +1,5 @@
 using BidVerificationCore.Base;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Common;
 namespace BidVerificationCore.CheckItems
 {

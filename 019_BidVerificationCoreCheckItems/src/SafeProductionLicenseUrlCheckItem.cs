@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BidVerificationCore.Base;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using RENLAVIK.Repository;
 
 namespace BidVerificationCore.CheckItems

@@ -1,6 +1,6 @@
 using Common;
 using BidVerificationCore.Base;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 
 namespace BidVerificationCore.CheckItems
 {

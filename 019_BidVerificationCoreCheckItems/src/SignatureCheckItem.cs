@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using BidVerificationCore.Base;
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 
 namespace BidVerificationCore.CheckItems
 {
@@ -35,12 +35,12 @@ namespace BidVerificationCore.CheckItems
             // representatives, and otherwise the first signer value.
             if (CheckItemParamsDto.CheckItemName == "投标单位")
             {
-                returnItem.TenderContent = $"{CheckItemParamsDto.CheckItemName}: \r\n{string.Join(',', comapnyNames.Select(c => c.Item1 ?? ""))}\r\n{CheckItemParamsDto.CheckItemName}电子签章信息:\r\n{returnItem.TenderContent}";
+                returnItem.TenderContent = $"{CheckItemParamsDto.CheckItemName}: \r\n{string.Join(",", comapnyNames.Select(c => c.Item1 ?? ""))}\r\n{CheckItemParamsDto.CheckItemName}电子签章信息:\r\n{returnItem.TenderContent}";
 
             }
             else if (CheckItemParamsDto.CheckItemName == "法定代表人")
             {
-                returnItem.TenderContent = $"{CheckItemParamsDto.CheckItemName}:  \r\n{string.Join(',', comapnyNames.Select(c => c.Item3 ?? ""))}\r\n{CheckItemParamsDto.CheckItemName}电子签章信息:\r\n{returnItem.TenderContent}";
+                returnItem.TenderContent = $"{CheckItemParamsDto.CheckItemName}:  \r\n{string.Join(",", comapnyNames.Select(c => c.Item3 ?? ""))}\r\n{CheckItemParamsDto.CheckItemName}电子签章信息:\r\n{returnItem.TenderContent}";
             }
             else
             {

@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace BidVerificationCore.CheckItems
             // checked.
             var companyNames = Project.GetTenderInfos(Project.TenderMainBody, Project.ProjType).Where(c => c.Item6).Select(c => c.Item1);
 
-            ResponseInfoDto returnItem = GetResponseInfo(Content: "通过");
+            ResponseInfoDto returnItem = GetResponseInfo(sResMsg: "通过");
             var smallEps = GetSmallEps(Project.TenderMainBody,Project.ProjType);
             // Names are compared by exact string; any flagged company missing from the
             // small-enterprise table counts as not found.
@@ -59,7 +59,7 @@ namespace BidVerificationCore.CheckItems
                 // Only the first missing company is highlighted, but the message lists all of
                 // them.
                 returnItem = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, notIn.First(), pageNumbers);
-                returnItem.Message= string.Join(',',notIn) + "为中小企业，在投标正文中未找到中小企业声明函。";
+                returnItem.Message= string.Join(",",notIn) + "为中小企业，在投标正文中未找到中小企业声明函。";
             }
             else
             {

@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,12 +24,12 @@ namespace BidVerificationCore.CheckItems
             // passes.
             if (!string.IsNullOrEmpty(CheckItemParamsDto.Ext1) && Project.GetBidDataByItem(Common.Utils.TranslateCode(CheckItemParamsDto.Ext1,Project.ProjType)) != "是")
             {
-                var requlst = GetResponseInfo(Content: "通过");
+                var requlst = GetResponseInfo(sResMsg: "通过");
                 requlst.BidContent = "根据招标文件，此条不适用。";
                 SetResponseDetails(requlst);
                 return requlst;
             }
-            var returnItem = GetResponseInfo(Content: "通过");
+            var returnItem = GetResponseInfo(sResMsg: "通过");
             // The tender rules give the maximum number of subcontractors; a value that cannot be
             // converted follows ObjectConvert.ToInt.
             var subContractCountTender = ObjectConvert.ToInt(Project.GetBidDataByItem(Common.Utils.TranslateCode(CheckItemParamsDto.CheckContent,Project.ProjType)));

@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -2,13 +2,11 @@ using System.Xml.Serialization;
 using BidVerificationCore.CheckItems;
 using Common;
 using RENLAVIK.Repository;
-using Model;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System.Xml.Linq;
 using BidVerificationCore.Base;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PDFFxOperate.Model;
 
 namespace BidVerificationCore.CheckItems
 {

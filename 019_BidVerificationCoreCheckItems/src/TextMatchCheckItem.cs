@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 
 
 namespace BidVerificationCore.CheckItems

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using Common;
 using Newtonsoft.Json.Linq;
-using static System.Formats.Asn1.AsnWriter;
 using System.Linq;
-using models = ModelsDto.Models;
 using BidVerificationCore.Base;
-using ModelsDto;
-using Common.Tools;
+using RENLAVIK.ModelsDto;
 
 namespace BidVerificationCore.CheckItems
 {

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Common;
-using Common.Exceptions;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json.Linq;
-using static System.Formats.Asn1.AsnWriter;
 using static System.Net.WebRequestMethods;
 using System.Xml.Linq;
 using System.Linq;
-using Common.Tools;
 using BidVerificationCore.Base;
 
 namespace BidVerificationCore.CheckItems

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BidVerificationCore.Base;
 using Common;
-using Common.Tools;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json.Linq;
 
 namespace BidVerificationCore.CheckItems
@@ -38,7 +37,7 @@ namespace BidVerificationCore.CheckItems
             var validResult = Project.GetTenderInfos(Project.TenderMainBody, Project.ProjType);
             // Members are joined with commas on one line, each as name plus credit code, e.g.
             // "A（统一社会信用代码：X）,B（…）".
-            functionResult.TenderContent= $"成员单位: \r\n{string.Join<string>(',', validResult.Select(c => $"{c.TendererName}（统一社会信用代码：{c.CreditCode}）"))}\r\n";
+            functionResult.TenderContent= $"成员单位: \r\n{string.Join<string>(",", validResult.Select(c => $"{c.TendererName}（统一社会信用代码：{c.CreditCode}）"))}\r\n";
             SetResponseDetails(functionResult!, functionResult!.Message, true);
             return functionResult ?? new ResponseInfoDto();
         }

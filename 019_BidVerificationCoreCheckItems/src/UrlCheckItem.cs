@@ -1,7 +1,7 @@
 using BidVerificationCore.Base;
 using Common;
 using RENLAVIK.Models;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -475,7 +475,7 @@ namespace BidVerificationCore.CheckItems
         /// 调用外部接口检查企业资质
         /// </summary>
         /// <returns></returns>
-        public string CheckQyzzForZTB(ModelsDto.ZzbdParams zzbdParams, out string error)
+        public string CheckQyzzForZTB(ZzbdParams zzbdParams, out string error)
         {
             error = string.Empty;
             string resultStr = string.Empty;

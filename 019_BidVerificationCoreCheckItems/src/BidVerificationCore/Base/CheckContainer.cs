@@ -1,5 +1,5 @@
 using Common;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System.Xml.Linq;
 
 namespace BidVerificationCore.Base

@@ -1,6 +1,6 @@
 using BidVerificationCore.Base;
 using BidVerificationCore.CheckItems;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using Newtonsoft.Json;
 using Common;
 using System.Collections.Generic;

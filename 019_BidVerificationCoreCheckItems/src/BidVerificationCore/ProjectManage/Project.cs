@@ -1,11 +1,10 @@
 using BidVerificationCore.Base;
 using BidVerificationCore.CheckItems;
-using ModelsDto;
+using RENLAVIK.ModelsDto;
 using System.Xml.Linq;
 using Common;
 using Newtonsoft.Json;
 using System.IO;
-using PDFFxOperate;
 
 namespace BidVerificationCore.ProjectManage
 {

@@ -1,13 +1,12 @@
-using BidVerificationCore.Common;
-using BidVerificationCore.Common.Interface;
-using BidVerificationCore.ModelsDto;
+using Common;
+using Common.Interface;
+using RENLAVIK.ModelsDto;
 using PDFOperate;
 using Newtonsoft.Json;
 using System.Data;
 using System.Reflection;
 using System.Xml.Linq;
 using BidVerificationCore.Base;
-using BidVerificationCore.RuleCheckDll;
 
 namespace BidVerificationCore.ProjectManage
 {
