@@ -324,10 +324,10 @@ namespace Licensing
             // The name depends on project code, listen code and machine code, so the same pair
             // maps to a different name on each machine.
             var activateName = BuildActivateName(projectCode, listenCode);
-            var regFileDataPath = ExclusiveRunner.EncodeBase64Message(activateName);
-            // The file and registry writes run inside ExclusiveRunner, keyed by the Base64 of the
+            var regFileDataPath = MutexRunner.EncodeBase64Message(activateName);
+            // The file and registry writes run inside MutexRunner, keyed by the Base64 of the
             // name, so both copies are written as one unit.
-            ExclusiveRunner.RunExclusive(
+            MutexRunner.RunExclusive(
                 regFileDataPath,
                 () =>
                 {
@@ -356,10 +356,10 @@ namespace Licensing
             // Both copies are read under the same exclusive key as the writers, so a half-finished
             // write is not seen.
             var activateName = BuildActivateName(projectCode, listenCode);
-            var regFileDataPath = ExclusiveRunner.EncodeBase64Message(activateName);
+            var regFileDataPath = MutexRunner.EncodeBase64Message(activateName);
             Dictionary<string, object> regData = null;
             Dictionary<string, object> fileData = null;
-            ExclusiveRunner.RunExclusive(
+            MutexRunner.RunExclusive(
                 regFileDataPath,
                 () =>
                 {
@@ -480,10 +480,10 @@ namespace Licensing
             // The result always starts with the caller's actInfo, then the file's 1606 entry, then
             // the registry's 1606 entry.
             var activateName = BuildActivateName(projectCode, listenCode);
-            var regFileDataPath = ExclusiveRunner.EncodeBase64Message(activateName);
+            var regFileDataPath = MutexRunner.EncodeBase64Message(activateName);
             var lstDict = new List<Dictionary<string, object>>();
             lstDict.Add(actInfo);
-            ExclusiveRunner.RunExclusive(
+            MutexRunner.RunExclusive(
                 regFileDataPath,
                 () =>
                 {
@@ -515,8 +515,8 @@ namespace Licensing
 
 
             var activateName = BuildActivateName(projectCode, listenCode);
-            var regFileDataPath = ExclusiveRunner.EncodeBase64Message(activateName);
-            ExclusiveRunner.RunExclusive(
+            var regFileDataPath = MutexRunner.EncodeBase64Message(activateName);
+            MutexRunner.RunExclusive(
                 regFileDataPath,
                 () =>
                 {
@@ -543,8 +543,8 @@ namespace Licensing
             regData.Add(StringTable.Get(1726), StringTable.Get(526));
 
             var activateName = BuildActivateName(projectCode, listenCode);
-            var regFileDataPath = ExclusiveRunner.EncodeBase64Message(activateName);
-            ExclusiveRunner.RunExclusive(
+            var regFileDataPath = MutexRunner.EncodeBase64Message(activateName);
+            MutexRunner.RunExclusive(
                 regFileDataPath,
                 () =>
                 {

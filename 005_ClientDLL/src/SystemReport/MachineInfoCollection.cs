@@ -42,28 +42,28 @@ namespace SystemReport
             _params.Add(Strings.StringTable.BUFrVKMXkW(1212), Licensing.ActivationStore.GetAssemblyDescription());
             if (_includeMachineInfo)
             {
-                _params.Add(Strings.StringTable.BUFrVKMXkW(1238), Context.SessionStore.nJnWzesNjw().zuXWd7m3EM() ?? "");
-                if (Licensing.ActivationStore.ProductCode.Equals(Context.SessionStore.nJnWzesNjw().zuXWd7m3EM()))
+                _params.Add(Strings.StringTable.BUFrVKMXkW(1238), Context.SessionStore.GetInstance().GetProductCode() ?? "");
+                if (Licensing.ActivationStore.ProductCode.Equals(Context.SessionStore.GetInstance().GetProductCode()))
                 {
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(996), Context.SessionStore.nJnWzesNjw().NtjWjOsD1P());
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(1030), Context.SessionStore.nJnWzesNjw().iTqWM2IlnE());
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(1054), Context.SessionStore.nJnWzesNjw().E1lWV6tXrH());
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(1064), Context.SessionStore.nJnWzesNjw().FK8Wlwn86J());
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(1084), Context.SessionStore.nJnWzesNjw().yEjWOihOYI());
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(996), Context.SessionStore.GetInstance().GetUserName());
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(1030), Context.SessionStore.GetInstance().GetPhoneNum());
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(1054), Context.SessionStore.GetInstance().GetToken());
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(1064), Context.SessionStore.GetInstance().GetSoftCode());
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(1084), Context.SessionStore.GetInstance().GetUserId());
                 }
                 else
                 {
-                    _params.Add(Strings.StringTable.BUFrVKMXkW(1098), Context.SessionStore.nJnWzesNjw().JUGW6sH6Js());
-                    if (Context.SessionStore.nJnWzesNjw().zvFW4FuQMn())
+                    _params.Add(Strings.StringTable.BUFrVKMXkW(1098), Context.SessionStore.GetInstance().GetClientId());
+                    if (Context.SessionStore.GetInstance().IsRegistered())
                     {
-                        _params.Add(Strings.StringTable.BUFrVKMXkW(1118), Context.SessionStore.nJnWzesNjw().zWvW3PJhmn());
+                        _params.Add(Strings.StringTable.BUFrVKMXkW(1118), Context.SessionStore.GetInstance().GetRegisterCode());
                     }
                     else
                     {
-                        _params.Add(Strings.StringTable.BUFrVKMXkW(1134), Context.SessionStore.nJnWzesNjw().GjjWQoHUJ3());
+                        _params.Add(Strings.StringTable.BUFrVKMXkW(1134), Context.SessionStore.GetInstance().GetTrialCode());
                     }
                 }
-                _params.Add(Strings.StringTable.BUFrVKMXkW(1154), Context.SessionStore.nJnWzesNjw().kUCWK3aL9h());
+                _params.Add(Strings.StringTable.BUFrVKMXkW(1154), Context.SessionStore.GetInstance().GetChannel());
             }
         }
 
@@ -143,7 +143,7 @@ namespace SystemReport
         }
 
 
-        public string Serialize()
+        public string BuildPayload()
         {
             return _jsSerializer.Serialize(_params);
         }

@@ -87,7 +87,7 @@ namespace Client.Networking
                 retDic.Add(StringTable.Get(1164), ActivationStore.GetTimestamp());
                 retDic.Add(StringTable.Get(1154), SessionStore.GetLoginSession().GetHderURL());
 
-                retDic.Add(StringTable.Get(1176), r.GetEntry(StringTable.Get(1176)));
+                retDic.Add(StringTable.Get(1176), r[StringTable.Get(1176)]);
 
                 if (isContainPwd)
                 {

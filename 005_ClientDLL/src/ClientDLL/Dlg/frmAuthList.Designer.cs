@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Nodes;
 using LockLib;
 
 using AppPaths;

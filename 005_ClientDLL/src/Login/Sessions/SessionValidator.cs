@@ -27,7 +27,7 @@ namespace Login.Sessions
             // Only the MD5 hex of the token is compared with the stored session, while
             // SetUserToken below keeps the raw token.
             request.Add("use_token", Licensing.ActivationStore.ComputeMd5Hex(token));
-            request.Add("Version", HardwareIds.HardwareIdProvider.GetHardwareId());
+            request.Add("Version", HardwareIds.HardwareIdProvider.GetMachineCode());
             Dictionary<string, Object> status = Licensing.ActivationStore.ReadStatusFile(AppPaths.FilePaths.LoginStatusFile);
             // Throws if "state" is absent. Convert.ToBoolean also accepts the strings "true" and
             // "false".
@@ -150,7 +150,7 @@ namespace Login.Sessions
                     // An entry without this key defaults to 960. An entry only matches while its
                     // count is above zero.
                     an = (ap.ContainsKey("iUPceOilsdeKR-ant_suywjelknGRDur".Replace("_", "")) ? Convert.ToInt32(ap["iUPceOilsdeKR-ant_suywjelknGRDur".Replace("_", "")]) : 960);
-                    if (am == info.GetValue("Version").ToString() && al == info.GetValue("NezVN_IgtsWYrke2WqwXxq".Replace("_", "")).ToString() &&
+                    if (am == info["Version"].ToString() && al == info["NezVN_IgtsWYrke2WqwXxq".Replace("_", "")].ToString() &&
                         an > 0)
                     {
                         // The timer is created only once. Later successful calls don't attach a

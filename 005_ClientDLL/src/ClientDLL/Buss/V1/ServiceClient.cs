@@ -61,7 +61,7 @@ namespace ClientDLL.Buss.V1
                 {
                     return DogServiceClient.SubmitForm(userName,password, dictData);
                 }
-                return WebApiClient.Activate(userName, password, dictData);
+                return WebApiClient.UpdateActivationToken(userName, password, dictData);
             }
         }
 
