@@ -1,0 +1,401 @@
+// Stand-in for TX Text Control (document engine, not served): pages, paragraphs, tables, sections,
+// images and headers/footers as holders of values.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace TXTextControl
+{
+    public class Page
+    {
+        public int Number { get; set; }
+        public int Start { get; set; }
+        public int Length { get; set; }
+        public int Section { get; set; }
+        public System.Drawing.Rectangle Bounds { get; set; }
+        public System.Drawing.Size Size { get; set; }
+        public System.Drawing.Rectangle TextBounds { get; set; }
+        public int Shift { get; set; }
+    }
+
+    public class PageCollection : IEnumerable<Page>
+    {
+        readonly List<Page> items = new List<Page>();
+        public int Count => items.Count;
+        public Page this[int index] => index >= 0 && index < items.Count ? items[index] : new Page { Number = index };
+        public Page GetItem() => this[0];
+        public Page GetItem(int textPosition) => new Page { Number = 1 };
+        public IEnumerator<Page> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class Paragraph
+    {
+        public int Start { get; set; }
+        public int Length { get; set; }
+        public string Text { get; set; } = "";
+        public int Line { get; set; }
+        public int Number { get; set; }
+        public ParagraphFormat Format { get; set; } = new ParagraphFormat();
+        public ListFormat ListFormat { get; set; } = new ListFormat();
+        public string FormattingStyle { get; set; }
+        public bool IsTableCell { get; set; }
+        public void Select() { }
+    }
+
+    public class ParagraphCollection : IEnumerable<Paragraph>
+    {
+        readonly List<Paragraph> items = new List<Paragraph>();
+        public int Count => items.Count;
+        public Paragraph this[int index] => items[index];
+        public Paragraph GetItem() => null;
+        public Paragraph GetItem(int textPosition) => null;
+        public IEnumerator<Paragraph> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class TableCellFormat
+    {
+        public int LeftTextDistance { get; set; }
+        public int RightTextDistance { get; set; }
+        public int TopTextDistance { get; set; }
+        public int BottomTextDistance { get; set; }
+        public int LeftBorderWidth { get; set; }
+        public int RightBorderWidth { get; set; }
+        public int TopBorderWidth { get; set; }
+        public int BottomBorderWidth { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+        public System.Drawing.Color BackColor { get; set; }
+        public System.Drawing.Color LeftBorderColor { get; set; }
+        public System.Drawing.Color RightBorderColor { get; set; }
+        public System.Drawing.Color TopBorderColor { get; set; }
+        public System.Drawing.Color BottomBorderColor { get; set; }
+    }
+
+    public class TableCell
+    {
+        public int Row { get; set; }
+        public int Column { get; set; }
+        public int Start { get; set; }
+        public int Length => Text?.Length ?? 0;
+        public string Text { get; set; } = "";
+        public int Width { get; set; }
+        public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
+        public int Position { get; set; }
+        public int RowSpan { get; set; } = 1;
+        public void Select() { }
+    }
+
+    public class TableRow
+    {
+        public int Row { get; set; }
+        public int Height { get; set; }
+        public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
+        public bool IsHeader { get; set; }
+        public int MinimumHeight { get; set; }
+    }
+
+    public class TableColumn
+    {
+        public int Column { get; set; }
+        public int Width { get; set; }
+        public int Position { get; set; }
+        public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
+    }
+
+    public class TableCellCollection : IEnumerable<TableCell>
+    {
+        internal readonly List<TableCell> items = new List<TableCell>();
+        public int Count => items.Count;
+        public TableCell GetItem() => null;
+        public TableCell this[int row, int column] => GetItem(row, column) ?? new TableCell { Row = row, Column = column };
+        public TableCell GetItem(int row, int column) => items.Find(c => c.Row == row && c.Column == column);
+        public IEnumerator<TableCell> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class TableRowCollection : IEnumerable<TableRow>
+    {
+        internal readonly List<TableRow> items = new List<TableRow>();
+        public int Count => items.Count;
+        public TableRow GetItem() => null;
+        public TableRow this[int row] => GetItem(row) ?? new TableRow { Row = row };
+        public TableRow GetItem(int row) => items.Find(r => r.Row == row);
+        public bool Add(TableAddPosition position, int count) => true;
+        public void Remove() { }
+        public void Remove(int row, int count) { }
+        public IEnumerator<TableRow> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class TableColumnCollection : IEnumerable<TableColumn>
+    {
+        internal readonly List<TableColumn> items = new List<TableColumn>();
+        public int Count => items.Count;
+        public TableColumn GetItem() => null;
+        public TableColumn this[int column] => GetItem(column) ?? new TableColumn { Column = column };
+        public TableColumn GetItem(int column) => items.Find(c => c.Column == column);
+        public IEnumerator<TableColumn> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class Table
+    {
+        public int ID { get; set; }
+        public int Id { get => ID; set => ID = value; }
+        public int NestedLevel { get; set; }
+        public TableCellCollection Cells { get; } = new TableCellCollection();
+        public TableRowCollection Rows { get; } = new TableRowCollection();
+        public TableColumnCollection Columns { get; } = new TableColumnCollection();
+        public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
+        public bool CanSplit { get; set; }
+        public object Tag { get; set; }
+        public void Select() { }
+        public void Select(int startRow, int startColumn, int stopRow, int stopColumn) { }
+        public bool SplitTable(TableAddPosition position) => false;
+        public bool MergeCells() => false;
+        public bool CanMergeCells { get; set; }
+        public bool CanSplitCells { get; set; }
+        public bool SplitCells() => false;
+    }
+
+    public class TableCollection : IEnumerable<Table>
+    {
+        readonly List<Table> items = new List<Table>();
+        public int Count => items.Count;
+        public Table GetItem() => null;
+        public Table this[int index] => index >= 0 && index < items.Count ? items[index] : null;
+        public Table GetItem(int id) => items.Find(t => t.ID == id);
+        public bool Add(int rows, int columns) { items.Add(new Table { ID = items.Count + 10 }); return true; }
+        public bool Add(int rows, int columns, int id) { items.Add(new Table { ID = id }); return true; }
+        public bool Remove() => false;
+        public bool Remove(int id) => items.RemoveAll(t => t.ID == id) > 0;
+        public IEnumerator<Table> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class PageMargins
+    {
+        public PageMargins() { }
+        public PageMargins(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Right { get; set; }
+        public double Bottom { get; set; }
+    }
+
+    public class PageSize
+    {
+        public PageSize() { }
+        public PageSize(double width, double height) { Width = width; Height = height; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+
+    public class SectionFormat
+    {
+        public PageMargins PageMargins { get; set; } = new PageMargins();
+        public PageSize PageSize { get; set; } = new PageSize();
+        public bool Landscape { get; set; }
+        public int Columns { get; set; }
+        public bool RestartPageNumbering { get; set; }
+        public int StartPageNumber { get; set; }
+    }
+
+    public class Line
+    {
+        public int Number { get; set; }
+        public int Start { get; set; }
+        public int Length => Text?.Length ?? 0;
+        public string Text { get; set; } = "";
+        public int Page { get; set; }
+        public System.Drawing.Rectangle TextBounds { get; set; }
+        public override string ToString() => Text;
+    }
+
+    public class LineCollection : IEnumerable<Line>
+    {
+        readonly List<Line> items = new List<Line>();
+        public int Count => items.Count;
+        public Line this[int number] => number >= 1 && number <= items.Count ? items[number - 1] : new Line { Number = number };
+        public Line GetItem() => this[1];
+        public Line GetItem(int textPosition) => new Line { Start = textPosition };
+        public Line GetItem(System.Drawing.Point location) => new Line();
+        public IEnumerator<Line> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class TextChar
+    {
+        public int Number { get; set; }
+        public char Char { get; set; }
+        public System.Drawing.Rectangle Bounds { get; set; }
+    }
+
+    public class TextCharCollection : IEnumerable<TextChar>
+    {
+        readonly List<TextChar> items = new List<TextChar>();
+        public int Count => items.Count;
+        public TextChar GetItem(System.Drawing.Point location, bool nearest) => new TextChar();
+        public TextChar GetItem(int textPosition) => new TextChar { Number = textPosition };
+        public IEnumerator<TextChar> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class PageNumberField : TextField
+    {
+        public PageNumberField() { }
+        public PageNumberField(int startNumber, NumberFormat numberFormat) { StartNumber = startNumber; NumberFormat = numberFormat; }
+        public int StartNumber { get; set; }
+        public NumberFormat NumberFormat { get; set; }
+        public bool ShowNumberOfPages { get; set; }
+    }
+
+    public class PageNumberFieldCollection : FieldCollection<PageNumberField> { }
+
+    public class HeaderFooter : IFormattedText
+    {
+        public HeaderFooterType Type { get; set; }
+        public ServerTextControl TextControl { get; } = null;
+        public Selection Selection { get; set; } = new Selection();
+        public TextFieldCollection TextFields { get; } = new TextFieldCollection();
+        public ApplicationFieldCollection ApplicationFields { get; } = new ApplicationFieldCollection();
+        public TableCollection Tables { get; } = new TableCollection();
+        public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
+        public int Distance { get; set; }
+        public LineCollection Lines { get; } = new LineCollection();
+        public PageNumberFieldCollection PageNumberFields { get; } = new PageNumberFieldCollection();
+        public ImageCollection Images { get; } = new ImageCollection();
+        public DocumentTargetCollection DocumentTargets { get; } = new DocumentTargetCollection();
+        public void Activate() { }
+        public void Deactivate() { }
+        public void Load(string data, StreamType streamType) { }
+        public void Load(byte[] data, BinaryStreamType streamType) { }
+        public void Save(out string data, StringStreamType streamType) { data = ""; }
+        public void Save(out byte[] data, BinaryStreamType streamType) { data = new byte[0]; }
+    }
+
+    public class FormattingStyle
+    {
+        public FormattingStyle(string name) { Name = name; }
+        public string Name { get; set; }
+        public string BaseStyle { get; set; }
+        public ParagraphFormat ParagraphFormat { get; set; } = new ParagraphFormat();
+    }
+
+    public class ParagraphStyle : FormattingStyle
+    {
+        public ParagraphStyle(string name) : base(name) { }
+    }
+
+    public class ParagraphStyleCollection : IEnumerable<ParagraphStyle>
+    {
+        readonly List<ParagraphStyle> items = new List<ParagraphStyle>();
+        public int Count => items.Count;
+        public bool Add(ParagraphStyle style) { items.Add(style); return true; }
+        public bool Remove(string name) => items.RemoveAll(s => s.Name == name) > 0;
+        public ParagraphStyle GetItem(string name) => items.Find(s => s.Name == name);
+        public IEnumerator<ParagraphStyle> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class HeaderFooterCollection : IEnumerable<HeaderFooter>
+    {
+        readonly List<HeaderFooter> items = new List<HeaderFooter>();
+        public int Count => items.Count;
+        public bool Add(HeaderFooterType type) { items.Add(new HeaderFooter { Type = type }); return true; }
+        public void Remove(HeaderFooterType type) => items.RemoveAll(h => (h.Type & type) != 0);
+        public HeaderFooter GetItem(HeaderFooterType type) => items.Find(h => h.Type == type);
+        public IEnumerator<HeaderFooter> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class Section
+    {
+        public int Number { get; set; }
+        public int Start { get; set; }
+        public int Length { get; set; }
+        public SectionFormat Format { get; set; } = new SectionFormat();
+        public HeaderFooterCollection HeadersAndFooters { get; } = new HeaderFooterCollection();
+    }
+
+    public class SectionCollection : IEnumerable<Section>
+    {
+        readonly List<Section> items = new List<Section> { new Section { Number = 1 } };
+        public int Count => items.Count;
+        public Section this[int number] => items[System.Math.Max(0, System.Math.Min(items.Count - 1, number - 1))];
+        public Section GetItem() => items[0];
+        public bool Add(SectionBreakKind kind) { items.Add(new Section { Number = items.Count + 1 }); return true; }
+        public bool Add(SectionBreakKind kind, int textPosition) => Add(kind);
+        public IEnumerator<Section> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class FrameBase
+    {
+        public int ID { get; set; }
+        public string Name { get; set; }
+        public System.Drawing.Size Size { get; set; }
+        public System.Drawing.Point Location { get; set; }
+        public int TextPosition { get; set; }
+        public bool Deleteable { get; set; } = true;
+        public object Tag { get; set; }
+    }
+
+
+    public class Image : FrameBase
+    {
+        public Image() { }
+        public Image(System.Drawing.Image image) { ImageObject = image; }
+        public Image(string fileName, int filterIndex) { FileName = fileName; }
+        public Image(System.IO.Stream stream) { }
+        public string FileName { get; set; }
+        public System.Drawing.Image ImageObject { get; set; }
+        public ImageSaveMode SaveMode { get; set; }
+        public int HorizontalScaling { get; set; } = 100;
+        public int VerticalScaling { get; set; } = 100;
+        public int ExportMaxResolution { get; set; }
+        public ImageInsertionMode InsertionMode { get; set; }
+        public bool Moveable { get; set; } = true;
+    }
+
+    public class ImageCollection : IEnumerable<Image>
+    {
+        readonly List<Image> items = new List<Image>();
+        public int Count => items.Count;
+        public bool Add(Image image, int textPosition) { items.Add(image); return true; }
+        public bool Add(Image image, ImageInsertionMode insertionMode) { items.Add(image); return true; }
+        public bool Add(Image image, int page, System.Drawing.Point location, ImageInsertionMode insertionMode) { items.Add(image); return true; }
+        public bool Remove(Image image) => items.Remove(image);
+        public Image GetItem() => null;
+        public Image GetItem(int id) => items.Find(i => i.ID == id);
+        public IEnumerator<Image> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class LoadSettings
+    {
+        public ApplicationFieldFormat ApplicationFieldFormat { get; set; }
+        public string[] ApplicationFieldTypeNames { get; set; }
+        public bool LoadImages { get; set; } = true;
+        public bool LoadHypertextLinks { get; set; } = true;
+        public System.Text.Encoding DefaultStreamEncoding { get; set; }
+        public PageMargins PageMargins { get; set; }
+        public PageSize PageSize { get; set; }
+        public string DocumentTitle { get; set; }
+    }
+
+    public class SaveSettings
+    {
+        public string Author { get; set; }
+        public string DocumentTitle { get; set; }
+        public string DocumentSubject { get; set; }
+        public string Creator { get; set; }
+        public string MasterPassword { get; set; }
+        public string UserPassword { get; set; }
+        public string[] DocumentKeywords { get; set; }
+        public int ImageCompressionQuality { get; set; }
+        public int ImageExportFilterIndex { get; set; }
+        public int ImageMaxResolution { get; set; }
+        public ImageSaveMode ImageSaveMode { get; set; }
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for TX Text Control (document engine, not served): TextControl (the WinForms editor). It holds the
+// loaded text in memory and its collections as plain values; no document is laid out.
+using System;
+
+namespace TXTextControl
+{
+    public partial class TextControl : System.Windows.Forms.Control, IFormattedText
+    {
+        public bool Create() => true;
+        public override string Text { get; set; } = "";
+        public Selection Selection { get; set; } = new Selection();
+        public InputPosition InputPosition { get; set; } = new InputPosition();
+        public TextFieldCollection TextFields { get; } = new TextFieldCollection();
+        public ApplicationFieldCollection ApplicationFields { get; } = new ApplicationFieldCollection();
+        public DocumentTargetCollection DocumentTargets { get; } = new DocumentTargetCollection();
+        public DocumentLinkCollection DocumentLinks { get; } = new DocumentLinkCollection();
+        public HypertextLinkCollection HypertextLinks { get; } = new HypertextLinkCollection();
+        public TrackedChangeCollection TrackedChanges { get; } = new TrackedChangeCollection();
+        public TableCollection Tables { get; } = new TableCollection();
+        public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
+        public SectionCollection Sections { get; } = new SectionCollection();
+        public ImageCollection Images { get; } = new ImageCollection();
+        public PageCollection GetPages() => new PageCollection();
+        public LineCollection Lines { get; } = new LineCollection();
+        public TextCharCollection TextChars { get; } = new TextCharCollection();
+        public ParagraphStyleCollection ParagraphStyles { get; } = new ParagraphStyleCollection();
+        public event EventHandler DocumentLoaded;
+        public int Pages { get; set; } = 1;
+        public bool IsTrackChangesEnabled { get; set; }
+        public string UserNames { get; set; }
+        public PageMargins PageMargins { get; set; } = new PageMargins();
+        public PageSize PageSize { get; set; } = new PageSize();
+        public HeaderFooterCollection HeadersAndFooters => Sections.GetItem().HeadersAndFooters;
+
+        public void Load(string data, StreamType streamType) => Load(data, streamType, null);
+        public void Load(string data, StreamType streamType, LoadSettings settings)
+        {
+            if (streamType == StreamType.PlainText || streamType == StreamType.HTMLFormat || streamType == StreamType.RichTextFormat)
+                Text = data;
+            else
+                Text = System.IO.File.Exists(data) ? System.IO.File.ReadAllText(data) : "";
+        }
+        public void Load(System.IO.Stream stream, StreamType streamType) => Load(stream, streamType, null);
+        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) => Text = new System.IO.StreamReader(stream).ReadToEnd();
+        public void Load(byte[] data, BinaryStreamType streamType) => Load(data, streamType, null);
+        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Text = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]);
+        public void Load(string data, StringStreamType streamType) => Text = data;
+        public void Load(string data, StringStreamType streamType, LoadSettings settings) => Text = data;
+
+        public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllText(fileName, Text ?? "");
+        public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
+        public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
+        {
+            var bytes = System.Text.Encoding.UTF8.GetBytes(Text ?? "");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+        public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = System.Text.Encoding.UTF8.GetBytes(Text ?? "");
+        public void Save(out string data, StringStreamType streamType) => data = Text;
+        public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
+
+        public void Append(string data, StreamType streamType, AppendSettings settings) => Text += System.IO.File.Exists(data) ? System.IO.File.ReadAllText(data) : "";
+        public void Append(byte[] data, BinaryStreamType streamType, AppendSettings settings) => Text += System.Text.Encoding.UTF8.GetString(data ?? new byte[0]);
+        public void Append(string data, StringStreamType streamType, AppendSettings settings) => Text += data;
+
+        public int Find(string text) => Find(text, 0, FindOptions.None);
+        public int Find(string text, int start, FindOptions options) =>
+            string.IsNullOrEmpty(text) ? -1 : (Text ?? "").IndexOf(text, Math.Max(0, Math.Min(start, (Text ?? "").Length)), (options & FindOptions.MatchCase) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+        public void Select(int start, int length) => Selection = new Selection(start, length) { Text = Selection.Text };
+        public void SelectAll() { }
+        public void ResetContents() => Text = "";
+        public void Clear() => Text = "";
+        public override void Refresh() { }
+        public bool Undo() => false;
+        public bool Redo() => false;
+        public void Copy() { }
+        public void Cut() { }
+        public void Paste() { }
+    }
+}

@@ -1,0 +1,80 @@
+// Stand-in for TX Text Control (document engine, not served): the members only the WinForms
+// TextControl has (editing state, bars, events). Members hold values only.
+using System;
+
+namespace TXTextControl
+{
+    public class InputFormat
+    {
+        public bool Bold { get; set; }
+        public bool Italic { get; set; }
+        public bool Underline { get; set; }
+        public bool Subscript { get; set; }
+        public bool Superscript { get; set; }
+        public string FontName { get; set; }
+        public int FontSize { get; set; }
+        public System.Drawing.Color TextColor { get; set; }
+        public System.Drawing.Color TextBackColor { get; set; }
+    }
+
+    public class TextContextMenuEventArgs : EventArgs
+    {
+        public System.Windows.Forms.ContextMenuStrip TextContextMenu { get; set; }
+        public bool Cancel { get; set; }
+        public System.Drawing.Point Location { get; set; }
+    }
+
+    public class TextFieldEventArgs : EventArgs
+    {
+        public TextFieldEventArgs(TextField textField) { TextField = textField; }
+        public TextField TextField { get; }
+    }
+
+    public class TableEventArgs : EventArgs
+    {
+        public TableEventArgs(Table table) { Table = table; }
+        public Table Table { get; }
+    }
+
+    public class StatusBar : System.Windows.Forms.Control
+    {
+        public string ColumnText { get; set; }
+        public string LineText { get; set; }
+        public string PageText { get; set; }
+        public string SectionText { get; set; }
+    }
+    public class RulerBar : System.Windows.Forms.Control { }
+    public class ButtonBar : System.Windows.Forms.Control { }
+
+    public partial class TextControl
+    {
+        public EditMode EditMode { get; set; }
+        public InputFormat InputFormat { get; } = new InputFormat();
+        public ParagraphFormat ParagraphFormat { get; set; } = new ParagraphFormat();
+        public bool DocumentTargetMarkers { get; set; }
+        public MiniToolbarButton ShowMiniToolbar { get; set; }
+        public StatusBar StatusBar { get; set; }
+        public RulerBar RulerBar { get; set; }
+        public RulerBar VerticalRulerBar { get; set; }
+        public ButtonBar ButtonBar { get; set; }
+        public Windows.Forms.Ribbon.Ribbon Ribbon { get; set; }
+        public System.Windows.Forms.Control TableControl { get; } = new System.Windows.Forms.Control();
+        public System.Drawing.Point ScrollLocation { get; set; }
+        public int ZoomFactor { get; set; } = 100;
+        public void BeginUndoAction(string name) { }
+        public void EndUndoAction() { }
+        public void ClearUndo() { }
+        public void Find() { }
+        public bool CanUndo { get; set; }
+        public bool CanRedo { get; set; }
+        public bool AllowDrag { get; set; }
+        public void SectionFormatDialog(int tabIndex) { }
+        public event EventHandler Changed;
+        public event EventHandler InputPositionChanged;
+        public event EventHandler<TableEventArgs> TableCreated;
+        public event EventHandler<TableEventArgs> TableDeleted;
+        public event EventHandler CharFormatChanged;
+        public event EventHandler<TextContextMenuEventArgs> TextContextMenuOpening;
+        public event EventHandler<TextFieldEventArgs> TextFieldClicked;
+    }
+}
