@@ -104,6 +104,56 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         public const string TbhMarkId = "2021101220001";
 
         public const string OutputImageNeedBak = "OutputImageNeedBak";
+
+        /// <summary>
+        /// 核对结果文字：未通过（不影响是否通过）、不通过、警告；核对项名称
+        /// </summary>
+        public const string UnCheckCodeCText = "×";
+        public const string FailCheckCodeCText = "不通过";
+        public const string FailStr = "不通过";
+        public const string WarningStr = "警告";
+        public const string CheckAndVerifyFile = "核对投标文件";
+
+        /// <summary>
+        /// 工作目录中导出的文件名，以及打包到日志目录时使用的文件名
+        /// </summary>
+        public const string TenderExportFileXml = "TenderExport.xml";
+        public const string BidderExportFileXml = "BidderExport.xml";
+        public const string QuavoVel_TemplateExportFileXml = "TemplateExport.xml";
+        public const string QuavoVel_BidderTemplateExportFileXml = "BidderTemplateExport.xml";
+        public const string QuavoVel_TmplConfigExportFileXml = "TmplConfigExport.xml";
+
+        /// <summary>
+        /// 模板目录、工程工作目录（相对程序目录），工程配置中模板版本的属性名
+        /// </summary>
+        public const string TemplateDir = @"Template\";
+        public const string ProjectIdDir = @"ProjectFile\";
+        public const string VersionCode = "VersionCode";
+
+        /// <summary>
+        /// 工程工作目录中的文件：招标清单（接在目录后）、投标工程保存文件
+        /// </summary>
+        public const string BidderTableBuildFileZbqdXml = @"\BillZbqd.xml";
+        public const string BidderProjectSave = "BidderProject.xml";
+        public const string QuavoVel_BidderProjectXmlSave = "QuavoVel_BidderProject.xml";
+
+        /// <summary>
+        /// 生成投标文件时的压缩目录及其子目录
+        /// </summary>
+        public const string BidderExportDirName = "BidderExport";
+        public const string ProjectLogInfoSaveDir = "Log";
+        public const string ProjectTmpZipSaveDir = "Tmp";
+        public const string BidderTenderInPortalXmlSaveDir = "Portal";
+
+        /// <summary>
+        /// 项目经理身份证件接在项目编码后的文件名
+        /// </summary>
+        public const string FileProjectManagerDoc = "_项目经理身份证件";
+
+        /// <summary>
+        /// 生成结果提示：MD5、模板名、身份校验、包标识、归属
+        /// </summary>
+        public const string GenerateFileHint = "MD5：{0}\r\n模板：{1}\r\n身份校验：{2}\r\n包标识：{3}\r\n归属：{4}";
         public static string[] ORGANIZATIONCODENAMES = new string[] { "王小明", "赵大伟" };
 
         public static string[] BidderInfoFields = new string[] { "tendererTableId",
@@ -432,30 +482,30 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
             switch (templateFileType)
             {
                 case TemplateFileType.FjJl:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl.SupervisionTableEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl.Env_FjJl();
                 case TemplateFileType.RalvaDex:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Bidding.TenderEnvironment();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex.Env_RalvaDex();
                 case TemplateFileType.JaltaLin:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification.Env_JaltaLin();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.JaltaLin.Env_JaltaLin();
                 case TemplateFileType.RalvaDexNormal:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal.Env_RalvaDexNormal();
                 case TemplateFileType.RalvaDexNormalZgys:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.NormalBidding.NormalBiddingEnvironment();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormalZgys.Env_RalvaDexNormalZgys();
                 case TemplateFileType.Jalnolix:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Jalnolix.Env_Jalnolix();
                 case TemplateFileType.KcSj:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.SurveyDesign.SurveyDesignEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj.Env_KcSj();
                 case TemplateFileType.Kc:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Kc.Env_Kc();
                 case TemplateFileType.Sj:
                     // KcSj and Sj map to different classes even though both cover survey/design.
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Sj();//勘察设计
                 case TemplateFileType.JzsfzhRalvaDexZz:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderVerification.BidderVerificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa.Env_IxreRa();
                 case TemplateFileType.QuavoVel:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel.Env_QuavoVel();
                 case TemplateFileType.TalnoVia:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.ProjectSpecialized.Env_TalnoVia();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia.Env_TalnoVia();
                 case TemplateFileType.Sl:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl.Env_Sl();
                 case TemplateFileType.ValnoVo:
@@ -465,9 +515,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
                 case TemplateFileType.Welvovio:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Welvovio.Env_Welvovio();
                 case TemplateFileType.Pelterix:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Qualification2.QualificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix.Env_Pelterix();
                 case TemplateFileType.PelterixZgys:
-                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.BidderQualification.QualificationEnv();
+                    return new FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys.Env_PelterixZgys();
                 default:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Normal();
             }
