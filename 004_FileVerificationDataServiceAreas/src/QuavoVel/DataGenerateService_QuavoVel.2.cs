@@ -7,14 +7,11 @@ using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Linq;
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.Model.QuavoVel;
 using FileVerification.Model;
-using FileVerification.Model.QuavoVel;
 using FileVerification.IDataService;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.EnvironmentUtil;
-using FileVerification.IDataService.Area.QuavoVel;
 
 namespace FileVerification.DataService.Areas.QuavoVel
 {
@@ -42,7 +39,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
             {
                 // Whole build runs under RWLock, so concurrent calls cannot interleave reads and
                 // writes of the template file at destPath.
-                lock (RWLock)
+                lock (obj)
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(destPath);

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using FileVerification.DataService.Areas.Common;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo;
 
 namespace FileVerification.DataService.Areas.Valnovo
@@ -23,7 +22,7 @@ namespace FileVerification.DataService.Areas.Valnovo
             {
                 // The whole read, modify and save of the destination file runs under _lockObject.
                 // Two calls sharing that lock cannot interleave edits to the document.
-                lock (_lockObject)
+                lock (_lockData)
                 {
                     var docXml = new XmlDocument();
                     // destPath is both read here and overwritten by Save at the end, so the file
