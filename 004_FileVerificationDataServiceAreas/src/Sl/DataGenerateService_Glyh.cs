@@ -17,6 +17,14 @@ namespace FileVerification.DataService.Areas.Sl
     {
         private static object obj = new object();
 
+        // Table codes and XML targets read by GenerateFile; no other file names their values,
+        // so each holds its own name.
+        private const string tenderingConstact = "tenderingConstact";
+        private const string tenderingConstactZZID = "tenderingConstactZZID";
+        private const string signatoryQualificatio = "signatoryQualificatio";
+        private const string signatoryQualificatioZZID = "signatoryQualificatioZZID";
+        private const string queryPaymentMethod = "queryPaymentMethod";
+
         public bool GenerateFile(out string errorMsg, BidderFileInfo currentProjectInfo, string destPath, XElement xElementConfig, ThreadSafeObservableCollection<ValidateInfo> validInfoList, ThreadSafeObservableCollection<TableValidate> validTableList = null, BunchInfo bunchInfo = null, ThreadSafeObservableCollection<SelectInfo> SelectList = null, string templateXmlPath = "")
         {
             var result = false;

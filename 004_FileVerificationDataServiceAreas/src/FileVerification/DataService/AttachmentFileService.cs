@@ -60,7 +60,7 @@ namespace FileVerification.DataService
                                 {
                                     // A missing item leaves the property at its default, while a
                                     // present item is converted to the property's type.
-                                    p.SetValue(model, ele2.GetXmlAttributeValue("value").ChangeType(p.PropertyType));
+                                    p.SetValue(model, TypeExtension.ChangeType(ele2.GetXmlAttributeValue("value"), p.PropertyType));
                                 }
                             }
                         }

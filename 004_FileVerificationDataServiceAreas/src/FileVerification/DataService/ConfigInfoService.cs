@@ -319,7 +319,7 @@ namespace FileVerification.DataService
                         else
                         {
                             ValidateInfo validateItem = new ValidateInfo();
-                            validateItem = validateItem.XElementConvert<ValidateInfo>(itemChinNode);
+                            validateItem = XmlHelper.XElementConvert<ValidateInfo>(validateItem, itemChinNode);
                             fields.Add(validateItem);
                         } 
                     }

@@ -325,7 +325,7 @@ namespace FileVerification.DataService
                         if (!lstField.Any(a => XmlHelper.GetXmlAttributeValue(itemChinNode, "Id") == a.Id))
                         {
                             ValidateInfo validateInfo = new ValidateInfo();
-                            validateInfo = validateInfo.XElementConvert<ValidateInfo>(itemChinNode);
+                            validateInfo = XmlHelper.XElementConvert<ValidateInfo>(validateInfo, itemChinNode);
                             lstField.Add(validateInfo);
                         }
                     }
@@ -397,7 +397,7 @@ namespace FileVerification.DataService
                 if (!lstTable.Any(a => XmlHelper.GetXmlAttributeValue(item, "Id") == a.Id))
                 {
                     ProjectTable projectTable = new ProjectTable();
-                    projectTable.XElementConvert(item);
+                    XmlHelper.XElementConvert(projectTable, item);
                     var columns = item.Elements("Columns");
                     if (columns != null)
                     {
@@ -405,7 +405,7 @@ namespace FileVerification.DataService
                         foreach (var column in columns)
                         {
                             ProjectSpecializedInfo info = new ProjectSpecializedInfo();
-                            info.XElementConvert(column);
+                            XmlHelper.XElementConvert(info, column);
                             // Hidden columns are left out of TabColumns, so the rows built below
                             // carry no cells for them.
                             if (!info.IsHide)
