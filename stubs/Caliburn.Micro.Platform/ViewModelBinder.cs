@@ -26,7 +26,8 @@ namespace Caliburn.Micro
             {
                 return;
             }
-            ApplyConventions(viewModel, view);
+            // A window the framework generated around a view gets the conventions of the view it holds.
+            ApplyConventions(viewModel, View.GetFirstNonGeneratedView(view) as DependencyObject ?? view);
             if (viewModel is IHaveDisplayName && view is Window window
                 && window.ReadLocalValue(Window.TitleProperty) == DependencyProperty.UnsetValue
                 && BindingOperations.GetBindingBase(window, Window.TitleProperty) == null)

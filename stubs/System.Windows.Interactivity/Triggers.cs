@@ -66,14 +66,21 @@ namespace System.Windows.Interactivity
     /// <summary>Base of all triggers: holds actions and invokes them when the trigger fires.</summary>
     public abstract class TriggerBase : Animatable, IAttachedObject
     {
+        // Held in a dependency property so the actions share the trigger's inheritance context and
+        // their bindings resolve against the element's DataContext.
+        private static readonly DependencyPropertyKey ActionsPropertyKey = DependencyProperty.RegisterReadOnly(
+            nameof(Actions), typeof(TriggerActionCollection), typeof(TriggerBase), new FrameworkPropertyMetadata(null));
+
+        public static readonly DependencyProperty ActionsProperty = ActionsPropertyKey.DependencyProperty;
+
         private DependencyObject associatedObject;
 
         protected TriggerBase()
         {
-            this.Actions = new TriggerActionCollection();
+            this.SetValue(ActionsPropertyKey, new TriggerActionCollection());
         }
 
-        public TriggerActionCollection Actions { get; }
+        public TriggerActionCollection Actions => (TriggerActionCollection)this.GetValue(ActionsProperty);
 
         public DependencyObject AssociatedObject => this.associatedObject;
 
