@@ -88,8 +88,17 @@ namespace AppPaths
             set { serverUrl = value; }
         }
 
+        /// <summary>
+        /// The licence server's address. Without the setting this throws rather than give null:
+        /// the callers' "no server" message is a hidden string (null), and a null message reads
+        /// as success to their callers.
+        /// </summary>
         public static string GetServerUrl()
         {
+            if (string.IsNullOrEmpty(ServerUrl))
+            {
+                throw new InvalidOperationException("未配置授权服务器地址 (appSettings ServerUrl)");
+            }
             return ServerUrl;
         }
 
@@ -97,7 +106,7 @@ namespace AppPaths
         public static string GetProbeUrl()
         {
             string probeUrl = ConfigurationManager.AppSettings["ProbeUrl"];
-            return string.IsNullOrEmpty(probeUrl) ? GetServerUrl() : probeUrl;
+            return string.IsNullOrEmpty(probeUrl) ? ServerUrl : probeUrl;
         }
 
         /// <summary>Request timeout in milliseconds ("RequestTimeout", 10000 when unset).</summary>

@@ -167,7 +167,7 @@ namespace Context
 
         public string GetServiceIP()
         {
-            return FilePaths.GetServerUrl();
+            return FilePaths.ServerUrl;
         }
 
         public string GetProductCode()

@@ -22,15 +22,11 @@ namespace RemoteApi
     {
         private static HttpResult Post(string name, Dictionary<string, object> fields)
         {
-            string url = FilePaths.GetServerUrl();
-            if (string.IsNullOrEmpty(url))
-            {
-                return HttpResult.Error("未配置授权服务器地址");
-            }
             fields.Add("token", SessionStore.Instance().GetToken());
             fields.Add("softCode", SessionStore.Instance().GetSoftCode());
             try
             {
+                string url = FilePaths.GetServerUrl();
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url.TrimEnd('/') + "/api/" + name);
                 byte[] body = Encoding.UTF8.GetBytes(JsonHelper.SerializeObject(fields));
                 request.Method = "POST";
