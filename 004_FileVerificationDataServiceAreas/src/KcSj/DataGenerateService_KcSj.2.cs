@@ -1,6 +1,4 @@
-using FileVerification.BusinessService;
 using FileVerification.Common;
-using FileVerification.DesignService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +39,7 @@ namespace FileVerification.DataService.Areas.KcSj
             {
                 // The whole load, edit and save runs under one lock, so two calls on the same file
                 // cannot interleave their writes.
-                lock (_lock)
+                lock (s_LockObj)
                 {
                     XmlDocument srcXmlDocument = new XmlDocument();
                     srcXmlDocument.Load(destPath);
