@@ -38,7 +38,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
             {
                 // The lock serialises generation, so two calls never load and save the same file
                 // at the same time. Everything from load to save must stay inside it.
-                lock (quarantineLock)
+                lock (lockObject)
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     // With no resolver, the document does not fetch external DTDs or entities

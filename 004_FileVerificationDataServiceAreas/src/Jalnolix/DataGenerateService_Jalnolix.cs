@@ -10,6 +10,6 @@ namespace FileVerification.DataService.Areas.Jalnolix
         /// <summary>
         /// Static, so every instance of this service shares one lock object.
         /// </summary>
-        private static object lockObject;
+        private static object lockObject = new object();
     }
 }

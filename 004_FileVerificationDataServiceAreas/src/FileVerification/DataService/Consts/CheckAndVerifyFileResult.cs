@@ -1,11 +1,21 @@
+using System;
+using FileVerification.Common;
+
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Welvovio/CheckAndVerifyFileService_Welvovio.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Check result read by Welvovio/CheckAndVerifyFileService_Welvovio.cs through EnumAnnotation.
     /// </summary>
-    public static class CheckAndVerifyFileResult
+    public enum CheckAndVerifyFileResult
     {
-        public const string Correct = "Correct";
+        Correct
+    }
+
+    /// <summary>
+    /// Text of an enum value, as the check services write it into a result row.
+    /// </summary>
+    public static class EnumAnnotation
+    {
+        public static string EnumDescription(Enum value) => value.GetDescription();
     }
 }
