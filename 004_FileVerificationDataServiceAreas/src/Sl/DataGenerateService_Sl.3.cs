@@ -42,5 +42,20 @@ namespace FileVerification.DataService.Areas.Sl
             // Saves the copy in place; the source file is never modified.
             docXml.Save(path);
         }
+
+        /// <summary>
+        /// 读取模板logo数据: 先取工程输出目录下的 v2.5.0 模板, 没有时取 templateXmlPath
+        /// </summary>
+        private string GetXmlBase64ByLogo(BidderFileInfo bidderFileInfo, string temXmlPath, ThreadSafeObservableCollection<ValidateInfo> validInfoList, System.Xml.Linq.XElement xElementConfig, string templateXmlPath)
+        {
+            string path = File.Exists(temXmlPath) ? temXmlPath : templateXmlPath;
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                return string.Empty;
+            }
+            var doc = new XmlDocument();
+            doc.Load(path);
+            return doc.SelectSingleNode(ConstField.ConstZyLogoNodePath)?.InnerText ?? string.Empty;
+        }
     }
 }

@@ -211,5 +211,13 @@ namespace FileVerification.DataService.Areas.Welvovio
             }
             doc.Save(xmlBidderFilePath);
         }
+
+        /// <summary>
+        /// 在程序运行目录生成一份以工程ID命名的xml, 方便第三方读取
+        /// </summary>
+        private void HandlerVerificationFile(BidderFileInfo currentProjectInfo, string templateXmlPath)
+        {
+            File.Copy(templateXmlPath + ".xml", AppDomain.CurrentDomain.BaseDirectory + "\\" + currentProjectInfo.ProjectID + ".xml", true);
+        }
     }
 }
