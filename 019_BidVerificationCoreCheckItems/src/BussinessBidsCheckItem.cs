@@ -60,6 +60,13 @@ namespace BidVerificationCore.CheckItems
                     Init = true;
                     resp = GetResponseInfo("", "检查中...", false, null, CheckStatus.Pending);
                 }
+                else
+                {
+                    // The calculator's output (a JSON list of CheckResultInfoDto) is handed on as the message.
+                    resp = GetResponseInfo("", CallWinExe(BidFilePath, TenderFilePaths), true, null, CheckStatus.Success);
+                    CheckResultInfo = resp;
+                    IsChecked = true;
+                }
 
                 SetResponseDetails(resp, "", true);
             }

@@ -34,7 +34,7 @@ namespace BidVerificationCore.Base
         /// <summary>
         /// 已得出的检查结果（检查完成或由全局检查项转来）
         /// </summary>
-        public ResponseInfoDto CheckResultInfo { get; set; } = new ResponseInfoDto();
+        public ResponseInfoDto CheckResultInfo { get; set; } = new ResponseInfoDto { IsSuccess = false, Message = "检查中...", Status = CheckStatus.Checking };
 
         /// <summary>
         /// 是否已发起检查
