@@ -63,14 +63,6 @@ namespace BidVerificationCore.Base
         public abstract ResponseInfoDto Check();
 
         /// <summary>
-        /// 投标文件xml的检查
-        /// </summary>
-        public virtual ResponseInfoDto TenderXmlCheck()
-        {
-            return GetResponseInfo("", "通过", true);
-        }
-
-        /// <summary>
         /// 由检查容器调用：已完成的检查项返回已有结果，否则检查并把检查项存到投标文件目录下（名为Guid）
         /// </summary>
         public virtual ResponseInfoDto CheckDetail()
