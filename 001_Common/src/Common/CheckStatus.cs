@@ -11,7 +11,6 @@ namespace Common
         Qualified,
         Normal,
         Checking,
-        checking = Checking,
         Pending,
         Progress,
         Uncheck,
@@ -20,7 +19,8 @@ namespace Common
         InfoGetFailed,
         Error,
         Exception,
-        passed,
         是,
+        checking = Checking,
+        passed = Success,
     }
 }
