@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
@@ -29,6 +30,35 @@ namespace FileVerification.Tests.Model
             Assert.Equal("某工程", field.DefaultValue);
             Assert.Equal("基本", field.GroupName);
             Assert.True(field.IsHide);
+        }
+    }
+}
+
+namespace FileVerification.Tests.Model
+{
+    public class ProjectTableTests
+    {
+        [Fact]
+        public void TableBecomesDataTableWithRowIdColumn()
+        {
+            var table = new ProjectTable
+            {
+                TabColumns = new System.Collections.Generic.List<ProjectSpecializedInfo>
+                {
+                    new ProjectSpecializedInfo { Id = "mc" },
+                    new ProjectSpecializedInfo { Id = "je" },
+                },
+                TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>(),
+            };
+            var cells = new ObservableDictionary<string, ProjectSpecializedInfo>();
+            cells.Add("mc", new ProjectSpecializedInfo { Id = "mc", Value = "桩基" });
+            table.TabRows.Add(new ProjectSpecializedRowInfo { RowId = "r1", TabRows = cells });
+
+            var data = table.ToDataTable();
+            Assert.Equal(new[] { "mc", "je", "RowId" }, data.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal("桩基", data.Rows[0]["mc"]);
+            Assert.Equal("r1", data.Rows[0]["RowId"]);
+            Assert.Equal(System.DBNull.Value, data.Rows[0]["je"]);
         }
     }
 }
