@@ -43,6 +43,12 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
         public const string RgfhgsTableField = "CT04020027Ex";
         public const string AqscgrsTableCode = "CT04020028";
         public const string AqscgrsTableField = "CT04020028Ex";
+
+        /// <summary>
+        /// 企业资质中不加“（财建〔2014〕959号）”的两个类别，与其他地区相同
+        /// </summary>
+        public const string QyzzDjDJ = "交通工程承包";
+        public const string QyzzDjJS = "机电承包";
         /// <summary>
         /// These are the table codes that IsTableCanClearData checks against.
         /// </summary>
@@ -355,7 +361,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                     int tableLength = imgList.Where(x => tableNames.Any(y => x.Contains(y)))
                                              .Select(x => Path.GetFileName(x))
                                              .ToList()
-                                             .Sum(x => (x + "\n").GetTextLength() + 4);
+                                             .Sum(x => Helper.GetTextLength(x + "\n") + 4);
                     // The reservation never drops below 200, so the 42 above becomes 200 and the
                     // budget becomes 19800.
                     if (tableLength < 200)
@@ -365,7 +371,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                     baseLength -= tableLength;
                 }
                 // Text at or under the budget keeps its original row. Only longer text is split.
-                if (fixPrjValue.GetTextLength() > baseLength)
+                if (Helper.GetTextLength(fixPrjValue) > baseLength)
                 {
                     List<KeyValueItem> results = new List<KeyValueItem>();
                     SplitText(results, prjValue, valueList, baseLength);
