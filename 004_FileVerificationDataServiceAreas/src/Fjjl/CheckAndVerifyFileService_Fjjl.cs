@@ -344,7 +344,7 @@ namespace FileVerification.DataService.Areas.Fjjl
                 {
                     checkAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData("附件文件名", "", "", Constant.ExportSuccess, Constant.UnQualified));
                 }
-                if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                 {
                     checkAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData("附件文件名", "", "附件文件名长度", Constant.ExportSuccess, Constant.UnQualified));
                 }
@@ -496,7 +496,7 @@ namespace FileVerification.DataService.Areas.Fjjl
                 {
                     checkAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData("附件文件名", "", "", Constant.ExportSuccess, Constant.UnQualified));
                 }
-                if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                 {
                     checkAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData("附件文件名", "", "附件文件名长度", Constant.ExportSuccess, Constant.UnQualified));
                 }

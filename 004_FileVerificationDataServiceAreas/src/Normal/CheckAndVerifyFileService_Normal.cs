@@ -42,7 +42,7 @@ namespace FileVerification.DataService.Areas.Normal
                     }
                     // When any attachment FileName is null this predicate calls GetTextLength on
                     // null; the earlier blank check does not stop evaluation here.
-                    if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                    if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
                         checkInfoList.Add(CheckAndGenerateUtil.GetErrorData("项目附件文件", "", CheckAndVerifyFileType.CheckTextLength160.ToString(), CheckAndVerifyFileType.CheckNoNull.ToString(), NotPassType.notPassed.ToString()));
                     }
@@ -148,7 +148,7 @@ namespace FileVerification.DataService.Areas.Normal
                 }
                 // The same null FileName issue as the blank check applies; the length limit is 160
                 // as measured by GetTextLength.
-                if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                 {
                     checkAndVerifyFileInfos.Add(CheckAndGenerateUtil.GetErrorData("项目附件文件", "", CheckAndVerifyFileType.CheckTextLength160.ToString(), CheckAndVerifyFileType.CheckNoNull.ToString(), NotPassType.notPassed.ToString()));
                 }

@@ -71,7 +71,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                 {
                     if (projectInfo.AttachmentFileInfoList.Any(x => string.IsNullOrWhiteSpace(x.FileName)))
                         list.Add(CheckAndGenerateUtil.GetErrorData("文档内容", "", "", "附件文件存在空名不合格","不合格"));
-                    if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                    if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                         list.Add(CheckAndGenerateUtil.GetErrorData("文档内容", "", "附件文件名称超长", "附件文件存在空名不合格", "不合格"));
                 }
                 // A signed attachment passes only with a non-blank file name. A null attachment
@@ -239,7 +239,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                 {
                     if (projectInfo.AttachmentFileInfoList.Any(x => string.IsNullOrWhiteSpace(x.FileName)))
                         errorListCheck.Add(CheckAndGenerateUtil.GetErrorData("文档内容", "", "", "附件文件存在空名不合格", "不合格"));
-                    if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                    if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                         errorListCheck.Add(CheckAndGenerateUtil.GetErrorData("文档内容", "", "附件文件名称超长", "附件文件存在空名不合格", "不合格"));
 				}
 

@@ -50,7 +50,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
                     }
                     // FileName is read even when blank, so this relies on GetTextLength accepting
                     // null.
-                    if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                    if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
                         checkAndVerifyItemFileList.Add(CheckAndGenerateUtil.GetErrorData("附件的文件名", "", "超出最大长度限制", "不能为空", "不通过"));
                     }
@@ -314,7 +314,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
                 }
                 // FileName is read even when blank, so this relies on GetTextLength accepting
                 // null. The limit is 160 as measured by that method.
-                if (projectInfo.AttachmentFileInfoList.Any(x => x.FileName.GetTextLength() > 160))
+                if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                 {
                     returnList.Add(CheckAndGenerateUtil.GetErrorData("附件的文件名", "", "超出最大长度限制", "不能为空", "不通过"));
                 }

@@ -1,16 +1,24 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Valnovo/CheckAndVerifyFileService_Valnovo.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Sheet and field keys that Valnovo/CheckAndVerifyFileService_Valnovo.cs reads by field name.
+    /// No other file names their texts, so each field name is the key's own name.
     /// </summary>
-    public static class PropertyIndex
+    public enum PropertyIndex
     {
-        public const string BIFangWu = "BIFangWu";
-        public const string JiaGeSheet = "JiaGeSheet";
-        public const string YiGeSheet = "YiGeSheet";
-        public const string BingGeSheet = "BingGeSheet";
-        public const string DingGeSheet = "DingGeSheet";
-        public const string WuGeSheet = "WuGeSheet";
+        BIFangWu,
+        JiaGeSheet,
+        YiGeSheet,
+        BingGeSheet,
+        DingGeSheet,
+        WuGeSheet
+    }
+
+    public static class PropertyIndexExtensions
+    {
+        /// <summary>
+        /// 字段名称
+        /// </summary>
+        public static string GetFieldName(this PropertyIndex index) => index.ToString();
     }
 }
