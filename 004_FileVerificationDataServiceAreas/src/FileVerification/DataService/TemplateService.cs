@@ -168,8 +168,8 @@ namespace FileVerification.DataService
         public List<SelectInfo> GetBaseSelectInfos()
         {
             // The base options use the same reader as the per-template options, applied to the
-            // list file.
-            return ConfigInfoService.GetSelectInfos(xmlEle);
+            // Selects node that SaveBaseSelectInfos writes in the list file.
+            return ConfigInfoService.GetSelectInfos(xmlEle.Element("Selects") ?? new XElement("Selects"));
         }
 
 

@@ -2,7 +2,8 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by FileVerification/DataService/TemplateService.cs, TalnoVia/CheckAndVerifyFileService_TalnoVia.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these values, so each value is the member's own name, except the
+    /// template list file, whose name and first body TemplateService needs to load it.
     /// </summary>
     public static class ConstHelper
     {
@@ -29,7 +30,13 @@ namespace FileVerification.DataService
         public const string 需与分册文件中信息保持一致 = "需与分册文件中信息保持一致";
         public const string 线上信息 = "线上信息";
         public const string 机构名称 = "机构名称";
-        public const string TemplateXmlFileName = "TemplateXmlFileName";
-        public const string TemplateInfoXmlBody = "TemplateInfoXmlBody";
+        /// <summary>
+        /// 模板列表文件名, 接在程序目录之后, 故以分隔符开头
+        /// </summary>
+        public const string TemplateXmlFileName = "/TemplateInfo.xml";
+        /// <summary>
+        /// 首次运行时写入的空模板列表
+        /// </summary>
+        public const string TemplateInfoXmlBody = "<?xml version=\"1.0\" encoding=\"utf-8\"?><TemplateInfos><Templates /></TemplateInfos>";
     }
 }
