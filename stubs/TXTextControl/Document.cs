@@ -39,6 +39,7 @@ namespace TXTextControl
         public ListFormat ListFormat { get; set; } = new ListFormat();
         public string FormattingStyle { get; set; }
         public bool IsTableCell { get; set; }
+        public int StartLine { get; set; }
         public void Select() { }
     }
 
@@ -163,6 +164,7 @@ namespace TXTextControl
         readonly List<Table> items = new List<Table>();
         public int Count => items.Count;
         public Table GetItem() => null;
+        public bool CanAdd => true;
         public Table this[int index] => index >= 0 && index < items.Count ? items[index] : null;
         public Table GetItem(int id) => items.Find(t => t.ID == id);
         public bool Add(int rows, int columns) { items.Add(new Table { ID = items.Count + 10 }); return true; }
@@ -316,6 +318,7 @@ namespace TXTextControl
         public int Length { get; set; }
         public SectionFormat Format { get; set; } = new SectionFormat();
         public HeaderFooterCollection HeadersAndFooters { get; } = new HeaderFooterCollection();
+        public void Select() { }
     }
 
     public class SectionCollection : IEnumerable<Section>

@@ -11,9 +11,14 @@ namespace TXTextControl
     public enum FontUnderlineStyle { None, Single, Double, Dotted, StickyUnderline, Continuous, DoubleContinuousUnderline, ExtraLong, NoneMail, Bold, Underline = Single }
     public enum HorizontalAlignment { Left, Right, Center, Justify, Centered = Center, Justified = Justify }
     public enum VerticalAlignment { Top, Center, Bottom }
-    public enum ChangeKind { InsertedText, DeletedText }
-    [System.Flags]
-    public enum TrackedChangeKinds { None = 0, InsertedText = 1, DeletedText = 2, FormatChange = 4 }
+    public enum ChangeKind { InsertedText, DeletedText, FormatChange }
+    /// <summary>The change kinds as the editors compare them with TrackedChange.ChangeKind.</summary>
+    public static class TrackedChangeKinds
+    {
+        public const ChangeKind InsertedText = ChangeKind.InsertedText;
+        public const ChangeKind DeletedText = ChangeKind.DeletedText;
+        public const ChangeKind FormatChange = ChangeKind.FormatChange;
+    }
     public enum ListType { None, Bulleted, Numbered, Structured }
     public enum NumberFormat { Arabic, LowerLetters, CapitalLetters, LowerRoman, CapitalRoman }
     public enum AppendSettings { None, StartWithNewSection, StartWithNewParagraph }

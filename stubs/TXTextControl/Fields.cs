@@ -59,6 +59,7 @@ namespace TXTextControl
     {
         protected readonly List<T> Items = new List<T>();
         public int Count => Items.Count;
+        public bool CanAdd => true;
         public T this[int number] => number >= 1 && number <= Items.Count ? Items[number - 1] : default(T);
         public bool Add(T item) { Items.Add(item); return true; }
         public bool Remove(T item) => Items.Remove(item);
@@ -72,17 +73,13 @@ namespace TXTextControl
 
     public class TextFieldCollection : FieldCollection<TextField> { }
     public class ApplicationFieldCollection : FieldCollection<ApplicationField> { }
-    public class DocumentTargetCollection : FieldCollection<DocumentTarget>
-    {
-        public bool CanAdd => true;
-    }
+    public class DocumentTargetCollection : FieldCollection<DocumentTarget> { }
     public class DocumentLinkCollection : FieldCollection<DocumentLink> { }
     public class HypertextLinkCollection : FieldCollection<HypertextLink> { }
 
     public class TrackedChange
     {
         public ChangeKind ChangeKind { get; set; }
-        public TrackedChangeKinds ChangeKinds { get; set; }
         public int Start { get; set; }
         public int Length { get; set; }
         public string Text { get; set; } = "";
@@ -91,6 +88,7 @@ namespace TXTextControl
         public int Number { get; set; }
         public System.Drawing.Color HighlightColor { get; set; }
         public void ScrollTo() { }
+        public void Select() { }
     }
 
     public class TrackedChangeCollection : FieldCollection<TrackedChange>

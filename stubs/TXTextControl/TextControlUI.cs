@@ -65,6 +65,7 @@ namespace TXTextControl
         public void EndUndoAction() { }
         public void ClearUndo() { }
         public void Find() { }
+        public System.Windows.Forms.DialogResult FontDialog() => System.Windows.Forms.DialogResult.Cancel;
         public bool CanUndo { get; set; }
         public bool CanRedo { get; set; }
         public bool AllowDrag { get; set; }
