@@ -1,6 +1,5 @@
 using System.Security.Policy;
 using System.Windows.Forms;
-using Zenrefen.AutoUpdateLib.AutoUpdate.VersionUpgrade;
 
 namespace Zenrefen.AutoUpdateLib.AutoUpdate
 {

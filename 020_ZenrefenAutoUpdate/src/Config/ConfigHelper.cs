@@ -4,6 +4,7 @@ namespace Zenrefen.AutoUpdate.Config
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
+    using System.Configuration;
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
@@ -14,7 +15,8 @@ namespace Zenrefen.AutoUpdate.Config
     public class ConfigHelper
     {
         public static string _baseDirectory = Application.StartupPath;
-        private static string _downLoadDirectory = Path.Combine(_baseDirectory, "Temp");
+        private static string _downLoadDirectory = Path.Combine(_baseDirectory, ConstClass.TEMP_FOLDERNAME);
+        public static string SQL_CONTEXT = ConfigurationManager.ConnectionStrings["SQL_CONTEXT"]?.ConnectionString;
         public static string _appPath = "";
 
         public static List<UpdateFileInfo> GetServerFilesInfo(XDocument doc, bool isSilence = false)

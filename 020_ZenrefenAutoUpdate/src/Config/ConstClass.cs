@@ -15,7 +15,7 @@ namespace Zenrefen.AutoUpdate.Config
         /// <summary>
         /// 新文件保存文件
         /// </summary>
-        public const string TEMP_FOLDERNAME = UPDATE_FOLDER + "\\TempFolder.Old";
+        public const string TEMP_FOLDERNAME = "TempUpdate";
 
         /// <summary>
         /// 更改配置日志
