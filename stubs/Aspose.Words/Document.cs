@@ -34,6 +34,8 @@ namespace Aspose.Words
     {
         public string Text { get; set; } = string.Empty;
 
+        public BookmarkCollection Bookmarks { get; } = new BookmarkCollection();
+
         public int Replace(string pattern, string replacement)
         {
             return 0;

@@ -1,6 +1,5 @@
 using FileVerification.Business.BillData.Model;
 using FileVerification.Common;
-using FileVerification.IDataService.XmlTemp;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.Model.ViewModelConfig.DtxmConfigVM;
 using NPOI.HSSF.UserModel;
 using System;
 using System.Collections.Generic;

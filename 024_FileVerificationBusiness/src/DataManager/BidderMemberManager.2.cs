@@ -6,7 +6,6 @@ using FileVerification.Model;
 using System.Runtime.CompilerServices;
 using FileVerification.Common;
 using FileVerification.IDataService;
-using FileVerification.Business.Logical;
 using Newtonsoft.Json;
 using System.Xml.XPath;
 

@@ -20,7 +20,7 @@ namespace FileVerification.Business.DataManager
     /// Moves the committee, expert and bidder member lists for one work type from a data XML file
     /// into a target XML file.
     /// </summary>
-    public class BidderMemberManager
+    public partial class BidderMemberManager
     {
         /// <summary>
         /// 向Member中加入投标人委员信息

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using FileVerification.Common;
-using FileVerification.IDataService.ServiceInterface;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 
 namespace FileVerification.Business.DataManager
 {

@@ -9,7 +9,7 @@ using System.Windows;
 using System.Xml.Linq;
 
 namespace FileVerification.Business.DataManager {
-  public class BidderMemberManager {
+  public partial class BidderMemberManager {
     /// <summary>
     /// 设置PB模板中的投标列表数据
     /// </summary>

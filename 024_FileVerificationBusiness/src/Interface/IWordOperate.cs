@@ -41,7 +41,7 @@ namespace FileVerification.Business.Interface
         /// <summary>
         /// 将Word另存为
         /// </summary>
-        bool ExportDoc(string souceFileName, string targetName, string bookmark, DocType docType = DocType.Docx, bool isRemoveTitlePage = false);
+        bool ExportDoc(string souceFileName, string targetName, string bookmark, DocType docType = DocType.Word, bool isRemoveTitlePage = false);
 
         /// <summary>
         /// 转成pdf文件

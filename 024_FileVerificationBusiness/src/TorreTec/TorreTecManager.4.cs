@@ -10,7 +10,7 @@ namespace FileVerification.Business.TorreTec
     /// <summary>
     /// GT数据管理
     /// </summary>
-    public class TorreTecManager
+    public partial class TorreTecManager
     {
         /// <summary>
         /// 获取中标通知书结果数据

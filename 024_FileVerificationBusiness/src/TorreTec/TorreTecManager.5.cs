@@ -20,7 +20,7 @@ namespace FileVerification.Business.TorreTec
     /// <summary>
     /// 高投投标文件数据加载
     /// </summary>
-    public class TorreTecManager
+    public partial class TorreTecManager
     {
         #region 高投数据相关
 

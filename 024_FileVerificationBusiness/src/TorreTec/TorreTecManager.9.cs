@@ -1,14 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using FileVerification.Business.BasicData.SysUserService;
-using FileVerification.Business.DataService;
-using FileVerification.Business.EmailService;
-using FileVerification.Business.TenantService;
-using FileVerification.Business.WorkFlow;
 using FileVerification.Common;
 using FileVerification.DataService;
-using FileVerification.DataService.Entity;
 using FileVerification.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,26 +1,15 @@
-using FileVerification.Common.Log;
 using FileVerification.Model;
 using System;
 using System.Linq;
 using TXTextControl;
 using FileVerification.Common;
 using Autofac;
-using static FileVerification.Business.FileAddresserHelper;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using System.IO;
-using FileVerification.DataService.TxFileExtractor;
-using Aspose.Words.Lists;
-using FileVerification.Common.Config;
 using NPOI.XWPF.UserModel;
 using NPOI.OpenXmlFormats.Dml.WordProcessing;
-using FileVerification.Model.Entity;
-using FileVerification.DataService.BidAnalysisDetails;
-using FileVerification.Model.Dto;
-using FileVerification.Model.TxFileExtractor;
-using FileVerification.Business.TxFileExtractor;
 using System.Xml.Serialization;
-using FileVerification.IDataService.FileStore.FileAddresser;
 
 namespace FileVerification.Business.TxFileUpdate.BidUpdates1
 {

@@ -1,20 +1,11 @@
 using Autofac;
-using FileVerification.Business.TxFileExtractor;
-using FileVerification.Common.Config;
-using FileVerification.Common.Log;
-using FileVerification.DataService.TxFileExtractor;
-using FileVerification.DataService.BidAnalysisDetails;
-using FileVerification.IDataService.FileStore.FileAddresser;
 using FileVerification.Model;
-using FileVerification.Model.Entity;
-using FileVerification.Model.TxFileExtractor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TXTextControl;
 
 
-using FileVerification.Model.Enum;
 using FileVerification.Common;
 using System.IO;
 using System.Drawing;

@@ -1,7 +1,4 @@
-using FileVerification.Common.FunctionUtil;
-using FileVerification.Common.Logging;
 using FileVerification.Model;
-using FileVerification.Model.Validation;
 using System;
 using System.Collections.Generic;
 using System.IO;

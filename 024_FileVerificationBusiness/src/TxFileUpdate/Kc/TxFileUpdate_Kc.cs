@@ -3,7 +3,6 @@ using System.Linq;
 using TXTextControl;
 using System.IO;
 using FileVerification.Common;
-using TXTextControl.DocumentServer;
 using System.Drawing;
 using FileVerification.Model;
 

@@ -8,7 +8,6 @@ using FileVerification.Model;
 using FileVerification.Common;
 using System.Runtime.CompilerServices;
 using System.ComponentModel.Design;
-using FileVerification.DataService.SystemDomain;
 
 namespace FileVerification.Business.TxFileUpdate.Normal
 {

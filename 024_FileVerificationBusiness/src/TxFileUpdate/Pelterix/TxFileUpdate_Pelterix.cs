@@ -7,10 +7,7 @@ using System.IO;
 using System.Xml.Linq;
 using System.Runtime.CompilerServices;
 using FileVerification.Common;
-using FileVerification.Business.BidderFileHelper;
-using FileVerification.Business.BidderFileHelper.Helper;
 using FileVerification.Model;
-using FileVerification.Model.Attribute;
 
 namespace FileVerification.Business.TxFileUpdate.Pelterix
 {

@@ -1,16 +1,8 @@
 using Autofac;
 using Newtonsoft.Json;
-using FileVerification.Business.FileVerificate.RalvaDex;
-using FileVerification.Business.Flow;
 using FileVerification.Business.Interface;
-using FileVerification.Business.WordEntry;
-using FileVerification.Business.WordTemplate;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Helpers;
-using FileVerification.Common.JsonConfig;
-using FileVerification.EnvironmentUtil.Utils;
 using FileVerification.IDataService;
-using FileVerification.IDataService.DataDao;
 using FileVerification.Model;
 using TXTextControl;
 using System;

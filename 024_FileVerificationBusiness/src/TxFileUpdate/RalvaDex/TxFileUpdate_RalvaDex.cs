@@ -1,5 +1,4 @@
 using Autofac;
-using FileVerification.Business.TxFileUpdate.Common;
 using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System;
 using TXTextControl;
 using System.Linq;
-using TXTextControl.DocumentServer;
 using System.IO;
 
 namespace FileVerification.Business.TxFileUpdate.RalvaDex

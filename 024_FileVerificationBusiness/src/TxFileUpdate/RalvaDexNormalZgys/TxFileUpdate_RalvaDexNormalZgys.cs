@@ -1,20 +1,10 @@
-using FileVerification.Business.TxFileExtractor;
-using FileVerification.Common.Config;
-using FileVerification.Common.Log;
-using FileVerification.DataService.TxFileExtractor;
-using FileVerification.DataService.BidAnalysisDetails;
-using FileVerification.IDataService.FileStore.FileAddresser;
 using FileVerification.Model;
-using FileVerification.Model.Dto;
-using FileVerification.Model.Entity;
-using FileVerification.Model.TxFileExtractor;
 using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TXTextControl;
 
-using FileVerification.Model.Enum;
 
 namespace FileVerification.Business.TxFileUpdate.RalvaDexNormalZgys
 {
