@@ -7,7 +7,7 @@ namespace FileVerification.WPFBase
     /// <summary>
     /// 事件触发器，执行命令的时候传入一个参数
     /// </summary>
-    [DefaultTrigger(typeof(UIElement), typeof(EventTrigger), "MouseLeftButtonDown")]
+    [DefaultTrigger(typeof(UIElement), typeof(System.Windows.Interactivity.EventTrigger), "MouseLeftButtonDown")]
     public class ExecuteCommandAction : TargetedTriggerAction<UIElement>
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common; 
-using FileVerification.Model.ViewModel;
 using FileVerification.WPFBase.UserControls;
 using System.Collections.Concurrent;
 using System.Windows;

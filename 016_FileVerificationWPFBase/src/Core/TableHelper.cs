@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.Common.Utils;
 using FileVerification.Model;
 using FileVerification.WPFBase.Converter;
 using FileVerification.WPFBase.CustomControls;

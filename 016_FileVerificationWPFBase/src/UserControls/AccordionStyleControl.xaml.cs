@@ -73,6 +73,8 @@ namespace FileVerification.WPFBase.UserControls
         /// the current vertical offset is written back into the message for the sender to read. For
         /// the "show" request, a value that does not parse as a double is ignored.
         /// </summary>
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(MessengerObj message)
         {
             if (message.Name.ToString() == "GetCurveTableRowCount")

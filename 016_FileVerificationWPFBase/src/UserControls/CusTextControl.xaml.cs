@@ -2,7 +2,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPFBase.UserControls.Word;
 using FileVerification.WPFBase.Word;
 using System;
 using System.Collections.Generic;

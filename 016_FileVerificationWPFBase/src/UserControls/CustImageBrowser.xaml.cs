@@ -1,7 +1,6 @@
 namespace FileVerification.WPFBase.UserControls
 {
     using FileVerification.Common;
-    using FileVerification.Common.WPF;
     using System;
     using System.Drawing;
     using System.IO;

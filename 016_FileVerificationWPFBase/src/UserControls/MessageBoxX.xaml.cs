@@ -45,9 +45,9 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         string nomalText = temp.Substring(0, temp.IndexOf("[[start]]"));
                         run.Add(new Run(nomalText));
-                        temp = temp.ReplaceFirst(nomalText);
+                        temp = temp.ReplaceFirst(nomalText, "");
                     }
-                    temp = temp.ReplaceFirst("[[start]]");
+                    temp = temp.ReplaceFirst("[[start]]", "");
 
                     // The colour is whatever sits between "[[start]]" and "[[color]]", for example
                     // "Red" or "#FF0000". ColorConverter throws if it cannot read that string.
@@ -59,7 +59,7 @@ namespace FileVerification.WPFBase.UserControls
                     highLight.Foreground = new SolidColorBrush(color);
                     run.Add(highLight);
 
-                    text = text.ReplaceFirst(highLightItem);
+                    text = text.ReplaceFirst(highLightItem, "");
                 }
                 // Text after the last "[[end]]" is added as a final plain run.
                 if (!string.IsNullOrEmpty(text))

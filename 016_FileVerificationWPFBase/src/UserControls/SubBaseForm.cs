@@ -4,7 +4,7 @@ using System.Windows;
 
 using FileVerification.Common;
 
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 namespace FileVerification.WPFBase.UserControls
 {
     public class SubBaseForm

@@ -6,7 +6,6 @@ using FileVerification.Model;
 using FileVerification.WPFBase.Converter;
 using FileVerification.WPFBase.Core;
 using FileVerification.WPFBase.CustomControls;
-using FVCommon;
 using HandyControl.Controls;
 using System;
 using System.Collections.Concurrent;

@@ -1,8 +1,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Dao;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Util;
 using FileVerification.Model;
 using System;
 using System.Collections.Concurrent;
