@@ -15,7 +15,7 @@ namespace FileVerification.WPFBase.UserControls
 
         public FrmWebBrowser()
         {
-            FileVerification.Common.EnvironmentTool.SetIE(EnvironmentTool.IeVersion.IE9);
+            FileVerification.Common.EnvironmentTool.SetIE(EnvironmentTool.IeVersion.标准ie9);
             InitializeComponent();
         }
         /// 导航   

@@ -388,7 +388,8 @@ namespace FileVerification.WPFBase.UserControls
                 // The reader is opened only to read the outline and is always closed, so the file
                 // is not held while the viewer has it open.
                 tmpReader = new iTextSharp.text.pdf.PdfReader(path);
-                return iTextSharp.text.pdf.SimpleBookmark.GetBookmark(tmpReader);
+                var bookmarks = iTextSharp.text.pdf.SimpleBookmark.GetBookmark(tmpReader);
+                return bookmarks == null ? null : System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<Dictionary<string, object>>(bookmarks));
             }
             finally
             {
