@@ -1,9 +1,10 @@
 namespace FileVerification.Fenreno.Enums {
     /// <summary>
     /// Value 3 equals 1 | 2, so the combined party reads like both single-party flags, though the
-    /// enum carries no [Flags] attribute.
+    /// enum carries no [Flags] attribute. 空 is the unset value.
     /// </summary>
     public enum FbztTypes {
+        空 = 0,
         建设单位 = 1,
         施工总包单位 = 2,
         建设单位和施工总包单位 = 3
@@ -11,10 +12,10 @@ namespace FileVerification.Fenreno.Enums {
 
 
     /// <summary>
-    /// Values run contiguously from 1 to 56 with no zero member, so a default-initialised field
-    /// holds an unnamed value.
+    /// Values run contiguously from 1 to 56; 空 is the unset value a default-initialised field holds.
     /// </summary>
     public enum SpecTypes {
+        空 = 0,
         地基基础工程 = 1,
         园林绿化工程 = 2,
         起重设备安装工程 = 3,

@@ -787,7 +787,7 @@ namespace FileVerification.Fenreno.Model
             foreach (var item in qdBcxxsNode)
             {
                 GlyhqdFileType eqdFileType = BillTools.GetEqdFileType(item.Attribute("QDBH").Value);
-                if (eqdFileType == GlyhqdFileType.None)
+                if (eqdFileType == GlyhqdFileType.无)
                     continue;
                 // The daywork summary table is held back until after the split, so its rows can be
                 // checked against the daywork tables already in OtherList.

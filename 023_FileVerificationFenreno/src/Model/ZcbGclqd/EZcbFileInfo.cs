@@ -1,4 +1,3 @@
-using Ciac.EbidFile.BasicConfig;
 using FileVerification.BillOfQuantities.Tools;
 using FileVerification.Common;
 using FileVerification.Fenreno.Enums;

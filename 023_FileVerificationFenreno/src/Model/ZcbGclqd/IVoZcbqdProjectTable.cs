@@ -420,10 +420,11 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd{
     }
 
     /// <summary>
-    /// Only 1 and 8 to 18 are defined; GlyhqdFileType's seven bill table variants 1 to 7 fold into
-    /// the single 工程量清单 = 1, and there is no zero member.
+    /// 1 and 8 to 18 match GlyhqdFileType; its seven bill table variants 1 to 7 fold into the single
+    /// 工程量清单 = 1. NoType is the unset value; 19 on are the price lists and tables of this bill alone.
     /// </summary>
     public enum ZcbqdFileType {
+        NoType                           = 0,
         工程量清单                       = 1   ,
         计日工表_劳务                     = 8,
         计日工表_材料                     = 9,
@@ -435,6 +436,13 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd{
         工程量清单单价分析表               = 15,
         工程量清单单价分析表_人工费         = 16,
         工程量清单单价分析表_材料费_主材费   =17,
-        暂列金额                         = 18
+        暂列金额                         = 18,
+        价格清单二                       = 19,
+        价格清单三                       = 20,
+        价格清单三总承包服务费计价表       = 21,
+        价格清单三专业工程结算价表         = 22,
+        发包人采购材料设备一览表           = 23,
+        承包人采购材料设备一览表           = 24,
+        投标总价封面                     = 25
     }
 }

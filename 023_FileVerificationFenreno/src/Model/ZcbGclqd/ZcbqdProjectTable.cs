@@ -1,8 +1,6 @@
 using DevExpress.Xpf.Grid;
 using FileVerification.Common;
-using FileVerification.Fenreno.Common;
 using FileVerification.Fenreno.Enums;
-using FileVerification.Fenreno.Model.ZcbJsfxb;
 using GalaSoft.MvvmLight;
 using System;
 using System.Resources;
@@ -281,7 +279,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
             {
                 if (string.IsNullOrEmpty(_zyType))
                 {
-                    if (SpecTypeValue != SpecTypes.None)
+                    if (SpecTypeValue != SpecTypes.空)
                     {
                         _zyType = SpecTypeValue.ToString();
                     }
@@ -302,7 +300,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
             {
                 if (string.IsNullOrEmpty(_fbType))
                 {
-                    if (ContractingPartyValue != FbztTypes.None)
+                    if (ContractingPartyValue != FbztTypes.空)
                     {
                         _fbType = ContractingPartyValue.ToString();
                     }
