@@ -17,6 +17,14 @@ namespace FileVerification.DataService.Areas.Sl
     {
         private static object obj = new object();
 
+        // Table codes and XML targets read by GenerateFile; no other file names their values,
+        // so each holds its own name.
+        private const string tenderingConstact = "tenderingConstact";
+        private const string tenderingConstactZZID = "tenderingConstactZZID";
+        private const string signatoryQualificatio = "signatoryQualificatio";
+        private const string signatoryQualificatioZZID = "signatoryQualificatioZZID";
+        private const string queryPaymentMethod = "queryPaymentMethod";
+
         public bool GenerateFile(out string errorMsg, BidderFileInfo currentProjectInfo, string destPath, XElement xElementConfig, ThreadSafeObservableCollection<ValidateInfo> validInfoList, ThreadSafeObservableCollection<TableValidate> validTableList = null, BunchInfo bunchInfo = null, ThreadSafeObservableCollection<SelectInfo> SelectList = null, string templateXmlPath = "")
         {
             var result = false;
@@ -301,7 +309,7 @@ namespace FileVerification.DataService.Areas.Sl
                     var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\";
 
                     //现代账户
-                    var xianDaiTemp = ExportXMLAccountFNS(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);
+                    var xianDaiTemp = ExportSymmaryXmlByProj(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);
                     // The account text is written only when the template contains this node.
                     // Otherwise it is computed but dropped.
                     var otherNode = xmlDoc.SelectSingleNode("/投标承诺区/账户/现代账户");
@@ -391,7 +399,7 @@ namespace FileVerification.DataService.Areas.Sl
                     // filling or saving throws, the JSON step is never reached.
                     xmlDoc.Save(destPath);
                     //保证jsonConfig中的保证金额xml与xml一致
-                    jsonConfigFNS(currentProjectInfo, templateXmlPath);
+                    GenerateKaBiaoJiLu(currentProjectInfo, templateXmlPath);
                     result = true;
                 }
             }
