@@ -40,6 +40,8 @@ namespace FileVerification.Tests.CommonHelpers
             Assert.Equal("abc", FormatHelper.GetSourceFieldCode("abc-12"));
             Assert.Equal("a-b", FormatHelper.GetSourceFieldCode("a-b:c"));
             Assert.Equal("中文", FormatHelper.FromBase64(FormatHelper.ToBase64("中文")));
+            // Project codes become file names: path and wildcard characters and line breaks go.
+            Assert.Equal("ZB0102", FileHelper.ToValidFileName("ZB/01" + "02?\r\n"));
         }
 
         [Fact]
