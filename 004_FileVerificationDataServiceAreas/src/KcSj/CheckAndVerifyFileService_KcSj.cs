@@ -31,7 +31,7 @@ namespace FileVerification.DataService.Areas.KcSj
                 CheckAndGenerateUtil.CheckProjectInfoList(projectInfo.ProjectInfoList, validInfoList, ref tmpVerifyList);
                 #region 评标办法规定表格填写
                 //表格二
-                List<ProjectTable> tableProjectList = projectInfo.ProjectTableList;
+                List<ProjectTable> tableProjectList = projectInfo.ProjectTableList.ToList();
                 CheckAndGenerateUtil.CheckProjectTableList(projectInfo, tableProjectList, validInfoList, ref tmpVerifyList);
                 #endregion
 

@@ -1,13 +1,13 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Jalnolix/CheckAndVerifyFileService_Jalnolix.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Check kinds that Jalnolix/CheckAndVerifyFileService_Jalnolix.cs writes into its result rows
+    /// through GetDescription. No other file names their texts, so each text is the member's name.
     /// </summary>
-    public static class CheckAndVerifyFileCheckTypeString
+    public enum CheckAndVerifyFileCheckTypeString
     {
-        public const string 校验_附件校验 = "校验_附件校验";
-        public const string 校验_补款投标 = "校验_补款投标";
-        public const string 校验 = "校验";
+        校验_附件校验,
+        校验_补款投标,
+        校验
     }
 }
