@@ -56,6 +56,17 @@ namespace FileVerification.Common
             });
         }
 
+        /// <summary>
+        /// Runs the action on each item of a copy taken first, so the action may change the list.
+        /// </summary>
+        public void ForEach(System.Action<T> action)
+        {
+            foreach (var item in this.ToList())
+            {
+                action(item);
+            }
+        }
+
         protected override void InsertItem(int index, T item)
         {
             Run(() => base.InsertItem(index, item));
