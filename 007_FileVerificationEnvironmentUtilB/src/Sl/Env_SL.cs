@@ -33,7 +33,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
 
         public const string JsbImageDirName = "CT04020052Images";
         /// <summary>
-        /// 人员表：外委工人、建造师、安全生产管理人员、人工费合同；与对应的定位字段
+        /// 人员表（外委工人、建造师、人工费合同、安全生产管理人员）的编码与对应的定位字段
         /// </summary>
         public const string WawGgrTableCode = "CT04020025";
         public const string WawGgrTableField = "CT04020025Ex";
