@@ -189,6 +189,14 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa
         #region 获偿
 
         /// <summary>
+        /// 企业资质内容（企业资质表）
+        /// </summary>
+        public static string GetZzContent(BidderFileInfo prjFile, IList<ProjectTable> prjTables)
+        {
+            return GetZzContent(prjFile, prjTables, QyzzTableCode, true);
+        }
+
+        /// <summary>
         /// 企业经营级别代码 Old 全是空字符
         /// </summary>    
         public static string GetLocationFieldCode(string code)

@@ -181,6 +181,14 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Glyh
         };
 
         /// <summary>
+        /// 企业资质内容（企业资质表）
+        /// </summary>
+        public static string GetZzContent(BidderFileInfo prjFile, IList<ProjectTable> prjTables)
+        {
+            return GetZzContent(prjFile, prjTables, QyzzTableCode, true);
+        }
+
+        /// <summary>
         /// Returns the mapped field code, or an empty string when the code has no entry.
         /// </summary>
         public static string GetLocationFieldCode(string code)
