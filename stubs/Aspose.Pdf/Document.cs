@@ -47,6 +47,8 @@ namespace Aspose.Pdf
 
     public class Page
     {
+        public int Number { get; set; }
+
         public AnnotationCollection Annotations { get; } = new AnnotationCollection();
     }
 

@@ -63,7 +63,7 @@ namespace FileVerification.Business.Ht
                 selectRowNodes.Add(@"//ss:Worksheet[@ss:Name='措施项目工程量清单']//ss:Table//ss:Row");
                 selectRowNodes.Add(@"//ss:Worksheet[@ss:Name='其他项目工程量清单']//ss:Table//ss:Row");
                 //这个是获取书签中的 “工程量清单” 规则定义
-                BookSign jsonOne = jsonList.Where(x => x.Type == 4 && x.sign == "工程量清单").FirstOrDefault();
+                BookSign jsonOne = jsonList.Where(x => x.Type == 4 && x.Signature == "工程量清单").FirstOrDefault();
                 XmlDocument doc = new XmlDocument();
                 Stream xmlStream = new MemoryStream(xmlContent);
                 doc.Load(xmlStream);
@@ -110,7 +110,7 @@ namespace FileVerification.Business.Ht
                             };
                             cells.Add(cell);
                         }
-                        row.row = cells;
+                        row.Cells = cells;
                         rows.Add(row);
                     }
                 }

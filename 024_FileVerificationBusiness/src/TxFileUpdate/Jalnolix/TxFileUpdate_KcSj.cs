@@ -1,5 +1,4 @@
 using Aspose.Words;
-using Aspose.Words.Fields;
 using FileVerification.Common;
 using FileVerification.Model;
 using System;
