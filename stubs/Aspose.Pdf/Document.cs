@@ -26,6 +26,8 @@ namespace Aspose.Pdf
 
         public PageCollection Pages { get; } = new PageCollection();
 
+        public OutlineCollection Outlines { get; } = new OutlineCollection();
+
         public Forms.Form Form { get; } = new Forms.Form();
 
         public void OptimizeResources(OptimizationOptions options)

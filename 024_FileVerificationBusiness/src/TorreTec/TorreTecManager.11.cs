@@ -69,7 +69,7 @@ namespace FileVerification.Business.TorreTec
             foreach (var item in zbxtdata.StandardFiles)
             {
                 //投标信息
-                if (item.code == "18" || item.code == "3")
+                if (item.FileCode == "18" || item.FileCode == "3")
                 {
                     //打开投标保证金文件，获取保函/保险单id
                     var tbbdid = XmlHelper.GetXmlAttributeValue(tbGclqdEle.XPathSelectElement("/data"), "tbbdid");
@@ -77,7 +77,7 @@ namespace FileVerification.Business.TorreTec
                     {
                         item.value = tbbdid;
                     }
-                    if (item.code == "3" || item.code == "29" || item.code == "52" || item.code == "53")
+                    if (item.FileCode == "3" || item.FileCode == "29" || item.FileCode == "52" || item.FileCode == "53")
                     {
                         if (!string.IsNullOrEmpty(item.value))
                         {
@@ -86,7 +86,7 @@ namespace FileVerification.Business.TorreTec
                         }
                     }
                 }
-                else if (item.code == "21" || item.code == "29")
+                else if (item.FileCode == "21" || item.FileCode == "29")
                 {
                     if (Helper.ToDecimal(zbjgggInfo.Zgj) != 0)
                     {
@@ -95,7 +95,7 @@ namespace FileVerification.Business.TorreTec
                         item.value = zbjgggInfo.Zgj;
 
                         //中文大写转换
-                        if (item.code == "3" || item.code == "29" || item.code == "52" || item.code == "53")
+                        if (item.FileCode == "3" || item.FileCode == "29" || item.FileCode == "52" || item.FileCode == "53")
                         {
                             if (!string.IsNullOrEmpty(item.value))
                             {
@@ -105,7 +105,7 @@ namespace FileVerification.Business.TorreTec
                         }
                     }
                 }
-                else if (item.code == "26" || item.code == "52")
+                else if (item.FileCode == "26" || item.FileCode == "52")
                 {
                     if (Helper.ToDecimal(zbjgggInfo.Zygczgj) != 0)
                     {
@@ -114,7 +114,7 @@ namespace FileVerification.Business.TorreTec
                         item.value = zbjgggInfo.Zygczgj;
 
                         //中文大写转换
-                        if (item.code == "3" || item.code == "29" || item.code == "52" || item.code == "53")
+                        if (item.FileCode == "3" || item.FileCode == "29" || item.FileCode == "52" || item.FileCode == "53")
                         {
                             if (!string.IsNullOrEmpty(item.value))
                             {
@@ -124,7 +124,7 @@ namespace FileVerification.Business.TorreTec
                         }
                     }
                 }
-                else if (item.code == "36" || item.code == "53")
+                else if (item.FileCode == "36" || item.FileCode == "53")
                 {
                     if (Helper.ToDecimal(zbjgggInfo.Zlje) != 0)
                     {
@@ -133,7 +133,7 @@ namespace FileVerification.Business.TorreTec
                         item.value = zbjgggInfo.Zlje;
 
                         //中文大写转换
-                        if (item.code == "3" || item.code == "29" || item.code == "52" || item.code == "53")
+                        if (item.FileCode == "3" || item.FileCode == "29" || item.FileCode == "52" || item.FileCode == "53")
                         {
                             if (!string.IsNullOrEmpty(item.value))
                             {
@@ -143,7 +143,7 @@ namespace FileVerification.Business.TorreTec
                         }
                     }
                 }
-                else if (item.key == "sqr")//授权人
+                else if (item.FileKey == "sqr")//授权人
                 {
                     item.tableInfo = new Table_Info();
                     item.tableInfo.rowdata = new List<Table_Row>();
@@ -161,7 +161,7 @@ namespace FileVerification.Business.TorreTec
                         Table_Cell c1_t3 = new Table_Cell { coltite = "投标人名称", colvalue = masn.Value, colcode = "tbr_man" };
                         cell1.Add(c1_t3);
                     }
-                    row1.row = cell1;
+                    row1.Cells = cell1;
                     item.tableInfo.rowdata.Add(row1);
 
                     Table_Row row2 = new Table_Row();
@@ -177,7 +177,7 @@ namespace FileVerification.Business.TorreTec
                         Table_Cell c2_t3 = new Table_Cell { coltite = "投标人名称", colvalue = idcard.Value, colcode = "tbr_man" };
                         cell2.Add(c2_t3);
                     }
-                    row2.row = cell2;
+                    row2.Cells = cell2;
                     item.tableInfo.rowdata.Add(row2);
 
                     Table_Row row3 = new Table_Row();
@@ -195,7 +195,7 @@ namespace FileVerification.Business.TorreTec
                         Table_Cell c3_t3 = new Table_Cell { coltite = "职务", colcode = "法定代理人", colkey = "zhiwu", colbzdesc = idcard.Value };
                         cell3.Add(c3_t3);
                     }
-                    row3.row = cell3;
+                    row3.Cells = cell3;
                     item.tableInfo.rowdata.Add(row3);
 
                     //清单列表获取法定代理人
@@ -216,25 +216,25 @@ namespace FileVerification.Business.TorreTec
                                 if (XmlHelper.GetXmlAttributeValue(tditem, "key") == "authtor")
                                 {
                                     Table_Row xml_right_2 = new Table_Row();
-                                    xml_right_2.row = new List<Table_Cell>();
+                                    xml_right_2.Cells = new List<Table_Cell>();
                                     Table_Cell c4_t1 = new Table_Cell { coltite = "authorperson" + g.ToString(), colvalue = "authorperson" + g.ToString() };
-                                    xml_right_2.row.Add(c4_t1);
+                                    xml_right_2.Cells.Add(c4_t1);
                                     Table_Cell c4_t2 = new Table_Cell { coltite = "授权人姓名", colvalue = "授权人姓名", colcode = "authtor" };
-                                    xml_right_2.row.Add(c4_t2);
+                                    xml_right_2.Cells.Add(c4_t2);
                                     Table_Cell c4_t3 = new Table_Cell { coltite = "授权人姓名", colvalue = tditem.Value, colcode = "authtor" };
-                                    xml_right_2.row.Add(c4_t3);
+                                    xml_right_2.Cells.Add(c4_t3);
                                     item.tableInfo.rowdata.Add(xml_right_2);
                                 }
                                 else if (XmlHelper.GetXmlAttributeValue(tditem, "key") == "manname")
                                 {
                                     Table_Row xml_right_2 = new Table_Row();
-                                    xml_right_2.row = new List<Table_Cell>();
+                                    xml_right_2.Cells = new List<Table_Cell>();
                                     Table_Cell c4_t1 = new Table_Cell { coltite = "authorperson" + g.ToString(), colvalue = "authorperson" + g.ToString() };
-                                    xml_right_2.row.Add(c4_t1);
+                                    xml_right_2.Cells.Add(c4_t1);
                                     Table_Cell c4_t2 = new Table_Cell { coltite = "法定代表人", colvalue = "法定代表人", colcode = "manname" };
-                                    xml_right_2.row.Add(c4_t2);
+                                    xml_right_2.Cells.Add(c4_t2);
                                     Table_Cell c4_t3 = new Table_Cell { coltite = "法定代表人", colvalue = tditem.Value, colcode = "manname" };
-                                    xml_right_2.row.Add(c4_t3);
+                                    xml_right_2.Cells.Add(c4_t3);
                                     item.tableInfo.rowdata.Add(xml_right_2);
                                     manname = tditem.Value;
                                 }
@@ -243,11 +243,11 @@ namespace FileVerification.Business.TorreTec
                             // This job-title row is added for every staff row, even when it has no
                             // manname column. In that case colbzdesc stays null.
                             Table_Row xml_right_1 = new Table_Row();
-                            xml_right_1.row = new List<Table_Cell>();
+                            xml_right_1.Cells = new List<Table_Cell>();
                             Table_Cell t_row_1 = new Table_Cell { coltite = "authorperson" + g.ToString(), colvalue = "authorperson" + g.ToString() };
-                            xml_right_1.row.Add(t_row_1);
+                            xml_right_1.Cells.Add(t_row_1);
                             Table_Cell t_row_2 = new Table_Cell { coltite = "职务", colvalue = "职务", colcode = "zhiwu" };
-                            xml_right_1.row.Add(t_row_2);
+                            xml_right_1.Cells.Add(t_row_2);
                             Table_Cell t_row_3 = new Table_Cell
                             {
                                 coltite = "职务",
@@ -255,13 +255,13 @@ namespace FileVerification.Business.TorreTec
                                 colkey = "zhiwu",
                                 colbzdesc = manname
                             };
-                            xml_right_1.row.Add(t_row_3);
+                            xml_right_1.Cells.Add(t_row_3);
                             item.tableInfo.rowdata.Add(xml_right_1);
                         }
                     }
                 }
                 //纤细日期
-                else if (item.key == "xmlstarttime")
+                else if (item.FileKey == "xmlstarttime")
                 {
                     var fbxx = zbDoc.XPathSelectElement("/document/item[@name=\"taskinfo\"]/starttime");
                     if (fbxx != null && !string.IsNullOrEmpty(fbxx.Value))
@@ -271,7 +271,7 @@ namespace FileVerification.Business.TorreTec
                         item.value = fbxx.Value.Split('T')[0];
                     }
                 }
-                else if (item.key == "tablerows")//单位工程量清单数据
+                else if (item.FileKey == "tablerows")//单位工程量清单数据
                 {
                     //查找清单列表
                     var listrowlsit = tbDoc.XPathSelectElement("/document/item[@name=\"liststaff\"]");
@@ -283,11 +283,11 @@ namespace FileVerification.Business.TorreTec
                         foreach (var tritem in listrowlsit.Elements("row"))
                         {
                             Table_Row xml_right_1 = new Table_Row();
-                            xml_right_1.row = new List<Table_Cell>();
+                            xml_right_1.Cells = new List<Table_Cell>();
                             // Each staff row adds one row with a fixed placeholder value. Only the
                             // title number changes, starting at authorperson1.
                             Table_Cell t_row = new Table_Cell { coltite = "authorperson" + (x++).ToString(), colvalue = "单位工程（标段）1{section1}" };
-                            xml_right_1.row.Add(t_row);
+                            xml_right_1.Cells.Add(t_row);
                             item.tableInfo.rowdata.Add(xml_right_1);
                         }
 
@@ -296,7 +296,7 @@ namespace FileVerification.Business.TorreTec
                 else
                 {
                     //工程量清单
-                    if (item.key == "tablerows")
+                    if (item.FileKey == "tablerows")
                     {
                         var tablelist = new List<Table_Row>();
                         var tablerows = gclqdModel.GetGCLFileXml(File.ReadAllBytes(zbGclqdPath), signlist);
@@ -308,7 +308,7 @@ namespace FileVerification.Business.TorreTec
                         }
                     }
 
-                    switch (item.type)
+                    switch (item.FileType)
                     {
                         case "float":
                             {
@@ -317,16 +317,16 @@ namespace FileVerification.Business.TorreTec
                                 // document, and the value is their product divided by 100. For
                                 // example, 500000 and 2 give 10000. A missing node converts to 0,
                                 // and non-numeric text throws.
-                                if (item.key == "commissionamount" && item.code.Contains(","))
+                                if (item.FileKey == "commissionamount" && item.FileCode.Contains(","))
                                 {
-                                    string[] codearr = item.code.Split(',');
+                                    string[] codearr = item.FileCode.Split(',');
                                     var bzjxx_1_text = tbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{codearr[0]}")?.Value;
                                     var bzjxx_2_text = zbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{codearr[1]}")?.Value;
                                     item.value = Convert.ToDecimal(bzjxx_1_text) * Convert.ToDecimal(bzjxx_2_text) / 100 + "";
                                 }
-                                else if (item.key == "setcommissionamount" && item.code.Contains(","))
+                                else if (item.FileKey == "setcommissionamount" && item.FileCode.Contains(","))
                                 {
-                                    string[] codearr = item.code.Split(',');
+                                    string[] codearr = item.FileCode.Split(',');
                                     var bzjxx_1_text = zbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{codearr[0]}")?.Value;
                                     var bzjxx_2_text = zbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{codearr[1]}")?.Value;
                                     // Here both names are read from the tender document and joined
@@ -340,7 +340,7 @@ namespace FileVerification.Business.TorreTec
                                     // guarantee node, then the bid group nodes. The first node
                                     // that exists stops the search through continue, even when its
                                     // text is empty, so a later source is never consulted.
-                                    var wzfbnode = zbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{item.code}");
+                                    var wzfbnode = zbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{item.FileCode}");
                                     if (wzfbnode != null)
                                     {
                                         var wzfbtet = wzfbnode.Value;
@@ -349,21 +349,21 @@ namespace FileVerification.Business.TorreTec
                                             // The year, month and day keys hold the date split
                                             // into parts. If the text does not parse as a date,
                                             // the template value is kept.
-                                            if (item.key == "guaranteeyear" || item.key == "guaranteeyear1")
+                                            if (item.FileKey == "guaranteeyear" || item.FileKey == "guaranteeyear1")
                                             {
                                                 if (DateTime.TryParse(wzfbtet, out var year))
                                                 {
                                                     item.value = year.Year + "";
                                                 }
                                             }
-                                            else if (item.key == "guaranteemonth" || item.key == "guaranteemonth1")
+                                            else if (item.FileKey == "guaranteemonth" || item.FileKey == "guaranteemonth1")
                                             {
                                                 if (DateTime.TryParse(wzfbtet, out var month))
                                                 {
                                                     item.value = month.Month + "";
                                                 }
                                             }
-                                            else if (item.key == "guaranteeday" || item.key == "guaranteeday1")
+                                            else if (item.FileKey == "guaranteeday" || item.FileKey == "guaranteeday1")
                                             {
                                                 if (DateTime.TryParse(wzfbtet, out var date))
                                                 {
@@ -378,7 +378,7 @@ namespace FileVerification.Business.TorreTec
                                         continue;
                                     }
                                     //在项目节点下获取
-                                    var xmgjarr = tbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{item.code}");
+                                    var xmgjarr = tbDoc.XPathSelectElement($"/document/item[@name=\"baozhengjin_1\"]/{item.FileCode}");
                                     if (xmgjarr != null)
                                     {
                                         var xmgjtext = xmgjarr.Value;
@@ -389,7 +389,7 @@ namespace FileVerification.Business.TorreTec
                                         continue;
                                     }
                                     //在包组双信封节点下取数据
-                                    var baozhuNodeArr = tbDoc.XPathSelectElements($"/document/item[@name=\"zbhzb_1\"]/{item.code}").ToList();
+                                    var baozhuNodeArr = tbDoc.XPathSelectElements($"/document/item[@name=\"zbhzb_1\"]/{item.FileCode}").ToList();
                                     if (baozhuNodeArr == null || baozhuNodeArr.Count <= 0) { continue; }
                                     // Several group nodes are joined with commas, so for example
                                     // "a,b". Empty node texts still add separators.
@@ -405,12 +405,12 @@ namespace FileVerification.Business.TorreTec
                             break;
                         case "table":
                             {
-                                var kbjl_zbgcgk = zbDoc.XPathSelectElement($"/document/item[@name=\"zbgcgklist\"]/{item.code}");
+                                var kbjl_zbgcgk = zbDoc.XPathSelectElement($"/document/item[@name=\"zbgcgklist\"]/{item.FileCode}");
                                 // The tender document takes precedence, and the bid document is
                                 // used only when the node is missing from the tender document.
                                 if (kbjl_zbgcgk == null)
                                 {
-                                    kbjl_zbgcgk = tbDoc.XPathSelectElement($"/document/item[@name=\"zbgcgklist\"]/{item.code}");
+                                    kbjl_zbgcgk = tbDoc.XPathSelectElement($"/document/item[@name=\"zbgcgklist\"]/{item.FileCode}");
                                 }
                                 if (kbjl_zbgcgk != null && kbjl_zbgcgk.Elements("row").Count() > 0)
                                 {
@@ -419,7 +419,7 @@ namespace FileVerification.Business.TorreTec
                                     foreach (var row_item in kbjl_zbgcgk.Elements("row"))
                                     {
                                         Table_Row xml_right_1 = new Table_Row();
-                                        xml_right_1.row = new List<Table_Cell>();
+                                        xml_right_1.Cells = new List<Table_Cell>();
                                         foreach (var cell_item in row_item.Elements("col"))
                                         {
                                             Table_Cell t_row_1 = new Table_Cell
@@ -431,7 +431,7 @@ namespace FileVerification.Business.TorreTec
                                                 coltyper = "",
                                                 colvalue = cell_item.Value
                                             };
-                                            xml_right_1.row.Add(t_row_1);
+                                            xml_right_1.Cells.Add(t_row_1);
                                         }
                                         item.tableInfo.rowdata.Add(xml_right_1);
                                     }
