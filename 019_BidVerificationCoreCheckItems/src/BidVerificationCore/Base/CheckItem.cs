@@ -34,7 +34,7 @@ namespace BidVerificationCore.Base
         /// <summary>
         /// 已得出的检查结果（检查完成或由全局检查项转来）
         /// </summary>
-        public ResponseInfoDto CheckResultInfo { get; set; } = new ResponseInfoDto();
+        public ResponseInfoDto CheckResultInfo { get; set; } = new ResponseInfoDto { IsSuccess = false, Message = "检查中...", Status = CheckStatus.Checking };
 
         /// <summary>
         /// 是否已发起检查
@@ -61,14 +61,6 @@ namespace BidVerificationCore.Base
         /// 检查
         /// </summary>
         public abstract ResponseInfoDto Check();
-
-        /// <summary>
-        /// 投标文件xml的检查
-        /// </summary>
-        public virtual ResponseInfoDto TenderXmlCheck()
-        {
-            return GetResponseInfo("", "通过", true);
-        }
 
         /// <summary>
         /// 由检查容器调用：已完成的检查项返回已有结果，否则检查并把检查项存到投标文件目录下（名为Guid）
