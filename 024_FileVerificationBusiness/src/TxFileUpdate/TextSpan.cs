@@ -15,5 +15,7 @@ namespace FileVerification.Business.TxFileUpdate
         public TStart Start { get; }
 
         public TEnd End { get; }
+
+        public int Width => System.Convert.ToInt32(End) - System.Convert.ToInt32(Start);
     }
 }

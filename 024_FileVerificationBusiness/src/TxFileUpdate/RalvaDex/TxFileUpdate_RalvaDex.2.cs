@@ -195,7 +195,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OutputJsb(BidderFileInfo prjFileInfo, IWordOperate wordOperate)
         {
-            var cleaner = new DocumentCleaner();
+            var cleaner = new DocumentUpdateHandler();
             cleaner.prjFileInfo = prjFileInfo;
             cleaner.wordOperate = wordOperate;
             cleaner.doc = new XmlDocument();
@@ -209,7 +209,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
             {
                 // Composite scoring applies when the section name field contains the
                 // composite-evaluation wording. Empty or missing values count as false.
-                cleaner.IsCompositeScoring = prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == "标段(包)名称" && !string.IsNullOrEmpty(x.Value) && x.Value.Contains("综合评估"));
+                cleaner.IsZhpgf = prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == "标段(包)名称" && !string.IsNullOrEmpty(x.Value) && x.Value.Contains("综合评估"));
                 // The node's children are cleared in the in-memory XML only, so that the post-load
                 // step can fill it again.
                 cleaner.swhjsNode.InnerXml = string.Empty;
@@ -303,7 +303,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OutputJsbZhpgf1_41(BidderFileInfo prjFileInfo, IWordOperate wordOperate)
         {
-            var exporter = new ExportHandler();
+            var exporter = new OutputJsbZhpgf2State();
             exporter.prjFileInfo = prjFileInfo;
             using (exporter.textControl = new ServerTextControl())
             {
@@ -313,7 +313,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                 var tableInfoList = prjFileInfo.WordTemplateConfigList.Where(x => x.IsAttachment == true).ToList();
                 // The table export runs from the load event, so it must be subscribed before Load
                 // is called.
-                exporter.textControl.DocumentLoaded += exporter.ExportTables;
+                exporter.textControl.DocumentLoaded += exporter.HandleExport;
                 using (FileStream fileStream1 = new FileStream(prjFileInfo.BaseDir + BidFileName.XML, FileMode.Open, FileAccess.ReadWrite))
                 {
                     exporter.textControl.Load(fileStream1, StreamType.InternalUnicodeFormat);

@@ -18,7 +18,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
 {
     public partial class TxFileUpdate_RalvaDex
     {
-        private sealed partial class DocumentCleaner
+        private sealed partial class DocumentUpdateHandler
         {
             /// <summary>
             /// Event-handler signature; neither argument is read. The fields, project info and XML
@@ -87,7 +87,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                         textControl.ApplicationFields.Remove(apField);
                         continue;
                     }
-                    var pi = prjFileInfo.ProjectInfoList.Where(t => t.FieldCode == fieldCode).FirstOrDefault();
+                    var pi = prjFileInfo.ProjectInfoList.Where(t => t.WordFieldName == fieldCode).FirstOrDefault();
                     if (pi != null)
                     {
                         // For a deleted field or a supplement page, the field is removed. If its
@@ -1052,8 +1052,8 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                                             using (Bitmap bitmap = new Bitmap(System.Drawing.Image.FromStream(ms)))
                                             {
                                                 // The image is converted to grayscale before saving.
-                                                // The last argument depends on IsCompositeScoring.
-                                                using (MemoryStream memoryStream_1 = new MemoryStream(TxFileUpdateBase.ConvertImageToGrayscale(bitmap, 90, 256000, !IsCompositeScoring)))
+                                                // The last argument depends on IsZhpgf.
+                                                using (MemoryStream memoryStream_1 = new MemoryStream(TxFileUpdateBase.ConvertImageToGrayscale(bitmap, 90, 256000, !IsZhpgf)))
                                                 {
                                                     System.Drawing.Image.FromStream(memoryStream_1).Save(fileName_2, System.Drawing.Imaging.ImageFormat.Jpeg);
                                                     memoryStream_1.Close();

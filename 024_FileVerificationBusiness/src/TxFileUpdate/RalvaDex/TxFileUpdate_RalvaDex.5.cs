@@ -88,7 +88,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                     // The field code from the second parameter is looked up in the project info.
                     // When nothing matches, the else branch further down decides from the field's
                     // own text.
-                    var info = prjFileInfo.ProjectInfoList.Where(u => u.ID == fieldCode).FirstOrDefault();
+                    var info = prjFileInfo.ProjectInfoList.Where(u => u.Id == fieldCode).FirstOrDefault();
                     if (info != null)
                     {
                         #region  通过info中的值做处理
