@@ -11,7 +11,7 @@ namespace FileVerification.WPF.ViewModelBase
     using Business.DataManager;
     using Business.Interface;
     using Common;
-    using Common.Entities;
+    using FileVerification.Common.Entities;
     using EnvironmentUtil.BaseEnv;
 
     /// <summary>

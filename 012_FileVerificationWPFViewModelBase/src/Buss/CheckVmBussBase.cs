@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.DependencyInit;
 using FileVerification.Model;
 using System;
 using System.Collections.Generic;

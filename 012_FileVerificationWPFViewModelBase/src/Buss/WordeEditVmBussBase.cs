@@ -254,7 +254,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
         /// <param name="afterFieldClick"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public virtual bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVm, IWordEditViewModelService wordEditView, IWordOperate wordOperate, Action afterFieldClick)
+        public virtual bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVm, IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)
         {
             throw new Exception("未重写方法-WordeEditVmBussBase FieldClick");
         }
