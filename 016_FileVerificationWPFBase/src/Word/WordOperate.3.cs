@@ -15,7 +15,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TXTextControl;
-using TXTextControl.DocumentServer;
 using Cell = FileVerification.Model.Cell;
 using Image = System.Drawing.Image;
 
