@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
+using FileVerification.Common;
 using FileVerification.Fenreno.Model;
 using System;
 using System.Collections.Generic;
@@ -247,7 +248,7 @@ namespace FileVerification.Fenreno
         /// <param name="p"></param>
         private void link_Del_Click(object o, RoutedEventArgs p)
         {
-            var confirm = Controls.MessageBoxX.YesNo("确认要删除该暂估价吗？", null);
+            var confirm = FileVerification.WPFBase.UserControls.MessageBoxX.YesNo("确认要删除该暂估价吗？", null);
             if (confirm != Common.MsgBoxResult.Yes)
             {
                 return;
@@ -307,7 +308,7 @@ namespace FileVerification.Fenreno
                         {
                             // Total is price times quantity. For 专业工程暂估价表 rows, Money follows
                             // Total, because parents of that type sum Money.
-                            zgjItem.Total = (zgjItem.Price.Value * zgjItem.Number.Value).Det2();
+                            zgjItem.Total = CalcHlp.Det2(zgjItem.Price.Value * zgjItem.Number.Value);
                             if (zgjItem.EqdFileType == GlyhqdFileType.专业工程暂估价表)
                             {
                                 zgjItem.Money = zgjItem.Total;
@@ -321,7 +322,7 @@ namespace FileVerification.Fenreno
                     case "Price":
                         if (zgjItem.Number.HasValue && zgjItem.Price.HasValue)
                         {
-                            zgjItem.Total = (zgjItem.Price.Value * zgjItem.Number.Value).Det2();
+                            zgjItem.Total = CalcHlp.Det2(zgjItem.Price.Value * zgjItem.Number.Value);
                             if (zgjItem.EqdFileType == GlyhqdFileType.专业工程暂估价表)
                             {
                                 zgjItem.Money = zgjItem.Total;
@@ -339,7 +340,7 @@ namespace FileVerification.Fenreno
                         {
                             // Multiplying by 1 only passes the entered amount through Det2 before
                             // it is stored and rolled up.
-                            zgjItem.Money = (1 * zgjItem.Money.Value).Det2();
+                            zgjItem.Money = CalcHlp.Det2(1 * zgjItem.Money.Value);
                             // 重新计算父级
                             this.CalZgc(zgjItem);
                             this.gridControl.RefreshData();
@@ -381,8 +382,8 @@ namespace FileVerification.Fenreno
                 // or missing.
                 if (number != 0)
                 {
-                    parentInfo.Price = (parentInfo.Total.Value / parentInfo.Number.Value).Det2();
-                    parentInfo.Total = (parentInfo.Price.Value * number).Det2();
+                    parentInfo.Price = CalcHlp.Det2(parentInfo.Total.Value / parentInfo.Number.Value);
+                    parentInfo.Total = CalcHlp.Det2(parentInfo.Price.Value * number);
                 }
                 else
                 {

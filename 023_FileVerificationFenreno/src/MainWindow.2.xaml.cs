@@ -1,4 +1,3 @@
-using DevExpress.Office.Utils;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Spreadsheet;
 using FileVerification.Common;

@@ -13,16 +13,10 @@ using Newtonsoft.Json;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 using System.Xml.Schema;
-using FileVerification.Model.BaseModel;
 using TXTextControl;
-using FileVerification.Common.EKPCommon;
-using TXTextControl.DocumentServer.PDF;
-using Ciac.EbidFile.Models;
 using System.Security.Cryptography.X509Certificates;
-using Ciac.EbidFile.Services;
 using System.Windows.Controls;
 using System.Drawing;
-using FileVerification.Common.OSS;
 using DevExpress.Spreadsheet;
 using System.Drawing.Imaging;
 namespace FileVerification.Fenreno

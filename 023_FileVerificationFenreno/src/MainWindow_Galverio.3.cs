@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml;
 using DevExpress.Spreadsheet;
 using FileVerification.Common;
-using FileVerification.Common.ConstDefine;
 using FileVerification.Fenreno.Model;
 using FileVerification.Fenreno.Galverio;
 using FileVerification.WPFBase.CustomControls;

@@ -1,9 +1,6 @@
-using DevExpress.Office.Utils;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Grid;
 using FileVerification.Common;
-using FileVerification.Fenreno.DbContextModelFolder;
-using FileVerification.Management;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.CustomControls;
 using NPOI.HSSF.UserModel;
@@ -19,21 +16,15 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using TXTextControl;
-using TXTextControl.DocumentServer.Fields;
-using TXTextControl.DocumentServer.PDF;
 
 using ExcelEntity = DevExpress.Spreadsheet.Workbook;
 using Newtonsoft.Json.Linq;
 using System.Security.Policy;
 using System.Linq.Expressions;
 using Microsoft.Win32;
-using FileVerification.Fenreno.FormFolder.Print.s16;
-using DevExpress.Office.History;
 using Ciac.EbidFile;
 using System.Windows.Media;
 using FileVerification.Fenreno.Galverio;
-using DevExpress.Data.Async;
-using FileVerification.Fenreno.Helper;
 
 namespace FileVerification.Fenreno
 {

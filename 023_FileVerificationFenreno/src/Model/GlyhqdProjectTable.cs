@@ -574,5 +574,26 @@ namespace FileVerification.Fenreno.Model
                 throw new Exception(exception.Message);
             }
         }
+        /// <summary>
+        /// Column field names of the bill grids, compared with the FieldName of an edited column.
+        /// The name column shows SubName, and the two analysis detail columns are the labour and
+        /// material totals; Ggxh and Specifications name no column of this row.
+        /// </summary>
+        public static class PropertyName
+        {
+            public const string Name = nameof(SubName);
+            public const string SubId = nameof(GlyhqdProjectTable.SubId);
+            public const string Code = nameof(GlyhqdProjectTable.Code);
+            public const string Qdid = nameof(GlyhqdProjectTable.Qdid);
+            public const string Price = nameof(GlyhqdProjectTable.Price);
+            public const string Total = nameof(GlyhqdProjectTable.Total);
+            public const string SourcePath = nameof(GlyhqdProjectTable.SourcePath);
+            public const string WorkDay = nameof(GlyhqdProjectTable.WorkDay);
+            public const string MaterialNumber = nameof(GlyhqdProjectTable.MaterialNumber);
+            public const string Qddjfxrg = nameof(RgfTotal);
+            public const string Qddjfxcl = nameof(ClfTotal);
+            public const string Ggxh = "Ggxh";
+            public const string Specifications = "Specifications";
+        }
     }
 }

@@ -1,4 +1,3 @@
-using DevExpress.Data.TreeList;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using FileVerification.Common;
@@ -363,7 +362,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                             // Total = Price × Number, with Det2 rounding. A blank Number counts as
                             // 0. For example, 12.345 × 2 gives 24.69 when Det2 rounds to two
                             // places.
-                            row.Total = (row.Price.Value * row.Number.GetValueOrDefault()).Det2();
+                            row.Total = CalcHlp.Det2(row.Price.Value * row.Number.GetValueOrDefault());
 
                             if (row.EqdFileType == ZcbqdFileType.价格清单三专业工程暂估价表)
                             {
@@ -381,7 +380,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
 
                         if (row.Number.HasValue)
                         {
-                            row.Total = (row.Price.GetValueOrDefault() * row.Number.Value).Det2();
+                            row.Total = CalcHlp.Det2(row.Price.GetValueOrDefault() * row.Number.Value);
 
                             if (row.EqdFileType == ZcbqdFileType.价格清单三专业工程暂估价表)
                             {
@@ -399,7 +398,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                         {
                             // Multiplying by 1 only passes the entered amount through Det2 for
                             // rounding.
-                            row.Money = (1 * row.Money.Value).Det2();
+                            row.Money = CalcHlp.Det2(1 * row.Money.Value);
 
                             CalcParentMoney(row);
 
@@ -447,8 +446,8 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 // Total directly.
                 if (num != 0)
                 {
-                    parentInfo.Price = (parentInfo.Total.Value / parentInfo.Number.Value).Det2();
-                    parentInfo.Total = (parentInfo.Price.Value * num).Det2();
+                    parentInfo.Price = CalcHlp.Det2(parentInfo.Total.Value / parentInfo.Number.Value);
+                    parentInfo.Total = CalcHlp.Det2(parentInfo.Price.Value * num);
                 }
                 else
                 {

@@ -416,7 +416,7 @@ namespace FileVerification.BillOfQuantities.Tools
 				{
 					// Date-formatted numbers always come back as yyyy-MM-dd, whatever numRealValue
 					// is.
-					return cell.DateCellValue.ToString("yyyy-MM-dd");
+					return cell.DateCellValue?.ToString("yyyy-MM-dd");
 				}
 				if (numRealValue)
 				{

@@ -83,17 +83,17 @@ namespace FileVerification.Quantities.Tools.Spreadsheets
                 if (tb.ItemArray[3].ToString() != "")
                 {
                     var rate = 0m; decimal.TryParse(tb.ItemArray[3].ToString(), out rate);
-                    tbdel.Number = rate.Det2();
+                    tbdel.Number = CalcHlp.Det2(rate);
                 }
                 if (tb.ItemArray[4].ToString() != "")
                 {
                     var rate = 0m; decimal.TryParse(tb.ItemArray[4].ToString(), out rate);
-                    tbdel.Price = rate.Det2();
+                    tbdel.Price = CalcHlp.Det2(rate);
                 }
                 if (tb.ItemArray[5].ToString() != "")
                 {
                     var rate = 0m; decimal.TryParse(tb.ItemArray[5].ToString(), out rate);
-                    tbdel.Total = rate.Det2();
+                    tbdel.Total = CalcHlp.Det2(rate);
                 }
 
                 tbdel.Remark = tb.ItemArray[6].ToString();
@@ -177,17 +177,17 @@ namespace FileVerification.Quantities.Tools.Spreadsheets
                     if (tb.ItemArray[4].ToString() != "")
                     {
                         var rate = 0m; decimal.TryParse(tb.ItemArray[4].ToString(), out rate);
-                        tbdel.Number = rate.Det2();
+                        tbdel.Number = CalcHlp.Det2(rate);
                     }
                     if (tb.ItemArray[6].ToString() != "")
                     {
                         var rate = 0m; decimal.TryParse(tb.ItemArray[6].ToString(), out rate);
-                        tbdel.Price = rate.Det2();
+                        tbdel.Price = CalcHlp.Det2(rate);
                     }
                     if (tb.ItemArray[7].ToString() != "")
                     {
                         var rate = 0m; decimal.TryParse(tb.ItemArray[7].ToString(), out rate);
-                        tbdel.Total = rate.Det2();
+                        tbdel.Total = CalcHlp.Det2(rate);
                     }
                     tbdel.EqdFileType = TenderBillTools.GetExcelRowType_Qd(gname);
                     if (tbdel.EqdFileType != ZcbqdFileType.NoType)
@@ -406,7 +406,7 @@ namespace FileVerification.Quantities.Tools.Spreadsheets
                     if (DateUtil.IsCellDateFormatted(cell))
                     {
                         var dt = cell.DateCellValue;
-                        return dt.ToString("yyyy-MM-dd");
+                        return dt?.ToString("yyyy-MM-dd");
                     }
                     else
                     {
