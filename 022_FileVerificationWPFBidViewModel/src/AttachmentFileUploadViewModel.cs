@@ -90,7 +90,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>

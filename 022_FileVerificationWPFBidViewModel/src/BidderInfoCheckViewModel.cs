@@ -344,11 +344,11 @@ namespace FileVerification.WPF.Bid.ViewModel
             if (UserCompany != BidderName && !MessageBoxService.YesNo("您的用户单位与投标单位不同，是否继续登录？"))
             {
                 WindowDialogResult = false;
-                TryClose(false);
+                TryCloseAsync(false);
                 return;
             }
             WindowDialogResult = true;
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void Cancel()
         {
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

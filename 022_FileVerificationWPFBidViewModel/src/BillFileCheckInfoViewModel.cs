@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Confirm()
         {
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

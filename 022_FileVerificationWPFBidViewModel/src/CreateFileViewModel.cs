@@ -433,7 +433,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         
             // Closing with true gives the caller a true dialog result, which is the signal to go
             // ahead with creating the file.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>

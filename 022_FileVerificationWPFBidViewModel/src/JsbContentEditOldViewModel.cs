@@ -724,7 +724,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     return;
                 }
             }
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>
@@ -789,7 +789,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         private void currentProjectRefresh()
         {
             // Saving runs on the UI dispatcher because it touches Word views and view models.
-            Application.Current.Dispatcher.Invoke(new Action(SaveToConfig));
+            Application.Current.Dispatcher.Invoke(new System.Action(SaveToConfig));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -994,7 +994,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 
 
 
-            TryClose(true);
+            TryCloseAsync(true);
         }
         #endregion
 

@@ -644,7 +644,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     return;
                 }
             }
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>
@@ -686,7 +686,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         void SaveChanges()
         {
-            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
                 var projectPropertyVm = GetVM<ProjectInfoViewModel>();
 
@@ -849,7 +849,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
                 if (isCurrentOpen)
                     mainVm.WordEditView.ReloadEditInfo(false);
-                TryClose(true);
+                TryCloseAsync(true);
             }));
         }
 

@@ -159,7 +159,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void Confirm()
         {
            
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #endregion

@@ -408,7 +408,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             // user's edits.
             if (SaveData(true))
             {
-                this.TryClose(true);
+                this.TryCloseAsync(true);
             }
         }
 
@@ -418,7 +418,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
 
         /// <summary>

@@ -24,7 +24,6 @@ using FileVerification.Model.OtherModel;
 using FileVerification.Model.Expert;
 using FileVerification.Common.Helpers.ModuleFileCreator;
 using FileVerification.WPF.Bid.UI.Bidding;
-using FileVerification.WPF.ViewModel;
 using FileVerification.Model.PackAge;
 using FileVerification.Model.BidOpenExportConfing;
 using FileVerification.Business.PlatformApiService.PublicTransferService;

@@ -262,7 +262,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             ShowSubBaseForm(() => { SaveProjectInfoToWord(); }, "数据已更新，是否保存到word?");
             ProjectEditInfo.ResetSaveState();
             CurrentProjectInfo.IsChangeed = true;
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void SaveProjectInfoToWord()

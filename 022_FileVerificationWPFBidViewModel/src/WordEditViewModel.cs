@@ -524,7 +524,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void WordTemplateSelectedItemChanged(decimal templateIdx)
         {
             if (_isLoading) return;
-            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 var templateItem = CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(x => x.Idx == templateIdx);
                 if (templateItem != null)

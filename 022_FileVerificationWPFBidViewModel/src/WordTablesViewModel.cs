@@ -219,7 +219,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
             }
 
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>
@@ -447,7 +447,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
 
                 // Closing with true reports a confirmed save to the caller.
-                TryClose(true);
+                TryCloseAsync(true);
             });
         }
     }

@@ -21,7 +21,6 @@ using FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss;
 using FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss;
 using FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss;
 using FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss;
-using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.Runtime.CompilerServices;

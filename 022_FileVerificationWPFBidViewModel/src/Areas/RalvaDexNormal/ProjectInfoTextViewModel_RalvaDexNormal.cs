@@ -1,7 +1,6 @@
 using FileVerification.Model;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.Validate;
-using FileVerification.WPF.ViewModel;
 using System;
 using System.Linq;
 using Caliburn.Micro;

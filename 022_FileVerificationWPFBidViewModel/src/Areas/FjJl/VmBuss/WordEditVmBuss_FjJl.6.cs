@@ -2,7 +2,6 @@ using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Util;
 using Microsoft.Win32;

@@ -4,7 +4,6 @@ using System.Linq;
 using Caliburn.Micro;
 using FileVerification.WPF.Bid.ViewModel.EnvMsg;
 using FileVerification.WPF.Model;
-using FileVerification.WPF.ViewModel.BidComm;
 using Model = FileVerification.Model;
 using Common = FileVerification.Common;
 using FileVerification.Model;
