@@ -8,6 +8,15 @@ namespace FileVerification.Model
     { 
       Open = 1,
 
-      Create = 2
+      Create = 2,
+      /// <summary>
+      /// Members the callers use that this list did not hold; they take the next free values.
+      /// </summary>
+      代做项目编辑 = 3,
+      编辑模式 = 4,
+      /// <summary>
+      /// Other names the callers use for the members above (the same values).
+      /// </summary>
+      文件启动 = Open,
     }
 }
