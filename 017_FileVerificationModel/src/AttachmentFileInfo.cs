@@ -326,5 +326,24 @@ namespace FileVerification.Model
                 this.ValidRaisePropertyChanged(() => FileTypeStr);
             }
         }
+
+        // Members the region parts use that this class did not hold.
+        public string Code { get; set; }
+        public AttachmentType AttachmentType { get => FileType; set => FileType = value; }
+        public bool IsChecked { get; set; }
+        public string MasterType { get; set; }
+        public string BelongToFileGuid { get; set; }
+        public string DictionaryID { get; set; }
+        public string IsDel { get; set; }
+        public string Remarks { get; set; }
+        public string FileExtension { get; set; }
+        public bool IsInclude { get; set; }
+        public string Type { get; set; }
+        public bool IsEnable { get; set; }
+        public bool IsContain { get; set; }
+        public string FlagFile { get; set; }
+        public bool IsReference { get; set; }
+        public bool IsSelected { get; set; }
+        public int IsInUse { get; set; }
     }
 }

@@ -1537,5 +1537,9 @@ namespace FileVerification.Model
                 handler(this, eventArgs);
             }
         }
+
+        // Members the region parts use that this class did not hold.
+        public string FormatCode { get; set; }
+        public int DocumentType { get; set; }
     }
 }

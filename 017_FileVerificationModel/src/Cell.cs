@@ -109,5 +109,10 @@ namespace FileVerification.Model
             ColSpan = colSpan;
             Style = style;
         }
+
+        // Members the region parts use that this class did not hold.
+        public string ImagePositions { get; set; }
+        public string ValidateIdentity { get; set; }
+        public string Value { get; set; }
     }
 }

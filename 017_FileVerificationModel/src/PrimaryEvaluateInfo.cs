@@ -383,6 +383,23 @@ namespace FileVerification.Model
         private string fieldCode;
 
         private bool isHide;
+
+        // Members the region parts use that this class did not hold.
+        public string Index { get; set; }
+        public string Specialized { get; set; }
+        public string Category { get; set; }
+        public string Upper { get; set; }
+        public string Lower { get; set; }
+        public string Swb { get; set; }
+        public string TitleValue { get; set; }
+        public string PSYSValue { get; set; }
+        public string verifyNa { get; set; }
+        public string z3Ra { get; set; }
+        public string z1Ra { get; set; }
+        public string z2Ra { get; set; }
+        public string OrderNo { get; set; }
+        public bool IsSavePrj { get; set; }
+        public string BusinessCode { get; set; }
     }
 }
 #pragma warning restore CS3021

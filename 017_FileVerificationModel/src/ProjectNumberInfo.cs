@@ -1,4 +1,5 @@
 using FileVerification.Common;
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -1497,5 +1498,113 @@ namespace FileVerification.Model
             }
             return mode;
         }
+
+        // Members the region parts use that this class did not hold.
+        public string Key { get => Id; set => Id = value; }
+        public string ProjectNumber { get; set; }
+        public string Code { get => Id; set => Id = value; }
+        public string ID { get => Id; set => Id = value; }
+        public string FieldCode { get => Id; set => Id = value; }
+        public string TableId { get; set; }
+        public string RowNumber { get; set; }
+        public string ColNumber { get; set; }
+        public string CellColumnNumber { get; set; }
+        public string CellRowNumber { get; set; }
+        public bool NeedInputConsortium { get; set; }
+        public string NameCode { get; set; }
+        public int HeadIndex { get; set; }
+        public string ValidateIdentity { get; set; }
+        public string KFlag { get; set; }
+        public string ProjectCode { get => Id; set => Id = value; }
+        public string EleId { get => Id; set => Id = value; }
+        public bool IsWordMark { get; set; }
+        public string OutBookMarkName { get => WordFieldName; set => WordFieldName = value; }
+        public string OutBookmarkName { get => WordFieldName; set => WordFieldName = value; }
+        public string ValidateName { get; set; }
+        public bool IsSpecializedTableValue { get; set; }
+        public List<object> LstInfoValue { get; set; } = new List<object>();
+        public int IsLht { get; set; }
+        public string AcceptValue { get; set; }
+        public string InfoKey { get => Id; set => Id = value; }
+        public string OuterIndex { get; set; }
+        public int InnerIndex { get; set; }
+        public string Field { get; set; }
+        public string NO { get; set; }
+        public string FieldName { get => Name; set => Name = value; }
+        public List<ValidateInfo> Validata { get; set; } = new List<ValidateInfo>();
+        public bool IsChanged { get; set; }
+        public bool IsReadonly { get; set; }
+        public bool IsNeedFill { get; set; }
+        public int IsVisible { get; set; }
+        public bool IsVerification { get; set; }
+        public int IsAutoFill { get; set; }
+        public int WordTableIndex { get; set; }
+        public int WordRowIndex { get; set; }
+        public int WordCellIndex { get; set; }
+        public string DictionaryID { get; set; }
+        public bool IsSpecialProject { get; set; }
+        public bool NeedChangeValue { get; set; }
+        public int ValidateType { get; set; }
+        public string Tag { get; set; }
+        public string UseTable { get; set; }
+        public string Mark { get => WordFieldName; set => WordFieldName = value; }
+        public string MarkName { get => WordFieldName; set => WordFieldName = value; }
+        public string ItemName { get => Name; set => Name = value; }
+        public string BD_FUNC_CODE { get; set; }
+        public string BidderValue { get; set; }
+        public string ProjectTypeCode { get; set; }
+        public string Domain { get; set; }
+        public string Identity { get; set; }
+        public bool IsLhtData { get; set; }
+        public string CatalogId { get; set; }
+        public const string PREFIX_JCXX = "JCXX_";
+        public string NodeType { get; set; }
+        public const string PROJECT_NAME = "项目名称";
+        public string Number { get; set; }
+        public string BelongTable { get; set; }
+        public bool IsShow { get; set; }
+        public string EditType { get; set; }
+        public string TabId { get; set; }
+        public string DataSource { get; set; }
+        public string FileNodeNew { get; set; }
+        public string InnerId { get; set; }
+        public string UniqueId { get => Id; set => Id = value; }
+        public string Memo { get; set; }
+        public string TableName { get; set; }
+        public string IdNumber { get; set; }
+        public string CheckCode { get; set; }
+        public DateTime GMT_CREATE { get; set; }
+        public int State { get; set; }
+        public string COMPANY_CODE { get; set; }
+        public string FILEREPLYNO { get; set; }
+        public string Grouping { get; set; }
+        public string Column { get; set; }
+        public bool IsAnonymousTender { get; set; }
+        public string FileCode { get => Id; set => Id = value; }
+        public bool IsMemory { get; set; }
+        public string FormatFieldName { get => WordFieldName; set => WordFieldName = value; }
+        public string Val { get => Value; set => Value = value; }
+        public string DBID { get => Id; set => Id = value; }
+        public string FieldID { get => Id; set => Id = value; }
+        public string SBBH { get; set; }
+        public string PackageName { get; set; }
+        public string ExtType { get; set; }
+        public string ValidIdx { get; set; }
+        public bool IsLhInfo { get; set; }
+        public string IdCode { get => Id; set => Id = value; }
+        public int NumIndex { get; set; }
+        public string ValueType { get; set; }
+        public string AuditType { get; set; }
+        public string AuditDescription { get; set; }
+        public string PId { get; set; }
+        public string OrValueWordFieldName { get; set; }
+        public string OrValue { get; set; }
+        public string RoleName { get; set; }
+        public string Title { get => Name; set => Name = value; }
+        public string Cid { get => Id; set => Id = value; }
+        public bool IsLhtMember { get; set; }
+        public string FieldValidateTag { get; set; }
+        public string NameID { get; set; }
+        public string FieldId { get => Id; set => Id = value; }
     }
 }

@@ -683,5 +683,64 @@ namespace FileVerification.Model
             // and raises no notification; the line keeps the default explicit.
             IsEnabled = true;
         }
+
+        // Members the region parts use that this class did not hold.
+        public string CellColumnNumber { get; set; }
+        public string CellRowNumber { get; set; }
+        public string Key { get; set; }
+        public string ValidId { get; set; }
+        public int ColumnNum { get; set; }
+        public int Index { get; set; }
+        public int ColumnOrderIndex { get; set; }
+        public string RelateXmlNodePath { get; set; }
+        public string Code { get; set; }
+        public bool IsCustomizeColumn { get; set; }
+        public string propertyId { get; set; }
+        public int DisplayIndex { get; set; }
+        public string MarkName { get; set; }
+        public string Align { get; set; }
+        public string RelateUI { get; set; }
+        public int Section { get; set; }
+        public int SectionIndex { get; set; }
+        public string ValidateId { get; set; }
+        public string CellMark { get; set; }
+        public string WordMark { get; set; }
+        public string SerialNumber { get; set; }
+        public string GMT_MODIFIED { get; set; }
+        public string ProjectId { get; set; }
+        public string ColumnName { get; set; }
+        public string Group { get; set; }
+        public string SpecializedInfoID { get; set; }
+        public string CbzjKey { get; set; }
+        public bool IsUse { get; set; }
+        public string validfilterId { get; set; }
+        public int Sort { get; set; }
+        public string AllValue { get; set; }
+        public string Position { get; set; }
+        public int Row { get; set; }
+        public string NameInWordTable { get; set; }
+        public string TabName { get; set; }
+        public string ColName { get; set; }
+        public string ColCode { get; set; }
+        public string Validate { get; set; }
+        public string Which { get; set; }
+        public string IsAppear { get; set; }
+        public string TableCode { get; set; }
+        public string WordFieldName { get; set; }
+        public string ClieckSourceType { get; set; }
+        public int ColIndex { get; set; }
+        public string Mark { get; set; }
+        public string Title { get; set; }
+        public string ExcelVersion { get; set; }
+        public string ColumnId { get; set; }
+        public int RowIndex { get; set; }
+        public bool IsHidden { get; set; }
+        public bool IsDefault { get; set; }
+        public string XmlName { get; set; }
+        public bool IsShow { get; set; }
+        public int ColumnIndex { get; set; }
+        public int SortIndex { get; set; }
+        public XlStyle Style { get; set; }
+        public string WordTypeMark { get; set; }
     }
 }

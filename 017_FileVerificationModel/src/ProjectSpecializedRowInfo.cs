@@ -193,5 +193,22 @@ namespace FileVerification.Model
             if (handler != null) handler(this, eventArgs);
         }
         #endregion
+
+        // Members the region parts use that this class did not hold.
+        public string Id { get; set; }
+        public string RowState { get; set; }
+        public bool IsDefault { get; set; }
+        public bool IsEdited { get; set; }
+        public string TableCode { get; set; }
+        public bool IsRepeat { get; set; }
+        public string Value { get; set; }
+        public string InnerId { get; set; }
+        public string Code { get; set; }
+        public int IsHeBing { get; set; }
+        public int RowIndex { get; set; }
+        public string bjbh { get; set; }
+        public string bdmc { get; set; }
+        public bool IsColRepeat { get; set; }
+        public string OriginalValue { get; set; }
     }
 }

@@ -902,5 +902,72 @@ namespace FileVerification.Model
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null) handler(this, eventArgs);
         }
+
+        // Members the region parts use that this class did not hold.
+        public string ID { get => Id; set => Id = value; }
+        public int ExcelSheetIndex { get; set; }
+        public bool IsSpecialized { get; set; }
+        public int IndexNo { get; set; }
+        public string TableName { get => Name; set => Name = value; }
+        public string FileName { get; set; }
+        public string format { get; set; }
+        public string CatalogId { get; set; }
+        public bool IsEnable { get; set; }
+        public bool IsSpecializedTable { get; set; }
+        public string Identity { get; set; }
+        public string TypeId { get; set; }
+        public bool IsSpecialTable { get; set; }
+        public string UseTable { get; set; }
+        public string Mark { get => WordMark; set => WordMark = value; }
+        public string TableName_En { get; set; }
+        public string OldTableName_En { get; set; }
+        public string ProjectTableId { get => Id; set => Id = value; }
+        public string WordFieldName { get; set; }
+        public string SpecialType { get; set; }
+        public string NumInFile { get; set; }
+        public string TableType { get; set; }
+        public string TableId { get => Id; set => Id = value; }
+        public int IndexOrder { get; set; }
+        public string TableID { get => Id; set => Id = value; }
+        public string Area { get; set; }
+        public const string ContentFieldJD = "ContentFieldJD";
+        public string ViewModelName { get; set; }
+        public string BelongTable { get; set; }
+        public string IdCode { get => Code; set => Code = value; }
+        public string BookmarkName { get => Bookmark; set => Bookmark = value; }
+        public string TabId { get; set; }
+        public string ValidId { get; set; }
+        public string TableIdentity { get; set; }
+        public string TemplateTableId { get; set; }
+        public string ModuleName { get; set; }
+        public string ProjectId { get; set; }
+        public string TabSourceTable { get; set; }
+        public int TabType { get; set; }
+        public string DetailEva { get; set; }
+        public string XmlName { get; set; }
+        public string TableValidateId { get; set; }
+        public int TabID { get; set; }
+        public string MarkName { get => WordMark; set => WordMark = value; }
+        public string Table { get; set; }
+        public string Idx { get; set; }
+        public bool IsVisible { get; set; }
+        public string TabName { get => Name; set => Name = value; }
+        public string Group { get; set; }
+        public string CanShow { get; set; }
+        public string CodeTableName { get; set; }
+        public string TableCode { get => Code; set => Code = value; }
+        public string ClassName { get; set; }
+        public bool IsExit { get; set; }
+        public string CodeIdentity { get; set; }
+        public string LinkID { get; set; }
+        public string Ids { get; set; }
+        public string TabTitle { get; set; }
+        public int EndRowCount { get; set; }
+        public string TableMark { get => WordMark; set => WordMark = value; }
+        public string WordTableName { get; set; }
+        public string CheckPointCode { get; set; }
+        public string Fid { get; set; }
+        public int IsFixedIndex { get; set; }
+        public int TableIndex { get; set; }
     }
 }

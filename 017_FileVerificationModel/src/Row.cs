@@ -52,5 +52,8 @@ namespace FileVerification.Model
         {
             RowIndex = 1;
         }
+
+        // Members the region parts use that this class did not hold.
+        public bool IsTitleRow { get; set; }
     }
 }

@@ -182,5 +182,44 @@ namespace FileVerification.Model
                 handler(this, eventArgs);
             }
         }
+
+        // Members the region parts use that this class did not hold.
+        public string ID { get => Id; set => Id = value; }
+        public string Code { get => Id; set => Id = value; }
+        public int HeadIndex { get; set; }
+        public int Cascadedepth { get; set; }
+        public string ParentId { get => PId; set => PId = value; }
+        public string CascadeItem { get; set; }
+        public string ParentWordFieldName { get; set; }
+        public string FormName { get; set; }
+        public string ListName { get; set; }
+        public ThreadSafeObservableCollection<SelectInfo> SelectList { get; set; } = new ThreadSafeObservableCollection<SelectInfo>();
+        public string WordFieldName { get; set; }
+        public string Columns { get; set; }
+        public string SelectType { get; set; }
+        public string CatalogId { get; set; }
+        public string ProjectInfoId { get; set; }
+        public string SelectId { get => Id; set => Id = value; }
+        public string FieldCode { get => Id; set => Id = value; }
+        public string ValidateId { get; set; }
+        public string Memo { get; set; }
+        public string HeadName { get; set; }
+        public string UIName { get; set; }
+        public string CheckBoxType { get; set; }
+        public string SelectField { get; set; }
+        public string Title { get => Name; set => Name = value; }
+        public string Idx { get; set; }
+        public string Stage { get; set; }
+        public string Which { get; set; }
+        public string tabId { get; set; }
+        public string djLevel { get; set; }
+        public string Text { get => Name; set => Name = value; }
+        public string CommandName { get; set; }
+        public string Value { get; set; }
+        public string CommandSource { get; set; }
+        public string ProjNumberInfo_ID { get; set; }
+        public string Number { get; set; }
+        public string NameID { get; set; }
+        public string ValidateType { get; set; }
     }
 }

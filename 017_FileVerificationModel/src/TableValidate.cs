@@ -1,4 +1,6 @@
 using FileVerification.Common;
+using System;
+using System.Collections.Generic;
 
 namespace FileVerification.Model
 {
@@ -89,7 +91,47 @@ namespace FileVerification.Model
         /// </summary>
         [ValidateXmlAttribute(Name = "isEnabled")]
         public string IsEnabled { get; set; }
-        
 
+        // Members the region parts use that this class did not hold.
+        public string TableId { get => Id; set => Id = value; }
+        public int ExcelSheetIndex { get; set; }
+        public string TableIndentity { get; set; }
+        public string TableName { get => Name; set => Name = value; }
+        public string TableID { get => Id; set => Id = value; }
+        public string Area { get; set; }
+        public string Bookmark { get => BookMark; set => BookMark = value; }
+        public string CaptionName { get => Name; set => Name = value; }
+        public string Caption { get => Name; set => Name = value; }
+        public string TableCode { get => Code; set => Code = value; }
+        public string FieldCode { get => Code; set => Code = value; }
+        public string BookMarkName { get => BookMark; set => BookMark = value; }
+        public int State { get; set; }
+        public string Title { get => Name; set => Name = value; }
+        public string XmlGroup { get; set; }
+        public DateTime GMT_CREATE { get; set; }
+        public string ProjectId { get; set; }
+        public int TableNumber { get; set; }
+        public string COMPANY_CODE { get; set; }
+        public string FILEREPLYNO { get; set; }
+        public bool IsExtended { get; set; }
+        public string DataConfigId { get; set; }
+        public ThreadSafeObservableCollection<ValidateInfo> ColumnValidateList { get; set; } = new ThreadSafeObservableCollection<ValidateInfo>();
+        public string BookMarkId { get; set; }
+        public string Description { get; set; }
+        public string PName { get; set; }
+        public string WordTypeId { get; set; }
+        public string TemplateName { get; set; }
+        public string IsEditAble { get; set; }
+        public string SltUserRole { get; set; }
+        public ThreadSafeObservableCollection<ValidateInfo> InputValidates { get; set; } = new ThreadSafeObservableCollection<ValidateInfo>();
+        public List<string> ValidateInfoCodes { get; set; } = new List<string>();
+        public string TableIdentity { get; set; }
+        public ThreadSafeObservableCollection<ValidateInfo> ValidateList { get; set; } = new ThreadSafeObservableCollection<ValidateInfo>();
+        public string BookMarkNameBolt { get; set; }
+        public string CompatibleId { get; set; }
+        public string SubMarkName { get; set; }
+        public string MarkName { get => WordMark; set => WordMark = value; }
+        public string SelectorId { get; set; }
+        public string BookmarkName { get => BookMark; set => BookMark = value; }
     }
 }

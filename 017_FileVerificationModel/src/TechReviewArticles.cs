@@ -837,5 +837,53 @@ namespace FileVerification.Model
             }
         }
 
+        // Members the region parts use that this class did not hold.
+        public string ChapterNum { get; set; }
+        public string FieldText { get; set; }
+        public string TitleClassify { get; set; }
+        public string SecondName { get; set; }
+        public string CategoryName { get; set; }
+        public int IsEditToNextRow { get; set; }
+        public string SerialNumber { get; set; }
+        public string FcStatisticsNum { get; set; }
+        public string TagState { get; set; }
+        public string TechReviewArticlesId { get; set; }
+        public bool IsSpecFirstRow { get; set; }
+        public int Count { get; set; }
+        public string Statistics { get; set; }
+        public string NotApplicable { get; set; }
+        public string NotAccepted { get; set; }
+        public string OptimizeFile { get; set; }
+        public string Optimize { get; set; }
+        public string OptimizeContent { get; set; }
+        public string NodeContent { get; set; }
+        public bool Identity { get; set; }
+        public string Worksheet { get; set; }
+        public string HardDisk { get; set; }
+        public bool IsMainItem { get; set; }
+        public string ReviewScore { get; set; }
+        public string ArticlePid { get; set; }
+        public int HGBMAction { get; set; }
+        public int PGBMAction { get; set; }
+        public string LevelNo { get; set; }
+        public int OrderNumber { get; set; }
+        public string GZCRank { get; set; }
+        public string IsFirstName { get; set; }
+        public int Xh { get; set; }
+        public int Orders { get; set; }
+        public string SZPZXMC { get; set; }
+        public int SnameAndXh { get; set; }
+        public string SortCode { get; set; }
+        public string Id { get; set; }
+        public bool isLast { get; set; }
+        public bool NoInvolved { get; set; }
+        public string SheetIndex { get; set; }
+        public string FileName { get; set; }
+        public string FileNodePath { get; set; }
+        public string FileLevel { get; set; }
+        public bool IsSelect { get; set; }
+        public string SortNbr { get; set; }
+        public string FileType { get; set; }
+        public string Ssjz { get; set; }
     }
 }

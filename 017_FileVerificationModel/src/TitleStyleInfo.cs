@@ -276,5 +276,8 @@ namespace FileVerification.Model
                 }
             }
         }
+
+        // Members the region parts use that this class did not hold.
+        public string Id { get; set; }
     }
 }

@@ -35,5 +35,8 @@ namespace FileVerification.Model
         /// 当前文件强制更新最新小版本
         /// </summary>
         public decimal CurrentMustUpdateVersion { get; set; }
+
+        // Members the region parts use that this class did not hold.
+        public string HsUpdateVersion { get; set; }
     }
 }

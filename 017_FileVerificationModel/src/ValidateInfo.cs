@@ -1,4 +1,5 @@
 using FileVerification.Common;
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
@@ -1155,5 +1156,120 @@ namespace FileVerification.Model
             // changes.
             return JsonHelper.Deserialize<ValidateInfo>(JsonHelper.Serialize(this));
         }
-    }
+
+		// Members the region parts use that this class did not hold.
+		public string ColumnName { get; set; }
+		public string FieldCode { get => Id; set => Id = value; }
+		public string TableId { get; set; }
+		public string RowNumber { get; set; }
+		public string ColNumber { get; set; }
+		public string CellColumnNumber { get; set; }
+		public string CellRowNumber { get; set; }
+		public string WordFieldName2 { get; set; }
+		public string WordFieldName3 { get; set; }
+		public string WordFieldName4 { get; set; }
+		public string EnglishName { get; set; }
+		public string MainId { get; set; }
+		public string ParentId { get; set; }
+		public int CellIndex { get; set; }
+		public string ID { get => Id; set => Id = value; }
+		public string SParentCode { get; set; }
+		public string IsLockInTableMain { get; set; }
+		public string ShowInTableFileName { get; set; }
+		public List<string> IdentityList { get; set; } = new List<string>();
+		public string FormName { get; set; }
+		public string FieldName { get => Name; set => Name = value; }
+		public string DictionaryID { get; set; }
+		public string SourceWordFieldCode { get; set; }
+		public ProjectNumberInfo ProjectNumberInfo { get; set; }
+		public string XmlFlag { get; set; }
+		public string Mark { get; set; }
+		public string XmlID { get; set; }
+		public int Width { get; set; }
+		public int Height { get; set; }
+		public bool Required { get; set; }
+		public string Parent { get; set; }
+		public string SourceColName { get; set; }
+		public string CatalogId { get; set; }
+		public string ProjectInfoId { get; set; }
+		public string FieldID { get => Id; set => Id = value; }
+		public string ItemKey { get; set; }
+		public string RelateUI { get; set; }
+		public string AssetInfoText1 { get; set; }
+		public string Markvalue { get; set; }
+		public string TableLinkID { get; set; }
+		public List<string> AreaList { get; set; } = new List<string>();
+		public string UniqueId { get; set; }
+		public string ValidateID { get; set; }
+		public string TableName { get; set; }
+		public string IdNumber { get; set; }
+		public string Bookmark { get; set; }
+		public string Target { get; set; }
+		public int State { get; set; }
+		public string Title { get; set; }
+		public string XmlGroup { get; set; }
+		public string GMT_CREATE { get; set; }
+		public string ProjectId { get; set; }
+		public string COMPANY_CODE { get; set; }
+		public string FILEREPLYNO { get; set; }
+		public string DataConfigId { get; set; }
+		public string SpNo { get; set; }
+		public string Key { get => Id; set => Id = value; }
+		public string Field { get; set; }
+		public string Group { get; set; }
+		public string SelType { get; set; }
+		public string DataId { get; set; }
+		public int TableColIndex { get; set; }
+		public string ValidateKey { get; set; }
+		public string AuxKey { get; set; }
+		public string DBID { get; set; }
+		public string SourceFieldCode { get; set; }
+		public string LinkType { get; set; }
+		public string ValidateId { get; set; }
+		public string ColName { get; set; }
+		public string Number { get; set; }
+		public bool IsTerminalValue { get; set; }
+		public string TerminalationValue { get; set; }
+		public bool IsChange { get; set; }
+		public bool IsValueChange { get; set; }
+		public bool IsValueValueChanged { get; set; }
+		public string InputValue { get; set; }
+		public string FieldLink { get; set; }
+		public string LieName { get; set; }
+		public string LinkSelID { get; set; }
+		public string WorkBook { get; set; }
+		public string WorkBookCode { get; set; }
+		public string NameOrigial { get; set; }
+		public string NodeName { get; set; }
+		public string ValidateCode { get; set; }
+		public string TableColumn { get; set; }
+		public List<ValidateInfo> SubValidate { get; set; } = new List<ValidateInfo>();
+		public string Which { get; set; }
+		public string ProjectTableId { get; set; }
+		public ThreadSafeObservableCollection<SelectInfo> SelectInfos { get; set; } = new ThreadSafeObservableCollection<SelectInfo>();
+		public string Fill { get; set; }
+		public string CellMark { get; set; }
+		public string ParentTableName { get; set; }
+		public string MappingID { get; set; }
+		public string FindKey { get; set; }
+		public string ColumnsId { get; set; }
+		public string ValidateTag { get; set; }
+		public bool IsValidate { get; set; }
+		public string PassValidate { get; set; }
+		public string ValidateMessage { get; set; }
+		public string BookmarkName { get; set; }
+		public string SpecializedId { get; set; }
+		public string CodePath { get; set; }
+		public string XmlName { get; set; }
+		public string SelectorId { get; set; }
+		public string ProjNumberInfo_Name { get; set; }
+		public bool IsDisabled { get; set; }
+		public string ProjectNumber { get; set; }
+		public string Tag { get; set; }
+		public string TableBookmark { get; set; }
+		public Dictionary<string, string> IDValueDic { get; set; } = new Dictionary<string, string>();
+		public string NameID { get; set; }
+		public string ParentPId { get; set; }
+		public string WordSelectInfoCode { get; set; }
+	}
 }

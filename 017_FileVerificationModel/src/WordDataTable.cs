@@ -161,5 +161,16 @@ namespace FileVerification.Model
             return count;
         }
 
+        // Members the region parts use that this class did not hold.
+        public string Name { get => TableName; set => TableName = value; }
+        public string HeadText { get; set; }
+        public string TableUiName { get; set; }
+        public string DocType { get; set; }
+        public string DocTypeName { get; set; }
+        public int TableType { get; set; }
+        public string WordTableDataList { get; set; }
+        public string Pid { get; set; }
+        public string Bookmark { get => MarkName; set => MarkName = value; }
+        public string TableKey { get; set; }
     }
 }

@@ -1445,5 +1445,25 @@ namespace FileVerification.Model
                 NotifyOfPropertyChange(() => IsPageNumberStart);
             }
         }
+
+        // Members the region parts use that this class did not hold.
+        public string ShortName { get; set; }
+        public string BaseSection { get; set; }
+        public bool IsBidFileChapter { get; set; }
+        public int Pid { get; set; }
+        public string OrderNo { get; set; }
+        public string State { get; set; }
+        public const string CHAPTERDELETE = "Delete";
+        public const string CHAPTERADD = "Add";
+        public const string CHAPTERCHANGE = "Change";
+        public bool IsChilds { get; set; }
+        public string TemplateChapterId { get; set; }
+        public string ChapterBookMarkStart { get; set; }
+        public string ChapterBookMarkEnd { get; set; }
+        public const string FILE_TEMPLATE_ID = "FileTemplateId";
+        public string Bookmark { get => BookMark; set => BookMark = value; }
+        public string SourceFileName { get; set; }
+        public string UpFileRuleCode { get; set; }
+        public string TemplateFileKey { get; set; }
     }
 }
