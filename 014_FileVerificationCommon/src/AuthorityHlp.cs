@@ -268,5 +268,14 @@ namespace FileVerification.Common
         }
 
         #endregion
+
+        /// <summary>
+        /// ClientDLL: 读取加密锁中的用户信息（找不到加密锁时返回 false 并给出错误信息）
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool ReadDogUserInfo(Dictionary<string, object> data, ref string errorMessage)
+        {
+            return ClientDLL.Buss.V1.ServiceClient.ReadDogUserInfo(data, out errorMessage);
+        }
     }
 }

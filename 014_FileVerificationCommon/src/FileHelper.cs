@@ -836,5 +836,10 @@ namespace FileVerification.Common
             }
             throw new ArgumentException("No encoder matched!", "format");
         }
+
+        /// <summary>
+        /// 报价文件的标识
+        /// </summary>
+        public const string PRICE_ID = "PRICE_ID";
     }
 }

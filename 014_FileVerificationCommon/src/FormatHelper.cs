@@ -371,6 +371,38 @@ namespace FileVerification.Common
             // If the text contains no '-', the result is "0".
             return _Ver.ToString();
         }
-        #endregion 
+        #endregion
+
+        #region 富文本域的表单类型与域名
+        public const string FORM_DATE_TYPE = "date";
+        public const string FORM_DATETIME_TYPE = "datetime";
+        public const string FORM_TIME_TYPE = "time";
+        public const string FORM_DATERANGE_TYPE = "daterange";
+        public const string FORM_DATETIMERANGE_TYPE = "datetimerange";
+        public const string FORM_FILE_TYPE = "file";
+        public const string FORM_IMAGE_TYPE = "image";
+        public const string FORM_CHECKBOX_TYPE = "checkbox";
+        /// <summary>
+        /// 复选框选中时单元格的值
+        /// </summary>
+        public const string FORM_CHECKED_TEXT = "是";
+
+        public const string APPLICATIONKEY = "ApplicationKey";
+        public const string APPLICATIONDATE = "ApplicationDate";
+        public const string APPLICATIONFILE = "ApplicationFile";
+        public const string APPLICATIONSELECT = "ApplicationSelect";
+        public const string FULLAPPLICATIONAFFIELDNAME = "Application.";
+        /// <summary>
+        /// 域编码与选项值之间的分隔符，GetSourceFieldCode 按它取回域编码
+        /// </summary>
+        public const string CHANGSEPRATORSTR = "-";
+        #endregion
+
+        #region 评标明细表按钮文字
+        public const string labelAddProjectSpecialized = "添加";
+        public const string labelDeleteProjectSpecialized = "删除";
+        public const string labelAddChildProjectSpecialized = "添加子项";
+        public const string labelActionUpdate = "修改";
+        #endregion
     }
 } 

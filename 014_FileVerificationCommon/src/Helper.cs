@@ -747,7 +747,7 @@ namespace FileVerification.Common
         /// <param name="code"></param>
         /// <returns></returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static string GetNextCode(string code, bool isChild = false)
+        public static string GetNextCode(this string code, bool isChild = false)
         {
             // Null or empty input starts the sequence at "1".
             if (string.IsNullOrEmpty(code)) return "1";
@@ -1682,7 +1682,7 @@ namespace FileVerification.Common
         /// <param name="text"></param>
         /// <returns></returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static int GetTextLength(string text)
+        public static int GetTextLength(this string text)
         {
             // This counts characters after removing HTML tags and entities. For example,
             // "<p>a&nbsp;b</p>" gives 2.
@@ -1757,7 +1757,7 @@ namespace FileVerification.Common
         /// <param name="str"></param>
         /// <returns></returns>
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public static string GetNextId(string str)
+        public static string GetNextId(this string str)
         {
             // Null or empty input is returned as it is.
             if (string.IsNullOrEmpty(str)) return str;
@@ -2089,6 +2089,196 @@ namespace FileVerification.Common
         }
 
         #endregion
+
+        #endregion
+
+        #region 区域版本调用的成员
+
+        /// <summary>
+        /// 程序所在目录
+        /// </summary>
+        public static string ExecPath => AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>
+        /// 日期、日期时间、年月的显示格式
+        /// </summary>
+        public const string FormatForDate = "yyyy-MM-dd";
+        public const string ForamtForDateTime = "yyyy-MM-dd HH:mm:ss";
+        public const string FormatForYearMonth = "yyyy-MM";
+
+        /// <summary>
+        /// 属性不存在或值为空
+        /// </summary>
+        public static bool IsEmpty(System.Xml.Linq.XAttribute attribute)
+        {
+            return attribute == null || IsEmpty(attribute.Value);
+        }
+
+        /// <summary>
+        /// 字符串为空或只有空白
+        /// </summary>
+        public static bool IsEmpty(string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        /// <summary>
+        /// 属性值为 true/1/是 时为真，其余（含属性不存在）为假
+        /// </summary>
+        public static bool ToBoolean(System.Xml.Linq.XAttribute attribute)
+        {
+            if (IsEmpty(attribute))
+                return false;
+            string value = attribute.Value.Trim();
+            return value == "1" || value == "是" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 整改内容：有整改说明时取整改说明，否则保留原内容；给出旧文本时，把原内容中的旧文本换成新文本
+        /// </summary>
+        public static string RectifyContent(string content, string rectification, string oldText, string newText)
+        {
+            if (!string.IsNullOrEmpty(oldText) && !string.IsNullOrEmpty(content))
+                return content.Replace(oldText, newText ?? string.Empty);
+            return string.IsNullOrEmpty(rectification) ? content : rectification;
+        }
+
+        #endregion
+
+        #region 区域版本调用的扩展方法
+
+        /// <summary>
+        /// 文本转日期，不是日期时为 DateTime.MinValue
+        /// </summary>
+        public static DateTime ToDateTime(this string value)
+        {
+            DateTime result;
+            return DateTime.TryParse(value, out result) ? result : DateTime.MinValue;
+        }
+
+        /// <summary>
+        /// 四舍五入保留两位小数
+        /// </summary>
+        public static decimal Det2(this decimal value)
+        {
+            return Math.Round(value, 2, MidpointRounding.AwayFromZero);
+        }
+
+        public static bool IsNotEmpty(this string value)
+        {
+            return !string.IsNullOrEmpty(value);
+        }
+
+        /// <summary>
+        /// 文本转数字，不是数字时为 0
+        /// </summary>
+        public static decimal ConvertToDecimal(this string value)
+        {
+            decimal result;
+            return decimal.TryParse(value, out result) ? result : 0m;
+        }
+
+        /// <summary>
+        /// 先按 convert 处理文本再转整数，不是整数时为 defaultValue
+        /// </summary>
+        public static int ConvertToInt(this string value, Func<string, string> convert, int defaultValue)
+        {
+            try
+            {
+                int result;
+                return int.TryParse(convert == null ? value : convert(value), out result) ? result : defaultValue;
+            }
+            catch (ArgumentException)
+            {
+                return defaultValue;
+            }
+        }
+
+        public static T ParseEnum<T>(this string value)
+        {
+            return EnumHelper.ParseEnum<T>(value);
+        }
+
+        public static string Serialize(this object obj)
+        {
+            return JsonHelper.Serialize(obj);
+        }
+
+        public static T Deserialize<T>(this string json)
+        {
+            return JsonHelper.Deserialize<T>(json);
+        }
+
+        public static string GetSourceFieldCode(this string codeText)
+        {
+            return FormatHelper.GetSourceFieldCode(codeText);
+        }
+
+        public static string ToBase64(this string value)
+        {
+            return FormatHelper.ToBase64(value);
+        }
+
+        public static bool IsNullOrEmpty<T>(this ICollection<T> list)
+        {
+            return list == null || list.Count == 0;
+        }
+
+        /// <summary>
+        /// 扩展名为 .doc 或 .docx
+        /// </summary>
+        public static bool IsWordFile(this string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return false;
+            string ext = System.IO.Path.GetExtension(path).ToLower();
+            return ext == ".doc" || ext == ".docx";
+        }
+
+        /// <summary>
+        /// 文件存在且以 PDF 文件头 "%PDF-" 开始
+        /// </summary>
+        public static bool IsPdfFile(this string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return false;
+            byte[] head = new byte[5];
+            using (FileStream stream = File.OpenRead(path))
+            {
+                if (stream.Read(head, 0, head.Length) < head.Length)
+                    return false;
+            }
+            return Encoding.ASCII.GetString(head) == "%PDF-";
+        }
+
+        /// <summary>
+        /// 文件扩展名符合打开对话框的过滤串（"说明|*.pdf;*.docx|..."，*.* 放行一切）
+        /// </summary>
+        public static bool CheckExtension(this string fileName, string filter)
+        {
+            if (string.IsNullOrEmpty(filter))
+                return true;
+            string ext = System.IO.Path.GetExtension(fileName ?? string.Empty).ToLower();
+            string[] parts = filter.Split('|');
+            for (int i = 1; i < parts.Length; i += 2)
+            {
+                foreach (string pattern in parts[i].Split(';'))
+                {
+                    string p = pattern.Trim().ToLower();
+                    if (p == "*.*" || p == "*" + ext)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 同一目录下换成另一个文件名
+        /// </summary>
+        public static string ChangeFileName(this string path, string newFileName)
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(path) ?? string.Empty, newFileName);
+        }
 
         #endregion
     }

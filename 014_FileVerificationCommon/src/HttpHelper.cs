@@ -159,5 +159,11 @@ namespace FileVerification.Common
                 }
             }
         }
+
+        /// <summary>
+        /// 下载的业务文件存放目录（相对程序目录）与业务表文件路径
+        /// </summary>
+        public const string Folder = "Download\\";
+        public static string BusinessDocPath => System.AppDomain.CurrentDomain.BaseDirectory + "Files\\业务表.xml";
     }
 }

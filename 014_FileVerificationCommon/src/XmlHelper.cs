@@ -476,5 +476,18 @@ namespace FileVerification.Common
                 return false;
             }
         }
+
+        /// <summary>
+        /// 配置文件中评标信息节点名
+        /// </summary>
+        public const string XmlCfg_TEvaluateInfo = "TEvaluateInfo";
+
+        /// <summary>
+        /// 配置文件中的节点/属性名
+        /// </summary>
+        public static class XmlNodeName
+        {
+            public const string compCode = "compCode";
+        }
     }
 }

@@ -1111,7 +1111,7 @@ namespace FileVerification.Common.Entities
     public const string WORD_CHECK_INVALID = "WORD_CHECK_INVALID";
     public const string WORD_CHECK_NAME = "■";
     public const string WORD_CHECK_NAME_END = "WORD_CHECK_NAME_END";
-    public const string WORD_CHECK_SEPARATOR = "|";
+    public const string WORD_CHECK_SEPARATOR = "-";
     public const string WORD_CHECK_SYMBOL = "■";
     public const string WORD_CHECK_SYMBOL_B = "WORD_CHECK_SYMBOL_B";
     public const string WORD_CHECK_SYSMBOL = "WORD_CHECK_SYSMBOL";

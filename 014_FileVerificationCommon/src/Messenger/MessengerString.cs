@@ -20,5 +20,11 @@ namespace FileVerification.Common.Messenger
         /// </summary>
         public const string CreatePrimaryTable = "CreatePrimaryTable";
         public const string CreateSwbPrimaryTable = "CreateSwbPrimaryTable";
+
+        /// <summary>
+        /// 加载商务标、履约评分
+        /// </summary>
+        public const string LoadSwbScore = "LoadSwbScore";
+        public const string LoadLyScore = "LoadLyScore";
     }
 }
