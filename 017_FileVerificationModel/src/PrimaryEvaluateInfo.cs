@@ -1,4 +1,5 @@
 #pragma warning disable CS3021
+using System.Collections.Generic;
 using System;
 using FileVerification.Common;
 
@@ -400,6 +401,7 @@ namespace FileVerification.Model
         public string OrderNo { get; set; }
         public bool IsSavePrj { get; set; }
         public string BusinessCode { get; set; }
+        public List<KeyValuePair<string, string>> ApeList { get; set; } = new List<KeyValuePair<string, string>>();
     }
 }
 #pragma warning restore CS3021

@@ -1550,7 +1550,7 @@ namespace FileVerification.Model
         public string Mark { get => WordFieldName; set => WordFieldName = value; }
         public string MarkName { get => WordFieldName; set => WordFieldName = value; }
         public string ItemName { get => Name; set => Name = value; }
-        public string BD_FUNC_CODE { get; set; }
+        public string BD_FUNC_CODE { get => Id; set => Id = value; }
         public string BidderValue { get; set; }
         public string ProjectTypeCode { get; set; }
         public string Domain { get; set; }
@@ -1566,7 +1566,7 @@ namespace FileVerification.Model
         public string EditType { get; set; }
         public string TabId { get; set; }
         public string DataSource { get; set; }
-        public string FileNodeNew { get; set; }
+        public string FileNodeNew { get => Id; set => Id = value; }
         public string InnerId { get; set; }
         public string UniqueId { get => Id; set => Id = value; }
         public string Memo { get; set; }
@@ -1606,5 +1606,23 @@ namespace FileVerification.Model
         public string FieldValidateTag { get; set; }
         public string NameID { get; set; }
         public string FieldId { get => Id; set => Id = value; }
+        public string Context { get => Value; set => Value = value; }
+        public string InfoValue { get => Value; set => Value = value; }
+        public string BD_FUNC_VALUE { get => Value; set => Value = value; }
+        public string Content { get => Value; set => Value = value; }
+        public string StringValue { get => Value; set => Value = value; }
+        public string ProjectUnit { get; set; }
+        public string ProjectName { get; set; }
+        public string ProjectNO { get; set; }
+        public string PackageNumber { get; set; }
+        public Dictionary<string, string> TorveLorColValueDic { get; set; } = new Dictionary<string, string>();
+        /// <summary>
+        /// 特殊字符类型
+        /// </summary>
+        public static class SpecialCharType
+        {
+            public const string 余额权限 = "余额权限";
+            public const string 金额权限 = "金额权限";
+        }
     }
 }

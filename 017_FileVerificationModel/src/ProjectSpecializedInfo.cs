@@ -687,7 +687,7 @@ namespace FileVerification.Model
         // Members the region parts use that this class did not hold.
         public string CellColumnNumber { get; set; }
         public string CellRowNumber { get; set; }
-        public string Key { get; set; }
+        public string Key { get => Id; set => Id = value; }
         public string ValidId { get; set; }
         public int ColumnNum { get; set; }
         public int Index { get; set; }
@@ -742,5 +742,14 @@ namespace FileVerification.Model
         public int SortIndex { get; set; }
         public XlStyle Style { get; set; }
         public string WordTypeMark { get; set; }
+        public string Content { get => Value; set => Value = value; }
+        public string ContentValue { get => Value; set => Value = value; }
+        public int SortIdx { get; set; }
+        public string Number { get; set; }
+        public string Indenty { get; set; }
+        public string ParentId { get => Pid; set => Pid = value; }
+        public string EntityName { get; set; }
+        public string EntityValue { get; set; }
+        public string CategoryName { get; set; }
     }
 }

@@ -210,5 +210,23 @@ namespace FileVerification.Model
         public string bdmc { get; set; }
         public bool IsColRepeat { get; set; }
         public string OriginalValue { get; set; }
+        public string RowName { get; set; }
+        public string TabRowKey { get; set; }
+        public string SpRowId { get; set; }
+        public string ItemValue { get; set; }
+        public string ItemValue2 { get; set; }
+        public string ItemValue3 { get; set; }
+        public string ItemValue4 { get; set; }
+        public string ItemValue5 { get; set; }
+        public string ItemValue6 { get; set; }
+        public string ItemValue7 { get; set; }
+        public string ItemValue8 { get; set; }
+        public string ItemValue9 { get; set; }
+        public string ItemValue10 { get; set; }
+        public string ItemValue11 { get; set; }
+        public string ItemValue12 { get; set; }
+        public string Column07 { get; set; }
+        public string BMDC { get; set; }
+        public string BJBH { get; set; }
     }
 }

@@ -969,5 +969,11 @@ namespace FileVerification.Model
         public string Fid { get; set; }
         public int IsFixedIndex { get; set; }
         public int TableIndex { get; set; }
+        public List<ProjectTable> DetailTable { get; set; } = new List<ProjectTable>();
+        public const string 构建商务报价文件保证体系框图Id = "构建商务报价文件保证体系框图Id";
+        public const string 构建安全生产保证体系框图Id = "构建安全生产保证体系框图Id";
+        public const string 构建质量保证体系框图Id = "构建质量保证体系框图Id";
+        public const string 项目安全生产保证体系框图Id = "项目安全生产保证体系框图Id";
+        public const string 项目质量保证体系框图Id = "项目质量保证体系框图Id";
     }
 }

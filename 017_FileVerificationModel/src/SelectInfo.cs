@@ -7,6 +7,7 @@ namespace FileVerification.Model
         using System.Windows;
         using FileVerification.Common;
     using System.ComponentModel;
+    using System.Collections.Generic;
 
     /// <summary>
     /// Selectable option, optionally linked to a parent through PId. It implements
@@ -221,5 +222,6 @@ namespace FileVerification.Model
         public string Number { get; set; }
         public string NameID { get; set; }
         public string ValidateType { get; set; }
+        public List<SelectInfo> List { get; set; } = new List<SelectInfo>();
     }
 }

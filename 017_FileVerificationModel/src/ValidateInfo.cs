@@ -1271,5 +1271,12 @@ namespace FileVerification.Model
 		public string NameID { get; set; }
 		public string ParentPId { get; set; }
 		public string WordSelectInfoCode { get; set; }
+		public string RegexTextFunction { get; set; }
+		public string RuleContext { get; set; }
+		public string ConditionFunction { get; set; }
+		public string Comments { get; set; }
+		public string CommandSource { get; set; }
+		public string SelectMember { get; set; }
+		public string MapName { get; set; }
 	}
 }
