@@ -1,0 +1,36 @@
+namespace FileVerification.Model.Enumeration
+{
+    /// <summary>
+    /// 导出数据中的日期格式
+    /// </summary>
+    public static class ExportDataFormat
+    {
+        public const string LongDateWithDash = "yyyy-MM-dd";
+        public const string LongDateWithoutDash = "yyyyMMdd";
+    }
+
+    /// <summary>
+    /// 数据校验用到的节点名
+    /// </summary>
+    public static class DataValidateResourceKey
+    {
+        /// <summary>
+        /// 项目名称（xmmc）
+        /// </summary>
+        public const string NodeNameOfXmmc = "项目名称";
+    }
+}
+
+namespace FileVerification.Model
+{
+    /// <summary>
+    /// 项目文件信息中用到的常量
+    /// </summary>
+    public static class PrjFileInfoConst
+    {
+        /// <summary>
+        /// 联合体成员名称之间的分隔符
+        /// </summary>
+        public const string CaLen = "、";
+    }
+}
