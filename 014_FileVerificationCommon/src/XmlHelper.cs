@@ -489,5 +489,18 @@ namespace FileVerification.Common
         {
             public const string compCode = "compCode";
         }
+
+        /// <summary>
+        /// 节点特性值与对象的 Code 是否相同（区域版本按 fj_code 等特性找项目字段）
+        /// </summary>
+        public static bool CompareByAttrib(XmlAttribute attrib, object item)
+        {
+            if (attrib == null || item == null)
+            {
+                return false;
+            }
+            var code = item.GetType().GetProperty("Code")?.GetValue(item, null) as string;
+            return string.Equals(attrib.Value, code, StringComparison.Ordinal);
+        }
     }
 }

@@ -18,6 +18,8 @@ namespace FileVerification.Model.Enumeration
         /// 项目名称（xmmc）
         /// </summary>
         public const string NodeNameOfXmmc = "项目名称";
+        public const string ExportDataCheckYesValue = "是";
+        public const string ExportDataCheckNoValue = "否";
     }
 }
 

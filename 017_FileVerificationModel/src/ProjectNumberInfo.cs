@@ -1616,6 +1616,7 @@ namespace FileVerification.Model
         public string ProjectNO { get; set; }
         public string PackageNumber { get; set; }
         public Dictionary<string, string> TorveLorColValueDic { get; set; } = new Dictionary<string, string>();
+        public string BidAmount { get => Value; set => Value = value; }
         /// <summary>
         /// 特殊字符类型
         /// </summary>

@@ -751,5 +751,6 @@ namespace FileVerification.Model
         public string EntityName { get; set; }
         public string EntityValue { get; set; }
         public string CategoryName { get; set; }
+        public string NodeValidateName { get => Name; set => Name = value; }
     }
 }

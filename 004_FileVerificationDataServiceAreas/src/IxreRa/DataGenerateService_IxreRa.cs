@@ -243,7 +243,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                                         bool isSelect = (columnInfo.Value != null) && (!string.IsNullOrEmpty(columnInfo.Value.Value)) && (columnInfo.Value.Value.ToLower() == "true");
                                                         XmlHelper.WriteNodeValue(columnNode, isSelect ? CommonDataConvert.ChooseTrue : CommonDataConvert.ChooseFalse);
                                                     }
-                                                    else if ((tableInfo.IsOr == true) && (RowValidInfo.Identity == 1))
+                                                    else if ((tableInfo.IsOr == true) && (RowValidInfo.Identity == "1"))
                                                     {
                                                         XmlHelper.WriteNodeValue(columnNode, jgCode.ToString());
                                                     }
@@ -287,7 +287,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                         }
 
                                         //给表格行增加个计数器
-                                        if (tabvalid.IsOr == true)
+                                        if (tabvalid.IsOr == "true")
                                         {
                                             // A new parent id restarts the counter, and a new
                                             // table id within the same parent advances it. Every
@@ -1004,7 +1004,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                                     bool isSelect = (columnInfo.Value != null) && (!string.IsNullOrEmpty(columnInfo.Value.Value)) && (columnInfo.Value.Value.ToLower() == "true");
                                                     XmlHelper.WriteNodeValue(columnNode, isSelect ? CommonDataConvert.ChooseTrue : CommonDataConvert.ChooseFalse);
                                                 }
-                                                else if ((tableInfo.IsOr == true) && (RowValidInfo.Identity == 1))
+                                                else if ((tableInfo.IsOr == true) && (RowValidInfo.Identity == "1"))
                                                 {
                                                     XmlHelper.WriteNodeValue(columnNode, jgCode.ToString());
                                                 }
@@ -1059,7 +1059,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                     }
 
                                     //给表格行增加个计数器
-                                    if (tabvalid.IsOr == true)
+                                    if (tabvalid.IsOr == "true")
                                     {
                                         if (pIdRowNum != tabvalid.PId)
                                         {

@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
+using FileVerification.Model.Enumeration;
 using System.Windows;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

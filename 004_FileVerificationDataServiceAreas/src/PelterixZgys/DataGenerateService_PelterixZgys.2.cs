@@ -156,7 +156,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
                     // The seven chapter contents come from GetZzContent. A_ to D_ use the
                     // sgbzsgzzsj key, and A1 to C1 use the gsbzsgzzsj key. Each differs only in
                     // the four flags, and each result goes to its own sgzzsj node.
-                    var varitem_A = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_sgbzsgzzsj_A", isA: true, true, false, false);
+                    var varitem_A = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_sgbzsgzzsj_A", isQyzz: true, true, false, false);
                     CheckAndGenerateUtil.SetXmlContent(xmlDoc, "Root/sgzzsj_sgzzsjw/sgzzsj_sgbzsgzzsj_A", varitem_A);
 
                     var varitem_B = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_sgbzsgzzsj_A", true, false, true, false);
@@ -168,7 +168,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
                     var varitem_D = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_sgbzsgzzsj_A", false, true, false, false);
                     CheckAndGenerateUtil.SetXmlContent(xmlDoc, "Root/sgzzsj_sgzzsjw/sgzzsj_sgbzsgzzsj_D", varitem_D);
 
-                    var varitem_A1 = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_gsbzsgzzsj_A", isA: false, true, false, false);
+                    var varitem_A1 = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_gsbzsgzzsj_A", isQyzz: false, true, false, false);
                     CheckAndGenerateUtil.SetXmlContent(xmlDoc, "Root/sgzzsj_sgzzsjw/sgzzsj_gsbzsgzzsj_A", varitem_A1);
 
                     var varitem_B1 = Env_PelterixZgys.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, "sgzz_sgzzsj_gsbzsgzzsj_A", false, false, true, false);

@@ -770,5 +770,48 @@ namespace FileVerification.DataService.Areas.QuavoVel
             }
             return result;
         }
+
+        /// <summary>
+        /// 获取生成报文模板appXmlconfig中配置的带特殊需求的报文：项目配置的 AppXmlConfig 下每个 Node
+        /// 以 XmlNodePath 为报文节点、以 WordFieldName 取项目字段值。报文存于 generatePath，返回其文本；
+        /// 配置中没有 AppXmlConfig 时返回空串。
+        /// </summary>
+        private string ExecuteGenerateNodeByAppXmlConfig(BidderFileInfo currentProjectInfo, string generatePath, ThreadSafeObservableCollection<ValidateInfo> validInfoList, XElement xElementConfig, string templateXmlPath)
+        {
+            var appXmlConfig = xElementConfig?.Element("AppXmlConfig");
+            if (appXmlConfig == null)
+            {
+                return string.Empty;
+            }
+            XmlDocument doc = new XmlDocument();
+            foreach (var nodeConfig in appXmlConfig.Elements("Node"))
+            {
+                string wordFieldName = XmlHelper.GetXmlAttributeValue(nodeConfig, "WordFieldName");
+                // Without its own path a node takes the XmlNodePath of the matching check item.
+                string nodePath = XmlHelper.GetXmlAttributeValue(nodeConfig, "XmlNodePath");
+                if (string.IsNullOrEmpty(nodePath))
+                {
+                    nodePath = validInfoList?.Where(v => v.WordFieldName == wordFieldName).Select(v => v.XmlNodePath).FirstOrDefault();
+                }
+                if (string.IsNullOrEmpty(nodePath))
+                {
+                    continue;
+                }
+                string value = currentProjectInfo.ProjectInfoList.Where(p => p.WordFieldName == wordFieldName).Select(p => p.Value).FirstOrDefault();
+                // The path's first step names the root, as in the template's XmlNodePath values.
+                if (doc.DocumentElement == null)
+                {
+                    doc.AppendChild(doc.CreateElement(nodePath.Trim('/').Split('/')[0]));
+                }
+                XmlHelper.WriteNodeValue(XmlHelper.MakeXPath(doc, null, nodePath), value ?? "");
+            }
+            if (doc.DocumentElement == null)
+            {
+                return string.Empty;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(generatePath));
+            doc.Save(generatePath);
+            return doc.DocumentElement.InnerXml;
+        }
     }
 }

@@ -854,5 +854,43 @@ namespace FileVerification.DataService.Areas.Ralvadex
             }
             return hash;
         }
+
+        /// <summary>
+        /// 根据模板XML 统一修改GB版本：把项目字段按校验项的 XmlNodePath 写入 GB 文件（有模板
+        /// templateXmlPath 时以它为底），存于 filePath 并返回该路径。
+        /// </summary>
+        private string GenerateTemplateXmlToFile(BidderFileInfo currentProjectInfo, string filePath, ThreadSafeObservableCollection<ValidateInfo> validInfoList, XElement xElementConfig, string templateXmlPath)
+        {
+            XmlDocument doc = new XmlDocument();
+            if (!string.IsNullOrEmpty(templateXmlPath) && File.Exists(templateXmlPath))
+            {
+                doc.Load(templateXmlPath);
+            }
+            if (currentProjectInfo.ProjectInfoList != null)
+            {
+                foreach (ProjectNumberInfo baseInfo in currentProjectInfo.ProjectInfoList)
+                {
+                    // Fields are matched to check items by code, as in GenerateFile.
+                    ValidateInfo util = validInfoList.FirstOrDefault(p => p.Code == baseInfo.Code);
+                    if (util == null || string.IsNullOrEmpty(util.XmlNodePath) || util.IsEvaluate == "true")
+                    {
+                        continue;
+                    }
+                    // The path's first step names the root, as in GenerateFile.
+                    if (doc.DocumentElement == null)
+                    {
+                        doc.AppendChild(doc.CreateElement(util.XmlNodePath.Trim('/').Split('/')[0]));
+                    }
+                    XmlHelper.WriteNodeValue(XmlHelper.MakeXPath(doc, null, util.XmlNodePath), baseInfo.Value ?? "");
+                }
+            }
+            if (doc.DocumentElement == null)
+            {
+                doc.AppendChild(doc.CreateElement("GB"));
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            doc.Save(filePath);
+            return filePath;
+        }
     }
 }

@@ -207,7 +207,7 @@ namespace FileVerification.DataService.Areas.Sl
                                                 // A check column becomes SUCCESS only when its text,
                                                 // lowercased, equals the TRUE constant. A null or
                                                 // empty value yields ERROR.
-                                                var boolVal = (s2.Value.Value != null && !string.IsNullOrEmpty(s2.Value.Value.Value) && s2.Value.Value.Value.ToLower() == View.Constants.TRUE);
+                                                var boolVal = (s2.Value.Value != null && !string.IsNullOrEmpty(s2.Value.Value) && s2.Value.Value.ToLower() == View.Constants.TRUE);
                                                 FileVerification.Common.XmlHelper.WriteNodeValue(colLast, boolVal ? View.Constants.SUCCESS : View.Constants.ERROR);
                                             }
                                             else if (item.IsOr && xmlCol.Identity == View.Constants.TRUE)
@@ -217,27 +217,27 @@ namespace FileVerification.DataService.Areas.Sl
                                                 // it always matches the row's id attribute.
                                                 FileVerification.Common.XmlHelper.WriteNodeValue(colLast, lastTableId.ToString());
                                             }
-                                            else if (s2.Value.Value != null && !string.IsNullOrEmpty(s2.Value.Value.Value))
+                                            else if (s2.Value.Value != null && !string.IsNullOrEmpty(s2.Value.Value))
                                             {
                                                 DateTime time = DateTime.Now;
                                                 // When a date-typed value fails to parse, it falls
                                                 // through to the last branch and is written
                                                 // unchanged.
-                                                if (xmlCol.Type == View.Constants.DATETIMEHOUR && DateTime.TryParse(s2.Value.Value.Value, out time))
+                                                if (xmlCol.Type == View.Constants.DATETIMEHOUR && DateTime.TryParse(s2.Value.Value, out time))
                                                 {
                                                     FileVerification.Common.XmlHelper.WriteNodeValue(colLast, time.ToString(View.Constants.HHMMSS));
                                                 }
-                                                else if (xmlCol.Type == View.Constants.DATETIMEHOUR2 && DateTime.TryParse(s2.Value.Value.Value, out time))
+                                                else if (xmlCol.Type == View.Constants.DATETIMEHOUR2 && DateTime.TryParse(s2.Value.Value, out time))
                                                 {
                                                     FileVerification.Common.XmlHelper.WriteNodeValue(colLast, time.ToString(View.Constants.YYYYMMDD2));
                                                 }
-                                                else if (xmlCol.Type == View.Constants.DATETIME && DateTime.TryParse(s2.Value.Value.Value, out time))
+                                                else if (xmlCol.Type == View.Constants.DATETIME && DateTime.TryParse(s2.Value.Value, out time))
                                                 {
                                                     FileVerification.Common.XmlHelper.WriteNodeValue(colLast, time.ToString(View.Constants.YYYYMMDDHHMMSS));
                                                 }
                                                 else
                                                 {
-                                                    FileVerification.Common.XmlHelper.WriteNodeValue(colLast, s2.Value.Value.Value);
+                                                    FileVerification.Common.XmlHelper.WriteNodeValue(colLast, s2.Value.Value);
                                                 }
 
                                             }
@@ -249,7 +249,7 @@ namespace FileVerification.DataService.Areas.Sl
                                             // contiguous numbering as the child id.
                                             var attCol = CheckAndGenerateUtil.GetColumnCode(tabData.Code, columnId);
                                             FileVerification.Common.XmlHelper.WriteAttribute(xmlDoc, attCol, colLast, View.Constants.XMLChildCode);
-                                            FileVerification.Common.XmlHelper.WriteAttribute(xmlDoc, s2.Value.Value.Name, colLast, tabData.AttributeNameInXml);
+                                            FileVerification.Common.XmlHelper.WriteAttribute(xmlDoc, s2.Value.Name, colLast, tabData.AttributeNameInXml);
                                             childNode.AppendChild(colLast);
                                             columnId++;
                                         }
@@ -362,7 +362,7 @@ namespace FileVerification.DataService.Areas.Sl
                             int tIndex = 1;
                             // Attachments of the extension-proof type are left out. Since tIndex
                             // counts only included files, numbering has no gaps.
-                            foreach (var item in currentProjectInfo.AttachmentFileInfoList.Where(m => m.FileType != AttachmentTabFrom.TabType.扩展证明.ToString()))
+                            foreach (var item in currentProjectInfo.AttachmentFileInfoList.Where(m => m.FileType.ToString() != AttachmentTabFrom.TabType.扩展证明.ToString()))
                             {
                                 XmlNode itemNode = xmlDoc.CreateElement("文件");
                                 XmlHelper.WriteAttribute(xmlDoc, tIndex.ToString(), itemNode, View.Constants.XMLID);

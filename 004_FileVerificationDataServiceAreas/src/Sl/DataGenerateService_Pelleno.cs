@@ -469,7 +469,7 @@ namespace FileVerification.DataService.Areas.Sl
                         int attachmentFileNum = 1;
                         // Attachments of type None are left out, and the numbering counts only the
                         // ones written.
-                        foreach (var attachmentFIleInfo in currentProjectInfo.AttachmentFileInfoList.Where(x => x.FileType != EFualificationType.None))
+                        foreach (var attachmentFIleInfo in currentProjectInfo.AttachmentFileInfoList.Where(x => x.FileType.ToString() != EFualificationType.None))
                         {
                             XmlNode rownode = xDoc.CreateElement("januar55");
                             XmlHelper.WriteAttribute(xDoc, attachmentFileNum.ToString(), rownode, "JGSerialNumber");

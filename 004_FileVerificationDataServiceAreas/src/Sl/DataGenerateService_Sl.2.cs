@@ -376,7 +376,7 @@ namespace FileVerification.DataService.Areas.Sl
                     }
 
                     //中英文替换并设置
-                    string zzData = Env_Sl.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, ConstField.ConstZzNodePath);
+                    string zzData = Env_Sl.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, ConstField.ConstZzNodePath, true);
                     CheckAndGenerateUtil.SetXmlContent(doc, ConstField.ConstZyOverviewOfSubNodePath, zzData);
                     
                     string zzData1 = Env_Sl.GetZzContent(currentProjectInfo, currentProjectInfo.ProjectTableList, ConstField.ConstEnZzNodePath, false);

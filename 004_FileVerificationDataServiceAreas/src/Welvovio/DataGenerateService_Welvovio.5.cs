@@ -118,7 +118,7 @@ namespace FileVerification.DataService.Areas.Welvovio
 
                 if (projectTable != null && projectTable.TabRows != null && projectTable.TabRows.Count > 0)
                 {
-                    var projectRow = projectTable.TabRows.FirstOrDefault(v => v.Value.NodeValidateName == "分部分项工程和单价措施项目");
+                    var projectRow = projectTable.TabRows.FirstOrDefault(v => v.TabRows.Values.Any(c => c.NodeValidateName == "分部分项工程和单价措施项目"));
 
                     // Bills that contain only a list of items have no row with this validate name,
                     // so the first row stands in for them.

@@ -1,14 +1,14 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by RalvaDexNormal/DataGenerateService_RalvaDexNormal.2.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Flags that RalvaDexNormal/DataGenerateService_RalvaDexNormal.2.cs writes as numbers into the
+    /// InfoTag and QSVersion nodes.
     /// </summary>
     public static class IsPass
     {
-        public static class Flag
+        public enum Flag
         {
-            public const string ZhaoBiao = "ZhaoBiao";
+            ZhaoBiao
         }
     }
 }
