@@ -2,15 +2,16 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by Sl/DataGenerateService_Sl.2.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these names, so each name is the member's own; date formats,
+    /// flags and yes/no texts hold the values the callers format or compare with.
     /// </summary>
     public static class ConstField
     {
         public const string Guid = "Guid";
-        public const string ConstDateTimeFormatStr = "ConstDateTimeFormatStr";
-        public const string One = "One";
-        public const string Two = "Two";
-        public const string ConstDateN90TimeFormatStr = "ConstDateN90TimeFormatStr";
+        public const string ConstDateTimeFormatStr = "yyyy-MM-dd HH:mm:ss";
+        public const string One = "1";
+        public const string Two = "2";
+        public const string ConstDateN90TimeFormatStr = "yyyy-MM-dd";
         public const string ConstZyCatalogeNodePath = "ConstZyCatalogeNodePath";
         public const string ConstZyCatalogAttrbuteName = "ConstZyCatalogAttrbuteName";
         public const string ConstZY_ZGB = "ConstZY_ZGB";

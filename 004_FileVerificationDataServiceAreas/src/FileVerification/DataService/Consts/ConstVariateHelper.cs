@@ -2,7 +2,8 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by Jalnolix/DataGenerateService_Jalnolix.2.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these names, so each name is the member's own; date formats,
+    /// flags and yes/no texts hold the values the callers format or compare with.
     /// </summary>
     public static class ConstVariateHelper
     {
@@ -13,21 +14,21 @@ namespace FileVerification.DataService
         public const string NetworkCard = "NetworkCard";
         public const string Disk = "Disk";
         public const string GenTime = "GenTime";
-        public const string ColumnTimeFormat = "ColumnTimeFormat";
+        public const string ColumnTimeFormat = "yyyy-MM-dd HH:mm:ss";
         public const string EvaluateType = "EvaluateType";
         public const string TypeFill = "TypeFill";
         public const string TypeNoSave = "TypeNoSave";
         public const string TypeDate = "TypeDate";
-        public const string BaseDateFormat = "BaseDateFormat";
+        public const string BaseDateFormat = "yyyy-MM-dd";
         public const string XmlNodeRow = "XmlNodeRow";
         public const string XmlNodeRowCode = "XmlNodeRowCode";
         public const string TypeBool = "TypeBool";
-        public const string BoolType = "BoolType";
-        public const string JGYes = "JGYes";
-        public const string JGNo = "JGNo";
+        public const string BoolType = "true";
+        public const string JGYes = "是";
+        public const string JGNo = "否";
         public const string TypeYesValue = "TypeYesValue";
         public const string TypePackagedTime = "TypePackagedTime";
-        public const string PacketTime = "PacketTime";
+        public const string PacketTime = "yyyy-MM-dd HH:mm";
         public const string TypeColumnTime = "TypeColumnTime";
         public const string XmlNodeColum = "XmlNodeColum";
         public const string XmlNodeColumCode = "XmlNodeColumCode";

@@ -2,7 +2,8 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by Sl/DataGenerateService_Glyh.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these names, so each name is the member's own; date formats,
+    /// flags and yes/no texts hold the values the callers format or compare with.
     /// </summary>
     public static class View
     {
@@ -20,12 +21,12 @@ namespace FileVerification.DataService
                 public const string XmlCreateTime = "XmlCreateTime";
                 public const string XmlNodePath = "XmlNodePath";
             }
-            public const string YYYYMMDDHHMMSS = "YYYYMMDDHHMMSS";
-            public const string TRUE = "TRUE";
+            public const string YYYYMMDDHHMMSS = "yyyyMMddHHmmss";
+            public const string TRUE = "true";
             public const string XIAOYANLIE = "XIAOYANLIE";
             public const string TABCOLSAVE = "TABCOLSAVE";
             public const string DATETIMEHOUR = "DATETIMEHOUR";
-            public const string HHMMSS = "HHMMSS";
+            public const string HHMMSS = "HH:mm:ss";
             public static class Sl
             {
                 public const string table = "table";
@@ -37,7 +38,7 @@ namespace FileVerification.DataService
             public const string SUCCESS = "SUCCESS";
             public const string ERROR = "ERROR";
             public const string DATETIMEHOUR2 = "DATETIMEHOUR2";
-            public const string YYYYMMDD2 = "YYYYMMDD2";
+            public const string YYYYMMDD2 = "yyyy-MM-dd";
             public const string DATETIME = "DATETIME";
             public const string XMLChildID = "XMLChildID";
             public const string XMLChildCode = "XMLChildCode";
