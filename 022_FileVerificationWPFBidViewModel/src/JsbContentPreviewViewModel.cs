@@ -9,13 +9,10 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Model;
 using FileVerification.Common;
-using FileVerification.Common.CFTS;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using System.IO;
-using FileVerification.Common.Resource;
 
 namespace FileVerification.WPF.Bid.ViewModel
 {

@@ -51,10 +51,10 @@ namespace FileVerification.WPF.Bid.ViewModel
 
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
-                    // The configuration file at iniConfigPath is encrypted straight into the
+                    // The configuration file at configPath is encrypted straight into the
                     // chosen path. Only a return of -404 is treated as failure, and that case is
                     // logged without any message to the user.
-                    if (FileEncryptTool.EncryptFile(iniConfigPath, dlg.FileName, "ENCRYPTION_KEY_PLACEHOLDER", true) == -404)
+                    if (FileEncryptTool.EncryptFile(configPath, dlg.FileName, "ENCRYPTION_KEY_PLACEHOLDER", true) == -404)
                     {
                         LogHelper.WriteLog("Export file encryption failed.");
                         return;
@@ -70,7 +70,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void LoadbiddersQuaInfoListData()
         {
             //读取配置文件中导出的资质库供应商信息
-            BidderMemberManager.ReadXmlBiddersQualificationInfoTab(bidconfigroot, ((int)CurrentProjectInfo.TemplateFileType).ToString());
+            BidderMemberManager.ReadXmlBiddersQualificationInfoTab(mebersBidElement, ((int)CurrentProjectInfo.TemplateFileType).ToString());
 
             if (null != CurrentProjectInfo)
             {
@@ -195,9 +195,9 @@ namespace FileVerification.WPF.Bid.ViewModel
         {
             // A bidder name must be chosen before the bidder is looked up by that name. The first
             // bidder with a matching name is used.
-            if (!string.IsNullOrEmpty(selectedBidderName))
+            if (!string.IsNullOrEmpty(SelectedBidderInfo?.BidderName))
             {
-                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == selectedBidderName);
+                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == SelectedBidderInfo?.BidderName);
                 // Both the organisation code and the name must be present, because FilterQua
                 // places rows by organisation code.
                 if (!string.IsNullOrEmpty(Biddersdata.OrganizationCode) && !string.IsNullOrEmpty(Biddersdata.BidderName))
@@ -264,7 +264,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void LoadbiddersHonorInfoListData()
         {
             //读取配置文件中导出的荣誉库供应商信息
-            BidderMemberManager.ReadXmlBiddersHonorInfoTab(bidconfigroot, ((int)CurrentProjectInfo.TemplateFileType).ToString());
+            BidderMemberManager.ReadXmlBiddersHonorInfoTab(mebersBidElement, ((int)CurrentProjectInfo.TemplateFileType).ToString());
 
             if (null != CurrentProjectInfo)
             {
@@ -376,9 +376,9 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void AddHonorData()
         {
-            if (!string.IsNullOrEmpty(selectedBidderName))
+            if (!string.IsNullOrEmpty(SelectedBidderInfo?.BidderName))
             {
-                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == selectedBidderName);
+                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == SelectedBidderInfo?.BidderName);
                 if (!string.IsNullOrEmpty(Biddersdata.OrganizationCode) && !string.IsNullOrEmpty(Biddersdata.BidderName))
                 {
                     var honorInfo = new BiddersHonorInfo()
@@ -436,7 +436,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void LoadbiddersPerformanceInfoListData()
         {
             //读取配置文件中导出的业绩库供应商信息
-            BidderMemberManager.ReadXmlBiddersPerformanceInfoTab(bidconfigroot, ((int)CurrentProjectInfo.TemplateFileType).ToString());
+            BidderMemberManager.ReadXmlBiddersPerformanceInfoTab(mebersBidElement, ((int)CurrentProjectInfo.TemplateFileType).ToString());
 
             if (null != CurrentProjectInfo)
             {
@@ -546,9 +546,9 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void AddPerformanceData()
         {
-            if (!string.IsNullOrEmpty(selectedBidderName))
+            if (!string.IsNullOrEmpty(SelectedBidderInfo?.BidderName))
             {
-                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == selectedBidderName);
+                var Biddersdata = BiddersInfoList.FirstOrDefault(c => c.BidderName == SelectedBidderInfo?.BidderName);
                 if (!string.IsNullOrEmpty(Biddersdata.OrganizationCode) && !string.IsNullOrEmpty(Biddersdata.BidderName))
                 {
                     var performanceInfo = new BiddersPerformanceInfo()

@@ -21,13 +21,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return g5UkDHLjX;
+                return biddersInfoList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (Equals(g5UkDHLjX, value)) return;
-                g5UkDHLjX = value;
+                if (Equals(biddersInfoList, value)) return;
+                biddersInfoList = value;
                 OnPropertyChanged("BiddersInfoList");
             }
         }
@@ -40,13 +40,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return rFmHlRxjp;
+                return qualificationList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (Equals(rFmHlRxjp, value)) return;
-                rFmHlRxjp = value;
+                if (Equals(qualificationList, value)) return;
+                qualificationList = value;
                 OnPropertyChanged("QualificationList");
             }
         }
@@ -59,13 +59,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return GTkPgTwPd;
+                return honorList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (Equals(GTkPgTwPd, value)) return;
-                GTkPgTwPd = value;
+                if (Equals(honorList, value)) return;
+                honorList = value;
                 OnPropertyChanged("HonorList");
             }
         }
@@ -78,13 +78,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return mp2UYtZ19;
+                return performanceList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (Equals(mp2UYtZ19, value)) return;
-                mp2UYtZ19 = value;
+                if (Equals(performanceList, value)) return;
+                performanceList = value;
                 OnPropertyChanged("PerformanceList");
             }
         }
@@ -101,7 +101,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             var list = BidderMemberManager.BiddersPerformanceInfoList.ToArray();
             foreach (var item in list)
             {
-                if (item.OrganizationCode == LbSaMNg7m)
+                if (item.OrganizationCode == selectedOrganizationCode)
                 {
                     PerformanceList.Add(item);
                 }
@@ -116,13 +116,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return LUSsItDwT;
+                return projectList;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (Equals(LUSsItDwT, value)) return;
-                LUSsItDwT = value;
+                if (Equals(projectList, value)) return;
+                projectList = value;
                 OnPropertyChanged("ProjectList");
             }
         }
@@ -133,7 +133,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             // CurrentProjectInfo is dereferenced here to read TemplateFileType, before the null
             // check below, so a null CurrentProjectInfo throws here rather than taking the early
             // return.
-            BidderMemberManager.ReadXmlBiddersProjectInfoTab(vUF5lI3q7, ((int)this.CurrentProjectInfo.TemplateFileType).ToString());
+            BidderMemberManager.ReadXmlBiddersProjectInfoTab(mebersBidElement, ((int)this.CurrentProjectInfo.TemplateFileType).ToString());
             if (this.CurrentProjectInfo == null)
             {
                 return;
@@ -185,13 +185,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return W9S2Z84ra;
+                return bbb;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (W9S2Z84ra == value) return;
-                W9S2Z84ra = value;
+                if (bbb == value) return;
+                bbb = value;
                 OnPropertyChanged("IsSelectedAllBidders");
             }
         }
@@ -201,13 +201,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return MkXeigws0;
+                return isSelectedQualificationAll;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (MkXeigws0 == value) return;
-                MkXeigws0 = value;
+                if (isSelectedQualificationAll == value) return;
+                isSelectedQualificationAll = value;
                 OnPropertyChanged("IsSelectedAllQualification");
             }
         }
@@ -217,13 +217,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return IvdXXN0T3;
+                return isSelectedHonorAll;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (IvdXXN0T3 == value) return;
-                IvdXXN0T3 = value;
+                if (isSelectedHonorAll == value) return;
+                isSelectedHonorAll = value;
                 OnPropertyChanged("IsSelectedAllHonor");
             }
         }
@@ -233,13 +233,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return J1fTXV7he;
+                return isSelectedPerformancellAll;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (J1fTXV7he == value) return;
-                J1fTXV7he = value;
+                if (isSelectedPerformancellAll == value) return;
+                isSelectedPerformancellAll = value;
                 OnPropertyChanged("IsSelectedAllPerformance");
             }
         }
@@ -249,13 +249,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return iEdwj23Fa;
+                return isSelectedProjectAll;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (iEdwj23Fa == value) return;
-                iEdwj23Fa = value;
+                if (isSelectedProjectAll == value) return;
+                isSelectedProjectAll = value;
                 OnPropertyChanged("IsSelectedAllProject");
             }
         }
@@ -335,9 +335,9 @@ namespace FileVerification.WPF.Bid.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddProjectData()
         {
-            if (!string.IsNullOrEmpty(ayXxGaHR9))
+            if (!string.IsNullOrEmpty(selectedOrganizationCode))
             {
-                BiddersInfo projectCenter = BiddersInfoList.FirstOrDefault(p => p.OrganizationCode == ayXxGaHR9);
+                BiddersInfo projectCenter = BiddersInfoList.FirstOrDefault(p => p.OrganizationCode == selectedOrganizationCode);
                 if (projectCenter != null && !string.IsNullOrEmpty(projectCenter.OrganizationCode) && !string.IsNullOrEmpty(projectCenter.BidderName))
                 {
                     BiddersProjectInfo projectInfo = new BiddersProjectInfo();
@@ -391,7 +391,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             var list = BidderMemberManager.BiddersProjectInfoList.ToArray();
             foreach (var item in list)
             {
-                if (item.OrganizationCode == LbSaMNg7m)
+                if (item.OrganizationCode == selectedOrganizationCode)
                 {
                     ProjectList.Add(item);
                 }

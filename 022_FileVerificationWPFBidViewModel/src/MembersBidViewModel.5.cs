@@ -8,34 +8,15 @@ using FileVerification.Business.DataManager;
 using FileVerification.Common;
 using FileVerification.Business;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 using FileVerification.WPF.ViewModelBase;
 using System.Runtime.Remoting.Messaging;
 using FileVerification.EnvironmentUtil;
-using FileVerification.Model.Audits;
-using FileVerification.Model.Publish;
 using System.Windows;
-using FileVerification.Business.Helpers;
 using Caliburn.Micro;
 using System.Xml.Linq;
 using Microsoft.JScript;
-using ClientDLL.Structure;
-using FileVerification.Model.OtherModel;
-using FileVerification.Model.Expert;
-using FileVerification.Common.Helpers.ModuleFileCreator;
-using FileVerification.WPF.Bid.UI.Bidding;
-using FileVerification.Model.PackAge;
-using FileVerification.Model.BidOpenExportConfing;
-using FileVerification.Business.PlatformApiService.PublicTransferService;
-using FileVerification.Common.CA;
-using FileVerification.Common.Config;
 using ClientDLL;
-using FileVerification.Common.Helpers;
 using Ciac.EbidFile;
-using Caliburn.Micro.Platform.Core;
-using FileVerification.WPF.Bid.UI.Winform;
-using FileVerification.Common.EntryCheck;
-using FileVerification.Common.Web;
 #endregion
 namespace FileVerification.WPF.Bid.ViewModel
 {

@@ -2,7 +2,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;

@@ -1,15 +1,10 @@
-using Selrivik.EbidFile;
-using Selrivik.EbidFile.Common;
-using Selrivik.EbidFile.Model;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.EnvInterop;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.WPF.Bid.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.Model;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

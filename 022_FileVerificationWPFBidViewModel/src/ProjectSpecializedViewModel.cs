@@ -11,8 +11,6 @@ using FileVerification.Model;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using System.Windows.Controls;
-using FileVerification.EnvironmentUtil.ScriptHelper;
-using FileVerification.Common.WinAPI;
 
 namespace FileVerification.WPF.Bid.ViewModel {
     /// <summary>

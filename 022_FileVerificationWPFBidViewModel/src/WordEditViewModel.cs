@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using FileVerification.Business;
-using FileVerification.Business.ClientManager;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.TxFileUpdate;

@@ -1,4 +1,3 @@
-using FileVerification.Business.Buss;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel;
@@ -14,7 +13,6 @@ using FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss;
 using FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Buss.Interface;
 using System.IO;
 using System.Linq;
 using System.Xml;

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
-using FileVerification.Common.Enums;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 

@@ -11,7 +11,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
-using FileVerification.Common.Constant;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
