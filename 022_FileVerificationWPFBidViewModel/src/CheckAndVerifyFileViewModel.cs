@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 
 				if (wordEditViewModel.WordEditView != null)
 				{
-					if (!wordEditViewModel.WordEditView.CheckChinessGarbled(ref errorInfo))
+					if (!wordEditViewModel.WordEditView.CheckChinessGarbled(out errorInfo))
 					{
 						isCheckSuccess = false;
 						result.Add(new CheckAndVerifyFileInfo
@@ -82,7 +82,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 					}
 					// Only template configs with both a link id and a URL take part in the
 					// bookmark check.
-					if (!TxFileUpdateBase.CheckChapterBookmarkExist(CurrentProjectInfo, CurrentProjectInfo.WordTemplateConfigList.Where(x => !string.IsNullOrEmpty(x.TemplateLinkId) && !string.IsNullOrEmpty(x.TemplateUrl)).ToList(), ref errorInfo))
+					if (!TxFileUpdateBase.CheckChapterBookmarkExist(CurrentProjectInfo, CurrentProjectInfo.WordTemplateConfigList.Where(x => !string.IsNullOrEmpty(x.TemplateLinkId) && !string.IsNullOrEmpty(x.TemplateUrl)).ToList(), out errorInfo))
 					{
 						isCheckSuccess = false;
 						errorResult.Add(new CheckAndVerifyFileInfo

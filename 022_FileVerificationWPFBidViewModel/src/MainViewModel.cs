@@ -20,6 +20,7 @@ using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
+using DataManager = FileVerification.Business.DataManager;
 using FileVerification.Common.Entities;
 using FileVerification.Business.Interface;
 using FileVerification.WPF.Bid.ViewModel.Common;
@@ -522,7 +523,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             else
             {
                 CheckAndVerifyFileViewModel _checkVm = null;
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     _checkVm = GetVM<CheckAndVerifyFileViewModel>();
                     _checkVm.Init();                    
@@ -1065,7 +1066,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         _createFileVm.LoadbiddersInfoData(_stdVersion.ToString());
                         if (WindowManager.ShowDialog(_createFileVm) == true)
                         {
-                            ShowSubBaseForm(delegate
+                            ShowSubBaseForm(delegate()
                             {
                                 CurrentProjectInfo.IsEditTypeVisible = _createFileVm.IsEditTypeVisible == Visibility.Visible;
                                 // Switching between editable and read-only mode requires recopying
@@ -1166,7 +1167,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             {
                 // The bidder file is created and tender data imported only after the save path is
                 // known. ImportTenderData needs the business object built for 模板三xml.
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     ProjectFileManager.Instance.CreateBidderFile(fileName);
                     StaticObj.MainBuss = VmBussFactory.CreateBidderMainBuss(CurrentProjectInfo.TemplateFileType, WindowManager, MessageBoxService);
@@ -1278,7 +1279,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             {
                 bool _isSuccess = false;
                 string _error = "";
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     var _vm = GetVM<WordEditViewModel>();
                     if (_vm.WordEditView != null)
@@ -1744,7 +1745,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     ProjectFileManager.Instance.CreateBidderFile(_oldFilePath);
                     StaticObj.MainBuss = VmBussFactory.CreateBidderMainBuss(_newPrjFile.TemplateFileType, WindowManager, MessageBoxService);
 
-                    ShowSubBaseForm(delegate
+                    ShowSubBaseForm(delegate()
                     {
                         _newPrjFile.IsAcceptConsortium = _lstAttribute == "是";
                         // UpdateDY receives the old working directory so data can be taken from
@@ -2086,7 +2087,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 OpenFilePath = filePath;
                 TabVisibleMain = Visibility.Visible;
                 _tabItems.Clear();
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     var _vm = GetVM<OutputFilePreviewViewModel>(true);
                     _vm.Init(filePath);
@@ -2110,7 +2111,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 (this.GetView() as Window).ShowInTaskbar = false;
                 // Waits about 5 seconds (50 × 100 ms) while pumping messages, so the window stays
                 // responsive during the hand-off.
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     for (int i=0;i<50 ;i++)
                     {
@@ -2122,7 +2123,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             }
             else
             {
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     try
                     {
@@ -2340,7 +2341,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         {
             List<WordTemplateConfigInfo> _tempPaths = new List<WordTemplateConfigInfo>();
             bool isSucess = false;
-            ShowSubBaseForm(delegate
+            ShowSubBaseForm(delegate()
             {
                 var _vm = GetVM<WordEditViewModel>();
                 if (_vm.WordEditView != null)
@@ -2416,7 +2417,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             if (!string.IsNullOrEmpty(fileName))
             {
                 bool _isKeepStyle = _result == MsgBoxResult.Yes ? true : false;
-                ShowSubBaseForm(delegate
+                ShowSubBaseForm(delegate()
                 {
                     var _wordVm = GetVM<WordEditViewModel>();
                     if (_wordVm.WordEditView != null)

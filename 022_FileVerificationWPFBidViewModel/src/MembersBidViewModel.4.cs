@@ -454,13 +454,13 @@ namespace FileVerification.WPF.Bid.ViewModel
             // notification.
             this.BiddersInfoList = InitbiddersData(this.BiddersInfoList);
 
-            InitQualData(BidderMemberManager.BiddersQualificationInfoList);
+            GetTheJobInfos(BidderMemberManager.BiddersQualificationInfoList);
 
-            InitHonorData(BidderMemberManager.BiddersHonorInfoList);
+            GetBiddersHonorInfo(BidderMemberManager.BiddersHonorInfoList);
 
-            InitPerData(BidderMemberManager.BiddersPerformanceInfoList);
+            GetBiddersPerformanceInfo(BidderMemberManager.BiddersPerformanceInfoList);
 
-            InitProjectData(BidderMemberManager.BiddersProjectInfoList);
+            LoadBiddersManageData(BidderMemberManager.BiddersProjectInfoList);
             //更新四库一平台数据到Xml
             BidderMemberManager.SetMembersBidToXml(oldPath, this.BiddersInfoList, BidderMemberManager.BiddersQualificationInfoList, BidderMemberManager.BiddersHonorInfoList,
                 BidderMemberManager.BiddersPerformanceInfoList, BidderMemberManager.BiddersProjectInfoList, BidderMemberManager.BiddersInfoTableList, bidderMemberInfo);

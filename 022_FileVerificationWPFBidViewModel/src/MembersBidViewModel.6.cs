@@ -49,20 +49,20 @@ namespace FileVerification.WPF.Bid.ViewModel
                     // "4", and replacing one of them makes the next new row "4" again.
                     biddersProjectInfo.RowId = (lstBiddersProjectInfo.Count() + 1).ToString();
                     // Columns are matched by key prefix, and the first match wins.
-                    biddersProjectInfo.BidderName = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("投标人名称/联合体成员名称")).Value, 0);
-                    biddersProjectInfo.CompletionDate = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("竣工验收完成时间")).Value, 0);
-                    biddersProjectInfo.ConstructionArea = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("当前未完成工程建筑面积")).Value, 0);
-                    biddersProjectInfo.ContractSum = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程合同价")).Value, 0);
+                    biddersProjectInfo.BidderName = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("投标人名称/联合体成员名称")).Value, 0);
+                    biddersProjectInfo.CompletionDate = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("竣工验收完成时间")).Value, 0);
+                    biddersProjectInfo.ConstructionArea = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("当前未完成工程建筑面积")).Value, 0);
+                    biddersProjectInfo.ContractSum = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程合同价")).Value, 0);
                     // bool.Parse throws unless the text reads "True" or "False" in any letter
                     // case, so an unexpected value stops the whole load.
-                    biddersProjectInfo.IsSelected = bool.Parse(VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("是否被选中")).Value, 1));
-                    biddersProjectInfo.FbPerson = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("负责人")).Value, 0);
-                    biddersProjectInfo.ProjectName = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程名称")).Value, 0);
-                    biddersProjectInfo.OrganizationCode = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("社会统一信用代码")).Value, 0);
-                    biddersProjectInfo.ProjectNum = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程项目数量")).Value, 0);
-                    biddersProjectInfo.ProjectScale = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程规模")).Value, 0);
-                    biddersProjectInfo.PrjManager = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("项目经理")).Value, 0);
-                    biddersProjectInfo.ContractDate = VcTLaqTE4(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("合同签订日期")).Value, 0);
+                    biddersProjectInfo.IsSelected = bool.Parse(GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("是否被选中")).Value, 1));
+                    biddersProjectInfo.FbPerson = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("负责人")).Value, 0);
+                    biddersProjectInfo.ProjectName = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程名称")).Value, 0);
+                    biddersProjectInfo.OrganizationCode = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("社会统一信用代码")).Value, 0);
+                    biddersProjectInfo.ProjectNum = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程项目数量")).Value, 0);
+                    biddersProjectInfo.ProjectScale = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("工程规模")).Value, 0);
+                    biddersProjectInfo.PrjManager = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("项目经理")).Value, 0);
+                    biddersProjectInfo.ContractDate = GetSpecializedValue(rowInfo.TabRows.FirstOrDefault(x => x.Key.StartsWith("合同签订日期")).Value, 0);
 
                     // A row whose bidder name equals an existing entry replaces that entry, and
                     // the new row goes to the end, so order is not kept. A null BidderName on an
@@ -87,20 +87,20 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         bool SelectBidders(BiddersInfo a)
         {
-            return a.RowId == ayXxGaHR9;
+            return a.RowId == selectedRowId;
         }
         bool ISourceSelectBidders(BiddersInfo a)
         {
-            return a.RowId == ayXxGaHR9;
+            return a.RowId == selectedRowId;
         }
         bool RightSelectBidders(BiddersInfo a)
         {
-            return a.RowId == ayXxGaHR9;
+            return a.RowId == selectedRowId;
         }
 
         bool BidderLeftSelectBidders(BiddersInfo a)
         {
-            return a.RowId == ayXxGaHR9;
+            return a.RowId == selectedRowId;
         }
     }
 }

@@ -66,7 +66,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     if (file.FileName.ToUpper().EndsWith(TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(10398)))
                     {
                         var vm = this.GetVM<PDFPreviewViewModel>();
-                        vm.SetPdfPath("", fullfileName);
+                        vm.SetPdfPath("", fullfileName, false);
                         this.WindowManager.ShowDialog(vm);
                         return;
                     }

@@ -926,7 +926,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             string token = null;
             // The image request fills the token by ref; it is stored so the following image-code
             // check can send it along.
-            ImageSource imgSource = AuthorityHlp.SendImageValidCode(ref token);
+            ImageSource imgSource = AuthorityHlp.SendImageValidCode(out token);
             this._token = token;
             VerifyCodeImage = imgSource;
         }

@@ -17,7 +17,7 @@ namespace FileVerification.WPF.Bid.ViewModel
     /// <summary>
     /// ProjectInfoTableViewModel
     /// </summary>
-    public class ProjectInfoTableViewModel : BaseViewModel
+    public class ProjectInfoTableViewModel : BaseViewModel, ITabItem
     {
         public ProjectInfoTableViewModel(IMessageBoxService messageBoxService, IWindowManager windowManager)
             : base(windowManager, messageBoxService)

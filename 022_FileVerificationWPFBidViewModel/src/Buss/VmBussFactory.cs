@@ -388,7 +388,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
         /// <param name="isShowSelect">是否可以用来选择文本，只要是由该方法创建的均可以选择，传递给选择前修改的vm，判断是否弹出编辑界面</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ProjectInfoTextViewModel CreateProjectInfoTextViewModel(TemplateFileType templateFileType, ProjectEditInfo projectEditInfo, ProjectInfoTabParam param, bool isShowSelect = false)
+        public static ProjectInfoTextViewModel CreateProjectInfoTextViewModel(TemplateFileType templateFileType, ProjectEditInfo projectEditInfo, ProjectInfoTabParam param = null, bool isShowSelect = false)
         {
 
             // Each branch builds the area view model and then calls Init with the same three

@@ -244,7 +244,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.ViewModelBase.WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
             List<string> tableList = SaveProjectTable(prjFileInfo, projectEditInfo);
             editPrjInfoIds.AddRange(tableList);
@@ -263,7 +263,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.ViewModelBase.WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
             SaveProjectTable(prjFileInfo, projectEditInfo);
         }
