@@ -65,7 +65,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                return new Areas.Glyh.VmBuss.MainVmBuss_Glyh(windowManager, messageBoxService);
+                return new Areas.Pelleno.VmBuss.MainVmBuss_Glyh(windowManager, messageBoxService);
 
             }
 
@@ -191,7 +191,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                return new Areas.Glyh.VmBuss.WordEditVmBuss_Glyh(windowManager, messageBoxService);
+                return new Areas.Pelleno.VmBuss.WordEditVmBuss_Pelleno(windowManager, messageBoxService);
 
             }
 
@@ -298,7 +298,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                return new Areas.Glyh.VmBuss.CheckAndVerifyFileBuss_Glyh(windowManager, messageBoxService);
+                return new Areas.Pelleno.VmBuss.CheckAndVerifyFileBuss_Glyh(windowManager, messageBoxService);
 
             }
 
@@ -419,7 +419,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                var vm = ViewModelExtensions.GetNewVM<Areas.Glyh.ProjectInfoTextViewModel_Glyh>(true);
+                var vm = ViewModelExtensions.GetNewVM<Areas.Pelleno.ProjectInfoTextViewModel_Pelleno>(true);
                 vm.Init(projectEditInfo, param, isShowSelect);
                 return vm;
 
@@ -639,7 +639,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                var vm = ViewModelExtensions.GetNewVM<Areas.Glyh.AttachmentFileUploadViewModel_Glyh>(true);
+                var vm = ViewModelExtensions.GetNewVM<Areas.Pelleno.AttachmentFileUploadViewModel_Glyh>(true);
                 vm.Init();
                 return vm;
 
@@ -767,7 +767,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Buss
             if (templateFileType == TemplateFileType.招标文件_广西_钢筋连接)
             {
 
-                return ViewModelExtensions.GetNewVM<Areas.Glyh.ProjectSpecializedViewModel_Glyh>(true);
+                return ViewModelExtensions.GetNewVM<Areas.Pelleno.ProjectSpecializedViewModel_Pelleno>(true);
 
             }
 
