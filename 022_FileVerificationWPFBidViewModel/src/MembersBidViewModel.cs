@@ -147,8 +147,8 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void LoadbiddersInfoListData()
         {
-            var res = BidderMemberManager.GetBiddersInfoTableList();
-            var data = BidderMemberManager.ReadXmlBiddersInfoTab(mebersBidElement, ((int)this.CurrentProjectInfo.TemplateFileType).ToString());
+            BidderMemberManager.GetBiddersInfoTableList();
+            BidderMemberManager.ReadXmlBiddersInfoTab(mebersBidElement, ((int)this.CurrentProjectInfo.TemplateFileType).ToString());
             BiddersInfoList = BidderMemberManager.BiddersInfoList;
 
             if (this.CurrentProjectInfo != null)

@@ -630,12 +630,12 @@ namespace FileVerification.WPF.Bid.ViewModel
 
                 if (!string.IsNullOrEmpty(ExpirationTime))
                 {
-                    DateTime expirationTime = ExpirationTime.ToDateTime();
+                    DateTime expirationTime = Helper.ToDateTime(ExpirationTime);
                     DisPlayExpirationTime = expirationTime.ToString("yyyy-MM-dd") + BidObjs.VipTimeLimitedText;
                     // The account is shown as a member only while its expiry is later than the
                     // login time; an expiry at or before it, or no expiry at all, shows the normal
                     // type with the upgrade button.
-                    if (expirationTime > LoginTime.ToDateTime())
+                    if (expirationTime > Helper.ToDateTime(LoginTime))
                     {
                         UserMemberType = BidObjs.MemberTypeVip;
                         UserExtensionButtonContent = "会员续期";
@@ -828,7 +828,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             }
             // The length limit is 20 by GetTextLength; the message says a Chinese character counts
             // as 2.
-            if (UserActivationName.GetTextLength() > 20)
+            if (Helper.GetTextLength(UserActivationName) > 20)
             {
                 MessageBoxService.Warning("账户最大长度为20个字符(1个中文为2个字符)");
                 return;
@@ -860,7 +860,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 LoginPassword = UserActivationPwd;
                 // The expiry date is read from the activation response's ExpirationTime field; a
                 // response without it throws here.
-                DateTime dt = JObject.Parse(httpResult.DataJson)["ExpirationTime"].ToString().ToDateTime();
+                DateTime dt = Helper.ToDateTime(JObject.Parse(httpResult.DataJson)["ExpirationTime"].ToString());
                 DisPlayExpirationTime = dt.ToString("yyyy-MM-dd") + BidObjs.VipTimeLimitedText;
                 SnCode = "";
                 PhoneVerifyCode = "";
@@ -1232,12 +1232,12 @@ namespace FileVerification.WPF.Bid.ViewModel
             LastBindTime = DeviceList.Where(x => x.Code == _unBindDeviceCode).Select(x => x.BindDate).FirstOrDefault();
             // The reference day is the later of the server's login day and today, so an old login
             // time never shortens the wait required before unbinding.
-            DateTime loginTime = LoginTime.ToDateTime().Date;
+            DateTime loginTime = Helper.ToDateTime(LoginTime).Date;
             if (loginTime.Date < DateTime.Now.Date)
             {
                 loginTime = DateTime.Now.Date;
             }
-            DateTime lastBindTime = LastBindTime.ToDateTime().Date;
+            DateTime lastBindTime = Helper.ToDateTime(LastBindTime).Date;
             // Whole days between the reference day and the device's bind day. Example: bound on
             // the 1st, reference day the 9th, gives 8 days, which passes the default limit of 7.
             TimeSpan interval = loginTime - lastBindTime;

@@ -210,7 +210,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             {
                 // Document URLs are de-duplicated before the parallel loop, so each Word file is
                 // opened by only one worker. Several chapters often share one file.
-                Parallel.ForEach(WordTemplateList.Where(x => x.DocumentUrl.IsWordFile()).Select(x => x.DocumentUrl).GroupBy(x => x).Select(x => x.Key).ToList(), doc =>
+                Parallel.ForEach(WordTemplateList.Where(x => FileHelper.IsWordFile(x.DocumentUrl)).Select(x => x.DocumentUrl).GroupBy(x => x).Select(x => x.Key).ToList(), doc =>
                 {
                     var docPath = CurrentProjectInfo.BaseDir + doc;
                     // Rich text fields are switched in first. Only cache entries whose key appears
@@ -533,7 +533,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     if (!string.IsNullOrEmpty(WordFilePath) && TemplateSelectedItem != null && !WordFilePath.EndsWith(TemplateSelectedItem.DocumentUrl))
                         WordEditView.SaveCurrentWord();
                     WordEditorVisible = Visibility.Visible;
-                    if (templateItem.DocumentUrl.IsWordFile())
+                    if (FileHelper.IsWordFile(templateItem.DocumentUrl))
                     {
                         if (!string.IsNullOrEmpty(PdfFilePath))
                             PdfFilePath = "";
@@ -633,7 +633,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                                                            x.Name == wordFieldName);
                 }
             }
-            if (item != null && item.DocumentUrl.IsWordFile())
+            if (item != null && FileHelper.IsWordFile(item.DocumentUrl))
             {
                 var filePath = CurrentProjectInfo.BaseDir +
                                item.DocumentUrl;

@@ -254,7 +254,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         {
                             wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
                                 StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache,
-                                diableds: StaticObj.DiabledWordFields,
+                                diabledWordFields: StaticObj.DiabledWordFields,
                                 syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
                         }
 
@@ -349,11 +349,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             {
                                 if (v.Type == "ldate")
                                 {
-                                    content = i.Value.ToDateTime().ToString("d");
+                                    content = Helper.ToDateTime(i.Value).ToString("d");
                                 }
                                 else
                                 {
-                                    content = i.Value.ToDateTime().ToString("D");
+                                    content = Helper.ToDateTime(i.Value).ToString("D");
                                 }
 
                                 // In the date branch the cache is updated before the document. In
@@ -387,7 +387,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             {
                                 wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
                                     StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
-                                    diableds: StaticObj.DiabledWordFields,
+                                    diabledWordFields: StaticObj.DiabledWordFields,
                                     syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
                             }
                         }
