@@ -3,21 +3,15 @@ using FileVerification.Business.DataManager;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.Bid.Services;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using FileVerification.NativeModel;
 using FileVerification.Business;
 using System.Windows;
-using FileVerification.EnvironmentUtil.Data;
 using System.Windows.Controls;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
-using FileVerification.WPF.Bid.Models;
 using FileVerification.EnvironmentUtil;
-using FileVerification.BussinessInterface.LogInterceptor;
-using FileVerification.WPF.KSFile.Model;
 using System.Windows.Forms;
 
 namespace FileVerification.WPF.Bid.ViewModel

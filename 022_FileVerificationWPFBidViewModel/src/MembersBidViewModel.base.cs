@@ -7,6 +7,8 @@ namespace FileVerification.WPF.Bid.ViewModel
     {
         private sealed partial class PerformanceRowMatcher
         {
+            public BiddersPerformanceInfo item;
+
             /// <summary>
             /// NoInlining keeps this predicate as a separate method call when it is passed to a
             /// search over tabulated rows.
