@@ -255,7 +255,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
                                 StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache,
                                 diabledWordFields: StaticObj.DiabledWordFields,
-                                syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                         }
 
                         return true;
@@ -388,7 +388,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                                 wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
                                     StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
                                     diabledWordFields: StaticObj.DiabledWordFields,
-                                    syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                    syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                             }
                         }
 
