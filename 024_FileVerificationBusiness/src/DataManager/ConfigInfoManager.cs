@@ -390,7 +390,7 @@ namespace FileVerification.Business.DataManager
             // The search walks forward from idx with GetDecimalNextNu for as long as some item
             // already holds the current value. It returns the step after the first value in that
             // chain that no item holds.
-            decimal nextIdx = idx.GetDecimalNextNu();
+            decimal nextIdx = Helper.GetDecimalNextNu(idx);
             //存在此元素
             if (templateList.Any(x => x.Idx == idx))
             {
@@ -960,7 +960,7 @@ namespace FileVerification.Business.DataManager
             {
                 // MANUAL_DOC is looked up by SysPreDefine.TemplateConfigTypeId. Every other type
                 // uses its numeric enum value as the id.
-                TemplateFileType templateData = projectTypeName.ParseEnum<TemplateFileType>();
+                TemplateFileType templateData = EnumHelper.ParseEnum<TemplateFileType>(projectTypeName);
                 string typeId = templateData == TemplateFileType.MANUAL_DOC ?
                     SysPreDefine.TemplateConfigTypeId : ((int)templateData).ToString();
                 XElement typeElement = null;

@@ -112,7 +112,7 @@ namespace FileVerification.Business.TorreTec
                                 {
                                     // Numeric cells are read as Excel date serials and formatted
                                     // as dates only.
-                                    info.Zhongbrq = zbfsCell.DateCellValue.ToString("yyyy-MM-dd");
+                                    info.Zhongbrq = zbfsCell.DateCellValue?.ToString("yyyy-MM-dd");
                                 }
                                 else if (zbfsCell.CellType == CellType.String)
                                 {

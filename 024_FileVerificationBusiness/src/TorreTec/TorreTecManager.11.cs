@@ -546,11 +546,11 @@ namespace FileVerification.Business.TorreTec
             // The PDF is sent as base64, and the template data is sent as base64 JSON inside the
             // protobuf-serialized payload.
             gtInfo.SourcePdf = Convert.ToBase64String(File.ReadAllBytes(htFilePath));
-            gtInfo.zbxx = JsonHelper.Serialize(zbxtdata).ToBase64();
+            gtInfo.zbxx = FormatHelper.ToBase64(JsonHelper.Serialize(zbxtdata));
             string inputjson = ProtoBufHelper.SerializeToString(gtInfo, true);
 
 
-            string body = JsonHelper.Serialize(new NameValuePair<string, string>("GtInfoStr", inputjson));
+            string body = JsonHelper.Serialize(new { GtInfoStr = inputjson });
             var returnmsg = HttpHelper.GetJsonWithPostData(outputfilepath, body);
 
             if (!returnmsg.Success)

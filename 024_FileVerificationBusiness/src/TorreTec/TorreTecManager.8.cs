@@ -118,8 +118,8 @@ namespace FileVerification.Business.TorreTec
                 priceList.Add(sumPriceInfoNmg);
                 // With ZXSZBZ of 1 or 3 the contract total takes the QDGRF amounts, otherwise the
                 // QDCBF amounts, so the two list types are never mixed.
-                var sumGrf = isJt ? doc.XPathSelectElements("//QDGRFList/QDGRFInfo").Sum((ele) => ele.Element("SL").Value.ConvertToDecimal()) : doc.XPathSelectElements("//QDCBFList/QDCBFInfo").Sum((ele) => ele.Element("SL").Value.ConvertToDecimal());
-                var sumHj = doc.XPathSelectElements("//QDHJList/QDHJInfo").Sum((ele) => ele.Element("HJJE").Value.ConvertToDecimal());
+                var sumGrf = isJt ? doc.XPathSelectElements("//QDGRFList/QDGRFInfo").Sum((ele) => ele.Element("SL").Value.ToDecimal()) : doc.XPathSelectElements("//QDCBFList/QDCBFInfo").Sum((ele) => ele.Element("SL").Value.ToDecimal());
+                var sumHj = doc.XPathSelectElements("//QDHJList/QDHJInfo").Sum((ele) => ele.Element("HJJE").Value.ToDecimal());
                 var sumSg = sumGrf + sumHj;
                 priceList.Add(new SgPriceInfo
                 {
@@ -142,7 +142,7 @@ namespace FileVerification.Business.TorreTec
                     Price = (sumHj == 0 ? "" : sumHj.ToString()),
                     ZgjPrice = ""
                 });
-                var retNs = doc.XPathSelectElements("//QDQTList/QDQTInfo").Sum((ele) => ele.Element("SL").Value.ConvertToDecimal());
+                var retNs = doc.XPathSelectElements("//QDQTList/QDQTInfo").Sum((ele) => ele.Element("SL").Value.ToDecimal());
                 priceList.Add(new SgPriceInfo
                 {
                     Idx = "8.5",

@@ -6,6 +6,7 @@ using FileVerification.DataService;
 using FileVerification.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Formatting = Newtonsoft.Json.Formatting;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Xml;

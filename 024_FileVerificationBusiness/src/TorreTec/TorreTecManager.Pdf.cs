@@ -453,7 +453,7 @@ namespace FileVerification.Business.TorreTec
                 {
                     XElement xele = XElement.Load(inger.BaseDir + Constants.XML_DIR_PATH);
                     var errList = new List<ValidateInfo>();
-                    foreach (var p in DataServiceIoc.GetDataService<IBaseDataReadService>().GetProjectInfos(xele, ref errList))
+                    foreach (var p in DataServiceIoc.GetDataService<IBaseDataReadService>().GetProjectInfos(xele, out errList))
                     {
                         var prjInfo = p;
                         // SyncFieldName takes precedence over WordFieldName as the key in the
