@@ -203,11 +203,11 @@ namespace FileVerification.Business.DataManager
         /// 获取生成Word文档
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool GetGenerateFile(out string errorMsg, TemplateFileType templateFileType, BidderFileInfo currentProjectInfo,
+        public static bool GetGenerateFile(ref string errorMsg, TemplateFileType templateFileType, BidderFileInfo currentProjectInfo,
             string destPath, XElement xElementConfig, ThreadSafeObservableCollection<ValidateInfo> validInfoList,
             ThreadSafeObservableCollection<TableValidate> validTableList = null, BunchInfo bunchInfo = null, ThreadSafeObservableCollection<SelectInfo> SelectList = null , string templateXmlPath = "")
         {
-            // Set before any branch so the out parameter is assigned on every path.
+            // Cleared before any branch, so a message from an earlier call does not remain.
             errorMsg = string.Empty;
             _serviceGenerate = CreateDataGenerateService(templateFileType);
             if (_serviceGenerate != null)
