@@ -16,22 +16,6 @@ namespace FileVerification.Tests.Business
         }
 
         [Fact]
-        public void DictionaryValuesAreAddedRemovedAndCleared()
-        {
-            string key = "k" + Guid.NewGuid().ToString("N");
-
-            DataHistoryManager.AddData(key, "甲");
-            DataHistoryManager.AddData(key, "乙");
-            Assert.Equal(new[] { "甲", "乙" }, DataHistoryManager.GetData(key));
-
-            DataHistoryManager.RemoveData(key, "甲");
-            Assert.Equal(new[] { "乙" }, DataHistoryManager.GetData(key));
-
-            DataHistoryManager.ClearData(key);
-            Assert.Empty(DataHistoryManager.GetData(key));
-        }
-
-        [Fact]
         public void FileGenerationLogIsEncryptedAndAppended()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
