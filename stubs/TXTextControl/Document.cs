@@ -14,7 +14,7 @@ namespace TXTextControl
         public System.Drawing.Rectangle Bounds { get; set; }
         public System.Drawing.Size Size { get; set; }
         public System.Drawing.Rectangle TextBounds { get; set; }
-        public int Shift { get; set; }
+        public System.Drawing.Point Shift { get; set; }
     }
 
     public class PageCollection : IEnumerable<Page>

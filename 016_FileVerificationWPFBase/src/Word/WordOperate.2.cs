@@ -13,6 +13,14 @@ namespace FileVerification.WPFBase.Word
 	public partial class WordOperate : IWordOperate
 	{
 		/// <summary>
+		/// Types a paragraph break at the input position.
+		/// </summary>
+		private static void InsertNewLine(IFormattedText textControl)
+		{
+			textControl.Selection.Text = Environment.NewLine;
+		}
+
+		/// <summary>
 		/// Two passes over the same document: first every deletable bookmark's table is removed (or
 		/// a lone "#Table" name is folded back to its mark name), then each data table is filled
 		/// in. The second pass relies on the bookmark names left by the first. Returns false, after
@@ -57,7 +65,7 @@ namespace FileVerification.WPFBase.Word
 									continue;
 								}
 							}
-							Table tableByName = WordOperate.GetTableByName(textControl, documentTarget.TargetName);
+							Table tableByName = WordOperate.GetTableByBookmarkName(textControl, documentTarget.TargetName);
 							if (tableByName != null)
 							{
 								// The caret is put one position inside the first cell so that
@@ -117,7 +125,7 @@ namespace FileVerification.WPFBase.Word
 								if (lastSameBookmark != null)
 								{
 									string bookmarkName = lastSameBookmark.TargetName;
-									Table existTable = WordOperate.GetTableByName(textControl, bookmarkName);
+									Table existTable = WordOperate.GetTableByBookmarkName(textControl, bookmarkName);
 									// When replacing is not allowed and the existing table is
 									// either the mark's own "#Table" or not claimed by another
 									// entry's TableName, the data is written into that table
@@ -127,7 +135,7 @@ namespace FileVerification.WPFBase.Word
 									{
 										if (lastSameBookmark.TargetName == wt.MarkName + "#Table" || !wordDataTables.Any((WordDataTable p) => p.TableName == lastSameBookmark.TargetName))
 										{
-											WordOperate.FillExistingTable(existTable, wt);
+											WordOperate.RestoreTableCellValues(existTable, wt);
 											if (lastSameBookmark.TargetName != wt.MarkName + "#Table")
 											{
 												lastSameBookmark.TargetName = wt.MarkName + "#Table";
@@ -357,7 +365,7 @@ namespace FileVerification.WPFBase.Word
 										{
 											DocumentTarget documentTarget2 = enumerator2.Current;
 											dictionary.Clear();
-											Table tableByName2 = WordOperate.GetTableByName(textControl, documentTarget2.TargetName);
+											Table tableByName2 = WordOperate.GetTableByBookmarkName(textControl, documentTarget2.TargetName);
 											if (tableByName2 != null)
 											{
 												// Old widths are kept only when the column count

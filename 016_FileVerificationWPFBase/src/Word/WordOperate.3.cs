@@ -133,8 +133,8 @@ namespace FileVerification.WPFBase.Word
             // Sections are cleared first because the same document object is reused by every call,
             // so each table starts from an empty document instead of appending to the previous
             // result.
-            a1Wfp093xO.Sections.Clear();
-            DocumentBuilder builder = new DocumentBuilder(a1Wfp093xO);
+            _wordDocument.Sections.Clear();
+            DocumentBuilder builder = new DocumentBuilder(_wordDocument);
             builder.ParagraphFormat.Style.Font.Name = "宋体";
             builder.ParagraphFormat.Style.Font.Size = 10.5;
             builder.ParagraphFormat.LineSpacingRule = LineSpacingRule.Multiple;
@@ -264,7 +264,7 @@ namespace FileVerification.WPFBase.Word
                         builder.StartBookmark(bookMarkName);
                         builder.EndBookmark(bookMarkName);
 
-                        var run = new Run(a1Wfp093xO, AsposeNewLineFormat(dataTable.TableChildTitle));
+                        var run = new Run(_wordDocument, AsposeNewLineFormat(dataTable.TableChildTitle));
                         run.Font.Name = "宋体";
                         run.Font.Size = 14;
                         run.Font.Bold = true;
@@ -362,7 +362,7 @@ namespace FileVerification.WPFBase.Word
                         }
                         if (!string.IsNullOrEmpty(cell.OriginalValue))
                         {
-                            var run = new Run(a1Wfp093xO, AsposeNewLineFormat(cell.OriginalValue));
+                            var run = new Run(_wordDocument, AsposeNewLineFormat(cell.OriginalValue));
                             run.Font.Name = "宋体";
                             // Title-row text is always bold, whatever the cell style says.
                             if (titleRow != null && titleRow.RowIndex == cell.RowIndex)
@@ -387,16 +387,16 @@ namespace FileVerification.WPFBase.Word
                                     var imgName = Path.GetFileName(imgPath);
 
                                     FindReplaceOptions findReplaceOptions = new FindReplaceOptions();
-                                    ReplaceEvaluatorFindAndReplace faThenR = new ReplaceEvaluatorFindAndReplace(imgPath);
+                                    ReplaceWithImageHandler faThenR = new ReplaceWithImageHandler(imgPath);
                                     findReplaceOptions.ReplacingCallback = faThenR;
 
                                     // The image file name is looked up as a marker text in the
                                     // document. If the callback replaces it, the picture is
                                     // already placed and must not be inserted again.
-                                    a1Wfp093xO.Range.Replace(imgName, "", findReplaceOptions);
+                                    _wordDocument.Range.Replace(imgName, "", findReplaceOptions);
 
                                     //通过标识的文本替换填入word文档的
-                                    if (!faThenR.IsReplaced())
+                                    if (!faThenR.IsReplaced)
                                     {
                                         var imgByteArray = File.ReadAllBytes(imgPath);
                                         using (MemoryStream ms = new MemoryStream(imgByteArray))
@@ -481,7 +481,7 @@ namespace FileVerification.WPFBase.Word
             using (var ms = new MemoryStream())
             {
                 // The result is returned as a binary .doc byte array.
-                a1Wfp093xO.Save(ms, SaveFormat.Doc);
+                _wordDocument.Save(ms, SaveFormat.Doc);
                 return ms.ToArray();
             }
         }
@@ -497,7 +497,7 @@ namespace FileVerification.WPFBase.Word
             foreach (ApplicationField item in document.ApplicationFields.Cast<ApplicationField>().Where(v => v.Text.Contains("HiddenTextBox")).ToList())
             {
 
-                UpdateHiddenTextBox(document, item, validateInfos, wordTextFieldValues, wordCheckBoxValues, wordTextFieldEmptyValues, diabledWordFields, syncCanEditWordFieldDict);
+                ReplaceTableField(document, item, validateInfos, wordTextFieldValues, wordCheckBoxValues, wordTextFieldEmptyValues, diabledWordFields, syncCanEditWordFieldDict);
 
             }
             // The method always reports true. Failures surface only as exceptions.

@@ -397,8 +397,8 @@ namespace FileVerification.WPFBase.Word
 
                             // A key is skipped unless both the template and the target contain a
                             // table for it.
-                            var oTmpTable = GetTable(tempTextControl, item.Key);
-                            var oTable = GetTable(formattedText, item.Key);
+                            var oTmpTable = GetTableByBookmarkName(tempTextControl, item.Key);
+                            var oTable = GetTableByBookmarkName(formattedText, item.Key);
                             if (oTmpTable != null && oTable != null)
                             {
                                 //  处理表头
@@ -422,7 +422,7 @@ namespace FileVerification.WPFBase.Word
 
                                 SetInputPosition(formattedText, oBeginPos);
 
-                                formattedText.Selection.Load(oBytes, BinaryStreamType.WordprocessingML, oHtfBdQ1ya);
+                                formattedText.Selection.Load(oBytes, BinaryStreamType.WordprocessingML, oTemplateLoadSettings);
                             }
                         }
                         else if (System.IO.File.Exists(item.Value))

@@ -22,6 +22,33 @@ namespace FileVerification.WPFBase.Word
     public partial class WordOperate : IWordOperate
     {
         /// <summary>
+        /// Deletes the empty lines standing right before the input position, so at most one empty
+        /// line is left there.
+        /// </summary>
+        private static void ClearMultiBlankLine(IFormattedText formattedText)
+        {
+            var position = formattedText.Selection.Start;
+            while (position > 1)
+            {
+                var previous = formattedText.Lines.GetItem(position - 1);
+                var beforePrevious = previous == null || previous.Start <= 1 ? null : formattedText.Lines.GetItem(previous.Start - 1);
+                if (beforePrevious == null || !string.IsNullOrWhiteSpace(previous.Text) || !string.IsNullOrWhiteSpace(beforePrevious.Text))
+                {
+                    break;
+                }
+
+                formattedText.Selection = new Selection(previous.Start - 1, previous.Length);
+                formattedText.Selection.Text = "";
+                if (formattedText.Selection.Start >= position)
+                {
+                    break;
+                }
+
+                position = formattedText.Selection.Start;
+            }
+        }
+
+        /// <summary>
         /// 删除指定页
         /// </summary>
         /// <param name="formattedText">单行文本编辑器</param>

@@ -23,6 +23,14 @@ namespace FileVerification.WPFBase.Word
 
 		public static object _lockObj;
 
+		static WordOperate()
+		{
+			ChinessFonts = new string[] { "宋体", "新宋体", "仿宋", "仿宋_GB2312", "黑体", "楷体", "楷体_GB2312", "微软雅黑", "隶书", "幼圆" };
+			_lockObj = new object();
+			_loadSetting = new LoadSettings { ApplicationFieldFormat = ApplicationFieldFormat.MSWord };
+			_wordDocument = new Aspose.Words.Document();
+		}
+
 		public static LoadSettings LoadSetting
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -195,8 +203,8 @@ namespace FileVerification.WPFBase.Word
 							// existing table, and the bookmark-range logic below is skipped.
 							if (bookmark.EndsWith("表格_1") || bookmark.EndsWith("附表_1"))
 							{
-								Table bookmarkTable = GetBookmarkTable(serverTextControl2, bookmark);
-								Table bookmarkTable2 = GetBookmarkTable(serverTextControl, bookmark);
+								Table bookmarkTable = GetTableByBookmarkName(serverTextControl2, bookmark);
+								Table bookmarkTable2 = GetTableByBookmarkName(serverTextControl, bookmark);
 								if (bookmarkTable != null && bookmarkTable2 != null)
 								{
 									bookmarkTable.Select();
