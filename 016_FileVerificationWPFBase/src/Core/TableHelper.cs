@@ -613,7 +613,7 @@ namespace FileVerification.WPFBase.Core
                 binding.Mode = BindingMode.TwoWay;
                 // The converter sits between the bound source value and the DateTime value the
                 // picker uses.
-                binding.Converter = new DateTimeConverter();
+                binding.Converter = new Converter.DateTimeConverter();
 
                 textbox.SetBinding(Xceed.Wpf.Toolkit.DateTimePicker.ValueProperty, binding);
 

@@ -782,7 +782,7 @@ namespace FileVerification.WPFBase.UserControls
                                                 dbData.Items = itemList;
                                                 dbData.SelectItems = new ObservableCollection<string>(ids);
                                                 grid.Children.Add(TableHelper.CreateMultiComboBox(value, "Value", rowIndex, colIndex, dbData, value.Value, 0, itemColumn.CommandName,
-                                                    this.DataContext, isEnbled: itemColumn.IsEnabled && !tabItem.IsDisabledEdit));
+                                                    this.DataContext, enabled: itemColumn.IsEnabled && !tabItem.IsDisabledEdit));
                                             }
                                         }
                                         //选择框
