@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using TXTextControl;
 using Xceed.Wpf.Toolkit;
-using DOSB = TXTextControl.DocumentServer;
-using ED = TXTextControl.SaveFormat;
 using System.Windows.Forms;
 using FileVerification.WPFBase.Word;
 using FileVerification.Common;
