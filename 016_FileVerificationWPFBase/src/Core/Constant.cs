@@ -23,5 +23,16 @@ namespace FileVerification.WPFBase.Core
         /// The BaseModelGrid property that a cell's enabled state follows.
         /// </summary>
         public const string IS_ENABLE_PARENT_CONTROL_PROPERTY = "IsEnabled";
+
+        /// <summary>
+        /// Names of the view-model actions the evaluation tables' buttons and keys call.
+        /// </summary>
+        public const string AddProjectSpecialized = "AddProjectSpecialized";
+
+        public const string DeleteProjectSpecialized = "DeleteProjectSpecialized";
+
+        public const string AddChildProjectSpecialized = "AddChildProjectSpecialized";
+
+        public const string TabKeyDown = "TabKeyDown";
     }
 }

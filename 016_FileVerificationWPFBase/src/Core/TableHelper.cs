@@ -23,6 +23,28 @@ namespace FileVerification.WPFBase.Core
     /// </summary>
     public class TableHelper
     {
+        /// <summary>
+        /// Names of the view-model actions the evaluation tables' buttons call, and the tag key of a
+        /// row's check group.
+        /// </summary>
+        public const string AddProjectSpecialized = Constant.AddProjectSpecialized;
+
+        public const string DeleteProjectSpecialized = Constant.DeleteProjectSpecialized;
+
+        public const string AddChildProjectSpecialized = Constant.AddChildProjectSpecialized;
+
+        public const string DetailEvaluateTableChanged = "DetailEvaluateTableChanged";
+
+        public const string AttachedPropertyKeyCheckGroup = "CheckGroup";
+
+        /// <summary>
+        /// An empty vertical panel for a table's title and rows.
+        /// </summary>
+        public static StackPanel CreateSinglePanel()
+        {
+            return new StackPanel { Orientation = Orientation.Vertical };
+        }
+
 
         /// <summary>
         /// Shared brush for cell border lines. The same instance goes to every border that uses it,
