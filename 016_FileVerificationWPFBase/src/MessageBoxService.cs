@@ -31,6 +31,14 @@ namespace FileVerification.WPFBase
         }
 
         /// <summary>
+        /// Warns with the message, leading and trailing blanks cut off (validation messages).
+        /// </summary>
+        public void ShowWithTrim(string message)
+        {
+            Warning(message?.Trim());
+        }
+
+        /// <summary>
         /// 是否窗口
         /// </summary>
         /// <param name="message">信息</param> 
