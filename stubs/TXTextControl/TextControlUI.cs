@@ -9,8 +9,8 @@ namespace TXTextControl
         public bool Bold { get; set; }
         public bool Italic { get; set; }
         public bool Underline { get; set; }
-        public bool Subscript { get; set; }
-        public bool Superscript { get; set; }
+        public bool? Subscript { get; set; }
+        public bool? Superscript { get; set; }
         public string FontName { get; set; }
         public int FontSize { get; set; }
         public System.Drawing.Color TextColor { get; set; }

@@ -75,5 +75,25 @@ namespace FileVerification.WPFBase.Properties
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+
+        /// <summary>
+        ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+        /// </summary>
+        internal static System.Drawing.Bitmap AdvanceAreaActiveShrink {
+            get {
+                object obj = ResourceManager.GetObject("AdvanceAreaActiveShrink", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+        /// </summary>
+        internal static System.Drawing.Bitmap Adorner {
+            get {
+                object obj = ResourceManager.GetObject("Adorner", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

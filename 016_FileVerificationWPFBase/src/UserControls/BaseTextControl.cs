@@ -1254,7 +1254,7 @@ namespace FileVerification.WPFBase.UserControls
                                 //单元格不能出现合并
                                 foreach (Aspose.Words.Tables.Row row in table.Rows)
                                 {
-                                    foreach (Cell cell in row.Cells)
+                                    foreach (Aspose.Words.Tables.Cell cell in row.Cells)
                                     {
                                         if (cell.CellFormat.HorizontalMerge != CellMerge.None || cell.CellFormat.VerticalMerge != CellMerge.None)
                                         {
