@@ -69,13 +69,13 @@ namespace FileVerification.Fenreno
             {
                 // ?.ToString() yields null when a total has no value, so the field gets null text
                 // rather than "0".
-                dic.Add("工程造价-1-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.ZzTotal_100?.ToString());
-                dic.Add("分部分项计价工程造价-2-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LjTotal_200?.ToString());
-                dic.Add("技术措施项目计价费用（不含规费）-3-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LmTotal_300?.ToString());
-                dic.Add("其它项目计价费用（不含规费）-4-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.QlhdTotal_400?.ToString());
-                dic.Add("零星工作计价费用（不含规费）-5-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.SdTotal_500?.ToString());
-                dic.Add("安全生产费、措施费（不含规费）-6-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.AqssAndYmgxTotal_600?.ToString());
-                dic.Add("劳务和建筑劳务作业计价费用（不含规费）-7-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LhAndHjbhcsTotal_700?.ToString());
+                dic.Add("工程造价-1-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.GeneralProvisionsTotal?.ToString());
+                dic.Add("分部分项计价工程造价-2-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.RoadbedTotal?.ToString());
+                dic.Add("技术措施项目计价费用（不含规费）-3-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.PavementTotal?.ToString());
+                dic.Add("其它项目计价费用（不含规费）-4-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.BridgeAndCulvertTotal?.ToString());
+                dic.Add("零星工作计价费用（不含规费）-5-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.TunnelTotal?.ToString());
+                dic.Add("安全生产费、措施费（不含规费）-6-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.SafetyFacilitiesTotal?.ToString());
+                dic.Add("劳务和建筑劳务作业计价费用（不含规费）-7-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.GreeningAndEnvironmentTotal?.ToString());
                 dic.Add("清单计价费用（总费用不含规费）-8-0-0-0", isZb ? "" : this.qdFileInfo.ProjectQdInfo.QdTotal_All?.ToString());
                 // This entry ignores isZb and is always filled.
                 dic.Add("政策性调差（含清单）-9-0-0-0", this.qdFileInfo.ProjectQdInfo.ZyzgjTotal_ContailQdAll?.ToString());
@@ -88,13 +88,13 @@ namespace FileVerification.Fenreno
             }
             else
             {
-                dic.Add("工程造价&100", isZb ? "" : this.qdFileInfo.ProjectQdInfo.ZzTotal_100?.ToString());
-                dic.Add("分部分项计价工程造价&200", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LjTotal_200?.ToString());
-                dic.Add("技术措施项目计价费用（不含规费）&300", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LmTotal_300?.ToString());
-                dic.Add("其它项目计价费用（不含规费）&400", isZb ? "" : this.qdFileInfo.ProjectQdInfo.QlhdTotal_400?.ToString());
-                dic.Add("零星工作计价费用（不含规费）&500", isZb ? "" : this.qdFileInfo.ProjectQdInfo.SdTotal_500?.ToString());
-                dic.Add("安全生产费、措施费（不含规费）&600", isZb ? "" : this.qdFileInfo.ProjectQdInfo.AqssAndYmgxTotal_600?.ToString());
-                dic.Add("劳务和建筑劳务作业计价费用（不含规费）&700", isZb ? "" : this.qdFileInfo.ProjectQdInfo.LhAndHjbhcsTotal_700?.ToString());
+                dic.Add("工程造价&100", isZb ? "" : this.qdFileInfo.ProjectQdInfo.GeneralProvisionsTotal?.ToString());
+                dic.Add("分部分项计价工程造价&200", isZb ? "" : this.qdFileInfo.ProjectQdInfo.RoadbedTotal?.ToString());
+                dic.Add("技术措施项目计价费用（不含规费）&300", isZb ? "" : this.qdFileInfo.ProjectQdInfo.PavementTotal?.ToString());
+                dic.Add("其它项目计价费用（不含规费）&400", isZb ? "" : this.qdFileInfo.ProjectQdInfo.BridgeAndCulvertTotal?.ToString());
+                dic.Add("零星工作计价费用（不含规费）&500", isZb ? "" : this.qdFileInfo.ProjectQdInfo.TunnelTotal?.ToString());
+                dic.Add("安全生产费、措施费（不含规费）&600", isZb ? "" : this.qdFileInfo.ProjectQdInfo.SafetyFacilitiesTotal?.ToString());
+                dic.Add("劳务和建筑劳务作业计价费用（不含规费）&700", isZb ? "" : this.qdFileInfo.ProjectQdInfo.GreeningAndEnvironmentTotal?.ToString());
                 dic.Add("清单计价费用（总费用不含规费）&800", isZb ? "" : this.qdFileInfo.ProjectQdInfo.QdTotal_All?.ToString());
                 dic.Add("政策性调差（含清单）&900", this.qdFileInfo.ProjectQdInfo.ZyzgjTotal_ContailQdAll?.ToString());
                 dic.Add("政策性调差（缺失清单）&1k", isZb ? "" : this.qdFileInfo.ProjectQdInfo.ZyzgjTotal_LostQdAll?.ToString());
@@ -396,7 +396,7 @@ namespace FileVerification.Fenreno
             // The title and footer text carry a "工程完整-{mark}" prefix that identifies the row.
             cell.OriginalValue =
                 $"工程完整-{markName}汇总表头-{tableName}" + Environment.NewLine;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             row.Cells.Add(cell);
             wordDataTable.Rows.Add(row);
 
@@ -411,7 +411,7 @@ namespace FileVerification.Fenreno
                 cell.ColIndex = colIndex++;
                 cell.OriginalValue = item.Key;
                 cell.Style.Width = item.Value;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row.Cells.Add(cell);
             }
 
@@ -430,27 +430,27 @@ namespace FileVerification.Fenreno
                     {
                         case "编码":
                             cell.OriginalValue = item.SubId;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
                         case "名称":
                             cell.OriginalValue = item.SubName;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             break;
                         case "单位":
                             cell.OriginalValue = item.Unit;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
                         case "工程量":
                             cell.OriginalValue = item.Number?.ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
                         case "综合单价":
                             cell.OriginalValue = !isZb ? item.Price?.ToString() : "";
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
                         case "合价":
                             cell.OriginalValue = !isZb ? item.Total?.ToString() : "";
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
                         default:
                             break;
@@ -477,7 +477,7 @@ namespace FileVerification.Fenreno
                 $"工程完整-{markName}汇总表尾-" +
                 (isZb ? "" : dic[
                     $"{(IsV19 ? "合计-" : "合计&")}{markName.First().ToString()}"]);
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             wordDataTable.Rows.Add(row);
@@ -505,7 +505,7 @@ namespace FileVerification.Fenreno
             cell.RowSpan = 2;
             cell.OriginalValue = "序号";
             cell.Style.Width = 80;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -514,7 +514,7 @@ namespace FileVerification.Fenreno
             cell.RowSpan = 2;
             cell.OriginalValue = "编码";
             cell.Style.Width = 90;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -523,7 +523,7 @@ namespace FileVerification.Fenreno
             cell.RowSpan = 2;
             cell.OriginalValue = "名称";
             cell.Style.Width = 200;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -531,7 +531,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.ColSpan = 2;
             cell.OriginalValue = "工程量清单综合单价组成明细";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -539,7 +539,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.ColSpan = 5;
             cell.OriginalValue = "综合单价组成明细";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -547,7 +547,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "合计 费用";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -555,7 +555,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "费率(%)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -563,7 +563,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "利润";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -571,7 +571,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "合同单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -579,7 +579,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "实际单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex = colIndex + cell.ColSpan + 1;
 
@@ -587,7 +587,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.RowSpan = 2;
             cell.OriginalValue = "增减幅度(%)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             row = new Row();
@@ -599,7 +599,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 4;
             cell.RowSpan = 1;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
@@ -607,7 +607,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 5;
             cell.RowSpan = 1;
             cell.OriginalValue = "单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
@@ -615,7 +615,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 6;
             cell.RowSpan = 1;
             cell.OriginalValue = "单价（元）";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
@@ -623,7 +623,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 7;
             cell.ColSpan = 3;
             cell.OriginalValue = "其中";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
@@ -631,7 +631,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 11;
             cell.RowSpan = 1;
             cell.OriginalValue = "人工费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
@@ -639,7 +639,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = 12;
             cell.RowSpan = 1;
             cell.OriginalValue = "单价（元）";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             row = new Row();
@@ -648,28 +648,28 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 3;
             cell.ColIndex = 7;
             cell.OriginalValue = "人工费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 3;
             cell.ColIndex = 8;
             cell.OriginalValue = "材料费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 3;
             cell.ColIndex = 9;
             cell.OriginalValue = "机械费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 3;
             cell.ColIndex = 10;
             cell.OriginalValue = "管理费和利润";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             // Row numbering relies on tmList order: each summary row starts a new block. For
@@ -716,7 +716,7 @@ namespace FileVerification.Fenreno
                                 cell.OriginalValue = codeIdx + "-" + caoNo;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "编码":
@@ -730,7 +730,7 @@ namespace FileVerification.Fenreno
                                 cell.OriginalValue = m.SubId;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "名称":
@@ -744,7 +744,7 @@ namespace FileVerification.Fenreno
                                 cell.OriginalValue = m.MaterialName;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             break;
 
                         case "工日":
@@ -761,7 +761,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "数量":
@@ -778,7 +778,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "单位":
@@ -795,7 +795,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "单价":
@@ -812,7 +812,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "费用":
@@ -829,7 +829,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "人工费":
@@ -846,7 +846,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "材料费":
@@ -863,7 +863,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "机械费":
@@ -880,7 +880,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "管理费":
@@ -897,7 +897,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "费率(%)":
@@ -914,7 +914,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "费用(元)":
@@ -931,7 +931,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "利润":
@@ -948,7 +948,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "合同单价":
@@ -965,7 +965,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "实际单价":
@@ -982,7 +982,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "增减幅度(%)":
@@ -1001,7 +1001,7 @@ namespace FileVerification.Fenreno
                                     break;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         default:
@@ -1037,14 +1037,14 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单价（元）";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1052,7 +1052,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "备注";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1074,7 +1074,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Money?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1106,7 +1106,7 @@ namespace FileVerification.Fenreno
             cell.OriginalValue = ("计日工表汇总-汇总尾-合计-" +
                 (isZb ? "" : jrgTotal?.ToString())).PadRight(15, '\xa0') +
                               Environment.NewLine + "工程和施工机械费-".PadRight(14, '\xa0');
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row.Cells.Add(cell);
             return wordDataTable;
         }
@@ -1130,7 +1130,7 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1138,35 +1138,35 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "合价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1196,7 +1196,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Unit;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1204,7 +1204,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.ShortNum?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1212,7 +1212,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Price?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1220,7 +1220,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Total?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
             }
 
@@ -1242,7 +1242,7 @@ namespace FileVerification.Fenreno
             cell.OriginalValue = ("计日工表劳务-汇总尾-合计-" +
                 (isZb ? "" : jrgTotal?.ToString())).PadRight(15, '\xa0') +
                               Environment.NewLine + "工程和施工机械费-".PadRight(14, '\xa0');
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row.Cells.Add(cell);
             return wordDataTable;
         }
@@ -1264,7 +1264,7 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1272,35 +1272,35 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "合价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1329,7 +1329,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Unit;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1337,7 +1337,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.ShortNum?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1345,7 +1345,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Price?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1353,7 +1353,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Total?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
             }
 
@@ -1375,7 +1375,7 @@ namespace FileVerification.Fenreno
             cell.OriginalValue = ("计日工表材料-21-0-0-0-合计-" +
                 (isZb ? "" : jrgTotal?.ToString())).PadRight(15, '\xa0') +
                               Environment.NewLine + "工程和施工机械费-".PadRight(14, '\xa0');
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row.Cells.Add(cell);
             return wordDataTable;
         }
@@ -1397,7 +1397,7 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1405,35 +1405,35 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "合价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1462,7 +1462,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Unit;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1470,7 +1470,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.ShortNum?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1478,7 +1478,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Price?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1486,7 +1486,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = isZb ? "" : d.Total?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
             }
 
@@ -1507,7 +1507,7 @@ namespace FileVerification.Fenreno
             cell.OriginalValue = ("计日工表施工机械-21-0-0-0-合计-" +
                 (isZb ? "" : jrgTotal?.ToString())).PadRight(15, '\xa0') +
                               Environment.NewLine + "工程和施工机械费-".PadRight(14, '\xa0');
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row.Cells.Add(cell);
             return wordDataTable;
         }
@@ -1533,7 +1533,7 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1541,42 +1541,42 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 300;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "单价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "合价";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "备注";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1612,7 +1612,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Number?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1620,7 +1620,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Price?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1628,7 +1628,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Total?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
                 colIndex++;
 
@@ -1660,7 +1660,7 @@ namespace FileVerification.Fenreno
             cell.RowIndex = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1668,7 +1668,7 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 200;
             cell.OriginalValue = "名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
@@ -1676,14 +1676,14 @@ namespace FileVerification.Fenreno
             cell.ColIndex = colIndex;
             cell.Style.Width = 400;
             cell.OriginalValue = "工程内容";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             colIndex++;
 
             cell = new Cell();
             cell.ColIndex = colIndex;
             cell.OriginalValue = "金额(元)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
             var hj = 2;
@@ -1719,7 +1719,7 @@ namespace FileVerification.Fenreno
                 cell.RowIndex = row.RowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = d.Money?.ToString();
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row.Cells.Add(cell);
             }
 
@@ -1740,7 +1740,7 @@ namespace FileVerification.Fenreno
             // total is never null here (a sum with nulls as 0), so the footer always ends in a
             // number, "0" for an empty list.
             cell.OriginalValue = $"其他项目计价汇总表-2-1-0-0-{total}";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
             return wordDataTable;
         }

@@ -103,7 +103,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                         text1 = FormatHelper.GetSourceFieldCode(text1);
                         if (dicColumnProject.ContainsKey(text1))
                         {
-                            WordOperate.SetFieldText(textControl, item, dicColumnProject[text1], true, WordFieldBgColorType.NoAccess);
+                            WordOperate.SetFieldText(textControl, item, dicColumnProject[text1], true, WordFieldBgColorType.Disabled);
                         }
                     }
                 }
@@ -334,7 +334,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.ColIndex = 1;
             thisCell.ColSpan = 5;
             thisCell.OriginalValue = "工程量清单单价分析表" + Environment.NewLine;
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             row1.Cells.Add(thisCell);
             dataTable1.Rows.Add(row1);
 
@@ -349,7 +349,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.ColIndex = cIndex++;
                 thisCell.OriginalValue = item.Key;
                 thisCell.Style.Width = item.Value;
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row1.Cells.Add(thisCell);
             }
             dataTable1.Rows.Add(row1);
@@ -368,34 +368,34 @@ namespace FileVerification.Fenreno.ZcbGclqd
                     {
                         case "子目编号":
                             thisCell.OriginalValue = item.SubId;
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "名称":
                             thisCell.OriginalValue = item.SubName;
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             break;
 
                         case "单位":
                             thisCell.OriginalValue = item.Unit;
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "工程量":
                             thisCell.OriginalValue = item.Number?.ToString();
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "单价":
                             // In bid-creation mode unit price and total are printed empty, while
                             // quantity stays visible.
                             thisCell.OriginalValue = isZb ? "" : item.Price?.ToString();
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "合价":
                             thisCell.OriginalValue = isZb ? "" : item.Total?.ToString();
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
                     }
                     row1.Cells.Add(thisCell);
@@ -417,7 +417,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             // The remark reads the QD_TOTAL_ALL entry. That entry is already empty in bid-creation
             // mode, and isZb blanks it again here.
             thisCell.OriginalValue = $"备注：{(isZb ? "" : dicColumnProject["QD_TOTAL_ALL"])}";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             dataTable1.Rows.Add(row1);
 
@@ -446,7 +446,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "序号";
             thisCell.Style.Width = 80;
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
@@ -454,7 +454,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "子目编号";
             thisCell.Style.Width = 90;
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
@@ -462,63 +462,63 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "名称";
             thisCell.Style.Width = 200;
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.ColSpan = 2;
             thisCell.OriginalValue = "单位/百分比";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.ColSpan = 5;
             thisCell.OriginalValue = "相关费用";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "Num9";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "Num10";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex = cIndex + thisCell.ColSpan + 1;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.RowSpan = 2;
             thisCell.OriginalValue = "Num11";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             row1 = new Row();
             dataTable1.Rows.Add(row1);
@@ -527,42 +527,42 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.ColIndex = 4;
             thisCell.RowSpan = 1;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 2;
             thisCell.ColIndex = 5;
             thisCell.RowSpan = 1;
             thisCell.OriginalValue = "工程量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 2;
             thisCell.ColIndex = 6;
             thisCell.RowSpan = 1;
             thisCell.OriginalValue = "百分比";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 2;
             thisCell.ColIndex = 7;
             thisCell.ColSpan = 3;
             thisCell.OriginalValue = "人工单方";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 2;
             thisCell.ColIndex = 11;
             thisCell.RowSpan = 1;
             thisCell.OriginalValue = "金额";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 2;
             thisCell.ColIndex = 12;
             thisCell.RowSpan = 1;
             thisCell.OriginalValue = "百分比";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             row1 = new Row();
             dataTable1.Rows.Add(row1);
@@ -570,25 +570,25 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 3;
             thisCell.ColIndex = 7;
             thisCell.OriginalValue = "消耗量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 3;
             thisCell.ColIndex = 8;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 3;
             thisCell.ColIndex = 9;
             thisCell.OriginalValue = "工程量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             thisCell = new Cell();
             thisCell.RowIndex = 3;
             thisCell.ColIndex = 10;
             thisCell.OriginalValue = "百分比";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             // rContainsTotalCount counts summary rows. subQdCount restarts at 0 on each summary
@@ -635,7 +635,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = $"{rContainsTotalCount}.{subQdCount}";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "子目编号":
@@ -647,7 +647,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.SubId;
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             break;
 
                         case "名称":
@@ -662,7 +662,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.MaterialName;
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             break;
 
                         case "Num2":
@@ -680,7 +680,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num3":
@@ -698,7 +698,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Total":
@@ -716,7 +716,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "消耗量":
@@ -734,7 +734,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.MaterialNumber?.ToString();
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Unit":
@@ -752,7 +752,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.Unit;
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Price":
@@ -770,7 +770,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.Price?.ToString();
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "百分比":
@@ -788,7 +788,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.MaterialCost?.ToString();
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "金额":
@@ -806,7 +806,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num5":
@@ -824,7 +824,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = item.MaterialCost?.ToString();
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "单价":
@@ -839,7 +839,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num7":
@@ -854,7 +854,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "备注":
@@ -869,7 +869,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num9":
@@ -884,7 +884,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num10":
@@ -899,7 +899,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
 
                         case "Num11":
@@ -917,7 +917,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                                     thisCell.OriginalValue = "";
                                     break;
                             }
-                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
                     }
                     row1.Cells.Add(thisCell);
@@ -949,45 +949,45 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂定数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "综合单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1024,7 +1024,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Number?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1032,7 +1032,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1040,7 +1040,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1072,7 +1072,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.OriginalValue = $"{"合计：".PadRight(15, '\u00A0')}{(isZb ? "" : total?.ToString())}"
                 + Environment.NewLine
                 + $"本项合计等同于本表中“3.3其他项目”中“零星工作项目”金额。".PadRight(14, '\u00A0');
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row1.Cells.Add(thisCell);
 
             return dataTable1;
@@ -1099,45 +1099,45 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂定数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "综合单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1167,7 +1167,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Unit;
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1175,7 +1175,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Number?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1183,7 +1183,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1191,7 +1191,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1219,7 +1219,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.OriginalValue = $"{"合计：".PadRight(15, '\u00A0')}{(isZb ? "" : total?.ToString())}" 
                 + Environment.NewLine 
                 + "本项合计等同于本表中“3.3其他项目”中“零星工作项目”金额。".PadRight(14, '\u00A0');
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row1.Cells.Add(thisCell);
 
             return dataTable1;
@@ -1246,45 +1246,45 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂定数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "综合单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1314,7 +1314,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Unit;
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1322,7 +1322,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Number?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1330,7 +1330,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1338,7 +1338,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1365,7 +1365,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.OriginalValue = $"{"合计：".PadRight(15, '\u00A0')}{(isZb ? "" : total?.ToString())}" 
                 + Environment.NewLine 
                 + "本项合计等同于本表中“3.3其他项目”中“零星工作项目”金额。".PadRight(14, '\u00A0');
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row1.Cells.Add(thisCell);
 
             return dataTable1;
@@ -1393,45 +1393,45 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂定数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "综合单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1461,7 +1461,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Unit;
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1469,7 +1469,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.ShortNum?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1479,7 +1479,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 // Price and total are blanked in bid-creation mode. Quantity and name stay
                 // visible.
                 thisCell.OriginalValue = isZb ? "" : item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1487,7 +1487,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = isZb ? "": item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
             }
             if (qdList.Count == 0)
@@ -1507,7 +1507,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             // The same padded label is used as in the detail tables, but the note refers to the
             // bill of quantities item itself.
             thisCell.OriginalValue = $"{"合计：".PadRight(15, '\u00A0')}{(isZb ? "" : total?.ToString())}" + Environment.NewLine + "本项合计应等同于工程量清单中的“零星工作项目”金额。".PadRight(14, '\u00A0');
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
             row1.Cells.Add(thisCell);
 
             return dataTable1;
@@ -1533,27 +1533,27 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 200;
             thisCell.OriginalValue = "工程名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 400;
             thisCell.OriginalValue = "工程内容";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "金额(元)";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1590,7 +1590,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Money?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
             }
             if (qdList.Count == 0)
@@ -1610,7 +1610,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
             // A null total prints as "合计：" with nothing after it. The caller always passes a
             // number, so an empty list shows 0.
             thisCell.OriginalValue = $"合计：{total}";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             return dataTable1;
@@ -1635,44 +1635,44 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂估单价(元)";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "暂估合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1709,7 +1709,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Number?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1717,7 +1717,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1725,7 +1725,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1758,44 +1758,44 @@ namespace FileVerification.Fenreno.ZcbGclqd
             thisCell.RowIndex = 1;
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "序号";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.Style.Width = 300;
             thisCell.OriginalValue = "名称";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单位";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "数量";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "单价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "折项合价";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
             cIndex++;
             thisCell = new Cell();
             thisCell.ColIndex = cIndex;
             thisCell.OriginalValue = "备注";
-            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row1.Cells.Add(thisCell);
 
             int rIndex = 2;
@@ -1832,7 +1832,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Number?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
                 cIndex++;
 
@@ -1840,7 +1840,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Price?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
@@ -1848,7 +1848,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 thisCell.RowIndex = row1.RowIndex;
                 thisCell.ColIndex = cIndex;
                 thisCell.OriginalValue = item.Total?.ToString();
-                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                thisCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                 row1.Cells.Add(thisCell);
 
                 cIndex++;
