@@ -261,7 +261,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 {
                     if (current.IsProvisional)
                     {
-                        if (e.Column.FieldName == "ShortNum" || e.Column.FieldName == "Price" || e.Column.FieldName == "Note")
+                        if (e.Column.FieldName == "ShortNum" || e.Column.FieldName == "Price" || e.Column.FieldName == "Remark")
                         {
                             e.Cancel = true;
                         }

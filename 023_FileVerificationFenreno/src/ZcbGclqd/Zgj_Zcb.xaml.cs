@@ -494,7 +494,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 if (focusDatarow.EqdFileType == ZcbqdFileType.价格清单三专业工程暂估价表)
                 {
                     //专业暂估价，计量单位、单价
-                    if (e.Column.FieldName == "CompanyUnit" || e.Column.FieldName == "Price")
+                    if (e.Column.FieldName == "Unit" || e.Column.FieldName == "Price")
                     {
                         e.Cancel = true;
 
@@ -504,7 +504,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 // File type 2 also locks the code, unit and name columns.
                 if (_eQdFileInfo.FileType == 2)
                 {
-                    if (e.Column.FieldName == "Code" || e.Column.FieldName == "CompanyUnit" || e.Column.FieldName == "ColumnName")
+                    if (e.Column.FieldName == "Code" || e.Column.FieldName == "Unit" || e.Column.FieldName == "ColumnName")
                     {
                         e.Cancel = true;
                     }
