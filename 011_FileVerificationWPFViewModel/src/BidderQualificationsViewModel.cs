@@ -637,7 +637,7 @@ namespace FileVerification.WPF.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BtnClose_Click()
         {
-            this.TryClose();
+            this.TryCloseAsync();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -664,7 +664,7 @@ namespace FileVerification.WPF.ViewModel
             this.MergeTable();
             // Closing with true runs even when MergeTable returned early on a duplicate or a
             // missing table.
-            this.TryClose(true);
+            this.TryCloseAsync(true);
         }
 
         #endregion

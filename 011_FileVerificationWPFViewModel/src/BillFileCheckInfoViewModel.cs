@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Helper;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
@@ -95,12 +94,12 @@ namespace FileVerification.WPF.ViewModel
                     }
                 }
             }
-            this.TryClose(true);
+            this.TryCloseAsync(true);
         }
 
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
     }
 }

@@ -11,7 +11,7 @@ using System.IO;
 using FileVerification.Common.Entities;
 using System.Windows;
 using FileVerification.Business.CustomTemplate;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using Zenrefen.BaseInfoCheck;
 using System.Windows.Threading;
 using FileVerification.Business;
@@ -527,12 +527,12 @@ namespace FileVerification.WPF.ViewModel
 
             // Closing with true tells the caller to create the file from SelectProject and
             // FileSavePath.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

@@ -8,8 +8,6 @@ using System.Windows;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.ViewModelBase.Model;
-using Com.Zenrefen.BaseInfoCheck;
 
 namespace FileVerification.WPF.ViewModel
 {
@@ -301,7 +299,7 @@ namespace FileVerification.WPF.ViewModel
             }
             
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
 
@@ -334,7 +332,7 @@ namespace FileVerification.WPF.ViewModel
                 // The dialog closes with a positive result only after the save and Word update
                 // both return.
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             });
         }
     }

@@ -78,15 +78,15 @@ namespace FileVerification.WPF.ViewModel
         public void SetVm(BaseViewModel vm)
         {
             this.ViewModel = vm;
-            this.ActivateItem(this.ViewModel);
-            this.ViewModel.Deactivated += (sender, args) =>
+            this.ActivateItemAsync(this.ViewModel);
+            this.ViewModel.Deactivated += async (sender, args) =>
             {
                 if (args.WasClosed)
                 {
                     // Cleared before TryClose so the container no longer references the closed
                     // screen.
                     this.ViewModel = null;
-                    this.TryClose();
+                    await this.TryCloseAsync();
                 }
             };
         }
@@ -110,7 +110,7 @@ namespace FileVerification.WPF.ViewModel
             var result = vm.WindowDialogResult;
             // Closes the container with the same result in case the hosted screen did not close it
             // itself.
-            setWin.TryClose(result);
+            setWin.TryCloseAsync(result);
             return result;
         }
     }

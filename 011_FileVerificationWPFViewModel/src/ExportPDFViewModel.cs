@@ -1,9 +1,8 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Entities.CustomDelegate;
+using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.WPF.ViewModel.FileImport.BidGeneration;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;

@@ -10,17 +10,11 @@ using System.Windows;
 using System.Windows.Forms;
 using System.IO;
 using FileVerification.Business.Interface;
-using Zenrefen.BaseInfoCheck.Common;
 using Zenrefen.BaseInfoCheck;
 using FileVerification.WPF.ViewModelBase.Common;
-using Zenrefen.BaseInfoCheck.WordManager;
-using Zenrefen.BaseInfoCheck.MessageBox;
-using FileVerification.Common.SQLiteManager;
-using FileVerification.WPF.ViewModelBase.CheckItem;
 using FileVerification.Business.TorreTec;
 using System.Reflection;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.J33;
 
 namespace FileVerification.WPF.ViewModel
 {

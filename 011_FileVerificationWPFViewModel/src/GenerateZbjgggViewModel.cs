@@ -4,10 +4,7 @@ using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.Model.DocCheckReport.Common;
 using FileVerification.WPF.ViewModelBase;
-using Zenrefen.AsynBaseInfo.BLL;
-using Zenrefen.AsynBaseInfo.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -334,7 +331,7 @@ namespace FileVerification.WPF.ViewModel
                 }
                 // Closes with true only after the detail dialog returns; every early return above
                 // leaves this dialog open for another attempt.
-                this.TryClose(true);
+                this.TryCloseAsync(true);
             }
             catch (Exception ex)
             {
@@ -344,7 +341,7 @@ namespace FileVerification.WPF.ViewModel
 
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
     }
 }

@@ -158,7 +158,7 @@ namespace FileVerification.WPF.ViewModel
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         private int _height = 500;
@@ -443,10 +443,10 @@ namespace FileVerification.WPF.ViewModel
         /// 关闭
         /// </summary>
         /// <param name="dialogResult"></param>
-        public override void TryClose(bool? dialogResult = null)
+        public override Task TryCloseAsync(bool? dialogResult = null)
         {
 
-            base.TryClose(dialogResult);
+            return base.TryCloseAsync(dialogResult);
         }
     }
 }

@@ -210,12 +210,12 @@ namespace FileVerification.WPF.ViewModel
         {
             // Always shows the save dialog, then closes the window with a positive result.
             SaveGtZbInfo(true);
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
 

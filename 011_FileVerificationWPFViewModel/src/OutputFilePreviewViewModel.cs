@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.TorreTec;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.ProjectManage;
 using FileVerification.WPF.ViewModelBase;
 using System;
 using System.Diagnostics;

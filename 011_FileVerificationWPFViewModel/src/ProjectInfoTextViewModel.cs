@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Caliburn.Micro;
 using Newtonsoft.Json.Linq;
 using FileVerification.Common;
-using FileVerification.Model.Extension;
 using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.Business;
@@ -15,9 +14,7 @@ using System.Windows;
 using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Provider;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.Enums;
 
 namespace FileVerification.WPF.ViewModel
 {

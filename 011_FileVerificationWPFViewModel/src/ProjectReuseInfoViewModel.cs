@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
-using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
@@ -306,7 +305,7 @@ namespace FileVerification.WPF.ViewModel
             //重置编辑状态
             ProjectEditInfo.ResetSaveState();
             CurrentProjectInfo.IsChangeed = true;
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>

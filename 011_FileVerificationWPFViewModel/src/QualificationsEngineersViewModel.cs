@@ -964,7 +964,7 @@ namespace FileVerification.WPF.ViewModel
         public void Cancel()
         {
             // Closes without a dialog result, and no row is added.
-            TryClose();
+            TryCloseAsync();
         }
         /// <summary>
         /// 确定
@@ -978,7 +978,7 @@ namespace FileVerification.WPF.ViewModel
                 return;
             }
             ConfirmSave();
-            TryClose(true);
+            TryCloseAsync(true);
         }
         #endregion
 

@@ -305,7 +305,7 @@ namespace FileVerification.WPF.ViewModel
         /// </summary>
         public void BtnClose_Click()
         {
-            TryClose();
+            TryCloseAsync();
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace FileVerification.WPF.ViewModel
             // The dialog closes with a true result even when AddSpecialEqupment adds nothing,
             // either because the table is missing or because the row is rejected as a duplicate.
             AddSpecialEqupment();
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
        

@@ -194,13 +194,13 @@ namespace FileVerification.WPF.ViewModel
             BaseEnv.IsKeepFieldColor = this.IsKeepFieldColor;
             // Closing with true tells the caller the settings were saved; Close passes false for a
             // cancel, and nothing is written then.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Close()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,9 +1,7 @@
 using Caliburn.Micro;
 using FileVerification.Business;
-using FileVerification.Business.Common;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Event;
 using FileVerification.Model;
 using System;
 using System.Collections.Generic;
@@ -17,7 +15,7 @@ using System.Xml.Linq;
 namespace FileVerification.WPF.ViewModel
 {
     using System.Windows.Controls;
-    using ViewModelBase;
+    using FileVerification.WPF.ViewModelBase;
 
     /// <summary>
     /// 说明:施工基本情况
@@ -469,7 +467,7 @@ namespace FileVerification.WPF.ViewModel
         /// </summary>
         public void BtnClose_Click()
         {
-            TryClose();
+            TryCloseAsync();
         }
 
 
@@ -497,9 +495,9 @@ namespace FileVerification.WPF.ViewModel
                 return;
             }
             AddRowToTable();
-            // TryClose(true) sets the dialog result to true even when AddRowToTable returns early
+            // TryCloseAsync(true) sets the dialog result to true even when AddRowToTable returns early
             // because of a duplicate, a missing table, or a missing selection.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         void AddRowToTable()

@@ -84,14 +84,14 @@ namespace FileVerification.WPF.ViewModel
 			}
 			else
 			{
-				// TryClose(true) reports confirmation to the caller; Cancel closes with false.
-				TryClose(true);
+				// TryCloseAsync(true) reports confirmation to the caller; Cancel closes with false.
+				TryCloseAsync(true);
 			}
 		}
 
 		public void Cancel()
 		{
-			TryClose(false);
+			TryCloseAsync(false);
 		}
 	}
 	public class CheckAndVerifyFileViewModel : BaseViewModel
@@ -517,7 +517,7 @@ namespace FileVerification.WPF.ViewModel
 					else
 					{
 						NextButtonContent = "生成文件";
-						TryClose(true);
+						TryCloseAsync(true);
 					}
 					break;
 				}

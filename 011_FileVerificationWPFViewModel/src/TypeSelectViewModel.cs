@@ -122,7 +122,7 @@ namespace FileVerification.WPF.ViewModel
         {
             // Closing with true marks the choice as confirmed; the caller reads the selection from
             // SelectItem afterwards.
-            TryClose(true);
+            TryCloseAsync(true);
         }
         #endregion
     }

@@ -100,7 +100,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
             }
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         private void BusinessTec()
@@ -202,7 +202,7 @@ namespace FileVerification.WPF.ViewModel
                     updateDic.AddOrUpdate(item.Key, item.Value, (x, y) => y = item.Value);
                 }
                 wordEditVm.WordEditView.UpdateWordFieldText(CurrentProjectInfo, updateDic);
-                TryClose(true);
+                TryCloseAsync(true);
             });
         }
     }

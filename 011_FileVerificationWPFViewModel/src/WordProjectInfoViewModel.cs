@@ -105,12 +105,12 @@ namespace FileVerification.WPF.ViewModel
                 FileVerification.WPF.ViewModelBase.Common.StaticObj.WordRichTextFieldBookmarkCache.AddOrUpdate(item.Key, CurrentProjectInfo.BaseDir + item.Value, (x, y) => y = CurrentProjectInfo.BaseDir + item.Value);
             }
 
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

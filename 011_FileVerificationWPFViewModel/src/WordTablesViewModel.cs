@@ -7,7 +7,6 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Message;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
@@ -220,7 +219,7 @@ namespace FileVerification.WPF.ViewModel
                 var wordEditView = GetVM<WordEditViewModel>(false).WordEditView;
                 wordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList, StaticObj.WordTextFieldValueCache,
                     StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);//根据系统配置的保留空白项进行抹参
-                TryClose(result: true);
+                TryCloseAsync(result: true);
             }));
         }
 
@@ -242,7 +241,7 @@ namespace FileVerification.WPF.ViewModel
                 }
             }
 
-            TryClose(result: false);
+            TryCloseAsync(result: false);
         }
 
     }

@@ -7,7 +7,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using System;
 using System.Linq;
-using FileVerification.Common.Const;
 
 namespace FileVerification.WPF.ViewModel
 {
@@ -220,7 +219,7 @@ namespace FileVerification.WPF.ViewModel
                 });
                 DataHistoryManager.SaveHistoryData(_validateInfo.HistoryKey, content);
             }
-            TryClose(result: true);
+            TryCloseAsync(result: true);
         }
 
         /// <summary>
@@ -228,7 +227,7 @@ namespace FileVerification.WPF.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(result: false);
+            TryCloseAsync(result: false);
         }
 
         /// <summary>

@@ -599,7 +599,7 @@ namespace FileVerification.WPF.ViewModel
         }
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
         private int _FormHeight = 600;
         public int FormHeight
@@ -1250,12 +1250,12 @@ namespace FileVerification.WPF.ViewModel
                     return !IsZb && !string.IsNullOrEmpty(ZbjgggInfo.GetPropertyIncludePrivate<string>(paras[0].ToSafeString()));
             }
         }
-        public override void TryClose(bool? dialogResult = null)
+        public override Task TryCloseAsync(bool? dialogResult = null)
         {
             // Every close path, including Cancel, goes through here. In tender mode the current
             // info is written to JSON and the tender folder is re-zipped before the window closes.
             SaveZbjgggInfo();
-            base.TryClose(dialogResult);
+            return base.TryCloseAsync(dialogResult);
         }
         public void ImportExcel()
         {

@@ -4,25 +4,18 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.IO;
-using FileVerification.Utils;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Newtonsoft.Json.Linq;
-using Zenrefen.BaseInfoCheck.Utility;
 using FileVerification.Business;
 using FileVerification.Business.TorreTec;
-using FileVerification.Wpf;
 using System.Timers;
 using System.Windows;
 using Newtonsoft.Json;
 using System.Windows.Forms;
-using FileVerification.Business.CniecData;
-using FileVerification.Wpf.Project;
-using TemplateBussConfig = FileVerification.Model.TemplateBussConfig;
 using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPF.ViewModel.Buss;
-using TabViewModel = FileVerification.WPF.ViewModelBase.Interface.TabViewModel;
 
 namespace FileVerification.WPF.ViewModel.TorreTec
 {

@@ -14,7 +14,6 @@ using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.Common.Extend;
 using FileVerification.EnvironmentUtil;
 using System.Windows;
 
