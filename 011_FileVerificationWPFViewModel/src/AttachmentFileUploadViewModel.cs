@@ -17,6 +17,9 @@ namespace FileVerification.WPF.ViewModel
     /// </summary>
     public class AttachmentFileUploadViewModel : BaseViewModel
     {
+        /// <summary>Format the file list keeps for PDF files (upper-case extension without the dot) and the separator that joins a type name and its format into an open-file filter.</summary>
+        protected const string ExtensionPdf = "PDF";
+        protected const string FileNameSplitSecond = "|*.";
         private List<string> _fileTypeList;
         private ThreadSafeObservableCollection<AttachmentFileInfo> _fileInfoList;
 

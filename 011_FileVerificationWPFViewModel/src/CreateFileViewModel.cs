@@ -15,6 +15,7 @@ using static FileVerification.Common.Entities.CustomDelegate;
 using Zenrefen.BaseInfoCheck;
 using System.Windows.Threading;
 using FileVerification.Business;
+using DataManager = FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 
 namespace FileVerification.WPF.ViewModel

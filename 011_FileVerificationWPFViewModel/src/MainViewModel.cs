@@ -696,7 +696,7 @@ namespace FileVerification.WPF.ViewModel
             string errorInfo = null;
             if (!string.IsNullOrEmpty(filepath))
             {
-                if (ConfigInfoManager.ImportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, ref errorInfo))
+                if (ConfigInfoManager.ImportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, out errorInfo))
                 {
                     this.MessageBoxService.Info("导入基础信息成功！");
                 }
@@ -717,7 +717,7 @@ namespace FileVerification.WPF.ViewModel
             string errorInfo = null;
             if (MessageBoxService.ShowSaveFileDialog(filter, ref filepath))
             {
-                if (ConfigInfoManager.ExportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, ref errorInfo))
+                if (ConfigInfoManager.ExportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, out errorInfo))
                 {
                     this.MessageBoxService.Info("导出基础信息成功！");
                 }
@@ -850,7 +850,7 @@ namespace FileVerification.WPF.ViewModel
 
                             var gtVm = GetVM<GtZbInfoViewModel>();
                             string msg = null;
-                            var result2 = TorreTecManager.GetGtZbData(this.CurrentProjectInfo, filePath, ref msg);
+                            var result2 = TorreTecManager.GetGtZbData(this.CurrentProjectInfo, filePath, out msg);
                             gtVm.LoadData(result2, msg);
                             gtVm.SaveGtZbInfo();
 
@@ -1295,7 +1295,7 @@ namespace FileVerification.WPF.ViewModel
         /// <summary>
         /// 最近打开文件列表
         /// </summary>
-        public ThreadSafeObservableCollection<string> HistoryItem
+        public ThreadSafeObservableCollection<KeyValueItem> HistoryItem
         {
             get { return this._historyItem; }
             set
@@ -1308,7 +1308,7 @@ namespace FileVerification.WPF.ViewModel
             }
         }
 
-        private ThreadSafeObservableCollection<string> _historyItem = new ThreadSafeObservableCollection<string>();
+        private ThreadSafeObservableCollection<KeyValueItem> _historyItem = new ThreadSafeObservableCollection<KeyValueItem>();
 
         private IndustryEdition IndustryEdition;
 
@@ -1530,7 +1530,7 @@ namespace FileVerification.WPF.ViewModel
                 {
                     var vm = GetVM<GtZbInfoViewModel>();
                     string msg = null;
-                    var result = TorreTecManager.GetGtZbData(vm.CurrentProjectInfo, filepath, ref msg);
+                    var result = TorreTecManager.GetGtZbData(vm.CurrentProjectInfo, filepath, out msg);
                     vm.LoadData(result, msg);
                     var dialogResult = this.WindowManager.ShowDialog(vm);
                     if (dialogResult == true)
@@ -1712,9 +1712,9 @@ namespace FileVerification.WPF.ViewModel
                     var htResult = "";
                     var tdResult = "";
                     //上传数据
-                    if (TorreTecManager.PostHtResultData(generateVm.CurrentProjectInfo, ref htResult))
+                    if (TorreTecManager.PostHtResultData(generateVm.CurrentProjectInfo, out htResult))
                     {
-                        TorreTecManager.PostZbResultData(generateVm.CurrentProjectInfo, savePath, ref tdResult);
+                        TorreTecManager.PostZbResultData(generateVm.CurrentProjectInfo, savePath, out tdResult);
                     }
 
                     var configTypeName = XmlHelper.GetXmlAttributeValue(generateVm.CurrentProjectInfo.XElementConfig, "TemplateShowVersion");

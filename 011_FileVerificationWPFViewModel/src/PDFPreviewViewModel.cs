@@ -27,7 +27,7 @@ namespace FileVerification.WPF.ViewModel
         /// Title, row height and bookmark state are always applied; PdfPath changes only when the
         /// file exists, so a missing file keeps the previous path.
         /// </summary>
-        public void SetPdfPath(string title, string pdfFilePath, bool isShowButton, bool isHideBookMark = false)
+        public void SetPdfPath(string title, string pdfFilePath, bool isShowButton = true, bool isHideBookMark = false)
         {
             Title = title;
             ToolsRowHeight = isShowButton ? 40 : 0;

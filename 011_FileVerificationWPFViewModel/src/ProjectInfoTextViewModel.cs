@@ -402,7 +402,7 @@ namespace FileVerification.WPF.ViewModel
         /// <summary>
         /// 限制可见
         /// </summary>
-        public void LimitVisible(object id)
+        public void LimitVisible(object id = null)
         {
             if (id != null)
             {

@@ -179,7 +179,7 @@ namespace FileVerification.WPF.ViewModel
 					string errorInfo = null;
 					// The garbled-text check runs only if the main check passed. A failure here
 					// clears flag, so one failing source is enough to block generation.
-					if (flag && !vM.WordEditView.CheckChinessGarbled(ref errorInfo))
+					if (flag && !vM.WordEditView.CheckChinessGarbled(out errorInfo))
 					{
 						flag = false;
 						list.Add(new CheckAndVerifyFileInfo

@@ -459,7 +459,7 @@ namespace FileVerification.WPF.ViewModel
             // The work is queued on the UI dispatcher rather than run inline, so it executes after
             // the current selection event has completed. TemplateSelectedItem is therefore read at
             // the time the queued work runs.
-            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
             {
                 //目标Word文件
                 var templateItem = CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(x => x.Idx == templateIdx);

@@ -14,6 +14,7 @@ namespace FileVerification.WPF.ViewModel
     /// </summary>
     public class WordEvaluateTableViewModel : BaseViewModel
     {
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventTitle = new System.ComponentModel.PropertyChangedEventArgs(nameof(Title));
         private string m_Title;
         public string Title
         {

@@ -12,6 +12,8 @@ namespace FileVerification.WPF.ViewModel
     /// </summary>
     public class WordPreviewViewModel : BaseViewModel
     {
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventTitle = new System.ComponentModel.PropertyChangedEventArgs(nameof(Title));
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventFilePath = new System.ComponentModel.PropertyChangedEventArgs(nameof(FilePath));
         private string m_Title;
         public string Title
         {

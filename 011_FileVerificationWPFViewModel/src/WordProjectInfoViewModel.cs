@@ -14,6 +14,9 @@ namespace FileVerification.WPF.ViewModel
     /// </summary>
     public class WordProjectInfoViewModel : BaseViewModel
     {
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventTitle = new System.ComponentModel.PropertyChangedEventArgs(nameof(Title));
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventWordProjectInfoTextVm = new System.ComponentModel.PropertyChangedEventArgs(nameof(WordProjectInfoTextVm));
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventProjectEdit = new System.ComponentModel.PropertyChangedEventArgs(nameof(ProjectEdit));
         private string m_Title;
         public string Title
         {

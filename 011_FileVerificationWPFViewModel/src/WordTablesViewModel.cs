@@ -219,7 +219,7 @@ namespace FileVerification.WPF.ViewModel
                 var wordEditView = GetVM<WordEditViewModel>(false).WordEditView;
                 wordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList, StaticObj.WordTextFieldValueCache,
                     StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);//根据系统配置的保留空白项进行抹参
-                TryCloseAsync(result: true);
+                TryCloseAsync(dialogResult: true);
             }));
         }
 
@@ -241,7 +241,7 @@ namespace FileVerification.WPF.ViewModel
                 }
             }
 
-            TryCloseAsync(result: false);
+            TryCloseAsync(dialogResult: false);
         }
 
     }

@@ -219,7 +219,7 @@ namespace FileVerification.WPF.ViewModel
                 });
                 DataHistoryManager.SaveHistoryData(_validateInfo.HistoryKey, content);
             }
-            TryCloseAsync(result: true);
+            TryCloseAsync(dialogResult: true);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace FileVerification.WPF.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryCloseAsync(result: false);
+            TryCloseAsync(dialogResult: false);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -910,7 +911,7 @@ namespace FileVerification.WPF.ViewModel
                 }
                 string excelFilePath = $@"{guidDir}\{creatorNo}.xls";
                 string pdfFilePath = $@"{guidDir}\{creatorNo}.pdf";
-                if (FileManager.GenBidNoticeExcel(dic, excelFilePath, ref errorMsg))
+                if (FileManager.GenBidNoticeExcel(dic, excelFilePath, out errorMsg))
                 {
                     // The PDF is derived from the Excel file at the same path stem, and the
                     // generation time is stamped only after a successful Excel build.
@@ -1209,7 +1210,7 @@ namespace FileVerification.WPF.ViewModel
             {
                 // Success is judged by whether the PDF file exists. The error text is shown only
                 // when it is missing.
-                FileManager.GenZhongbiaoTzdPdf(ZbjgggInfo.ToZhongbiaoTzsDic(), pdfFilePath, ref errorMsg);
+                FileManager.GenZhongbiaoTzdPdf(ZbjgggInfo.ToZhongbiaoTzsDic(), pdfFilePath, out errorMsg);
                 if (File.Exists(pdfFilePath))
                 {
                     var pdfPreviewViewModel1 = this.GetVM<ZbtzsPreviewViewModel>();
@@ -1264,7 +1265,7 @@ namespace FileVerification.WPF.ViewModel
             string error = null;
             if (!string.IsNullOrEmpty(path))
             {
-                var info = TorreTecManager.GetZbjgggInfoFormXls(path, ref error);
+                var info = TorreTecManager.GetZbjgggInfoFormXls(path, out error);
                 if (info != null)
                 {
                     ZbjgggInfo.Zbfs = info.Zbfs;

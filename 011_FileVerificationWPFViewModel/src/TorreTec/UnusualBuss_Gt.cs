@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Newtonsoft.Json.Linq;
 using FileVerification.Business;
+using DataManager = FileVerification.Business.DataManager;
 using FileVerification.Business.TorreTec;
 using System.Timers;
 using System.Windows;
