@@ -230,7 +230,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QualificationsList = value;
-                OnPropertyChanged(m => m.QualificationsList);
+                this.OnPropertyChanged(m => m.QualificationsList);
             }
         }
 
@@ -252,7 +252,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _QualificationsInfo = value;
-                OnPropertyChanged(m => m.QualificationsInfo);
+                this.OnPropertyChanged(m => m.QualificationsInfo);
             }
         }
 
@@ -275,7 +275,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QyTypeList = value;
-                OnPropertyChanged(m => m.QyTypeList);
+                this.OnPropertyChanged(m => m.QyTypeList);
             }
         }
 
@@ -297,7 +297,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _QyTypeInfo = value;
-                OnPropertyChanged(m => m.QyTypeInfo);
+                this.OnPropertyChanged(m => m.QyTypeInfo);
             }
         }
 
@@ -320,7 +320,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QyTypeVisibility = value;
-                OnPropertyChanged(m => m.QyTypeVisibility);
+                this.OnPropertyChanged(m => m.QyTypeVisibility);
             }
         }
 
@@ -343,7 +343,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _TypeInfo = value;
-                OnPropertyChanged(m => m.TypeInfo);
+                this.OnPropertyChanged(m => m.TypeInfo);
             }
         }
 
@@ -366,7 +366,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _TypeInfoComboxVisibility = value;
-                OnPropertyChanged(m => m.TypeInfoComboxVisibility);
+                this.OnPropertyChanged(m => m.TypeInfoComboxVisibility);
 
                 // The combo box and the text box are kept mutually exclusive: showing one
                 // collapses the other. Their setter pairs must stay in this order.
@@ -393,7 +393,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _TypeInfoTbVisibility = value;
-                OnPropertyChanged(m => m.TypeInfoTbVisibility);
+                this.OnPropertyChanged(m => m.TypeInfoTbVisibility);
             }
         }
 
@@ -415,7 +415,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _LevelInfo = value;
-                OnPropertyChanged(m => m.LevelInfo);
+                this.OnPropertyChanged(m => m.LevelInfo);
             }
         }
 
@@ -438,7 +438,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _LevelInfoComboxVisibility = value;
-                OnPropertyChanged(m => m.LevelInfoComboxVisibility);
+                this.OnPropertyChanged(m => m.LevelInfoComboxVisibility);
 
                 // The level text box follows this setter the same way. Anything that sets
                 // LevelInfoTbVisibility directly afterwards overrides that pairing.
@@ -465,7 +465,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _LevelInfoTbVisibility = value;
-                OnPropertyChanged(m => m.LevelInfoTbVisibility);
+                this.OnPropertyChanged(m => m.LevelInfoTbVisibility);
             }
         }
 
@@ -488,7 +488,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QyLevelList = value;
-                OnPropertyChanged(m => m.QyLevelList);
+                this.OnPropertyChanged(m => m.QyLevelList);
             }
         }
 
@@ -511,7 +511,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _QyLevelInfo = value;
-                OnPropertyChanged(m => m.QyLevelInfo);
+                this.OnPropertyChanged(m => m.QyLevelInfo);
             }
         }
 
@@ -534,7 +534,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QyLevelVisibility = value;
-                OnPropertyChanged(m => m.QyLevelVisibility);
+                this.OnPropertyChanged(m => m.QyLevelVisibility);
             }
         }
 
@@ -558,7 +558,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QySpecList = value;
-                OnPropertyChanged(m => m.QySpecList);
+                this.OnPropertyChanged(m => m.QySpecList);
             }
         }
 
@@ -580,7 +580,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
                 _QySpecInfo = value;
-                OnPropertyChanged(m => m.QySpecInfo);
+                this.OnPropertyChanged(m => m.QySpecInfo);
             }
         }
 
@@ -603,7 +603,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _QySpecVisibility = value;
-                OnPropertyChanged(m => m.QySpecVisibility);
+                this.OnPropertyChanged(m => m.QySpecVisibility);
             }
         }
 
@@ -626,7 +626,7 @@ namespace FileVerification.WPF.ViewModel
                 }
 
                 _SpecComboxVisibility = value;
-                OnPropertyChanged(m => m.SpecComboxVisibility);
+                this.OnPropertyChanged(m => m.SpecComboxVisibility);
             }
         }
         #endregion

@@ -39,7 +39,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _tabHeaderVisibility = value;
-                OnPropertyChanged(m => m.TabHeaderVisibility);
+                this.OnPropertyChanged(m => m.TabHeaderVisibility);
             }
         }
 
@@ -64,7 +64,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _TabId = value;
-                OnPropertyChanged(m => m.TabId);
+                this.OnPropertyChanged(m => m.TabId);
             }
         }
 
@@ -84,7 +84,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isInWordPage = value;
-                OnPropertyChanged(m => m.IsInWordPage);
+                this.OnPropertyChanged(m => m.IsInWordPage);
             }
         }
 
@@ -157,7 +157,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _projectEditInfo = value;
-                OnPropertyChanged(m => m.ProjectEditInfo);
+                this.OnPropertyChanged(m => m.ProjectEditInfo);
                 NotifyOfPropertyChange(() => ProjectEditInfo);
             }
         }
@@ -179,7 +179,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isAllProjectInfoSelectedVisible = value;
-                OnPropertyChanged(m => m.IsAllProjectInfoSelectedVisible);
+                this.OnPropertyChanged(m => m.IsAllProjectInfoSelectedVisible);
                 NotifyOfPropertyChange(() => IsAllProjectInfoSelectedVisible);
 
             }
@@ -200,7 +200,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isAllProjectInfoSelected = value;
-                OnPropertyChanged(m => m.IsAllProjectInfoSelected);
+                this.OnPropertyChanged(m => m.IsAllProjectInfoSelected);
                 SetProjectInfoSelect(value);
                 NotifyOfPropertyChange(() => IsAllProjectInfoSelected);
             }
@@ -221,7 +221,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isShowSelect = value;
-                OnPropertyChanged(m => m.IsShowSelect);
+                this.OnPropertyChanged(m => m.IsShowSelect);
             }
         }
         /// <summary>
@@ -240,7 +240,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isDisabledEdit = value;
-                OnPropertyChanged(m => m.IsDisabledEdit);
+                this.OnPropertyChanged(m => m.IsDisabledEdit);
             }
         }
         /// <summary>
@@ -271,7 +271,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _searchName = value;
-                OnPropertyChanged(m => m.SearchName);
+                this.OnPropertyChanged(m => m.SearchName);
                 NotifyOfPropertyChange(() => SearchName);
             }
         }
@@ -305,7 +305,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _remark = value;
-                OnPropertyChanged(m => m.Remark);
+                this.OnPropertyChanged(m => m.Remark);
             }
         }
         /// <summary>
@@ -324,7 +324,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _defaultValue = value;
-                OnPropertyChanged(m => m.DefaultValue);
+                this.OnPropertyChanged(m => m.DefaultValue);
             }
         }
         /// <summary>
@@ -343,7 +343,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _isShowHistory = value;
-                OnPropertyChanged(m => m.IsShowHistory);
+                this.OnPropertyChanged(m => m.IsShowHistory);
             }
         }
         /// <summary>
@@ -362,7 +362,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
 
                 _historyList = value;
-                OnPropertyChanged(m => m.HistoryList);
+                this.OnPropertyChanged(m => m.HistoryList);
             }
         }
 

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_TabHeaderVisibility == value)
                     return;
                 _TabHeaderVisibility = value;
-                OnPropertyChanged(x => x.TabHeaderVisibility);
+                this.OnPropertyChanged(x => x.TabHeaderVisibility);
             }
         }
 
@@ -44,7 +44,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_TabId == value)
                     return;
                 _TabId = value;
-                OnPropertyChanged(x => x.TabId);
+                this.OnPropertyChanged(x => x.TabId);
             }
         }
 
@@ -57,7 +57,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_Header == value)
                     return;
                 _Header = value;
-                OnPropertyChanged(x => x.Header);
+                this.OnPropertyChanged(x => x.Header);
             }
         }
         #endregion
@@ -70,7 +70,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_EidtorVm, value))
                     return;
                 _EidtorVm = value;
-                OnPropertyChanged(x => x.EidtorVm);
+                this.OnPropertyChanged(x => x.EidtorVm);
             }
         }
 
@@ -91,7 +91,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_BindingProjectFile, value))
                     return;
                 _BindingProjectFile = value;
-                OnPropertyChanged(x => x.BindingProjectFile);
+                this.OnPropertyChanged(x => x.BindingProjectFile);
             }
         }
         private bool _IsAttachMentFileNeedSave = false;
@@ -103,7 +103,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_IsAttachMentFileNeedSave == value)
                     return;
                 _IsAttachMentFileNeedSave = value;
-                OnPropertyChanged(x => x.IsAttachMentFileNeedSave);
+                this.OnPropertyChanged(x => x.IsAttachMentFileNeedSave);
             }
         }
 
@@ -212,8 +212,8 @@ namespace FileVerification.WPF.ViewModel
                 if (value != _TemplateSelectedItem)
                 {
                     _TemplateSelectedItem = value;
-                    OnPropertyChanged(x => x.TemplateSelectedItem);
-                    OnPropertyChanged(x => x.WordEditorVisible);
+                    this.OnPropertyChanged(x => x.TemplateSelectedItem);
+                    this.OnPropertyChanged(x => x.WordEditorVisible);
                 }
             }
         }
@@ -229,7 +229,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_CanEditBookmarks, value))
                     return;
                 _CanEditBookmarks = value;
-                OnPropertyChanged(x => x.CanEditBookmarks);
+                this.OnPropertyChanged(x => x.CanEditBookmarks);
             }
         }
         private List<string> _ConfigBookmarks;
@@ -241,7 +241,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_ConfigBookmarks, value))
                     return;
                 _ConfigBookmarks = value;
-                OnPropertyChanged(x => x.ConfigBookmarks);
+                this.OnPropertyChanged(x => x.ConfigBookmarks);
             }
         }
         private List<string> _ChapterBookmarkList;
@@ -253,7 +253,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_ChapterBookmarkList, value))
                     return;
                 _ChapterBookmarkList = value;
-                OnPropertyChanged(x => x.ChapterBookmarkList);
+                this.OnPropertyChanged(x => x.ChapterBookmarkList);
             }
         }
 
@@ -266,7 +266,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_WordTemplateTree, value))
                     return;
                 _WordTemplateTree = value;
-                OnPropertyChanged(x => x.WordTemplateTree);
+                this.OnPropertyChanged(x => x.WordTemplateTree);
             }
         }
  
@@ -279,7 +279,7 @@ namespace FileVerification.WPF.ViewModel
                 if (Equals(_WordTemplateList, value))
                     return;
                 _WordTemplateList = value;
-                OnPropertyChanged(x => x.WordTemplateList);
+                this.OnPropertyChanged(x => x.WordTemplateList);
             }
         }
         private string _WordFilePath;
@@ -291,7 +291,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_WordFilePath == value)
                     return;
                 _WordFilePath = value;
-                OnPropertyChanged(x => x.WordFilePath);
+                this.OnPropertyChanged(x => x.WordFilePath);
             }
         }
         private string _PdfFilePath;
@@ -303,7 +303,7 @@ namespace FileVerification.WPF.ViewModel
                 if (_PdfFilePath == value)
                     return;
                 _PdfFilePath = value;
-                OnPropertyChanged(x => x.PdfFilePath);
+                this.OnPropertyChanged(x => x.PdfFilePath);
             }
         }
         public Visibility WordEditorVisible

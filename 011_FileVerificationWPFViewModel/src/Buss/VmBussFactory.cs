@@ -219,7 +219,7 @@ namespace FileVerification.WPF.ViewModel.Buss
                 case TemplateFileType.资格预审文件及附录附件有评分因素:
                     return new WordEditVmBuss_JaltaLin(windowManager, messageBoxService);
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件:
-                    return new WordEditVmBuss_Glyh(windowManager, messageBoxService);
+                    return new WordEditVmBuss_Pelleno(windowManager, messageBoxService);
                 case TemplateFileType.交通机电资格预审文件及附录附件:
                     return new WordEditVmBuss_Kc(windowManager, messageBoxService);
                 case TemplateFileType.科创器材资格预审文件及附录附件及器材清单:
@@ -342,7 +342,7 @@ namespace FileVerification.WPF.ViewModel.Buss
                     _zbKcSj.Init(projectEditInfo, param, isShowSelect);
                     return _zbKcSj;
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件:
-                    var _zbGlyh = ViewModelExtensions.GetNewVM<ProjectInfoTextViewModel_Glyh>(true);
+                    var _zbGlyh = ViewModelExtensions.GetNewVM<ProjectInfoTextViewModel_Pelleno>(true);
                     _zbGlyh.Init(projectEditInfo, param, isShowSelect);
                     return _zbGlyh;
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
@@ -417,7 +417,7 @@ namespace FileVerification.WPF.ViewModel.Buss
                 case TemplateFileType.标准资格预审文件及附录附件有评分因素:
                     return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_RalvaDexNormalZgys>(true);
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件:
-                    return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Glyh>(true);
+                    return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Pelleno>(true);
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
                     return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Jalnolix>(true);
                 case TemplateFileType.交通机电资格预审文件及附录附件:
@@ -470,7 +470,7 @@ namespace FileVerification.WPF.ViewModel.Buss
                 case TemplateFileType.标准资格预审文件及附录附件有评分因素:
                     return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_RalvaDexNormalZgys>(true);
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件:
-                    return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Glyh>(true);
+                    return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Pelleno>(true);
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
                     return ViewModelExtensions.GetNewVM<DetailEvaluateViewModel_Jalnolix>(true);
                 case TemplateFileType.交通机电资格预审文件及附录附件:
@@ -608,7 +608,7 @@ namespace FileVerification.WPF.ViewModel.Buss
                     _zbslfz.Init();
                     return _zbslfz;
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件:
-                    var _zbGlyh = ViewModelExtensions.GetNewVM<AttachmentFileUploadViewModel_Glyh>(true);
+                    var _zbGlyh = ViewModelExtensions.GetNewVM<AttachmentFileUploadViewModel_Pelleno>(true);
                     _zbGlyh.Init();
                     return _zbGlyh;
                 case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
