@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
+using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;

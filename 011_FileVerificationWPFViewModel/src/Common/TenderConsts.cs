@@ -89,4 +89,26 @@ namespace FileVerification.WPF.ViewModel
             public const string MessageOpenFolder = "文件已保存，是否打开所在文件夹？";
         }
     }
+
+    /// <summary>
+    /// Template kinds (the type attribute of the template configuration, BidderFileInfo.TemplateTypeStr)
+    /// whose scale fields ProjectInfoTextViewModel computes. The sources hold no other trace of the
+    /// values, so each is its own name.
+    /// </summary>
+    public static class TemplateName
+    {
+        public const string ZSTemplate = "ZSTemplate";
+        public const string SWTemplate = "SWTemplate";
+        public const string SBtemplate = "SBtemplate";
+        public const string JLTemplate = "JLTemplate";
+    }
+
+    /// <summary>
+    /// Table names of the project data that ProjectInfoTextViewModel looks up; as above, the value
+    /// is the name itself.
+    /// </summary>
+    public static class MarkName
+    {
+        public const string ContractorClassification = "ContractorClassification";
+    }
 }

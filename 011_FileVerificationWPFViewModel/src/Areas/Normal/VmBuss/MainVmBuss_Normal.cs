@@ -16,6 +16,7 @@ using FileVerification.Common.Entities;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using FileVerification.Business.CustomTemplate;
+using FileVerification.Business.ProjectReuse;
 using FileVerification.WPF.ViewModel.Buss;
 using System.Xml;
 using Caliburn.Micro;
