@@ -84,14 +84,14 @@ namespace FileVerification.WPF.ViewModel
 			}
 			else
 			{
-				// TryClose(true) reports confirmation to the caller; Cancel closes with false.
-				TryClose(true);
+				// TryCloseAsync(true) reports confirmation to the caller; Cancel closes with false.
+				TryCloseAsync(true);
 			}
 		}
 
 		public void Cancel()
 		{
-			TryClose(false);
+			TryCloseAsync(false);
 		}
 	}
 	public class CheckAndVerifyFileViewModel : BaseViewModel
@@ -179,7 +179,7 @@ namespace FileVerification.WPF.ViewModel
 					string errorInfo = null;
 					// The garbled-text check runs only if the main check passed. A failure here
 					// clears flag, so one failing source is enough to block generation.
-					if (flag && !vM.WordEditView.CheckChinessGarbled(ref errorInfo))
+					if (flag && !vM.WordEditView.CheckChinessGarbled(out errorInfo))
 					{
 						flag = false;
 						list.Add(new CheckAndVerifyFileInfo
@@ -517,7 +517,7 @@ namespace FileVerification.WPF.ViewModel
 					else
 					{
 						NextButtonContent = "生成文件";
-						TryClose(true);
+						TryCloseAsync(true);
 					}
 					break;
 				}

@@ -18,7 +18,6 @@ using System.Xml.Linq;
 using FileVerification.Business.CustomTemplate;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.WPF.ViewModel.Buss;
-using FileVerification.Common.Enums;
 using System.Xml;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
