@@ -2,7 +2,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;
@@ -18,7 +17,7 @@ namespace FileVerification.WPF.Bid.ViewModel
     /// <summary>
     /// ProjectInfoTableViewModel
     /// </summary>
-    public class ProjectInfoTableViewModel : BaseViewModel
+    public class ProjectInfoTableViewModel : BaseViewModel, ITabItem
     {
         public ProjectInfoTableViewModel(IMessageBoxService messageBoxService, IWindowManager windowManager)
             : base(windowManager, messageBoxService)
