@@ -306,7 +306,7 @@ namespace FileVerification.WPF.ViewModel
             //重置编辑状态
             ProjectEditInfo.ResetSaveState();
             CurrentProjectInfo.IsChangeed = true;
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ namespace FileVerification.WPF.ViewModel
     /// </summary>
     public class WordEvaluateTableViewModel : BaseViewModel
     {
+        private static readonly System.ComponentModel.PropertyChangedEventArgs m_StringPropertyChangedEventTitle = new System.ComponentModel.PropertyChangedEventArgs(nameof(Title));
         private string m_Title;
         public string Title
         {
@@ -100,7 +101,7 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
             }
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         private void BusinessTec()
@@ -202,7 +203,7 @@ namespace FileVerification.WPF.ViewModel
                     updateDic.AddOrUpdate(item.Key, item.Value, (x, y) => y = item.Value);
                 }
                 wordEditVm.WordEditView.UpdateWordFieldText(CurrentProjectInfo, updateDic);
-                TryClose(true);
+                TryCloseAsync(true);
             });
         }
     }

@@ -1,4 +1,5 @@
 #pragma warning disable CS3021
+using System.Collections.Generic;
 using System;
 using FileVerification.Common;
 
@@ -383,6 +384,24 @@ namespace FileVerification.Model
         private string fieldCode;
 
         private bool isHide;
+
+        // Members the region parts use that this class did not hold.
+        public string Index { get; set; }
+        public string Specialized { get; set; }
+        public string Category { get; set; }
+        public string Upper { get; set; }
+        public string Lower { get; set; }
+        public string Swb { get; set; }
+        public string TitleValue { get; set; }
+        public string PSYSValue { get; set; }
+        public string verifyNa { get; set; }
+        public string z3Ra { get; set; }
+        public string z1Ra { get; set; }
+        public string z2Ra { get; set; }
+        public string OrderNo { get; set; }
+        public bool IsSavePrj { get; set; }
+        public string BusinessCode { get; set; }
+        public List<KeyValuePair<string, string>> ApeList { get; set; } = new List<KeyValuePair<string, string>>();
     }
 }
 #pragma warning restore CS3021

@@ -193,5 +193,40 @@ namespace FileVerification.Model
             if (handler != null) handler(this, eventArgs);
         }
         #endregion
+
+        // Members the region parts use that this class did not hold.
+        public string Id { get; set; }
+        public string RowState { get; set; }
+        public bool IsDefault { get; set; }
+        public bool IsEdited { get; set; }
+        public string TableCode { get; set; }
+        public bool IsRepeat { get; set; }
+        public string Value { get; set; }
+        public string InnerId { get; set; }
+        public string Code { get; set; }
+        public int IsHeBing { get; set; }
+        public int RowIndex { get; set; }
+        public string bjbh { get; set; }
+        public string bdmc { get; set; }
+        public bool IsColRepeat { get; set; }
+        public string OriginalValue { get; set; }
+        public string RowName { get; set; }
+        public string TabRowKey { get; set; }
+        public string SpRowId { get; set; }
+        public string ItemValue { get; set; }
+        public string ItemValue2 { get; set; }
+        public string ItemValue3 { get; set; }
+        public string ItemValue4 { get; set; }
+        public string ItemValue5 { get; set; }
+        public string ItemValue6 { get; set; }
+        public string ItemValue7 { get; set; }
+        public string ItemValue8 { get; set; }
+        public string ItemValue9 { get; set; }
+        public string ItemValue10 { get; set; }
+        public string ItemValue11 { get; set; }
+        public string ItemValue12 { get; set; }
+        public string Column07 { get; set; }
+        public string BMDC { get; set; }
+        public string BJBH { get; set; }
     }
 }

@@ -2,9 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Service;
 using FileVerification.Common;
-using FileVerification.Environment;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
@@ -54,7 +52,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                 }
                 string projectDir = AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + CurrentProjectInfo.ProjectID;
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
-                bool success = CheckAndVerifyFileManager.GetGenerateFile(ref logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\Generate", CurrentProjectInfo.XElementConfig,
+                bool success = CheckAndVerifyFileManager.GetGenerateFile(out logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\Generate", CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, templateDir);
                 if (!success)
                 {
