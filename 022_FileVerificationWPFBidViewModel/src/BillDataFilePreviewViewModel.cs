@@ -62,7 +62,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(tempFilePath));
                 // Both branches build the same address, so the template type does not change the
                 // result at present.
-                if (this.CurrentProjectInfo.TemplateFileType == Common.TemplateFileType.浙江省Excel模板_2010B59812E1C29A11DFAED00017F31C8470)
+                if (this.CurrentProjectInfo.TemplateFileType == FileVerification.Common.TemplateFileType.浙江省Excel模板_2010B59812E1C29A11DFAED00017F31C8470)
                 {
                     BillFilePath = PathConf.LaunPath + "?m=2&b64=" + Uri.EscapeDataString(b64);
                 }

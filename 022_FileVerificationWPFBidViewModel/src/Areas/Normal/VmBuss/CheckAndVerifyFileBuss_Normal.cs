@@ -39,7 +39,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 string message = null;
                 // If the framework file is not generated, the caller gets null rather than an
                 // empty list, with isPass false.
-                if (CheckAndVerifyFileManager.GetGenerateFile(out message, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo,
+                if (CheckAndVerifyFileManager.GetGenerateFile(ref message, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo,
                     ProjectBaseDir + Constant.VerificationDirectory, CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null,
                     TemplateFilePath) == false)

@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
         {
             // Only the _2_UpdateFile type is upgraded and re-read; any other type returns false
             // with the file untouched.
-            if (prjFileInfo.UpdateType == Common.UpdateType._2_UpdateFile)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType._2_UpdateFile)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the upgraded layout.

@@ -253,7 +253,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                         {
                             wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache,
+                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache, null,
                                 diabledWordFields: StaticObj.DiabledWordFields,
                                 syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                         }
@@ -386,7 +386,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                             {
                                 wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
+                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null,
                                     diabledWordFields: StaticObj.DiabledWordFields,
                                     syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                             }
