@@ -128,4 +128,14 @@ namespace FileVerification.Business
     {
         public const string COL_HANDLER_COLUMN_NAME61953 = "COL_HANDLER_COLUMN_NAME61953";
     }
+
+    /// <summary>
+    /// Base-information file, under the application folder, that keeps the tenderers and agents
+    /// (ProjectInfoManager.SaveZbrAndZbdlInfo); the same file the environment names as
+    /// TenderBaseInfoConfigXmlPath.
+    /// </summary>
+    public static class ViewConstants
+    {
+        public const string CONFIG_DATA_XML_PATHS = @"TenderDocument\招标书基础信息.xml";
+    }
 }

@@ -1037,7 +1037,7 @@ namespace FileVerification.Business.DataManager
         /// <param name="baseInfoConfigXmlPath">基本信息文件路径</param>
         /// <param name="errorMsg">错误信息出处</param>
         /// <returns></returns>
-        public static bool ImportBaseInfo(string importFileName, string baseInfoConfigXmlPath, out string errorMsg)
+        public static bool ImportBaseInfo(string importFileName, string baseInfoConfigXmlPath, ref string errorMsg)
         {
             errorMsg = string.Empty;
             string srcFile;
@@ -1102,7 +1102,7 @@ namespace FileVerification.Business.DataManager
         /// <param name="baseInfoConfigXmlPath">基本信息文件路径</param>
         /// <param name="errorMsg">错误信息出处</param>
         /// <returns></returns>
-        public static bool ExportBaseInfo(string saveFileName, string baseInfoConfigXmlPath, out string errorMsg)
+        public static bool ExportBaseInfo(string saveFileName, string baseInfoConfigXmlPath, ref string errorMsg)
         {
             errorMsg = string.Empty;
             // Export goes through a uniquely named temp copy, so concurrent exports do not

@@ -44,7 +44,7 @@ namespace FileVerification.Business.TorreTec
             prjFile.ProjectInfoList.ResetList(prjFile.ProjectInfoList.Where(p => !deleteIds.Contains(p.Id)));
             // ValidateList rows are matched to the removed ids through TableColIndex, not Id, so
             // both lists stay consistent with each other.
-            prjFile.ValidateList.ResetList(prjFile.ValidateList.Where(p => !deleteIds.Contains(p.TableColIndex)));
+            prjFile.ValidateList.ResetList(prjFile.ValidateList.Where(p => !deleteIds.Contains(p.TableColIndex.ToString())));
 
             var bidderXmlDoc = XDocument.Load(prjFile.BaseDir + Constants.BidderXmlName);  //标书定义
             var bidderFieldElements = bidderXmlDoc.XPathSelectElements("/IopForm/Fields/Parameter");
