@@ -22,6 +22,7 @@ namespace TXTextControl
         public ListFormat ListFormat { get; set; } = new ListFormat();
         public string FormattingStyle { get; set; }
         public void Save(out string data, StringStreamType streamType) { data = Text; }
+        public void Save(string fileName, StreamType streamType) { System.IO.File.WriteAllText(fileName, Text ?? ""); }
         public void Save(out byte[] data, BinaryStreamType streamType) { data = System.Text.Encoding.UTF8.GetBytes(Text ?? ""); }
         public void Load(string data, StringStreamType streamType) { Text = data; }
         public void Load(byte[] data, BinaryStreamType streamType) { Text = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]); }
