@@ -696,7 +696,7 @@ namespace FileVerification.WPF.ViewModel
             string errorInfo = null;
             if (!string.IsNullOrEmpty(filepath))
             {
-                if (ConfigInfoManager.ImportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, out errorInfo))
+                if (ConfigInfoManager.ImportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, ref errorInfo))
                 {
                     this.MessageBoxService.Info("导入基础信息成功！");
                 }
@@ -717,7 +717,7 @@ namespace FileVerification.WPF.ViewModel
             string errorInfo = null;
             if (MessageBoxService.ShowSaveFileDialog(filter, ref filepath))
             {
-                if (ConfigInfoManager.ExportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, out errorInfo))
+                if (ConfigInfoManager.ExportBaseInfo(filepath, ConfigEnv.TenderBaseInfoConfigXmlPath, ref errorInfo))
                 {
                     this.MessageBoxService.Info("导出基础信息成功！");
                 }

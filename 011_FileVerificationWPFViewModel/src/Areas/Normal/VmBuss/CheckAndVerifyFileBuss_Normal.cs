@@ -52,7 +52,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                 }
                 string projectDir = AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + CurrentProjectInfo.ProjectID;
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
-                bool success = CheckAndVerifyFileManager.GetGenerateFile(out logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\Generate", CurrentProjectInfo.XElementConfig,
+                bool success = CheckAndVerifyFileManager.GetGenerateFile(ref logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\Generate", CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, templateDir);
                 if (!success)
                 {
