@@ -345,5 +345,6 @@ namespace FileVerification.Model
         public bool IsReference { get; set; }
         public bool IsSelected { get; set; }
         public int IsInUse { get; set; }
+        public string LocalFullPath { get => FullFilePath; set => FullFilePath = value; }
     }
 }

@@ -32,5 +32,12 @@ namespace FileVerification.Model
         /// 联合体成员名称之间的分隔符
         /// </summary>
         public const string CaLen = "、";
+
+        /// <summary>
+        /// 投标人主体名称、联合体成员、联合体牵头人的字段名
+        /// </summary>
+        public const string Prj_Bidder_Ztmc = "Prj_Bidder_Ztmc";
+        public const string Prj_Bidder_ConsortiumList = "Prj_Bidder_ConsortiumList";
+        public const string Prj_Bidder_Confder = "Prj_Bidder_Confder";
     }
 }

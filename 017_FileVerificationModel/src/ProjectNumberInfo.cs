@@ -1624,5 +1624,7 @@ namespace FileVerification.Model
             public const string 余额权限 = "余额权限";
             public const string 金额权限 = "金额权限";
         }
+        public string Budget { get; set; }
+        public string BidAmount { get; set; }
     }
 }

@@ -1278,5 +1278,6 @@ namespace FileVerification.Model
 		public string CommandSource { get; set; }
 		public string SelectMember { get; set; }
 		public string MapName { get; set; }
+		public string Value { get; set; }
 	}
 }
