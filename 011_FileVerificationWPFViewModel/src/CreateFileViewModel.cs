@@ -11,10 +11,11 @@ using System.IO;
 using FileVerification.Common.Entities;
 using System.Windows;
 using FileVerification.Business.CustomTemplate;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using Zenrefen.BaseInfoCheck;
 using System.Windows.Threading;
 using FileVerification.Business;
+using DataManager = FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 
 namespace FileVerification.WPF.ViewModel
@@ -527,12 +528,12 @@ namespace FileVerification.WPF.ViewModel
 
             // Closing with true tells the caller to create the file from SelectProject and
             // FileSavePath.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

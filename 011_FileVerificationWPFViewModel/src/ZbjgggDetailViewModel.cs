@@ -7,6 +7,7 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -599,7 +600,7 @@ namespace FileVerification.WPF.ViewModel
         }
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
         private int _FormHeight = 600;
         public int FormHeight
@@ -910,7 +911,7 @@ namespace FileVerification.WPF.ViewModel
                 }
                 string excelFilePath = $@"{guidDir}\{creatorNo}.xls";
                 string pdfFilePath = $@"{guidDir}\{creatorNo}.pdf";
-                if (FileManager.GenBidNoticeExcel(dic, excelFilePath, ref errorMsg))
+                if (FileManager.GenBidNoticeExcel(dic, excelFilePath, out errorMsg))
                 {
                     // The PDF is derived from the Excel file at the same path stem, and the
                     // generation time is stamped only after a successful Excel build.
@@ -1209,7 +1210,7 @@ namespace FileVerification.WPF.ViewModel
             {
                 // Success is judged by whether the PDF file exists. The error text is shown only
                 // when it is missing.
-                FileManager.GenZhongbiaoTzdPdf(ZbjgggInfo.ToZhongbiaoTzsDic(), pdfFilePath, ref errorMsg);
+                FileManager.GenZhongbiaoTzdPdf(ZbjgggInfo.ToZhongbiaoTzsDic(), pdfFilePath, out errorMsg);
                 if (File.Exists(pdfFilePath))
                 {
                     var pdfPreviewViewModel1 = this.GetVM<ZbtzsPreviewViewModel>();
@@ -1250,12 +1251,12 @@ namespace FileVerification.WPF.ViewModel
                     return !IsZb && !string.IsNullOrEmpty(ZbjgggInfo.GetPropertyIncludePrivate<string>(paras[0].ToSafeString()));
             }
         }
-        public override void TryClose(bool? dialogResult = null)
+        public override Task TryCloseAsync(bool? dialogResult = null)
         {
             // Every close path, including Cancel, goes through here. In tender mode the current
             // info is written to JSON and the tender folder is re-zipped before the window closes.
             SaveZbjgggInfo();
-            base.TryClose(dialogResult);
+            return base.TryCloseAsync(dialogResult);
         }
         public void ImportExcel()
         {
@@ -1264,7 +1265,7 @@ namespace FileVerification.WPF.ViewModel
             string error = null;
             if (!string.IsNullOrEmpty(path))
             {
-                var info = TorreTecManager.GetZbjgggInfoFormXls(path, ref error);
+                var info = TorreTecManager.GetZbjgggInfoFormXls(path, out error);
                 if (info != null)
                 {
                     ZbjgggInfo.Zbfs = info.Zbfs;

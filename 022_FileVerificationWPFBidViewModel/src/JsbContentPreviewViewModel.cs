@@ -9,13 +9,10 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Model;
 using FileVerification.Common;
-using FileVerification.Common.CFTS;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using System.IO;
-using FileVerification.Common.Resource;
 
 namespace FileVerification.WPF.Bid.ViewModel
 {
@@ -159,7 +156,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void Confirm()
         {
            
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary>
@@ -167,7 +164,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #endregion
