@@ -1626,6 +1626,5 @@ namespace FileVerification.Model
             public const string 金额权限 = "金额权限";
         }
         public string Budget { get; set; }
-        public string BidAmount { get; set; }
     }
 }
