@@ -11,7 +11,7 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
-using FileVerification.Common.Constant;
+using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
         {
             // Only the _2_UpdateFile type is upgraded and re-read; any other type returns false
             // with the file untouched.
-            if (prjFileInfo.UpdateType == Common.UpdateType._2_UpdateFile)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType._2_UpdateFile)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the upgraded layout.
@@ -245,7 +245,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.ViewModelBase.WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
             List<string> tableList = SaveProjectTable(prjFileInfo, projectEditInfo);
             editPrjInfoIds.AddRange(tableList);
@@ -264,7 +264,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.ViewModelBase.WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
             SaveProjectTable(prjFileInfo, projectEditInfo);
         }

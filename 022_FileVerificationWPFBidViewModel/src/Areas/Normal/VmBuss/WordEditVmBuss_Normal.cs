@@ -253,9 +253,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                         {
                             wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache,
-                                diableds: StaticObj.DiabledWordFields,
-                                syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache, null,
+                                diabledWordFields: StaticObj.DiabledWordFields,
+                                syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                         }
 
                         return true;
@@ -349,11 +349,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             {
                                 if (v.Type == "ldate")
                                 {
-                                    content = i.Value.ToDateTime().ToString("d");
+                                    content = Helper.ToDateTime(i.Value).ToString("d");
                                 }
                                 else
                                 {
-                                    content = i.Value.ToDateTime().ToString("D");
+                                    content = Helper.ToDateTime(i.Value).ToString("D");
                                 }
 
                                 // In the date branch the cache is updated before the document. In
@@ -386,9 +386,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                             {
                                 wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
-                                    diableds: StaticObj.DiabledWordFields,
-                                    syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null,
+                                    diabledWordFields: StaticObj.DiabledWordFields,
+                                    syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                             }
                         }
 
