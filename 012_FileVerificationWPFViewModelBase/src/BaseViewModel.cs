@@ -10,7 +10,7 @@ namespace FileVerification.WPF.ViewModelBase
     using ClientDLL.Model;
     using Business.DataManager;
     using Business.Interface;
-    using Common;
+    using FileVerification.Common;
     using FileVerification.Common.Entities;
     using EnvironmentUtil.BaseEnv;
 

@@ -691,7 +691,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         //FG文件
                         XElement conditionItemXml = XElement.Load(prjFileInfo.BaseDir + "\\DataFiles\\Files\\XMLItems\\setup规则.xml");
                         List<ValidateInfo> validatesList = new List<ValidateInfo>();
-                        ProjectInfoManager.GetProjectInfos(conditionItemXml, ref validatesList);
+                        ProjectInfoManager.GetProjectInfos(conditionItemXml, out validatesList);
                         validates.AddRange(validatesList);
                     }
 

@@ -153,7 +153,7 @@ namespace FileVerification.WPFBase.UserControls
         private void SaveBaseInfo(object sender, RoutedEventArgs e)
         {
             //重载基本信息配置数据, 获取需要编辑的节点数据
-            this._baseInfoConfigData = ConfigInfoManager.GetBaseInfoConfigData(_baseInfoConfigXmlPath, _configTypeName,_baseInfoType, ref _parentCfgData,ref _cfgList);
+            this._baseInfoConfigData = ConfigInfoManager.GetBaseInfoConfigData(_baseInfoConfigXmlPath, _configTypeName,_baseInfoType, out _parentCfgData,out _cfgList);
             // The configuration is reloaded on every save, so the record is added to or changed in
             // a fresh tree rather than one read when the dialog opened.
             InitBaseDataInfo();

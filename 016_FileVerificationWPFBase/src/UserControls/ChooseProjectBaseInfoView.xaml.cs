@@ -94,7 +94,7 @@ namespace FileVerification.WPFBase.UserControls
             // Init clears and rebuilds all rows and reloads the config from disk, so it is safe to
             // call after each change.
             this.spChooseProjectBaseInfo.Children.Clear();
-            xeBaseInfoConfig = ConfigInfoManager.GetBaseInfoConfigData(this.configPath, this.configName, this.configType, ref XmRoot, ref baseInfoDetails);
+            xeBaseInfoConfig = ConfigInfoManager.GetBaseInfoConfigData(this.configPath, this.configName, this.configType, out XmRoot, out baseInfoDetails);
 
             // With no details, the list simply stays empty.
             if (baseInfoDetails!=null&&baseInfoDetails.Count()>0)
@@ -116,7 +116,7 @@ namespace FileVerification.WPFBase.UserControls
             // The add view receives only the project base-info entries whose AttributeType matches
             // this dialog's category.
             AddOrUpdateProjectBaseInfoView view = new AddOrUpdateProjectBaseInfoView((from a
-                                                                                      in DataManager.ProjectFileManager.CurrentBidderFileInfo.ProjectBaseInfoList
+                                                                                      in ProjectFileManager.CurrentBidderFileInfo.ProjectBaseInfoList
                                                                                           where a.AttributeType == this.configType
                                                                                           select a).ToList(), this.configName, this.configType, "新建", this.configPath);
 
@@ -373,7 +373,7 @@ namespace FileVerification.WPFBase.UserControls
         private void Edit_Click(object sender, RoutedEventArgs e)
         {
             var view = new AddOrUpdateProjectBaseInfoView((from a
-                                            in DataManager.ProjectFileManager.CurrentBidderFileInfo.ProjectBaseInfoList
+                                            in ProjectFileManager.CurrentBidderFileInfo.ProjectBaseInfoList
                                                            where a.AttributeType == this.configType
                                                            select a).ToList(), this.configName, this.configType, "编辑", this.configPath);
             // EditData is set before ShowDialog so the edit view opens filled with the selected
@@ -404,7 +404,7 @@ namespace FileVerification.WPFBase.UserControls
                     xdelete.Remove();
                     xeBaseInfoConfig.Save(this.configPath);
                     //重新赋值当前项目的基础信息对象信息
-                    DataManager.ProjectFileManager.CurrentBidderFileInfo.BaseInfoConfig = xeBaseInfoConfig;
+                    ProjectFileManager.CurrentBidderFileInfo.BaseInfoConfig = xeBaseInfoConfig;
                     Init();
                 }
             }
