@@ -108,7 +108,7 @@ namespace FileVerification.Common
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void CallMethod(this object instance, string methodName, object[] parameter)
+        public static void CallMethod(this object instance, string methodName, params object[] parameter)
         {
             lock (taskLock)
             {
