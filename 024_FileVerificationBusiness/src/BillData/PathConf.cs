@@ -19,6 +19,10 @@ namespace FileVerification.Business.BillData
         /// 启动拓展Html路径
         /// </summary>
         public static string LaunHtmlPath;
+        /// <summary>
+        /// Bill (electronic tender file) preview page, appended to LaunPath by the preview view model.
+        /// </summary>
+        public static string DZBWJPATH = @"\Html\dzbwj.html";
 
         /// <summary>
         /// The static constructor runs before first use of any field, so all three paths are ready.

@@ -176,12 +176,16 @@ namespace FileVerification.Business.TxFileUpdate
 
 namespace FileVerification.Business.TxFileUpdate.Pelterix
 {
-    /// <summary>
-    /// File name, under the project folder, of the bid price Tx document (TxFileUpdate_Pelterix).
-    /// The first commit holds only the name, so the value is the member's own name.
-    /// </summary>
-    public static class Path
+    public partial class TxFileUpdate_Pelterix
     {
-        public const string bidder_bjb = "bidder_bjb";
+        /// <summary>
+        /// File name, under the project folder, of the bid price Tx document. Nested so that it
+        /// does not hide System.IO.Path from files that import this namespace. The first commit
+        /// holds only the name, so the value is the member's own name.
+        /// </summary>
+        private static class Path
+        {
+            public const string bidder_bjb = "bidder_bjb";
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace FileVerification.Business.TxFileUpdate.Pelterix
     /// <summary>
     /// 工程总承包 报价文件更新
     /// </summary>
-    public class TxFileUpdate_Pelterix
+    public partial class TxFileUpdate_Pelterix
     {
         #region 工程报建的更新方式
         /// <summary>
