@@ -13,7 +13,7 @@ namespace FileVerification.Business.DataManager
     /// <summary>
     /// 配置档管理-业务逻辑类
     /// </summary>
-    public class ConfigInfoManager
+    public partial class ConfigInfoManager
     {
         /// <summary>
         /// 基本信息文件加解密密钥

@@ -1801,7 +1801,7 @@ namespace FileVerification.Business.TxFileUpdate.Sl
         /// caption and notes, as JPEG files under BaseDir\temp, named after the target. The
         /// document itself is never saved.
         /// </summary>
-        public static void ExportZhpgfChapters(BidderFileInfo prjFileInfo, IWordOperate wordOperate)
+        public static void OutputJsbZhpgf(BidderFileInfo prjFileInfo, IWordOperate wordOperate)
         {
             using (ServerTextControl textControl = new ServerTextControl())
             {
