@@ -11,6 +11,7 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
+using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -33,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
         {
             // Only the _2_UpdateFile type is upgraded and re-read; any other type returns false
             // with the file untouched.
-            if (prjFileInfo.UpdateType == Common.UpdateType._2_UpdateFile)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType._2_UpdateFile)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the upgraded layout.
