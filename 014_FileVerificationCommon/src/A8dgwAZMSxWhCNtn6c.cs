@@ -1277,6 +1277,8 @@ namespace FileVerification.Common
         本地投标文件 = VersionUpdate,
         模板需要升级 = BehindUpdate,
         通用更新 = VersionUpdate,
+        First = VersionUpdate,
+        Second = BehindUpdate,
     }
 
     public enum WdHorizontalAlignment

@@ -373,6 +373,20 @@ namespace FileVerification.Common
         }
         #endregion
 
+        /// <summary>
+        /// 文本转数字：空或不是数字时为 defaultValue；allowThousands 时允许千分位逗号（"1,234.5"）
+        /// </summary>
+        public static decimal ToDecimal(string value, decimal defaultValue, bool allowThousands)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+                return defaultValue;
+            var styles = System.Globalization.NumberStyles.Number;
+            if (!allowThousands)
+                styles &= ~System.Globalization.NumberStyles.AllowThousands;
+            decimal result;
+            return decimal.TryParse(value.Trim(), styles, System.Globalization.CultureInfo.CurrentCulture, out result) ? result : defaultValue;
+        }
+
         #region 富文本域的表单类型与域名
         public const string FORM_DATE_TYPE = "date";
         public const string FORM_DATETIME_TYPE = "datetime";

@@ -1563,7 +1563,7 @@ namespace FileVerification.Model
         public string Number { get; set; }
         public string BelongTable { get; set; }
         public bool IsShow { get; set; }
-        public string EditType { get; set; }
+        public ProjectNumberInfoEditType EditType { get; set; }
         public string TabId { get; set; }
         public string DataSource { get; set; }
         public string FileNodeNew { get => Id; set => Id = value; }
@@ -1626,5 +1626,7 @@ namespace FileVerification.Model
         }
         public string Budget { get; set; }
         public string BidAmount { get; set; }
+        public string ProjectContent { get => Value; set => Value = value; }
+        public string LotSectionPrice { get; set; }
     }
 }
