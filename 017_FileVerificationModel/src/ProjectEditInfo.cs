@@ -875,5 +875,11 @@ namespace FileVerification.Model
             // list instance.
             NeedReloadWordCatalogIds = _NeedReloadWordCatalogIds;
         }
+
+        /// <summary>
+        /// 评审明细表按表名保存的列与行（编辑中的状态，重建表格时保留行）
+        /// </summary>
+        public Dictionary<string, IList<ProjectSpecializedInfo>> ProjectSpecializedInfoList { get; } = new Dictionary<string, IList<ProjectSpecializedInfo>>();
+        public Dictionary<string, IList<ProjectSpecializedRowInfo>> ProjectSpecializedRowInfoList { get; } = new Dictionary<string, IList<ProjectSpecializedRowInfo>>();
     }
 }
