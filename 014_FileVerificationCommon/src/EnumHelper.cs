@@ -19,12 +19,28 @@ namespace FileVerification.Common
             if (value == null)
                 return null;
             Type enumType = value.GetType();
-            FieldInfo fieldInfo = enumType.GetField(value.ToString());
+            FieldInfo fieldInfo = GetEnumField(value);
             if (fieldInfo == null)
                 return null;
             DescriptionAttribute desAttr = fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), true).Cast<DescriptionAttribute>().FirstOrDefault();
 
-            return desAttr == null ? value.ToString() : desAttr.Description;
+            return desAttr == null ? fieldInfo.Name : desAttr.Description;
+        }
+
+        /// <summary>
+        /// 值的成员名。一个值有几个名字时（后加的别名）取最先声明的那个：Enum.ToString 在几个名字之间取哪个不固定。
+        /// </summary>
+        public static string GetEnumName(Enum value)
+        {
+            if (value == null)
+                return null;
+            FieldInfo fieldInfo = GetEnumField(value);
+            return fieldInfo == null ? value.ToString() : fieldInfo.Name;
+        }
+
+        private static FieldInfo GetEnumField(Enum value)
+        {
+            return value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), value));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,12 +87,12 @@ namespace FileVerification.Common
             if (value == null)
                 return null;
             Type enumType = value.GetType();
-            FieldInfo fieldInfo = enumType.GetField(value.ToString());
+            FieldInfo fieldInfo = GetEnumField(value);
             if (fieldInfo == null)
                 return null;
             WordFieldsAttribute desAttr = fieldInfo.GetCustomAttributes(typeof(WordFieldsAttribute), true).Cast<WordFieldsAttribute>().FirstOrDefault();
 
-            return desAttr == null ? value.ToString() : desAttr.EnumDisplayText;
+            return desAttr == null ? fieldInfo.Name : desAttr.EnumDisplayText;
         }
     }
 

@@ -928,8 +928,8 @@ namespace FileVerification.Common
             // This reads the Name of the first VerificationDescription attribute on the enum
             // field. Without the attribute, it returns the member name. A value that is not a
             // defined member has no field, so GetField returns null.
-            var arr = (VerificationDescription[])value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(VerificationDescription), false);
-            return arr.Length > 0 ? arr[0].Name : value.ToString();
+            var arr = (VerificationDescription[])value.GetType().GetField(EnumHelper.GetEnumName(value)).GetCustomAttributes(typeof(VerificationDescription), false);
+            return arr.Length > 0 ? arr[0].Name : EnumHelper.GetEnumName(value);
         }
 
         #endregion 获取枚举的描述

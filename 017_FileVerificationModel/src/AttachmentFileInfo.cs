@@ -299,7 +299,7 @@ namespace FileVerification.Model
                 // refresh this text unless it is cleared or set.
                 if (string.IsNullOrEmpty(_fileTypeStr) && this.FileType != AttachmentType.Unknown)
                 {
-                    _fileTypeStr = this.FileType.ToString();
+                    _fileTypeStr = EnumHelper.GetEnumName(this.FileType);
                 }
                 return _fileTypeStr;
             }
