@@ -373,20 +373,6 @@ namespace FileVerification.Common
         }
         #endregion
 
-        /// <summary>
-        /// 文本转数字：空或不是数字时为 defaultValue；allowThousands 时允许千分位逗号（"1,234.5"）
-        /// </summary>
-        public static decimal ToDecimal(string value, decimal defaultValue, bool allowThousands)
-        {
-            if (string.IsNullOrWhiteSpace(value))
-                return defaultValue;
-            var styles = System.Globalization.NumberStyles.Number;
-            if (!allowThousands)
-                styles &= ~System.Globalization.NumberStyles.AllowThousands;
-            decimal result;
-            return decimal.TryParse(value.Trim(), styles, System.Globalization.CultureInfo.CurrentCulture, out result) ? result : defaultValue;
-        }
-
         #region 富文本域的表单类型与域名
         public const string FORM_DATE_TYPE = "date";
         public const string FORM_DATETIME_TYPE = "datetime";
@@ -418,5 +404,14 @@ namespace FileVerification.Common
         public const string labelAddChildProjectSpecialized = "添加子项";
         public const string labelActionUpdate = "修改";
         #endregion
+
+        /// <summary>
+        /// 文本转 decimal，不能转换时返回 defaultValue；allowThousands 为真时接受千分位与前后空白
+        /// </summary>
+        public static decimal ToDecimal(string text, decimal defaultValue, bool allowThousands)
+        {
+            var style = allowThousands ? System.Globalization.NumberStyles.Number : System.Globalization.NumberStyles.Float;
+            return decimal.TryParse(text, style, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : defaultValue;
+        }
     }
 } 

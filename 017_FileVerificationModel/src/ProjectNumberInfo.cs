@@ -1616,6 +1616,7 @@ namespace FileVerification.Model
         public string ProjectNO { get; set; }
         public string PackageNumber { get; set; }
         public Dictionary<string, string> TorveLorColValueDic { get; set; } = new Dictionary<string, string>();
+        public string BidAmount { get => Value; set => Value = value; }
         /// <summary>
         /// 特殊字符类型
         /// </summary>
@@ -1625,7 +1626,6 @@ namespace FileVerification.Model
             public const string 金额权限 = "金额权限";
         }
         public string Budget { get; set; }
-        public string BidAmount { get; set; }
         public string ProjectContent { get => Value; set => Value = value; }
         public string LotSectionPrice { get; set; }
     }

@@ -253,9 +253,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                         {
                             wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache,
+                                StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,StaticObj.WordTextFieldEmptyValueCache, null,
                                 diabledWordFields: StaticObj.DiabledWordFields,
-                                syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                         }
 
                         return true;
@@ -386,9 +386,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                             {
                                 wordEditView.UpdateAllWord(prjFileInfo.ValidateList,
-                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
+                                    StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null,
                                     diabledWordFields: StaticObj.DiabledWordFields,
-                                    syncCanEdits: StaticObj.SyncCanEditWordFieldDict);
+                                    syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);
                             }
                         }
 
