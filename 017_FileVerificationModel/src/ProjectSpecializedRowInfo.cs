@@ -228,5 +228,6 @@ namespace FileVerification.Model
         public string Column07 { get; set; }
         public string BMDC { get; set; }
         public string BJBH { get; set; }
+        public string ZhuanyeId { get; set; }
     }
 }
