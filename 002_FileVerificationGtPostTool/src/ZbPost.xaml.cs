@@ -757,7 +757,7 @@ namespace FileVerification.GtPostTool
                     {
                         var zbPdfDir = document.BaseDir + @"模板文件\";
                         dun.ExportDoc(htFileName, zbPdfDir, "投标函",
-                            DocType.Docx, true);
+                            DocType.Word, true);
                     }
                 }
 

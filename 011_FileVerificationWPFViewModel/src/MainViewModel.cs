@@ -395,7 +395,7 @@ namespace FileVerification.WPF.ViewModel
 
             //如果需要升级，先升级文件
             var isUpdateFile = false;
-            if (CurrentProjectInfo.UpdateType != UpdateType.NoNeedUpdate)
+            if (CurrentProjectInfo.UpdateType != UpdateType.NoUpdate)
             {
                 // The upgrade must happen before BeforeLoadData and LoadData so they see the
                 // upgraded structure. isUpdateFile drives the extra steps further down.
@@ -551,7 +551,7 @@ namespace FileVerification.WPF.ViewModel
                          CurrentProjectInfo.TemplateFileType == TemplateFileType.ZZJZZKZZKT ? "导入工程量清单" :
                          "导入工程量清单（含说明）";
             //设置软件种类
-            if (this.IndustryEdition != IndustryEdition.基础版)
+            if (this.IndustryEdition != IndustryEdition.Normal)
             {
                 var industry = EnumHelper.ParseEnum<IndustryEdition>(XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "IndustryEdition"));
                 this.VersionRemark = EnumHelper.GetEnumDescription(industry);

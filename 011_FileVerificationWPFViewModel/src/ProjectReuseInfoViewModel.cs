@@ -329,7 +329,7 @@ namespace FileVerification.WPF.ViewModel
                 // The update flag and type are set before the Word page and project info page
                 // re-initialise. The flag is cleared again once they finish.
                 CurrentProjectInfo.IsNeedUpdateWord = true;
-                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.ProjectInfo;
+                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.项目基本信息;
                 wordEditViewModel.Init(true, false);
                 wordEditViewModel.WordEditView?.ReloadEditInfo();
                 var vmProjectInfo = GetVM<ProjectInfoViewModel>();

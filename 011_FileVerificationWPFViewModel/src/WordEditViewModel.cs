@@ -871,7 +871,7 @@ namespace FileVerification.WPF.ViewModel
                         ProjectFileManager.Instance.ReloadWordTemplateList(CurrentProjectInfo);
                     }
                     break;
-                case WordFileOperate.Remove:
+                case WordFileOperate.Delete:
                     var removingconfig = CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(x => x.BookMark == para.OldBookmarkName);
                     if (removingconfig != null)
                     {

@@ -397,7 +397,7 @@ namespace FileVerification.WPF.ViewModelBase
                         // the folder are ignored.
                         foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                         {
-                            AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                            AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                         }
                     }
 
@@ -427,7 +427,7 @@ namespace FileVerification.WPF.ViewModelBase
                         FileInfo[] files = folder.GetFiles();
                         foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                         {
-                            AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                            AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                         }
                     }
 
@@ -457,7 +457,7 @@ namespace FileVerification.WPF.ViewModelBase
                         FileInfo[] files = folder.GetFiles();
                         foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                         {
-                            AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                            AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                         }
                     }
 
@@ -487,7 +487,7 @@ namespace FileVerification.WPF.ViewModelBase
                         FileInfo[] files = folder.GetFiles();
                         foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                         {
-                            AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                            AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                         }
                     }
 
@@ -561,7 +561,7 @@ namespace FileVerification.WPF.ViewModelBase
                         FileInfo[] files = folder.GetFiles();
                         foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                         {
-                            AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                            AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                         }
                     }
 
@@ -769,7 +769,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -823,7 +823,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -872,7 +872,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -920,7 +920,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -968,7 +968,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -1016,7 +1016,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -1064,7 +1064,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -1152,7 +1152,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -1194,7 +1194,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 
@@ -1294,7 +1294,7 @@ namespace FileVerification.WPF.ViewModelBase
                 FileInfo[] files = folder.GetFiles();
                 foreach (FileInfo s in files.Where(x => x.Name.ToLower().EndsWith("pdf")))
                 {
-                    AddAttach(AttachmentType.FuJian.ToString(), s.FullName, s.Name, "PDF");
+                    AddAttach(AttachmentType.附件.ToString(), s.FullName, s.Name, "PDF");
                 }
             }
 

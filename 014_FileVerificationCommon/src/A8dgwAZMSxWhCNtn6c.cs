@@ -184,9 +184,6 @@ namespace FileVerification.Common
         附件监督结果 = 157,
         非公开申请其他审查文件_其他 = 158,
         项目pdf = 159,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Accessory = 附件,
         Attachment = 附件,
         AttachmentFile = 附件,
@@ -271,9 +268,6 @@ namespace FileVerification.Common
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
         UnitPrice = 2,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         ScaleSum = 依据工程规模计算,
     }
 
@@ -319,9 +313,6 @@ namespace FileVerification.Common
         CatalogField = 25,
         更新导入的其它文件 = 26,
         重新修改部分章节 = 27,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         ALL = 全部更新,
         AttachMentFileInfo = 附件,
         AttachmentData = 附件,
@@ -456,9 +447,6 @@ namespace FileVerification.Common
         /// </summary>
         Bidder = 3,
         Source = 4,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Doc = Word,
         Docx = Word,
     }
@@ -584,9 +572,6 @@ namespace FileVerification.Common
         ZHIYEZIGETypeEdit = 81,
         复选框 = 82,
         编辑信息 = 83,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         CheckCombo = CheckComboxEditor,
         CheckComboxBox = CheckComboxEditor,
         ComboBox = ComboxEditor,
@@ -650,9 +635,6 @@ namespace FileVerification.Common
         /// </summary>
         Once,
         Always,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         UseMultiple = Always,
     }
 
@@ -689,9 +671,6 @@ namespace FileVerification.Common
         PwbqSy = 4,
         十九版评标 = 5,
         建设工程 = 6,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         国土 = 国土版,
         [System.ComponentModel.Description("")]
         基础版 = Normal,
@@ -717,9 +696,6 @@ namespace FileVerification.Common
         /// </summary>
         Yes = 6,
         No,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Ok = OK,
         YES = Yes,
     }
@@ -1221,9 +1197,6 @@ namespace FileVerification.Common
         /// 后续更新
         /// </summary>
         BehindUpdate,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Auto = VersionUpdate,
         BaseProject = VersionUpdate,
         Bid = VersionUpdate,
@@ -1296,9 +1269,6 @@ namespace FileVerification.Common
         wdAlignHorizontalJustifyHi = 7,
         wdAlignHorizontalJustifyLow = 8,
         wdAlignHorizontalThaiJustify = 9,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Left = wdAlignHorizontalLeft,
         wdAlignParagraphLeft = wdAlignHorizontalLeft,
         wdLeft = wdAlignHorizontalLeft,
@@ -1342,9 +1312,6 @@ namespace FileVerification.Common
         /// The value 2 is skipped, so Bottom is 3 and not the next value after Center.
         /// </summary>
         wdAlignVerticalBottom = 3,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Top = wdAlignVerticalTop,
         Center = wdAlignVerticalCenter,
         wdCellAlignVerticalCenter = wdAlignVerticalCenter,
@@ -1378,9 +1345,6 @@ namespace FileVerification.Common
         LightGreen = 5,
         OTHER = 6,
         Yellow = 7,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         Consistent_With_Standard = SyncWithEdit,
         DefaultValue = None,
         NoAccess = Disabled,
@@ -1402,9 +1366,6 @@ namespace FileVerification.Common
         Extract = 5,
         Reload = 6,
         Rename = 7,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         DEL = Delete,
         Edit = Change,
         Insert = Add,
@@ -1424,9 +1385,6 @@ namespace FileVerification.Common
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
         whiteSpace = 2,
-        /// <summary>
-        /// Other names the callers use for the members above (the same values).
-        /// </summary>
         N = 否,
         NO = 否,
         No = 否,

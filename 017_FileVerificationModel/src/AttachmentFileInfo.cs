@@ -297,7 +297,7 @@ namespace FileVerification.Model
             {
                 // Filled once from the enum name and then kept, so later FileType changes do not
                 // refresh this text unless it is cleared or set.
-                if (string.IsNullOrEmpty(_fileTypeStr) && this.FileType != AttachmentType.Unknown)
+                if (string.IsNullOrEmpty(_fileTypeStr) && this.FileType != AttachmentType.自定义)
                 {
                     _fileTypeStr = EnumHelper.GetEnumName(this.FileType);
                 }
@@ -315,7 +315,7 @@ namespace FileVerification.Model
                     // Text that does not parse to a known type leaves FileType as it was, so the
                     // text and the enum can differ.
                     AttachmentType code = EnumHelper.ParseEnum<AttachmentType>(value);
-                    if (code != AttachmentType.Unknown)
+                    if (code != AttachmentType.自定义)
                     {
                         // This can re-enter the FileType setter, which announces FileTypeStr a
                         // second time.

@@ -14,9 +14,6 @@ namespace FileVerification.Model
       /// </summary>
       代做项目编辑 = 3,
       编辑模式 = 4,
-      /// <summary>
-      /// Other names the callers use for the members above (the same values).
-      /// </summary>
       文件启动 = Open,
     }
 }

@@ -1867,7 +1867,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             ConfigEnv = BaseEnv.GetEnv(CurrentProjectInfo.TemplateFileType);
 
             bool _isHasUpdateOnce = false;
-            if (CurrentProjectInfo.UpdateType != UpdateType.未更新)
+            if (CurrentProjectInfo.UpdateType != UpdateType.NoUpdate)
             {
                 // UpdateFile runs only for files that OpenBidderProject marked as needing an
                 // update. Its result decides whether the editor is treated as new.
@@ -2771,7 +2771,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         {
             var _pary = BaseEnv.StartParameter;
             //加载文件
-            if (_pary.StartType == StartType.文件启动)
+            if (_pary.StartType == StartType.Open)
             {
                 LoadProject(_pary.FilePath);
             }
@@ -2918,13 +2918,13 @@ namespace FileVerification.WPF.Bid.ViewModel
 
                     DataManager.ProjectFileManager.Instance.ReadBidderData(_pf);
                     DataManager.ProjectFileManager.Instance.ReloadWordTemplateList(_pf);
-                    _pf.UpdateType = _isCanUpdateEc ? UpdateType.通用更新 : UpdateType.强制更新;
+                    _pf.UpdateType = _isCanUpdateEc ? UpdateType.VersionUpdate : UpdateType.BehindUpdate;
                     return _pf;
                 }
                 else
                 {
                     DataManager.ProjectFileManager.Instance.ReadBidderData(_pf);
-                    _pf.UpdateType = UpdateType.未更新;
+                    _pf.UpdateType = UpdateType.NoUpdate;
                     return _pf;
                 }
             }

@@ -491,7 +491,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         );
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = true;
-                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.ALL;
+                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.全部更新;
                 // After a catalog reload every field and table is rewritten, so null id lists are
                 // passed; otherwise only the ids edited in this save are sent.
                 if (isReloadCatalogIds) //2种情况：第一种createtab了，第二种没createtab

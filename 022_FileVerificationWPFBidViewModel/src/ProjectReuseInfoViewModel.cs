@@ -275,7 +275,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 wordEditViewModel.WordEditView.SaveCurrentWord();
                 wordEditViewModel.LoadWordTemplateList(ProjectEditInfo.NeedReloadWordCatalogIds);
                 CurrentProjectInfo.IsNeedUpdateWord = true;
-                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.ReloadAll;
+                CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.全部更新;
                 wordEditViewModel.Init(true);
                 if (wordEditViewModel.WordEditView != null) wordEditViewModel.WordEditView.ReloadEditInfo();
                 CurrentProjectInfo.IsNeedUpdateWord = false;

@@ -699,7 +699,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 // Inserting a chapter has to do two things: choose a parent, and compute an Idx
                 // that no other config entry uses. The new entry always shares its parent's
                 // document and is flagged as a custom, imported attachment.
-                case WordFileOperate.Insert:
+                case WordFileOperate.Add:
                     WordTemplateConfigInfo parentConfig = null;
                     var idx = Decimal.Zero;
                     var index = 0;

@@ -175,7 +175,7 @@ namespace FileVerification.GtPostTool.UserControl
         {
             // For the Yes-style dialogs the OK button reads "是", so it reports Yes. For other
             // types it reports Ok.
-            Result = _type == EnumNotifyType.YesCancel || _type == EnumNotifyType.YesNo || _type == EnumNotifyType.YesNoCancel ? MsgBoxResult.Yes : MsgBoxResult.Ok;
+            Result = _type == EnumNotifyType.YesCancel || _type == EnumNotifyType.YesNo || _type == EnumNotifyType.YesNoCancel ? MsgBoxResult.Yes : MsgBoxResult.OK;
             this.Close();
             e.Handled = true;
         }
@@ -225,7 +225,7 @@ namespace FileVerification.GtPostTool.UserControl
         {
             // Returns true only for the OK button. Cancel, including Esc through IsCancel, returns
             // false.
-            return ShowMessage(EnumNotifyType.Question, mes, owner) == MsgBoxResult.Ok;
+            return ShowMessage(EnumNotifyType.Question, mes, owner) == MsgBoxResult.OK;
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace FileVerification.GtPostTool.UserControl
 
         private static MsgBoxResult ShowMessage(EnumNotifyType type, string mes, Window owner = null)
         {
-            MsgBoxResult res = MsgBoxResult.Ok;
+            MsgBoxResult res = MsgBoxResult.OK;
             // Invoke runs the dialog on the UI thread, so it can be called from worker threads. It
             // blocks the caller until the dialog closes.
             System.Windows.Application.Current.Dispatcher.Invoke(() =>

@@ -65,7 +65,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
                 //证明材料是否包含了其他文件
                 if (projectInfo.AttachmentFileInfoList != null && projectInfo.AttachmentFileInfoList.Count > 0)
                 {
-                    if (projectInfo.AttachmentFileInfoList.ToList().Exists(x => x.FileType == AttachmentType.Other))
+                    if (projectInfo.AttachmentFileInfoList.ToList().Exists(x => x.FileType == AttachmentType.其他附件))
                         testResult = true;
                 }
                 // A supplement tender must carry at least one attachment of type Other. If it has

@@ -113,7 +113,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
 
                 // A missing attachment list counts as no PDF, and so does a PDF entry whose file
                 // name is blank.
-                if (projectInfo.AttachmentFileInfoList == null || !projectInfo.AttachmentFileInfoList.Any(x => x.FileType == AttachmentType.Pdf && !string.IsNullOrWhiteSpace(x.FileName)))
+                if (projectInfo.AttachmentFileInfoList == null || !projectInfo.AttachmentFileInfoList.Any(x => x.FileType == AttachmentType.PDF && !string.IsNullOrWhiteSpace(x.FileName)))
                 {
                     list.Add(CheckAndGenerateUtil.GetErrorData(@"UploadPDF", @"UploadPDF", (index++).ToString(), "请上传需要检查的PDF文件。", VerificationCheckResult.CheckFailures));
                 }
@@ -272,7 +272,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
 
             // The PDF check runs even when the data file is missing, so its number follows
             // whichever rows came before.
-            if (projectInfo.AttachmentFileInfoList == null || !projectInfo.AttachmentFileInfoList.Any(x => x.FileType == AttachmentType.Pdf && !string.IsNullOrWhiteSpace(x.FileName)))
+            if (projectInfo.AttachmentFileInfoList == null || !projectInfo.AttachmentFileInfoList.Any(x => x.FileType == AttachmentType.PDF && !string.IsNullOrWhiteSpace(x.FileName)))
             {
                 list.Add(CheckAndGenerateUtil.GetErrorData(@"UploadPDF", @"UploadPDF", (index++).ToString(), "请上传需要检查的PDF文件。", VerificationCheckResult.CheckFailures));
             }

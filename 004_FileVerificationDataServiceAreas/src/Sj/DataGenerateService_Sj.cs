@@ -336,7 +336,7 @@ namespace FileVerification.DataService.Areas.Sj
                         if (currentProjectInfo.AttachmentFileInfoList != null && currentProjectInfo.AttachmentFileInfoList.Count > 0)
                         {
                             int indexValue = 1;
-                            foreach (var attachData in currentProjectInfo.AttachmentFileInfoList.Where(a => a.FileType == AttachmentType.CustomAttachment))
+                            foreach (var attachData in currentProjectInfo.AttachmentFileInfoList.Where(a => a.FileType == AttachmentType.自定义))
                             {
                                 XmlNode attachNodeIndex = xmlDoc.CreateElement("levelString");
                                 XmlHelper.WriteAttribute(xmlDoc, indexValue.ToString(), attachNodeIndex, "xh");
@@ -1009,7 +1009,7 @@ namespace FileVerification.DataService.Areas.Sj
                     if (currentProjectInfo.AttachmentFileInfoList != null && currentProjectInfo.AttachmentFileInfoList.Count > 0)
                     {
                         int indexValue = 1;
-                        foreach (var attachData in currentProjectInfo.AttachmentFileInfoList.Where(a => a.FileType == AttachmentType.CustomAttachment))
+                        foreach (var attachData in currentProjectInfo.AttachmentFileInfoList.Where(a => a.FileType == AttachmentType.自定义))
                         {
                             XmlNode attachNodeIndex = xmlDoc.CreateElement("levelString");
                             XmlHelper.WriteAttribute(xmlDoc, indexValue.ToString(), attachNodeIndex, "xh");

@@ -57,7 +57,7 @@ namespace FileVerification.WPF.Views
                 {
                     return;
                 }
-                else if (MsgBoxResult.YES == result)
+                else if (MsgBoxResult.Yes == result)
                 {
                     vm.SaveProjectInfo(true);
                 }

@@ -304,16 +304,16 @@ namespace FileVerification.WPF.Views
                 case FieldEditElementType.TextBox:
                     textControl1.ShowWordTextBox(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
-                case FieldEditElementType.TimeBox:
+                case FieldEditElementType.TimeEditor:
                     textControl1.ShowWordTimeEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
-                case FieldEditElementType.DateBox:
+                case FieldEditElementType.DateEditor:
                     textControl1.ShowWordDateEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
-                case FieldEditElementType.ComboxBox:
+                case FieldEditElementType.ComboxEditor:
                     textControl1.ShowWordComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
-                case FieldEditElementType.CheckComboxBox:
+                case FieldEditElementType.CheckComboxEditor:
                     textControl1.ShowWordCheckComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
             }
@@ -383,11 +383,11 @@ namespace FileVerification.WPF.Views
                             // the new content equals the default. Every other case is shown as
                             // synced.
                             wordFieldBgColor
-                            = !string.IsNullOrEmpty(prjInfo.Value) && fieldContent == prjInfo.DefaultValue ? WordFieldBgColorType.DefaultValue : WordFieldBgColorType.Sync;
+                            = !string.IsNullOrEmpty(prjInfo.Value) && fieldContent == prjInfo.DefaultValue ? WordFieldBgColorType.None : WordFieldBgColorType.SyncWithEdit;
                         }
                         else
                         {
-                            wordFieldBgColor = WordFieldBgColorType.UnEditable;
+                            wordFieldBgColor = WordFieldBgColorType.Disabled;
                         }
                     }
                 }
@@ -481,11 +481,11 @@ namespace FileVerification.WPF.Views
                             if ((!string.IsNullOrWhiteSpace(prjInfo.DefaultValue) || (prjInfo.IsSync && prjInfo.IsCanEditAfterSync)) || isHyperLink)
                             {
                                 wordFieldBgColor
-                                = !string.IsNullOrEmpty(prjInfo.Value) && fieldContentValue == prjInfo.DefaultValue ? WordFieldBgColorType.DefaultValue : WordFieldBgColorType.Sync;
+                                = !string.IsNullOrEmpty(prjInfo.Value) && fieldContentValue == prjInfo.DefaultValue ? WordFieldBgColorType.None : WordFieldBgColorType.SyncWithEdit;
                             }
                             else
                             {
-                                wordFieldBgColor = WordFieldBgColorType.UnEditable;
+                                wordFieldBgColor = WordFieldBgColorType.Disabled;
                             }
                         }
                     }

@@ -607,16 +607,16 @@ namespace FileVerification.CustomTemplate.Views
 								if (cellInfo.Value.Value.ToLower() == "true" ||
 								    cellInfo.Value.Value == FormatHelper.FORM_CHECKED_TEXT)
 								{
-									cell.OriginalValue = YesOrNo.Yes.ToString();
+									cell.OriginalValue = YesOrNo.是.ToString();
 								}
 								else
 								{
-									cell.OriginalValue = YesOrNo.No.ToString();
+									cell.OriginalValue = YesOrNo.否.ToString();
 								}
 							}
 							else
 							{
-								cell.OriginalValue = YesOrNo.No.ToString();
+								cell.OriginalValue = YesOrNo.否.ToString();
 							}
 						}
 						else

@@ -307,8 +307,8 @@ namespace FileVerification.CustomTemplate.Views
                 cell.RowIndex = row;
                 cell.ColIndex = col;
                 cell.OriginalValue = cellInfo.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdVerticalAlignmentCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width of 0 falls back to 100, so unset widths still produce a visible column.
                 var width = cellInfo.Width.ToInt();
                 if (width == 0)
@@ -363,11 +363,11 @@ namespace FileVerification.CustomTemplate.Views
                             {
                                 if (cellInfo.Value.Value != null && (cellInfo.Value.Value.ToLower() == "false" || cellInfo.Value.Value == "否"))
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else if (col1.Type.ToLower() == "date1" && !string.IsNullOrEmpty(cellInfo.Value.Value) && DateTime.TryParse(cellInfo.Value.Value, out var dtValue1))
@@ -391,7 +391,7 @@ namespace FileVerification.CustomTemplate.Views
                             // configured.
                             if (col1.Identity)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -399,24 +399,24 @@ namespace FileVerification.CustomTemplate.Views
                                 switch (colAlignDict[col1.Id])
                                 {
                                     case "左对齐":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
 
                                     case "居中":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
 
                                     case "右对齐":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentRight;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
 
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdHorizontalAlignmentCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdVerticalAlignmentCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowInfo.Cells.Add(cell);
                             col++;
                         }

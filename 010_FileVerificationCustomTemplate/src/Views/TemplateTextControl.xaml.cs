@@ -1212,7 +1212,7 @@ namespace FileVerification.CustomTemplate.Views
                         TextControl.Sections.Add(SectionBreakKind.BeginAtNewPage);
                     }
                     TextControl.InputPosition = new InputPosition(field.Start + field.Length - 1);
-                    if (AfterAddFileEvent != null) AfterAddFileEvent(new WordFilePara() { Operate = WordFileOperate.Insert, BookmarkName = guid, FileName = fileName });
+                    if (AfterAddFileEvent != null) AfterAddFileEvent(new WordFilePara() { Operate = WordFileOperate.Add, BookmarkName = guid, FileName = fileName });
                     IsContentChanged = true;
                 }
             }
@@ -1364,7 +1364,7 @@ namespace FileVerification.CustomTemplate.Views
                             bookmark.TargetName = guid;
                         }
                         IsContentChanged = true;
-                        if (AfterAddFileEvent != null) AfterAddFileEvent(new WordFilePara() { Operate = WordFileOperate.Edit, BookmarkName = guid, OldBookmarkName = oldGuid, FileName = fileName });
+                        if (AfterAddFileEvent != null) AfterAddFileEvent(new WordFilePara() { Operate = WordFileOperate.Change, BookmarkName = guid, OldBookmarkName = oldGuid, FileName = fileName });
 
                     }
                 }

@@ -708,7 +708,7 @@ namespace FileVerification.WPF.ViewModel.Buss
             // other edition gets the base class.
             switch (industry)
             {
-                case IndustryEdition.国土:
+                case IndustryEdition.国土版:
                     return new UnusualBuss_Gt();
                 default:
                     return new UnusualBussBase();

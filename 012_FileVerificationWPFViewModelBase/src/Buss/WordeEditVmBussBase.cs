@@ -83,7 +83,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 }
                 // A non-empty DefaultValue takes precedence over the stored Value.
                 var v = string.IsNullOrEmpty(info.DefaultValue) ? info.Value : info.DefaultValue;
-                if (validateInfo.IsCheckBox == YesOrNo.Yes)
+                if (validateInfo.IsCheckBox == YesOrNo.是)
                 {
                     if (!string.IsNullOrEmpty(validateInfo.WordFieldName))
                     {
@@ -327,8 +327,8 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 c.RowIndex = rowIndex;
                 c.ColIndex = colIndex;
                 c.OriginalValue = item;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(c); colIndex++;
             }
             tb.Rows.Add(row);
@@ -350,24 +350,24 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = (i++).ToString();
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c); colIndex++;
 
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = fileInfo.FileName;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c);
                     colIndex++;
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = fileInfo.FileFormat;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c); colIndex++;
                     tb.Rows.Add(row);
                     rowIndex++;
@@ -392,7 +392,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
 
             // Only columns with a matching validate entry whose IsShowInWordTable is not No are
             // kept. They are ordered by Idx read as an integer.
-            var allTabColumns = tb.TabColumns.Where(x => prjFile.ValidateList.Any(v => v.Id == x.Id && v.IsShowInWordTable != YesOrNo.No)).OrderBy(x => Helper.ToInt(x.Idx)).ToList();
+            var allTabColumns = tb.TabColumns.Where(x => prjFile.ValidateList.Any(v => v.Id == x.Id && v.IsShowInWordTable != YesOrNo.否)).OrderBy(x => Helper.ToInt(x.Idx)).ToList();
             table.CellCount = allTabColumns.Count;
 
             var TableIds = new Dictionary<string, float>();
@@ -411,8 +411,8 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 }
                 else
                     c.OriginalValue = string.IsNullOrEmpty(column.DisplayName) ? column.Name : column.DisplayName;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 //设置宽度
                 var width = Helper.ToInt(column.Width);
                 // A missing or unparseable width falls back to 100. That width is reused for every
@@ -454,7 +454,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                     {
                         var cellInfo = item.Value;
                         var validate = prjFile.ValidateList.Where(v => v.Id == cellInfo.Id).FirstOrDefault();
-                        if (validate == null || validate.IsShowInWordTable == YesOrNo.No) continue;
+                        if (validate == null || validate.IsShowInWordTable == YesOrNo.否) continue;
                         c = new Cell();
                         c.RowIndex = rowIndex;
                         c.ColIndex = colIndex;
@@ -464,15 +464,15 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         c.OriginalValue = cellInfo.Value;
                         // Yes/No fields print No only for "false" (in any case) or "0". Any other
                         // value, including null, prints Yes.
-                        if (validate.TypeInword == YesOrNo.Yes)
+                        if (validate.TypeInword == YesOrNo.是)
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "0"))
                             {
-                                c.OriginalValue = YesOrNo.No.ToString();
+                                c.OriginalValue = YesOrNo.否.ToString();
                             }
                             else
                             {
-                                c.OriginalValue = YesOrNo.Yes.ToString();
+                                c.OriginalValue = YesOrNo.是.ToString();
                             }
                         }
                         else
@@ -496,37 +496,37 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         }
                         // Identity columns are always centred, whatever alignment the column is
                         // configured with.
-                        if (validate.Identity == YesOrNo.Yes)
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                        if (validate.Identity == YesOrNo.是)
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         else if (halignDic.ContainsKey(validate.Id))
                         {
                             switch (halignDic[validate.Id])
                             {
                                 case "左对齐":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     }
                                 case "居中":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     }
                                 case "右对齐":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     }
                                 // Unknown alignment text falls back to centred. Columns with no
                                 // alignment entry keep the cell's default alignment.
                                 default:
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     }
                             }
                         }
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(c); colIndex++;
                     }

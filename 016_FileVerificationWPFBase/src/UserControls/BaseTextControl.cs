@@ -410,7 +410,7 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     this.TextControl.EndUndoAction();
                 }
-                if (brushingUseTimes != FormatBrushingUseTimes.UseMultiple)
+                if (brushingUseTimes != FormatBrushingUseTimes.Always)
                 {
                     CancelFormattingCode();
                 }

@@ -156,7 +156,7 @@ namespace FileVerification.WPFBase.UserControls
                         // Lists every other bookmark except end and footer markers, last in the
                         // document first.
                         var beforeBookmark=AllBookmarkList.Where(x=> !x.TargetName.EndsWith(CShape.WordEndBookmarkName) && !x.TargetName.EndsWith(CShape.WordFooterBookmarkName)).OrderByDescending(x => x.Start).Select(x => x.TargetName).ToList();
-                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Insert, BookmarkName = guid,FileName=name, ParentBookmark= parentBookmark, BeforeBookmark= beforeBookmark });
+                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Add, BookmarkName = guid,FileName=name, ParentBookmark= parentBookmark, BeforeBookmark= beforeBookmark });
                     }
                     IsContentChanged = true;
                     RestoreTrackChangesEnabled();
@@ -483,7 +483,7 @@ namespace FileVerification.WPFBase.UserControls
                         }
 
                         //替换附件列表    
-                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Update, BookmarkName = guid, OldBookmarkName = oldGuid, FileName = name });
+                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Change, BookmarkName = guid, OldBookmarkName = oldGuid, FileName = name });
 
 
                         IsContentChanged = true;

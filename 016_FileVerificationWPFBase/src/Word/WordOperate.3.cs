@@ -42,7 +42,7 @@ namespace FileVerification.WPFBase.Word
             // Top alignment is applied only when the style asks for it. Every other case falls
             // back to Center, so Bottom is never set here.
             if (tableCell.CellFormat.VerticalAlignment != TXTextControl.VerticalAlignment.Top &&
-                cell.Style != null && cell.Style.VerticalAlignment == WdVerticalAlignment.Top)
+                cell.Style != null && cell.Style.VerticalAlignment == WdVerticalAlignment.wdAlignVerticalTop)
             {
                 tableCell.CellFormat.VerticalAlignment = TXTextControl.VerticalAlignment.Top;
             }
@@ -78,14 +78,14 @@ namespace FileVerification.WPFBase.Word
 
             if (cell.Style != null)
             {
-                if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.Center)
+                if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.wdAlignHorizontalCenter)
                 {
                     if (textControl1.Selection.ParagraphFormat.Alignment != HorizontalAlignment.Center)
                     {
                         textControl1.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Center;
                     }
                 }
-                else if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.Right)
+                else if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.wdAlignHorizontalRight)
                 {
                     if (textControl1.Selection.ParagraphFormat.Alignment != HorizontalAlignment.Right)
                     {
@@ -313,11 +313,11 @@ namespace FileVerification.WPFBase.Word
                                 builder.ParagraphFormat.Style.Font.Bold = true;
                                 builder.Font.Bold = true;
                             }
-                            if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.Center)
+                            if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.wdAlignHorizontalCenter)
                             {
                                 builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
                             }
-                            else if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.Right)
+                            else if (cell.Style.HorizontalAlignment == WdHorizontalAlignment.wdAlignHorizontalRight)
                             {
                                 builder.ParagraphFormat.Alignment = ParagraphAlignment.Right;
                             }
@@ -325,11 +325,11 @@ namespace FileVerification.WPFBase.Word
                             {
                                 builder.ParagraphFormat.Alignment = ParagraphAlignment.Left;
                             }
-                            if (cell.Style.VerticalAlignment == WdVerticalAlignment.Center)
+                            if (cell.Style.VerticalAlignment == WdVerticalAlignment.wdAlignVerticalCenter)
                             {
                                 builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Center;
                             }
-                            else if (cell.Style.VerticalAlignment == WdVerticalAlignment.Bottom)
+                            else if (cell.Style.VerticalAlignment == WdVerticalAlignment.wdAlignVerticalBottom)
                             {
                                 builder.CellFormat.VerticalAlignment = CellVerticalAlignment.Bottom;
                             }

@@ -23,7 +23,7 @@ namespace FileVerification.WPFBase.Word
         /// </summary>
         /// <param name="souceFileName">源文件de完整路徑名稱</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool ExportDoc(string souceFileName, string targetName, string bookmark, DocType docType = DocType.Doc, bool isRemoveTitlePage = false)
+        public bool ExportDoc(string souceFileName, string targetName, string bookmark, DocType docType = DocType.Word, bool isRemoveTitlePage = false)
         {
             using (ServerTextControl tx = new ServerTextControl())
             {
@@ -69,8 +69,8 @@ namespace FileVerification.WPFBase.Word
                 // When no bookmark is given, the whole cleaned document is saved.
                 if (string.IsNullOrEmpty(bookmark))
                 {
-                    tx.Save(targetName, docType == DocType.Doc ? StreamType.WordProcessingML :
-                        docType == DocType.Doc ? StreamType.AdobePDF :
+                    tx.Save(targetName, docType == DocType.Word ? StreamType.WordProcessingML :
+                        docType == DocType.Word ? StreamType.AdobePDF :
                         StreamType.InternalUnicodeFormat);
                     return true;
                 }
@@ -92,15 +92,15 @@ namespace FileVerification.WPFBase.Word
                             tx.Selection.Save(out var a, BinaryStreamType.WordProcessingML);
                             newT.Load(a, BinaryStreamType.WordProcessingML);
                             RemovePage(newT, 1, false);
-                            newT.Save(targetName, docType == DocType.Doc? StreamType.WordProcessingML:
-                                docType == DocType.Doc?  StreamType.AdobePDF:
+                            newT.Save(targetName, docType == DocType.Word? StreamType.WordProcessingML:
+                                docType == DocType.Word?  StreamType.AdobePDF:
                                 StreamType.InternalUnicodeFormat);
                         }
                     }
                     else
                     {
-                        tx.Selection.Save(targetName, docType == DocType.Doc ?  StreamType.WordProcessingML : 
-                                 docType == DocType.Doc?StreamType.AdobePDF : 
+                        tx.Selection.Save(targetName, docType == DocType.Word ?  StreamType.WordProcessingML : 
+                                 docType == DocType.Word?StreamType.AdobePDF : 
                                  StreamType.InternalUnicodeFormat);
                     }
 

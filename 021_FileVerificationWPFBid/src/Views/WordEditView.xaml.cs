@@ -326,10 +326,10 @@ namespace FileVerification.WPF.Bid.Views
                 case FieldEditElementType.DateEditor:
                     textControl1.ShowWordDateEditor(dataContext, mouseX, mouseY);
                     break;
-                case FieldEditElementType.ComboBoxEditor:
+                case FieldEditElementType.ComboxEditor:
                     textControl1.ShowWordComboxEditor(dataContext, mouseX, mouseY);
                     break;
-                case FieldEditElementType.CheckCombo:
+                case FieldEditElementType.CheckComboxEditor:
                     textControl1.ShowWordCheckComboxEditor(dataContext, mouseX, mouseY);
                     break;
             }
@@ -383,13 +383,13 @@ namespace FileVerification.WPF.Bid.Views
                                 // Example: default "A", content "A" gives
                                 // Consistent_With_Standard. Content "B" gives
                                 // Not_Consistent_With_Standard.
-                                bgColorType = fieldContent == prjInfo.DefaultValue ? WordFieldBgColorType.Consistent_With_Standard : WordFieldBgColorType.Not_Consistent_With_Standard;
+                                bgColorType = fieldContent == prjInfo.DefaultValue ? WordFieldBgColorType.SyncWithEdit : WordFieldBgColorType.SyncWithDiff;
                             }
                             else
                             {
                                 // Reached only for a synced field with no default that may not be
                                 // edited after sync.
-                                bgColorType = WordFieldBgColorType.Sync_Not_Editable;
+                                bgColorType = WordFieldBgColorType.Disabled;
                             }
                         }
                     }
@@ -462,11 +462,11 @@ namespace FileVerification.WPF.Bid.Views
                             {
                                 if (!string.IsNullOrWhiteSpace(prjInfo.DefaultValue) || (prjInfo.IsSync && prjInfo.IsCanEditAfterSync))
                                 {
-                                    bgColorType = value == prjInfo.DefaultValue ? WordFieldBgColorType.Consistent_With_Standard : WordFieldBgColorType.Not_Consistent_With_Standard;
+                                    bgColorType = value == prjInfo.DefaultValue ? WordFieldBgColorType.SyncWithEdit : WordFieldBgColorType.SyncWithDiff;
                                 }
                                 else
                                 {
-                                    bgColorType = WordFieldBgColorType.Sync_Not_Editable;
+                                    bgColorType = WordFieldBgColorType.Disabled;
                                 }
                             }
                         }
@@ -1533,7 +1533,7 @@ namespace FileVerification.WPF.Bid.Views
                             {
                                 OnWordFileOperate(new WordFilePara()
                                 {
-                                    Operate = WordFileOperate.DEL,
+                                    Operate = WordFileOperate.Delete,
                                     BookmarkName = config.BookMark,
                                     OldBookmarkName = config.BookMark,
                                     FileName = config.Name,

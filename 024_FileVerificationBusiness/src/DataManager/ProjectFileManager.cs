@@ -536,7 +536,7 @@ namespace FileVerification.Business.DataManager
                     info.ClearData();
                     info.ProjectInfoList.ResetList(_baseDataReadService.GetProjectInfos(info, out _));
                     info.WordTemplateConfigList.ResetList(_baseDataReadService.GetWordTemplateConfigList(info));
-                    info.UpdateType = isConfMustChange ? UpdateType.ByMust : UpdateType.ByVersion;
+                    info.UpdateType = isConfMustChange ? UpdateType.BehindUpdate : UpdateType.VersionUpdate;
                     ReadTenderData(info);
                     //返回给前端处理升级逻辑
                     return info;
@@ -544,7 +544,7 @@ namespace FileVerification.Business.DataManager
                 else
                 {
                     ReadTenderData(info);
-                    info.UpdateType = UpdateType.None;
+                    info.UpdateType = UpdateType.NoUpdate;
                     return info;
                 }
             }

@@ -205,7 +205,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl
             fileInfo.FileType = AttachmentType.投标文件其他;
             fileInfo.CanChangeFileTypeNew = true;
             FileInfoList.Add(fileInfo);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.AttachmentFile;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             var modal1 = GetVM<GenerateTenderFileViewModel>(false);

@@ -297,7 +297,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa
             item.CanChangeFileTypeNew = true;
             FileInfoList.Add(item);
             // Adding a row marks the attachment data as the part of the document to update.
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.AttachmentData;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
 

@@ -320,7 +320,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
             file.CanChangeFileTypeNew = true;
 
             this.FileInfoList.Add(file);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.工程基本信息表数据;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.项目基本信息;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             this.GetVM<GenerateTenderFileViewModel>(false).IsCanGenrateFile = false;

@@ -236,7 +236,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
             model.CanChangeFileTypeNew = true;
             FileInfoList.Add(model);
 
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.AttachmentFileInfo;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             vm_GenerateTender.IsCanGenrateFile = false;

@@ -42,7 +42,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
             FileTypeList = new List<string>()
             {
                 AttachmentType.workdataFile.ToString(),
-                AttachmentType.AttachmentFile.ToString()
+                AttachmentType.附件.ToString()
             };
         }
 
@@ -116,7 +116,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
             var path = fileNames;
             if (path.Length > 0)
             {
-                fileInfo.FilePath =fileInfo.FileType == AttachmentType.AttachmentFile?"Attachment": "WorkdataFile";
+                fileInfo.FilePath =fileInfo.FileType == AttachmentType.附件?"Attachment": "WorkdataFile";
 
                 if (fileInfo.FileType == AttachmentType.CurrecyPriceInfo)
                 {
@@ -172,7 +172,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
                 fileInfo.CanChangeFileType = false;
                 fileInfo.CanChangeFileTypeNew = false;
 
-                if (fileInfo.FileType == AttachmentType.AttachmentFile)
+                if (fileInfo.FileType == AttachmentType.附件)
                 {
                     CurrentProjectInfo.IsSupplementTender = true;
                 }
@@ -246,7 +246,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
                     }
                     else
                     {
-                        if (removeFile.FileType == AttachmentType.AttachmentFile)
+                        if (removeFile.FileType == AttachmentType.附件)
                         {
                             // Cleared when any attachment row is removed, even if other attachment
                             // rows remain.
@@ -324,7 +324,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
 
             info.CanChangeFileTypeNew = true;
             FileInfoList.Add(info);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.updateAttachMentTable;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             GetVM<GenerateTenderFileViewModel>().IsCanGenrateFile = false;

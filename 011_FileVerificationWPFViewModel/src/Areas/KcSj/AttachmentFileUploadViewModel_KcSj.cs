@@ -26,7 +26,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
             FileInfoList = CurrentProjectInfo.AttachmentFileInfoList;
             FileTypeList = new List<string>()
             {
-                AttachmentType.OTHER.ToString(),
+                AttachmentType.其他附件.ToString(),
                 AttachmentType.KCZMSJ.ToString()
             };
 
@@ -241,10 +241,10 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
             var gviewModel = GetVM<GenerateTenderFileViewModel>(false);
             // New rows start as OTHER and may change type until a file is imported, which locks
             // CanChangeFileType.
-            model.FileType = AttachmentType.OTHER;
+            model.FileType = AttachmentType.其他附件;
             model.CanChangeFileTypeNew = true;
             FileInfoList.Add(model);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.adjustAttachmentFile;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             gviewModel.IsCanGenrateFile = false;

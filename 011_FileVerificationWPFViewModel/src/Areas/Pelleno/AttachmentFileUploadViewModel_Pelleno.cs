@@ -312,7 +312,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno
             file.FileType = AttachmentType.投标授权委托书;
             file.CanChangeFileTypeNew = true;
             FileInfoList.Add(file);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件文件新增行;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             //更改判定状态
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;

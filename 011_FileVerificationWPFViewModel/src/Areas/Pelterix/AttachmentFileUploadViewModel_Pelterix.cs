@@ -49,7 +49,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix
             {
                 FileTypeList = new List<string>
                 {
-                    AttachmentType.其他.ToString(),
+                    AttachmentType.其他附件.ToString(),
                     AttachmentType.投标函附录.ToString(),
                     AttachmentType.工程量清单计算.ToString()
                 };
@@ -58,7 +58,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix
 
             FileTypeList = new List<string>
             {
-                AttachmentType.其他.ToString(),
+                AttachmentType.其他附件.ToString(),
                 AttachmentType.投标函附录.ToString(),
                 AttachmentType.工程保险费.ToString(),
                 AttachmentType.工程量清单计算.ToString()
@@ -310,10 +310,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix
             fileInfo.IsValueChange = true;
             fileInfo.Operate = "删除";
             var generateTenderFileViewModel = GetVM<GenerateTenderFileViewModel>();
-            fileInfo.FileType = AttachmentType.其他;
+            fileInfo.FileType = AttachmentType.其他附件;
             fileInfo.CanChangeFileTypeNew = true;
             FileInfoList.Add(fileInfo);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.修改或新增或删除附件;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             GetVM<GenerateTenderFileViewModel>().IsCanGenrateFile = false;

@@ -207,7 +207,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
             file.CanChangeFileTypeNew = true;
             FileInfoList.Add(file);
             // Marks the attachment list as the part of the document that needs updating.
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件列表;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             GetVM<GenerateTenderFileViewModel>().IsCanGenrateFile = false;

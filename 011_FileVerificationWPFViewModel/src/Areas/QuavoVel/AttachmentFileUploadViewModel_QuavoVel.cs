@@ -53,11 +53,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
             // Zbqd type. Older ones include it.
             if (FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, "2201", true))
             {
-                FileTypeList = new List<string> { AttachmentType.Custom.ToString(), AttachmentType.BillZgjc.ToString(), AttachmentType.System.ToString() };
+                FileTypeList = new List<string> { AttachmentType.自定义.ToString(), AttachmentType.BillZgjc.ToString(), AttachmentType.System.ToString() };
             }
             else
             {
-                FileTypeList = new List<string> { AttachmentType.Custom.ToString(), AttachmentType.BillZgjc.ToString(), AttachmentType.Zbqd.ToString(), AttachmentType.System.ToString() };
+                FileTypeList = new List<string> { AttachmentType.自定义.ToString(), AttachmentType.BillZgjc.ToString(), AttachmentType.Zbqd.ToString(), AttachmentType.System.ToString() };
             }
         }
 
@@ -405,12 +405,12 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
             file.IsValueChange = true;
             file.Operate = "删除向导文件";
             var generate = GetVM<GenerateTenderFileViewModel>(false);
-            file.FileType = AttachmentType.Custom;            
+            file.FileType = AttachmentType.自定义;            
             file.CanChangeFileTypeNew = true;
             //增加一行，即增加一个附件文件
             FileInfoList.Add(file);
             // This assignment replaces any earlier update flags with exactly these two.
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.BillBaseInfo | BidderWordUpdateContentType.AttachMentFileInfo;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.BillBaseInfo | BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             //如果增加附件需要更新word，则是添加工程量信息，这个具体是word中的工程量信息，而不是附件列表有变化。
             CurrentProjectInfo.IsNeedUpdateWord = true;

@@ -343,7 +343,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex
             FileInfoList.Add(attachFileInfo);
             // Marks the project changed and disables document generation until the Word files are
             // refreshed.
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件文件列表;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             var vm = GetVM<GenerateTenderFileViewModel>(false);

@@ -295,7 +295,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
             fileInfo.CanChangeFileTypeNew = true;
             FileInfoList.Add(fileInfo);
 
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件资料更新;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
 

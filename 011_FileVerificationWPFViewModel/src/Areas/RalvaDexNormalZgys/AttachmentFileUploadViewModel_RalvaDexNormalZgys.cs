@@ -25,7 +25,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
             FileInfoList = base.CurrentProjectInfo.AttachmentFileInfoList;
             FileTypeList = new List<string>()
             {
-                AttachmentType.其他.ToString(),
+                AttachmentType.其他附件.ToString(),
                 AttachmentType.中标通知书.ToString(),
             };
 
@@ -211,12 +211,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
             fileInfo.IsValueChange = true;
             fileInfo.Operate = "删除";
             base.GetVM<GenerateTenderFileViewModel>(false);
-            fileInfo.FileType = AttachmentType.其他;
+            fileInfo.FileType = AttachmentType.其他附件;
             fileInfo.CanChangeFileTypeNew = true;
             FileInfoList.Add(fileInfo);
             // A new empty row must still appear in the Word attachment names, so the update type
             // and Word-refresh flag are set even before a file is chosen.
-            base.CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.PC端新增附件名称;
+            base.CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             base.CurrentProjectInfo.IsChangeed = true;
             base.CurrentProjectInfo.IsNeedUpdateWord = true;
             base.GetVM<GenerateTenderFileViewModel>(false).IsCanGenrateFile = false;

@@ -294,7 +294,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj
 
             this.FileInfoList.Add(fileModel);
            
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.UpdateAttachDocx;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
       
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;          

@@ -192,7 +192,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
             row.FileType = AttachmentType.资信暨业绩;
             row.CanChangeFileTypeNew = true;
             FileInfoList.Add(row);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.更新附件;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             GetVM<GenerateTenderFileViewModel>(false).IsCanGenrateFile = false;

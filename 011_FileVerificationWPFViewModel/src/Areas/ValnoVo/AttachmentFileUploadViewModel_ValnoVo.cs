@@ -223,7 +223,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo
             row.FileType = AttachmentType.非公开申请其他审查文件_其他;
             row.CanChangeFileTypeNew = true;
             FileInfoList.Add(row);
-            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件信息;
+            CurrentProjectInfo.WordUpdateType = BidderWordUpdateContentType.附件;
             CurrentProjectInfo.IsChangeed = true;
             CurrentProjectInfo.IsNeedUpdateWord = true;
             GetVM<GenerateTenderFileViewModel>(false).IsCanGenrateFile = false;

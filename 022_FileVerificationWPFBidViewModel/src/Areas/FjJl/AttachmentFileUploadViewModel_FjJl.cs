@@ -31,7 +31,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 			this.FileInfoList = base.CurrentProjectInfo.AttachmentFileInfoList;
 			this.FileTypeList = new List<string>
 			{
-				AttachmentType.其他.ToString()
+				AttachmentType.其他附件.ToString()
 			};
 		}
 
@@ -173,7 +173,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 			attachmentFileInfo.CanChangeFileType = true;
 			attachmentFileInfo.IsValueChange = true;
 			attachmentFileInfo.Operate = "删除";
-			attachmentFileInfo.FileType = AttachmentType.其他;
+			attachmentFileInfo.FileType = AttachmentType.其他附件;
 			this.FileInfoList.Add(attachmentFileInfo);
 			base.CurrentProjectInfo.IsChangeed = true;
 			base.GetVM<GenerateBidderFileViewModel>(false).IsCanGenrateFile = false;

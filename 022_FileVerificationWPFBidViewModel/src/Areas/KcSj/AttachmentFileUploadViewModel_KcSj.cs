@@ -24,7 +24,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
         public void Init()
         {
             this.FileInfoList = base.CurrentProjectInfo.AttachmentFileInfoList;//附件文件清单
-            this.FileTypeList = new List<string>() { AttachmentType.Attachment.ToString() };//文件类型列表
+            this.FileTypeList = new List<string>() { AttachmentType.附件.ToString() };//文件类型列表
         }
 
 
@@ -46,7 +46,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
                 var attachmentFileDir = base.CurrentProjectInfo.AttachmentDir;
                 // Every upload lands in the Attachment subfolder whatever the row's file type,
                 // because the dialog filter and the copy both use this one folder.
-                attachmentFileDir += AttachmentType.Attachment.ToString() + "/";
+                attachmentFileDir += AttachmentType.附件.ToString() + "/";
                 if (!Directory.Exists(attachmentFileDir))
                 {
                     Directory.CreateDirectory(attachmentFileDir);
@@ -186,7 +186,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
             addFile.CanChangeFileType = true;
             addFile.IsValueChange = true;
             addFile.Operate = "删除";
-            addFile.FileType = AttachmentType.Attachment;
+            addFile.FileType = AttachmentType.附件;
             base.FileInfoList.Add(addFile);
             base.CurrentProjectInfo.IsChangeed = true;
             this.GetVM<GenerateBidderFileViewModel>(false).IsCanGenrateFile = false;

@@ -54,7 +54,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 			{
 				FileTypeList = new List<string> {
 					AttachmentType.附件.ToString(),
-					AttachmentType.工程工程量清单.ToString(),
+					AttachmentType.工程量清单.ToString(),
 					"XML工程量清单数君模糊导入"
 				};
 			}
@@ -124,11 +124,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 					file.FileType = AttachmentType.XML工程量清单文件;
 				}
 			}
-			else if (file.FileType == AttachmentType.工程工程量清单)
+			else if (file.FileType == AttachmentType.工程量清单)
 			{
 				// The current row already counts as one bill row, so more than one means another
 				// bill row exists.
-				if (FileInfoList.Count(f => f.FileType == AttachmentType.工程工程量清单) > 1)
+				if (FileInfoList.Count(f => f.FileType == AttachmentType.工程量清单) > 1)
 				{
 					MessageBoxService.Warning("附件已经存在一个【表格工程量清单】类型的文件");
 					return;
@@ -305,7 +305,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 						WindowManager.ShowDialog(pdfPreviewViewModel);
 						return;
 					}
-					else if (file.FileType == AttachmentType.工程工程量清单)
+					else if (file.FileType == AttachmentType.工程量清单)
 					{
 						// Bill preview and bill checking both require CheckPermission to pass
 						// first. It returns silently when denied.
@@ -366,7 +366,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 			{
 				return;
 			}
-			if (item == null || item.FileType != AttachmentType.工程工程量清单)
+			if (item == null || item.FileType != AttachmentType.工程量清单)
 			{
 				MessageBoxService.Warning("只有工程量清单文件才有验证");
 				return;

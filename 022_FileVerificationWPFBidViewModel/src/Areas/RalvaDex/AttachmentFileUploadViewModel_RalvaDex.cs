@@ -38,22 +38,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
             if (招标项目)
             {
                 FileTypeList = new List<string>() {
-                    AttachmentType.OTHER.ToString(),
-                    AttachmentType.GCLQD.ToString(),
+                    AttachmentType.其他附件.ToString(),
+                    AttachmentType.工程量清单.ToString(),
                     "报表数据"
                 };
                 if (脱标项目)
                 {
                     FileTypeList = new List<string>() {
-                    AttachmentType.OTHER.ToString()
+                    AttachmentType.其他附件.ToString()
                 };
                 }
             }
             else
             {
                 FileTypeList = new List<string>() {
-                    AttachmentType.OTHER.ToString(),
-                    AttachmentType.GCLQD.ToString()
+                    AttachmentType.其他附件.ToString(),
+                    AttachmentType.工程量清单.ToString()
                 };
             }
         }
@@ -111,11 +111,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                     fileInfo.FileType = AttachmentType.TBSJB;
                 }
             }
-            else if (fileInfo.FileType == AttachmentType.GCLQD)
+            else if (fileInfo.FileType == AttachmentType.工程量清单)
             {
                 // More than one GCLQD row blocks a new import, so the bill of quantities stays a
                 // single attachment.
-                if (FileInfoList.Count(f => f.FileType == AttachmentType.GCLQD) > 1)
+                if (FileInfoList.Count(f => f.FileType == AttachmentType.工程量清单) > 1)
                 {
                     MessageBoxService.Warning("工程量清单只能有一个，请删除后再试！");
                     return;
@@ -204,7 +204,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
 
                     // Deleting the bill of quantities clears the bill data with an empty detail
                     // and no matched rows, then rebuilds only the price table.
-                    if (fileInfo.FileType == AttachmentType.GCLQD)
+                    if (fileInfo.FileType == AttachmentType.工程量清单)
                     {
                         base.ShowSubBaseForm(() =>
                         {
@@ -248,7 +248,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                     return;
                 }
 
-                if (file.FileType == AttachmentType.GCLQD)
+                if (file.FileType == AttachmentType.工程量清单)
                 {
                     // Opening a bill-of-quantities preview needs the same permission check as
                     // validation.
@@ -279,7 +279,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
             attachmentFileInfo.CanChangeFileType = true;
             attachmentFileInfo.IsValueChange = true;
             attachmentFileInfo.Operate = "更换附件";
-            attachmentFileInfo.FileType = AttachmentType.OTHER;
+            attachmentFileInfo.FileType = AttachmentType.其他附件;
             base.FileInfoList.Add(attachmentFileInfo);
             //修改成功,设置是否保存标记
             base.CurrentProjectInfo.IsChangeed = true;
@@ -293,7 +293,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
             {
                 return;
             }
-            if (item == null || item.FileType != AttachmentType.GCLQD)
+            if (item == null || item.FileType != AttachmentType.工程量清单)
             {
                 base.MessageBoxService.Warning("当前所选附件不是工程量清单");
                 return;

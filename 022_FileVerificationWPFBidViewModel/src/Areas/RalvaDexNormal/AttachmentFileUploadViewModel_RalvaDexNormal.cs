@@ -36,7 +36,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
             this.FileInfoList = this.CurrentProjectInfo.AttachmentFileInfoList;
             this.FileTypeList = new List<string>()
             {
-                AttachmentType.OtherFile.ToString(),
+                AttachmentType.其他附件.ToString(),
                 AttachmentType.BillDataFile.ToString(),
             };
         }
@@ -210,7 +210,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
             item.IsValueChange = true;
             // New rows start as "other" files with a changeable type and the delete action.
             item.Operate = "删除";
-            item.FileType = AttachmentType.OtherFile;
+            item.FileType = AttachmentType.其他附件;
             this.FileInfoList.Add(item);
             this.CurrentProjectInfo.IsChangeed = true;
             this.GetVM<GenerateBidderFileViewModel>().IsCanGenrateFile = false;

@@ -28,7 +28,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys
             this.FileInfoList = this.CurrentProjectInfo.AttachmentFileInfoList;
 
             //定义文件类型列表
-            this.FileTypeList = new List<string>() { AttachmentType.其他.ToString() };
+            this.FileTypeList = new List<string>() { AttachmentType.其他附件.ToString() };
         }
 
 
@@ -176,7 +176,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys
             attachmentFileInfo.CanChangeFileType = true;
             attachmentFileInfo.IsValueChange = true;
             attachmentFileInfo.Operate = "自行设置";
-            attachmentFileInfo.FileType = AttachmentType.其他;
+            attachmentFileInfo.FileType = AttachmentType.其他附件;
             this.FileInfoList.Add(attachmentFileInfo);
 
             CurrentProjectInfo.IsChangeed = true;

@@ -35,16 +35,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
             {
                 if (CurrentProjectInfo.ProjectInfoList.Any(x => x.WordFieldName == CiacJWord.swcscLibraryId && x.Value == "-2"))
                 {
-                    FileTypeList = new List<string> { AttachmentType.其他.ToString() };
+                    FileTypeList = new List<string> { AttachmentType.其他附件.ToString() };
                 }
                 else
                 {
-                    FileTypeList = new List<string> { AttachmentType.其他.ToString(), AttachmentType.工程量清单.ToString(), "湖北省安全文明施工措施费用支付表（工程建设类）" };
+                    FileTypeList = new List<string> { AttachmentType.其他附件.ToString(), AttachmentType.工程量清单.ToString(), "湖北省安全文明施工措施费用支付表（工程建设类）" };
                 }
             }
             else
             {
-                FileTypeList = new List<string> { AttachmentType.其他.ToString(), AttachmentType.工程量清单.ToString() };
+                FileTypeList = new List<string> { AttachmentType.其他附件.ToString(), AttachmentType.工程量清单.ToString() };
             }
         }
 
@@ -303,7 +303,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
             item.IsValueChange = true;
             item.Operate = "删除";
             // New rows start as Other and keep the type open to change until a file is uploaded.
-            item.FileType = AttachmentType.其他;
+            item.FileType = AttachmentType.其他附件;
             this.FileInfoList.Add(item);
             CurrentProjectInfo.IsChangeed = true;
             //文件变更，不可再生成封装后文件

@@ -362,7 +362,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.ConxtentUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //主要内容升级必然需要复制文件，复制文件到当前版本
                 var openFilePath = prjFileInfo.OpenFilePath;
@@ -394,7 +394,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.CheckContentUpdate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 //覆盖当前文件信息
                 UpgradeOldArchives(prjFileInfo);

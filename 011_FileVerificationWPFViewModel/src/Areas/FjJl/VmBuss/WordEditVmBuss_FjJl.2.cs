@@ -288,7 +288,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                             // infoZKB may be null when no matching select list exists. It is
                             // passed to the editor as is.
                             var infoZKB = prjFileInfo.SelectList.FirstOrDefault(p => p.SelectType == nameof(SourceFieldValidateType.经营范围));
-                            wordEditView.ShowEditElement(FieldEditElementType.SingleSelect, new WordEditorViewModel(code, info, infoZKB));
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(code, info, infoZKB));
 
                             break;
                         #endregion

@@ -293,8 +293,8 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 cell.ColIndex = col;
                 cell.ColSpan = 5;
                 cell.OriginalValue = "以下为暗标部分评审，由评标委员会按打印版打分，非暗标部分按照详细评审表打分。";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.HasBorder = false;
                 row.Cells.Add(cell);
                 table.Rows.Add(row);
@@ -316,8 +316,8 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 {
                     cell.OriginalValue = item.Key;
                 }
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthes[col - 1];
                 row.Cells.Add(cell);
                 col++;
@@ -378,13 +378,13 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                                 }
                                 if (col_item.Key == "D")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             // num counts emitted rows, so the next child's RowIndex follows
@@ -413,8 +413,8 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 cell.RowIndex = num;
                 cell.ColIndex = col;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.ColSpan = item.Value;
                 // The next column is this column plus ColSpan plus 1. For example, 1 + 3 + 1 = 5,
                 // then 5 + 0 + 1 = 6.

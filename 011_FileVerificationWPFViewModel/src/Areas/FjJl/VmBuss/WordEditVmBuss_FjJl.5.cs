@@ -70,7 +70,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 {
                     HasBorder = false,
                     IsBlod = true,
-                    HorizontalAlignment = WdHorizontalAlignment.左对齐
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft
                 }
             };
             // The two texts differ only in the closing design estimate sentence, which uses
@@ -133,7 +133,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                     {
                         HasBorder = false,
                         IsBlod = true,
-                        HorizontalAlignment = WdHorizontalAlignment.左对齐
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft
                     },
                     OriginalValue =
                         $@"{(isSZGC ? "" : isNullText)}   工程数量表更正为{zbMjdw}",
@@ -185,7 +185,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                     {
                         HasBorder = false,
                         IsBlod = true,
-                        HorizontalAlignment = WdHorizontalAlignment.左对齐
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft
                     },
                     OriginalValue =
                         $@"{(isSZGC ? "" : isNullText)}   工程数量表更正为{kcMjdw}",

@@ -30,7 +30,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
         /// <returns></returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.Higher)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var filePath = prjFileInfo.OpenFilePath;
                 var ctrUpdateVersionContent = string.Empty;
@@ -61,7 +61,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
 
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.Old)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 //旧版升为新版
                 UpgradeOldArchives(prjFileInfo);

@@ -493,7 +493,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                     case "checkbox":
                         {
                             var si = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.CheckBoxType);
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, si, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, si, (v, i) =>
                             {
                                 ConcurrentDictionary<string, string> d = new ConcurrentDictionary<string, string>();
                                 string wordValue = string.IsNullOrWhiteSpace(i.Value) ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(i.WordFieldName) : i.Value;
@@ -911,8 +911,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                     OriginalValue = kv.Key,
                     Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.Center,
-                        VerticalAlignment = WdVerticalAlignment.Center,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
+                        VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = widths[col2 - 1]
                     }
                 };
@@ -1008,8 +1008,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                                 break;
                         }
                         // "评审内容明细" is not a key in dic2, so in practice only PSYS is left-aligned.
-                        cell2.Style.HorizontalAlignment = (kv.Key == "PSYS" || kv.Key == "评审内容明细") ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell2.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell2.Style.HorizontalAlignment = (kv.Key == "PSYS" || kv.Key == "评审内容明细") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell2.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         tr2.Cells.Add(cell2);
                     }
@@ -1050,8 +1050,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 c.RowIndex = row;
                 c.ColIndex = col;
                 c.OriginalValue = kv.Key;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 c.Style.Width = widths[col - 1];
                 tr.Cells.Add(c);
 
@@ -1109,8 +1109,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                             default:
                                 break;
                         }
-                        c.Style.HorizontalAlignment = kv.Key == "Title" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.HorizontalAlignment = kv.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         tr.Cells.Add(c);
                     }
@@ -1159,8 +1159,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         col++;
                     }
                     c.OriginalValue = kv.Key;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.Style.Width = widths[col - 1];
                     tr.Cells.Add(c);
                     col++;
@@ -1255,8 +1255,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                                     }
                                     break;
                             }
-                            c.Style.HorizontalAlignment = kv.Key == "Title" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            c.Style.HorizontalAlignment = kv.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             tr.Cells.Add(c);
                         }
@@ -1302,8 +1302,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 c.RowIndex = row;
                 c.ColIndex = col;
                 c.OriginalValue = item.Name;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 var w = item.Width.ToInt();
                 c.Style.Width = w;
                 widths.Add(item.Id, w);
@@ -1382,11 +1382,11 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         col++;
                         if (cell.Value.Name == "标包名称")
                         {
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         else
                         {
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         tr.Cells.Add(c);
@@ -1408,8 +1408,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         c.RowIndex = row;
                         c.ColIndex = i.ColIndex;
                         c.ColSpan = i.ColSpan;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         tr.Cells.Add(c);
                     }

@@ -47,7 +47,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
         {
             // A configuration update asks the user before doing anything. A template update runs
             // without asking.
-            if (prjFileInfo.UpdateType == UpdateType.ConfigUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var fileName = prjFileInfo.OpenFilePath;
                 // This is always empty, so the prompt shows only the target version and no list of
@@ -80,7 +80,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.TemplateUpdate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

@@ -384,7 +384,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     case Constants.TYPE_TEXTAREA:
                     case Constants.TYPE_NUMBER:
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Text, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 Dictionary<string, string> dicValue = new Dictionary<string, string>();
                                 if (!string.IsNullOrEmpty(v.CommandName))
@@ -434,7 +434,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     case "date":
                     case "datetime":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null,
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null,
                                 (v, i) =>
                                 {
                                     Dictionary<string, string> dicValue = new Dictionary<string, string>();
@@ -531,7 +531,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 {
                                     //这里是弹出框，子元素点击
                                     SelectInfo cb = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type);
-                                    wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, cb,
+                                    wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, cb,
                                                                      (v, i) =>
                                     {
                                         if (!string.IsNullOrEmpty(v.CommandName))
@@ -669,7 +669,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                             else
                             {
                                 SelectInfo cb = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type);
-                                wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, cb, (v, i) =>
+                                wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, cb, (v, i) =>
                                      {
                                          Dictionary<string, string> dic = new Dictionary<string, string>();
                                          if (!string.IsNullOrEmpty(v.CommandName))
@@ -839,7 +839,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 cell_1.RowIndex = j;
                 cell_1.ColIndex = i;
                 cell_1.OriginalValue = item.Key;
-                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell_1.Style.Width = widths[i - 1];
                 rowTemp.Cells.Add(cell_1);
@@ -884,7 +884,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowSpan = row_1;
                                 cell_1.ColIndex = 1;
                                 cell_1.OriginalValue = itemRow.TitleNum;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -896,7 +896,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowSpan = row_1;
                                 cell_1.ColIndex = 2;
                                 cell_1.OriginalValue = itemRow.Title;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -914,7 +914,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowSpan = row_1;
                                 cell_1.ColIndex = 3;
                                 cell_1.OriginalValue = itemRow.PsysMinScore;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -928,7 +928,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowSpan = row_1;
                                 cell_1.ColIndex = 4;
                                 cell_1.OriginalValue = itemRow.PsysMaxScore;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -937,7 +937,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowIndex = j;
                                 cell_1.ColIndex = 5;
                                 cell_1.OriginalValue = itemRow.PfName;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -946,7 +946,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowIndex = j;
                                 cell_1.ColIndex = 6;
                                 cell_1.OriginalValue = itemRow.PfysMinSocre;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -955,7 +955,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowIndex = j;
                                 cell_1.ColIndex = 7;
                                 cell_1.OriginalValue = itemRow.PfysMaxSocre;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -964,7 +964,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                 cell_1.RowIndex = j;
                                 cell_1.ColIndex = 8;
                                 cell_1.OriginalValue = itemRow.PfbzName;
-                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cell_1);
                                 break;
@@ -991,7 +991,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 else
                     remark = Constants.DETAIL_EVALUATE_NOTE_TITLE + Environment.NewLine + Constants.DETAIL_EVALUATE_NOTE_3 + Environment.NewLine + Constants.DETAIL_EVALUATE_NOTE_4 + Environment.NewLine + Constants.DETAIL_EVALUATE_NOTE_END;
                 cell_1.OriginalValue = remark;
-                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 rowTemp.Cells.Add(cell_1);
                 dataTable.Rows.Add(rowTemp);
@@ -1047,7 +1047,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     cell_1.RowIndex = j;
                     cell_1.ColIndex = i;
                     cell_1.OriginalValue = item.Key;
-                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell_1.Style.Width = widths[i - 1];
                     rowTemp.Cells.Add(cell_1);
@@ -1106,7 +1106,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowSpan = idx_1;
                                     cell_1.ColIndex = 1;
                                     cell_1.OriginalValue = itemRow.TitleNum;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                     rowTemp.Cells.Add(cell_1);
@@ -1119,7 +1119,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowSpan = row_1;
                                     cell_1.ColIndex = 2;
                                     cell_1.OriginalValue = itemRow.Content;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1131,7 +1131,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowSpan = row_2;
                                     cell_1.ColIndex = 3;
                                     cell_1.OriginalValue = itemRow.PSFF;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1143,7 +1143,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowIndex = j;
                                     cell_1.ColIndex = 4;
                                     cell_1.OriginalValue = itemRow.PSYS;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1152,7 +1152,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowIndex = j;
                                     cell_1.ColIndex = 5;
                                     cell_1.OriginalValue = itemRow.PSBZ;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1161,7 +1161,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowIndex = j;
                                     cell_1.ColIndex = 6;
                                     cell_1.OriginalValue = itemRow.FileNodeNew;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1199,7 +1199,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     cell_1.RowIndex = j;
                     cell_1.ColIndex = i;
                     cell_1.OriginalValue = item.Key;
-                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell_1.Style.Width = widths[i - 1];
                     rowTemp.Cells.Add(cell_1);
@@ -1244,7 +1244,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowSpan = idx_1;
                                     cell_1.ColIndex = 1;
                                     cell_1.OriginalValue = itemRow.TitleNum;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1256,7 +1256,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowIndex = j;
                                     cell_1.ColIndex = 2;
                                     cell_1.OriginalValue = itemRow.PSYS;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1265,7 +1265,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                     cell_1.RowIndex = j;
                                     cell_1.ColIndex = 3;
                                     cell_1.OriginalValue = itemRow.PSBZ;
-                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTemp.Cells.Add(cell_1);
                                     break;
@@ -1320,7 +1320,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 cell_1.RowIndex = j;
                 cell_1.ColIndex = i;
                 cell_1.OriginalValue = item.Key;
-                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell_1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell_1.Style.Width = widths[i - 1];
                 rowTemp.Cells.Add(cell_1);
@@ -1388,11 +1388,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         cell_1.Style.Width = widths[i - 1];
                         if (item.Key == "标单")
                         {
-                            cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell_1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         rowTemp.Cells.Add(cell_1);
                         i++;

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
         /// </summary>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.MinorRevisionsOrUpgrades)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var file = prjFileInfo.OpenFilePath;
                 var siteProjectCode = string.Empty;
@@ -65,7 +65,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                 }
 
             }
-            else if (prjFileInfo.UpdateType == UpdateType.SiteUpgrades)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 // Site upgrades are applied without asking.
                 UpgradeOldArchives(prjFileInfo, false);

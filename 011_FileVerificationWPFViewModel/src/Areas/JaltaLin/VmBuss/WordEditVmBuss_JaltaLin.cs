@@ -364,7 +364,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                         }
                         return false;
                     case "dropdown":
-                        wordEditView.ShowEditElement(FieldEditElementType.SelectEditor, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                             StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (x, y) => y = i.Value);
@@ -374,7 +374,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                         return false;
                     case "datecn":
                     case "date":
-                        wordEditView.ShowEditElement(FieldEditElementType.Date, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             var valueDict = new Dictionary<string, string>();
                             if (!string.IsNullOrEmpty(v.CommandName))
@@ -416,7 +416,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                         return false;
                     case "multiselect":
                         var multiSelectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.CheckBoxType);
-                        wordEditView.ShowEditElement(FieldEditElementType.SelectMultipleEditor, new Word.WordEditorViewModel(validate, info, multiSelectInfo, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.CheckComboxEditor, new Word.WordEditorViewModel(validate, info, multiSelectInfo, (v, i) =>
                         {
                             var valueDict = new ConcurrentDictionary<string, string>();
                             var wordValue = string.IsNullOrWhiteSpace(i.Value) ? Caliburn.Micro.ExtensionMethods.GetValueOrDefault(StaticObj.WordTextFieldEmptyValueCache, i.WordFieldName) : i.Value;
@@ -859,8 +859,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colWidths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -928,8 +928,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                 // gives 0 and no merge.
                                 cell.RowSpan = tableChildren.Count() - 1;
                                 cell.OriginalValue = item.Value;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTmp.Cells.Add(cell);
                                 break;
                             case "符合性"://符合性
@@ -949,8 +949,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.RowSpan = ids.Count() - 1;
                                     rowIndex3 += cell.RowSpan;
                                     cell.OriginalValue = scoreValue;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTmp.Cells.Add(cell);
                                 }
                                 break;
@@ -963,8 +963,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.ColIndex = colIndex;
                                     cell.Style.Width = colWidths[colIndex - 1];
                                     cell.OriginalValue = tempTables.TitleNum;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     // These per-item cells are all added to the group's last row
                                     // object, with RowIndex telling each cell which row it belongs
                                     // to.
@@ -980,8 +980,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.ColIndex = colIndex;
                                     cell.Style.Width = colWidths[colIndex - 1];
                                     cell.OriginalValue = tempTables.Name;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                 }
                                 break;
@@ -994,7 +994,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.ColIndex = colIndex;
                                     cell.Style.Width = colWidths[colIndex - 1];
                                     cell.OriginalValue = tempTables.PfbzName;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     cell.Style.VerticalAlignment = WdVerticalAlignment.Left;
                                     row.Cells.Add(cell);
                                 }
@@ -1008,8 +1008,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.ColIndex = colIndex;
                                     cell.Style.Width = colWidths[colIndex - 1];
                                     cell.OriginalValue = tempTables.ScoreLow + "/" + tempTables.ScoreHeight;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
 
                                     totMinScore += tempTables.ScoreLow.ToDecimal();
@@ -1024,8 +1024,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                 cell.Style.Width = colWidths[colIndex - 1];
                                 cell.RowSpan = childCount - 1;
                                 cell.OriginalValue = item.Value;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTmp.Cells.Add(cell);
                                 // The group's last header key is 备注, so rowIndex moves past the
                                 // whole group only here, after every column of the group has used
@@ -1067,8 +1067,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                     cell.OriginalValue = item.Key;
                     cell.ColSpan = item.Value;
                     colIndex += cell.ColSpan + 1;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                 }
                 rowIndex++;

@@ -422,7 +422,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
             // For a package update the user chooses; on yes a timestamped copy of the open file,
             // e.g. a.zip becomes a_UpdateBefor_(2024-01-02_03-04-05).zip beside it, is made before
             // upgrading.
-            if (prjFileInfo.UpdateType == UpdateType.UpdateFilePack)//基础数据更新 需覆盖文件
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)//基础数据更新 需覆盖文件
             {
                 string backupFile = prjFileInfo.OpenFilePath;
                 string subtext = string.Empty;
@@ -454,7 +454,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.UpdateCfgData)//基础数据更新 需覆盖文件 已经由【UpgradeOld】内部提示
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)//基础数据更新 需覆盖文件 已经由【UpgradeOld】内部提示
             {
                 // Config data updates are upgraded without asking here.
                 UpgradeOldArchives(prjFileInfo, false);

@@ -318,7 +318,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                         return false;
                                     case "date":
                                     case "datetime":
-                                        wordEditView.ShowEditElement(FieldEditElementType.DatePicker,
+                                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor,
                                             new WordEditorViewModel(validate, info, null, FieldDateClicked));
                                         return false;
                                     case "select":
@@ -961,7 +961,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 cell.ColIndex = colIdx;
                 // Header cells take the dictionary key, not the Chinese caption, as their value.
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[colIdx - 1];
                 row.Cells.Add(cell);
@@ -1070,8 +1070,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                 break;
                         }
                         cell.Style.HorizontalAlignment = (kvp.Key == "PSYS" || kvp.Key == "PSBZ")
-                        ? WdHorizontalAlignment.wdLeft
-                        : WdHorizontalAlignment.wdCenter;
+                        ? WdHorizontalAlignment.wdAlignHorizontalLeft
+                        : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
@@ -1111,7 +1111,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[colIdx - 1];
                 row.Cells.Add(cell);
@@ -1187,8 +1187,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                 break;
                         }
                         cell.Style.HorizontalAlignment = (kvp.Key == "PSYS" || kvp.Key == "PSBZ")
-                        ? WdHorizontalAlignment.wdLeft
-                        : WdHorizontalAlignment.wdCenter;
+                        ? WdHorizontalAlignment.wdAlignHorizontalLeft
+                        : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
@@ -1227,7 +1227,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[colIdx - 1];
                 row.Cells.Add(cell);
@@ -1301,7 +1301,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                             }
                         }
 
-                        cell.Style.HorizontalAlignment = kvp.Key == "Title" ? WdHorizontalAlignment.wdLeft : WdHorizontalAlignment.wdCenter;
+                        cell.Style.HorizontalAlignment = kvp.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colIdx++;
@@ -1343,7 +1343,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[colIdx - 1];
                 row.Cells.Add(cell);
@@ -1410,7 +1410,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                 break;
                         }
 
-                        cell.Style.HorizontalAlignment = kvp.Key == "Title" ? WdHorizontalAlignment.wdLeft : WdHorizontalAlignment.wdCenter;
+                        cell.Style.HorizontalAlignment = kvp.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
@@ -1452,7 +1452,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[colIdx - 1];
                 row.Cells.Add(cell);
@@ -1544,7 +1544,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         // each column number is used once per row.
                         colIdx++;
 
-                        cell.Style.HorizontalAlignment = (kvp.Key == "PSYS" || kvp.Key == "Title") ? WdHorizontalAlignment.wdLeft : WdHorizontalAlignment.wdCenter;
+                        cell.Style.HorizontalAlignment = (kvp.Key == "PSYS" || kvp.Key == "Title") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }

@@ -217,7 +217,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     break;
                 case "wordDateEdit":
                     #region designation="wordDateEdit" value="3"
-                    wordEditView.ShowEditElement(FieldEditElementType.编辑日期, new WordEditorViewModel(validate, info, null, (v, i) =>
+                    wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         //弹出日期编辑窗口
                         var textInfoDialog = ViewModelExtensions.GetVM<WordDateEditViewModel>();
@@ -235,7 +235,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     break;
                 case "gridEdit":
                     #region designation="gridEdit" value="6"
-                    wordEditView.ShowEditElement(FieldEditElementType.编辑文本, new WordEditorViewModel(validate, info, null, (v, i) =>
+                    wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, info.Value);
                         afterFieldClick();
@@ -250,7 +250,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 case "divisionBoxcombine":
                     #region designation="divisionBoxcombine" value="7"
                     var element = prjFileInfo.SelectList.FirstOrDefault(p => p.Id == validate.LinkSelID);
-                    wordEditView.ShowEditElement(FieldEditElementType.选择, new WordEditorViewModel(validate, info, element, (v, i) =>
+                    wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, element, (v, i) =>
                     {
                         afterFieldClick();
                     }));

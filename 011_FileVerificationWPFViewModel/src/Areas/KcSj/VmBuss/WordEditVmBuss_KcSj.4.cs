@@ -227,8 +227,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 c.ColIndex = colIndex;
                 // The header cell carries the column key, not the Chinese caption.
                 c.OriginalValue = title.Key; //透传
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 c.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(c);
                 colIndex += 1;
@@ -306,8 +306,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         }
                         // The review element and standard columns hold longer text, so they are
                         // left-aligned, while the other columns are centred.
-                        c.Style.HorizontalAlignment = data.Key == "PSBZ" || data.Key == "PSYS" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.HorizontalAlignment = data.Key == "PSBZ" || data.Key == "PSYS" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(c);
                     }
                     rowIndex += 1;

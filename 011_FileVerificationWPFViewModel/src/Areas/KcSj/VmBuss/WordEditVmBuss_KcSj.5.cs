@@ -58,7 +58,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = RowIndex;
                 cell.ColIndex = index;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellwidth[index - 1];
                 row.Cells.Add(cell);
@@ -137,7 +137,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                         // Review element and score-change text may run long, so these columns are
                         // left-aligned. All others are centered.
-                        cell.Style.HorizontalAlignment = data.Key == "PSYS" || data.Key == "ScoreUpdate" ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = data.Key == "PSYS" || data.Key == "ScoreUpdate" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
@@ -193,7 +193,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = RowIndex;
                 cell.ColIndex = index;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellwidth[index - 1];
                 row.Cells.Add(cell);
@@ -265,7 +265,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             if (cell.RowSpan == -2) continue;
                         }
                         // Only the Title text is left-aligned.
-                        cell.Style.HorizontalAlignment = data.Key == "Title" ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = data.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
@@ -328,7 +328,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = RowIndex;
                 cell.ColIndex = index;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellwidth[index - 1];
                 row.Cells.Add(cell);
@@ -402,7 +402,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             if (cell.RowSpan == -1) continue;
                         }
 
-                        cell.Style.HorizontalAlignment = data.Key == "Title" ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = data.Key == "Title" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }

@@ -56,8 +56,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.ColIndex = colindex;
                 // The header cell shows the dictionary key, not the text stored as its value.
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
                 row.Cells.Add(cell);
                 colindex++;
@@ -123,8 +123,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         }
                         // Only the document name is left-aligned, since it is the long free-text
                         // column. Every other cell is centred.
-                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.HorizontalAlignmentLeft : WdHorizontalAlignment.HorizontalAlignmentCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -175,8 +175,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowindex;
                 cell.ColIndex = colindex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
                 row.Cells.Add(cell);
                 colindex++;
@@ -236,8 +236,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             if (psysminrow == -1) continue;
                             cell.RowSpan = psysminrow;
                         }
-                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.HorizontalAlignmentLeft : WdHorizontalAlignment.HorizontalAlignmentCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -289,8 +289,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowindex;
                 cell.ColIndex = colindex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
                 row.Cells.Add(cell);
                 colindex++;
@@ -350,8 +350,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             if (psysminrow == -1) continue;
                             cell.RowSpan = psysminrow;
                         }
-                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.HorizontalAlignmentLeft : WdHorizontalAlignment.HorizontalAlignmentCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.CellAlignVCenter;
+                        cell.Style.HorizontalAlignment = titem.Key == "ZLMC" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }

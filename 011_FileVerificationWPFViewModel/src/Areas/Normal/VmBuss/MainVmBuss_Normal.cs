@@ -33,7 +33,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.Auto)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var oldFilePath = prjFileInfo.OpenFilePath;
                 var str = string.Empty;
@@ -73,7 +73,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                     return true;
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.NoPrepareTemplate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 // NoPrepareTemplate skips both the prompt and the Word template step and always
                 // upgrades.

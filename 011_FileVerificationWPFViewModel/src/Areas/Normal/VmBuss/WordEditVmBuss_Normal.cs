@@ -362,7 +362,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                         {
                             // The editor element is shown inline and this method returns false
                             // right away; the callback runs later when the user commits a value.
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 Dictionary<string, string> jointValueItems = new Dictionary<string, string>();
                                 //文本域的聚合域值同时替换
@@ -422,7 +422,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                     case Constants.DateTime:
                     case FileVerification.Common.Entities.Constants.DATE:
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                              {
                                  Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
                                  if (!string.IsNullOrEmpty(v.CommandName))

@@ -33,7 +33,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             //投标文件
-            if (prjFileInfo.UpdateType == UpdateType.Normal)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var sourceFileName = prjFileInfo.OpenFilePath;
                 string errorMsg = string.Empty;

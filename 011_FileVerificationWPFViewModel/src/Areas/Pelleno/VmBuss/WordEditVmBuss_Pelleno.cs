@@ -414,7 +414,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     case Constants.VALIDATE_TYPE.DATE:
                         // Text and date fields edit inline. In the callback, commands run first so
                         // that any values they change are gathered into the same update.
-                        wordEditView.ShowEditElement(FieldEditElementType.Text, new WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             var dictionary = new Dictionary<string, string>();
                             //执行Command
@@ -453,7 +453,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     case Constants.VALIDATE_TYPE.DATE_MD:
                         // Month dates and full dates share one editor; the field type picks the
                         // output format.
-                        wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             var dictionary = new Dictionary<string, string>();
                             //执行Command

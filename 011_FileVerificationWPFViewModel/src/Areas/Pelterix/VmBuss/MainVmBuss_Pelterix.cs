@@ -514,7 +514,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
         }
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.ProjectFileVersion)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var filePath = prjFileInfo.OpenFilePath; var txtTip = string.Empty;
 
@@ -547,7 +547,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     }
                 }
             }
-            else if(prjFileInfo.UpdateType == UpdateType.EngineVersion)//内核升级强制刷新Word文件
+            else if(prjFileInfo.UpdateType == UpdateType.BehindUpdate)//内核升级强制刷新Word文件
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

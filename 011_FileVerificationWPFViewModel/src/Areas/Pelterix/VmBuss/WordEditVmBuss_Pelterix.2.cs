@@ -167,10 +167,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     case "TextAreaEdit":
                         // Inline editors return at once. Edits reach linked fields later through
                         // the value-changed callback, not through the return value.
-                        wordEditView.ShowEditElement(FieldEditElementType.Input, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     case "DateEdit":
-                        wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     case "NumberEdit":
                     case "MoneyEdit":
@@ -182,7 +182,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         return false;
                     case "Select":
                         var selectList1 = prjFileInfo.SelectList.FirstOrDefault(p => p.ID == info.ID);
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboBox, new WordEditorViewModel(validate, info, selectList1, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, selectList1, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     case "PersonSelect":
                         var personInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.ID == info.ID);
@@ -218,7 +218,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     if (!fieldCode.Contains("-"))
                     {
                         var select = prjFileInfo.SelectList.FirstOrDefault(p => p.ID == info.ID);
-                        wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, select, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     }
                     content = string.Empty;
@@ -353,7 +353,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 // This is reached only for types not handled above that are not checkboxes. They
                 // fall back to a select editor built from this field's option list.
                 var select2 = prjFileInfo.SelectList.FirstOrDefault(p => p.ID == info.ID);
-                wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, select2, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select2, (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                 return false;
 
             }

@@ -276,8 +276,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 				cell.RowIndex = index;
 				cell.ColIndex = col;
 				cell.OriginalValue = item.Key;
-				cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-				cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+				cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+				cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 				cell.Style.Width = listCellWitht[col-1];
 				row.Cells.Add(cell);
 				col++;
@@ -322,17 +322,17 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 						cell.RowIndex = index;
 						cell.ColIndex = col;
 						cell.OriginalValue = item.Value;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						cell.Style.Width = listCellWitht[col-1];
 						// Only the section column is centred, and the other data columns are
 						// left-aligned.
 						if (item.Key == TitleInfo.AA_标段)
 						{
-							cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+							cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 						}
 						else 
 						{
-							cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+							cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 						}
 						row.Cells.Add(cell);
 						col++;

@@ -52,8 +52,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                 cellTemp.ColIndex = colSpan;
                 cellTemp.OriginalValue = item.Key;
-                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // Widths are only set on header cells; data cells here carry no width of their
                 // own.
                 cellTemp.Style.Width = columnWdiths[colSpan - 1];
@@ -163,8 +163,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                                 cellTemp.ColIndex = 1;
                                 cellTemp.OriginalValue = itemRow.TitleNum;
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                             case "评审标准":
@@ -179,8 +179,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                                 cellTemp.ColIndex = 2;
                                 cellTemp.OriginalValue = itemRow.Content;
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                             case "判定方法":
@@ -194,8 +194,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 cellTemp.RowSpan = num3;
                                 cellTemp.ColIndex = 3;
                                 cellTemp.OriginalValue = itemRow.PSFF;
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                             case "评审结果":
@@ -210,8 +210,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                                 cellTemp.ColIndex = 4;
                                 cellTemp.OriginalValue = itemRow.PSYS;
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                             // The reason and remarks columns never carry a RowSpan, so every row
@@ -224,8 +224,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 cellTemp.OriginalValue = itemRow.PSBZ;
                                 // Reason text is left-aligned because it is the widest column
                                 // (300). The columns before it are centred.
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                             case "备注":
@@ -235,8 +235,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 cellTemp.ColIndex = 6;
                                 // The remarks column is filled from FileNodeNew.
                                 cellTemp.OriginalValue = itemRow.FileNodeNew;
-                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 rowTemp.Cells.Add(cellTemp);
                                 break;
                         }
@@ -290,8 +290,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 {
                     case "评审因素":
                         cellTemp.OriginalValue = item.Key;
-                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cellTemp.Style.Width = columnWdiths[colSpan - 1];
 
                         rowTemp.Cells.Add(cellTemp);
@@ -302,8 +302,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         // ColSpan is set to 1 here although the next header cell skips a column
                         // index.
                         cellTemp.ColSpan = 1;
-                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cellTemp.Style.Width = columnWdiths[colSpan - 1];
 
                         rowTemp.Cells.Add(cellTemp);
@@ -312,8 +312,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         break;
                     case "备注":
                         cellTemp.OriginalValue = item.Key;
-                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cellTemp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cellTemp.Style.Width = columnWdiths[colSpan - 1];
 
                         rowTemp.Cells.Add(cellTemp);
@@ -398,8 +398,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                         // Standard and remarks text is left-aligned. All other columns are
                         // centred.
-                        cellTemp.Style.HorizontalAlignment = item.Key == "评审标准" || item.Key == "备注" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cellTemp.Style.HorizontalAlignment = item.Key == "评审标准" || item.Key == "备注" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTemp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         rowTemp.Cells.Add(cellTemp);
                     }

@@ -47,7 +47,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.插件需要升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 #region 插件升级
 
@@ -87,7 +87,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
 
                 #endregion 插件升级
             }
-            else if (prjFileInfo.UpdateType == UpdateType.模板需要升级)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 #region 更新模板
 

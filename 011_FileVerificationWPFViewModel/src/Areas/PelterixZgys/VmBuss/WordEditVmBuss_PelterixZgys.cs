@@ -385,7 +385,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                     case Constants.VALIDATE_SELECT:
                     case Constants.VALIDATE_RADIO:
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 Dictionary<string, string> keyValues = new Dictionary<string, string>();
                                 if (!string.IsNullOrEmpty(v.CommandName))
@@ -450,7 +450,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         }
                     case Constants.VALIDATE_TEXT:
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Text, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                                 StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (x, y) => { return y = i.Value; });
@@ -461,7 +461,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                     case "date":
                     case "datetime":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 Dictionary<string, string> keyValues = new Dictionary<string, string>();
                                 if (!string.IsNullOrEmpty(v.CommandName))
@@ -917,8 +917,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 cell.RowIndex = currentRowIndex;
                 cell.ColIndex = currentColIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // Width is indexed by column position, and its nine entries match the nine header
                 // columns. A new column needs a new width, or this index runs past the array.
                 cell.Style.Width = Width[currentColIndex - 1];
@@ -991,8 +991,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                     // rows n to n+2.
                                     cell.RowSpan = (filed.ToList().Count() - 1);
                                     cell.OriginalValue = item.Value;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     headRow.Cells.Add(cell);
                                 }
                                 break;
@@ -1017,8 +1017,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                             cell.RowSpan = (techArticles1.ToList().Count() - 1);
                                             i += cell.RowSpan;
                                             cell.OriginalValue = title;
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                             headRow.Cells.Add(cell);
                                         }
                                         currentColIndex++;
@@ -1035,8 +1035,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
                                         cell.OriginalValue = techArticles1.TitleNum;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         // The per-article cells are attached to the last row
                                         // object of the group, but each carries its own RowIndex.
                                         // Their position comes from RowIndex, not from the row
@@ -1056,8 +1056,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
                                         cell.OriginalValue = techArticles1.Name;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                         newRow.Cells.Add(cell);
                                     }
                                     currentColIndex++;
@@ -1073,8 +1073,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
                                         cell.OriginalValue = techArticles1.PfbzName;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                         newRow.Cells.Add(cell);
                                     }
                                     currentColIndex++;
@@ -1090,8 +1090,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
                                         cell.OriginalValue = techArticles1.ScoreLow;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         newRow.Cells.Add(cell);
                                         // This accumulates the value written into this column, and
                                         // it is later shown in column 7 of the totals row.
@@ -1110,8 +1110,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
                                         cell.OriginalValue = techArticles1.ScoreHeight;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         newRow.Cells.Add(cell);
                                         // This accumulates the value written into this column, and
                                         // it is later shown in column 8 of the totals row.
@@ -1130,8 +1130,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                     int Rows = filed.ToList().Count();
                                     cell.RowSpan = Rows - 1;
                                     cell.OriginalValue = item.Value;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     headRow.Cells.Add(cell);
                                     // currentRowIndex only moves forward here, by the number of
                                     // articles in the group. The next 大因素 starts below this one
@@ -1177,8 +1177,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                     // (columns 7 and 8).
                     cell.ColSpan = sum.Value;
                     currentColIndex += (cell.ColSpan + 1);
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(cell);
                 }
                 currentRowIndex++;

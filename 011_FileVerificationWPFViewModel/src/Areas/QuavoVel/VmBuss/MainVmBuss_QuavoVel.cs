@@ -39,7 +39,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             //【常规更新】可更新（提示→从旧文件转出数据、用新文件打开）
-            if (prjFileInfo.UpdateType == UpdateType.ConfigUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string openFilePath = prjFileInfo.OpenFilePath;
                 string mbTxtAry = String.Empty;
@@ -70,7 +70,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 }
             }
             //【特殊更新】 可更新（从旧文件转出数据、用新文件打开）
-            else if (prjFileInfo.UpdateType == UpdateType.MainUpdate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 // A main update runs with no prompt and no backup copy.
                 UpgradeOldArchives(prjFileInfo, false);

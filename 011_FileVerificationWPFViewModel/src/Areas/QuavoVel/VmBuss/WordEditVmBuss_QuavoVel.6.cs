@@ -109,8 +109,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = key_Ih.Key == "是否为强制项" && !istrue? "评分标准" : key_Ih.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colsWidth[colIdx-1];
                 headerRow.Cells.Add(cell);
                 colIdx++;
@@ -160,8 +160,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             // RowSpan 2, and a single-article group gives 0.
                             cell.RowSpan = titleItemLv2.Count() - 1;
                             cell.OriginalValue = (titleIdx++).ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             titleRowLv0.Cells.Add(cell);
                         }
                         else if (key_Ih.Key == "Title")
@@ -175,8 +175,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 
                             cell.RowSpan = titleItemLv2.Count() - 1;
                             cell.OriginalValue = key_Ih.Value;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             titleRowLv0.Cells.Add(cell);
                         }
                         else
@@ -192,11 +192,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                 {
                                     case "TitleClassify":
                                         cell.OriginalValue = titleItemLv3.Name;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "SecondName":
                                         cell.OriginalValue = titleItemLv3.TitleNum;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "是否为强制项":
                                         if (!istrue)
@@ -209,7 +209,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                         else {
                                             cell.OriginalValue = "";
                                         }
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
 
                                     case "扣分":
@@ -219,12 +219,12 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                         // "0". A value with no '~' throws IndexOutOfRangeException
                                         // here.
                                         cell.OriginalValue = titleItemLv3.MaxAndMinScore.Split('~')[1];
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "CriteriaNode":
                                     case "ScoreNode":
                                         cell.OriginalValue = titleItemLv3.MaxAndMinScore.Split('~')[0];
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "Criteria":
                                         cell.OriginalValue =
@@ -234,10 +234,10 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                         // nodeDic so that the next group's Sn and Title cells
                                         // start on the correct row.
                                         rowIdx++;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                                 cell.RowIndex = tempRowIdx++;
@@ -245,7 +245,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                 cell.Style.Width = colsWidth[colIdx - 1];
                                 
 
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 headerRow.Cells.Add(cell);
                             }
                             colIdx++;
@@ -291,8 +291,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = key_Ih.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 headerRow.Cells.Add(cell);
                 colIdx++;
             }
@@ -331,8 +331,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             colIdx++;
                             cell.RowSpan = titleItemLv2.Count() - 1;
                             cell.OriginalValue = (titleIdx++).ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             titleRowLv0.Cells.Add(cell);
                         }
                         else if (key_Ih.Key == "Title")
@@ -351,8 +351,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             cell.OriginalValue =
                                 key_Ih.Value + "(" + titleItemLv2.Select(s => s.FileNodeNew)
              .FirstOrDefault() + ")";
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             titleRowLv0.Cells.Add(cell);
                         }
                         else
@@ -366,16 +366,16 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                 {
                                     case "TitleClassify":
                                         cell.OriginalValue = titleItemLv3.Name;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "SecondName":
                                         cell.OriginalValue = titleItemLv3.TitleNum;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "扣分项":
                                         // For ScoreLow 0 and ScoreHeight 5 this yields "0~5（强制项）".
                                         cell.OriginalValue = titleItemLv3.ScoreLow + "~" + titleItemLv3.ScoreHeight + "（强制项）";
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "Criteria":
                                         cell.OriginalValue = titleItemLv3.FileNodeNew;
@@ -383,17 +383,17 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                         // article on the Criteria column, so Criteria must remain
                                         // the last key.
                                         rowIdx++;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                                 cell.RowIndex = tempRowIdx++;
                                 cell.ColIndex = colIdx;
                                 cell.Style.Width = colsWidth[colIdx - 1];
                                 
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 headerRow.Cells.Add(cell);
                             }
                             colIdx++;

@@ -97,8 +97,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         row.Cells.Add(c);
 
                         //以下两个样式独立出来，否则改变了合并后的样式
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     }
 
                     // The three split headers drop to the second header row, below the "其中" cell
@@ -116,15 +116,15 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                     };
 
                     //以下两个样式独立出来，否则改变了合并后的样式
-                    c1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                     row1.Cells.Add(c1);
                 }
 
                 //样式
-                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell1.Style.Width = colWidth[colIndex - 1];
                 colIndex++;
             }
@@ -255,22 +255,22 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         };
 
                         //样式
-                        cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cell1.Style.Width = colWidth[colIndex - 1];
 
                         // The serial number is centred, numeric columns are right-aligned and text
                         // columns are left-aligned.
                         if (item.Key == "序号")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else if (item.Key == "数量" || item.Key == "单位" || item.Key == "单价\r\n(万元/台)")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                         }
                         else
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
 
                         row.Cells.Add(cell1);
@@ -296,8 +296,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             ColIndex = colIndex,
                             OriginalValue = "",
                             Style = {
-                            HorizontalAlignment = WdHorizontalAlignment.Center,
-                            VerticalAlignment = WdVerticalAlignment.Center
+                            HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
+                            VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter
                         }
                         };
                         row.Cells.Add(cell1);
@@ -320,8 +320,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 OriginalValue = "合计"
             };
 
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell1);
 
             cell1 = new Cell
@@ -331,8 +331,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 OriginalValue = imported == 0 ? "" : imported.ToString("F1")
             };
 
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell1);
 
             cell1 = new Cell
@@ -341,8 +341,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 ColIndex = 6,
                 OriginalValue = domestic == 0 ? "" : domestic.ToString("F1")
             };
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell1);
 
             cell1 = new Cell
@@ -352,8 +352,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 OriginalValue = unitPrice == 0 ? "" : unitPrice.ToString("F1")
             };
 
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell1);
 
             wTable1.Rows.Add(row);
@@ -402,7 +402,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                     RowIndex = rowindex,
                     ColIndex = colIndex,
                     OriginalValue = item.Key,
-                    Style = { HorizontalAlignment = WdHorizontalAlignment.Center ,VerticalAlignment= WdVerticalAlignment.Center}
+                    Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter ,VerticalAlignment= WdVerticalAlignment.wdAlignVerticalCenter}
                 };
                 cell1.Style.Width = colWidth[colIndex - 1];
                 row.Cells.Add(cell1);
@@ -510,18 +510,18 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         };
 
                         //样式
-                        cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cell1.Style.Width = colWidth[colIndex - 1];
 
                         // Only the serial number is centred. Every other column, the amount
                         // included, is left-aligned.
                         if (item.Key == "序号")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
 
                         row.Cells.Add(cell1);

@@ -65,8 +65,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 cell.ColIndex = currentCol;
 
                 cell.OriginalValue = idValue.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.STAlignParagraphCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.STVerticalAlignCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = width[currentCol - 1];
                 rowHeader.Cells.Add(cell);
                 currentCol++;
@@ -272,9 +272,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         // Standard and note texts are left-aligned because they hold long text.
                         // Short columns are centred.
                         cell.Style.HorizontalAlignment = (idv.Key == "评分标准" || idv.Key == "评分备注" )
-                            ? WdHorizontalAlignment.STAlignParagraphLeft
-                            : WdHorizontalAlignment.STAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.STVerticalAlignCenter;
+                            ? WdHorizontalAlignment.wdAlignHorizontalLeft
+                            : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 

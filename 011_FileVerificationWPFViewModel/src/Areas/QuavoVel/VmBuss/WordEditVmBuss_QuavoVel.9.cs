@@ -45,8 +45,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = move[colIndex - 1];
             row.Cells.Add(cell);
 
@@ -56,8 +56,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 1;
             cell.OriginalValue = "投标人名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = move[colIndex - 1];
             row.Cells.Add(cell);
 
@@ -66,8 +66,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "砍价次数";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = move[colIndex - 1];
             row.Cells.Add(cell);
 
@@ -127,8 +127,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         }
                         // Deposit and bargaining count are left-aligned, and number and name are
                         // centred.
-                        cell.Style.HorizontalAlignment = item.Key == "投标保证金(元)" || item.Key == "砍价次数" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = item.Key == "投标保证金(元)" || item.Key == "砍价次数" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     #endregion

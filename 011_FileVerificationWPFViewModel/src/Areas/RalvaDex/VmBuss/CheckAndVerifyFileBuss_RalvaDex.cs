@@ -562,7 +562,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 // Attachments whose file is missing on disk are silently skipped.
                 if (File.Exists(tempFilePath))
                 {
-                    if (item.FileType == AttachmentType.QTFJ)
+                    if (item.FileType == AttachmentType.其他附件)
                     {
                         if (!Directory.Exists(picFileDir))
                         {

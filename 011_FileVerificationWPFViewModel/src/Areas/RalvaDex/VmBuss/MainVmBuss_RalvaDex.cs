@@ -21,7 +21,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
         /// </summary>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.MaybeUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string oldFilePath = prjFileInfo.OpenFilePath;
                 string message = string.Empty;
@@ -52,7 +52,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.MustUpdate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 this.UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

@@ -64,7 +64,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                 // Only this column's header depends on the lot type. Every other header shows its
                 // key text unchanged.
                 cell.OriginalValue = entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39310) && res == false ? WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39430) : entry.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                 headerRow.Cells.Add(cell);
                 colIndex++;
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             // a value of 2 here. A single-item group gets 0.
                             cell.RowSpan = group.Count() - 1;
                             cell.OriginalValue = (seqNumber++).ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                             addedNewRow.Cells.Add(cell);
                         } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39264)) {
@@ -120,7 +120,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             colIndex++;
                             cell.RowSpan = group.Count() - 1;
                             cell.OriginalValue = entry.Value;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                             addedNewRow.Cells.Add(cell);
                         } else {
@@ -131,23 +131,23 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             foreach (var item in group.ToList()) {
                                 cell = new Cell();
                                 if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39298)) {
-                                    cell.OriginalValue = item.Name; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell.OriginalValue = item.Name; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39276)) {
-                                    cell.OriginalValue = item.TitleNum; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.OriginalValue = item.TitleNum; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39310)) {
                                     // When res is true, this column is left blank for every item,
                                     // while its header keeps the key text. When res is false, the
                                     // header is replaced (see the header loop) and each item shows
                                     // MaxAndMinScore with a suffix.
-                                    if (!res) { cell.OriginalValue = item.MaxAndMinScore + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39480); } else { cell.OriginalValue = ""; } cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    if (!res) { cell.OriginalValue = item.MaxAndMinScore + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39480); } else { cell.OriginalValue = ""; } cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39338)) {
                                     // cellRowIndex moves forward only in this column, once per
                                     // item. This column must stay the last one handled for a
                                     // group; any column handled after it would start at the next
                                     // group's rows.
-                                    cell.OriginalValue = item.FileNodeNew; cellRowIndex++; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell.OriginalValue = item.FileNodeNew; cellRowIndex++; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 } else {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 cell.RowIndex = rowIndex++;
                                 cell.ColIndex = colIndex;
@@ -197,7 +197,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                 cell.RowIndex = cellRowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = entry.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                 headerRow.Cells.Add(cell);
                 colIndex++;
@@ -229,7 +229,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             colIndex++;
                             cell.RowSpan = group.Count() - 1;
                             cell.OriginalValue = (seqNumber++).ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                             addedNewRow.Cells.Add(cell);
                         } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39264)) {
@@ -243,7 +243,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             // the first item in the group. All items share it, since Type is part
                             // of the grouping key.
                             cell.OriginalValue = entry.Value + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39494) + group.Select(x => x.Type).FirstOrDefault() + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39500);
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                             addedNewRow.Cells.Add(cell);
                         } else {
@@ -251,20 +251,20 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss {
                             foreach (var item in group.ToList()) {
                                 cell = new Cell();
                                 if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39298)) {
-                                    cell.OriginalValue = item.Name; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell.OriginalValue = item.Name; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39276)) {
-                                    cell.OriginalValue = item.TitleNum; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.OriginalValue = item.TitleNum; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39486)) {
                                     // For example, ScoreLow 2 and ScoreHeight 5 are joined with
                                     // the separator, and the suffix is added after them.
-                                    cell.OriginalValue = item.ScoreLow + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(35894) + item.ScoreHeight + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39480); cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.OriginalValue = item.ScoreLow + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(35894) + item.ScoreHeight + WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39480); cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 } else if (entry.Key == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(39338)) {
                                     // As in the other layout, this must stay the last column
                                     // handled. It moves cellRowIndex forward one row per item,
                                     // ready for the next group.
-                                    cell.OriginalValue = item.FileNodeNew; cellRowIndex++; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell.OriginalValue = item.FileNodeNew; cellRowIndex++; cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 } else {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 cell.RowIndex = rowIndex++;
                                 cell.ColIndex = colIndex;

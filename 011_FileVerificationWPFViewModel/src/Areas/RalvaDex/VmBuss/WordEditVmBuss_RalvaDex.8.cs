@@ -55,8 +55,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 // Header cells carry the column key, not the caption. The captions in ids are not
                 // written to the table.
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // The widths are in column order, so max must keep at least as many entries as
                 // ids.
                 cell.Style.Width = max[cellIndex - 1];
@@ -253,8 +253,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 
 
                         // Points and score text are left-aligned. All other columns are centred.
-                        cell.Style.HorizontalAlignment = itemrow.Key == "fpbz" || itemrow.Key == "dfqk" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = itemrow.Key == "fpbz" || itemrow.Key == "dfqk" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -379,8 +379,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 
                         // Project name and report are left-aligned, while number and material are
                         // centred.
-                        cell.Style.HorizontalAlignment = item.Key == "htly" || item.Key == "jcbg" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = item.Key == "htly" || item.Key == "jcbg" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 

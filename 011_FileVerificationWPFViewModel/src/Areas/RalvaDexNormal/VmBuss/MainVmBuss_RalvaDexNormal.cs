@@ -41,7 +41,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.ProjectFile)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string prjFile = prjFileInfo.OpenFilePath;
                 string upDesc = string.Empty;
@@ -73,7 +73,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
 
             // A bidding config update always upgrades and reloads without asking, whether or not
             // the project-file branch ran.
-            if (prjFileInfo.UpdateType == UpdateType.BiddingConfig)
+            if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 UpgradeOldArchives(prjFileInfo);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

@@ -276,7 +276,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     case "date":
                     case "editor":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Editor, new WordEditorViewModel(validate, info, null, (v, newInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, null, (v, newInfo) =>
                             {
                                 //修改Word文档域的文本值，并添加缓存
                                 if (!string.IsNullOrEmpty(info.WordFieldName))
@@ -323,7 +323,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     case "select":
                         {
                             var selectInfo = prjFileInfo.SelectList.FirstOrDefault(a => a.Code == validate.LinkType);
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, selectInfo, (v, newInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, selectInfo, (v, newInfo) =>
                             {
                                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, newInfo.Value);
 

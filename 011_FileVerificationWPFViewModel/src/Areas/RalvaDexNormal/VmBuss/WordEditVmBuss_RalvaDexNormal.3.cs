@@ -254,8 +254,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 cell.RowIndex = iRow;
                 cell.ColIndex = cCell;
                 cell.OriginalValue = header.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellsWidth[cCell - 1];
                 row.Cells.Add(cell);
                 cCell++;
@@ -366,8 +366,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 continue;
                             }
                         }
-                        cell.Style.HorizontalAlignment = header.Key == ProductField.score ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = header.Key == ProductField.score ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     iRow++;

@@ -60,8 +60,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 // Header cells get the dictionary key as their value, not the Chinese caption
                 // stored as the dictionary value.
                 cell.OriginalValue = header.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[columnIndex - 1];
                 row.Cells.Add(cell);
                 columnIndex++;
@@ -166,8 +166,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         }
 
                         // Remarks may be long text, so only that column is left-aligned.
-                        cell.Style.HorizontalAlignment = rowData.Key == "PSBZ" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = rowData.Key == "PSBZ" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -224,8 +224,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 cell.RowIndex = headerRowIndex;
                 cell.ColIndex = columnIndex;
                 cell.OriginalValue = header.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[columnIndex - 1];
                 row.Cells.Add(cell);
                 columnIndex++;
@@ -299,14 +299,14 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.RowIndex = headerRowIndex;
                         cell.ColIndex = columnIndex;
                         cell.OriginalValue = rowData.Value;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;//单元格文字垂直居中
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;//单元格文字垂直居中
                         cell.Style.Width = widths[columnIndex - 1];
                         // Only the sequence number is centred. All other cells are left-aligned,
                         // so the two-line check box text lines up.
                         if (rowData.Key == "TechIndex")
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         else
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 
                         row.Cells.Add(cell);
                         columnIndex++;

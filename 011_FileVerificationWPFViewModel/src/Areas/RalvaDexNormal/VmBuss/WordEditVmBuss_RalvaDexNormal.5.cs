@@ -88,8 +88,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 c.RowIndex = ri;
                 c.ColIndex = ci;
                 c.OriginalValue = p.Name;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                 // A width of 0, which also covers text that does not parse, falls back to 100. For
                 // example "" or "abc" gives 100 and "120" gives 120.
@@ -224,11 +224,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "否"))
                                 {
-                                    c.OriginalValue = YesOrNo.Y.ToString();
+                                    c.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    c.OriginalValue = YesOrNo.N.ToString();
+                                    c.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
@@ -260,7 +260,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             // centred, whatever the alignment configured for the column.
                             if (tabHeader.Identity == "false")
                             {
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -270,21 +270,21 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 switch (currentAlignment)
                                 {
                                     case "left":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "center":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "right":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
 
                             }
-                            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             r.Cells.Add(c);
                             ci++;
                         }
@@ -370,8 +370,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 c.RowIndex = ri;
                 c.ColIndex = ci;
                 c.OriginalValue = p.Name;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 int width = Helper.ToInt(p.Width);
                 if (width == 0)
                 {
@@ -475,11 +475,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 {
                                     if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "否"))
                                     {
-                                        c.OriginalValue = YesOrNo.Y.ToString();
+                                        c.OriginalValue = YesOrNo.是.ToString();
                                     }
                                     else
                                     {
-                                        c.OriginalValue = YesOrNo.N.ToString();
+                                        c.OriginalValue = YesOrNo.否.ToString();
                                     }
                                 }
                                 else
@@ -506,7 +506,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
 
                             if (tabHeader.Identity == "false")
                             {
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else if (cellWordHorizontalAlignment.ContainsKey(tabHeader.Id))
                             {
@@ -515,21 +515,21 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 switch (currentAlignment)
                                 {
                                     case "left":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "center":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "right":
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
 
                             }
-                            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             r.Cells.Add(c);
                             ci++;
                         }

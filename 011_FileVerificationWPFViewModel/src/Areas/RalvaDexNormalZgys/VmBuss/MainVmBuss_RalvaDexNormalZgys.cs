@@ -36,7 +36,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
         /// <returns></returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.OnlyOverwirteConfigFile)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string fileSaveFullPath = prjFileInfo.OpenFilePath;
                 string msg = string.Empty;
@@ -68,7 +68,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.ConfigAndReField)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 this.UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

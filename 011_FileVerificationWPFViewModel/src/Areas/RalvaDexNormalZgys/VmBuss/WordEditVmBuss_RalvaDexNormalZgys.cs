@@ -368,7 +368,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         return false;
 
                     case Constants.PrjInfoType_SelectCombo:
-                        wordEditView.ShowEditElement(FieldEditElementType.Combox, new FileVerification.WPF.ViewModel.Word.WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new FileVerification.WPF.ViewModel.Word.WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                             StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (s1, s2) => { return i.Value; });
@@ -418,7 +418,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         // The industry list comes from the SelectList entry whose Type equals the
                         // validate CheckBoxType.
                         var selectedInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.CheckBoxType);
-                        wordEditView.ShowEditElement(FieldEditElementType.MultiSelect, new FileVerification.WPF.ViewModel.Word.WordEditorViewModel(validate, info, selectedInfo, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.CheckComboxEditor, new FileVerification.WPF.ViewModel.Word.WordEditorViewModel(validate, info, selectedInfo, (v, i) =>
                         {
                             // This branch writes the document only. The text value cache is not
                             // updated here.
@@ -774,8 +774,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 cell.RowIndex = row;
                 cell.ColIndex = col;
                 cell.OriginalValue = column.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[col - 1];
                 headerRow.Cells.Add(cell);
                 col++;
@@ -839,8 +839,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 // items gives RowSpan 2.
                                 cell.RowSpan = technicalScoringList.Count() - 1;
                                 cell.OriginalValue = item.Value;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row1.Cells.Add(cell);
 
                                 break;
@@ -860,8 +860,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.RowSpan = technicalScoring.Count() - 1;
                                     ptemRow += cell.RowSpan;
                                     cell.OriginalValue = val;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row1.Cells.Add(cell);
                                 }
                                 col++;
@@ -876,8 +876,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.ColIndex = col;
                                     cell.Style.Width = widths[col - 1];
                                     cell.OriginalValue = technicalScoring.TitleNum;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     headerRow.Cells.Add(cell);
                                 }
                                 col++;
@@ -892,8 +892,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.ColIndex = col;
                                     cell.Style.Width = widths[col - 1];
                                     cell.OriginalValue = technicalScoring.Name;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                     headerRow.Cells.Add(cell);
                                 }
                                 col++;
@@ -908,8 +908,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.ColIndex = col;
                                     cell.Style.Width = widths[col - 1];
                                     cell.OriginalValue = technicalScoring.PfbzName;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                     headerRow.Cells.Add(cell);
                                 }
                                 col++;
@@ -924,8 +924,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.ColIndex = col;
                                     cell.Style.Width = widths[col - 1];
                                     cell.OriginalValue = technicalScoring.ScoreLow;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     headerRow.Cells.Add(cell);
                                     // accountC totals ScoreLow, which is shown in the "扣分标准"
                                     // column of the total row.
@@ -944,8 +944,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     cell.ColIndex = col;
                                     cell.Style.Width = widths[col - 1];
                                     cell.OriginalValue = technicalScoring.ScoreHeight;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     headerRow.Cells.Add(cell);
                                     // accountD totals ScoreHeight, which is shown in the "最低得分"
                                     // column of the total row.
@@ -972,8 +972,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     row++;
                                 }
                                 cell.OriginalValue = item.Value;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row1.Cells.Add(cell);
                                 break;
                         }
@@ -1003,8 +1003,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     cell.OriginalValue = i.Key;
                     cell.ColSpan = i.Value;
                     col += cell.ColSpan + 1;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                 }
                 // The total row sits directly below the last group's rows. With no

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
         {
             // Only the two update types are handled here; any other type falls through and returns
             // false, so the caller reloads nothing.
-            if (prjFileInfo.UpdateType == UpdateType.UpdateCfg)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string oldFilePath = prjFileInfo.OpenFilePath;
                 string tipFilePath = string.Empty;
@@ -70,7 +70,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 }
             }
             //判断是需要更新程序到新版本的进行更新程序
-            else if (prjFileInfo.UpdateType == UpdateType.UpdateFile)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 // 更新归档文件
                 UpgradeOldArchives(prjFileInfo, false);

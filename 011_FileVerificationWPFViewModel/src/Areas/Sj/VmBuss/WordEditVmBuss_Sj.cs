@@ -641,7 +641,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                     case "radio"://显示选择框，选择
                         // The callback runs after the user picks a value. v is the validate and i
                         // is the edited info.
-                        wordEditView.ShowEditElement(FieldEditElementType.DropDown, new WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
 
@@ -1369,8 +1369,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -1460,8 +1460,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         }
 
 
-                        cell.Style.HorizontalAlignment = (cItem.Key == "评审因素" || cItem.Key == "各类评审因素评审标准") ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = (cItem.Key == "评审因素" || cItem.Key == "各类评审因素评审标准") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -1509,8 +1509,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -1612,8 +1612,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         }
 
 
-                        cell.Style.HorizontalAlignment = (cItem.Key == "评审因素" || cItem.Key == "各类评审因素评审标准") ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = (cItem.Key == "评审因素" || cItem.Key == "各类评审因素评审标准") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -1665,8 +1665,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -1716,8 +1716,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             cell.RowSpan = rowSpan;
                         }
 
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 
@@ -1772,8 +1772,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -1848,8 +1848,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         }
 
 
-                        cell.Style.HorizontalAlignment = (cItem.Key == "内容") ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = (cItem.Key == "内容") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -1907,8 +1907,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[colIndex - 1];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -1982,8 +1982,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         }
 
 
-                        cell.Style.HorizontalAlignment = (cItem.Key == "内容") ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = (cItem.Key == "内容") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -2040,8 +2040,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = headstart;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // Column width comes from the column's Width setting converted to an integer.
                 // Cells look their width up by column Id.
                 int width =  item.Width.ToInt();//列宽
@@ -2111,14 +2111,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         {
                             case "F1":
                             case "F2F3F4F5":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "piVentD2uJ1BUidx1":
                             case "piVentD2uJ1BUiddw1":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             default:
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                         }
 
@@ -2154,8 +2154,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     wordTable.Rows.Add(row);

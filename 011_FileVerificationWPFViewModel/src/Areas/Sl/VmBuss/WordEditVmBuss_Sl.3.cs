@@ -243,13 +243,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     case Am.Type.Date:
                     case Am.Type.DateTime:
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null, trySelectAction));
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, trySelectAction));
                             return false;
                         }
                     case Am.Type.Combobox:
                         {
                             SelectInfo select = prjFileInfo.SelectList.FirstOrDefault(x => x.Id == validate.MappingID);
-                            wordEditView.ShowEditElement(FieldEditElementType.Combobox, new WordEditorViewModel(validate, info, select, trySelectAction));
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select, trySelectAction));
                             return false;
                         }
                     case Am.Type.Checkbox:

@@ -285,8 +285,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rIndex;
                 cell.ColIndex = cIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = zeroTableCellWidth[cIndex - 1];
 
                 rowList.Cells.Add(cell);
@@ -335,8 +335,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             // group, and its RowSpan is the item count minus one.
                             cell.RowSpan = item.Count() - 1;
                             cell.OriginalValue = (num++).ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowInfo.Cells.Add(cell);
                             continue;
                         }
@@ -349,8 +349,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             cIndex++;
                             cell.RowSpan = item.Count() - 1;
                             cell.OriginalValue = citem.Value;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowInfo.Cells.Add(cell);
 
                             continue;
@@ -365,23 +365,23 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             {
                                 case "评审项目":
                                     cell.OriginalValue = info.Name;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "评审办法类别":
                                     cell.OriginalValue = info.TitleNum;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "评分公式系数统一的分项":
                                     cell.OriginalValue = "";
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "评分公式统一的分项":
                                     cell.OriginalValue = info.ScoreLow;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "技术汇总表的评分公式":
                                     cell.OriginalValue = info.ScoreHeight;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "美亚建议的评分公式":
                                     cell.OriginalValue = info.FileNodeNew;
@@ -389,16 +389,16 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                     // next group's header cells then start below this group's
                                     // rows.
                                     rIndex++;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 default:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                             }
                             cell.RowIndex = tempIndex++;
                             cell.ColIndex = cIndex;
                             cell.Style.Width = zeroTableCellWidth[cIndex - 1];
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowList.Cells.Add(cell);
                         }
 

@@ -46,8 +46,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = i;
                 cell.OriginalValue = info.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 i++;
             }
@@ -95,8 +95,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             // meaning no merge.
                             cell.RowSpan = group.Count() - 1;
                             cell.OriginalValue = x++.ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowWorkLoad.Cells.Add(cell);
                         }
                         else if (info.Key == "数据来源")
@@ -110,8 +110,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             // exactly the group's rows.
                             cell.RowSpan = group.Count() - 1;
                             cell.OriginalValue = info.Value + "-" + group.Select(u => u.Title).FirstOrDefault() + "(";
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowWorkLoad.Cells.Add(cell);
                         }
                         else
@@ -126,18 +126,18 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                 {
                                     case "数据类型":
                                         cell.OriginalValue = item.TitleNum;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "数据值":
                                         cell.OriginalValue = item.Name;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "核对结果签字":
                                         // The text shows the range as
                                         // "<ScoreLow>至<ScoreHeight>万元". For example, 10 and 20
                                         // give "10至20万元".
                                         cell.OriginalValue = item.ScoreLow + "至" + item.ScoreHeight + "万元";
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "核查结果签字":
                                         cell.OriginalValue = item.FileNodeNew;
@@ -147,17 +147,17 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                         // moved earlier, the columns after it would start on the
                                         // wrong row.
                                         rowIndex++;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                                 cell.RowIndex = rowIndex3;
                                 rowIndex3++;
                                 cell.ColIndex = i;
                                 cell.Style.Width = cellwidth[i - 1];
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             // Each column is a single column across all of the group's rows, so i
@@ -209,8 +209,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = i;
                 cell.OriginalValue = info.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellwidth[i - 1];
                 row.Cells.Add(cell);
                 i++;
@@ -274,17 +274,17 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = i;
                         cell.OriginalValue = info.Value;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         cell.Style.Width = cellwidth[i - 1];
                         // Only the sequence column is centered. The check-box and text columns are
                         // left-aligned so their line-separated options stay readable.
                         if (info.Key == "序号")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         row.Cells.Add(cell);
                         i++;
@@ -332,8 +332,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = i;
                 cell.OriginalValue = info.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cellwidth[i - 1];
                 row.Cells.Add(cell);
                 i++;
@@ -438,8 +438,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         }
                         // Only 人数要求 is left-aligned, because it can hold the longer formatted
                         // requirement text.
-                        cell.Style.HorizontalAlignment = info.Key == "人数要求" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = info.Key == "人数要求" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     j++;

@@ -62,8 +62,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 // The header shows the field keys, such as TitleNum, not the Chinese captions
                 // stored in the dictionary values.
                 cell.OriginalValue = rowdata.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthList[j - 1];
                 row.Cells.Add(cell);
                 j++;
@@ -193,8 +193,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 
                         // Only the remark column is left-aligned, and every other column is
                         // centred.
-                        cell.Style.HorizontalAlignment = rowDatum.Key == "PSBZ" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = rowDatum.Key == "PSBZ" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 
@@ -264,8 +264,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = currentRowIndex;
                 cell.ColIndex = j;
                 cell.OriginalValue = rowdata.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthList[j - 1];
                 row.Cells.Add(cell);
                 j++;
@@ -420,8 +420,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 
                         // In this version both the pricing content and the remark columns are
                         // left-aligned. The older method left-aligns only the remark.
-                        cell.Style.HorizontalAlignment = rowDatum.Key == "PSYS" || rowDatum.Key == "PSBZ" ? WdHorizontalAlignment.Left : WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = rowDatum.Key == "PSYS" || rowDatum.Key == "PSBZ" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 

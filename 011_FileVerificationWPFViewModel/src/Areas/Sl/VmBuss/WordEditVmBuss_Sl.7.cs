@@ -51,7 +51,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "电力质量";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = colWidthList[colIndex - 1];
             headerRow.Cells.Add(cell);
@@ -62,7 +62,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 1;
             cell.OriginalValue = "资质等级";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = colWidthList[colIndex - 1];
             headerRow.Cells.Add(cell);
@@ -75,7 +75,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "身份证";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = colWidthList[colIndex - 1];
             headerRow.Cells.Add(cell);
@@ -143,7 +143,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                     break;
                             }
                             // Remark and ID text is left-aligned, the other columns are centred.
-                            cell.Style.HorizontalAlignment = item.Key == "备注" || item.Key == "身份证" ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = item.Key == "备注" || item.Key == "身份证" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             contentRow.Cells.Add(cell);
                         }

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
         {
             // The first update type asks the user before changing anything. Forced refresh
             // upgrades without asking.
-            if (prjFileInfo.UpdateType == UpdateType.互有重合的地方)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 var srcFile = prjFileInfo.OpenFilePath;
                 string nonUpdated = string.Empty;
@@ -64,7 +64,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.强制刷新模板内容)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

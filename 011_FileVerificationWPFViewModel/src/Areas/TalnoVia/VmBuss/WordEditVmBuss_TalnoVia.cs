@@ -379,7 +379,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                         }
                     case "select":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.NormalComboBox, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                                 StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (x, y) => y = i.Value);
@@ -965,8 +965,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                 cell.RowIndex = row_idx;
                 cell.ColIndex = col;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthArray[col - 1];
                 row.Cells.Add(cell);
                 col++;
@@ -1043,8 +1043,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                     // articles gives RowSpan 2, so the cell covers 3 rows.
                                     cell.RowSpan = group.ToList().Count - 1;
                                     cell.OriginalValue = item.Value;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row_data.Cells.Add(cell);
 
                                     break;
@@ -1073,8 +1073,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.RowSpan = gourp1.Count() - 1;
                                         temRow_idx += cell.RowSpan;
                                         cell.OriginalValue = content;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row_data.Cells.Add(cell);
                                     }
                                     col++;
@@ -1090,8 +1090,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.ColIndex = col;
                                         cell.Style.Width = widthArray[col - 1];
                                         cell.OriginalValue = item1.TitleNum;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                     }
                                     col++;
@@ -1107,8 +1107,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.ColIndex = col;
                                         cell.Style.Width = widthArray[col - 1];
                                         cell.OriginalValue = item1.Name;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                         row.Cells.Add(cell);
                                     }
                                     col++;
@@ -1124,8 +1124,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.ColIndex = col;
                                         cell.Style.Width = widthArray[col - 1];
                                         cell.OriginalValue = item1.PfbzName;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                         row.Cells.Add(cell);
                                     }
                                     col++;
@@ -1141,8 +1141,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.ColIndex = col;
                                         cell.Style.Width = widthArray[col - 1];
                                         cell.OriginalValue = item1.ScoreLow;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
 
                                         // This is a running sum across all groups for the totals
@@ -1163,8 +1163,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                         cell.ColIndex = col;
                                         cell.Style.Width = widthArray[col - 1];
                                         cell.OriginalValue = item1.ScoreHeight;
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
 
                                         // This is the running sum of the high scores across all
@@ -1184,8 +1184,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                     var rowSpancount = group.Count();
                                     cell.RowSpan = rowSpancount - 1;
                                     cell.OriginalValue = item.Value;
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row_data.Cells.Add(cell);
                                     // The remark column is handled last for each group because it
                                     // advances row_idx past every row of the group (one row per
@@ -1230,8 +1230,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     cell.ColSpan = item.Value;
                     //合计标题时跨两个单元格
                     col += cell.ColSpan + 1;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                 }
 

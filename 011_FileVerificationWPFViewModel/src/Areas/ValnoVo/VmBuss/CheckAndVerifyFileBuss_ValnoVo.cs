@@ -475,7 +475,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                 var tempFilePath = AttachmentDir + item.RelativePath;
                 if (File.Exists(tempFilePath))
                 {
-                    if (item.FileType == AttachmentType.Attachment)
+                    if (item.FileType == AttachmentType.附件)
                     {
                         if (!Directory.Exists(tenderFileOthertAddFileDir))
                         {

@@ -42,7 +42,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
         /// <returns></returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.ConfigUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // 配置更新
                 string openFilePath = prjFileInfo.OpenFilePath;
@@ -99,7 +99,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
 
 
             }
-            else if (prjFileInfo.UpdateType == UpdateType.CodeUpdate)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 // 程序更新
                 // 升级备份文件

@@ -873,8 +873,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                 c.OriginalValue = entity.Key;
 
                 //一行标题格式
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 c.Style.Width = numCellWidth[beginCol - 1];
                 one.Cells.Add(c);
 
@@ -951,8 +951,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                 // category with 3 items gets RowSpan 2, so the cell covers 3 rows.
                                 c.RowSpan = item.Count() - 1; //合并行，大项目合并行
                                 c.OriginalValue = itemRow.Value;
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                 // Merged cells hang on the first row of the category. Per-item
                                 // cells go on the last row created, and each carries its own
@@ -976,8 +976,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     // gets RowSpan 2, and the next group starts at row 5.
                                     count += c.RowSpan;
                                     c.OriginalValue = scoreValue;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                     firstRow.Cells.Add(c);
                                 }
@@ -995,8 +995,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     c.ColIndex = beginCol;
                                     c.Style.Width = numCellWidth[beginCol - 1];
                                     c.OriginalValue = listInfoItem.TitleNum;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     // Every per-item cell is added to the last Row object of the
                                     // category. Its position in the table comes from RowIndex and
                                     // ColIndex, not from the Row it sits in.
@@ -1015,8 +1015,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     c.ColIndex = beginCol;
                                     c.Style.Width = numCellWidth[beginCol - 1];
                                     c.OriginalValue = listInfoItem.Name;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                     one.Cells.Add(c);
                                 }
                                 beginCol++;
@@ -1031,8 +1031,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     c.ColIndex = beginCol;
                                     c.Style.Width = numCellWidth[beginCol - 1];
                                     c.OriginalValue = listInfoItem.PfbzName;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Top;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalTop;
                                     one.Cells.Add(c);
                                 }
                                 beginCol++;
@@ -1047,8 +1047,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     c.ColIndex = beginCol;
                                     c.Style.Width = numCellWidth[beginCol - 1];
                                     c.OriginalValue = listInfoItem.ScoreLow;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     one.Cells.Add(c);
 
                                     // The low and high sums run over every item of every category
@@ -1068,8 +1068,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                     c.ColIndex = beginCol;
                                     c.Style.Width = numCellWidth[beginCol - 1];
                                     c.OriginalValue = listInfoItem.ScoreHeight;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     one.Cells.Add(c);
 
                                     totalmaxZhongji += listInfoItem.ScoreHeight.ToDecimal();
@@ -1088,8 +1088,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                 var itemCount = item.Count();
                                 c.RowSpan = itemCount - 1; //合并行，大项目合并行
                                 c.OriginalValue = itemRow.Value;
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                 firstRow.Cells.Add(c);
 
@@ -1136,8 +1136,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     // with ColSpan 1 takes columns 1–2, so the total starts at column 3 and each
                     // later cell moves on by one.
                     beginCol += c.ColSpan + 1;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     one.Cells.Add(c);
                 }
 

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.Normal)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 string oldFile = prjFileInfo.OpenFilePath;
                 string mustUpdateMsg = string.Empty;
@@ -72,7 +72,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     }
                 }
             }
-            else if (prjFileInfo.UpdateType == UpdateType.Force)
+            else if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
             {
                 //强制更新
                 //更新归档

@@ -137,7 +137,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         // The dropdown, list, date and choice-column editors are shown inline with
                         // a no-op callback. Nothing is written back here, so these paths return
                         // false.
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboBox, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
                         {
                         }));
                         return false;
@@ -148,7 +148,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         return false;
                     case "日期":
                     case "时间":
-                        wordEditView.ShowEditElement(FieldEditElementType.DatePicker, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
                         {
                         }));
                         return false;

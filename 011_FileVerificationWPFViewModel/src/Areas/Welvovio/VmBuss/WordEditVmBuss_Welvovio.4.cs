@@ -250,7 +250,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 cells.RowIndex = rowIndex;
                 cells.ColIndex = colIndex;
                 cells.OriginalValue = item.Key;
-                cells.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cells.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cells.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cells.Style.Width = myWith[colIndex - 1];
                 rows.Cells.Add(cells);
@@ -356,7 +356,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
                         // Only the scoring-standard text is left-aligned; every other cell is
                         // centred.
-                        cells.Style.HorizontalAlignment = item2.Key == "评分标准" ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cells.Style.HorizontalAlignment = item2.Key == "评分标准" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cells.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         rows.Cells.Add(cells);
                     }

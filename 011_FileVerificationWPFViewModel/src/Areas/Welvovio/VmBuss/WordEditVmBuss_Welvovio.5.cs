@@ -70,8 +70,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 cell.RowIndex = rowSeq;
                 cell.ColIndex = cellIdx;
                 cell.OriginalValue = queryKeyValuePair.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[cellIdx - 1];
 
                 dataRow.Cells.Add(cell);
@@ -182,9 +182,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
                         // Only the criterion text is left-aligned, because it is long wording. The
                         // short fields are centred.
-                        cell.Style.HorizontalAlignment = queryKeyValuePair.Key == "PfbzName" ? WdHorizontalAlignment.wdLeft : WdHorizontalAlignment.wdCenter;
+                        cell.Style.HorizontalAlignment = queryKeyValuePair.Key == "PfbzName" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
 
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         dataRow.Cells.Add(cell);
                     }
@@ -245,8 +245,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 cell.RowIndex = rowSeq;
                 cell.ColIndex = cellIdx;
                 cell.OriginalValue = queryKeyValuePair.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[cellIdx - 1];
 
                 dataRow.Cells.Add(cell);
@@ -346,8 +346,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
                         // The deviation and criterion columns hold running text and are
                         // left-aligned. Name and number stay centred.
-                        cell.Style.HorizontalAlignment = queryKeyValuePair.Key == "PSYS" || queryKeyValuePair.Key == "PfbzName" ? WdHorizontalAlignment.wdLeft : WdHorizontalAlignment.wdCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                        cell.Style.HorizontalAlignment = queryKeyValuePair.Key == "PSYS" || queryKeyValuePair.Key == "PfbzName" ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         dataRow.Cells.Add(cell);
                     }

@@ -43,7 +43,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 wordCell.ColIndex = i;
                 // Header cells carry the code key, not the display title.
                 wordCell.OriginalValue = item.Key;
-                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                 // Widths are read by position. The header dictionary and the width array must stay
@@ -161,7 +161,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         }
                         // Section names and file names read left-aligned; all other columns are
                         // centred.
-                        wordCell.Style.HorizontalAlignment = (subitem.Key == "BDMC" || subitem.Key == "FILENAME") ? WdHorizontalAlignment.wdAlignParagraphLeft : WdHorizontalAlignment.wdAlignParagraphCenter;
+                        wordCell.Style.HorizontalAlignment = (subitem.Key == "BDMC" || subitem.Key == "FILENAME") ? WdHorizontalAlignment.wdAlignHorizontalLeft : WdHorizontalAlignment.wdAlignHorizontalCenter;
                         wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         wordRow.Cells.Add(wordCell);
 
@@ -224,7 +224,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     // columns.
                     wordcell.ColSpan = 7;
                     wordcell.OriginalValue = string.Format("{0}、标段编号：{1}；标段名称：{2}。\r\n", rowSeq++, item.Key.bjbh, item.Key.bdmc);
-                    wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     wordrow.Cells.Add(wordcell);
                     wordtb.Rows.Add(wordrow);
@@ -238,7 +238,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         wordcell.RowIndex = rowIndex;
                         wordcell.ColIndex = colIndex;
                         wordcell.OriginalValue = sub.Name;
-                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         // A width that converts to 0 falls back to 100.
                         var width = Helper.ToInt(sub.Width);
@@ -298,11 +298,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                                         // other value, including null or empty, prints Yes.
                                         if (cell.Value != null && cell.Value.ToLower() == "false" || cell.Value == "0")
                                         {
-                                            wordcell.OriginalValue = YesOrNo.No.ToString();
+                                            wordcell.OriginalValue = YesOrNo.否.ToString();
                                         }
                                         else
                                         {
-                                            wordcell.OriginalValue = YesOrNo.Yes.ToString();
+                                            wordcell.OriginalValue = YesOrNo.是.ToString();
                                         }
                                     }
                                     else
@@ -332,7 +332,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                                     // column's alignment setting.
                                     if (validateInfo.Identity == "false")
                                     {
-                                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
@@ -341,16 +341,16 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                                         switch (dicCellHorizonAlign[validateInfo.Id])
                                         {
                                             case "Left":
-                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                                 break;
                                             case "Center":
-                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                                 break;
                                             case "Right":
-                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                                 break;
                                             default:
-                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                                 break;
                                         }
                                     }
@@ -376,7 +376,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                                 wordcell.RowIndex = rowIndex;
                                 wordcell.ColIndex = cell.ColIndex;
                                 wordcell.ColSpan = cell.ColSpan;
-                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 wordrow.Cells.Add(wordcell);
                             }
@@ -398,7 +398,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 wordcell.ColSpan = 7;
                 // With no sections, the title reads "无" instead of a section number and name.
                 wordcell.OriginalValue = string.Format(@"无");
-                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                 wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 wordrow.Cells.Add(wordcell);
                 wordtb.Rows.Add(wordrow);
@@ -412,7 +412,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     wordcell.RowIndex = rowIndex;
                     wordcell.ColIndex = colIndex;
                     wordcell.OriginalValue = sub.Name;
-                    wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var width = Helper.ToInt(sub.Width);
                     if (width == 0)
@@ -448,7 +448,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         wordcell.RowIndex = rowIndex;
                         wordcell.ColIndex = cell.ColIndex;
                         wordcell.ColSpan = cell.ColSpan;
-                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        wordcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         wordcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         wordrow.Cells.Add(wordcell);
                     }

@@ -81,8 +81,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 {
                     cell.OriginalValue = item.Key;
                 }
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterMiddle;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterMiddle;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // widths is indexed by colIndex - 1, so it needs at least as many entries as dic
                 // has keys.
                 cell.Style.Width = widths[colIndex - 1];

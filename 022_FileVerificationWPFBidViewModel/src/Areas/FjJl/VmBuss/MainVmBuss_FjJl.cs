@@ -62,7 +62,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
     {
       // Only a mandatory update upgrades the archive and then rereads the bidder data; other
       // update types return false untouched.
-      if (prjFileInfo.UpdateType == UpdateType.MustUpdate)
+      if (prjFileInfo.UpdateType == UpdateType.BehindUpdate)
       {
         //文件升级
         UpgradeOldArchives(prjFileInfo, false);

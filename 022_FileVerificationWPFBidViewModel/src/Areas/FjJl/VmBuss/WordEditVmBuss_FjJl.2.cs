@@ -99,7 +99,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                 WordDataTable tableBidderPriceDetail = null;
                 // The bid total calculation method picks the price detail builder: scale sum or
                 // the plain detail table.
-                if (prjFileInfo.BidTotalCalculate == BidTotalCalculateMethod.ScaleSum)
+                if (prjFileInfo.BidTotalCalculate == BidTotalCalculateMethod.依据工程规模计算)
                 {
                     tableBidderPriceDetail = GetBidderPriceDetailByScaleTable(prjFileInfo, prjFileInfo.ProjectTableList, prjFileInfo.ProjectInfoList);
                 }
@@ -228,7 +228,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     StaticObj.WordTableCache.AddRange(GetSupervisingEngineerDbTable(prjFileInfo, tbsSupervisingEngineer, "SupervisingEngineer"));
                 }
                 WordDataTable tableBidderPriceDetail = null;
-                if (prjFileInfo.BidTotalCalculate == BidTotalCalculateMethod.ScaleSum)
+                if (prjFileInfo.BidTotalCalculate == BidTotalCalculateMethod.依据工程规模计算)
                 {
                     tableBidderPriceDetail = GetBidderPriceDetailByScaleTable(prjFileInfo, prjFileInfo.ProjectTableList, prjFileInfo.ProjectInfoList);
                 }

@@ -240,8 +240,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         table.Rows.Add(row);
                         rowIndex++;
@@ -267,7 +267,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (z == 0)
                                 {
                                     cell.ColSpan = 3;
@@ -317,8 +317,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = tempProjectTable.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -345,8 +345,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // Without a ColSpan the cell keeps its default span and colIndex moves
                             // by 1. With one, colIndex moves by span + 1, for example 4 → 9 for
                             // span 4.
@@ -420,13 +420,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                         // left-aligned.
                                         if (bidCol.Identity == "项目名称")
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                         prrow.Cells.Add(cell);
                                         colIndex += 1;
@@ -455,8 +455,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = prbc.ColIndex;
                                 cell.ColSpan = prbc.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             table.Rows.Add(row);

@@ -84,7 +84,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         cell.ColIndex = columnIndex;
                         cell.ColSpan = insideColspan;
                         cell.OriginalValue = "检查项";
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 
                         row.Cells.Add(cell);
                         columnIndex = columnIndex + 1;
@@ -114,7 +114,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     else
                     {
                         cell = new Cell();
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = columnIndex;
                         cell.OriginalValue = column.Name;
@@ -178,13 +178,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             // holds "是" or not, so it acts as a flag here.
                             if (columnValidate.Identity == "是")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             columnIndex = columnIndex + 1;
                         }
@@ -287,8 +287,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             }
                             columnIndex = columnIndex + 2;
                         }
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                     }
@@ -312,7 +312,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     cell.ColSpan = 5;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = tb.Name;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -336,8 +336,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             cell.OriginalValue = column.Name;
                             if (!string.IsNullOrEmpty(columnValidate.ColSpan))
                                 cell.ColSpan = Helper.ToInt(columnValidate.ColSpan);
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             // The next column index skips the cells covered by this cell's span.
                             // For example, a ColSpan of 2 at column 1 moves the next cell to
@@ -385,13 +385,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                     // always end up left-aligned.
                                     if (columnValidate.Identity == "是")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     columnIndex = columnIndex + 1 + cell.ColSpan;
                                 }
@@ -413,8 +413,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = _cell.ColIndex;
                                 cell.ColSpan = _cell.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row1.Cells.Add(cell);
                             }
                             dbTable.Rows.Add(row1);

@@ -127,11 +127,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         }
                         if (val.Identity == "企业名称")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
@@ -160,7 +160,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                 cell.ColSpan = 5;
                 cell.RowIndex = rowIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.FontSize = 12;
                 cell.Style.IsBlod = true;
@@ -214,7 +214,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             {
                                 cell.ColSpan = Helper.ToInt(info.ColSpan);
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             // The next cell starts right after this one. For example, a cell at
@@ -283,11 +283,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                     // left-aligned.
                                     if (info.Identity == "企业名称")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
                                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
@@ -311,7 +311,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = cellTmp.ColIndex;
                             cell.ColSpan = cellTmp.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowTemp.Cells.Add(cell);
                         }

@@ -47,7 +47,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.OriginalValue = column.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     row.Cells.Add(cell);
                     cellIndex++;
                 }
@@ -95,11 +95,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                     && (cellInfo.Value.Value.ToLower() == "no"
                                     || cellInfo.Value.Value == "否"))
                                 {
-                                    cell.OriginalValue = YesOrNo.N.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Y.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -129,13 +129,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             // are left-aligned.
                             if (valiColumn.Identity == "no")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             cellIndex++;
                         }

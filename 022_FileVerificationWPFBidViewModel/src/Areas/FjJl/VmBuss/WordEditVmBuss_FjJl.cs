@@ -195,7 +195,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     case "type-placeholder-2":
                     case "type-placeholder-3":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Date, new WordEditorViewModel(validate, info, null, asyc: (validateInfo, projecctNumInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, asyc: (validateInfo, projecctNumInfo) =>
                             {
                             }));
                             break;

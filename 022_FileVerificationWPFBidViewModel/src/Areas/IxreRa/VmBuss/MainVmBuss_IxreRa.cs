@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
         {
             // Only a model upload upgrades the archive. For every other update type the method
             // returns false so the caller knows nothing was changed.
-            if (prjFileInfo.UpdateType == UpdateType.ModelZjUpload)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 // 模板升级由不识别的标签信息写入，导致原始信息丢失，所有需要重新读一次文件

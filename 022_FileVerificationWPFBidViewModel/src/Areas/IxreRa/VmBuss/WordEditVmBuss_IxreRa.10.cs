@@ -55,8 +55,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowSpan = 0;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = headerNames[index];
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = headerWidths[index];
 
                 row.Cells.Add(cell);
@@ -89,7 +89,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     {
                         ProjectSpecializedInfo cellInfo = column.Value;
                         ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(p => p.Id == cellInfo.Id);
-                        if (validateInfo == null || validateInfo.IsShowInWordTable == YesOrNo.No.ToString())
+                        if (validateInfo == null || validateInfo.IsShowInWordTable == YesOrNo.否.ToString())
                             continue;
 
                         cell = new Cell();
@@ -178,10 +178,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         if (validateInfo.TypeInword == "1")//bool类型的值需要转换为YesOrNo
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "1"))
-                                cell.OriginalValue = YesOrNo.Yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             else
-                                cell.OriginalValue = YesOrNo.No.ToString();
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.OriginalValue = YesOrNo.否.ToString();
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else if (validateInfo.Type.ToLower() == "date" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out var date))
                         {
@@ -210,13 +210,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         switch (columns.Where(p => p.Id == column.Value.Id).Select(p => p.WordHorizontalAlignment).FirstOrDefault())
                         {
                             case "left":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "center":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "right":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                         }
 
@@ -224,7 +224,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         // alignment, so it wins over it.
                         if (validateInfo.Identity == "1")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         #endregion 处理左中右对齐
 
@@ -248,8 +248,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 
@@ -292,8 +292,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width that is missing or cannot be read gives 0, which falls back to 100.
                 int width = FileVerification.Common.Helper.ToInt(item.Width);
                 if (width == 0)
@@ -322,7 +322,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     foreach (KeyValuePair<string, ProjectSpecializedInfo> column in cellInfo.TabRows)
                     {
                         ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(p => p.Id == column.Value.Id);
-                        if (validateInfo != null && validateInfo.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (validateInfo != null && validateInfo.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -344,9 +344,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             if (validateInfo.TypeInword == "1")//bool类型的值需要转换为YesOrNo
                             {
                                 if (column.Value.Value != null && (column.Value.Value.ToLower() == "true" || column.Value.Value == "1"))
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 else
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                             }
                             else if (validateInfo.Type.ToLower() == "date" && !string.IsNullOrEmpty(column.Value.Value) && DateTime.TryParse(column.Value.Value, out var date))
                             {
@@ -369,7 +369,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             #region 处理左中右对齐
                             if ((validateInfo.Identity == "1"))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -378,22 +378,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 switch (DicTitleHorizontalAlignment[validateInfo.Id])
                                 {
                                     case "left":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "center":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "right":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
                             #endregion 处理左中右对齐
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             cellIndex++;
                         }
@@ -415,8 +415,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 
@@ -431,8 +431,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 4;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "合计(大写)";
             row.Cells.Add(cell);
 
@@ -440,8 +440,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 6;
             cell.ColSpan = 0;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A zero total, which also happens when there are no Fee cells, is shown as an empty
             // cell instead of "0".
             cell.OriginalValue = totalbid != 0 ? totalbid.ToString() : "";

@@ -185,7 +185,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         // alignment.
                         if (valInfo.Identity == "true")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -194,20 +194,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             switch (dirColIdwithHori[valInfo.Id])
                             {
                                 case "Left":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "Center":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "Right":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                             }
                         }
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colIndex++;
                     }
@@ -228,8 +228,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     dt.Rows.Add(row);
@@ -250,8 +250,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 1;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // "Surveying" projects label the row 总计, and all others 综合单价总计.
                 cell.OriginalValue = projectOrder.Value == "Surveying" ? "总计" : "综合单价总计";//总计 或 综合单价总计
                 row.Cells.Add(cell);
@@ -259,24 +259,24 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 2;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "（大写）";
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 4;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "";
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 5;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A zero total is shown as blank rather than "0", so a table with no prices leaves
                 // the cell empty.
                 cell.OriginalValue = sum != 0 ? sum.ToString() : "";
@@ -285,8 +285,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 6;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = sum2 != 0 ? sum2.ToString() : "";
                 row.Cells.Add(cell);
                 dt.Rows.Add(row);
@@ -301,40 +301,40 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 1;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = projectOrder.Value == "Surveying" ? "总计" : "综合单价总计";//总计 或 综合单价总计
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 2;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "（大写）";
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 3;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = sum != 0 ? sum.ToString() : "";
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 4;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = sum2 != 0 ? sum2.ToString() : "";
                 row.Cells.Add(cell);
                 cell = new Cell();
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = 5;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "";
                 row.Cells.Add(cell);
                 dt.Rows.Add(row);
@@ -452,27 +452,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         }
                         if (valInfo.Identity == "true")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
                             switch (dirColIdwithHori[valInfo.Id])
                             {
                                 case "Left":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "Center":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "Right":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                             }
                         }
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colIndex++;
                     }
@@ -491,8 +491,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     dt.Rows.Add(row);
@@ -505,8 +505,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 0;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // The sequence number continues after the item rows. For 5 items the totals row is
             // numbered 6. This throws if TabRows is null, even though the empty branch above
             // tolerates null.
@@ -516,8 +516,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 2;
             cell.ColSpan = 0;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "合计标价";
             row.Cells.Add(cell);
             cell = new Cell();
@@ -526,8 +526,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             // Only this cell has ColSpan 1, while the others use 0. The meaning of these values is
             // left to the Word writer.
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A zero or empty total yields a blank cell.
             cell.OriginalValue = sum != 0 ? sum.ToString() : "";
             row.Cells.Add(cell);

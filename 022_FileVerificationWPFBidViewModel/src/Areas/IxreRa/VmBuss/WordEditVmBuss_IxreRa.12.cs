@@ -44,8 +44,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = j;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width that converts to zero falls back to 100, so each header cell and its
                 // data cells get a non-zero width.
                 var width = Helper.ToInt(item.Width);
@@ -85,7 +85,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         // Word table, is skipped entirely, and j is not advanced, so later cells
                         // in the row shift left into its column.
                         ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(v => v.Id == cellInfo.Id);
-                        if (validateInfo != null && validateInfo.IsShowInWordTable != ((int)YesOrNo.No).ToString())
+                        if (validateInfo != null && validateInfo.IsShowInWordTable != ((int)YesOrNo.否).ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = i;
@@ -112,18 +112,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             {
                                 if (cellInfo.Value != null)
                                 {
-                                    if (cellInfo.Value.ToLower() == "on" || cellInfo.Value == ((int)YesOrNo.Yes).ToString())
+                                    if (cellInfo.Value.ToLower() == "on" || cellInfo.Value == ((int)YesOrNo.是).ToString())
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else if (validateInfo.Type.ToLower() == "date" && !String.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out var date))
@@ -146,7 +146,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             // column's configured alignment.
                             if (validateInfo.Identity == "on")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -155,20 +155,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 switch (cellAlign[validateInfo.Id])
                                 {
                                     case "left":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "center":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "right":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             headRow.Cells.Add(cell);
                             j++;
                         }
@@ -189,8 +189,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.RowIndex = i;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         headRow.Cells.Add(cell);
                     }
                     wordDataTable.Rows.Add(headRow);
@@ -207,8 +207,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.ColIndex = 1;
                 // ColSpan is 0 on most closing cells and 1 on the total cell in this branch.
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // The closing row's first cell holds the entry count plus one, so three entries
                 // give 4; with no entries it shows 1, even though three blank rows were added.
                 cell.OriginalValue = ((tb.TabRows != null ? tb.TabRows.Count() : 0) + 1).ToString();
@@ -218,8 +218,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 2;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "合计";
                 headRow.Cells.Add(cell);
 
@@ -227,8 +227,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 3;
                 cell.ColSpan = 1;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A zero total is written as an empty string rather than "0".
                 cell.OriginalValue = zcze == 0 ? "" : zcze.ToString();
                 headRow.Cells.Add(cell);
@@ -242,8 +242,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 1;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = ((tb.TabRows != null ? tb.TabRows.Count() : 0) + 1).ToString();
                 headRow.Cells.Add(cell);
 
@@ -251,8 +251,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 2;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "合计";
                 headRow.Cells.Add(cell);
 
@@ -260,8 +260,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 3;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = zcze == 0 ? "" : zcze.ToString();
                 headRow.Cells.Add(cell);
 
@@ -269,8 +269,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 4;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.OriginalValue = "评审报价：";
                 headRow.Cells.Add(cell);
 
@@ -278,8 +278,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = i;
                 cell.ColIndex = 5;
                 cell.ColSpan = 0;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A zero price is left blank, matching how the total is shown.
                 cell.OriginalValue = jg == 0 ? "" : jg.ToString();
                 headRow.Cells.Add(cell);

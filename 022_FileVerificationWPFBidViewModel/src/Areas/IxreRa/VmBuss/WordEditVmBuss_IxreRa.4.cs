@@ -147,7 +147,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         break;
                     }
                     case Constants.WORD_LIST:
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboBox,
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor,
                             new WordEditorViewModel(validate, info, null, delegate(ValidateInfo _validate, ProjectNumberInfo _info)
                             {
                                 OnModelPropertyChanged(prjFileInfo, _validate, _info, null, currentDocUrl,

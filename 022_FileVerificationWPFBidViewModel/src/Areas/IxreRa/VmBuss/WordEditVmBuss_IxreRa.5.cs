@@ -201,8 +201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 tttCell.RowIndex = beginRowIdx;
                 tttCell.ColIndex = tttColIdx;
                 tttCell.OriginalValue = tttCol.Key;
-                tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                tttCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                tttCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 tttCell.Style.Width = wds[tttWidthsIdx++];
                 tttRow1.Cells.Add(tttCell);
                 tttColIdx++;
@@ -233,7 +233,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             tttCell = new Cell();
                             tttCell.RowIndex = beginRowIdx;
                             tttCell.ColIndex = tttColIdx;
-                            tttCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            tttCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (v.TypeInword == "inputboxcheck")
                             {
                                 // For "inputboxcheck", a null value becomes Y. Only "0" or "否"
@@ -242,19 +242,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 {
                                     if (tttCellInfo.Value.ToLower() == "0" || tttCellInfo.Value == "否")
                                     {
-                                        tttCell.OriginalValue = YesOrNo.N.ToString();
+                                        tttCell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        tttCell.OriginalValue = YesOrNo.Y.ToString();
+                                        tttCell.OriginalValue = YesOrNo.是.ToString();
 
                                     }
                                 }
                                 else
                                 {
-                                    tttCell.OriginalValue = YesOrNo.Y.ToString();
+                                    tttCell.OriginalValue = YesOrNo.是.ToString();
                                 }
-                                tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -285,13 +285,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 // left-aligns it.
                                 if (v.Identity == "0")
                                 {
-                                    tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    tttCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                tttCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                tttCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             tttRow1.Cells.Add(tttCell);
                             tttColIdx++;

@@ -235,8 +235,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         dataTable.Rows.Add(row);
                         rowIndex++;
@@ -261,7 +261,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (i == 0)
                                 {
                                     cell.ColSpan = 3;
@@ -306,8 +306,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = doc.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -331,8 +331,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // When ColSpan is empty the cell keeps its default span, and colIndex
                             // advances by only one.
                             if (!string.IsNullOrEmpty(validate.ColSpan))
@@ -391,13 +391,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                         // are left-aligned.
                                         if (validate.Identity == "1")
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         colIndex++;
                                     }
@@ -420,8 +420,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = c.ColIndex;
                                 cell.ColSpan = c.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             dataTable.Rows.Add(row);

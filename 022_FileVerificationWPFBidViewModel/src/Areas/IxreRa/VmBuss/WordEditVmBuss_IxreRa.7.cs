@@ -209,8 +209,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             cell.Style.IsBlod = true;
                             cell.Style.FontSize = 12;
                             cell.Style.HasBorder = false;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             dataTable.Rows.Add(row);
                             rowIndex++;
@@ -238,7 +238,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (index == 0)
                                 {
                                     cell.ColSpan= 3;
@@ -288,8 +288,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.ColIndex = colIndex;
                 cell.ColSpan = 23;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.FontSize = 12;
                 cell.Style.IsBlod = true;
                 row.Cells.Add(cell);
@@ -313,8 +313,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.OriginalValue = projectInfo.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                     if (!string.IsNullOrEmpty(info.ColSpan))
                     {
@@ -375,13 +375,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                                 if (info.Identity == Properties.Resources.WordEditVmBuss_IxreRa_20)
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 colIndex++;
 
@@ -406,8 +406,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = cells.ColIndex;
                             cell.ColSpan = cells.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
 
                         }

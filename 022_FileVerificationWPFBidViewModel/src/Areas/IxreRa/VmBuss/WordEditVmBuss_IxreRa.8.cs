@@ -212,8 +212,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         dataTable.Rows.Add(row);
 
@@ -247,7 +247,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                                 cell.RowIndex = indexRow;
                                 cell.ColIndex = indexCol;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                 if (t == 0)
                                 {
@@ -304,8 +304,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = indexRow;
                     cell.OriginalValue = tableItem.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
 
@@ -343,8 +343,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             cell.ColIndex = indexCol;
                             cell.OriginalValue = column.Name;
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             // Without a ColSpan the cell keeps its default span, and indexCol
                             // advances by 1 only. Header and data cells follow the same rule, so
@@ -421,13 +421,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                         // aligned, regardless of the header alignment.
                                         if (valiationModel.Identity == DictConstants.NUMBER)
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                         row.Cells.Add(cell);
 
@@ -454,8 +454,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 cell.RowIndex = indexRow;
                                 cell.ColIndex = headCell.ColIndex;
                                 cell.ColSpan = headCell.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.HorizontalAlignmentLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VerticalAlignmentCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             dataTable.Rows.Add(row);

@@ -111,8 +111,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(28382);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -124,8 +124,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(26732);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -136,8 +136,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(41210);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -150,8 +150,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 3;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31554);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             rowInfo.Cells.Add(cell);
 
@@ -163,8 +163,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(27306);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 120;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -180,8 +180,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = index;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31576);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -191,8 +191,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = index;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(35712);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -202,8 +202,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = index;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(35720);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -213,8 +213,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.RowIndex = index;
             cell.ColIndex = colIndex;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33086);
-            cell.Style.VerticalAlignment = WdVerticalAlignment.WdVerticalAlignmentCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.WdHorizontalAlignmentCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             rowInfo.Cells.Add(cell);
             cells.Add(cell);
@@ -309,11 +309,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                  cellInfo.Value ==
                                  TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(2970)))
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.Yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
 
                             cell.Style.HorizontalAlignment =

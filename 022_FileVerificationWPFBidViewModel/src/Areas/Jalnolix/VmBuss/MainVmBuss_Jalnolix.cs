@@ -52,7 +52,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
         /// <returns>返回值：是否继续执行后续更新操作</returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.Update)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //7.3.1.06投标函、报价明细表样式调整
                 if (prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion == VersionConst.VERSION_7_3_1 && prjFileInfo.UpdateVersionInfo.CurrentMustUpdateVersion < 1.06M)

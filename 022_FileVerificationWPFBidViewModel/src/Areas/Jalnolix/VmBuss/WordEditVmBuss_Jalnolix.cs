@@ -515,7 +515,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
 
                     case "select":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                                 StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (x, y) => y = i.Value);
@@ -898,8 +898,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                 cell.RowIndex = rowIdex;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = header.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[widthIndex++];
                 row.Cells.Add(cell);
                 cellIndex++;
@@ -925,20 +925,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIdex;
                             cell.ColIndex = cellIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // An empty TypeInword means a yes/no value. Yes is shown for "1" or
                             // the Yes code, and No for anything else, including null.
                             if (validate.TypeInword == "")
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == ((int)IsCheckBox.Yes).ToString() || cellInfo.Value == "1"))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -963,13 +963,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                                 // left-aligned.
                                 if (validate.Identity == ((int)IsCheckBox.Yes).ToString())
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row.Cells.Add(cell);
                             cellIndex++;
@@ -1082,8 +1082,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.Style.FontSize = 12;
                     cell.IsDynamicContent = true;
                     cell.Style.HasBorder = false;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
@@ -1135,8 +1135,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "名 称";
                     cell.Style.Width = 180;
                     row.Cells.Add(cell);
@@ -1147,7 +1147,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
                     cell.Style.Width = 100;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     // Each of these lookups expects a validate with this NameInWordTable under
                     // markName. Its Id is read directly.
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == ProjectInfoKey.investorName.ToString());
@@ -1213,8 +1213,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件信息";
                     cell.Style.Width = 180;
                     row.Cells.Add(cell);
@@ -1225,7 +1225,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
                     cell.Style.Width = 100;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "证件信息");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1282,8 +1282,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "经营性质";
                     row.Cells.Add(cell);
                     cellIndex++;
@@ -1292,7 +1292,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 2;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "经营性质");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1307,8 +1307,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1317,7 +1317,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行4
                     wordDataTable.Rows.Add(row);
@@ -1331,8 +1331,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.RowSpan = 1;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "项目管理机构";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1340,8 +1340,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "层级";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1350,15 +1350,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1367,7 +1367,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     // Row 5 moves to the next row index but keeps the same Row object, so both
@@ -1379,8 +1379,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业详细地址";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1389,15 +1389,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "境内/外";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1406,7 +1406,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行5
                     wordDataTable.Rows.Add(row);
@@ -1419,8 +1419,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业法定代表人(或项目负责人)";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1428,8 +1428,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "姓名";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1437,7 +1437,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "企业法定代表人(或项目负责人)");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1450,8 +1450,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件号码";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1459,15 +1459,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1475,7 +1475,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行6
                     wordDataTable.Rows.Add(row);
@@ -1488,8 +1488,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "项目部负责人";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1497,8 +1497,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "姓名";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1506,15 +1506,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件号码";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1522,15 +1522,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1538,7 +1538,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行7
                     wordDataTable.Rows.Add(row);
@@ -1551,8 +1551,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务属性";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1561,7 +1561,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
@@ -1569,8 +1569,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 3;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "一般机构";
                     row.Cells.Add(cell);
                     #endregion 行8
@@ -1584,8 +1584,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "国安线";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1594,7 +1594,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
@@ -1603,8 +1603,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     // This label spans four rows, so the rows that follow leave its column out.
                     cell.RowSpan = 4;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "具体人员信息";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1612,8 +1612,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1622,7 +1622,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行9
                     wordDataTable.Rows.Add(row);
@@ -1635,8 +1635,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "职责";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1645,7 +1645,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     // An extra step on top of ColSpan + 1 leaves room for the column taken by the
                     // four-row label above.
@@ -1655,8 +1655,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系方式";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1667,7 +1667,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
                     #endregion 行10
@@ -1679,8 +1679,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "类别";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1689,7 +1689,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1697,8 +1697,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务类型";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1709,7 +1709,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行11
 
@@ -1720,8 +1720,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务范围";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1730,7 +1730,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1738,8 +1738,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "资质/资格证书信息";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1750,7 +1750,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行12
 
@@ -1761,8 +1761,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证书类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1771,7 +1771,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1779,8 +1779,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "有效期";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1789,7 +1789,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行13
                     wordDataTable.Rows.Add(row);
@@ -1802,8 +1802,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "等级";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1812,7 +1812,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行14
                     wordDataTable.Rows.Add(row);
@@ -1825,8 +1825,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "发证机关";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1835,7 +1835,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.OriginalValue = "证书编号(统一社会信用代TZ)" + System.Environment.NewLine + "" + System.Environment.NewLine + "" + System.Environment.NewLine + "";
                     row.Cells.Add(cell);
                     #endregion 行15
@@ -1849,8 +1849,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1859,7 +1859,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行16
                     wordDataTable.Rows.Add(row);

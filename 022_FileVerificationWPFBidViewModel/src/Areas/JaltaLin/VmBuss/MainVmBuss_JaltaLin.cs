@@ -37,7 +37,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             //福建等格式升级
-            if (prjFileInfo.UpdateType == UpdateType.FormatUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

@@ -54,8 +54,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 c.RowIndex = currentRowIndex;
                 c.ColIndex = cellIdx;
                 c.OriginalValue = v.Key;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 c.Style.Width = coW[cc++];
                 r.Cells.Add(c);
                 cellIdx++;
@@ -85,7 +85,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             c = new Cell();
                             c.RowIndex = currentRowIndex;
                             c.ColIndex = cellIdx;
-                            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (validateInfo.TypeInword == "check")
                             {
                                 if (cellInfo.Value != null)
@@ -93,13 +93,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                     // ToLower has no effect on "是". A null value and any value
                                     // other than "是" or "√" both give No.
                                     if (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√")
-                                        c.OriginalValue = YesOrNo.Yes.ToString();
+                                        c.OriginalValue = YesOrNo.是.ToString();
                                     else
-                                        c.OriginalValue = YesOrNo.No.ToString();
+                                        c.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
-                                    c.OriginalValue = YesOrNo.No.ToString();
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    c.OriginalValue = YesOrNo.否.ToString();
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -133,13 +133,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 // aligns it left.
                                 if (validateInfo.Identity == "是")
                                 {
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             r.Cells.Add(c);
                             cellIdx++;
@@ -194,8 +194,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowSpan = 1;
             c.ColIndex = idx++;
             c.OriginalValue = "单位名称";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 200;
             r.Cells.Add(c);
             titleList.Add(c);
@@ -205,8 +205,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowSpan = 1;
             c.ColIndex = idx++;
             c.OriginalValue = "项目负责人";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 150;
             r.Cells.Add(c);
             titleList.Add(c);
@@ -216,8 +216,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowSpan = 1;
             c.ColIndex = idx++;
             c.OriginalValue = "劳动关系";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 140;
             r.Cells.Add(c);
             titleList.Add(c);
@@ -230,8 +230,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.ColIndex = idx;
             c.ColSpan = 3;
             c.OriginalValue = "所得税缴税情况";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 140;
             r.Cells.Add(c);
 
@@ -242,8 +242,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowIndex = 2;
             c.ColIndex = idx++;
             c.OriginalValue = "企业信用等级";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 100;
             r2.Cells.Add(c);
             titleList.Add(c);
@@ -253,8 +253,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowIndex = 2;
             c.ColIndex = idx++;
             c.OriginalValue = "金额(数字)";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 100;
             r2.Cells.Add(c);
             titleList.Add(c);
@@ -264,8 +264,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowIndex = 2;
             c.ColIndex = idx++;
             c.OriginalValue = "金额(大写)";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 150;
             r2.Cells.Add(c);
             titleList.Add(c);
@@ -277,8 +277,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             c.RowSpan = 1;
             c.ColIndex = idx++;
             c.OriginalValue = "情况省略";
-            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             c.Style.Width = 120;
             r.Cells.Add(c);
             titleList.Add(c);
@@ -309,7 +309,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         // Cells with no matching validation entry, or marked not to show, are
                         // skipped without using up a column. A row with hidden cells therefore
                         // shifts the later cells left.
-                        if (validateInfo != null && validateInfo.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (validateInfo != null && validateInfo.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             c = new Cell();
                             c.RowIndex = currentRowIndex;
@@ -323,12 +323,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 if (cellInfo.Value != null)
                                 {
                                     if (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√")
-                                        c.OriginalValue = YesOrNo.Yes.ToString();
+                                        c.OriginalValue = YesOrNo.是.ToString();
                                     else
-                                        c.OriginalValue = YesOrNo.No.ToString();
+                                        c.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
-                                    c.OriginalValue = YesOrNo.No.ToString();
+                                    c.OriginalValue = YesOrNo.否.ToString();
                             }
                             else
                             {
@@ -362,13 +362,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             }
                             if (validateInfo.Identity == "是")
                             {
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             r.Cells.Add(c);
                             curColIdx++;
                         }
@@ -389,8 +389,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         c.RowIndex = currentRowIndex;
                         c.ColIndex = entry.ColIndex;
                         c.ColSpan = entry.ColSpan;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(c);
                     }
                     tab.Rows.Add(r);

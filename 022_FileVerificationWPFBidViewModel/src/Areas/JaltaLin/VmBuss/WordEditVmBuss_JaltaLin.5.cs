@@ -49,7 +49,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "项目名称", //单元格默认值
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 200 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 }
             }; //设置单元格样式,水平居中
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -60,7 +60,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "预算名称", //单元格默认值
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 150 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 }
             }; //设置单元格样式,水平居中
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -71,7 +71,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "经济分类科目",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 150 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 }
             };
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -82,7 +82,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "单位名称",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 200 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 }
             };
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -93,7 +93,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "首财库集中支付（部门结算方式）",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 140 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 }
             };
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -106,7 +106,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 ColIndex = colIndex,
                 ColSpan = 3,
                 OriginalValue = "资金明细情况",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 140 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 }
             };
             row1.Cells.Add(cell);
 
@@ -115,7 +115,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "拟安排金额(万元)",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 100 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 }
             };
             row2.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -125,7 +125,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "套数 (套)",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 100 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 }
             };
             row2.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -135,7 +135,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "面积 (㎡)",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 150 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 }
             };
             row2.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -145,7 +145,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "由领导干部安排的资金是否与今年采购预算中列明的项目名称拟安排金额相一致",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 100 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 }
             };
             row2.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -158,7 +158,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "原因",
-                Style = { HorizontalAlignment = WdHorizontalAlignment.Center, VerticalAlignment = WdVerticalAlignment.Center, Width = 120 }
+                Style = { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 120 }
             };
             row1.Cells.Add(cell);
             secondRowCells.Add(cell);
@@ -203,9 +203,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                             // A null value counts as Yes. Only "false" (any letter case) or "否"
                             // become No.
                             if (null != cellInfo.Value.Value && (cellInfo.Value.Value.ToLower() == "false" || cellInfo.Value.Value == "否")) {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             } else {
-                                cell.OriginalValue = YesOrNo.Yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                         } else if (vs.Type.ToLower() == "date" && !string.IsNullOrEmpty(cellInfo.Value.Value) && DateTime.TryParse(cellInfo.Value.Value, out DateTime t)) {//去掉日期中的时间
                             cell.OriginalValue = t.ToString("yyyy年MM月dd日");
@@ -220,11 +220,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                         // matched to cellInfo.Value.Key above, so only a field whose key is
                         // literally "false" is centred.
                         if (vs.Identity == "false") {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         } else {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         //向单元格（表格行）中添加值
                         row1.Cells.Add(cell);
                         colIndex1++;
@@ -244,8 +244,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
                             ColIndex = item.ColIndex,
                             ColSpan = item.ColSpan,
                         };
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row1.Cells.Add(cell);
                     }
                     SourceTable.Rows.Add(row1);

@@ -259,8 +259,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         dataTable.Rows.Add(row);
                         rowidx++;
@@ -284,7 +284,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                     cell = new Cell();
                                     cell.RowIndex = rowidx;
                                     cell.ColIndex = colindex;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     if (i == 0)//标题打印
                                     {
                                         if (name == "特别注明")
@@ -364,8 +364,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 cell.ColSpan = 23;
                 cell.RowIndex = rowidx;
                 cell.OriginalValue = table1.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.FontSize = 12;
                 cell.Style.IsBlod = true;
                 row.Cells.Add(cell);
@@ -389,8 +389,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         cell.RowIndex = rowidx;
                         cell.ColIndex = colindex;
                         cell.OriginalValue = column.Name;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         // Without a ColSpan the cell keeps its default span, and the column
                         // advances by one only.
                         if (!string.IsNullOrEmpty(validate.ColSpan))
@@ -456,13 +456,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                     //电话居中
                                     if (validate.Identity == "Phone")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     colindex++;
                                 }
@@ -486,8 +486,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             cell.RowIndex = rowidx;
                             cell.ColIndex = tabColumn.ColIndex;
                             cell.ColSpan = tabColumn.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                         }
                         dataTable.Rows.Add(row);

@@ -52,8 +52,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -63,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "姓名";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -74,8 +74,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "担任职务";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -85,8 +85,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职称";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -96,8 +96,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -107,8 +107,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "姓名";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -118,8 +118,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "担任职务";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -131,8 +131,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 2;
             cell.OriginalValue = "备注";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             wordDataTable.Rows.Add(row);
@@ -144,8 +144,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "身份证号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -154,8 +154,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "执业资格、证书编号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -164,8 +164,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "执业资格、证书有效期";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -175,8 +175,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "是否在职";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 120;
             row.Cells.Add(cell);
             allCellArr.Add(cell);
@@ -225,7 +225,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 }
                                 // This centring can still be replaced by the column alignment
                                 // below.
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -267,13 +267,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             switch (alignment)
                             {
                                 case "左对齐":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "中间":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "右对齐":
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
                                     break;
@@ -283,7 +283,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             // column alignment and overrides it.
                             if (validateInfo != null && (validateInfo.Identity == "true"))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             row.Cells.Add(cell);
                             colIndex++;
@@ -309,8 +309,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     wordDataTable.Rows.Add(row);

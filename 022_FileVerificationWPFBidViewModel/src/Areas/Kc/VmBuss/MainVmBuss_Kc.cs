@@ -35,7 +35,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
         {
             // Only local bid files are upgraded; every other update type returns false without
             // touching the file.
-            if (prjFileInfo.UpdateType == UpdateType.本地投标文件)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //更新附件文件表头
                 UpgradeOldArchives(prjFileInfo, false);

@@ -493,7 +493,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         break;
                     case "Select":
                     case "Number":
-                        wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info,
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info,
                             null, (v, i) =>
                             {
                                 Dictionary<string, string> dicTempContent = new Dictionary<string, string>();
@@ -877,8 +877,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                 cell.RowIndex = curRowIdx;
                 cell.ColIndex = curTableCellIdx;
                 cell.OriginalValue = title.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[widthIdx++];
                 itemRow.Cells.Add(cell);
                 curTableCellIdx++;
@@ -903,20 +903,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                             cell = new Cell();
                             cell.RowIndex = curRowIdx;
                             cell.ColIndex = curTableCellIdx;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             if (info.TypeInword == "checkbox")
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                                 {
-                                    cell.OriginalValue = YesOrNo.YES.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.NO.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
 
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -942,14 +942,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
 
                                 if (info.Identity == "是")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
 
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
 
                             itemRow.Cells.Add(cell);
@@ -1201,8 +1201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         tmpCell.Style.IsBlod = true;
                         tmpCell.Style.FontSize = 12;
                         tmpCell.Style.HasBorder = false;
-                        tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         headRow.Cells.Add(tmpCell);
                         wdt.Rows.Add(headRow);
@@ -1223,7 +1223,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                 tmpCell = new Cell();
                                 tmpCell.RowIndex = curRow;
                                 tmpCell.ColIndex = curCol;
-                                tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (i == 0)
                                 {
                                     tmpCell.ColSpan = 3;
@@ -1263,8 +1263,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                     tmpCell.ColSpan = 26;
                     tmpCell.RowIndex = curRow;
                     tmpCell.OriginalValue = newInfo.Name;
-                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     tmpCell.Style.FontSize = 12;
                     tmpCell.Style.IsBlod = true;
 
@@ -1291,8 +1291,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
 
                             tmpCell.OriginalValue = col.Name;
 
-                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             if (!string.IsNullOrEmpty(info.ColSpan))
                             {
@@ -1364,14 +1364,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
 
                                         if (info.Identity == "是")
                                         {
-                                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
 
-                                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 
                                         doubleRow.Cells.Add(tmpCell);
@@ -1399,9 +1399,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                 tmpCell.ColIndex = cell.ColIndex;
                                 tmpCell.ColSpan = cell.ColSpan;
 
-                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 
-                                tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                 doubleRow.Cells.Add(tmpCell);
                             }
@@ -1461,8 +1461,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "投标人名称（盖章）";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow.Cells.Add(tmpCell);
 
@@ -1474,8 +1474,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "统一社会信用代码";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 150;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1487,8 +1487,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "项目经理姓名";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1500,8 +1500,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "项目经理证书编码";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 150;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1513,8 +1513,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "投标报价";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 200;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1526,8 +1526,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "工期(日历天)";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1539,8 +1539,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "质量标准";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1553,8 +1553,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.ColIndex = curTableCell;
             tmpCell.ColSpan = 2;
             tmpCell.OriginalValue = "优质服务承诺";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 200;
             headerRow.Cells.Add(tmpCell);
             curTableCell += 3;
@@ -1564,8 +1564,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowSpan = 1;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "备注";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 120;
             headerRow.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1583,8 +1583,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowIndex = curRowIdx;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "优质服务类别";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow2.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1594,8 +1594,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowIndex = curRowIdx;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "创建单位";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 100;
             headerRow2.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1605,8 +1605,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
             tmpCell.RowIndex = curRowIdx;
             tmpCell.ColIndex = curTableCell;
             tmpCell.OriginalValue = "创建牌匾内容";
-            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tmpCell.Style.Width = 200;
             headerRow2.Cells.Add(tmpCell);
             titleCellList.Add(tmpCell);
@@ -1642,14 +1642,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                                 {
-                                    tmpCell.OriginalValue = YesOrNo.YES.ToString();
+                                    tmpCell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    tmpCell.OriginalValue = YesOrNo.NO.ToString();
+                                    tmpCell.OriginalValue = YesOrNo.否.ToString();
                                 }
 
-                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -1679,18 +1679,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                             switch (temp)
                             {
                                 case "ZY":
-                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "ST":
-                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "YY":
-                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                             }
                             if (info.Identity == "是")
                             {
-                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
 
                             itemRow.Cells.Add(tmpCell);
@@ -1715,8 +1715,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         tmpCell.RowIndex = curRowIdx;
                         tmpCell.ColIndex = t.ColIndex;
                         tmpCell.ColSpan = t.ColSpan;
-                        tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        tmpCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        tmpCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         itemRow.Cells.Add(tmpCell);
                     }

@@ -33,7 +33,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.File)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

@@ -119,7 +119,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         }));
                         return false;
                     case "选择编辑":
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboEditor, new WordEditorViewModel(validate, info,null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info,null, (v, i) =>
                         {
                             afterFieldClick();
                         }));

@@ -65,8 +65,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -78,8 +78,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "拟投入人员姓名";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -91,8 +91,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职位分工";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -105,8 +105,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职称或注册执业资格（注册号）";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -117,8 +117,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "注册专业";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -130,8 +130,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "社保证明（月份）";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -142,8 +142,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "联系电话";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -156,8 +156,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 2;
             cell.OriginalValue = "备注";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
 
@@ -171,8 +171,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "从何专业毕业或工作年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 120;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -190,8 +190,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "理论专业";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -202,8 +202,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "实施年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -214,8 +214,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "从何专业毕业或工作年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -255,13 +255,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√"))
                             {
-                                cell.OriginalValue = YesOrNo.yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.no.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -286,13 +286,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         switch (alignment)
                         {
                             case "01":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "02":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "03":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                             default:
                                 break;
@@ -300,7 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         // Identity "是" forces centring and overrides the alignment code above.
                         if (validateInfo != null && validateInfo.Identity == "是")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         row.Cells.Add(cell);
@@ -325,8 +325,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     wordTable.Rows.Add(row);
@@ -394,7 +394,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = column.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 if (columnWidthDic.ContainsKey(column.Name))
                     cell.Style.Width = columnWidthDic[column.Name];
                 row.Cells.Add(cell);
@@ -475,7 +475,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 colIndex++;
                                 continue;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         }
 
                         #endregion
@@ -486,13 +486,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√"))
                             {
-                                cell.OriginalValue = YesOrNo.yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.no.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -511,20 +511,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         switch (alignment)
                         {
                             case "01":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "02":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "03":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                             default:
                                 break;
                         }
                         if (validateInfo != null && validateInfo.Identity == "是")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         row.Cells.Add(cell);

@@ -40,8 +40,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = num;
                 cell.OriginalValue = info.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width that is missing or not a number comes back as 0 and is replaced by 100,
                 // so every header cell always gets a positive width.
                 int num3 = Helper.ToInt(info.Width);
@@ -99,11 +99,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 // or any other text becomes No.
                                 if ((cellInfo.Value != null) && ((cellInfo.Value.ToLower() == "yes") || (cellInfo.Value == "是")))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
@@ -133,7 +133,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             // alignment; unknown alignment names also fall back to centre.
                             if (info3.Identity == 0)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -143,22 +143,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 string str = dictionary2[info3.Id];
                                 if (str == "left")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
                                 else if (str == "center")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else if (str == "right")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             num++;
                         }
@@ -180,8 +180,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = cell2.ColIndex;
                         cell.ColSpan = cell2.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     table.Rows.Add(row);
@@ -196,16 +196,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             // assumes the investment amount sits in the fifth header column and leaves column 4
             // without a cell.
             cell.ColSpan = 3;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "合 计（万元）";
             row.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = rowIndex;
             cell.ColIndex = 5;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // The total cell is left blank when the sum is exactly zero, so an all-zero or empty
             // investment column and a table with no rows look the same.
             cell.OriginalValue = (result != 0M) ? result.ToString() : "";
@@ -241,8 +241,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = num;
                     cell.OriginalValue = info.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                     int num3 = Helper.ToInt(info.Width);
                     if (num3 == 0)
@@ -298,11 +298,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                     {
                                         if ((cellInfo.Value != null) && ((cellInfo.Value.ToLower() == "yes") || (cellInfo.Value == "是")))
                                         {
-                                            cell.OriginalValue = YesOrNo.Yes.ToString();
+                                            cell.OriginalValue = YesOrNo.是.ToString();
                                         }
                                         else
                                         {
-                                            cell.OriginalValue = YesOrNo.No.ToString();
+                                            cell.OriginalValue = YesOrNo.否.ToString();
                                         }
                                     }
                                     else
@@ -328,29 +328,29 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 }
                                 if (info3.Identity == 0)
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
                                     string str = dictionary2[info3.Id];
                                     if (str == "left")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
                                     else if (str == "center")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else if (str == "right")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 num++;
                             }

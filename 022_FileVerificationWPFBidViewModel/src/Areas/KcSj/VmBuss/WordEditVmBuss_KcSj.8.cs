@@ -44,8 +44,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.OriginalValue = "项目负责人";
             // Every cell, label or value, is centred both horizontally and vertically; a new cell
             // needs both settings to match the others.
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             // The cell variable is reused, so a new Cell must be created before each cell is
             // filled. Without it, the earlier cell already added to the row would be overwritten.
@@ -60,16 +60,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 1;
             cell.ColIndex = 3;
             cell.OriginalValue = "项目负责人身份证号码";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 1;
@@ -83,8 +83,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue2)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
             // A fresh Row is needed for every table row, for the same reason: the previous row is
@@ -94,8 +94,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = 1;
             cell.OriginalValue = "职称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -106,16 +106,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue3)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 2;
             cell.ColIndex = 3;
             cell.OriginalValue = "职称级别";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 2;
@@ -126,8 +126,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                        .FirstOrDefault();
             }
 
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
 
@@ -136,8 +136,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = 3;
             cell.ColIndex = 1;
             cell.OriginalValue = "注册证书号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -148,16 +148,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue5)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 3;
             cell.ColIndex = 3;
             cell.OriginalValue = "注册证书专业";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 3;
@@ -167,8 +167,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue6)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
 
@@ -177,8 +177,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = 4;
             cell.ColIndex = 1;
             cell.OriginalValue = "社保单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -189,16 +189,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue7)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 4;
             cell.ColIndex = 3;
             cell.OriginalValue = "社保证明编号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 4;
@@ -208,8 +208,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue8)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
 
@@ -220,8 +220,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             // Row 5 holds the start and end dates of social insurance, taken from ItemValue9 and
             // ItemValue10, and they are passed through as the stored text.
             cell.OriginalValue = "社保起始时间";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -232,16 +232,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue9)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
             cell.RowIndex = 5;
             cell.ColIndex = 3;
             cell.OriginalValue = "社保截止时间";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 5;
@@ -251,8 +251,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue10)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
 
@@ -263,8 +263,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             // Row 6 pairs the source (ItemValue11) with the first registration date (ItemValue12);
             // the latter is the last value the table reads.
             cell.OriginalValue = "来源";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -275,8 +275,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue11)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
 
             cell = new Cell();
@@ -285,8 +285,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             // This label is copied into the Word document exactly as written, so any change to its
             // characters shows up in the output.
             cell.OriginalValue = "初次注冊时间";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = 6;
@@ -296,8 +296,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.OriginalValue = tableInfo.TabRows.Select(x => x.ItemValue12)
                        .FirstOrDefault();
             }
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row1.Cells.Add(cell);
             table.Rows.Add(row1);
             return table;

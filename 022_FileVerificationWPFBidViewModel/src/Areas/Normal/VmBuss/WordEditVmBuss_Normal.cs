@@ -338,7 +338,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         return false;
                     case "date":
                     case "ldate":
-                        wordEditView.ShowEditElement(FieldEditElementType.DateBox, new WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             Dictionary<string, string> Dict = new Dictionary<string, string>();
                             var content = "";

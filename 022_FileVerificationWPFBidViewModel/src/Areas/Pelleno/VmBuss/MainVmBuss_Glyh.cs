@@ -33,7 +33,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
         {
             // Only the 升级 type upgrades and then rereads the bidder data; every other type returns
             // false with nothing done.
-            if (prjFileInfo.UpdateType == UpdateType.升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 this.UpgradeOldArchives(prjFileInfo);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

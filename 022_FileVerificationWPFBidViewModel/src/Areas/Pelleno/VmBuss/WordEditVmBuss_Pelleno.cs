@@ -481,7 +481,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     case "text":
                     case "text_input":
                     {
-                        wordEditView.ShowEditElement(FieldEditElementType.Text, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.TextBox, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
                         {
                             var dic = new Dictionary<string, string>();
                             // Each command named in the "|" separated CommandName is invoked by
@@ -606,7 +606,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                             if (!fieldCode.Contains("-"))
                             {
                                 var sInfo = prjFileInfo.SelectList.FirstOrDefault(s => s.Type == validate.Type);
-                                wordEditView.ShowEditElement(FieldEditElementType.Select, new Word.WordEditorViewModel(validate, info, sInfo, (v, i) =>
+                                wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new Word.WordEditorViewModel(validate, info, sInfo, (v, i) =>
                                 {
                                     if (!string.IsNullOrEmpty(v.CommandName))
                                     {
@@ -752,7 +752,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                         else
                         {
                             var sInfo = prjFileInfo.SelectList.FirstOrDefault(s => s.Type == validate.Type);
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new Word.WordEditorViewModel(validate, info, sInfo, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new Word.WordEditorViewModel(validate, info, sInfo, (v, i) =>
                             {
                                 if (!string.IsNullOrEmpty(v.CommandName))
                                 {
@@ -950,8 +950,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.Style.FontSize = 12;
                     cell.IsDynamicContent = true;
                     cell.Style.HasBorder = false;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex++;
                     //row1第1个单元
@@ -1004,8 +1004,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "致";
                     cell.Style.Width = 180;
                     rowInfo.Cells.Add(cell);
@@ -1016,7 +1016,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 5;
                     cell.Style.Width = 100;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var agent_get_consignee = dicFiledList.FirstOrDefault(v => v.NameInWordTable == "bidder_name");
                     if (agent_get_consignee != null && dic.ContainsKey(agent_get_consignee.Id))
                     {
@@ -1069,8 +1069,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "投标人";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1079,7 +1079,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 2;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var agent_get_invest_name = dicFiledList.FirstOrDefault(v => v.NameInWordTable == "投标人");
                     if (agent_get_invest_name != null && dic.ContainsKey(agent_get_invest_name.Id))
                     {
@@ -1096,8 +1096,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "法定代表人";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1105,7 +1105,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);//row3第3单元格
 
                     dataTable.Rows.Add(rowInfo);
@@ -1117,8 +1117,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.RowSpan = 1;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "地址";
                     rowInfo.Cells.Add(cell);
                     colIndex++;//row4 第1个单元
@@ -1126,8 +1126,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "邮政编码";
                     rowInfo.Cells.Add(cell);
                     colIndex++;//row4 第2个单元
@@ -1137,15 +1137,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;//row4 第3个单元
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "职务";
                     rowInfo.Cells.Add(cell);
                     colIndex++;//第4个单元格
@@ -1153,7 +1153,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);//第5个单元格
 
                     // These cells are added to the row-4 object with the row index already
@@ -1163,8 +1163,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "网址";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1173,15 +1173,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "电话";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1190,7 +1190,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1201,8 +1201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目A";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1210,8 +1210,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目B";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1219,7 +1219,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var contactValidate = dicFiledList.FirstOrDefault(v => v.NameInWordTable == "栏目A");
                     if (contactValidate != null && dic.ContainsKey(contactValidate.Id))
                     {
@@ -1232,8 +1232,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目C";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1241,15 +1241,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex++;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "职务";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1257,7 +1257,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1268,8 +1268,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目D";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1277,8 +1277,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目B";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1286,15 +1286,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex++;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目C";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1302,15 +1302,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex++;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "职务";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1318,7 +1318,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1329,8 +1329,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目E";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1339,7 +1339,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1347,8 +1347,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 3;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目F";
                     rowInfo.Cells.Add(cell);
 
@@ -1360,8 +1360,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "khh";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1370,7 +1370,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var creditCodeValidate = dicFiledList.FirstOrDefault(v => v.NameInWordTable == "khh");
                     if (creditCodeValidate != null && dic.ContainsKey(creditCodeValidate.Id))
                     {
@@ -1387,8 +1387,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目G";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1397,7 +1397,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1407,8 +1407,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     // out.
                     cell.RowSpan = 4;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目H";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1416,8 +1416,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目I";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1426,7 +1426,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1437,8 +1437,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "住所";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1447,7 +1447,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1457,8 +1457,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目J";
                     rowInfo.Cells.Add(cell);
                     // The row is added to the table before its value cell is attached, and the
@@ -1472,7 +1472,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     dataTable.Rows.Add(rowInfo);
                     rowIndex++;
@@ -1481,8 +1481,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目K";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1491,7 +1491,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1500,8 +1500,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目L";
                     rowInfo.Cells.Add(cell);
                     dataTable.Rows.Add(rowInfo);
@@ -1512,7 +1512,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     // This Row object is not added to the table here. It is continued as the next
                     // row and added after its last cell.
@@ -1522,8 +1522,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目M";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1532,7 +1532,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1541,8 +1541,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目N";
                     rowInfo.Cells.Add(cell);
                     dataTable.Rows.Add(rowInfo);
@@ -1553,7 +1553,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     rowIndex++;
                     //Row 13
@@ -1561,8 +1561,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目O";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1571,7 +1571,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
                     colIndex = colIndex + cell.ColSpan + 1;
 
@@ -1580,8 +1580,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目P";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1590,7 +1590,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1601,8 +1601,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目Q";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1611,7 +1611,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1622,8 +1622,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目R";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1632,7 +1632,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.OriginalValue = "说明一" + Environment.NewLine + "说明二" + Environment.NewLine + "说明三" + Environment.NewLine + "说明四";
                     rowInfo.Cells.Add(cell);
 
@@ -1644,8 +1644,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "栏目S";
                     rowInfo.Cells.Add(cell);
                     colIndex++;
@@ -1654,7 +1654,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = colIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
 
                     dataTable.Rows.Add(rowInfo);
@@ -1710,8 +1710,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = v.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = validateWidth[k++];
                 rowInfo.Cells.Add(cell);
                 colIndex++;
@@ -1736,7 +1736,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (validate.TypeInword == "checkbox") //表格里面设置checkbox样式
                             {
                                 // Checkbox cells show 是 for "true" in any case or for "是".
@@ -1749,7 +1749,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                                 {
                                     cell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -1773,13 +1773,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                                 // Identifier columns are centred, and other text is left-aligned.
                                 if (validate.Identity == "true") //标识符
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             rowInfo.Cells.Add(cell);
                             colIndex++;

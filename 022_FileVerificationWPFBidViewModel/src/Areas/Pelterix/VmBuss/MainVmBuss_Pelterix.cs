@@ -32,7 +32,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.File)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the new layout.

@@ -152,7 +152,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         // Drop-down, date and check box editors run without blocking; the callback
                         // shows a failed validation message, refreshes the view and recomputes
                         // each navigation tree node.
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboBox, new WordEditorViewModel(validate, info, null, (vl, pj) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (vl, pj) =>
                         {
                             if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
                             {

@@ -58,8 +58,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = collIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // widthList is indexed in step with headerDict. Any added header needs a matching
                 // width, or this line throws IndexOutOfRangeException.
                 cell.Style.Width = widthList[countIndex++];
@@ -94,21 +94,21 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = collIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             if (valItem.TypeInword == TypeInWordEnum.CheckBox.ToString())
                             {
                                 // A null value, or any value other than these two, is shown as No.
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == TrueOrFalse.True.ToString() || cellInfo.Value == CommonConst.Yes))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 // Checkbox cells are always centred, whatever Identity says.
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 
                             }
                             else
@@ -137,13 +137,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                 // left-aligns it.
                                 if (valItem.Identity == TrueOrFalse.True.ToString())
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
 
                             row.Cells.Add(cell);

@@ -219,8 +219,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         wordDataTable.Rows.Add(row);
                         rowIndex++;
@@ -283,8 +283,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                     cell.ColSpan = 23;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = tableNew.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -305,7 +305,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                             cell.OriginalValue = column.Name;
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment
                                 .wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // An empty ColSpan leaves the cell's default span and only moves the
                             // index by one.
                             if (!string.IsNullOrEmpty(validate.ColSpan)) {
@@ -358,11 +358,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                                         // Values flagged "是" are centred. All other values are
                                         // left-aligned.
                                         if (validate.Identity == "是") {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         } else {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         colIndex++;
                                     }
@@ -381,8 +381,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = editCell.ColIndex;
                                 cell.ColSpan = editCell.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             wordDataTable.Rows.Add(row);

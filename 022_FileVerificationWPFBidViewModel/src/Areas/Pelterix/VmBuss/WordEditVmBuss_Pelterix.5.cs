@@ -43,8 +43,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // new column, so the cells spanning columns share the index of the first row-2 cell
             // beneath them.
             cell = new Cell() { RowIndex = 1, RowSpan = 1, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50810) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             r.Cells.Add(cell);
             // cell2 collects the cells that define one data column each; the blank filler rows
@@ -53,22 +53,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // This row-1 cell does not advance j, so the next row-2 cell takes the same column
             // index and sits under it.
             cell = new Cell() { RowIndex = 1, ColIndex = j, ColSpan = 1, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50818) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = 2, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50834) };
 
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             r2.Cells.Add(cell);
             cell2.Add(cell);
             cell = new Cell() { RowIndex = 2, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50842) };
 
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             r2.Cells.Add(cell);
             cell2.Add(cell);
@@ -76,35 +76,35 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // This spanning cell takes the current j without advancing it; the two row-2 cells
             // added next fill the columns it covers.
             cell = new Cell() { RowIndex = 1, ColIndex = j, ColSpan = 2, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50852) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = 2, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50834) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             r2.Cells.Add(cell);
             cell2.Add(cell);
 
             cell = new Cell() { RowIndex = 2, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50860) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             r2.Cells.Add(cell);
             cell2.Add(cell);
 
             cell = new Cell() { RowIndex = 2, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50872) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             r2.Cells.Add(cell);
             cell2.Add(cell);
 
             cell = new Cell() { RowIndex = 1, RowSpan = 1, ColIndex = j++, OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50888) };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120;
             r.Cells.Add(cell);
             cell2.Add(cell);
@@ -159,15 +159,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         }
                         if (v.Identity == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8306))
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 
                         }
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(cell);
                         cellCount_250++;
                     }
@@ -189,8 +189,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     foreach (var c in cell2)
                     {
                         cell = new Cell() { RowIndex = rowCount, ColIndex = c.ColIndex, ColSpan = c.ColSpan };
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(cell);
 
                     }
@@ -207,22 +207,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // The total label spans the first four columns; the weight total goes into column 6
             // and column 7 is left empty.
             cell = new Cell() { RowIndex = rowCount, ColIndex = 1, ColSpan = 4 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50938);
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = rowCount, ColIndex = 6 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A total of zero prints as an empty cell rather than "0", so an empty table shows no
             // total.
             cell.OriginalValue = sumWeight != 0 ? sumWeight.ToString() : "";
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = rowCount, ColIndex = 7 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "";
             r.Cells.Add(cell);
 
@@ -265,8 +265,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             {
 
                 cell = new Cell() { RowIndex = rowCount, ColIndex = cellCount, OriginalValue = col.Name };
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A column width that is missing or converts to 0 falls back to 100.
                 int width = Helper.ToInt(col.Width);
                 if (width == 0)
@@ -335,7 +335,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         // configured on their column.
                         if (validateInfo.Identity == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8306))
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -344,27 +344,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             string align = colsAlignDic[validateInfo.Id];
                             if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33124))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             else if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33136))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33152))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             }
                             else
                             {
                                 // An alignment value matching none of the three options falls back
                                 // to centred.
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                         }
 
 
 
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         r.Cells.Add(cell);
                         cellCount++;
@@ -390,8 +390,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     foreach (Cell c in cs)
                     {
                         cell = new Cell() { RowIndex = rowCount, ColIndex = c.ColIndex, ColSpan = c.ColSpan };
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(cell);
                     }
                     tab.Rows.Add(r);
@@ -405,14 +405,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // The total label occupies column 1 and the sum spans columns 3 and 4; these positions
             // are fixed and do not follow the visible column count.
             cell = new Cell() { RowIndex = rowCount, ColIndex = 1, ColSpan = 1 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50938);
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = rowCount, ColIndex = 3, ColSpan = 2 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // Zero prints as an empty cell, so a table with no data shows an empty total.
             cell.OriginalValue = sumWeight != 0 ? sumWeight.ToString() : "";
             r.Cells.Add(cell);
@@ -459,8 +459,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             {
 
                 cell = new Cell() { RowIndex = rowCount, ColIndex = cellCount, OriginalValue = col.Name };
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 int width = Helper.ToInt(col.Width);
                 if (width == 0)
                 {
@@ -520,32 +520,32 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 
                         if (validateInfo.Identity == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8306))
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
                             string align = colsAlignDic[validateInfo.Id];
                             if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33124))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             else if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33136))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else if (align == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33152))
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                         }
 
 
 
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         r.Cells.Add(cell);
                         cellCount++;
@@ -569,8 +569,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     foreach (Cell c in cs)
                     {
                         cell = new Cell() { RowIndex = rowCount, ColIndex = c.ColIndex, ColSpan = c.ColSpan };
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(cell);
                     }
                     tab.Rows.Add(r);
@@ -584,14 +584,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // Here the label spans columns 1 and 2 and the sum spans columns 4 and 5, again fixed
             // regardless of how many columns are visible.
             cell = new Cell() { RowIndex = rowCount, ColIndex = 1, ColSpan = 2 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(50938);
             r.Cells.Add(cell);
 
             cell = new Cell() { RowIndex = rowCount, ColIndex = 4, ColSpan = 2 };
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = sumWeight != 0 ? sumWeight.ToString() : "";
             r.Cells.Add(cell);
 

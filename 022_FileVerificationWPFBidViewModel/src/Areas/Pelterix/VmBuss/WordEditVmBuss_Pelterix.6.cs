@@ -49,8 +49,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = colitem.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width of 0 becomes 100, so a header cell never gets a zero width.
                 var width = (Helper.ToInt(colitem.Width));
                 if (width == 0)
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             // the column defines.
                             if (support.Identity == ValidationClassify.SysSet)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -119,22 +119,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                 switch (dicCellAlignMent[support.Id])
                                 {
                                     case WordStyleConst.AlignLeft:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case WordStyleConst.AlignCenter:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case WordStyleConst.AlignRight:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     // An alignment value outside the three known constants falls
                                     // back to centre.
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -158,8 +158,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tempTable.Rows.Add(row);
@@ -172,8 +172,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 2;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "总价";
             row.Cells.Add(cell);
 
@@ -181,8 +181,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 4;
             cell.ColSpan = 2;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A total of exactly zero prints as empty text. This covers both no price cells and
             // price values that cancel out. A non-zero total uses decimal.ToString with the
             // current culture.
@@ -228,8 +228,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = colitem.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 var width = (Helper.ToInt(colitem.Width));
                 if (width == 0)
                     width = 100;//最低，100
@@ -272,27 +272,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell.OriginalValue = cellInfo.Value.Value;
                             if (support.Identity == ValidationClassify.SysSet)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
                                 switch (dicCellAlignMent[support.Id])
                                 {
                                     case WordStyleConst.AlignLeft:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case WordStyleConst.AlignCenter:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case WordStyleConst.AlignRight:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -314,8 +314,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tempTable.Rows.Add(row);
@@ -330,8 +330,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "总价";
             row.Cells.Add(cell);
 
@@ -339,8 +339,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 3;
             cell.ColSpan = 4;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A zero total is written as empty text rather than "0".
             cell.OriginalValue = (TotalBidMoney != 0.0M ? TotalBidMoney.ToString() : "");
             row.Cells.Add(cell);
@@ -384,8 +384,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = colitem.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 var width = (Helper.ToInt(colitem.Width));
                 if (width == 0)
                     width = 100;//最低，100
@@ -426,27 +426,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell.OriginalValue = cellInfo.Value.Value;
                             if (support.Identity == ValidationClassify.SysSet)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
                                 switch (dicCellAlignMent[support.Id])
                                 {
                                     case WordStyleConst.AlignLeft:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case WordStyleConst.AlignCenter:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case WordStyleConst.AlignRight:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -468,8 +468,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tempTable.Rows.Add(row);
@@ -484,8 +484,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "总价";
             row.Cells.Add(cell);
 
@@ -493,8 +493,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 3;
             cell.ColSpan = 2;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // An empty string appears when the sum is zero. Otherwise the decimal prints in the
             // current culture's format.
             cell.OriginalValue = (TotalBidMoney != 0.0M ? TotalBidMoney.ToString() : "");
@@ -540,8 +540,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = colitem.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 var width = (Helper.ToInt(colitem.Width));
                 if (width == 0)
                     width = 100;//最低，100
@@ -586,27 +586,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell.OriginalValue = cellInfo.Value.Value;
                             if (support.Identity == ValidationClassify.SysSet)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
                                 switch (dicCellAlignMent[support.Id])
                                 {
                                     case WordStyleConst.AlignLeft:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case WordStyleConst.AlignCenter:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case WordStyleConst.AlignRight:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -628,8 +628,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tempTable.Rows.Add(row);
@@ -643,8 +643,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 3;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // The label is always written. The amount follows it only when the total is non-zero,
             // so a zero sum leaves just the label followed by an empty value.
             cell.OriginalValue = (TotalBidMoney != 0.0M ? "工程总价: " + TotalBidMoney.ToString() : "工程总价: ");

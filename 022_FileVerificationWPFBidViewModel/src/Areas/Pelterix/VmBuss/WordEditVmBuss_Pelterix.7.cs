@@ -58,8 +58,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width of 0 is replaced by 100 so the column never collapses; this happens
                 // before the width is stored, so data cells get the same fallback.
                 int itmWidth = item.Width.ToInt();
@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         // fewer cells than the header.
                         var validate = bidderFile.ValidateList.FirstOrDefault(x => x.SelectorId == cellInfo.Id);
                         //先过滤出不需要在表格中显示的数据
-                        if (validate != null && validate.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (validate != null && validate.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -114,7 +114,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell.OriginalValue = cellInfo.Value;
                             if (validate.Identity == "true")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -124,20 +124,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                 switch (colHorizontalAlignmentMap[validate.Id])
                                 {
                                     case CtrConst.HALIGN_LEFT:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case CtrConst.HALIGN_CENTER:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case CtrConst.HALIGN_RIGHT:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -160,8 +160,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tbl.Rows.Add(row);
@@ -175,8 +175,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "价格汇总";
             row.Cells.Add(cell);
 
@@ -186,8 +186,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // column 2 gets no cell in this row.
             cell.ColIndex = 3;
             cell.ColSpan = 2;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A total of exactly zero is left blank rather than shown as "0", so an all-zero quote
             // looks the same as an empty one. Example: prices 120.5 and 79.5 give "200.0".
             cell.OriginalValue = howmuch != 0 ? howmuch.ToString() : "";//生成报价时，自动填写合计值
@@ -230,8 +230,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 int itmWidth = item.Width.ToInt();
                 if (itmWidth == 0)
                     itmWidth = 100;
@@ -259,7 +259,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         var cellInfo = item.Value;
                         var validate = bidderFile.ValidateList.FirstOrDefault(x => x.SelectorId == cellInfo.Id);
                         //先过滤出不需要在表格中显示的数据
-                        if (validate != null && validate.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (validate != null && validate.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -274,27 +274,27 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             cell.OriginalValue = cellInfo.Value;
                             if (validate.Identity == "true")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
                                 switch (colHorizontalAlignmentMap[validate.Id])
                                 {
                                     case CtrConst.HALIGN_LEFT:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case CtrConst.HALIGN_CENTER:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case CtrConst.HALIGN_RIGHT:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     default:
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             colIndex++;
                         }
@@ -315,8 +315,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tbl.Rows.Add(row);
@@ -330,8 +330,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "价格汇总";
             row.Cells.Add(cell);
 
@@ -341,8 +341,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             // in column 1 and column 2 gets no cell.
             cell.ColIndex = 3;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = howmuch != 0 ? howmuch.ToString() : "";//生成报价时，自动填写合计值
             row.Cells.Add(cell);
             tbl.Rows.Add(row);
@@ -392,8 +392,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "序号";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -404,8 +404,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "姓名";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 150;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -416,8 +416,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "实施地点";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -428,8 +428,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "实施日期";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -440,8 +440,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "实施时长";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -452,8 +452,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.ColIndex = colIndex;
                 cell.ColSpan = 2;
                 cell.OriginalValue = "实施内容";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 200;
                 row.Cells.Add(cell);
                 tbl.Rows.Add(row);
@@ -466,8 +466,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "高负荷";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -477,8 +477,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "高转速";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 100;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -488,8 +488,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "典型工况参数";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 200;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -502,8 +502,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 cell.RowSpan = 1;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = "其他";
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.Width = 120;
                 row.Cells.Add(cell);
                 firstHeaderCells.Add(cell);
@@ -531,7 +531,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         var cellInfo = column.Value;
                         var validate = bidderFile.ValidateList.FirstOrDefault(x => x.SelectorId == cellInfo.Id);
                         //先过滤出不需要在表格中显示的数据
-                        if (validate != null && validate.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (validate != null && validate.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -540,9 +540,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             {
                                 // Detail-type cells become a yes/no mark: "true" in any case, or
                                 // "√", gives Yes; anything else, null included, gives No.
-                                cell.OriginalValue = cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "√") ? YesOrNo.Yes.ToString() : YesOrNo.No.ToString();
+                                cell.OriginalValue = cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "√") ? YesOrNo.是.ToString() : YesOrNo.否.ToString();
 
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -572,13 +572,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             switch (alignment)
                             {
                                 case CtrConst.HALIGN_LEFT:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case CtrConst.HALIGN_CENTER:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case CtrConst.HALIGN_RIGHT:
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
                                     // An unknown alignment code leaves the Cell default in place;
@@ -590,7 +590,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             // after the switch.
                             if (validate != null && validate.Identity == "true")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             row.Cells.Add(cell);
                             colIndex++;
@@ -614,8 +614,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     tbl.Rows.Add(row);

@@ -30,9 +30,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
         /// </summary>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            // Only UpdateType.Update is handled here. Returning false tells the caller that
+            // Only UpdateType.VersionUpdate is handled here. Returning false tells the caller that
             // nothing was upgraded or re-read.
-            if (prjFileInfo.UpdateType == UpdateType.Update)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // The archive is upgraded before the data is read, so ReadBidderData sees the
                 // upgraded layout.

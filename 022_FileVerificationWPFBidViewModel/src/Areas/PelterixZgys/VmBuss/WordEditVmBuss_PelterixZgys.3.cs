@@ -190,7 +190,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     }
                     case "radio":
                     {
-                        wordEditView.ShowEditElement(FieldEditElementType.Select,
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor,
                             new WordEditorViewModel(validate, info, null, StaticObj.IChecked));
                         return false;
                     }

@@ -83,8 +83,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                 item.RowIndex = num;
                 item.ColIndex = num2;
                 item.OriginalValue = item2.Key;
-                item.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-                item.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                item.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                item.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 item.Style.Width = array[num3++];
                 row.Cells.Add(item);
                 num2++;
@@ -115,7 +115,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                 item = new Cell();
                                 item.RowIndex = num;
                                 item.ColIndex = num2;
-                                item.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                                item.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (val.TypeInword == "是/否")
                                 {
                                     if (cellInfo.Value != null)
@@ -124,18 +124,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                         // exact text, plus "必填".
                                         if (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "必填")
                                         {
-                                            item.OriginalValue = YesOrNo.有.ToString();
+                                            item.OriginalValue = YesOrNo.是.ToString();
                                         }
                                         else
                                         {
-                                            item.OriginalValue = YesOrNo.无.ToString();
+                                            item.OriginalValue = YesOrNo.否.ToString();
                                         }
                                     }
                                     else
                                     {
-                                        item.OriginalValue = YesOrNo.无.ToString();
+                                        item.OriginalValue = YesOrNo.否.ToString();
                                     }
-                                    item.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
+                                    item.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
@@ -165,13 +165,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                     }
                                     if (val.Identity == "是")
                                     {
-                                        item.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
+                                        item.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        item.Style.HorizontalAlignment = WdHorizontalAlignment.两端对齐;
+                                        item.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalJustify;
                                     }
-                                    item.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                                    item.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 }
                                 row.Cells.Add(item);
                                 num2++;
@@ -228,8 +228,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "主体材料名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -239,8 +239,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "材料生产商";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -250,8 +250,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "生产厂";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -261,8 +261,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "施工技术及方案";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -272,8 +272,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "负责人";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -287,8 +287,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.ColIndex = num5;
             cell.ColSpan = 3;
             cell.OriginalValue = "施工机械";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140f;
             row.Cells.Add(cell);
 
@@ -297,8 +297,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = num5++;
             cell.OriginalValue = "设备名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             row2.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -307,8 +307,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = num5++;
             cell.OriginalValue = "功率";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             row2.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -317,8 +317,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = num5++;
             cell.OriginalValue = "生产厂商";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             row2.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -327,8 +327,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = num5++;
             cell.OriginalValue = "负责人";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             row2.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -340,8 +340,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = num5++;
             cell.OriginalValue = "投入本标段金额";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120f;
             row.Cells.Add(cell);
             cellInfoList.Add(cell);
@@ -391,16 +391,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                 {
                                     if (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "必填")
                                     {
-                                        cell.OriginalValue = YesOrNo.有.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.无.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.无.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
@@ -428,13 +428,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             // An Identity of "是" centres the value. Everything else is justified.
                             if (val.Identity == "是")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.居中对齐;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.两端对齐;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalJustify;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             num++;
                         }
@@ -461,8 +461,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         cell.RowIndex = num2;
                         cell.ColIndex = cell2.ColIndex;
                         cell.ColSpan = cell2.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.两端对齐;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalJustify;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                        
                         row.Cells.Add(cell);
                     }

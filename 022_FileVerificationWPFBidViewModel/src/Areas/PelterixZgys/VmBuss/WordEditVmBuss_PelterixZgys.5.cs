@@ -262,8 +262,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         outputTable.Rows.Add(row);
                         aRowProjectNumber++;
@@ -287,7 +287,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = aRowProjectNumber;
                                 cell.ColIndex = aColProjectNumber;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (j == 0)
                                 {
                                     // The label always spans 3. The cursor moves past the span and
@@ -335,8 +335,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = aRowProjectNumber;
                     cell.OriginalValue = table.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     outputTable.Rows.Add(row);
                     aRowProjectNumber++;//每循环一次行加1
@@ -360,8 +360,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             cell.RowIndex = aRowProjectNumber;
                             cell.ColIndex = aColProjectNumber;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // With no configured span, the cell keeps its default span and the
                             // cursor advances by one only.
                             if (!string.IsNullOrEmpty(validCol.ColSpan))
@@ -426,13 +426,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                         // is left-aligned.
                                         if (validCol.Identity == IdentityType.Index.GetHashCode().ToString())
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         aColProjectNumber++;
                                     }
@@ -458,8 +458,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                 // that the blank cells line up under their headings.
                                 cell.ColIndex = cell2.ColIndex;
                                 cell.ColSpan = cell2.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             outputTable.Rows.Add(row);

@@ -57,8 +57,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "序号";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -69,8 +69,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowIndex = rowIndex;
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
-            tempCell.OriginalValue = "类别"; tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.OriginalValue = "类别"; tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 150;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -82,8 +82,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "姓名";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -94,8 +94,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "职称";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -107,8 +107,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "是否业绩";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -120,8 +120,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "学历";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -133,8 +133,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "本单位工作年限";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -148,8 +148,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.ColIndex = colIndex;
             tempCell.ColSpan = 2;
             tempCell.OriginalValue = "拟派本工程岗位";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 200;
             tempRow.Cells.Add(tempCell);
 
@@ -165,8 +165,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowIndex = rowIndex;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "管理岗位";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -177,8 +177,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowIndex = rowIndex;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "职责";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 100;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -189,8 +189,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowIndex = rowIndex;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "专业";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 200;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -202,8 +202,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             tempCell.RowSpan = 1;
             tempCell.ColIndex = colIndex;
             tempCell.OriginalValue = "姓名";
-            tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             tempCell.Style.Width = 120;
             tempRow.Cells.Add(tempCell);
             allCells.Add(tempCell);
@@ -258,7 +258,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                     // A missing value is shown as "否", not left blank.
                                     tempCell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -292,22 +292,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             {
                                 if (option == "居中")
                                 {
-                                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else if (option == "右对齐")
                                 {
-                                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 }
                             }
                             else
                             {
-                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             // A name cell with this identity is always centred, whatever alignment
                             // its column asks for.
                             if (((validateInfo != null) && (validateInfo.Identity == "LbfScXmjlName")))
                             {
-                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             tempRow.Cells.Add(tempCell);
                             colIndex++;
@@ -332,8 +332,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     tempCell.RowIndex = rowIndex;
                     tempCell.ColIndex = cell.ColIndex;
                     tempCell.ColSpan = cell.ColSpan;
-                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    tempCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    tempCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    tempCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     tempRow.Cells.Add(tempCell);
                 }
                 wordTable.Rows.Add(tempRow);

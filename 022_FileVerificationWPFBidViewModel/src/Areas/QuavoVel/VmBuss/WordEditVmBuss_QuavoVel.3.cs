@@ -183,7 +183,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 else if (validate.Type == "2" || validate.Type == "3")
                 {
 
-                    wordEditView.ShowEditElement(FieldEditElementType.Combobox,
+                    wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor,
                       new WordEditorViewModel(validate, info, null, (vali, pnInfo) =>
                       {
 
@@ -205,7 +205,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 //时间
                 else if (validate.Type == "5" || validate.Type == "6")
                 {
-                    wordEditView.ShowEditElement(FieldEditElementType.Datepicker,
+                    wordEditView.ShowEditElement(FieldEditElementType.DateEditor,
                      new WordEditorViewModel(validate, info, null, (vali, pnInfo) =>
                      {
 

@@ -164,8 +164,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 clInfo.RowIndex = rIndex;
                 clInfo.ColIndex = cIndex;
                 clInfo.OriginalValue = kv.Key;
-                clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.居中;
-                clInfo.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                clInfo.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 clInfo.Style.Width = colStyle[cStyleIndex++];
                 rw.Cells.Add(clInfo);
                 cIndex++;
@@ -192,13 +192,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             clInfo = new Cell();
                             clInfo.RowIndex = rIndex;
                             clInfo.ColIndex = cIndex;
-                            clInfo.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                            clInfo.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (itemInfo.TypeInword == "boolorstring")
                             {
                                 // Any casing of "true", or the exact text "是，请说明", is shown as 是.
                                 // Everything else, including null, is shown as 否.
                                 clInfo.OriginalValue = (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是，请说明")) ? YesOrNo.是.ToString() : YesOrNo.否.ToString();
-                                clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.居中;
+                                clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -224,13 +224,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 // centred and all others are left-aligned.
                                 if (itemInfo.Identity == "true")
                                 {
-                                    clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.居中;
+                                    clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.左对齐;
+                                    clInfo.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                clInfo.Style.VerticalAlignment = WdVerticalAlignment.居中;
+                                clInfo.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             rw.Cells.Add(clInfo);
                             cIndex++;

@@ -276,8 +276,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = (float?)12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(cell);
                         result.Rows.Add(row);
@@ -305,7 +305,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = j;
                                 cell.ColIndex = i;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (k == 0)
                                 {
                                     if (item == "承诺情况  :")
@@ -392,8 +392,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = j;
                     cell.OriginalValue = tab.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -419,8 +419,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             cell.RowIndex = j;
                             cell.ColIndex = i;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // Without a ColSpan, the cell keeps its default span and the cursor
                             // advances by one only.
                             if (!string.IsNullOrEmpty(validate.ColSpan))
@@ -489,13 +489,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                         // other value cell is left-aligned.
                                         if (validate.Identity == "QuavoVelXmmc")
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         i++;
                                     }
@@ -519,8 +519,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 cell.RowIndex = j;
                                 cell.ColIndex = c.ColIndex;
                                 cell.ColSpan = c.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             result.Rows.Add(row);

@@ -41,8 +41,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "编号";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 200;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -52,8 +52,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "茬具名称";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 150;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -63,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "材料规格";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 150;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -74,8 +74,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "满足采收季节";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 200;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -85,8 +85,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "储藏年限（年）";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 140;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -99,8 +99,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.ColIndex = colindex;
             cellTmp.ColSpan = 3;
             cellTmp.OriginalValue = "储量";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 140;
             rowTmp.Cells.Add(cellTmp);
 
@@ -108,8 +108,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowIndex = 2;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "极限储量";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 100;
             rowTmp2.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -118,8 +118,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowIndex = 2;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "额定储量";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 100;
             rowTmp2.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -128,8 +128,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowIndex = 2;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "保温保湿措施";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 150;
             rowTmp2.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -138,8 +138,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowIndex = 2;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "备注";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 100;
             rowTmp2.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -152,8 +152,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cellTmp.RowSpan = 1;
             cellTmp.ColIndex = colindex++;
             cellTmp.OriginalValue = "储藏库、窖名称";
-            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cellTmp.Style.Width = 120;
             rowTmp.Cells.Add(cellTmp);
             cellTmpList.Add(cellTmp);
@@ -194,11 +194,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 if (cellInfo.Value != null &&
                                     (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "√"))
                                 {
-                                    cellTmp.OriginalValue = YesOrNo.Yes.ToString();
+                                    cellTmp.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cellTmp.OriginalValue = YesOrNo.No.ToString();
+                                    cellTmp.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
@@ -232,13 +232,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             ////  标识列水平居中，其余列左对齐
                             if (validaionInfo.Identity == "true")
                             {
-                                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowTmp.Cells.Add(cellTmp);
                             columIndex = columIndex + 1;
                         }
@@ -267,8 +267,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         // gives it is copied across. Row spans are not copied, which is why the
                         // header's vertical merges are ignored.
                         cellTmp.ColSpan = cellData.ColSpan;
-                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         rowTmp.Cells.Add(cellTmp);
                     }
                     retTable.Rows.Add(rowTmp);

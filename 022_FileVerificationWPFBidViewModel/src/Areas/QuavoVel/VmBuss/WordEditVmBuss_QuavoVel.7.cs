@@ -40,8 +40,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.RowIndex = rowIdx;
                 cell.ColIndex = colIdx;
                 cell.OriginalValue = item;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 colIdx++;
             }
@@ -70,8 +70,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = colIdx;
                     cell.OriginalValue = i.ToString();
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -107,8 +107,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     // Column 2 receives the ProjectInfoList key name, not a display caption, so
                     // the document shows strings like "ProjectName".
                     cell.OriginalValue = key;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdLeft;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -118,8 +118,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     // Column 3 is blanked only when IsCode is exactly "false"; a missing
                     // ProjectInfoList entry leaves value null here.
                     cell.OriginalValue = IsCode == "false" ? "" : value;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdRight;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -137,8 +137,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "免费公开报名费用：0 元";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             else
@@ -154,8 +154,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = colIdx;
                     cell.OriginalValue = i.ToString();
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -185,8 +185,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             break;
                     }
                     cell.OriginalValue = key;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdLeft;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -194,8 +194,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = colIdx;
                     cell.OriginalValue = IsCode == "false" ? "" : value;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdRight;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     colIdx++;
@@ -211,8 +211,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "单层厚度：0.5 mm以上";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             // rowIdx still points at the footer row started in the branch above, so the package
@@ -224,8 +224,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             // This cell is added to the same row as the layout-specific footer cell, so that row
             // holds column 1 and column 3 only, with no column 2 cell.
             cell.OriginalValue = "包组编号：" + (IsCode == "false" ? "" : IsCode);
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
 
             table_BidPrice.Rows.Add(row);
@@ -238,8 +238,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = rowIdx;
             cell.ColIndex = 3;
             cell.OriginalValue = "整合项目编号：" + (IsCode == "false" ? "" : IsMergeArea);
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
 
             table_BidPrice.Rows.Add(row);

@@ -52,8 +52,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 1;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row.Cells.Add(cell);
@@ -63,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = 1;
             cell.OriginalValue = "项目名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -77,8 +77,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.ColIndex = cellindex;
             cell.ColSpan = 5;
             cell.OriginalValue = "资源总量及计量单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             cell.Style.IsBlod = true;
             row.Cells.Add(cell);
@@ -87,8 +87,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = "人工费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -98,8 +98,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = $"材料费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -110,8 +110,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = $"机械使用费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -121,8 +121,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = $"企管费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -132,8 +132,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = $"利润";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -143,8 +143,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = cellindex++;
             cell.OriginalValue = $"综合费";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             cell.Style.IsBlod = true;
             row2.Cells.Add(cell);
@@ -184,11 +184,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 // value gives Yes.
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "否"))
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -215,13 +215,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 
                             if (validateInfo.Identity == "序号")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             rowindex++;
                         }
@@ -244,8 +244,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         cell.RowIndex = bodyRowIndex;
                         cell.ColIndex = headerCell.ColIndex;
                         cell.ColSpan = headerCell.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
 
                     }
@@ -361,8 +361,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             isne = false;
 
                         }
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         wordTable.Rows.Add(row);
                         rowindex++;
@@ -381,8 +381,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.RowIndex = 1;
                 cell.ColIndex = 1;
                 cell.OriginalValue = Constants.NonBreakingSpace;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 wordTable.Rows.Add(row);
                 return wordTable;
@@ -398,8 +398,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.OriginalValue = "";
                 // Interpolating the literal 12 yields the string "12".
                 cell.AddContentString = $@"{12}";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 wordTable.Rows.Add(row);
 
@@ -467,8 +467,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         cell.RowIndex = rowIndex2;
                         cell.ColIndex = cellIndex2;
                         cell.OriginalValue = header;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row2.Cells.Add(cell);
                         cellIndex2++;
                     }
@@ -522,8 +522,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = header;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 cellIndex++;
             }
@@ -540,7 +540,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     // A FileVerification template lists every attachment. Any other template lists
                     // only self-defined attachments, and skips those whose type text is "点击下载表格".
                     if (currentProjectInfo.TemplateFileType == TemplateFileType.FileVerification ||
-                        (attachment.FileType == AttachmentType.SelfDefine
+                        (attachment.FileType == AttachmentType.自定义
                         && attachment.FileTypeStr != "点击下载表格"))
                     {
                         cellIndex = 1;
@@ -552,8 +552,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         // The running number counts only listed attachments, so it stays 1, 2, 3…
                         // even when some are skipped.
                         cell.OriginalValue = $"{(order++)}";
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         cellIndex++;
 
@@ -561,8 +561,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = cellIndex;
                         cell.OriginalValue = attachment.FileName;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         cellIndex++;
 
@@ -571,8 +571,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = cellIndex;
                         cell.OriginalValue = attachment.FileFormat;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
 
                         cellIndex++;

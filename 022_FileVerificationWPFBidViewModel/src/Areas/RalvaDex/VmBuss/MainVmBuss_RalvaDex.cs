@@ -40,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
         {
             // Only the replace-document update type is handled here. Any other type returns false
             // and leaves the package unchanged.
-            if (prjFileInfo.UpdateType == UpdateType.ReplaceDoc)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // The old archive is upgraded before the bidder data is read back, so the read
                 // sees the upgraded content.

@@ -198,7 +198,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         break;
                     case "DateField":
                     case "DateTimeField":
-                        wordEditView.ShowEditElement(FieldEditElementType.DatePicker,
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor,
                             new WordEditorViewModel(validate, info, null, (v, p) =>
                             {
                                 // The callback removes the validation entry. If removal throws,
@@ -229,7 +229,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             }));
                         return false;
                     case "ComboBox":
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboBox,
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor,
                             new WordEditorViewModel(validate, info, null, (v, p) =>
                             {
                                 try

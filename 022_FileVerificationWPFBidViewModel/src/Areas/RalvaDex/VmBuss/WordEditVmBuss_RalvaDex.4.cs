@@ -186,8 +186,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = col.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = cols[colindex++];
                 row.Cells.Add(cell);
                 colIndex++;
@@ -219,13 +219,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // Radio values are normalised to 是 or 否, and a null value becomes 否.
                             if (validatecol.TypeInword == "单选")
                             {
                                 if (cellInfo.Value != null)
                                 {
-                                    if (cellInfo.Value.ToLower() == YesOrNo.是.ToString() || cellInfo.Value == YesOrNo.No.ToString())
+                                    if (cellInfo.Value.ToLower() == YesOrNo.是.ToString() || cellInfo.Value == YesOrNo.否.ToString())
                                     {
                                         cell.OriginalValue = YesOrNo.是.ToString();
                                     }
@@ -238,7 +238,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                 {
                                     cell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -266,13 +266,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                 // left-aligned.
                                 if (validatecol.Identity == "是")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row.Cells.Add(cell);
                             colIndex++;

@@ -237,8 +237,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                         cellTmp.Style.IsBlod = true;
                         cellTmp.Style.FontSize = 12;
                         cellTmp.Style.HasBorder = false;
-                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
-                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         rowTmp.Cells.Add(cellTmp);
                         table.Rows.Add(rowTmp);
                         rowIndex++;
@@ -261,7 +261,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                                     cellTmp = new Cell();
                                     cellTmp.RowIndex = rowIndex;
                                     cellTmp.ColIndex = startIndex;
-                                    cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                                    cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     if (index == 0) {
                                         if (name == Constants.IMPT_ITEM_SIGN) {
                                             // The certificate label spans 11 columns, because it
@@ -334,8 +334,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                 cellTmp.ColSpan = 23;
                 cellTmp.RowIndex = rowIndex;
                 cellTmp.OriginalValue = tableInfo.Name;
-                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
-                cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cellTmp.Style.IsBlod = true;
                 rowTmp.Cells.Add(cellTmp);
                 table.Rows.Add(rowTmp);
@@ -356,8 +356,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                         cellTmp.RowIndex = rowIndex;
                         cellTmp.ColIndex = startIndex;
                         cellTmp.OriginalValue = column.Name;
-                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
-                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         //包含合并信息的重新计算
                         if (!string.IsNullOrEmpty(cols.ColSpan)) {
                             cellTmp.ColSpan = cols.ColSpan.ToInt();
@@ -417,11 +417,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                                     // Fields with Identity "HZ" are centred. All other fields are
                                     // left-aligned.
                                     if (cols.Identity == "HZ") {
-                                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.CENTER;
+                                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     } else {
-                                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
+                                        cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                                    cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     rowTmp.Cells.Add(cellTmp);
                                     startIndex++;
                                 }
@@ -440,8 +440,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss {
                             cellTmp.RowIndex = rowIndex;
                             cellTmp.ColIndex = column.ColIndex;
                             cellTmp.ColSpan = column.ColSpan;
-                            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.LEFT;
-                            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.CENTER;
+                            cellTmp.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cellTmp.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowTmp.Cells.Add(cellTmp);
                         }
                         table.Rows.Add(rowTmp);

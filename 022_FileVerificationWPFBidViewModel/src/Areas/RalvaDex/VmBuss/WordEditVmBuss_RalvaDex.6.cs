@@ -40,8 +40,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "企业名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -52,8 +52,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "社会信用代码";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -64,8 +64,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "联系电话";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -76,8 +76,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "地址";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -88,8 +88,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "经济性质(文件所列全部选项)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -101,8 +101,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = i;
             cell.ColSpan = 3;
             cell.OriginalValue = "是否为专精特新中小企业";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
 
@@ -113,8 +113,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "国";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -124,8 +124,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "省";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -135,8 +135,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "国家级“小巨人”";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -146,8 +146,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             cell.ColIndex = i++;
             cell.OriginalValue = "制造业单项冠军";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -159,8 +159,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "是否在联合面前作出书面声明";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120;
             row1.Cells.Add(cell);
             cellList.Add(cell);
@@ -210,16 +210,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                 {
                                     if (modelSingle.Value.ToLower() == "false" || modelSingle.Value == "否")
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -258,14 +258,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             // "false". All other data cells are left-aligned.
                             if (jsonLeafItem.Identity == "false")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             tableRow.Cells.Add(cell);
                             j++;
                         }
@@ -289,9 +289,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
                         cell.ColIndex = tableCell.ColIndex;
                         cell.ColSpan = tableCell.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         tableRow.Cells.Add(cell);
                     }
                     worTable.Rows.Add(tableRow);

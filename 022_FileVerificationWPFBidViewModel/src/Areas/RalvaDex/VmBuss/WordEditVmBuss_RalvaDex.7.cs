@@ -56,8 +56,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColIndex = i;
                 cell.OriginalValue = title;
                 //设置元格的样式
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 i++;
             }
@@ -85,8 +85,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = k.ToString();
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -123,8 +123,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             break;
                     }
                     cell.OriginalValue = zt;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -134,8 +134,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     // are left-aligned.
                     cell.OriginalValue = FBHJ == "/" ? "" : auditItem;
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.RightHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     miniModel.Rows.Add(row);
@@ -151,8 +151,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "投标总价(大写)";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             else
@@ -170,8 +170,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = k.ToString();
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -199,8 +199,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             break;
                     }
                     cell.OriginalValue = zt;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -208,8 +208,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = FBHJ == "/" ? "" : auditItem;
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.RightHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     miniModel.Rows.Add(row);
@@ -223,8 +223,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "总计(大写)";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             // This cell completes the words row begun in either branch. That row has no column 2
@@ -234,8 +234,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = 3;
             cell.OriginalValue = "人民币：" + (FBHJ == "/" ? "" : FBHJ); ;
             //设置元格的样式
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
             miniModel.Rows.Add(row);
 
@@ -248,8 +248,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = 3;
             cell.OriginalValue = "小写：" + (FBHJ == "/" ? "" : Outlay);
             //设置元格的样式
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
             miniModel.Rows.Add(row);
             return miniModel;
@@ -308,8 +308,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     // production-unit count, QualificationLimit fills the staff count, and
                     // Inventoryday fills the sales amount in units of ten thousand yuan.
                     cell.OriginalValue = "我方为" + title + "，截止" + openDate + "，" + index + "，我方电梯总生产台数为" + Amount + "，从业人员为" + QualificationLimit + "，销售额为" + Inventoryday + "万元。";
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rw.Cells.Add(cell);
                     miniModel.Rows.Add(rw);
                     // i gives consecutive 1-based row indices in entry order, and the table has a
@@ -325,8 +325,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.RowIndex = 1;
                 cell.ColIndex = 1;
                 cell.OriginalValue = "无";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 rw.Cells.Add(cell);
                 miniModel.Rows.Add(rw);
             }

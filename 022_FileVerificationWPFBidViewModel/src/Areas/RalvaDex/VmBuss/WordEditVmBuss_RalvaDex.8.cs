@@ -117,8 +117,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
 
 
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
 
                                 dataTable.Rows.Add(row);
@@ -144,8 +144,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.RowIndex = 1;
                     cell.ColIndex = 1;
                     cell.OriginalValue = Constants.NonBreakingSpace;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     dataTable.Rows.Add(row);
@@ -160,8 +160,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = 1;
                     cell.OriginalValue = "";
                     cell.AddContentString = "（本章无可编辑内容）";
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     dataTable.Rows.Add(row);
@@ -334,11 +334,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                 if (cellInfo.Value.Value != null &&
                                     (cellInfo.Value.Value.ToLower()==Constants.ValidationStringTrue || cellInfo.Value.Value==Constants.ValidationStringOpenQuestion))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else if (validateInfo.Type.ToLower() == "date" && !string.IsNullOrEmpty(cellInfo.Value.Value) && DateTime.TryParse(cellInfo.Value.Value, out var d))
@@ -360,14 +360,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             //居中
                             if (validateInfo.Identity == Constants.ValidationStringTrue)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             itemIndex++;
                         }

@@ -341,7 +341,7 @@ FileVerification.Common.XmlHelper.GetXmlAttributeValue(xmlDoc, "ReleaseVersion")
                 if (File.Exists(fileItem))
                 {
                     //如果是附表则按唯一编码命名
-                    if (item.FileType == AttachmentType.Accessory)
+                    if (item.FileType == AttachmentType.附件)
                     {
                         // An accessory whose lowercased path ends with the tender affixes ebd
                         // suffix is copied into the blind bid folder as project code + "销标信息.ebd".

@@ -29,7 +29,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             // Only an old-file upgrade is handled; any other update type returns false.
-            if (prjFileInfo.UpdateType == UpdateType.以旧文件升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo);
 

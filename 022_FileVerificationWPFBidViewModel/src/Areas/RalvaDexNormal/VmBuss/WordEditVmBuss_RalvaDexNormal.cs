@@ -177,7 +177,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     // the BIDDER_IS_LEADER field is Yes. Otherwise qtrxm, qtrfrdbName and every
                     // lht field are set to an empty string, which replaces the leader name written
                     // to qtrxm at line 105.
-                    var imLeader = prjFileInfo.IsAcceptConsortium && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.Yes.ToString());
+                    var imLeader = prjFileInfo.IsAcceptConsortium && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString());
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("qtrxm", imLeader ? bidderName : "", (x, y) => y = imLeader ? bidderName : "");
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("qtrfrdbName", imLeader ? frdbName : "", (x, y) => y = imLeader ? frdbName : "");
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("lhtfdzs", imLeader ? fdzs : "", (x, y) => y = imLeader ? fdzs : "");
@@ -359,7 +359,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             // not edit inline. They open the bidders table dialog, and the click counts as
             // handled.
             if (BaseEnv.BidderInfoFields.Contains(fieldCode) || (prjFileInfo.IsAcceptConsortium && BaseEnv.LhtInfoFields.Contains(fieldCode)
-                && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.Yes.ToString())))
+                && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString())))
             {
                 var vm = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
                 var projNameEdit = prjFileInfo.GetEditInfo();
@@ -509,7 +509,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             return false;
                         case "year":
                         case "yearmonth":
-                            wordEditView.ShowEditElement(FieldEditElementType.DatePicker, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new Word.WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 Dictionary<string, string> dicValue = new Dictionary<string, string>();
                                 var content = "";
@@ -561,7 +561,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 if (!fieldCode.Contains("-"))
                                 {
                                     var selectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type);
-                                    wordEditView.ShowEditElement(FieldEditElementType.Select, new Word.WordEditorViewModel(validate, info, selectInfo, (v, i) =>
+                                    wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new Word.WordEditorViewModel(validate, info, selectInfo, (v, i) =>
                                     {
                                         if (!string.IsNullOrEmpty(v.CommandName))
                                         {
@@ -599,19 +599,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                     bool isExecute = false;
                                     Dictionary<string, string> dicCheckboxValue = new Dictionary<string, string>();
                                     //如果点击的是第一个多选框
-                                    if (values[0] == validate.WordFieldName && (values.Length == 1 || values[1] == YesOrNo.Yes.ToString()))
+                                    if (values[0] == validate.WordFieldName && (values.Length == 1 || values[1] == YesOrNo.是.ToString()))
                                     {
-                                        info.Value = info.Value == YesOrNo.Yes.ToString() ? YesOrNo.No.ToString() : YesOrNo.Yes.ToString();
-                                        dicCheckboxValue.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.Yes.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.Yes.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (x, y) => y = info.Value == YesOrNo.Yes.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
+                                        info.Value = info.Value == YesOrNo.是.ToString() ? YesOrNo.否.ToString() : YesOrNo.是.ToString();
+                                        dicCheckboxValue.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.是.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.是.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (x, y) => y = info.Value == YesOrNo.是.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
                                         isExecute = true;
                                     }
                                     //如果点击的是第二个多选框
-                                    else if (values[0] == validate.WordFieldName && (values.Length == 1 || values[1] == YesOrNo.No.ToString()))
+                                    else if (values[0] == validate.WordFieldName && (values.Length == 1 || values[1] == YesOrNo.否.ToString()))
                                     {
-                                        info.Value = info.Value == YesOrNo.No.ToString() ? YesOrNo.Yes.ToString() : YesOrNo.No.ToString();
-                                        dicCheckboxValue.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.No.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.No.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (x, y) => y = info.Value == YesOrNo.No.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
+                                        info.Value = info.Value == YesOrNo.否.ToString() ? YesOrNo.是.ToString() : YesOrNo.否.ToString();
+                                        dicCheckboxValue.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.否.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == YesOrNo.否.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (x, y) => y = info.Value == YesOrNo.否.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
                                         isExecute = true;
                                     }
 
@@ -681,7 +681,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             else
                             {
                                 var selectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type);
-                                wordEditView.ShowEditElement(FieldEditElementType.Select, new Word.WordEditorViewModel(validate, info, selectInfo, (v, i) =>
+                                wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new Word.WordEditorViewModel(validate, info, selectInfo, (v, i) =>
                                 {
                                     if (!string.IsNullOrEmpty(v.CommandName))
                                     {
@@ -848,7 +848,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                 cell.RowIndex = startRow;
                 cell.ColIndex = startCol;
                 cell.OriginalValue = title.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                 cell.Style.Width = columnWiths[cIndex++];
                 row.Cells.Add(cell);
@@ -879,15 +879,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             {
                                 // Select cells show only Yes or No. The value "true" in any case,
                                 // or Yes, counts as Yes.
-                                if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == YesOrNo.Yes.ToString()))
+                                if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == YesOrNo.是.ToString()))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 
                             }
                             else
@@ -904,11 +904,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 // Identity columns are left-aligned; all other data is centred.
                                 if (validateInfo.Identity == Boolean.TrueString)
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                             }
@@ -1134,7 +1134,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                         row.Cells.Add(cell);
                         bidderDataTable.Rows.Add(row);
@@ -1190,8 +1190,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                                     // qtrgs shows a pair of yes/no boxes, with the box
                                                     // matching the stored value ticked.
                                                     cell.OriginalValue = string.Format("{0}是  {1}否",
-                                                        cellInfo.Value.Value == YesOrNo.Yes.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK,
-                                                        cellInfo.Value.Value == YesOrNo.No.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
+                                                        cellInfo.Value.Value == YesOrNo.是.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK,
+                                                        cellInfo.Value.Value == YesOrNo.否.ToString() ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
                                                 }
                                                 else
                                                 {
@@ -1222,7 +1222,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = startRow;
                     cell.OriginalValue = item.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
@@ -1247,7 +1247,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             cell.RowIndex = startRow;
                             cell.ColIndex = startCol;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                             if (!string.IsNullOrEmpty(validateInfo.ColSpan))
                             {
@@ -1296,11 +1296,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                         }
                                         if (validateInfo.Identity == Boolean.TrueString)
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                                         row.Cells.Add(cell);
@@ -1325,7 +1325,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 cell.RowIndex = startRow;
                                 cell.ColIndex = cellInfo.ColIndex;
                                 cell.ColSpan = cellInfo.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                                 row.Cells.Add(cell);
                             }
@@ -1365,7 +1365,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "联系人";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 200f;
             rowHead1.Cells.Add(cell);
@@ -1376,7 +1376,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "职务";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 150f;
             rowHead1.Cells.Add(cell);
@@ -1387,7 +1387,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "电话";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 150f;
             rowHead1.Cells.Add(cell);
@@ -1398,7 +1398,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "邮箱";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 200f;
             rowHead1.Cells.Add(cell);
@@ -1409,7 +1409,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "公司地址";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 140f;
             rowHead1.Cells.Add(cell);
@@ -1422,7 +1422,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol;
             cell.ColSpan = 3;
             cell.OriginalValue = "国际电话通讯号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 140f;
             rowHead1.Cells.Add(cell);
@@ -1431,7 +1431,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "国家代码";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
@@ -1441,7 +1441,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "地区代码";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
@@ -1451,7 +1451,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "传真号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 150f;
             rowHead2.Cells.Add(cell);
@@ -1461,7 +1461,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "分机号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
@@ -1474,7 +1474,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = startCol++;
             cell.OriginalValue = "手机号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             cell.Style.Width = 120f;
             rowHead1.Cells.Add(cell);
@@ -1507,13 +1507,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             {
                                 // Here the select test compares the lowercased value with
                                 // Boolean.TrueString.
-                                if (cellInfo.Value.Value != null && (cellInfo.Value.Value.ToLower() == Boolean.TrueString || cellInfo.Value.Value == YesOrNo.Yes.ToString()))
+                                if (cellInfo.Value.Value != null && (cellInfo.Value.Value.ToLower() == Boolean.TrueString || cellInfo.Value.Value == YesOrNo.是.ToString()))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
@@ -1530,11 +1530,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             }
                             if (validateInfo.Identity == Boolean.TrueString)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
 
                             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
@@ -1559,7 +1559,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.RowIndex = startIdx;
                         cell.ColIndex = cellInfo.ColIndex;
                         cell.ColSpan = cellInfo.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                         row.Cells.Add(cell);
                     }
@@ -1588,7 +1588,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             Cell cell = new Cell();
             cell.ColSpan = 1;
             cell.OriginalValue = "投标基本信息";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             row.Cells.Add(cell);
 
@@ -1599,7 +1599,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             // The bidder name and response code come from the fields marked BIDDER_NAME and
             // BIDDER_CODE. A missing field leaves its part empty.
             cell.OriginalValue = "投标人：" + bdname + "（盖单位电子章）" + Environment.NewLine + "响应编码：" + xybm + "（盖单位电子章）";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
             row.Cells.Add(cell);
 
@@ -1611,7 +1611,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             {
                 // Rows with row_change set to Yes are left out. A row with null cells is kept here
                 // but is read by key below.
-                var tabRow1 = specializedTable.TabRows.Where(x => x.TabRows == null || x.TabRows["row_change"].Value != YesOrNo.Yes.ToString()).ToList();
+                var tabRow1 = specializedTable.TabRows.Where(x => x.TabRows == null || x.TabRows["row_change"].Value != YesOrNo.是.ToString()).ToList();
                 foreach (var item in tabRow1)
                 {
                     row = new Row();
@@ -1624,7 +1624,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // kept rows. For example, four kept rows give a span of 3.
                         cell.RowSpan = tabRow1.Count - 1;
                         cell.OriginalValue = Constants.WORD_CHECK;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                         row.Cells.Add(cell);
                     }
@@ -1634,7 +1634,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell = new Cell();
                         cell.RowIndex = startRow;
                         cell.OriginalValue = "";
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                         row.Cells.Add(cell);
                     }
@@ -1643,7 +1643,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     cell.ColIndex = 2;
                     cell.RowIndex = startRow;
                     cell.OriginalValue = item.TabRows["amount_liter"].Value;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                     row.Cells.Add(cell);
 
@@ -1652,7 +1652,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     cell.RowIndex = startRow;
                     // The amount in figures is followed by the stamp note "（盖单位电子章）".
                     cell.OriginalValue = item.TabRows["amount_num"].Value + "（盖单位电子章）";
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
                     row.Cells.Add(cell);
 

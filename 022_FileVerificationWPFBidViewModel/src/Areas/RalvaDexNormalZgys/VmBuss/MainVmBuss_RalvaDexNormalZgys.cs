@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             // Only bid-type updates are handled. Older archives are upgraded before the bidder
             // data is read, so the read sees the upgraded layout. Any other update type returns
             // false.
-            if (prjFileInfo.UpdateType == UpdateType.Bid)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

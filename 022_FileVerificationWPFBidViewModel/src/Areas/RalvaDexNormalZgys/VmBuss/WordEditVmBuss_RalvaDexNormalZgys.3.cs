@@ -175,7 +175,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         if (!fieldCode.Contains("-"))
                         {
                             SelectInfo input = prjFileInfo.SelectList.FirstOrDefault(m => m.CatalogId == validate.CatalogId && m.ProjectInfoId == validate.ProjectInfoId);
-                            wordEditView.ShowEditElement(FieldEditElementType.Combox, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
                         }
                         else
                         {
@@ -287,7 +287,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     else
                     {
                         SelectInfo input = prjFileInfo.SelectList.FirstOrDefault(m => m.CatalogId == validate.CatalogId && m.ProjectInfoId == validate.ProjectInfoId);
-                        wordEditView.ShowEditElement(FieldEditElementType.Combox, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
                     }
                     return false;
             }

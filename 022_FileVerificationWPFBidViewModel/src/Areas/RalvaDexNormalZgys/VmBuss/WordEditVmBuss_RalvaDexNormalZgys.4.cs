@@ -79,8 +79,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colindex;
                 cell.OriginalValue = kvp.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = arrWidth[widx++];
                 row1.Cells.Add(cell);
                 colindex++;
@@ -112,7 +112,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colindex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             // Selection values become Yes or No. Only the true constant (compared
                             // case-insensitively) or the Chinese true text gives Yes; null and
@@ -125,18 +125,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                         cellInfo.Value == StrConsts.TrueChinese
                                         )
                                     {
-                                        cell.OriginalValue = (YesOrNo.Yes).ToString();
+                                        cell.OriginalValue = (YesOrNo.是).ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = (YesOrNo.No).ToString();
+                                        cell.OriginalValue = (YesOrNo.否).ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = (YesOrNo.No).ToString();
+                                    cell.OriginalValue = (YesOrNo.否).ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -167,13 +167,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 // left-aligned.
                                 if (cellValidInfo.Identity == StrConsts.True)
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row1.Cells.Add(cell);
                             colindex++;
@@ -230,8 +230,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_ZHMC;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -241,8 +241,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_SL;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -252,8 +252,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_DW;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -263,8 +263,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_brand;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -274,8 +274,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_Yetje;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -290,8 +290,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             // changes how the two header rows line up.
             cell.ColSpan = 3;
             cell.OriginalValue = StrConsts.TSBD_FieldName_JHFS;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
 
@@ -299,8 +299,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_SFKG;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             arrCell.Add(cell);
@@ -309,8 +309,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_SFZD;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             arrCell.Add(cell);
@@ -319,8 +319,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_SM;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row2.Cells.Add(cell);
             arrCell.Add(cell);
@@ -329,8 +329,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_BZ;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             arrCell.Add(cell);
@@ -342,8 +342,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = StrConsts.TSBD_FieldName_WCSJ;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120;
             row1.Cells.Add(cell);
             arrCell.Add(cell);
@@ -402,16 +402,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                         cellInfo.Value == StrConsts.TrueChinese
                                         )
                                     {
-                                        cell.OriginalValue = (YesOrNo.Yes).ToString();
+                                        cell.OriginalValue = (YesOrNo.是).ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = (YesOrNo.No).ToString();
+                                        cell.OriginalValue = (YesOrNo.否).ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = (YesOrNo.No).ToString();
+                                    cell.OriginalValue = (YesOrNo.否).ToString();
                                 }
                             }
                             else
@@ -439,14 +439,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             }
                             if (cellValidInfo.Identity == StrConsts.True)
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row1.Cells.Add(cell);
 
                             colindex++;
@@ -470,8 +470,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = pc.ColIndex;
                         cell.ColSpan = pc.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row1.Cells.Add(cell);
                     }
                     tableDat.Rows.Add(row1);

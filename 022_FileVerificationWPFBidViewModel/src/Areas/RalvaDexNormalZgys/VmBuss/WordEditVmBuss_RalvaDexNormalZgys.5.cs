@@ -273,8 +273,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         cell.Style.IsBlod = true;//加粗
                         cell.Style.FontSize = 12;//修改字号
                         cell.Style.HasBorder = false;//加无边框
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         data.Rows.Add(row);
                         rowcnt++;
@@ -296,7 +296,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowcnt;
                                 cell.ColIndex = colcnt;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (c == 0)
                                 {
                                     // This check's label spans 11 columns instead of 3, because
@@ -380,8 +380,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = rowcnt;
                     cell.OriginalValue = table.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     data.Rows.Add(row);
                     rowcnt++;
@@ -404,8 +404,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             cell.RowIndex = rowcnt;
                             cell.ColIndex = colcnt;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // A column with no ColSpan keeps the Cell default span, and colcnt
                             // then moves by one.
                             if (!string.IsNullOrEmpty(aa.ColSpan))
@@ -464,13 +464,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                         // cells are left-aligned.
                                         if (aa.Identity == "7E864B21-44C1-401C-A4C2-12C73255B004") //投标人名称居中显示
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         colcnt++;
                                     }
@@ -494,8 +494,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 cell.RowIndex = rowcnt;
                                 cell.ColIndex = item.ColIndex;
                                 cell.ColSpan = item.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             data.Rows.Add(row);

@@ -70,7 +70,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -90,7 +90,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 150
                 }
             };
@@ -107,7 +107,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -124,7 +124,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -141,7 +141,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -158,7 +158,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 200
                 }
             };
@@ -181,7 +181,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -197,7 +197,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -213,7 +213,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 200
                 }
             };
@@ -230,7 +230,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 120
                 }
             };
@@ -279,14 +279,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     // "0" gives Yes.
                                     if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "否"))
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
 
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
@@ -320,20 +320,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 switch (type)
                                 {
                                     case "repeat":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "bold":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "empty":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                 }
 
                                 //若是取值类型，则直接确认为默认居中
                                 if (validateInfo != null && validateInfo.Identity == "0")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 row1.Cells.Add(cell);
 
@@ -363,7 +363,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             ColSpan = cell1.ColSpan,
                             Style =
                             {
-                                HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft,
+                                HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft,
                                 VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter
                             }
                         };

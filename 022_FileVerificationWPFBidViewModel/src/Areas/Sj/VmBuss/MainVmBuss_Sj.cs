@@ -37,7 +37,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
         {
             // Only hotfix updates are handled here. Old archives are merged before the bidder data
             // is re-read so that the reload sees the merged files.
-            if(prjFileInfo.UpdateType == UpdateType.Hotfix)
+            if(prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //升级合并旧附件
                 UpgradeOldArchives(prjFileInfo);

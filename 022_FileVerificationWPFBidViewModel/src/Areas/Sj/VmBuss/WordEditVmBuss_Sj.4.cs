@@ -58,8 +58,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = nRowIndex;
                 cell.ColIndex = nCellIndex;
                 cell.OriginalValue = column.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenterAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenterAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthArray[colIndex];
                 row.Cells.Add(cell);
                 nCellIndex++;
@@ -98,7 +98,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             // cells left instead of leaving a gap; cells follow the order of
                             // rowInfo.TabRows, not the header order.
                             cell.ColIndex = nCellIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenterAlignment;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // For this field type the value is reduced to a mark: a null value and
                             // any value other than the two matched strings both give Yes, so an
                             // absent value still shows Yes.
@@ -113,15 +113,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
 
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenterAlignment;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -149,13 +149,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 
                                 if (property.Identity == "UNREADABLE_8306")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdCenterAlignment;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdLeftAlignment;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCenterAlignment;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row.Cells.Add(cell);
                             nCellIndex++;

@@ -256,7 +256,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         wordRow.Cells.Add(cell);
                         result.Rows.Add(wordRow);
@@ -326,7 +326,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = table.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12;
                     cell.Style.IsBlod = true;
@@ -351,7 +351,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
                             cell.OriginalValue = tabCol.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // An empty ColSpan leaves the cell at its default span and moves
                             // colIndex by one only.
@@ -423,11 +423,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                         // cells are left-aligned.
                                         if (var.Identity == "金額")
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
                                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         wordRow.Cells.Add(cell);
@@ -455,7 +455,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                 // up with the headers.
                                 cell.ColIndex = cellData.ColIndex;
                                 cell.ColSpan = cellData.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 wordRow.Cells.Add(cell);
                             }

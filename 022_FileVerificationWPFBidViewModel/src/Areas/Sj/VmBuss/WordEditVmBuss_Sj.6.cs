@@ -61,8 +61,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "姓名";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -72,8 +72,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "身份证号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -83,8 +83,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职业资格类型";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -94,8 +94,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职业资格等级";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -105,8 +105,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "证书编号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -116,8 +116,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "有效期";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -127,8 +127,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "数据来源";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -138,8 +138,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 2;
             cell.OriginalValue = "待审核内容";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             // This cell is not added to cellList, so the blank rows made when there is no data
             // contain no cell for this column.
@@ -153,8 +153,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "评审意见";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 120;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -168,8 +168,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "最终结论";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -178,8 +178,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "评标委员会待审核原因";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -188,8 +188,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "下次报名是否认定";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -213,7 +213,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         // skipped without advancing colIndex, so later cells move left to fill the
                         // gap.
                         if (columnValidate==null
-                            ||  columnValidate.IsShowInWordTable  == YesOrNo.No.ToString())
+                            ||  columnValidate.IsShowInWordTable  == YesOrNo.否.ToString())
                         {
                             continue;
                         }
@@ -230,18 +230,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             { 
                                 if(cellInfo.Value.ToLower() == "yes"||cellInfo.Value== "是")
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -279,20 +279,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         switch (horizontalAlignment)
                         {
                             case "居左":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "居中":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "居右":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                         }
 
                         // Runs last, so this centering wins over the configured alignment.
                         if (columnValidate != null && columnValidate.Identity == "yes"  )
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         row.Cells.Add(cell);
                         colIndex++;
@@ -314,8 +314,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = cellInfo.ColIndex;
                         cell.ColSpan = cellInfo.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     isWordTable.Rows.Add(row);
@@ -398,7 +398,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = column.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 // Only the listed headers get a fixed width; the others keep the default cell
                 // width.
                 if (dictWidth.ContainsKey(column.Name))
@@ -464,7 +464,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         var columnValidate =
                             bidderFile.ValidateList.FirstOrDefault(p => p.DataConfigId == cellInfo.Identity);
                         if (columnValidate == null
-                            || columnValidate.IsShowInWordTable == YesOrNo.No.ToString())
+                            || columnValidate.IsShowInWordTable == YesOrNo.否.ToString())
                         {
                             continue;
                         }
@@ -489,7 +489,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                 continue;
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         }
                         //如果是Excel中的判断结果
                         if (columnValidate.TypeInword == TypeInWord.Excel)
@@ -498,18 +498,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             {
                                 if (cellInfo.Value.ToLower() == "yes" || cellInfo.Value == "是")
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -543,19 +543,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         switch (horizontalAlignment)
                         {
                             case "居左":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "居中":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "居右":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                         }
 
                         if (columnValidate != null && columnValidate.Identity == "yes")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         row.Cells.Add(cell);

@@ -58,8 +58,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 // A width of 0 becomes 100. The same width is reused by every data cell in this
                 // column.
                 int cellWidth = (int)item.Width.ToInt();
@@ -170,7 +170,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             // alignment setting.
                             if (validateInfo.Identity == "0")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -181,28 +181,28 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                 {
                                     case "左":
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                             break;
                                         }
                                     case "居中":
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                             break;
                                         }
                                     case "右":
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                             break;
                                         }
                                     default:
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                             break;
                                         }
                                 }
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 
                             row.Cells.Add(cell);
@@ -226,8 +226,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = model.ColIndex;
                         cell.ColSpan = model.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     oneBorderTable.Rows.Add(row);
@@ -243,8 +243,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 1;
             cell.ColSpan = 3;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.OriginalValue = "合同费用（金额单位：万元）";
             row.Cells.Add(cell);
 
@@ -252,8 +252,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = 5;
             cell.ColSpan = 1;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // A zero total, including a table with no priced rows, shows as an empty cell instead
             // of "0".
             cell.OriginalValue = totalValue != 0 ? totalValue.ToString() : "";

@@ -40,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
         {
             // Only a read-type update upgrades and rereads the file. Every other update type is
             // left to the caller, and false reports that nothing was done here.
-            if (prjFileInfo.UpdateType == UpdateType.FileRead)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // Old archives are upgraded before the bidder data is read, so the read sees the
                 // upgraded layout.

@@ -128,7 +128,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         wordEditView.ShowEditElement(FieldEditElementType.WordOption, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         break;
                     case "fieldtype":
-                        wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         break;
                     case "sourceinfo":
                     case "sourcecheckbox":

@@ -179,8 +179,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rowCount;
                 cell.ColIndex = count;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = hTableColumnWidth[indexForWidth++];
                 row.Cells.Add(cell);
                 count++;
@@ -206,7 +206,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         cell = new Cell();
                         cell.RowIndex = rowCount;
                         cell.ColIndex = count;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         if (cellDefine.TypeInword == WordTemplateValidateConstant.BooleanControl)
                         {
                             if (cellInfo.Value.Value != null)
@@ -215,18 +215,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                 // becomes No.
                                 if (cellInfo.Value.Value.ToLower() == "1" || cellInfo.Value.Value == "是")
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -256,13 +256,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             // left-aligns it.
                             if (cellDefine.Identity == "1")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         }
                         row.Cells.Add(cell);
                         count++;

@@ -278,8 +278,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 						cell.Style.IsBlod = true;
 						cell.Style.FontSize = 12;
 						cell.Style.HasBorder = false;
-						cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						row.Cells.Add(cell);
 						wordDataTable.Rows.Add(row);
 						rowIndx += 1;
@@ -302,7 +302,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 								cell = new Cell();
 								cell.RowIndex = rowIndx;
 								cell.ColIndex = colIndx;
-								cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+								cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 								if (j == 0)//标题栏的字段 根据匹配规则设置
 								{
 									if (name == Constants.INPUT_PersonCancelCarInfo)//投标人当前投标人的个人断卡统计
@@ -373,8 +373,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 					cell.ColSpan = 23;
 					cell.RowIndex = rowIndx;
 					cell.OriginalValue = pjtb.Name;
-					cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-					cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+					cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+					cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 					cell.Style.FontSize = 12;
 					cell.Style.IsBlod = true;
 					row.Cells.Add(cell);
@@ -400,8 +400,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 						cell.RowIndex = rowIndx;
 						cell.ColIndex = colIndx;
 						cell.OriginalValue = column.Name;
-						cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						// A cell without a ColSpan advances by only 1 column.
 						if (!string.IsNullOrEmpty(validate.ColSpan))
 						{
@@ -465,13 +465,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 									// left-aligned.
 									if (validate.Identity == Constants.VALIDATE_IDENTITY_TABLE)
 									{
-										cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+										cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 									}
 									else
 									{
-										cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+										cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 									}
-									cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+									cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 									row.Cells.Add(cell);
 									colIndx += 1;
 								}
@@ -494,8 +494,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 								cell.RowIndex = rowIndx;
 								cell.ColIndex = headerCell.ColIndex;
 								cell.ColSpan = headerCell.ColSpan;
-								cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-								cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+								cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+								cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 								row.Cells.Add(cell);
 							}
 							wordDataTable.Rows.Add(row);

@@ -33,8 +33,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "标段或包件名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -44,8 +44,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "项目类别";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -55,8 +55,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "工具软件制作单位";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -66,8 +66,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "采用的工具软件名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -77,8 +77,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "采用的工具软件版本";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -92,8 +92,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.ColIndex = i;
             cell.ColSpan = 3;
             cell.OriginalValue = "投标文件生成工具";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row1.Cells.Add(cell);
 
@@ -103,8 +103,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = i++;
             cell.OriginalValue = "工具软件名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             initCell.Add(cell);
@@ -113,8 +113,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = i++;
             cell.OriginalValue = "工具软件厂商";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             initCell.Add(cell);
@@ -123,8 +123,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = i++;
             cell.OriginalValue = "工具软件版本";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 250;
             row2.Cells.Add(cell);
             initCell.Add(cell);
@@ -133,8 +133,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = i++;
             cell.OriginalValue = "版本号";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             initCell.Add(cell);
@@ -145,8 +145,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = i++;
             cell.OriginalValue = "软件质量检测组织机构";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120;
             row1.Cells.Add(cell);
             initCell.Add(cell);
@@ -175,7 +175,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // and is not marked No. Skipped values do not advance startRow, so later
                         // values shift one column left.
                         var dataInfo = prjFile.ValidateList.FirstOrDefault(info => info.AuxKey == cellInfo.Key);
-                        if (dataInfo != null && dataInfo.IsShowInWordTable != YesOrNo.No.ToString())
+                        if (dataInfo != null && dataInfo.IsShowInWordTable != YesOrNo.否.ToString())
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -189,16 +189,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                     // gives Yes, and so does a null value below.
                                     if (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "0")
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -235,14 +235,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             // value, including null, justifies it.
                             if (dataInfo.Identity == "false")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphJustify;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalJustify;
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row1.Cells.Add(cell);
                             startRow++;
                         }
@@ -266,8 +266,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = oneCell.ColIndex;
                         cell.ColSpan = oneCell.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphJustify;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalJustify;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row1.Cells.Add(cell);
                     }
                     dataTable.Rows.Add(row1);

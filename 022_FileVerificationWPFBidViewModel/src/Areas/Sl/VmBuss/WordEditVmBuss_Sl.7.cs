@@ -40,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 newCell.RowIndex = conutlen;
                 newCell.ColIndex = ColIndex;
                 newCell.OriginalValue = content;
-                newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 newRow.Cells.Add(newCell);
                 ColIndex = ColIndex + 1;
@@ -77,7 +77,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     // The first column holds the item's sequence number, which starts at 1 no
                     // matter how many rows the header takes.
                     newCell.OriginalValue = i.ToString();
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -128,7 +128,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             }
                     }
                     newCell.OriginalValue = content;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -138,7 +138,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     // Blanking depends on the overall Amount, not on each item's own value, so
                     // every item row in the table is blanked or filled together.
                     newCell.OriginalValue = Amount == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8324) ? "" : money;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -158,7 +158,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     newCell.RowIndex = conutlen;
                     newCell.ColIndex = ColIndex;
                     newCell.OriginalValue = i.ToString();
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -215,7 +215,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             }
                     }
                     newCell.OriginalValue = content;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -223,7 +223,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     newCell.RowIndex = conutlen;
                     newCell.ColIndex = ColIndex;
                     newCell.OriginalValue = Amount == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8324) ? "" : money;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -244,7 +244,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     newCell.RowIndex = conutlen;
                     newCell.ColIndex = ColIndex;
                     newCell.OriginalValue = i.ToString();
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -294,7 +294,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             }
                     }
                     newCell.OriginalValue = content;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -302,7 +302,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     newCell.RowIndex = conutlen;
                     newCell.ColIndex = ColIndex;
                     newCell.OriginalValue = Amount == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8324) ? "" : money;
-                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                    newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                     newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     newRow.Cells.Add(newCell);
                     ColIndex = ColIndex + 1;
@@ -324,7 +324,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             // both use U7g81HHksh(31742), so the nested conditional gives the same text for those
             // two.
             newCell.OriginalValue = CheckMoneyTwo ? TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31742) : PickThingTwo ? TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(35754) : TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31742);
-            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             newRow.Cells.Add(newCell);
             newCell = new Cell();
@@ -333,7 +333,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             // The prefix is written even when the amount is blanked, so the total cell is never
             // left fully empty.
             newCell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31794) + (Amount == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8324) ? "" : Amount);
-            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             newRow.Cells.Add(newCell);
             newTable.Rows.Add(newRow);
@@ -348,7 +348,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             // When no project item matches the words suffix, MoneyInWord is null, and joining it
             // to the prefix leaves only the prefix text.
             newCell.OriginalValue = TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(31804) + (Amount == TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(8324) ? "" : MoneyInWord);
-            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+            newCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             newCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             newRow.Cells.Add(newCell);
             newTable.Rows.Add(newRow);

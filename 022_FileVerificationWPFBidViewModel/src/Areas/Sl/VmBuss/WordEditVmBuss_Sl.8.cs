@@ -55,7 +55,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "序号",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -76,7 +76,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "姓名",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "企业培训自己组织一次教育",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 140,
                         IsBlod = true
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "专业类别",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -125,7 +125,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "实施培训单位名称",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -141,7 +141,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "适用专业",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 150,
                         IsBlod = true
@@ -157,7 +157,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "培训人数",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -173,7 +173,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "表彰文件、学时情况及参加考试情况",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -189,7 +189,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 OriginalValue = "备注（相关附件编号）",
                 Style =
                     {
-                        HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                        HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                         VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
                         Width = 100,
                         IsBlod = true
@@ -231,15 +231,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         };
                         if (validateInfo.TypeInword == Constants.TypeBox) //如果类型为word文档中的类型（word文档中的类型特指文字转勾勾），则直接填入文字转勾勾（勾勾有正常字体转换而成）
                         {
-                            // "false" (any letter case) or the string form of YesOrNo.No maps to
+                            // "false" (any letter case) or the string form of YesOrNo.否 maps to
                             // No. Every other value, including null, maps to Yes.
-                            if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == ((int)YesOrNo.No).ToString())) //如果源文件的值为0或者false则转为否
+                            if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == ((int)YesOrNo.否).ToString())) //如果源文件的值为0或者false则转为否
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString(); //否
+                                cell.OriginalValue = YesOrNo.否.ToString(); //否
                             }
                             else //否则表示源文件值为1或者ture则转为是或者有
                             {
-                                cell.OriginalValue = YesOrNo.Yes.ToString(); //是或者有
+                                cell.OriginalValue = YesOrNo.是.ToString(); //是或者有
                             }
                         }
                         else
@@ -269,11 +269,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // depends on that exact text.
                         if (validateInfo.Identity == "false")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row0.Cells.Add(cell);
@@ -301,7 +301,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             ColIndex = old.ColIndex,
                             ColSpan = old.ColSpan
                         };
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row0.Cells.Add(cell);
                     }
@@ -395,7 +395,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                 showword = false;
                             }
 
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 
@@ -419,7 +419,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     cell.ColIndex = 1;
                     cell.OriginalValue = Constants.NonBreakingSpace;
 
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 
@@ -439,7 +439,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             cell.OriginalValue = "";
             cell.AddContentString = BaseEnv.AppConfigSetting.BiddingFileContentVersion;
 
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 
@@ -481,7 +481,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         cellT.RowIndex = rowindex;
                         cellT.ColIndex = col;
                         cellT.OriginalValue = item;
-                        cellT.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cellT.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cellT.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         headRows.Cells.Add(cellT);
                         col++;
@@ -529,7 +529,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 cell.RowIndex = rowindex1;
                 cell.ColIndex = colindex;
                 cell.OriginalValue = item;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 headRow.Cells.Add(cell);
                 colindex++;
@@ -554,7 +554,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         cell.RowIndex = rowindex1;
                         cell.ColIndex = colindex;
                         cell.OriginalValue = (i++).ToString();
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colindex++;
@@ -562,7 +562,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         cell.RowIndex = rowindex1;
                         cell.ColIndex = colindex;
                         cell.OriginalValue = item.FileName;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colindex++;
@@ -572,7 +572,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // The third column, titled as a page-number column, is filled from
                         // FileFormat.
                         cell.OriginalValue = item.FileFormat;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         colindex++;

@@ -29,7 +29,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
         {
             // Only the bid-file upgrade type is handled here. For any other update type the method
             // returns false, and the file is neither upgraded nor re-read.
-            if (prjFileInfo.UpdateType == UpdateType.投标文件升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 // The bidder data is re-read after the archives are upgraded, so the file is

@@ -191,7 +191,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         if (!fieldCode.Contains("-"))
                         {
                             var select2 = prjFileInfo.SelectList.FirstOrDefault(d => d.Code == validate.Type);
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, select2,
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select2,
                                 (validate1, info1) =>
                                 {
                                     this.UpdateCheckBoxWord(validate1, info1.Value, fieldRangeText);
@@ -301,7 +301,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                     else
                     {
                         var select1 = prjFileInfo.SelectList.FirstOrDefault(d => d.Code == validate.Type);
-                        wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, select1,
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select1,
                             (validate1, info1) =>
                             {
                                 this.UpdateCheckBoxWord(validate1, info1.Value, fieldRangeText);

@@ -66,8 +66,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 				cell.RowIndex = rowIndex;                    //行索引
 				cell.ColIndex = colIndex;                    //列索引
 				cell.OriginalValue = item.Key;             //cell 原始值
-				cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;  //水平居中
-				cell.Style.VerticalAlignment = WdVerticalAlignment.Center;      //垂直居中(cell内容)
+				cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;  //水平居中
+				cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;      //垂直居中(cell内容)
 				cell.Style.Width = cellWidth[i++];                          //列宽 
 				row.Cells.Add(cell);
 				colIndex++;
@@ -106,23 +106,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 							cell.RowIndex = rowIndex;                           //行索引
 							cell.ColIndex = colIndex;                           //列索引
 
-							cell.Style.VerticalAlignment = WdVerticalAlignment.Center;     //垂直居中(cell内容)
+							cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;     //垂直居中(cell内容)
 							if (vi.TypeInword == dataConstBase.Yesorno)
 							{
 								if (cellInfo.Value != null && (cellInfo.Value.ToLower() == dataConstBase.shifou_1 || cellInfo.Value == dataConstBase.shifou_chinese))
 								{
 									// A value equal to dataConstBase.shifou_1 (compared
-									// lower-cased) or to shifou_chinese is written as YesOrNo.no,
+									// lower-cased) or to shifou_chinese is written as YesOrNo.否,
 									// and every other value, including null, as yes. Check the
 									// constants before touching this mapping.
-									cell.OriginalValue = YesOrNo.no.ToString();
+									cell.OriginalValue = YesOrNo.否.ToString();
 								}
 								else
 								{
-									cell.OriginalValue = YesOrNo.yes.ToString();
+									cell.OriginalValue = YesOrNo.是.ToString();
 								}
                                 //特殊化表格样式
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 							}
 							else
 							{
@@ -149,16 +149,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 								//特殊化表格样式
 								if (vi.Identity == dataConstBase.shifou_1)
 								{
-									cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;  //水平居中
+									cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;  //水平居中
 								}
                                 else
                                 {
-									cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;  //水平居左
+									cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;  //水平居左
 
 								}
 							}
 
-							cell.Style.VerticalAlignment = WdVerticalAlignment.Center;      //垂直居中(cell内容)
+							cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;      //垂直居中(cell内容)
 
 							row.Cells.Add(cell);
 
@@ -295,11 +295,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 								// included, gives "yes".
 								if (cellInfo.Value != null && (cellInfo.Value.ToLower() == dataConstBase.shifou_1 || cellInfo.Value == dataConstBase.shifou_chinese))
 								{
-									cell.OriginalValue = YesOrNo.no.ToString();
+									cell.OriginalValue = YesOrNo.否.ToString();
 								}
 								else
 								{
-									cell.OriginalValue = YesOrNo.yes.ToString();
+									cell.OriginalValue = YesOrNo.是.ToString();
 								}
 							}
 							else
@@ -325,13 +325,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 
 							if (vi.Identity == dataConstBase.shifou_1)
 							{
-								cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;  //水平居中
+								cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;  //水平居中
 							}
 							else
 							{
-								cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;  //水平居左
+								cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;  //水平居左
 							}
-							cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+							cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 							row.Cells.Add(cell);
 							dataColIndex++;
 						}
@@ -352,8 +352,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 						cell.RowIndex = rowIndex;
 						cell.ColIndex = columnCell.ColIndex;
 						cell.ColSpan = columnCell.ColSpan;
-						cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						row.Cells.Add(cell);
 					}
 					wdt.Rows.Add(row);
@@ -369,8 +369,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 			cell.RowIndex = rowIndex;
 			cell.ColIndex = colIndex;
 			cell.OriginalValue = value;
-			cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-			cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+			cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+			cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 			cell.Style.Width = width;
 			return cell;
 		}

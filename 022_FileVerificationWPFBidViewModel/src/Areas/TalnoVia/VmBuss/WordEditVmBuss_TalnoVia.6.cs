@@ -280,8 +280,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         result.Rows.Add(row);
                         markStartRow++;
@@ -302,7 +302,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = markStartRow;
                                 cell.ColIndex = dataStartRow;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (i == 0)
                                 {
                                     //第一列单独
@@ -383,8 +383,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 cell.ColSpan = 23;
                 cell.RowIndex = markStartRow;
                 cell.OriginalValue = hzTable.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 result.Rows.Add(row);
                 markStartRow++;
@@ -407,8 +407,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         cell.RowIndex = markStartRow;
                         cell.ColIndex = dataStartRow;
                         cell.OriginalValue = column.Name;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         if (!string.IsNullOrEmpty(validateInfo.ColSpan))
                         {
                             cell.ColSpan = validateInfo.ColSpan.ToInt();
@@ -473,13 +473,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                     // left-aligned.
                                     if (validateInfo.Identity == Constants.TBDW_LINEGD)
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     dataStartRow++;
                                 }
@@ -504,8 +504,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                             // aligned with the headers.
                             cell.ColIndex = columnCell.ColIndex;
                             cell.ColSpan = columnCell.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignLeft;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                         }
                         result.Rows.Add(row);

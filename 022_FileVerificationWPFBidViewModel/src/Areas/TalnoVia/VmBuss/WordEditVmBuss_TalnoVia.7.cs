@@ -51,8 +51,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "序号";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -63,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "医院名称";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 150;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -75,8 +75,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "产品名称";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -87,8 +87,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "规格型号";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -99,8 +99,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "到货验收时间";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -111,8 +111,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "收货人";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -123,8 +123,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "验收满意度";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -136,8 +136,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             // The remark header spans two columns. It is added to the row but not to rowCells.
             cell1.ColSpan = 2;
             cell1.OriginalValue = "备注";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 200;
             row.Cells.Add(cell1);
             dataTable.Rows.Add(row);
@@ -151,8 +151,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowIndex = rowIndex;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "填写说明";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -162,8 +162,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowIndex = rowIndex;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "是否进口";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 100;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -173,8 +173,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowIndex = rowIndex;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "制造商名称";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 200;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -185,8 +185,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             cell1.RowSpan = 1;
             cell1.ColIndex = colIndex;
             cell1.OriginalValue = "采购产品货值";
-            cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
-            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+            cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell1.Style.Width = 120;
             row.Cells.Add(cell1);
             rowCells.Add(cell1);
@@ -233,13 +233,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                             // either yes or no and is never left empty.
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "TRUE_VALUE" || cellInfo.Value == "CHECKED_VALUE"))
                             {
-                                cell1.OriginalValue = YesOrNo.Yes.ToString();
+                                cell1.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell1.OriginalValue = YesOrNo.No.ToString();
+                                cell1.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -270,22 +270,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         var align = allTabColumns.Where(t => t.Id == column.Key).Select(t => t.Align).FirstOrDefault();
                         if (align == "ALIGN_LEFT")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         else if (align == "ALIGN_CENTER")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else if (align == "ALIGN_RIGHT")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                         }
 
                         // This runs after the column alignment, so identity cells are always
                         // centered, whatever their column says.
                         if (validate.Identity == "TRUE_VALUE")
                         {
-                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         row.Cells.Add(cell1);
                         colIndex++;
@@ -311,8 +311,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         cell1.RowIndex = rowIndex;
                         cell1.ColIndex = c.ColIndex;
                         cell1.ColSpan = c.ColSpan;
-                        cell1.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        cell1.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell1);
                     }
                     dataTable.Rows.Add(row);

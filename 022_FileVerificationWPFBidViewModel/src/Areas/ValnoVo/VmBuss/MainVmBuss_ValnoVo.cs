@@ -35,7 +35,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
         {
             // Only files marked for a base project upgrade are changed; every other update type
             // reports that no update was needed.
-            if (prjFileInfo.UpdateType == UpdateType.BaseProject)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 // The bidder data is read again after the upgrade so the in-memory file matches

@@ -66,8 +66,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 tmpWordCell.RowIndex = rowIdx;
                 tmpWordCell.ColIndex = cellIdx;
                 tmpWordCell.OriginalValue = kv.Key;
-                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 tmpWordCell.Style.Width = colWidth[colWidthIdx++];
                 rowInfo.Cells.Add(tmpWordCell);
                 cellIdx++;
@@ -103,7 +103,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // The column index counts only the kept cells. Data lines up with the
                         // header only if the row's entries come in the same order as tableTh.
                         tmpWordCell.ColIndex = cellIdx;
-                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         if (tmpValInfo.TypeInword == WdCellType.Button.GetDescription())
                         {
                             // A button cell shows 是 for "delete" in any letter case or exactly
@@ -119,7 +119,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             {
                                 tmpWordCell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 
                         }
                         else
@@ -150,13 +150,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             // are left-aligned.
                             if (tmpValInfo.Identity == YesOrNo.是.ToString())
                             {
-                                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         }
                         rowInfo.Cells.Add(tmpWordCell);
 
@@ -210,8 +210,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.序号.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 200;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -221,8 +221,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.资格审查投标申请人的名称.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 150;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -232,8 +232,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.统一社会信用代码.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 150;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -243,8 +243,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.资格审查法定代表人姓名.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 200;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -254,8 +254,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.资格审查投标申请人技术负责人姓名.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 140;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -267,8 +267,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.ColIndex = existCellIdx;
             tmpWordCell.ColSpan = 3;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.人员.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 140;
             // The spanning cell is left out of headerCellList. The blank placeholder rows repeat
             // only real columns, not the group heading.
@@ -278,8 +278,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowIndex = 2;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.高级职称.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 100;
             secondHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -288,8 +288,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowIndex = 2;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.中级职称.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 100;
             secondHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -298,8 +298,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowIndex = 2;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.初级职称.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 150;
             secondHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -308,8 +308,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowIndex = 2;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.技术工人.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 100;
             secondHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -319,8 +319,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             tmpWordCell.RowSpan = 1;
             tmpWordCell.ColIndex = existCellIdx++;
             tmpWordCell.OriginalValue = ValnoVoColWordMark.关键设备.GetDescription();
-            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             tmpWordCell.Style.Width = 120;
             firstHeaderRow.Cells.Add(tmpWordCell);
             headerCellList.Add(tmpWordCell);
@@ -400,13 +400,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // cell is centred only when its rule's Identity is 是.
                         if (tmpValInfo.Identity == YesOrNo.是.ToString())
                         {
-                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                            tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
-                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         bodyRow.Cells.Add(tmpWordCell);
 
                         cellIdx++;
@@ -433,8 +433,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // lined up with the header columns, including the staff sub-columns.
                         tmpWordCell.ColIndex = tmpHeaderCell.ColIndex;
                         tmpWordCell.ColSpan = tmpHeaderCell.ColSpan;
-                        tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        tmpWordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        tmpWordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         tmpBodyRow.Cells.Add(tmpWordCell);
                     }
                     wordTable.Rows.Add(tmpBodyRow);

@@ -48,7 +48,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "类别";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             headRow.Cells.Add(cell);
@@ -59,7 +59,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "专业分包工序名称";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             headRow.Cells.Add(cell);
@@ -70,7 +70,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "完成计划时间";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             headRow.Cells.Add(cell);
@@ -81,7 +81,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "施工必要时间(天)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200;
             headRow.Cells.Add(cell);
@@ -92,7 +92,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "争取时间(天)";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             headRow.Cells.Add(cell);
@@ -105,7 +105,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 3;
             cell.OriginalValue = "总进度计划编制情况";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             headRow.Cells.Add(cell);
@@ -115,7 +115,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "是否编制";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             headRow1.Cells.Add(cell);
@@ -125,7 +125,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "是否报审";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             headRow1.Cells.Add(cell);
@@ -135,7 +135,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "是否审批";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             headRow1.Cells.Add(cell);
@@ -145,7 +145,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "是否通过";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             headRow1.Cells.Add(cell);
@@ -158,7 +158,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "是否已编制总体实施作业性施工组织设计";
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120;
             headRow.Cells.Add(cell);
@@ -167,7 +167,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             // The whole table depends on a "cymd" entry marked Yes. Without it, or when its rows
             // are null, only the two header rows are returned, with no data and no empty
             // placeholder rows.
-            var cymdTable = inputTableList.FirstOrDefault(t => t.Identity == "cymd" && t.IsExit == YesOrNo.Yes.ToString());
+            var cymdTable = inputTableList.FirstOrDefault(t => t.Identity == "cymd" && t.IsExit == YesOrNo.是.ToString());
 
             if (cymdTable == null || cymdTable.TabRows == null)
             {
@@ -194,7 +194,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // Cells with no matching validation entry, or with entries marked not to
                         // show in Word, are skipped entirely. They leave no gap, so later cells
                         // shift left.
-                        if (validateInfos == null || validateInfos.IsShowInWordTable == YesOrNo.No.ToString())
+                        if (validateInfos == null || validateInfos.IsShowInWordTable == YesOrNo.否.ToString())
                         {
                             continue; //word中不显示
                         }
@@ -209,11 +209,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             // any other text becomes No.
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "yes" || cellInfo.Value == "是"))
                             {
-                                cell.OriginalValue = YesOrNo.Yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.No.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
                         }
                         else
@@ -248,11 +248,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // is left-aligned.
                         if (validateInfos.Identity == "yes")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;//左对齐
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;//左对齐
                         }
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         dataRow.Cells.Add(cell);
@@ -276,7 +276,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         cell.RowIndex = currentRow;
                         cell.ColIndex = templateCell.ColIndex;
                         cell.ColSpan = templateCell.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         dataRow.Cells.Add(cell);
                     }

@@ -248,8 +248,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         data.Rows.Add(row);
                         index += 1;
@@ -274,7 +274,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = index;
                                 cell.ColIndex = rowIndex;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (j == 0)
                                 {
                                     // The commitment label spans 11 columns instead of 3 because
@@ -343,8 +343,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 cell.ColSpan = 23;
 				cell.RowIndex = index;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 data.Rows.Add(row);
                 index += 1;
@@ -363,8 +363,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     cell.RowIndex = index;
                     cell.ColIndex = rowIndex;
                     cell.OriginalValue = column.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     // A column without a ColSpan keeps the Cell's default span, and the cursor
                     // advances by 1 only.
                     if (!String.IsNullOrEmpty(validateItem.ColSpan))
@@ -423,13 +423,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             // ValidateInfo identity is "招标人" are centered.
                             if (validateItem.Identity == "招标人")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             rowIndex += 1;
                         }
@@ -450,8 +450,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             cell.RowIndex = index;
                             cell.ColIndex = col.ColIndex;
                             cell.ColSpan = col.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                         }
                         data.Rows.Add(row);

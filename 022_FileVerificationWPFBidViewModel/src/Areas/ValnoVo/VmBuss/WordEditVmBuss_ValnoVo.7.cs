@@ -67,7 +67,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "姓  名";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -79,7 +79,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "身份证号";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 150;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -91,7 +91,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "岗位/职务";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -103,7 +103,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "执（职）业资格/职称证书编号";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -115,7 +115,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "专业";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -127,7 +127,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "执（职）业资格等/职称等级";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -139,7 +139,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "养老保险";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -153,7 +153,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColSpan = 2;
             cellOne.OriginalValue = "";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 200;
             headerRowLast.Cells.Add(cellOne);
 
@@ -169,7 +169,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -180,7 +180,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 100;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -191,7 +191,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 200;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -205,7 +205,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             cellOne.ColIndex = colIndexLast;
             cellOne.OriginalValue = "拟在本标段的任职岗位";
             cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cellOne.Style.Width = 120;
             headerRowLast.Cells.Add(cellOne);
             lastRowCell.Add(cellOne);
@@ -250,7 +250,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                                 {
                                     cellOne.OriginalValue = YesOrNo.是.ToString();
                                 }
-                                cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 
                             }
                             else
@@ -286,13 +286,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             switch (alingment)
                             {
                                 case "靠左":
-                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "居中":
-                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "靠右":
-                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                    cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
                                     break;
@@ -302,7 +302,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             // whatever its column alignment says.
                             if (validateInfo != null && validateInfo.Identity == "是")
                             {
-                                cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
 
                             enumerableRow.Cells.Add(cellOne);
@@ -330,7 +330,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         cellOne.RowIndex = row;
                         cellOne.ColIndex = item.ColIndex;
                         cellOne.ColSpan = item.ColSpan;
-                        cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                        cellOne.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         cellOne.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         enumerableRow.Cells.Add(cellOne);
                     }

@@ -36,7 +36,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
         {
             // Only a configuration-driven update rewrites the archives. The bidder data is then
             // re-read from the upgraded files, so the in-memory model matches what is on disk.
-            if (prjFileInfo.UpdateType == UpdateType.ConfigUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //升级归档文件
                 this.UpgradeOldArchives(prjFileInfo);

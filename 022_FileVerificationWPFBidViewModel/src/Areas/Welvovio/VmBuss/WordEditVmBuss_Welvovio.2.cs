@@ -146,7 +146,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 if (!fieldCode.Contains(ProtectedStrings.Get(16108)))
                 {
                     var checkSelect = prjFileInfo.SelectList.FirstOrDefault(s => s.WordFieldName == validate.WordFieldName);
-                    wordEditView.ShowEditElement(FieldEditElementType.ComboBox, new WordEditorViewModel(validate, info, checkSelect, (v, p) =>
+                    wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, checkSelect, (v, p) =>
                     {
                         wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, info.Value);
                         afterFieldClick();
@@ -238,7 +238,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             }
 
             var select = prjFileInfo.SelectList.FirstOrDefault(s => s.WordFieldName == validate.WordFieldName);
-            wordEditView.ShowEditElement(FieldEditElementType.ComboBox, new WordEditorViewModel(validate, info, select, (v, p) =>
+            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, select, (v, p) =>
             {
                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, p.Value);
                 afterFieldClick();

@@ -56,8 +56,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 cell.RowIndex = startRowIndex;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = kv.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = arrWidth[arrWidthIndex++];
                 title.Cells.Add(cell);
                 cellIndex++;
@@ -99,7 +99,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             cell = new Cell();
                             cell.RowIndex = startRowIndex;
                             cell.ColIndex = cellIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (vifo.TypeInword == Tags.FileAppendix)//文件附件,还是用yes或no显示更规范
                             {
                                 //如果是yes会no，则写yes或no
@@ -110,21 +110,21 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                     // text gives No.
                                     if (cellInfo.Value.ToLower() == Tags.Yes || cellInfo.Value == Tags.Ok)
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     } 
                                 }
                                 else
                                 {
                                     // A missing value counts as No, so the attachment column is
                                     // never blank.
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -158,13 +158,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 // fields are left-aligned.
                                 if (vifo.Identity == Tags.Yes)
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
 
                             dataRow.Cells.Add(cell);

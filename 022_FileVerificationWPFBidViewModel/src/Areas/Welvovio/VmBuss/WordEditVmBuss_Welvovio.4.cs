@@ -142,7 +142,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.Style.FontSize = 12;
                     cell.IsDynamicContent = true;
                     cell.Style.HasBorder = false;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                     rowItem.Cells.Add(cell);
@@ -196,7 +196,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "基金管理人名称";
                     rowItem.Cells.Add(cell);
 
@@ -266,7 +266,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         cell.ColIndex = cellIdx;
 
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         cell.OriginalValue = "基金管理人登记编号";
                         rowItem.Cells.Add(cell);
 
@@ -300,7 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "基金名称";
                     rowItem.Cells.Add(cell);
 
@@ -322,7 +322,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "基金备案编码";
                     rowItem.Cells.Add(cell);
 
@@ -346,7 +346,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "役务发生时间";
                     rowItem.Cells.Add(cell);
 
@@ -370,7 +370,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "基金类型(或投顾账户、资管计划)";
                     rowItem.Cells.Add(cell);
 
@@ -393,7 +393,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "备案时间";
                     rowItem.Cells.Add(cell);
 
@@ -420,7 +420,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowSpan = 1;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "投顾合同协议";
                     rowItem.Cells.Add(cell);
 
@@ -432,7 +432,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "原件";
                     rowItem.Cells.Add(cell);
 
@@ -453,7 +453,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "收费模式";
                     rowItem.Cells.Add(cell);
 
@@ -478,7 +478,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "复印件";
                     rowItem.Cells.Add(cell);
 
@@ -496,7 +496,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "靠档方式";
                     rowItem.Cells.Add(cell);
 
@@ -524,7 +524,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "风险准备金证明";
                     rowItem.Cells.Add(cell);
 
@@ -535,7 +535,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "投顾账户交易流水";
                     rowItem.Cells.Add(cell);
 
@@ -562,7 +562,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.RowIndex = rowIdx;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "收费模式";
                     rowItem.Cells.Add(cell);
 
@@ -589,7 +589,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "管理人承诺书";
                     rowItem.Cells.Add(cell);
 
@@ -600,7 +600,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.ColSpan = 3;
                     // A fixed text that points to the attached commitment letter, not a value the
                     // bidder enters.
@@ -620,7 +620,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "材料页码";
                     rowItem.Cells.Add(cell);
 
@@ -647,7 +647,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "备注";
                     rowItem.Cells.Add(cell);
 
@@ -674,7 +674,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "";
                     rowItem.Cells.Add(cell);
 
@@ -701,7 +701,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     // Joining two empty strings around the line break leaves just a line break. It
                     // makes this label cell two lines tall.
                     cell.OriginalValue = "" + Environment.NewLine + "";
@@ -730,7 +730,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "";
                     rowItem.Cells.Add(cell);
 
@@ -757,7 +757,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "";
                     rowItem.Cells.Add(cell);
 
@@ -784,7 +784,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.ColIndex = cellIdx;
 
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "备注";
                     rowItem.Cells.Add(cell);
 

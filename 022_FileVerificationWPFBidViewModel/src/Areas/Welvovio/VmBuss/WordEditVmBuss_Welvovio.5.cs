@@ -253,7 +253,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             {
                                 if (cellInfo.Value != null)
                                 {
-                                    // A "yes"/"是" value maps to YesOrNo.No and anything else,
+                                    // A "yes"/"是" value maps to YesOrNo.否 and anything else,
                                     // including null, maps to Yes. This inversion is what the
                                     // Image rendering consumes, so keep it consistent with that
                                     // consumer rather than with the raw answer.

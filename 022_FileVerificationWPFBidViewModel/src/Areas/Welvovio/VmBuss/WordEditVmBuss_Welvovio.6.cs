@@ -61,8 +61,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         // tabColumns holds. j numbers the lots starting from 1.
                         c.ColSpan = 7;
                         c.OriginalValue = $"第{j++}包  （标包编号：{dg.Key.bjbh}  标包名称：{dg.Key.bdmc})";
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         r.Cells.Add(c);
                         wordTb.Rows.Add(r);
 
@@ -75,8 +75,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             c.RowIndex = rowIndex;
                             c.ColIndex = i;
                             c.OriginalValue = col.Name;
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // A column width that is missing or converts to 0 becomes 100.
                             var w = Helper.ToInt(col.Width);
                             if (w == 0)
@@ -156,11 +156,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                             // No.
                                             if (cell.Value.Value != null && (cell.Value.Value.ToLower() == "true" || cell.Value.Value == "是"))
                                             {
-                                                c.OriginalValue = YesOrNo.Yes.ToString();
+                                                c.OriginalValue = YesOrNo.是.ToString();
                                             }
                                             else
                                             {
-                                                c.OriginalValue = YesOrNo.No.ToString();
+                                                c.OriginalValue = YesOrNo.否.ToString();
                                             }
 
                                         }
@@ -187,7 +187,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                         //2.0.90.2 新增表格(模板)-序号居中对齐
                                         if (vm.Identity == "true")
                                         {
-                                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
@@ -198,21 +198,21 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                             switch (Align[vm.Id])
                                             {
                                                 case "left":
-                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                                     break;
                                                 case "center":
-                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                                     break;
                                                 case "right":
-                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                                     break;
                                                 default:
-                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                                     break;
                                             }
                                         }
 
-                                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         r.Cells.Add(c);
                                         i++;
                                     }
@@ -234,8 +234,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                     c.RowIndex = rowIndex;
                                     c.ColIndex = col.ColIndex;
                                     c.ColSpan = col.ColSpan;
-                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     r.Cells.Add(c);
                                 }
                                 wordTb.Rows.Add(r);
@@ -250,15 +250,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         // the amount at column 7 and an empty cell at column 8. This layout does
                         // not depend on tabColumns.Length.
                         c.ColSpan = 5;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         c.OriginalValue = "本包合计";
                         r.Cells.Add(c);
                         c = new Cell();
                         c.RowIndex = rowIndex;
                         c.ColIndex = 7;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         // A subtotal of zero is written as an empty string, so a lot with no
                         // prices, or with prices that cancel out, shows a blank rather than "0".
                         // The same rule applies to the grand total.
@@ -268,8 +268,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         c = new Cell();
                         c.RowIndex = rowIndex;
                         c.ColIndex = 8;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         c.OriginalValue = "";
                         r.Cells.Add(c);
                         wordTb.Rows.Add(r);
@@ -282,23 +282,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     c.RowIndex = rowIndex;
                     c.ColIndex = 1;
                     c.ColSpan = 5;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "合  计";
                     r.Cells.Add(c);
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 7;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = allPriceTotal != 0 ? allPriceTotal.ToString() : "";
                     r.Cells.Add(c);
 
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 8;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "";
                     r.Cells.Add(c);
                     wordTb.Rows.Add(r);
@@ -312,8 +312,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     c.ColIndex = i;
                     c.ColSpan = 7;
                     c.OriginalValue = "列表内容";
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     r.Cells.Add(c);
                     wordTb.Rows.Add(r);
                     rowIndex++;
@@ -325,8 +325,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         c.RowIndex = rowIndex;
                         c.ColIndex = i;
                         c.OriginalValue = col.Name;
-                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         var w = Helper.ToInt(col.Width);
                         if (w == 0)
                         {
@@ -360,8 +360,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             c.RowIndex = rowIndex;
                             c.ColIndex = col.ColIndex;
                             c.ColSpan = col.ColSpan;
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                            c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             r.Cells.Add(c);
                         }
                         wordTb.Rows.Add(r);
@@ -372,23 +372,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     c.RowIndex = rowIndex;
                     c.ColIndex = 1;
                     c.ColSpan = 5;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "本包合计";
                     r.Cells.Add(c);
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 7;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "";
                     r.Cells.Add(c);
 
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 8;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "";
                     r.Cells.Add(c);
                     wordTb.Rows.Add(r);
@@ -398,23 +398,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     c.RowIndex = rowIndex;
                     c.ColIndex = 1;
                     c.ColSpan = 5;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "合  计";
                     r.Cells.Add(c);
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 7;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "";
                     r.Cells.Add(c);
 
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = 8;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     c.OriginalValue = "";
                     r.Cells.Add(c);
 
@@ -451,8 +451,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell1.RowIndex = i;
                     cell1.ColIndex = j;
                     cell1.OriginalValue = col.Name;
-                    cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell1.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     var w = Helper.ToInt(col.Width);
                     if (w == 0)
                     {
@@ -504,11 +504,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 {
                                     if (cell.Value.Value != null && (cell.Value.Value.ToLower() == "true" || cell.Value.Value == "是"))
                                     {
-                                        cellColumn.OriginalValue = YesOrNo.Yes.ToString();
+                                        cellColumn.OriginalValue = YesOrNo.是.ToString();
                                     }
                                     else
                                     {
-                                        cellColumn.OriginalValue = YesOrNo.No.ToString();
+                                        cellColumn.OriginalValue = YesOrNo.否.ToString();
                                     }
 
                                 }
@@ -533,28 +533,28 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 
                                 if (vm.Identity == "true")
                                 {
-                                    cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
                                     switch (Align[vm.Id])
                                     {
                                         case "left":
-                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                             break;
                                         case "center":
-                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                             break;
                                         case "right":
-                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                             break;
                                         default:
-                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                             break;
                                     }
                                 }
 
-                                cellColumn.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cellColumn.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cellColumn);
                                 j++;
                             }
@@ -577,8 +577,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             cellColumn.RowIndex = i;
                             cellColumn.ColIndex = col.ColIndex;
                             cellColumn.ColSpan = col.ColSpan;
-                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                            cellColumn.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cellColumn.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cellColumn.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cellColumn);
                         }
                         wordTb.Rows.Add(row);
@@ -592,22 +592,22 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 cell1.RowIndex = i;
                 cell1.ColIndex = 1;
                 cell1.ColSpan = 5;
-                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell1.OriginalValue = "总价：";
                 row.Cells.Add(cell1);
                 cell1 = new Cell();
                 cell1.RowIndex = i;
                 cell1.ColIndex = 7;
-                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell1.OriginalValue = allPriceTotal != 0 ? allPriceTotal.ToString() : "";
                 row.Cells.Add(cell1);
                 cell1 = new Cell();
                 cell1.RowIndex = i;
                 cell1.ColIndex = 8;
-                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell1.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell1.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell1.OriginalValue = "";
                 row.Cells.Add(cell1);
                 wordTb.Rows.Add(row);

@@ -65,11 +65,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 // "是". Null, empty or anything else becomes No.
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                                 {
-                                    wsecondcell.OriginalValue = YesOrNo.Yes.ToString();
+                                    wsecondcell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    wsecondcell.OriginalValue = YesOrNo.No.ToString();
+                                    wsecondcell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else if (validItem.Type.ToLower() == "datetime-local" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out DateTime timeLocal))
@@ -94,28 +94,28 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             // Identity columns are always centred, whatever alignment the column
                             // asks for.
                             if (validItem.Identity == "true")
-                                wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             else
                             {
                                 switch (column.WordHorizontalAlignment)
                                 {
                                     case "左对齐":
-                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "居中对齐":
-                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "右对齐":
-                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     // An unrecognised or empty alignment falls back to centred,
                                     // the same as "居中对齐".
                                     default:
-                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                 }
                             } 
-                            wsecondcell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            wsecondcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                             row.Cells.Add(wsecondcell);
                             retTable.Rows.Add(row);
@@ -158,26 +158,26 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         wsecondcell.OriginalValue = "";
 
                         if (validItem.Identity == "true")
-                            wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                            wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         else
                         {
                             switch (column.WordHorizontalAlignment)
                             {
                                 case "左对齐":
-                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     break;
                                 case "居中对齐":
-                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                                 case "右对齐":
-                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                     break;
                                 default:
-                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    wsecondcell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     break;
                             }
                         }
-                        wsecondcell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        wsecondcell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(wsecondcell);
                         retTable.Rows.Add(row);
@@ -239,8 +239,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.RowSpan = 1;
             wordCell.ColIndex = i++;
             wordCell.OriginalValue = "序号";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordCell.Style.Width = 50;
             wordRow1.Cells.Add(wordCell);
             headetTableCells.Add(wordCell);
@@ -250,8 +250,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.RowSpan = 1;
             wordCell.ColIndex = i++;
             wordCell.OriginalValue = "子系统名称";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordCell.Style.Width = 120;
             wordRow1.Cells.Add(wordCell);
             headetTableCells.Add(wordCell);
@@ -261,8 +261,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.RowSpan = 1;
             wordCell.ColIndex = i++;
             wordCell.OriginalValue = "制造厂商名称";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordCell.Style.Width = 150;
             wordRow1.Cells.Add(wordCell);
             headetTableCells.Add(wordCell);
@@ -275,8 +275,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.ColIndex = i;
             wordCell.ColSpan = 1;
             wordCell.OriginalValue = "原证书";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordRow1.Cells.Add(wordCell);
 
             // The two certificate sub-headings sit in header row 2 under "原证书". All other headings
@@ -285,8 +285,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.RowIndex = 2;
             wordCell.ColIndex = i++;
             wordCell.OriginalValue = "证书编号";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordCell.Style.Width = 100;
             wordRow2.Cells.Add(wordCell);
             headetTableCells.Add(wordCell);
@@ -295,8 +295,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             wordCell.RowIndex = 2;
             wordCell.ColIndex = i++;
             wordCell.OriginalValue = "有效期";
-            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+            wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             wordCell.Style.Width = 100;
             wordRow2.Cells.Add(wordCell);
             headetTableCells.Add(wordCell);
@@ -309,8 +309,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 wordCell.RowSpan = 1;
                 wordCell.ColIndex = i++;
                 wordCell.OriginalValue = "投标人名称";
-                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 wordCell.Style.Width = 110;
                 wordRow1.Cells.Add(wordCell);
                 headetTableCells.Add(wordCell);
@@ -320,8 +320,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 wordCell.RowSpan = 1;
                 wordCell.ColIndex = i++;
                 wordCell.OriginalValue = "统一社会信用代码";
-                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 wordCell.Style.Width = 110;
                 wordRow1.Cells.Add(wordCell);
                 headetTableCells.Add(wordCell);
@@ -362,11 +362,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                                 {
-                                    wordCell.OriginalValue = YesOrNo.Yes.ToString();
+                                    wordCell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    wordCell.OriginalValue = YesOrNo.No.ToString();
+                                    wordCell.OriginalValue = YesOrNo.否.ToString();
                                 }
                             }
                             else if (validItem.Type.ToLower() == "datetime-local" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out DateTime timeLocal))
@@ -389,12 +389,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             // Unlike the vertical table, any column without the identity flag is
                             // left-aligned here.
                             if (validItem.Identity == "true")
-                                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             else
-                                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 
 
-                            wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             wordRow.Cells.Add(wordCell);
                             idx++;
                         }
@@ -416,8 +416,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         wordCell.RowIndex = rowIdx;
                         wordCell.ColIndex = m.ColIndex;
                         wordCell.ColSpan = m.ColSpan;
-                        wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                        wordCell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         wordRow.Cells.Add(wordCell);
                     });
 
