@@ -83,7 +83,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 }
                 // A non-empty DefaultValue takes precedence over the stored Value.
                 var v = string.IsNullOrEmpty(info.DefaultValue) ? info.Value : info.DefaultValue;
-                if (validateInfo.IsCheckBox == YesOrNo.Yes)
+                if (validateInfo.IsCheckBox == Constants.TRUE)
                 {
                     if (!string.IsNullOrEmpty(validateInfo.WordFieldName))
                     {
@@ -392,7 +392,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
 
             // Only columns with a matching validate entry whose IsShowInWordTable is not No are
             // kept. They are ordered by Idx read as an integer.
-            var allTabColumns = tb.TabColumns.Where(x => prjFile.ValidateList.Any(v => v.Id == x.Id && v.IsShowInWordTable != YesOrNo.No)).OrderBy(x => Helper.ToInt(x.Idx)).ToList();
+            var allTabColumns = tb.TabColumns.Where(x => prjFile.ValidateList.Any(v => v.Id == x.Id && v.IsShowInWordTable != Constants.FALSE)).OrderBy(x => Helper.ToInt(x.Idx)).ToList();
             table.CellCount = allTabColumns.Count;
 
             var TableIds = new Dictionary<string, float>();
@@ -454,7 +454,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                     {
                         var cellInfo = item.Value;
                         var validate = prjFile.ValidateList.Where(v => v.Id == cellInfo.Id).FirstOrDefault();
-                        if (validate == null || validate.IsShowInWordTable == YesOrNo.No) continue;
+                        if (validate == null || validate.IsShowInWordTable == Constants.FALSE) continue;
                         c = new Cell();
                         c.RowIndex = rowIndex;
                         c.ColIndex = colIndex;
@@ -464,7 +464,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         c.OriginalValue = cellInfo.Value;
                         // Yes/No fields print No only for "false" (in any case) or "0". Any other
                         // value, including null, prints Yes.
-                        if (validate.TypeInword == YesOrNo.Yes)
+                        if (validate.TypeInword == YesOrNo.Yes.ToString())
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "0"))
                             {
@@ -496,7 +496,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         }
                         // Identity columns are always centred, whatever alignment the column is
                         // configured with.
-                        if (validate.Identity == YesOrNo.Yes)
+                        if (validate.Identity == YesOrNo.Yes.ToString())
                             c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
                         else if (halignDic.ContainsKey(validate.Id))
                         {
