@@ -4,16 +4,13 @@ using System.Linq;
 using System.Windows;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.Serializer;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using Caliburn.Micro;
 using System.Xml.Linq;
-using FileVerification.Business.ALKernelSeting;
 using System.Dynamic;
 using System.Windows.Input;
-using FileVerification.WPF.Bid.View;
 
 namespace FileVerification.WPF.Bid.ViewModel
 {

@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.Business.Buss;
 using Caliburn.Micro;
 using FileVerification.Model;
-using FileVerification.Business.Enum;
 using FileVerification.Common;
 using FileVerification.Business.Interface;
 using System.IO;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.Bid.ViewModel;
-using FileVerification.WPF.ViewModelBase.Buss.FileValidate;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 {

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.Bid.ViewModel.Document;
 using FileVerification.Model;
 using System.Collections.Generic;
 using System.IO;

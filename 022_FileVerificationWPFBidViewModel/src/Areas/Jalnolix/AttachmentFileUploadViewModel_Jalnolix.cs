@@ -1,13 +1,11 @@
 using Ciac.EbidFile;
 using Ciac.EbidFile.Config;
 using Ciac.EbidFile.EnumClass;
-using Ciac.EbidFile.QdCheck;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -10,7 +10,6 @@ using System;
 using FileVerification.Common;
 using System.Runtime.CompilerServices;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.EnvironmentUtil.Util;
 using FileVerification.WPF.ViewModelBase;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix

@@ -7,7 +7,6 @@ using System.IO;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Model;
-using FileVerification.Model.MessageModel.Receive;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
 {

@@ -5,19 +5,15 @@ using System.Xml.Linq;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.Data;
 using Caliburn.Micro;
 using FileVerification.Model;
 using FileVerification.Common;
 using System.IO;
-using FileVerification.WPF.Util.Const;
 using FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
 using Ciac.EbidFile.Config;
-using Ciac.EbidFile.QdCheck;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
 {

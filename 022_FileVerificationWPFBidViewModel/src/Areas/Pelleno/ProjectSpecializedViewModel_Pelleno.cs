@@ -1,6 +1,4 @@
 using Caliburn.Micro;
-using FileVerification.Business.BusinessBase.Interface;
-using FileVerification.Business.Common;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using FileVerification.Business;
 using FileVerification.Model;
-using FileVerification.Common.HelperObj;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
@@ -15,13 +14,10 @@ using FileVerification.Business.Interface;
 using System.Xml;
 using System.Xml.Linq;
 using System.Text;
-using FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.Base;
 using FileVerification.EnvironmentUtil;
 using Ciac.EbidFile;
-using Ciac.EbidFile.ValidateData;
 using Ciac.EbidFile.Config;
 using Ciac.EbidFile.EnumClass;
-using Ciac.EbidFile.QdCheck;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 {

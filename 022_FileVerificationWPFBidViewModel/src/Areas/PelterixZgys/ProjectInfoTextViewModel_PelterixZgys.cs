@@ -4,8 +4,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.Model.Specified.HNZB;
-using FileVerification.WPF.ViewModelBase.BidProject;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
 {

@@ -5,7 +5,6 @@ using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.BidProject;
 using Microsoft.JScript;
 using Newtonsoft.Json;
 using System;

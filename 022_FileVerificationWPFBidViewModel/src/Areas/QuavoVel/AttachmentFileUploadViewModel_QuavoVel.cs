@@ -4,15 +4,12 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using FileVerification.WPF.ViewModelBase.ViewModelBase;
-using FileVerification.Business.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
 {

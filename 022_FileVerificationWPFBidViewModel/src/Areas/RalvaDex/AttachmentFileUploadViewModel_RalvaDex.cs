@@ -4,7 +4,6 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;

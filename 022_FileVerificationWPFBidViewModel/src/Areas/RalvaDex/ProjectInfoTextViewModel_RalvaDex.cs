@@ -2,12 +2,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
 {
     using System;
     using System.Linq;
-    using Business.Extend.Check;
     using Caliburn.Micro;
     using Common;
     using Model;
-    using Model.Constant;
-    using Util;
     using Business.Interface;
 
     public class ProjectInfoTextViewModel_RalvaDex : ProjectInfoTextViewModel

@@ -1,5 +1,4 @@
 using Ciac.EbidFile;
-using Ciac.EbidFile.QdCheck;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;

@@ -1,26 +1,12 @@
 using FileVerification.Model;
-using FileVerification.WPF.Bid.Common;
-using FileVerification.WPF.Bid.Validate;
 using System;
 using System.Linq;
 using Caliburn.Micro;
-using FileVerification.WPF.Bid.SealPrintService;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
-using FileVerification.Business.Bid;
-using FileVerification.WPF.BaseUI.UICommon;
 using System.Windows;
-using FileVerification.WPF.Bid.Common.PageDll;
-using FileVerification.WPF.Bid.Validate.Zj;
-using FileVerification.Business.Bid.XmjzsgSet;
-using FileVerification.ZJWord;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Zj;
-using FileVerification.WPF.Validate;
-using FileVerification.Business.Xgh.XmgzsGs;
-using FileVerification.WPF.Bid.Areas.ProjectBid.ViewModel;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.Business.Bid.Base;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
 {

@@ -1,28 +1,15 @@
 using FileVerification.Business;
-using FileVerification.Business.Bid;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.Model.Response;
-using FileVerification.Third.Bid.ConsortiumBidInfo;
-using FileVerification.WPF.BaseUI.UICommon;
-using FileVerification.WPF.Bid.Areas.ProjectBid.ViewModel;
-using FileVerification.WPF.Bid.Common;
-using FileVerification.WPF.Bid.Common.PageDll;
-using FileVerification.WPF.Bid.SealPrintService;
-using FileVerification.WPF.Bid.Service;
-using FileVerification.WPF.Bid.Validate.Zj.Request;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.ZJWord;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using System.Windows;
-using FileVerification.Business.Bid.Base;
-using FileVerification.WPF.Bid.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
 {

@@ -1,4 +1,3 @@
-using FileVerification.Business.Buss;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;

@@ -3,7 +3,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.FjPublic;
 using System;
 using System.Collections.Generic;
 using System.Linq;

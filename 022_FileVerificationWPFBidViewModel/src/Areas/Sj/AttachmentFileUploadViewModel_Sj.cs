@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Priraren;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using System;

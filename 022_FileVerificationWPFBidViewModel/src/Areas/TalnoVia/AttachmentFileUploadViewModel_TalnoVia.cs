@@ -3,7 +3,6 @@ using System.IO;
 using System;
 using FileVerification.Model;
 using FileVerification.Common;
-using FileVerification.Business.LocalUser;
 using System.Collections.Generic;
 using FileVerification.Business.Interface;
 using FileVerification.WPF.ViewModelBase;

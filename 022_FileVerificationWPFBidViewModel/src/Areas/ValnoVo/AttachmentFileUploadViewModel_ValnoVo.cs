@@ -7,9 +7,7 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Business.Interface;
-using FileVerification.CustomException;
 using FileVerification.EnvironmentUtil;
-using FileVerification.WPF.InterFace;
 using System.IO;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo

@@ -3,32 +3,14 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.Business.KeyWord;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.Collections.Generic;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Entity;
-using FileVerification.WPF.ViewModelBase.Events;
-using FileVerification.WPF.ViewModelBase.Util;
 using FileVerification.Common;
-using FileVerification.Business.BLL;
-using FileVerification.Business.OwnerFileService;
-using FileVerification.Business.Setting;
-using Builder = FileVerification.Business.OwnerFileService.Builder;
 using Microsoft.JScript;
-using FileVerification.Model.EbidFileXmlMap;
-using FileVerification.WPF.ViewModelBase.Controls;
 using ClientDLL;
-using Ciac.EbidFile.Structs.KeyWord;
-using FileVerification.WPF.ViewModelBase.Service;
-using FileVerification.WPF.ViewModelBase.Resport;
-using FileVerification.Business.CalculateAndCheck.SpecialValidate;
-using FileVerification.Business.Temp;
-using FileVerification.Business.CheckExpression;
-using FileVerification.Business.CheckExpression.Model;
 using System.Windows.Controls;
 using FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss;
-using FileVerification.Business.Area;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio
 {

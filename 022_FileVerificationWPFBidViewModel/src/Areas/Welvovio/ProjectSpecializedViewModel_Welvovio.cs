@@ -1,20 +1,9 @@
 using FileVerification.Business.Interface;
 using Caliburn.Micro;
-using FileVerification.Business.Temp.SpecialValidate;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.Entity;
-using FileVerification.Business.CheckExpression;
 using FileVerification.Business;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.Business.Temp;
-using FileVerification.Business.UsingRule;
-using Builder = FileVerification.Business.OwnerFileService.Builder;
-using FileVerification.WPF.ViewModelBase.Util;
-using FileVerification.WPF.ViewModelBase.Resport;
-using FileVerification.Business.Dclzf;
-using FileVerification.Business.CalculateAndCheck;
-using FileVerification.Business.CalculateAndCheck.SpecialValidate;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio
 {

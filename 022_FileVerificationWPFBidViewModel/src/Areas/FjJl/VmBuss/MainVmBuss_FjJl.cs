@@ -12,24 +12,14 @@ using System.Xml.Linq;
 using System.Xml;
 using FileVerification.Business;
 using System.Windows.Forms;
-using FileVerification.Common.JsonHandler;
 using System.Data;
 using FileVerification.WPF.ViewModelBase.Common;
-using Ciac.Component.EbidFile;
 using Newtonsoft.Json;
 using System.Xml.XPath;
-using FileVerification.WPF.ViewModelBase.DbWord;
 using FileVerification.Business.TxFileUpdate.FjJl;
-using FileVerification.WPF.ViewModelBase.Contants;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.ViewProjectPriceEdit;
-using FileVerification.WPF.ViewModelBase.Tool;
-using FileVerification.WPF.ViewProjectReuse;
-using FileVerification.Business.DataTemplateFileRead.Entitys;
-using FileVerification.Business.DataTemplateFileRead;
 using FileVerification.Business.ProjectReuse;
 using System.Windows.Input;
-using FileVerification.Business.TemplateFileUpdate;
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
   public class MainVmBuss_FjJl : MainVmBussBase

@@ -1,11 +1,6 @@
 using FileVerification.Common;
-using FileVerification.Common.Helpers;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Dialog;
-using FileVerification.WPF.Bid.ViewModel.Models;
-using FileVerification.WPF.Bid.ViewModel.ViewModels.TzgViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.VmBuss;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +11,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
     /// <summary>
     /// word编辑更改器 辅具配齐清单（JL)
     /// </summary>
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WordDataTable GetBidderSqrSituation(BidderFileInfo bidderFile, List<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList, string markName)

@@ -7,31 +7,18 @@ using System.Linq;
 using System.Security.AccessControl;
 using System.Windows;
 using System.Windows.Controls;
-using FileVerification.WPF.Control.Model;
-using FileVerification.WPF.Control.Respository;
-using FileVerification.WPF.Control.Repository.DataTable;
-using FileVerification.WPF.Control;
-using FileVerification.Business.BidFile;
 using FileVerification.Business;
-using FileVerification.Model.DB;
-using OfficeOpenXml;
-using FileVerification.Business.AnderNetWork;
-using FileVerification.Model.AnderNetWork;
 using System.Runtime.CompilerServices;
-using FileVerification.Resources;
 using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.Bid.ViewModel.Events;
 using System.Windows.Shapes;
 using System.Linq.Expressions;
 using System.ComponentModel.DataAnnotations;
-using Line = FileVerification.EnvironmentUtil.Util.Line;
 using System.Data;
-using FileVerification.EnvironmentUtil.Util;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         /// <summary>
         /// 监理工程师表格

@@ -3,7 +3,6 @@ using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Util;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ using System.Windows.Forms;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         #region 分部分项工程报价明细表
         public WordDataTable GetBidderPriceDetailByScaleTable(BidderFileInfo prjFileInfo, IList<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList)

@@ -13,11 +13,7 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.Win;
-using FileVerification.Common.Win.Log; 
 using System.Runtime.CompilerServices;
-using FileVerification.WPF.ViewModelBase.Common.Win;
-using FileVerification.Common.Cache;
 using Caliburn.Micro;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss

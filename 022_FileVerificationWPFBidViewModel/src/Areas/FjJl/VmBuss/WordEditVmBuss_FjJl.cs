@@ -21,7 +21,7 @@ using Action = System.Action;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
-    public  class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public  partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
 		public WordEditVmBuss_FjJl(IWindowManager windowManager,IMessageBoxService messageBoxService):base(windowManager,messageBoxService)
 		{

@@ -5,7 +5,6 @@ using System.IO;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.EnvironmentUtil.Model;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.Business.DataManager;
@@ -18,8 +17,6 @@ using FileVerification.WPF.ViewModelBase;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Xml;
-using Selrivik.Common;
-using FileVerification.EnvironmentUtil.helper;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {

@@ -8,7 +8,7 @@ using FileVerification.WPF.Bid.ViewModel;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {
-    public class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
     {
         /// <summary>
         /// 逐项分析反报价明细表

@@ -1,8 +1,6 @@
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Comon;
-using FileVerification.WPF.ViewModelBase.Prefab;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using FileVerification.Model;
-using FileVerification.Model.Enum;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss

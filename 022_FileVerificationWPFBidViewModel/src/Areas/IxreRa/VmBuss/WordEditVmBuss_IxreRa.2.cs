@@ -5,12 +5,11 @@ using FileVerification.Model;
 using FileVerification.Common;
 using System.Collections;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.Model.DAO.DbEntity;
 using FileVerification.WPF.ViewModelBase.Common;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {
-    public class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
     {
         public override void PrepareWordFieldText(BidderFileInfo prjFileInfo, List<string> ids = null)
         {

@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Util;
 using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Operation.OperationPro;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.Model.WordJsonModel;
-using FileVerification.Common.Utils.WordJsonUtil;
-using FileVerification.WPF.ViewModelBase.CustomControl.PopupMenu;
 using FileVerification.Common.Utils;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss

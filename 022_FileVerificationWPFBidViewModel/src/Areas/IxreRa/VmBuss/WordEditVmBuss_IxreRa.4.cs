@@ -18,7 +18,7 @@ using FileVerification.WPF.ViewModelBase.Interface;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {
-    public class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)

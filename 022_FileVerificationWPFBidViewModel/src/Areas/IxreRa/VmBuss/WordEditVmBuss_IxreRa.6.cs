@@ -10,7 +10,7 @@ using System.Linq.Expressions;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {
-    public class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
     {
         public WordDataTable GetBidderSqrSituation(BidderFileInfo bidderFile, List<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList, string markName)
         {

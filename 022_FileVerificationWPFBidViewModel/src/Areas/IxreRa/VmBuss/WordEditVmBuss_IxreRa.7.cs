@@ -11,7 +11,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
     /// Builds the report tables for the IxreRa area. Each investor gets a heading, a fixed grid
     /// of label and value pairs, and the related records listed under their columns.
     /// </summary>
-    public class WordEditVmBuss_IxreRa : WordeEditVmBussBase
+    public partial class WordEditVmBuss_IxreRa : WordeEditVmBussBase
     {
         #region 业务
 

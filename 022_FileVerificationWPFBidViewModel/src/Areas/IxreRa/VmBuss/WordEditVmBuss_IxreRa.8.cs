@@ -11,7 +11,6 @@ using Ciac.EbidFile;
 using System.Data;
 using FileVerification.Common;
 using FileVerification.Common.Enums;
-using EnvironmentUtil = FileVerification.EnvironmentUtil.EnvironmentUtil;
 using FileVerification.WPF.ViewModelBase.Buss;
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {

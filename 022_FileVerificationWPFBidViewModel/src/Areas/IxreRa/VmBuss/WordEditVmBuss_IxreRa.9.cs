@@ -7,7 +7,6 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Configuration;
 using FileVerification.EnvironmentUtil;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using FileVerification.Business.DataManager;
-using FileVerification.ClientDLL;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using FileVerification.Common;

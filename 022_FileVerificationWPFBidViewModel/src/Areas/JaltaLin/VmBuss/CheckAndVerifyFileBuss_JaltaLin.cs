@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
@@ -10,9 +9,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Dialog;
-using FileVerification.WPF.ViewModelBase.ValidatorProcessor.Attributes;
-using FileVerification.WPF.ViewModelBase.ValidatorProcessor.BaseValidator;
 using System;
 using System.Collections.Generic;
 using System.IO;

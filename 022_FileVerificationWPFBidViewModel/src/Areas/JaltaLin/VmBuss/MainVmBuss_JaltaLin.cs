@@ -10,7 +10,6 @@ using System.Xml.XPath;
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.InfoConfig;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.TxFileUpdate.JaltaLin;

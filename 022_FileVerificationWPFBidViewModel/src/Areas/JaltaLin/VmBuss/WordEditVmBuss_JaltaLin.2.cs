@@ -1,4 +1,3 @@
-using CheckFileNew.Bid.Common;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;

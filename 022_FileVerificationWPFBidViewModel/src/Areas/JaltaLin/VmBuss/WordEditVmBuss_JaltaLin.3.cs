@@ -13,17 +13,13 @@ using FileVerification.Model;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.EnvironmentUtil.Env;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.Bid.ViewModel.Buss;
-using FileVerification.Validate;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.Bid.ViewModel.Areas.Buss.VmBuss;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.Bid.ViewModel.TableEdit;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
 {

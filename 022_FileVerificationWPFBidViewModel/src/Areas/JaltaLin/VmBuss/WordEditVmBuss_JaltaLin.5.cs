@@ -7,7 +7,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Common;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss {
-    public class WordEditVmBuss_JaltaLin : WordeEditVmBussBase {
+    public partial class WordEditVmBuss_JaltaLin : WordeEditVmBussBase {
         /// <summary>
         /// The table has two header rows over ten columns. Columns 1–5 and 10 sit only in row 1,
         /// and "资金明细情况" spans columns 6–8 in row 1. Row 2 holds columns 6–9: amount, quantity, area

@@ -14,7 +14,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
     /// Builds the Word table for the bidder basic-information section from the parsed main table
     /// and its four linked contact sub-tables, laid out on a 24-column grid.
     /// </summary>
-    public class WordEditVmBuss_JaltaLin : WordeEditVmBussBase
+    public partial class WordEditVmBuss_JaltaLin : WordeEditVmBussBase
     {
         /// <summary>
         /// 格式: 网站基本信息

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Composition;
-using FileVerification.WPF.Common;
 using FileVerification.Common;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
@@ -15,7 +14,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
 {
-  public class WordEditVmBuss_JaltaLin : WordeEditVmBussBase
+  public partial class WordEditVmBuss_JaltaLin : WordeEditVmBussBase
   {
 
     public WordEditVmBuss_JaltaLin(IWindowManager windowManager, IMessageBoxService messageBoxService)

@@ -15,7 +15,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss

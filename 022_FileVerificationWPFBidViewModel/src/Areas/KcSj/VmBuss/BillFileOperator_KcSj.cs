@@ -1,13 +1,6 @@
 using FileVerification.Business;
 using FileVerification.Common;
-using FileVerification.Common.Watermark;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Tbsj.VmBuss;
-using FileVerification.WPF.Bid.ViewModel.Areas.Tbsj.VmBuss.AbstractModels;
-using FileVerification.WPF.ViewModelBase.Areas.Bus;
-using FileVerification.WPF.ViewModelBase.Areas.Bus.AbstractModels;
-using FileVerification.WPF.ViewModelBase.Areas.Bus.PageData;
-using FileVerification.WPF.ViewModelBase.Lib.Models.MicroEnums;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

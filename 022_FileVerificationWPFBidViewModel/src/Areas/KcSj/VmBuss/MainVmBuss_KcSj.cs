@@ -18,7 +18,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Areas.ProjectUpdate;
 using Newtonsoft.Json;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss

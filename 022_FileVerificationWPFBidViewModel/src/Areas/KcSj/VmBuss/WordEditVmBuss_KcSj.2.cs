@@ -4,23 +4,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Caliburn.Micro;
 using FileVerification.Common;
-using FileVerification.Common.Files;
 using FileVerification.Common.Logger;
-using FileVerification.ComUse.Validate.MethodsForA;
 using FileVerification.EnvironmentUtil;
-using FileVerification.EnvironmentUtil.dxzfbcf;
-using FileVerification.EnvironmentUtil.dxzfbcf.ExecJavaScript;
-using FileVerification.EnvironmentUtil.TimeSquence;
 using FileVerification.Model;
-using FileVerification.Model.Constants;
-using FileVerification.WPF.FileDownload.VmBuss;
-using FileVerification.WPF.ProjectBuilder.FileCreate;
-using FileVerification.WPF.ProjectBuilder.VM;
-using FileVerification.WPF.Validate.vmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.StaticUse;
-using FileVerification.WPF.ViewModelBase.Workflow.tabable;
 using Newtonsoft.Json.Linq;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss

@@ -5,7 +5,6 @@ using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Buss;
-using FileVerification.WPF.Bid.ViewModel.Converters;
 using FileVerification.WPF.Bid.ViewModel.Word;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -24,7 +23,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
     /// table bookmarks to the matching editor and decides whether the caller should treat the click
     /// as handled.
     /// </summary>
-    public  class WordEditVmBuss_KcSj : WordeEditVmBussBase
+    public  partial class WordEditVmBuss_KcSj : WordeEditVmBussBase
     {
         #region 业务方法
         /// <summary>

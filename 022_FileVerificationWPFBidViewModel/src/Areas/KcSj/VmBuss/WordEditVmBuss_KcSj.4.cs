@@ -11,7 +11,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
     /// <summary>
     /// 测试菜单 Word编辑页面
     /// </summary>
-    public class WordEditVmBuss_KcSj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_KcSj : WordeEditVmBussBase
     {
 
         #region  AA专项工单列表

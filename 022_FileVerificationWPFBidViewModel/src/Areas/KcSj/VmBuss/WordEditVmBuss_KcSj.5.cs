@@ -6,7 +6,7 @@ using FileVerification.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
 {
-    public class WordEditVmBuss_KcSj : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_KcSj : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
     {
         #region 生成投标人主要人员信息表
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.ClassCore;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.Collections;
 using FileVerification.Common;
-using FileVerification.WPF.ViewModelBase.MenuDelegateBussBase;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 

@@ -11,7 +11,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
     using System.Runtime.CompilerServices;
     using System.Windows;
 
-    public class WordEditVmBuss_KcSj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_KcSj : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WordDataTable GetXmfxtzgsb(BidderFileInfo bidderFile, ProjectTable tb)

@@ -13,7 +13,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
     /// <summary>
     /// 勘察设计业务类
     /// </summary>
-    public class WordEditVmBuss_KcSj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_KcSj : WordeEditVmBussBase
     {
         /// <summary>
         /// 勘察设计业务类

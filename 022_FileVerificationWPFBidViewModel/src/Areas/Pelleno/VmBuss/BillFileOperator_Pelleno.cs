@@ -1,8 +1,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.EnvironmentUtil.Env;
-using FileVerification.EnvironmentUtil.Env.Enum;
 using FileVerification.Model;
 using System;
 using System.Xml.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Caliburn.Micro;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;

@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.SignatureData;
 using FileVerification.Business.TxFileUpdate.Glyh;
 using FileVerification.Common;
 using FileVerification.Model;

@@ -14,7 +14,6 @@ using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
 using System.Collections.Concurrent;
-using Ciac.EbidFile.Helper;
 using Newtonsoft.Json;
 using FileVerification.EnvironmentUtil;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix;

@@ -1,9 +1,5 @@
-using FileVerification.Business.Areas.BidFiles;
-using FileVerification.Business.Areas.ProjectInfoManage;
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.Env;
 using FileVerification.Model;
-using FileVerification.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caliburn.Micro;
-using FileVerification.Business.Differ;
-using FileVerification.Business.Service;
 using FileVerification.Model;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Common;
-using FileVerification.Common.AppConfig;
-using FileVerification.Common.ExtendFuncHelper;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 {
-    public class WordEditVmBuss_Pelterix: WordeEditVmBussBase
+    public partial class WordEditVmBuss_Pelterix: WordeEditVmBussBase
     {
      
 

@@ -1,13 +1,9 @@
 using Caliburn.Micro;
-using FileVerification.Business.WrapSpireWord;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmThird.PrjInfo;
 using FileVerification.WPF.Bid.ViewModel.Common;
-using FileVerification.WPF.Bid.ViewModel.VmThird;
-using FileVerification.WPF.Bid.ViewModel.WordTableEdit;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;

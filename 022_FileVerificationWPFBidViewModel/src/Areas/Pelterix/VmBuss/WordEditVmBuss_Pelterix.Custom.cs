@@ -4,12 +4,9 @@ using System.Data;
 using System.Linq;
 using FileVerification.Business;
 using FileVerification.Common;
-using FileVerification.Common.WordUtil;
-using FileVerification.EnvironmentUtil.ProjectConfig.File;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.ViewModel;
 using Newtonsoft.Json;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss

@@ -1,6 +1,4 @@
 using Caliburn.Micro;
-using Selrivik.EbidFile;
-using Selrivik.EbidFile.Helper;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;

@@ -3,7 +3,6 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.TxFileUpdate.PelterixZgys;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;

@@ -1,7 +1,6 @@
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Business.WordAndExcel.WordNew;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;

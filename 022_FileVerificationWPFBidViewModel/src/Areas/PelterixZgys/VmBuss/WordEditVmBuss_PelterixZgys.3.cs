@@ -24,7 +24,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
     /// bookmarks to the matching editor and keeps document text and static caches in step after an
     /// edit.
     /// </summary>
-    public class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
+    public partial class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
     {
         /// <summary>
         /// Returns true only when a dialog or toggle changed the document here; opening a side

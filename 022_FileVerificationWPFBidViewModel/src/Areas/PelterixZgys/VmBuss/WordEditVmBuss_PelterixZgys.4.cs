@@ -1,15 +1,8 @@
 using Caliburn.Micro;
-using FileVerification.Business.Buss;
-using FileVerification.Business.SpecialBusiness;
 using FileVerification.Common;
-using FileVerification.EnvironmentUtil.Utils;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
-using FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Events;
-using FileVerification.WPF.ViewModelBase.Message;
 using System;
 using System.Collections.Generic;
 using System.Linq;

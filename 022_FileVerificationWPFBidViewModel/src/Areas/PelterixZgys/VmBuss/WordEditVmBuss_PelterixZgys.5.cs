@@ -7,7 +7,7 @@ using FileVerification.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
 {
-    public class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
+    public partial class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
     {
         /// <summary>
         /// 重技术标-投标人拟主要人员基本情况表

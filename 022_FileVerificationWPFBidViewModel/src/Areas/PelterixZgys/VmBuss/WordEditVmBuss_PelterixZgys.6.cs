@@ -1,14 +1,8 @@
 using Caliburn.Micro;
-using FileVerification.Business.BLL;
-using FileVerification.Business.BLL.Buss;
-using FileVerification.Business.Other;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.UI.Views;
-using FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmCom;
-using FileVerification.WPF.Ui.Usercontrols;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
 using Microsoft.JScript;
@@ -18,12 +12,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Animation;
-using UITreeNode = FileVerification.Model.UITreeNode;
 using ValidateInfo = FileVerification.Model.ValidateInfo;
-using WPFUtilsWordEdit = FileVerification.Common.WPFUtilsWordEdit;
 using Action = System.Action;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmView;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
 {

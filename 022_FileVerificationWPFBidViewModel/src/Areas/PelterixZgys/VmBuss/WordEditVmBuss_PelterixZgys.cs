@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using FileVerification.Business.Implemenation;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
@@ -12,7 +11,7 @@ using System.Linq;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
 {
-    public class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
+    public partial class WordEditVmBuss_PelterixZgys : WordeEditVmBussBase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WordEditVmBuss_PelterixZgys(Caliburn.Micro.IWindowManager windowManager, FileVerification.Business.Interface.IMessageBoxService messageBoxService) :

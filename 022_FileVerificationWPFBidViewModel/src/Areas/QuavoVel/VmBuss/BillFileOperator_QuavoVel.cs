@@ -1,4 +1,3 @@
-using Selrivik.EbidFile.Common;
 using FileVerification.Common;
 using FileVerification.Model;
 using System;

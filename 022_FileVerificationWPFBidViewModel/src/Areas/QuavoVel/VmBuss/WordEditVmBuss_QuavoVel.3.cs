@@ -16,7 +16,7 @@ using FileVerification.WPF.Bid.ViewModel.Word;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 {
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         /// <summary>
         /// 点击域后

@@ -2,7 +2,6 @@ using FileVerification.Business;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.View;
 using FileVerification.WPF.Bid.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -14,7 +13,7 @@ using System.Runtime.CompilerServices;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 {
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool TableClick(BidderFileInfo prjFileInfo, string bookMarkName, IWordEditViewModelService wordEditView, IWordOperate wordOperate)

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.Bids;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 {
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         /// <summary>
         /// 自定义 word模板中数据获取方式， 获取茬口情况

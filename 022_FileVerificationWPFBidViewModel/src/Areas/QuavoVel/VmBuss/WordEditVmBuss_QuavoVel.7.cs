@@ -6,7 +6,7 @@ using FileVerification.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 {
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         /// <summary>
         /// 报价分表

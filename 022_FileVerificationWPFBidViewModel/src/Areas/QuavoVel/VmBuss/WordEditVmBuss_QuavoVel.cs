@@ -15,7 +15,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
     /// Fills the Word template caches for the QuavoVel bid area: text field values, checked-box keys,
     /// and a "no value" hint per field.
     /// </summary>
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         public WordEditVmBuss_QuavoVel(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {

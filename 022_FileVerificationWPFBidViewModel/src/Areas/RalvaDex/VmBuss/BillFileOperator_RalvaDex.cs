@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using FileVerification.Business.ProjectFile;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Common.VmsBusiness;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {

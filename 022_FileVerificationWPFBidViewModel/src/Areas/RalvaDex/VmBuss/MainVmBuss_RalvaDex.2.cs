@@ -8,7 +8,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// <summary>
     /// 分建专业主界面业务实现类
     /// </summary>
-    public class MainVmBuss_RalvaDex : MainVmBussBase
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
     {
         /// <summary>
         /// Switches the save.

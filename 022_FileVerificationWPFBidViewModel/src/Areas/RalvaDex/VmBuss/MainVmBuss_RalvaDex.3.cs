@@ -1,11 +1,9 @@
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {
     using Caliburn.Micro;
-    using ClientDLL.CodeHelper;
     #region 引 用 命 名 空 间
 
     using Common;
-    using FileVerification.Common.CommunicateData.Node2;
     using FileVerification.EnvironmentUtil;
     using Model;
     using System.Collections.Generic;
@@ -18,7 +16,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// <summary>
     /// 主界面里的Buss业务操作类
     /// </summary>
-    public class MainVmBuss_RalvaDex : MainVmBussBase
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
     {
         /// <summary>
         /// NoInlining keeps the JIT from inlining this method into its callers.

@@ -3,7 +3,6 @@ using FileVerification.Business.TxFileUpdate.RalvaDex;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.Areas.Ef.VM;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;
@@ -19,7 +18,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// <summary>
     /// 辅机招
     /// </summary>
-    public class MainVmBuss_RalvaDex : MainVmBussBase
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void ImportTenderData(XmlDocument zbXml, BidderFileInfo currentPrjFile)

@@ -6,10 +6,7 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.TxFileUpdate.RalvaDex;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Base.VmBussI;
-using FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmView;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.Areas.Main.VmView;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 

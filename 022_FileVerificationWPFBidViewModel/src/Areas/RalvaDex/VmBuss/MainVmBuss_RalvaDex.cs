@@ -9,7 +9,6 @@ using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.WinU.Validate;
 using Caliburn.Micro;
 using Newtonsoft.Json;
 using System;
@@ -28,7 +27,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// (1)可以直接在此类中编写业务代码
     /// (2)也可以将业务代码写在另外的类文件中，在这里调用另外类文件中的方法，这样可以避免主界面类代码过多，方便后需修改和维护，本类提供了示例代码可参考使用。
     /// </summary>
-    public class MainVmBuss_RalvaDex : MainVmBussBase
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
     {
         public MainVmBuss_RalvaDex(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService) { }
 

@@ -8,7 +8,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.Extension;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Word;
 using FileVerification.WPF.ViewModelBase;
@@ -23,7 +22,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// Word editing rules for this tender area; FieldClick sends a clicked document field to the
     /// editor that matches its configuration.
     /// </summary>
-    public class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
     {
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     /// Handles clicks on table bookmarks in a document, opening the dialog that matches the
     /// bookmark and reloading the document only when that dialog is confirmed.
     /// </summary>
-    public class WordEditVmBuss_RalvaDex : ViewModelBase.Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : ViewModelBase.Buss.WordeEditVmBussBase
     {
 
         [MethodImpl(MethodImplOptions.NoInlining)]

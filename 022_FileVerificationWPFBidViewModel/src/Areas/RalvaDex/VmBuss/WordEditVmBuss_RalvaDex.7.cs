@@ -5,15 +5,10 @@ using System.Linq.Expressions;
 using System.Windows.Documents;
 using Caliburn.Micro;
 using FileVerification.Business;
-using FileVerification.Business.Proxy;
 using FileVerification.Common;
-using FileVerification.Common.C;
 using FileVerification.Model;
-using FileVerification.Model.M;
-using FileVerification.Model.WpfModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {

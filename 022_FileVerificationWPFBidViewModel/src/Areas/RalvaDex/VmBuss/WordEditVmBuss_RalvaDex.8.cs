@@ -10,8 +10,6 @@ using System.Runtime.CompilerServices;
 
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.WordTablesType;
-using FileVerification.Common.Util;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {
-    public class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WordEditVmBuss_RalvaDex(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)

@@ -15,7 +15,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
     /// project table into numbered fields and related tables, and returns the ids of the numbered
     /// fields it changed.
     /// </summary>
-    public class MainVmBuss_RalvaDexNormal : MainVmBussBase
+    public partial class MainVmBuss_RalvaDexNormal : MainVmBussBase
     {
 
         /// <summary>

@@ -8,7 +8,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.TxFileUpdate.RalvaDexNormal;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;

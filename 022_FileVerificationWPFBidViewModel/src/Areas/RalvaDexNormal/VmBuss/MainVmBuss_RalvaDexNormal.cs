@@ -20,7 +20,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
     /// <summary>
     /// 业务逻辑处理类
     /// </summary>
-    public class MainVmBuss_RalvaDexNormal : MainVmBussBase
+    public partial class MainVmBuss_RalvaDexNormal : MainVmBussBase
     {
         public MainVmBuss_RalvaDexNormal(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager,messageBoxService)

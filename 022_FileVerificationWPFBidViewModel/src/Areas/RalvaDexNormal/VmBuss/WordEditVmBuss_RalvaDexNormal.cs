@@ -2,7 +2,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
 {
     using Caliburn.Micro;
     using Common;
-    using Common.Entities;
+    using FileVerification.Common;
     using EnvironmentUtil.BaseEnv;
     using FileVerification.Business.Interface;
     using Model;

@@ -9,7 +9,6 @@ using System.Xml.XPath;
 using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
-using FileVerification.Business.ProjectFile.RalvaDexNormalZgys;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.TxFileUpdate;
 using FileVerification.Business.TxFileUpdate.RalvaDexNormalZgys;

@@ -2,7 +2,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.SystemRun;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Buss;

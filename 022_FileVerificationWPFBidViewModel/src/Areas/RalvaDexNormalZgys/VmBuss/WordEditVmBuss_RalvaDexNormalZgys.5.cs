@@ -12,7 +12,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
     /// <summary>
     /// 投标函业务类
     /// </summary>
-    public class WordEditVmBuss_RalvaDexNormalZgys : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDexNormalZgys : WordeEditVmBussBase
     {
         #region 投标人授权你情况
 

@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using Selrivik.EbidFile;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;

@@ -9,7 +9,6 @@ using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Areas.WordEdit.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
@@ -18,7 +17,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
     /// Fills the shared Word field caches for the qualification document: text values, checkbox
     /// selections, and prompt texts for fields left empty.
     /// </summary>
-    public class WordEditVmBuss_RalvaDexNormalZgys:WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDexNormalZgys:WordeEditVmBussBase
     {
         #region Constructor
         public WordEditVmBuss_RalvaDexNormalZgys(IWindowManager windowManager, IMessageBoxService messageBoxService)

@@ -13,11 +13,9 @@ using FileVerification.Business.Interface;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.DataManager.Sj;
 using FileVerification.Business.TxFileUpdate.Sj;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.Business.UpdateFile.Sj;
 using FileVerification.Common.Update;
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 {

@@ -16,7 +16,7 @@ using System.Linq;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 {
-	public class WordEditVmBuss_Sj : WordeEditVmBussBase
+	public partial class WordEditVmBuss_Sj : WordeEditVmBussBase
 	{
 		public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)
 		{

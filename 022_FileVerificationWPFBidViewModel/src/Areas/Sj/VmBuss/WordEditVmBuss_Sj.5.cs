@@ -12,7 +12,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
     /// Builds the Word table data for the equipment section. For each main equipment row, the
     /// related attachment tables are arranged below it.
     /// </summary>
-    public class WordEditVmBuss_Sj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sj : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WordDataTable GetBidderSqrSituation(BidderFileInfo bidderFile, List<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList, string markName)

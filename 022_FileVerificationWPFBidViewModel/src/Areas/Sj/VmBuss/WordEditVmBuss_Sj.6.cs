@@ -10,7 +10,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 {
-    public class WordEditVmBuss_Sj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sj : WordeEditVmBussBase
     {
 
         /// <summary>

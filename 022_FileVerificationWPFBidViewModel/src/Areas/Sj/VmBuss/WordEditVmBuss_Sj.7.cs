@@ -1,10 +1,6 @@
-using FileVerification.Business.Buss.MelpFunc;
-using FileVerification.Business.Global;
-using FileVerification.Business.TemplateBuss;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.WPF.ErewhonEvent;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System;

@@ -10,7 +10,7 @@ using FileVerification.WPF.ViewModelBase.Common;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 {
-    public class WordEditVmBuss_Sj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sj : WordeEditVmBussBase
     {
         public WordEditVmBuss_Sj(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {

@@ -13,7 +13,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using System.Runtime.CompilerServices;
 using Microsoft.JScript;
-using Selrivik.EbidFile;
 using FileVerification.Common;
 using ClientDLL;
 

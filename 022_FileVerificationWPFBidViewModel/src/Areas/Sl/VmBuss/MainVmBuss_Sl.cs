@@ -12,7 +12,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBizInfo;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;

@@ -5,10 +5,8 @@ using System.Windows;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Common;
-using FileVerification.Common.Buss;
 using Caliburn.Micro;
 using System.Runtime.CompilerServices;
 using System.Collections.Concurrent;
@@ -17,14 +15,12 @@ using Newtonsoft.Json;
 using Microsoft.JScript.Vsa;
 using System.CodeDom.Compiler;
 using Microsoft.JScript;
-using FileVerification.Common.Service;
-using FileVerification.WPF.ViewModelBase.Areas.Dictionary.VmModel;
 using System.Windows.Controls;
 
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 {
-    public partial class WordEditVmBuss_Sl : Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void PrepareWordTable(BidderFileInfo prjFileInfo, List<string> tableIds = null)

@@ -21,7 +21,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
     /// <summary>
     /// 填表逻辑
     /// </summary>
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
         /// <summary>
         /// 文本字段编辑处理方法

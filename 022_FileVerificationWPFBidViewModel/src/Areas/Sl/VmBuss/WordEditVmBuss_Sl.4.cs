@@ -4,7 +4,7 @@ using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Const;
+using FileVerification.Business.Interface;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Runtime.CompilerServices;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 {
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool TableClick(BidderFileInfo prjFileInfo, string bookMarkName, IWordEditViewModelService wordEditView, IWordOperate wordOperate)

@@ -7,8 +7,6 @@ using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Events;
-using FileVerification.WPF.ViewModelBase.Helpers;
 using Microsoft.JScript;
 using Newtonsoft.Json;
 using System;
@@ -27,7 +25,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 	/// <summary>
 	/// this类不会连续被 调用，因为中间涉及用户选择
 	/// </summary>
-	public class WordEditVmBuss_Sl : WordeEditVmBussBase
+	public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
 	{
 		/// <summary>
 		/// 获取投标人-专业事项单位摘要表 数据

@@ -10,7 +10,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
     /// <summary>
     /// 业务逻辑
     /// </summary>
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
         /// <summary>
         /// 函数功能：获取投标报价一览表

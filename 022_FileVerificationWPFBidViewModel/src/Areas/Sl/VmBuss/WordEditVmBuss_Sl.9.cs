@@ -5,7 +5,6 @@ using system = System;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Common;
-using FileVerification.CustomException;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 {

@@ -4,7 +4,6 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.Window.Sl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +14,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
     /// <summary>
     /// Word编辑界面业务
     /// </summary>
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
 
 

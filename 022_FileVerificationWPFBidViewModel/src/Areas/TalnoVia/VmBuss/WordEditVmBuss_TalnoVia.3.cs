@@ -3,8 +3,6 @@ using FileVerification.Business;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Extension;
-using FileVerification.Common.UIHelper;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Buss;
@@ -26,7 +24,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
     /// editor or dialog that matches the clicked field's validate entry, and the document text is
     /// refreshed after a confirmed change.
     /// </summary>
-    public class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
+    public partial class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
     { /// <summary>
       /// 点击字段
       /// </summary>
@@ -35,7 +33,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
       /// <param name="currentDocUrl"></param>
       /// <param name="prjInfoTextVmT"></param>
         public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText,List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT,
-            IWordEditViewModelService wordEditView, IWordOperate wordOperate, Action afterFieldClick)
+            IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)
         {
             var prjInfoTextVm = prjInfoTextVmT as ProjectInfoTextViewModel;
             if (string.IsNullOrEmpty(fieldCode)) { return false; }

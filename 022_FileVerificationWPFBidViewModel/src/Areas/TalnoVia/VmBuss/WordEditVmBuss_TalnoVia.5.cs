@@ -16,7 +16,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
     ///
     /// 调用途径：Doc_X99j_004_MainFunction_TalnoVia
     /// </summary>
-    public class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
+    public partial class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
     {
         /// <summary>
         /// 旧的投标人财务状况WordTable处理（现在不用了，采用新的）

@@ -2,20 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.Bid.ViewModel.Views.CA;
-using FileVerification.WPF.Bid.ViewModel.Views.BidRead;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.Bid.ViewModel.Views.Areas.Home;
-using FileVerification.WPF.Bid.ViewModel.Views.ProjectEdit;
-using FileVerification.WPF.ViewModelBase.Views.CA;
 using FileVerification.Model;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.WPF.Bid.ViewModel.Views.WordDecrypt;
-using Ciac.EbidFile.Word;
 using System.Linq;
-using FileVerification.Common.Log;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 {
@@ -23,7 +15,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
     /// Builds one Word table for a bid pre-review. Each applicant gets a qualification block,
     /// followed by its own staff, experience and project sub-tables.
     /// </summary>
-    public class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
+    public partial class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
     {
         /// <summary>
         /// Returns an empty table when the applicant table is absent. When the applicant table has

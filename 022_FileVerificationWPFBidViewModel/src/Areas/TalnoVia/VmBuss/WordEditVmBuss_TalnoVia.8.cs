@@ -1,18 +1,13 @@
 using Caliburn.Micro;
-using FileVerification.Business.Utils;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel;
-using FileVerification.WPF.Bid.ViewModel.Areas.ZsgcZbw;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Areas.Download;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.ViewModelBase.Areas.Common;
-using FileVerification.WPF.ViewModelBase.Areas.RefreshFile;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 {

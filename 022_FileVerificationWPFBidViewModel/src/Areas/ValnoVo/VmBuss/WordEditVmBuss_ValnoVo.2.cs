@@ -3,18 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.Bid.ViewModel.Common;
-using FileVerification.WPF.Bid.ViewModel.Common.BidderFileUploadValidate;
-using FileVerification.Common.Validation.Table.TableDataItemRelation;
-using FileVerification.Common.Validation.File;
-using FileVerification.Common.Validation;
-using FileVerification.Common.Validation.Table;
-using FileVerification.WPF.ViewModelBase.Areas.WordEdit;
-using FileVerification.Business.RuntimeEnv;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using FileVerification.Bus;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;

@@ -14,7 +14,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
     /// <summary>
     /// 投标人信息页面生成word的业务处理逻辑
     /// </summary>
-    public class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
+    public partial class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
     {
         #region ☆☆表格处理-自定义类的处理☆☆
 

@@ -6,12 +6,7 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Global;
-using FileVerification.Common.Mjfile;
 using FileVerification.Model;
-using FileVerification.Model.Dbs_Z_Base;
-using FileVerification.Model.Dbs_Z_Bid;
-using FileVerification.WPF.Bid.ViewModel.Base;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss

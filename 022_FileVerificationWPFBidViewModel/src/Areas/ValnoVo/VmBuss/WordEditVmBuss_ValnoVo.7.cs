@@ -1,11 +1,6 @@
-using FileVerification.Business.Utility;
 using FileVerification.Common;
-using FileVerification.Common.ConfigHelper;
-using FileVerification.Common.XmlHelper;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.SlSgbj.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.UpDownDiv;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -5,14 +5,11 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Common;
 using System.Windows;
-using FileVerification.Model.LocalFile;
 using FileVerification.Business;
 using FileVerification.EnvironmentUtil;
 using Newtonsoft.Json;
 using ClientDLL;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Models;
-using FileVerification.Business.ImportExport;
 using FileVerification.Common;
 using System.Diagnostics;
 using System.Configuration;
@@ -22,7 +19,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
     /// <summary>
     /// WORD编辑 专供水利资格预审入口 业务逻辑
     /// </summary>
-    public class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
+    public partial class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
     {
         protected override void BaseEditWord(BidderFileInfo b, EbidProjInfo e)
         {

@@ -1,12 +1,9 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Concurrent;
-using FileVerification.Common.Win32;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Common.Helper;
 using Microsoft.Win32;
 using System;
 using System.Collections;
@@ -16,7 +13,7 @@ using System.Windows;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 {
-    public class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
+    public partial class WordEditVmBuss_ValnoVo : WordeEditVmBussBase
     {
         public WordEditVmBuss_ValnoVo(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager, messageBoxService)

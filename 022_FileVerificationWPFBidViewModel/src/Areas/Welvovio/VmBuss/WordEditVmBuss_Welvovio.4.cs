@@ -12,7 +12,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
     /// Builds Word table layouts for the private investment fund filing section of a bidder's file.
     /// Each filled fund entry gets its own table with a fixed grid of label cells and value cells.
     /// </summary>
-    public class WordEditVmBuss_Welvovio : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase
     {
 
         /// <summary>

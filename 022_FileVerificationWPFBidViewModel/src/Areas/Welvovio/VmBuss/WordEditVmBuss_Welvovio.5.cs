@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caliburn.Micro;
-using FileVerification.WPF.Bid.ViewModel.EnvMsg;
-using FileVerification.WPF.Model;
 using Model = FileVerification.Model;
 using Common = FileVerification.Common;
 using FileVerification.Model;
@@ -14,7 +12,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
     /// Builds Word table definitions for this bid type: the bidder commitment and company overview
     /// table, and the bid-opening summary.
     /// </summary>
-    public class WordEditVmBuss_Welvovio : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
     {
 
         /// <summary>

@@ -9,7 +9,7 @@ using FileVerification.WPF.ViewModelBase;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 {
-    public class WordEditVmBuss_Welvovio : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase
     {
         public WordDataTable GetXmfxtzgsb(BidderFileInfo bidderFile, ProjectTable tb)
         {

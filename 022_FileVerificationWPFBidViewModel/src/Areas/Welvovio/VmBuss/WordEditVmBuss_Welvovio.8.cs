@@ -1,13 +1,8 @@
 using Caliburn.Micro;
-using FileVerification.Business.Buss;
-using FileVerification.Business.Buss.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Framework.VmMessage;
-using FileVerification.WPF.ViewModelBase.VmBase.Component;
-using FileVerification.WPF.ViewModelBase.VmInterFace;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +10,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 {
-    public class WordEditVmBuss_Welvovio : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase
     {
 
         #region 处理word两个字段之间的联动

@@ -13,7 +13,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 {
-    public class WordEditVmBuss_Welvovio : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase
     {
         public WordEditVmBuss_Welvovio(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
