@@ -92,6 +92,19 @@ namespace FileVerification.WPF.ViewModelBase
             return ViewModelExtensions.GetVM<T>(isResetState);
         }
 
+        /// <summary>
+        /// The names the screen models use to raise PropertyChanged; both go to NotifyOfPropertyChange.
+        /// </summary>
+        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            NotifyOfPropertyChange(propertyName);
+        }
+
+        public void OnPropertyChanged<TProperty>(System.Linq.Expressions.Expression<Func<TProperty>> property)
+        {
+            NotifyOfPropertyChange(property);
+        }
+
         public T GetNewVM<T>(bool isAddToIoc = true) where T : BaseViewModel
         {
             return ViewModelExtensions.GetNewVM<T>(isAddToIoc);

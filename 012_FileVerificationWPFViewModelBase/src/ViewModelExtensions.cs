@@ -10,6 +10,14 @@ namespace FileVerification.WPF.ViewModelBase
     /// </summary>
     public static class ViewModelExtensions
     {
+        /// <summary>
+        /// this.OnPropertyChanged(s => s.Name): raises PropertyChanged for the named property.
+        /// </summary>
+        public static void OnPropertyChanged<T, TProperty>(this T vm, System.Linq.Expressions.Expression<Func<T, TProperty>> property) where T : BaseViewModel
+        {
+            vm.NotifyOfPropertyChange(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
         public static T GetVM<T>(bool isResetState = false) where T : BaseViewModel
         {
             var vmObj = IoC.Get<T>();

@@ -405,5 +405,13 @@ namespace FileVerification.Common
         public const string labelActionUpdate = "修改";
         #endregion
 
+        /// <summary>
+        /// 文本转 decimal，不能转换时返回 defaultValue；allowThousands 为真时接受千分位与前后空白
+        /// </summary>
+        public static decimal ToDecimal(string text, decimal defaultValue, bool allowThousands)
+        {
+            var style = allowThousands ? System.Globalization.NumberStyles.Number : System.Globalization.NumberStyles.Float;
+            return decimal.TryParse(text, style, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : defaultValue;
+        }
     }
 } 

@@ -230,7 +230,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var projectInfoVm = this.GetVM<ProjectInfoViewModel>(IfNotFindThenToEnd: false);
+                var projectInfoVm = this.GetVM<ProjectInfoViewModel>(false);
 
                 var curTabItemSpecializedViewModel = SelectedTab as ProjectSpecializedViewModel;
                 // The tab switch handler only saves a tab when the user leaves it, so the tab
@@ -268,7 +268,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 //重新加载模板
                 FileVerification.Business.DataManager.ProjectFileManager.Instance.ReloadWordTemplateList(CurrentProjectInfo);
 
-                WordEditViewModel wordEditVm = this.GetVM<WordEditViewModel>(IfNotFindThenToEnd: false);
+                WordEditViewModel wordEditVm = this.GetVM<WordEditViewModel>(false);
                 bool isHadLoadWordEdit = wordEditVm.WordEditView != null;
                 if (isHadLoadWordEdit)
                 {
