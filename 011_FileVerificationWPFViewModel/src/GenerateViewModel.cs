@@ -480,7 +480,7 @@ namespace FileVerification.WPF.ViewModel
                                     // The report is exported over 投标文件.docx in BaseDir. The Word
                                     // update below writes to the same file, so this step must come
                                     // first.
-                                    this.wordOperate.ExportDoc(toFileReportPath, ExportReportPath, "PROTECT_PASSWORD_PLACEHOLDER", FileVerification.Common.DocType.Doc, true);
+                                    this.wordOperate.ExportDoc(toFileReportPath, ExportReportPath, "PROTECT_PASSWORD_PLACEHOLDER", FileVerification.Common.DocType.Word, true);
                                 }
 
                             }

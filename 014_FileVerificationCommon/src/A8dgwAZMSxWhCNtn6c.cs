@@ -33,7 +33,6 @@ namespace FileVerification.Common
         /// No kind chosen yet: the same value as 自定义, which is also what EnumHelper.ParseEnum gives
         /// for text that names no kind.
         /// </summary>
-        Unknown = 自定义,
         /// <summary>
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
@@ -184,22 +183,6 @@ namespace FileVerification.Common
         附件监督结果 = 157,
         非公开申请其他审查文件_其他 = 158,
         项目pdf = 159,
-        Accessory = 附件,
-        Attachment = 附件,
-        AttachmentFile = 附件,
-        Custom = 自定义,
-        CustomAttachment = 自定义,
-        FuJian = 附件,
-        GCLQD = 工程量清单,
-        OTHER = 其他附件,
-        Other = 其他附件,
-        OtherFile = 其他附件,
-        [System.ComponentModel.Description("其他附件资料文件")]
-        Pdf = PDF,
-        QTFJ = 其他附件,
-        SelfDefine = 自定义,
-        其他 = 其他附件,
-        工程工程量清单 = 工程量清单,
     }
 
     /// <summary>
@@ -268,7 +251,6 @@ namespace FileVerification.Common
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
         UnitPrice = 2,
-        ScaleSum = 依据工程规模计算,
     }
 
     /// <summary>
@@ -313,25 +295,6 @@ namespace FileVerification.Common
         CatalogField = 25,
         更新导入的其它文件 = 26,
         重新修改部分章节 = 27,
-        ALL = 全部更新,
-        AttachMentFileInfo = 附件,
-        AttachmentData = 附件,
-        AttachmentFile = 附件,
-        AttachmentFileInfo = 附件,
-        PC端新增附件名称 = 附件,
-        ProjectInfo = 项目基本信息,
-        ReloadAll = 全部更新,
-        UpdateAttachDocx = 附件,
-        adjustAttachmentFile = 附件,
-        updateAttachMentTable = 附件,
-        修改或新增或删除附件 = 附件,
-        工程基本信息表数据 = 项目基本信息,
-        更新附件 = 附件,
-        附件信息 = 附件,
-        附件列表 = 附件,
-        附件文件列表 = 附件,
-        附件文件新增行 = 附件,
-        附件资料更新 = 附件,
     }
 
     public enum CheckAndVerifyFileType
@@ -447,8 +410,6 @@ namespace FileVerification.Common
         /// </summary>
         Bidder = 3,
         Source = 4,
-        Doc = Word,
-        Docx = Word,
     }
 
     public enum EvaluateType
@@ -572,32 +533,6 @@ namespace FileVerification.Common
         ZHIYEZIGETypeEdit = 81,
         复选框 = 82,
         编辑信息 = 83,
-        CheckCombo = CheckComboxEditor,
-        CheckComboxBox = CheckComboxEditor,
-        ComboBox = ComboxEditor,
-        ComboBoxEditor = ComboxEditor,
-        ComboEditor = ComboxEditor,
-        Combobox = ComboxEditor,
-        Combox = ComboxEditor,
-        ComboxBox = ComboxEditor,
-        Date = DateEditor,
-        DateBox = DateEditor,
-        DatePicker = DateEditor,
-        Datepicker = DateEditor,
-        DropDown = ComboxEditor,
-        Editor = TextBox,
-        Input = TextBox,
-        MultiSelect = CheckComboxEditor,
-        NormalComboBox = ComboxEditor,
-        Select = ComboxEditor,
-        SelectEditor = ComboxEditor,
-        SelectMultipleEditor = CheckComboxEditor,
-        SingleSelect = ComboxEditor,
-        Text = TextBox,
-        TimeBox = TimeEditor,
-        编辑文本 = TextBox,
-        编辑日期 = DateEditor,
-        选择 = ComboxEditor,
     }
     /// <summary>
     /// 属性类型
@@ -635,7 +570,6 @@ namespace FileVerification.Common
         /// </summary>
         Once,
         Always,
-        UseMultiple = Always,
     }
 
     public enum IdType
@@ -671,9 +605,6 @@ namespace FileVerification.Common
         PwbqSy = 4,
         十九版评标 = 5,
         建设工程 = 6,
-        国土 = 国土版,
-        [System.ComponentModel.Description("")]
-        基础版 = Normal,
     }
 
     /// <summary>
@@ -696,8 +627,6 @@ namespace FileVerification.Common
         /// </summary>
         Yes = 6,
         No,
-        Ok = OK,
-        YES = Yes,
     }
 
     public enum RankRule
@@ -1197,61 +1126,6 @@ namespace FileVerification.Common
         /// 后续更新
         /// </summary>
         BehindUpdate,
-        Auto = VersionUpdate,
-        BaseProject = VersionUpdate,
-        Bid = VersionUpdate,
-        BiddingConfig = BehindUpdate,
-        ByMust = BehindUpdate,
-        ByVersion = VersionUpdate,
-        CheckContentUpdate = BehindUpdate,
-        CodeUpdate = BehindUpdate,
-        ConfigAndReField = BehindUpdate,
-        ConfigUpdate = VersionUpdate,
-        ConxtentUpdate = VersionUpdate,
-        EngineVersion = BehindUpdate,
-        File = VersionUpdate,
-        FileRead = VersionUpdate,
-        Force = BehindUpdate,
-        FormatUpdate = VersionUpdate,
-        Higher = VersionUpdate,
-        Hotfix = VersionUpdate,
-        MainUpdate = BehindUpdate,
-        MaybeUpdate = VersionUpdate,
-        MinorRevisionsOrUpgrades = VersionUpdate,
-        ModelZjUpload = VersionUpdate,
-        MustUpdate = BehindUpdate,
-        NoNeedUpdate = NoUpdate,
-        NoPrepareTemplate = BehindUpdate,
-        None = NoUpdate,
-        Normal = VersionUpdate,
-        Old = BehindUpdate,
-        OnlyOverwirteConfigFile = VersionUpdate,
-        ProjectFile = VersionUpdate,
-        ProjectFileVersion = VersionUpdate,
-        ReplaceDoc = VersionUpdate,
-        SiteUpgrades = BehindUpdate,
-        TemplateUpdate = BehindUpdate,
-        Update = VersionUpdate,
-        UpdateCfg = VersionUpdate,
-        UpdateCfgData = BehindUpdate,
-        UpdateFile = BehindUpdate,
-        UpdateFilePack = VersionUpdate,
-        XmlTemplateFile = VersionUpdate,
-        互有重合的地方 = VersionUpdate,
-        以旧文件升级 = VersionUpdate,
-        升级 = VersionUpdate,
-        大版本更新 = BehindUpdate,
-        小版本更新 = VersionUpdate,
-        强制刷新模板内容 = BehindUpdate,
-        强制更新 = BehindUpdate,
-        投标文件升级 = VersionUpdate,
-        插件需要升级 = VersionUpdate,
-        未更新 = NoUpdate,
-        本地投标文件 = VersionUpdate,
-        模板需要升级 = BehindUpdate,
-        通用更新 = VersionUpdate,
-        First = VersionUpdate,
-        Second = BehindUpdate,
     }
 
     public enum WdHorizontalAlignment
@@ -1269,40 +1143,6 @@ namespace FileVerification.Common
         wdAlignHorizontalJustifyHi = 7,
         wdAlignHorizontalJustifyLow = 8,
         wdAlignHorizontalThaiJustify = 9,
-        Left = wdAlignHorizontalLeft,
-        wdAlignParagraphLeft = wdAlignHorizontalLeft,
-        wdLeft = wdAlignHorizontalLeft,
-        LeftHorizontalAlignment = wdAlignHorizontalLeft,
-        LEFT = wdAlignHorizontalLeft,
-        HorizontalAlignmentLeft = wdAlignHorizontalLeft,
-        左对齐 = wdAlignHorizontalLeft,
-        WdHorizontalAlignmentLeft = wdAlignHorizontalLeft,
-        AlignLeft = wdAlignHorizontalLeft,
-        wdLeftAlignment = wdAlignHorizontalLeft,
-        wdHorizontalAlignmentLeft = wdAlignHorizontalLeft,
-        STAlignParagraphLeft = wdAlignHorizontalLeft,
-        Center = wdAlignHorizontalCenter,
-        wdAlignParagraphCenter = wdAlignHorizontalCenter,
-        wdCenter = wdAlignHorizontalCenter,
-        居中对齐 = wdAlignHorizontalCenter,
-        WdHorizontalAlignmentCenter = wdAlignHorizontalCenter,
-        HorizontalAlignmentCenter = wdAlignHorizontalCenter,
-        CENTER = wdAlignHorizontalCenter,
-        CenterHorizontalAlignment = wdAlignHorizontalCenter,
-        wdHorizontalAlignmentCenter = wdAlignHorizontalCenter,
-        AlignCenter = wdAlignHorizontalCenter,
-        居中 = wdAlignHorizontalCenter,
-        wdCenterAlignment = wdAlignHorizontalCenter,
-        STAlignParagraphCenter = wdAlignHorizontalCenter,
-        CenterMiddle = wdAlignHorizontalCenter,
-        Right = wdAlignHorizontalRight,
-        wdAlignParagraphRight = wdAlignHorizontalRight,
-        wdRight = wdAlignHorizontalRight,
-        RightHorizontalAlignment = wdAlignHorizontalRight,
-        wdHorizontalAlignmentRight = wdAlignHorizontalRight,
-        WdHorizontalAlignmentRight = wdAlignHorizontalRight,
-        两端对齐 = wdAlignHorizontalJustify,
-        wdAlignParagraphJustify = wdAlignHorizontalJustify,
     }
     public enum WdVerticalAlignment
     {
@@ -1312,22 +1152,6 @@ namespace FileVerification.Common
         /// The value 2 is skipped, so Bottom is 3 and not the next value after Center.
         /// </summary>
         wdAlignVerticalBottom = 3,
-        Top = wdAlignVerticalTop,
-        Center = wdAlignVerticalCenter,
-        wdCellAlignVerticalCenter = wdAlignVerticalCenter,
-        居中 = wdAlignVerticalCenter,
-        wdCenter = wdAlignVerticalCenter,
-        CenterVerticalAlignment = wdAlignVerticalCenter,
-        CENTER = wdAlignVerticalCenter,
-        WdVerticalAlignmentCenter = wdAlignVerticalCenter,
-        VerticalAlignmentCenter = wdAlignVerticalCenter,
-        VerAlignCenter = wdAlignVerticalCenter,
-        CellAlignVCenter = wdAlignVerticalCenter,
-        wdCenterAlignment = wdAlignVerticalCenter,
-        wdVerticalAlignmentCenter = wdAlignVerticalCenter,
-        STVerticalAlignCenter = wdAlignVerticalCenter,
-        CenterMiddle = wdAlignVerticalCenter,
-        Bottom = wdAlignVerticalBottom,
     }
     /// <summary>
     /// 控件背景颜色类型
@@ -1345,13 +1169,6 @@ namespace FileVerification.Common
         LightGreen = 5,
         OTHER = 6,
         Yellow = 7,
-        Consistent_With_Standard = SyncWithEdit,
-        DefaultValue = None,
-        NoAccess = Disabled,
-        Not_Consistent_With_Standard = SyncWithDiff,
-        Sync = SyncWithEdit,
-        Sync_Not_Editable = Disabled,
-        UnEditable = Disabled,
     }
 
     public enum WordFileOperate
@@ -1366,11 +1183,6 @@ namespace FileVerification.Common
         Extract = 5,
         Reload = 6,
         Rename = 7,
-        DEL = Delete,
-        Edit = Change,
-        Insert = Add,
-        Remove = Delete,
-        Update = Change,
     }
 
     public enum YesOrNo
@@ -1385,15 +1197,5 @@ namespace FileVerification.Common
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
         whiteSpace = 2,
-        N = 否,
-        NO = 否,
-        No = 否,
-        Y = 是,
-        YES = 是,
-        Yes = 是,
-        no = 否,
-        yes = 是,
-        无 = 否,
-        有 = 是,
     }
 }

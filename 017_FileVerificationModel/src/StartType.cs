@@ -14,6 +14,5 @@ namespace FileVerification.Model
       /// </summary>
       代做项目编辑 = 3,
       编辑模式 = 4,
-      文件启动 = Open,
     }
 }

@@ -51,7 +51,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
         /// <returns></returns>
         public virtual bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.First)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.VersionUpdate)
             {
                 string destFile = prjFileInfo.OpenFilePath;
                 string msg = "是否从版本" + prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion + "升级？";
@@ -91,7 +91,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
 
                 }
             }
-            else if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.Second)
+            else if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.BehindUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadTenderData(prjFileInfo);

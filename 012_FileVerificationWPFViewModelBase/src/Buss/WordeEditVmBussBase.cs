@@ -327,8 +327,8 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 c.RowIndex = rowIndex;
                 c.ColIndex = colIndex;
                 c.OriginalValue = item;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(c); colIndex++;
             }
             tb.Rows.Add(row);
@@ -350,24 +350,24 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = (i++).ToString();
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c); colIndex++;
 
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = fileInfo.FileName;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c);
                     colIndex++;
                     c = new Cell();
                     c.RowIndex = rowIndex;
                     c.ColIndex = colIndex;
                     c.OriginalValue = fileInfo.FileFormat;
-                    c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(c); colIndex++;
                     tb.Rows.Add(row);
                     rowIndex++;
@@ -411,8 +411,8 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 }
                 else
                     c.OriginalValue = string.IsNullOrEmpty(column.DisplayName) ? column.Name : column.DisplayName;
-                c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 //设置宽度
                 var width = Helper.ToInt(column.Width);
                 // A missing or unparseable width falls back to 100. That width is reused for every
@@ -464,15 +464,15 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         c.OriginalValue = cellInfo.Value;
                         // Yes/No fields print No only for "false" (in any case) or "0". Any other
                         // value, including null, prints Yes.
-                        if (validate.TypeInword == YesOrNo.Yes.ToString())
+                        if (validate.TypeInword == YesOrNo.是.ToString())
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "0"))
                             {
-                                c.OriginalValue = YesOrNo.No.ToString();
+                                c.OriginalValue = YesOrNo.否.ToString();
                             }
                             else
                             {
-                                c.OriginalValue = YesOrNo.Yes.ToString();
+                                c.OriginalValue = YesOrNo.是.ToString();
                             }
                         }
                         else
@@ -496,37 +496,37 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         }
                         // Identity columns are always centred, whatever alignment the column is
                         // configured with.
-                        if (validate.Identity == YesOrNo.Yes.ToString())
-                            c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                        if (validate.Identity == YesOrNo.是.ToString())
+                            c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         else if (halignDic.ContainsKey(validate.Id))
                         {
                             switch (halignDic[validate.Id])
                             {
                                 case "左对齐":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     }
                                 case "居中":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     }
                                 case "右对齐":
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Right;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                     }
                                 // Unknown alignment text falls back to centred. Columns with no
                                 // alignment entry keep the cell's default alignment.
                                 default:
                                     {
-                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                        c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     }
                             }
                         }
-                        c.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                        c.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                         row.Cells.Add(c); colIndex++;
                     }

@@ -916,8 +916,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = col;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = WidthList[col - 1];
                 row.Cells.Add(cell);
                 col++;
@@ -965,8 +965,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowSpan = TitleOffset;
                                 cell.ColIndex = 1;
                                 cell.OriginalValue = itemRow.TitleNum;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_EVALUATE_PASSFAIL:
@@ -979,8 +979,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowSpan = TitleOffset;
                                 cell.ColIndex = 2;
                                 cell.OriginalValue = itemRow.Title;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_PS_MIN_SOCRE:
@@ -1000,8 +1000,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowSpan = TitleOffset;
                                 cell.ColIndex = 3;
                                 cell.OriginalValue = itemRow.PsysMinScore;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_PS_MAX_SOCRE:
@@ -1018,8 +1018,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowSpan = TitleOffset;
                                 cell.ColIndex = 4;
                                 cell.OriginalValue = itemRow.PsysMaxScore;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_EVALUATE_EXPLAIN:
@@ -1027,8 +1027,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = 5;
                                 cell.OriginalValue = itemRow.PfName;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_PFYS_MIN_SCORE:
@@ -1036,8 +1036,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = 6;
                                 cell.OriginalValue = itemRow.PfysMinSocre;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_PFYS_MAX_SCORE:
@@ -1045,8 +1045,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = 7;
                                 cell.OriginalValue = itemRow.PfysMaxSocre;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             case Constants.WT_PF_BZ:
@@ -1054,8 +1054,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = 8;
                                 cell.OriginalValue = itemRow.PfbzName;
-                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                                 break;
                             default:
@@ -1098,8 +1098,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = col;
                     cell.OriginalValue = item.Key;
-                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.Width = widthList[col - 1];
                     row.Cells.Add(cell);
                     col++;
@@ -1175,8 +1175,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowSpan = TitleOffset;
                                     cell.ColIndex = 1;
                                     cell.OriginalValue = itemRow.TitleNum;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_PS_SECOND_MARK:
@@ -1189,8 +1189,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowSpan = ContentOffset;
                                     cell.ColIndex = 2;
                                     cell.OriginalValue = itemRow.Content;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_PSITEM_CONTENT:
@@ -1203,8 +1203,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowSpan = PsFfOffset;
                                     cell.ColIndex = 3;
                                     cell.OriginalValue = itemRow.PSFF;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_EVALUATE_PASSFAIL:
@@ -1219,8 +1219,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = 4;
                                     cell.OriginalValue = itemRow.PSYS;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_EVALUATE_EXPLAIN:
@@ -1228,8 +1228,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = 5;
                                     cell.OriginalValue = itemRow.PSBZ;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_EVALUATE_EXPLAIN2:
@@ -1237,8 +1237,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = 6;
                                     cell.OriginalValue = itemRow.FileNodeNew;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 default:
@@ -1271,8 +1271,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = col;
                     cell.OriginalValue = item.Key;
-                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.Width = widthList[col - 1];
                     row.Cells.Add(cell);
                     col++;
@@ -1325,8 +1325,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowSpan = TitleOffset;
                                     cell.ColIndex = 1;
                                     cell.OriginalValue = itemRow.TitleNum;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_EVALUATE_PASSFAIL:
@@ -1339,8 +1339,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = 2;
                                     cell.OriginalValue = itemRow.PSYS;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 case Constants.WT_EVALUATE_EXPLAIN:
@@ -1348,8 +1348,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = 3;
                                     cell.OriginalValue = itemRow.PSBZ;
-                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     break;
                                 default:
@@ -1404,8 +1404,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = col;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = WidthList[col - 1];
                 row.Cells.Add(cell);
                 col++;
@@ -1470,16 +1470,16 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = col;
                         cell.OriginalValue = kv.Value;
-                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         cell.Style.Width = WidthList[col - 1];
                         // Only the number column is centred; text columns are left-aligned.
                         if (kv.Key == "编号")
                         {
-                            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
+                            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
+                            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         row.Cells.Add(cell);
 

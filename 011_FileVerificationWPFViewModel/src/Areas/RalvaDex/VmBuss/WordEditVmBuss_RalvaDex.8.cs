@@ -297,8 +297,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "xh";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = maxWidths[colIndex - 1];
             row.Cells.Add(cell);
             colIndex++;
@@ -307,8 +307,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 1;
             cell.OriginalValue = "pscl";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = maxWidths[colIndex - 1];
             row.Cells.Add(cell);
             colIndex++;
@@ -319,8 +319,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "jcbg";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = maxWidths[colIndex - 1];
             row.Cells.Add(cell);
             colIndex++;

@@ -34,7 +34,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
 
-            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.小版本更新)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.VersionUpdate)
             {
                 string filePath = prjFileInfo.OpenFilePath;
                 string content = "";
@@ -69,7 +69,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     return true;
                 }
             }
-            else if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.大版本更新)
+            else if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.BehindUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
 

@@ -38,7 +38,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 
             // Only XML-template bid files are upgraded here. Any other update type returns false
             // and leaves the file as it is.
-            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.XmlTemplateFile)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.VersionUpdate)
             {
                 // The archive is upgraded first, so that ReadBidderData below reads the upgraded
                 // data and not the old layout.

@@ -207,8 +207,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 1;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "序号";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cellList.Add(cell);
@@ -217,8 +217,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = 1;
             cell.OriginalValue = " ";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -230,8 +230,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             // the start of this span.
             cell.ColSpan = 5;
             cell.OriginalValue = "主要材料、设备或服务";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140;
             row.Cells.Add(cell);
 
@@ -239,8 +239,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "材料名称";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -249,8 +249,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "规格、型号与主要技术参数";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -259,8 +259,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "生产制造商";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -269,8 +269,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "数量";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -279,8 +279,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "备注";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -289,8 +289,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.RowIndex = 2;
             cell.ColIndex = colIndex++;
             cell.OriginalValue = "第七列";
-            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+            cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100;
             row2.Cells.Add(cell);
             cellList.Add(cell);
@@ -389,8 +389,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item2.ColIndex;
                         cell.ColSpan = item2.ColSpan;
-                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     dataTable.Rows.Add(row);
@@ -441,8 +441,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         cell2.RowIndex = rowIndex2;
                         cell2.ColIndex = colIndex2;
                         cell2.OriginalValue = header;
-                        cell2.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                        cell2.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell2.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell2.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row2.Cells.Add(cell2);
 
 
@@ -503,8 +503,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = header;
-                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
 
 
@@ -539,8 +539,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         // leave no gaps. For example, three attachments with the middle one
                         // filtered out are numbered 1 and 2.
                         cell.OriginalValue = (xhIndex++).ToString();
-                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
 
                         colIndex++;
@@ -548,8 +548,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = colIndex;
                         cell.OriginalValue = attach.FileName;
-                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Left;
-                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
 
                         colIndex++;
@@ -557,8 +557,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = colIndex;
                         cell.OriginalValue = attach.FileFormat;
-                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.Center;
-                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.Center;
+                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
 
                         dataTable.Rows.Add(row);
