@@ -13,7 +13,6 @@ using FileVerification.WPFBase.Core;
 using FileVerification.Common;
 using FileVerification.Model;
 using Newtonsoft.Json.Bson;
-using FileVerification.Model.JsonModel.BjygZbbd;
 using FileVerification.Business.TorreTec;
 using FileVerification.GtPostTool.Common;
 using FileVerification.GtPostTool.UserControl;
@@ -336,7 +335,7 @@ namespace FileVerification.GtPostTool
 
                 // On failure, tableHeaderString carries the error text shown below; on success it
                 // is not used, and the image path is returned instead.
-                if (Business.DataManager.FileManager.GenBidNoticeExcel(dicInfo, _ExcelFilePath, ref tableHeaderString))
+                if (Business.DataManager.FileManager.GenBidNoticeExcel(dicInfo, _ExcelFilePath, out tableHeaderString))
                 {
                     // file generated 中标数据.xlsx
                     PdfHelper.ExcelToPdf(_ExcelFilePath, _ExcelTojpgFilePath, true);

@@ -13,28 +13,28 @@ namespace FileVerification.GtPostTool.UserControl
         /// </summary>
         public static readonly DependencyProperty CompleteImageVisibilityProperty =
             DependencyProperty.Register(nameof(CompleteImageVisibility), typeof(Visibility), typeof(CustStepItem),
-                new PropertyMetadata(null));
+                new PropertyMetadata(Visibility.Visible));
 
         /// <summary>
         /// 进行中的图片的显示
         /// </summary>
         public static readonly DependencyProperty UnderWayImageVisibilityProperty =
             DependencyProperty.Register(nameof(UnderWayImageVisibility), typeof(Visibility), typeof(CustStepItem),
-                new PropertyMetadata(null));
+                new PropertyMetadata(Visibility.Visible));
 
         /// <summary>
         /// 等待中的图片的显示
         /// </summary>
         public static readonly DependencyProperty WaitingImageVisibilityProperty =
             DependencyProperty.Register(nameof(WaitingImageVisibility), typeof(Visibility), typeof(CustStepItem),
-                new PropertyMetadata(null));
+                new PropertyMetadata(Visibility.Visible));
 
         /// <summary>
         /// 是否已完成
         /// </summary>
         public static readonly DependencyProperty IsFinishProperty =
             DependencyProperty.Register(nameof(IsFinish), typeof(bool), typeof(CustStepItem),
-                new PropertyMetadata(null));
+                new PropertyMetadata(false));
 
         /// <summary>
         /// Hides the completion image for the step when set to Collapsed; the step template is
