@@ -24,7 +24,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Docx.Buss;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.Core;
 using FileVerification.WPFBase.UserControls;

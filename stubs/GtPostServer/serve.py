@@ -1,0 +1,74 @@
+#!/usr/bin/env python3
+# Local stand-in for the posting servers that FileVerification.GtPostTool (002) and
+# TorreTecManager (024) talk to. The program's App.config points ServiceUrl, GzptServerUrl,
+# FwNoNewUrl and GtXgptServerUrl here (http://127.0.0.1:8767).
+# Answers in the shapes the code parses:
+#   API/Common/JsonHelper.ashx (i=getdata)  ApiJsonResult {Success, Msg, Data}; Data is JSON text
+#                                           with packageJson and packageToJson. Refused when
+#                                           projectCode or id is empty.
+#   /ExternalTableInfo/PostBidding          {Code, Msg}; "1" accepts, refused when productFlag is empty.
+#   /PullZbtzsResult.do, /PullZbtzsFile.do  {Head, Body}; "s" accepts, refused when Bjbh is empty.
+#   ?op=open                                {code, msg}; "0" accepts.
+#   /bidding/bidder/getResult               {code, msg}; "error_code.success" accepts.
+# Start: python3 stubs/GtPostServer/serve.py [PORT]   (default 8767, bound to 127.0.0.1)
+import json
+import sys
+from http.server import BaseHTTPRequestHandler, HTTPServer
+from urllib.parse import parse_qs, urlparse
+
+
+def getdata(form):
+    code = form.get("projectCode", [""])[0]
+    pid = form.get("id", [""])[0]
+    if not code or not pid:
+        return {"Success": False, "ErrorCode": 1, "Msg": "未找到项目或标段", "Data": None}
+    package_info = {"packageId": pid.lower(), "packageInfo": {"classifyFlag": "szb", "transbidder_name": code}}
+    data = {"packageJson": json.dumps({"packageInfo": json.dumps(package_info)}), "packageToJson": ""}
+    return {"Success": True, "ErrorCode": 0, "Msg": "", "Data": json.dumps(data)}
+
+
+def post_bidding(body):
+    info = json.loads(json.loads(body).get("packageInfo") or "{}")
+    if not info.get("productFlag"):
+        return {"Code": "0", "Msg": "缺少单位标识"}
+    return {"Code": "1", "Msg": ""}
+
+
+def pull_zbtzs(body):
+    data = json.loads(json.loads(body).get("Data") or "{}")
+    if not data.get("Bjbh"):
+        return {"Head": "e", "Body": "报建编号为空"}
+    return {"Head": "s", "Body": ""}
+
+
+class Handler(BaseHTTPRequestHandler):
+    def do_POST(self):
+        body = self.rfile.read(int(self.headers.get("Content-Length") or 0)).decode("utf-8")
+        url = urlparse(self.path)
+        print(self.path, len(body), "chars", flush=True)
+        try:
+            if url.path.endswith("JsonHelper.ashx"):
+                reply = getdata(parse_qs(body))
+            elif url.path.endswith("/ExternalTableInfo/PostBidding"):
+                reply = post_bidding(body)
+            elif url.path.endswith(".do"):
+                reply = pull_zbtzs(body)
+            elif url.query == "op=open":
+                reply = {"code": "0", "msg": ""}
+            elif url.path.endswith("/bidding/bidder/getResult"):
+                reply = {"code": "error_code.success", "msg": ""}
+            else:
+                self.send_error(404)
+                return
+        except ValueError as ex:
+            reply = {"Success": False, "Code": "0", "Head": "e", "code": "1", "Msg": str(ex), "Body": str(ex), "msg": str(ex)}
+        out = json.dumps(reply, ensure_ascii=False).encode("utf-8")
+        self.send_response(200)
+        self.send_header("Content-Type", "application/json; charset=utf-8")
+        self.send_header("Content-Length", str(len(out)))
+        self.end_headers()
+        self.wfile.write(out)
+
+
+port = int(sys.argv[1]) if len(sys.argv) > 1 else 8767
+HTTPServer(("127.0.0.1", port), Handler).serve_forever()
