@@ -42,7 +42,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _TabHeaderVisibility = value;
-                OnPropertyChanged(nameof(TabHeaderVisibility));
+                NotifyOfPropertyChange(nameof(TabHeaderVisibility));
             }
         }
 
@@ -59,7 +59,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _TabId = value;
-                OnPropertyChanged(nameof(TabId));
+                NotifyOfPropertyChange(nameof(TabId));
             }
         }
 
@@ -76,7 +76,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _ButtonRowHeight = value;
-                OnPropertyChanged(nameof(ButtonRowHeight));
+                NotifyOfPropertyChange(nameof(ButtonRowHeight));
             }
         }
 
@@ -104,7 +104,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _ChapterInfoList = value;
-                OnPropertyChanged(nameof(_oldChapterList));
+                NotifyOfPropertyChange(nameof(_oldChapterList));
             }
         }
 
@@ -121,7 +121,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _ChapterList = value;
-                OnPropertyChanged(nameof(ChapterList));
+                NotifyOfPropertyChange(nameof(ChapterList));
             }
         }
 
@@ -138,7 +138,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _TitleStyleList = value;
-                OnPropertyChanged(nameof(TitleStyleList));
+                NotifyOfPropertyChange(nameof(TitleStyleList));
             }
         }
 
@@ -155,7 +155,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _IsBidTemplate = value;
-                OnPropertyChanged(nameof(IsBidTemplate));
+                NotifyOfPropertyChange(nameof(IsBidTemplate));
             }
         }
 
@@ -376,7 +376,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 // Confirm applies the changes and returns true, but the window stays open.
                 _refreshChapter(_oldChapterList);
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             }
 
             return true;
@@ -388,7 +388,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Cancel()
         {
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>

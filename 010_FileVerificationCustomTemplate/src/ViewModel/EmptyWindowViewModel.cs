@@ -98,7 +98,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void SetVm(BaseViewModel vm)
         {
             this.ViewModel = vm;
-            this.ActivateItem(this.ViewModel);
+            this.ActivateItemAsync(this.ViewModel);
             // Subscribed after activation, so only later deactivations are seen; the handler
             // closes the host only on a real close.
             this.ViewModel.Deactivated += this.ViewModel_Deactivated;
@@ -124,7 +124,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             // Read after the dialog returns; null, as when the window is closed from its frame,
             // counts as not confirmed.
             var dialogResult = vm.WindowDialogResult;
-            test.TryClose(dialogResult);
+            test.TryCloseAsync(dialogResult);
             // Only an explicit true counts as confirmation.
             return dialogResult == true;
         }
@@ -134,7 +134,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// </summary>
         /// <param name="sender">事件发起者</param>
         /// <param name="e">事件附带参数</param>
-        private void ViewModel_Deactivated(object sender, DeactivationEventArgs e)
+        private async System.Threading.Tasks.Task ViewModel_Deactivated(object sender, DeactivationEventArgs e)
         {
             // Plain deactivation without closing leaves the host open.
             if (!e.WasClosed)
@@ -144,7 +144,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
             // Cleared before closing so the host no longer references the finished screen.
             this.ViewModel = null;
-            this.TryClose(null);
+            await this.TryCloseAsync(null);
         }
     }
 }

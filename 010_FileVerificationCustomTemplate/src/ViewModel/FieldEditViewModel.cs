@@ -31,7 +31,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._FieldInfo, value))
                     return;
                 this._FieldInfo = value;
-                OnPropertyChanged(() => this.FieldInfo);
+                NotifyOfPropertyChange(() => this.FieldInfo);
             }
         }
 
@@ -47,7 +47,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._ChapterList, value))
                     return;
                 this._ChapterList = value;
-                OnPropertyChanged(() => this.ChapterList);
+                NotifyOfPropertyChange(() => this.ChapterList);
             }
         }
 
@@ -73,7 +73,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._TypeList, value))
                     return;
                 this._TypeList = value;
-                OnPropertyChanged(() => this.TypeList);
+                NotifyOfPropertyChange(() => this.TypeList);
             }
         }
 
@@ -89,7 +89,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._YesNoList, value))
                     return;
                 this._YesNoList = value;
-                OnPropertyChanged(() => this.YesNoList);
+                NotifyOfPropertyChange(() => this.YesNoList);
             }
         }
 
@@ -105,7 +105,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._AllFieldNames, value))
                     return;
                 this._AllFieldNames = value;
-                OnPropertyChanged(() => this.AllFieldNames);
+                NotifyOfPropertyChange(() => this.AllFieldNames);
             }
         }
 
@@ -121,7 +121,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._FieldType, value, StringComparison.Ordinal))
                     return;
                 this._FieldType = value;
-                OnPropertyChanged(() => this.FieldType);
+                NotifyOfPropertyChange(() => this.FieldType);
 
                 // The Word-document rows belong only to the previous kind, so they are dropped on
                 // every kind change. Init therefore reloads them only after it has set FieldType.
@@ -235,7 +235,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._OptionValue, value, StringComparison.Ordinal))
                     return;
                 this._OptionValue = value;
-                OnPropertyChanged(() => this.OptionValue);
+                NotifyOfPropertyChange(() => this.OptionValue);
 
                 // The list always starts with an empty entry, meaning no default. For example,
                 // "A|B||C" gives "", "A", "B", "C".
@@ -264,7 +264,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._DotNumber == value)
                     return;
                 this._DotNumber = value;
-                OnPropertyChanged(() => this.DotNumber);
+                NotifyOfPropertyChange(() => this.DotNumber);
             }
         }
 
@@ -284,7 +284,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsDisabled, value, StringComparison.Ordinal))
                     return;
                 this._IsDisabled = value;
-                OnPropertyChanged(() => this.IsDisabled);
+                NotifyOfPropertyChange(() => this.IsDisabled);
             }
         }
 
@@ -300,7 +300,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsRequired, value, StringComparison.Ordinal))
                     return;
                 this._IsRequired = value;
-                OnPropertyChanged(() => this.IsRequired);
+                NotifyOfPropertyChange(() => this.IsRequired);
             }
         }
 
@@ -316,7 +316,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsDeletedWithEmpty, value, StringComparison.Ordinal))
                     return;
                 this._IsDeletedWithEmpty = value;
-                OnPropertyChanged(() => this.IsDeletedWithEmpty);
+                NotifyOfPropertyChange(() => this.IsDeletedWithEmpty);
             }
         }
 
@@ -332,7 +332,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsDeletedField, value, StringComparison.Ordinal))
                     return;
                 this._IsDeletedField = value;
-                OnPropertyChanged(() => this.IsDeletedField);
+                NotifyOfPropertyChange(() => this.IsDeletedField);
             }
         }
 
@@ -348,7 +348,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsSaveHistory, value, StringComparison.Ordinal))
                     return;
                 this._IsSaveHistory = value;
-                OnPropertyChanged(() => this.IsSaveHistory);
+                NotifyOfPropertyChange(() => this.IsSaveHistory);
             }
         }
 
@@ -364,7 +364,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsCanEditAfterSync, value, StringComparison.Ordinal))
                     return;
                 this._IsCanEditAfterSync = value;
-                OnPropertyChanged(() => this.IsCanEditAfterSync);
+                NotifyOfPropertyChange(() => this.IsCanEditAfterSync);
             }
         }
 
@@ -380,7 +380,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._IsSplitWithNewLine, value, StringComparison.Ordinal))
                     return;
                 this._IsSplitWithNewLine = value;
-                OnPropertyChanged(() => this.IsSplitWithNewLine);
+                NotifyOfPropertyChange(() => this.IsSplitWithNewLine);
             }
         }
 
@@ -396,7 +396,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._OptionValueHeight == value)
                     return;
                 this._OptionValueHeight = value;
-                OnPropertyChanged(() => this.OptionValueHeight);
+                NotifyOfPropertyChange(() => this.OptionValueHeight);
             }
         }
 
@@ -412,7 +412,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._DotNumberHeight == value)
                     return;
                 this._DotNumberHeight = value;
-                OnPropertyChanged(() => this.DotNumberHeight);
+                NotifyOfPropertyChange(() => this.DotNumberHeight);
             }
         }
 
@@ -428,7 +428,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._DefaultValueHeight == value)
                     return;
                 this._DefaultValueHeight = value;
-                OnPropertyChanged(() => this.DefaultValueHeight);
+                NotifyOfPropertyChange(() => this.DefaultValueHeight);
             }
         }
 
@@ -444,7 +444,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsTextDefaultValue == value)
                     return;
                 this._IsTextDefaultValue = value;
-                OnPropertyChanged(() => this.IsTextDefaultValue);
+                NotifyOfPropertyChange(() => this.IsTextDefaultValue);
             }
         }
 
@@ -460,7 +460,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._OptionDefaultValueList, value))
                     return;
                 this._OptionDefaultValueList = value;
-                OnPropertyChanged(() => this.OptionDefaultValueList);
+                NotifyOfPropertyChange(() => this.OptionDefaultValueList);
             }
         }
 
@@ -476,7 +476,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsCreateAgain == value)
                     return;
                 this._IsCreateAgain = value;
-                OnPropertyChanged(() => this.IsCreateAgain);
+                NotifyOfPropertyChange(() => this.IsCreateAgain);
             }
         }
 
@@ -496,7 +496,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsLinkBid == value)
                     return;
                 this._IsLinkBid = value;
-                OnPropertyChanged(() => this.IsLinkBid);
+                NotifyOfPropertyChange(() => this.IsLinkBid);
                 if (_IsLinkBid)
                 {
                     // WordFieldName is embedded as it is at this moment. A later change to
@@ -528,7 +528,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._LinkBidHeight == value)
                     return;
                 this._LinkBidHeight = value;
-                OnPropertyChanged(() => this.LinkBidHeight);
+                NotifyOfPropertyChange(() => this.LinkBidHeight);
             }
         }
 
@@ -544,7 +544,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._SyncFieldHeight == value)
                     return;
                 this._SyncFieldHeight = value;
-                OnPropertyChanged(() => this.SyncFieldHeight);
+                NotifyOfPropertyChange(() => this.SyncFieldHeight);
             }
         }
 
@@ -560,7 +560,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsSplitWithNewLineHeight == value)
                     return;
                 this._IsSplitWithNewLineHeight = value;
-                OnPropertyChanged(() => this.IsSplitWithNewLineHeight);
+                NotifyOfPropertyChange(() => this.IsSplitWithNewLineHeight);
             }
         }
 
@@ -576,7 +576,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsJsonLinkValueVisible == value)
                     return;
                 this._IsJsonLinkValueVisible = value;
-                OnPropertyChanged(() => this.IsJsonLinkValueVisible);
+                NotifyOfPropertyChange(() => this.IsJsonLinkValueVisible);
             }
         }
 
@@ -592,7 +592,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(this._LinkFieldName, value, StringComparison.Ordinal))
                     return;
                 this._LinkFieldName = value;
-                OnPropertyChanged(() => this.LinkFieldName);
+                NotifyOfPropertyChange(() => this.LinkFieldName);
                 // An empty name clears the link. A name not found in _fieldList leaves ValueLinkId
                 // unchanged.
                 if (!string.IsNullOrEmpty(_LinkFieldName))
@@ -638,7 +638,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._RichTextFieldLinkValueList, value))
                     return;
                 this._RichTextFieldLinkValueList = value;
-                OnPropertyChanged(() => this.RichTextFieldLinkValueList);
+                NotifyOfPropertyChange(() => this.RichTextFieldLinkValueList);
             }
         }
 
@@ -1101,7 +1101,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 #endregion
                 #region 处理界面
                 if (!IsCreateAgain)
-                    TryClose(true);
+                    TryCloseAsync(true);
                 else
                     Init(_templateFileInfo, _fieldList, _selectList, _selectValueChangeDic, _editInfo.Id, null, IsCreateAgain);
                 #endregion
@@ -1113,7 +1113,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         bool _IsWordFieldTextDefaultValue = false;
@@ -1128,7 +1128,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (this._IsWordFieldTextDefaultValue == value)
                     return;
                 this._IsWordFieldTextDefaultValue = value;
-                OnPropertyChanged(() => this.IsWordFieldTextDefaultValue);
+                NotifyOfPropertyChange(() => this.IsWordFieldTextDefaultValue);
             }
         }
         ThreadSafeObservableCollection<string> _WordLinkOptionDefaultValueList = new ThreadSafeObservableCollection<string>();
@@ -1143,7 +1143,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (object.Equals(this._WordLinkOptionDefaultValueList, value))
                     return;
                 this._WordLinkOptionDefaultValueList = value;
-                OnPropertyChanged(() => this.WordLinkOptionDefaultValueList);
+                NotifyOfPropertyChange(() => this.WordLinkOptionDefaultValueList);
             }
         }
 

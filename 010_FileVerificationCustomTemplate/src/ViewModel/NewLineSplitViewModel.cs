@@ -54,7 +54,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Confirm()
         {
             // Closing with true is what makes EmptyWindowViewModel.ShowDialog return true.
-            this.TryClose(true);
+            this.TryCloseAsync(true);
         }
     }
 }

@@ -6,6 +6,7 @@ namespace FileVerification.CustomTemplate.ViewModel
     using Business.Interface;
     using Caliburn.Micro;
     using Common;
+    using FileVerification.Common;
     using FileVerification.WPF.ViewModelBase;
 
     public class OptionSelectViewModel : BaseViewModel
@@ -115,7 +116,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Confirm()
         {
             // Closing with true is what makes EmptyWindowViewModel.ShowDialog return true.
-            this.TryClose(true);
+            this.TryCloseAsync(true);
         }
     }
 }

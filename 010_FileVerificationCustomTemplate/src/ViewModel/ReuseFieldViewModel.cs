@@ -82,7 +82,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 currentProjectDir = value;
-                OnPropertyChanged(() => CurrentProjectDir);
+                NotifyOfPropertyChange(() => CurrentProjectDir);
             }
         }
 
@@ -99,7 +99,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 resuseTempDir = value;
-                OnPropertyChanged(() => ReuseTempDir);
+                NotifyOfPropertyChange(() => ReuseTempDir);
             }
         }
 
@@ -117,7 +117,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 projectEditInfo = value;
-                OnPropertyChanged(() => ProjectEditInfo);
+                NotifyOfPropertyChange(() => ProjectEditInfo);
             }
         }
 
@@ -135,7 +135,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 projectNumberInfo = value;
-                OnPropertyChanged(() => ProjectNumberInfo);
+                NotifyOfPropertyChange(() => ProjectNumberInfo);
             }
         }
 
@@ -150,7 +150,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 isAllProjectInfoSelected = value;
-                OnPropertyChanged(() => IsAllProjectInfoSelected);
+                NotifyOfPropertyChange(() => IsAllProjectInfoSelected);
 
                 // isSelecting is set while SetAllSelectCheck updates this box from the items. The
                 // guard keeps that update from pushing the value back onto every item.
@@ -212,7 +212,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 searchName = value;
-                OnPropertyChanged(() => SearchName);
+                NotifyOfPropertyChange(() => SearchName);
                 NotifyOfPropertyChange(() => SearchName);
             }
         }
@@ -408,7 +408,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 FileHelper.DeleteFileByDirectory(new DirectoryInfo(ReuseTempDir));
                 MessageBoxService.Info("复用字段成功！\r如有信息绑定了方案或格式不正确，请检查！");
 
-                TryClose(true);
+                TryCloseAsync(true);
             }
             catch (Exception ex)
             {
@@ -426,7 +426,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             // The search text is cleared so that the next opening starts unfiltered.
             SearchName = "";
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
 

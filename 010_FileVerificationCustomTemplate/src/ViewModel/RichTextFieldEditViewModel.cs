@@ -46,7 +46,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// <summary>
         /// 视图加载后要执行的方法
         /// </summary>
-        private Action afterViewLoaded;
+        private System.Action afterViewLoaded;
         /// <summary>
         /// 显示的所有字段和表格
         /// </summary>
@@ -80,7 +80,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 wordFilePath = value;
-                OnPropertyChanged(() => WordFilePath);
+                NotifyOfPropertyChange(() => WordFilePath);
             }
         }
         /// <summary>
@@ -96,7 +96,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 containerWordFieldNames = value;
-                OnPropertyChanged(() => ContainWordFieldNames);
+                NotifyOfPropertyChange(() => ContainWordFieldNames);
             }
         }
         /// <summary>
@@ -117,7 +117,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// <summary>
         /// 视图加载后要执行的方法
         /// </summary>
-        public Action AfterViewLoaded
+        public System.Action AfterViewLoaded
         {
             get { return this.afterViewLoaded; }
             set
@@ -127,7 +127,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 afterViewLoaded = value;
-                OnPropertyChanged(() => AfterViewLoaded);
+                NotifyOfPropertyChange(() => AfterViewLoaded);
             }
         }
         #endregion
@@ -209,7 +209,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 fieldAndTableList = value;
-                OnPropertyChanged(() => FieldAndTableList);
+                NotifyOfPropertyChange(() => FieldAndTableList);
             }
         }
 
@@ -343,11 +343,11 @@ namespace FileVerification.CustomTemplate.ViewModel
                 RichTextEditView.SaveDocument();
                 // Closing with true tells the caller the document at WordFilePath was saved and
                 // can be read back.
-                this.TryClose(true);
+                this.TryCloseAsync(true);
             }
             else
             {
-                this.TryClose(false);
+                this.TryCloseAsync(false);
             }
         }
         /// <summary>
@@ -355,7 +355,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// </summary>
         public void Cancel()
         {
-            this.TryClose(false);
+            this.TryCloseAsync(false);
         }
         #endregion
     }

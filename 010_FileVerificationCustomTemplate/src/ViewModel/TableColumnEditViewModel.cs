@@ -45,7 +45,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _columnInfo = value;
-                this.OnPropertyChanged(nameof(ColumnInfo));
+                this.NotifyOfPropertyChange(nameof(ColumnInfo));
             }
         }
         private ThreadSafeObservableCollection<string> _yesNoList = new ThreadSafeObservableCollection<string>
@@ -69,7 +69,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _typeList = value;
-                this.OnPropertyChanged(nameof(TypeList));
+                this.NotifyOfPropertyChange(nameof(TypeList));
             }
         }
         /// <summary>
@@ -89,7 +89,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _yesNoList = value;
-                this.OnPropertyChanged(nameof(YesNoList));
+                this.NotifyOfPropertyChange(nameof(YesNoList));
             }
         }
         private ThreadSafeObservableCollection<string> _alignList = new ThreadSafeObservableCollection<string>
@@ -113,7 +113,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _alignList = value;
-                this.OnPropertyChanged(nameof(AlignList));
+                this.NotifyOfPropertyChange(nameof(AlignList));
             }
         }
         private string _fieldType;
@@ -134,7 +134,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _fieldType = value;
-                this.OnPropertyChanged(nameof(FieldType));
+                this.NotifyOfPropertyChange(nameof(FieldType));
                 // Height 0 hides a field, and 30 or 80 shows the decimal-places box or the options
                 // box. The "Decimal" case leaves the heights as they were.
                 switch (value)
@@ -211,7 +211,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _optionValue = value;
-                this.OnPropertyChanged(nameof(OptionValue));
+                this.NotifyOfPropertyChange(nameof(OptionValue));
                 // The value must not be null, because Contains is called on it.
                 if (_optionValue.Contains("|"))
                 {
@@ -241,7 +241,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _align = value;
-                this.OnPropertyChanged(nameof(Align));
+                this.NotifyOfPropertyChange(nameof(Align));
             }
         }
         private int _dotNumber = 2;
@@ -262,7 +262,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _dotNumber = value;
-                this.OnPropertyChanged(nameof(DotNumber));
+                this.NotifyOfPropertyChange(nameof(DotNumber));
             }
         }
         private string _isRequired = "否";
@@ -283,7 +283,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _isRequired = value;
-                this.OnPropertyChanged(nameof(IsRequired));
+                this.NotifyOfPropertyChange(nameof(IsRequired));
             }
         }
         private string _isEnabled = "否";
@@ -304,7 +304,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _isEnabled = value;
-                this.OnPropertyChanged(nameof(IsEnabled));
+                this.NotifyOfPropertyChange(nameof(IsEnabled));
             }
         }
         private int _optionValueHeight = 30;
@@ -325,7 +325,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _optionValueHeight = value;
-                this.OnPropertyChanged(nameof(OptionValueHeight));
+                this.NotifyOfPropertyChange(nameof(OptionValueHeight));
             }
         }
         private int _dotNumberHeight = 30;
@@ -346,7 +346,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _dotNumberHeight = value;
-                this.OnPropertyChanged(nameof(DotNumberHeight));
+                this.NotifyOfPropertyChange(nameof(DotNumberHeight));
             }
         }
         private bool _isTextDefaultValue = true;
@@ -367,7 +367,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _isTextDefaultValue = value;
-                this.OnPropertyChanged(nameof(IsTextDefaultValue));
+                this.NotifyOfPropertyChange(nameof(IsTextDefaultValue));
             }
         }
 
@@ -389,7 +389,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _optionDefaultValueList = value;
-                this.OnPropertyChanged(nameof(OptionDefaultValueList));
+                this.NotifyOfPropertyChange(nameof(OptionDefaultValueList));
             }
         }
         private bool _isCreateAgain;
@@ -411,7 +411,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _isCreateAgain = value;
-                this.OnPropertyChanged(nameof(IsCreateAgain));
+                this.NotifyOfPropertyChange(nameof(IsCreateAgain));
             }
         }
         private TemplateFileInfo _templateFileInfo;
@@ -724,7 +724,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             }
             if (!IsCreateAgain)
             {
-                TryClose(true);
+                TryCloseAsync(true);
             }
             else
             {
@@ -738,7 +738,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>

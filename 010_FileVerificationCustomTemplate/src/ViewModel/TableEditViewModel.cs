@@ -39,7 +39,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _YesNoList = value;
-                OnPropertyChanged(() => YesNoList);
+                NotifyOfPropertyChange(() => YesNoList);
             }
         }
 
@@ -137,7 +137,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _TableInfo = value;
-                this.OnPropertyChanged(() => this.TableInfo);
+                this.NotifyOfPropertyChange(() => this.TableInfo);
             }
         }
 
@@ -153,7 +153,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _RefreshTable = value;
-                OnPropertyChanged(() => RefreshTable);
+                NotifyOfPropertyChange(() => RefreshTable);
             }
         }
 
@@ -169,7 +169,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _Selects = value;
-                OnPropertyChanged(() => Selects);
+                NotifyOfPropertyChange(() => Selects);
             }
         }
 
@@ -185,7 +185,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _IsHideHeader = value;
-                OnPropertyChanged(() => IsHideHeader);
+                NotifyOfPropertyChange(() => IsHideHeader);
             }
         }
 
@@ -201,7 +201,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _IsDisabledRowEdit = value;
-                OnPropertyChanged(() => IsDisabledRowEdit);
+                NotifyOfPropertyChange(() => IsDisabledRowEdit);
             }
         }
 
@@ -217,7 +217,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _IsRequired = value;
-                OnPropertyChanged(() => IsRequired);
+                NotifyOfPropertyChange(() => IsRequired);
             }
         }
 
@@ -370,7 +370,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 _editTable.IsRequired = TableInfo.IsRequired;
             }
             // Closing with true tells the caller the table was added or updated.
-            TryClose(true);
+            TryCloseAsync(true);
 
         }
 
@@ -404,7 +404,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _IsBidLinkHeight = value;
-                OnPropertyChanged(() => IsBidLinkHeight);
+                NotifyOfPropertyChange(() => IsBidLinkHeight);
             }
         }
 
@@ -421,7 +421,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _IsLinkBid = value;
-                OnPropertyChanged(() => IsLinkBid);
+                NotifyOfPropertyChange(() => IsLinkBid);
 
                 // Turning the link on builds the node path from Code, and both path fields always
                 // hold the same value; turning it off clears both to empty strings.
@@ -442,7 +442,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         private ThreadSafeObservableCollection<ProjectTable> _TableList;
         private ThreadSafeObservableCollection<SelectInfo> _SelectList;
         private TemplateFileInfo _TemplateFileInfo;
-        private Action _RefreshTableList;
+        private System.Action _RefreshTableList;
 
         public Visibility TabHeaderVisibility
         {
@@ -37,7 +37,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _TabHeaderVisibility = value;
-                OnPropertyChanged(nameof(TabHeaderVisibility));
+                NotifyOfPropertyChange(nameof(TabHeaderVisibility));
             }
         }
 
@@ -51,7 +51,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _TabId = value;
-                OnPropertyChanged(nameof(TabId));
+                NotifyOfPropertyChange(nameof(TabId));
             }
         }
 
@@ -65,7 +65,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 _ButtonRowHeight = value;
-                OnPropertyChanged(nameof(ButtonRowHeight));
+                NotifyOfPropertyChange(nameof(ButtonRowHeight));
             }
         }
 
@@ -90,7 +90,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _TableList = value;
-                OnPropertyChanged(nameof(TableList));
+                NotifyOfPropertyChange(nameof(TableList));
             }
         }
 
@@ -105,11 +105,11 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _SelectList = value;
-                OnPropertyChanged(nameof(SelectList));
+                NotifyOfPropertyChange(nameof(SelectList));
             }
         }
 
-        public void Init(TemplateFileInfo templateFileInfo, Action refreshTableList = null)
+        public void Init(TemplateFileInfo templateFileInfo, System.Action refreshTableList = null)
         {
             _RefreshTableList = refreshTableList;
             _TemplateFileInfo = templateFileInfo;
@@ -196,7 +196,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 _RefreshTableList();
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             }
             #endregion
 
@@ -205,7 +205,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Cancel()
         {
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         public void CloseEvent(object sender, ExecutedRoutedEventArgs e)

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Grid.TreeList;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Helper;
 
 namespace FileVerification.CustomTemplate.Views
 {

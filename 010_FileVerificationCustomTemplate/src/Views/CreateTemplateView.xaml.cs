@@ -42,7 +42,7 @@ namespace FileVerification.CustomTemplate.Views
 
             var btn = sender as Button;
             // The clicked tab header's data context identifies the target tab passed to ChangeTab.
-            DataContext.CallMethod("ChangeTab", btn.DataContext);
+            DataContext.CallMethod("ChangeTab", new[] { btn.DataContext });
         }
 
     }

@@ -1,6 +1,4 @@
 using FileVerification.Common;
-using FileVerification.WPFBase.SystemFrame;
-using FileVerification.WPFBase.SystemFrame.BaseInterface;
 using FileVerification.WPFBase.UserControls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,5 @@
-using DevExpress.Data.Summary;
 using FileVerification.Common;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.SystemFrame;
-using FileVerification.WPFBase.SystemFrame.BaseInterface;
 using FileVerification.WPFBase.UserControls;
 using System.Windows;
 using System.Windows.Controls;
