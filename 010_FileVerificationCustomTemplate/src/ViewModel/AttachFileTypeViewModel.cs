@@ -43,7 +43,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _tabHeaderVisibility = value;
-                OnPropertyChanged(() => TabHeaderVisibility);
+                NotifyOfPropertyChange(() => TabHeaderVisibility);
             }
         }
 
@@ -58,7 +58,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _tabId = value;
-                OnPropertyChanged(() => TabId);
+                NotifyOfPropertyChange(() => TabId);
             }
         }
 
@@ -73,7 +73,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _buttonRowHeight = value;
-                OnPropertyChanged(() => ButtonRowHeight);
+                NotifyOfPropertyChange(() => ButtonRowHeight);
             }
         }
 
@@ -88,7 +88,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 }
 
                 _attachFileTypeList = value;
-                OnPropertyChanged(() => AttachFileTypeList);
+                NotifyOfPropertyChange(() => AttachFileTypeList);
             }
         }
 
@@ -184,7 +184,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 FileVerification.Business.CustomTemplate.TemplateManager.SaveAttachFileType(_templateFileInfo.BaseDir + @"\CustomTemplate.doc.xml", AttachFileTypeList);
 
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             }
 
             return true;
@@ -196,7 +196,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Cancel()
         {
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
 
@@ -34,7 +33,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (Equals(title, value)) return;
                 title = value;
-                OnPropertyChanged(() => Title);
+                NotifyOfPropertyChange(() => Title);
             }
         }
 
@@ -50,7 +49,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (Equals(templateInfo, value)) return;
                 templateInfo = value;
-                OnPropertyChanged(() => TemplateInfo);
+                NotifyOfPropertyChange(() => TemplateInfo);
             }
         }
 
@@ -65,7 +64,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (Equals(_tenderWayList, value)) return;
                 _tenderWayList = value;
-                OnPropertyChanged(() => TenderWayList);
+                NotifyOfPropertyChange(() => TenderWayList);
             }
         }
 
@@ -80,7 +79,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (Equals(_projectTypeList, value)) return;
                 _projectTypeList = value;
-                OnPropertyChanged(() => ProjectTypeList);
+                NotifyOfPropertyChange(() => ProjectTypeList);
             }
         }
 
@@ -93,7 +92,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             // Validation order matches the tabs: the first tab that fails is selected and the
             // dialog stays open. Unlike the others, the field and table checks have their results
             // ignored, so they never block closing.
-            if (!TemplateBaseInfoVm.Confirm(true))
+            if (!TemplateBaseInfoVm.Confirm(true, false))
             {
                 SelectedTab = TemplateBaseInfoVm;
                 return;
@@ -127,7 +126,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 templateEditVm.SaveTemplateFile(false, "");
             };
             //关闭当前窗体
-            TryClose(true);
+            TryCloseAsync(true);
             ShowSubBaseForm(() =>
             {
                 GetVM<TemplateListViewModel>().ReLoadTemplateList();
@@ -140,7 +139,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #region 标签
@@ -159,7 +158,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
                 }
                 tabItems = value;
-                OnPropertyChanged(() => TabItems);
+                NotifyOfPropertyChange(() => TabItems);
                 NotifyOfPropertyChange(() => TabItems);
             }
         }
@@ -253,7 +252,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     // entered.
                     if (_currentTab == TemplateBaseInfoVm)
                     {
-                        if (!TemplateBaseInfoVm.Confirm())
+                        if (!TemplateBaseInfoVm.Confirm(false, false))
                         {
                             SelectedTab = TemplateBaseInfoVm;
                             return;
@@ -269,15 +268,15 @@ namespace FileVerification.CustomTemplate.ViewModel
                     }
                     else if (_currentTab == FieldListViewModel)
                     {
-                        FieldListViewModel.Confirm();
+                        FieldListViewModel.Confirm(false);
                     }
                     else if (_currentTab == TableListViewModel)
                     {
-                        TableListViewModel.Confirm();
+                        TableListViewModel.Confirm(false);
                     }
                     else if (_currentTab == AttachFileTypeViewModel)
                     {
-                        if (!AttachFileTypeViewModel.Confirm())
+                        if (!AttachFileTypeViewModel.Confirm(false))
                         {
                             SelectedTab = AttachFileTypeViewModel;
                             return;

@@ -33,7 +33,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (_tabHeaderVisibility != value)
                 {
                     _tabHeaderVisibility = value;
-                    OnPropertyChanged(_ => TabHeaderVisibility);
+                    NotifyOfPropertyChange(() => TabHeaderVisibility);
                 }
             }
         }
@@ -47,7 +47,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (!string.Equals(_tabId, value, StringComparison.Ordinal))
                 {
                     _tabId = value;
-                    OnPropertyChanged(_ => TabId);
+                    NotifyOfPropertyChange(() => TabId);
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 // inside the same collection rely on its own notifications.
                 if (_fieldList == value) { return; }
                 _fieldList = value;
-                OnPropertyChanged(_ => FieldList);
+                NotifyOfPropertyChange(() => FieldList);
             }
         }
 
@@ -76,7 +76,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (_selectList == value) { return; }
                 _selectList = value;
-                OnPropertyChanged(_ => SelectList);
+                NotifyOfPropertyChange(() => SelectList);
             }
         }
 
@@ -88,7 +88,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 if (_buttonRowHeight == value) { return; }
                 _buttonRowHeight = value;
-                OnPropertyChanged(_ => ButtonRowHeight);
+                NotifyOfPropertyChange(() => ButtonRowHeight);
             }
         }
 
@@ -372,14 +372,14 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 _refreshFieldList(_deletedFieldNames);
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             }
         }
 
         public void Cancel()
         {
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         public void CloseEvent(object sender, ExecutedRoutedEventArgs e)

@@ -1,7 +1,6 @@
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.TorreTec;
-using FileVerification.Business.Utility;
 using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
@@ -490,7 +489,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             // Id and limited to enabled ones.
             if (!string.IsNullOrEmpty(projectDir) && System.IO.File.Exists(System.IO.Path.Combine(projectDir, "htprojinfo.xml")))
             {
-                var tabInfos = TorreTecManager.GetHtProjInfos(projectDir, ref oldValidates);
+                var tabInfos = TorreTecManager.GetHtProjInfos(projectDir, out oldValidates);
 
                 foreach (var item in oldValidates)
                 {

@@ -16,7 +16,7 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.CustomTemplate.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.MainView.File.TemplateFile;
+using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Interface;
 
@@ -38,7 +38,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (_tabHeaderVisibility == value)
                     return;
                 _tabHeaderVisibility = value;
-                OnPropertyChanged(e => e.TabHeaderVisibility);
+                NotifyOfPropertyChange(() => TabHeaderVisibility);
             }
         }
 
@@ -52,7 +52,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(_tabId, value, StringComparison.Ordinal))
                     return;
                 _tabId = value;
-                OnPropertyChanged(e => e.TabId);
+                NotifyOfPropertyChange(() => TabId);
             }
         }
 
@@ -67,7 +67,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (_buttonRowHeight == value)
                     return;
                 _buttonRowHeight = value;
-                OnPropertyChanged(e => e.ButtonRowHeight);
+                NotifyOfPropertyChange(() => ButtonRowHeight);
             }
         }
 
@@ -82,7 +82,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_headerFooterList, value))
                     return;
                 _headerFooterList = value;
-                OnPropertyChanged(e => e.HeaderFooterList);
+                NotifyOfPropertyChange(() => HeaderFooterList);
             }
         }
 
@@ -96,7 +96,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_selectHerderFooter, value))
                     return;
                 _selectHerderFooter = value;
-                OnPropertyChanged(e => e.SelectHerderFooter);
+                NotifyOfPropertyChange(() => SelectHerderFooter);
             }
         }
 
@@ -231,7 +231,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_displayWaterMarkPic, value))
                     return;
                 _displayWaterMarkPic = value;
-                OnPropertyChanged(e => e.DisplayWaterMarkPic);
+                NotifyOfPropertyChange(() => DisplayWaterMarkPic);
             }
         }
 
@@ -249,7 +249,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(_title, value, StringComparison.Ordinal))
                     return;
                 _title = value;
-                OnPropertyChanged(e => e.Title);
+                NotifyOfPropertyChange(() => Title);
             }
         }
 
@@ -261,7 +261,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_templateInfo, value))
                     return;
                 _templateInfo = value;
-                OnPropertyChanged(e => e.TemplateInfo);
+                NotifyOfPropertyChange(() => TemplateInfo);
             }
         }
 
@@ -276,7 +276,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_tenderWayList, value))
                     return;
                 _tenderWayList = value;
-                OnPropertyChanged(e => e.TenderWayList);
+                NotifyOfPropertyChange(() => TenderWayList);
             }
         }
 
@@ -288,7 +288,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_projectTypeList, value))
                     return;
                 _projectTypeList = value;
-                OnPropertyChanged(e => e.ProjectTypeList);
+                NotifyOfPropertyChange(() => ProjectTypeList);
             }
         }
 
@@ -358,7 +358,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (_buttonVisibility == value)
                     return;
                 _buttonVisibility = value;
-                OnPropertyChanged(e => e.ButtonVisibility);
+                NotifyOfPropertyChange(() => ButtonVisibility);
             }
         }
         #endregion
@@ -710,7 +710,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             // form.
             WindowDialogResult = true;
            
-            TryClose(true);
+            TryCloseAsync(true);
 
             if (isShowTemplteEditView)
             {
@@ -740,7 +740,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             WaterMarkPicPath = "";
             ButtonVisibility = Visibility.Collapsed;
             WindowDialogResult = false;
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #endregion

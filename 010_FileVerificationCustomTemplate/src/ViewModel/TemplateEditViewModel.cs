@@ -1,9 +1,7 @@
 using Caliburn.Micro;
-using DevExpress.Data.Extensions;
 using FileVerification.Business.CustomTemplate;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
-using FileVerification.Business.PDFBLL;
 using FileVerification.CustomTemplate.Common;
 using FileVerification.CustomTemplate.IView;
 using FileVerification.Common;
@@ -41,7 +39,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _Title = value;
-                OnPropertyChanged(P => P.Title);
+                NotifyOfPropertyChange(() => Title);
             }
         }
 
@@ -55,7 +53,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _MenuPressedColor = value;
-                OnPropertyChanged(P => P.MenuPressedColor);
+                NotifyOfPropertyChange(() => MenuPressedColor);
             }
         }
 
@@ -69,7 +67,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _MenuMouseOverColor = value;
-                OnPropertyChanged(P => P.MenuMouseOverColor);
+                NotifyOfPropertyChange(() => MenuMouseOverColor);
             }
         }
 
@@ -83,7 +81,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _windowWidth = value;
-                OnPropertyChanged(P => P.WindowWidth);
+                NotifyOfPropertyChange(() => WindowWidth);
             }
         }
 
@@ -97,7 +95,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _windowHeight = value;
-                OnPropertyChanged(P => P.WindowHeight);
+                NotifyOfPropertyChange(() => WindowHeight);
             }
         }
 
@@ -130,7 +128,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _WordFilePath = value;
-                OnPropertyChanged(P => P.WordFilePath);
+                NotifyOfPropertyChange(() => WordFilePath);
             }
         }
 
@@ -147,8 +145,8 @@ namespace FileVerification.CustomTemplate.ViewModel
 
         private TemplateEditViewModel _tenderTemplateEditVM;
 
-        private Action _AfterViewLoaded;
-        public Action AfterViewLoaded
+        private System.Action _AfterViewLoaded;
+        public System.Action AfterViewLoaded
         {
             get { return _AfterViewLoaded; }
             set
@@ -157,7 +155,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _AfterViewLoaded = value;
-                OnPropertyChanged(P => P.AfterViewLoaded);
+                NotifyOfPropertyChange(() => AfterViewLoaded);
             }
         }
 
@@ -180,7 +178,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _TitleStyleList = value;
-                OnPropertyChanged(P => P.TitleStyleList);
+                NotifyOfPropertyChange(() => TitleStyleList);
             }
         }
 
@@ -223,7 +221,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _TemplateSelectedItem = value;
-                OnPropertyChanged(P => P.TemplateSelectedItem);
+                NotifyOfPropertyChange(() => TemplateSelectedItem);
             }
         }
 
@@ -237,7 +235,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _templateShowName = value;
-                OnPropertyChanged(P => P.TemplateShowName);
+                NotifyOfPropertyChange(() => TemplateShowName);
             }
         }
 
@@ -251,7 +249,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _TemplateFileInfo = value;
-                OnPropertyChanged(P => P.TemplateFileInfo);
+                NotifyOfPropertyChange(() => TemplateFileInfo);
             }
         }
 
@@ -265,7 +263,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _WordTemplateTree = value;
-                OnPropertyChanged(P => P.WordTemplateTree);
+                NotifyOfPropertyChange(() => WordTemplateTree);
             }
         }
 
@@ -279,7 +277,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _FieldAndTableList = value;
-                OnPropertyChanged(P => P.FieldAndTableList);
+                NotifyOfPropertyChange(() => FieldAndTableList);
             }
         }
 
@@ -293,7 +291,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     return;
 
                 _isBidTemplate = value;
-                OnPropertyChanged(P => P.IsBidTemplate);
+                NotifyOfPropertyChange(() => IsBidTemplate);
             }
         }
 

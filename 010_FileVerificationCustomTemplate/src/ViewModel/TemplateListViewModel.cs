@@ -37,7 +37,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 return;
 
             _IsCanEdit = value;
-            OnPropertyChanged(()=> IsCanEdit);
+            NotifyOfPropertyChange(()=> IsCanEdit);
         } }
         private bool _IsCanEdit;
         #endregion IsCanEdit
@@ -56,7 +56,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 return;
 
             _TemplateInfoList = value;
-            OnPropertyChanged(()=> TemplateInfoList);
+            NotifyOfPropertyChange(()=> TemplateInfoList);
         } }
         private ThreadSafeObservableCollection<TemplateInfo> _TemplateInfoList;
         #endregion TemplateInfoList
@@ -75,7 +75,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 return;
 
             _SelectTemplateInfo = value;
-            OnPropertyChanged(()=> SelectTemplateInfo);
+            NotifyOfPropertyChange(()=> SelectTemplateInfo);
         } }
         private TemplateInfo _SelectTemplateInfo;
         #endregion SelectTemplateInfo

@@ -25,7 +25,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         private string _tenderWayList;
         private string _projectTypeList;
         private TemplateFileInfo _currentTemplateFile;
-        private Action _saveAction;
+        private System.Action _saveAction;
         private bool _isBidTemplate;
         private ThreadSafeObservableCollection<TitleStyleInfo> _titleStyleList;
         private ThreadSafeObservableCollection<HeaderFooterInfo> _headerFooterList;
@@ -86,7 +86,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(_title, value)) return;
 
                 _title = value;
-                OnPropertyChanged(nameof(Title));
+                NotifyOfPropertyChange(nameof(Title));
             }
         }
 
@@ -99,7 +99,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(_tenderWayList, value)) return;
 
                 _tenderWayList = value;
-                OnPropertyChanged(nameof(TenderWayList));
+                NotifyOfPropertyChange(nameof(TenderWayList));
             }
         }
 
@@ -112,7 +112,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (string.Equals(_projectTypeList, value)) return;
 
                 _projectTypeList = value;
-                OnPropertyChanged(nameof(ProjectTypeList));
+                NotifyOfPropertyChange(nameof(ProjectTypeList));
             }
         }
 
@@ -125,7 +125,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (_isBidTemplate == value) return;
 
                 _isBidTemplate = value;
-                OnPropertyChanged(nameof(IsBidTemplate));
+                NotifyOfPropertyChange(nameof(IsBidTemplate));
             }
         }
 
@@ -138,7 +138,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_titleStyleList, value)) return;
 
                 _titleStyleList = value;
-                OnPropertyChanged(nameof(TitleStyleList));
+                NotifyOfPropertyChange(nameof(TitleStyleList));
             }
         }
 
@@ -161,7 +161,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (Equals(_headerFooterList, value)) return;
 
                 _headerFooterList = value;
-                OnPropertyChanged(nameof(HeaderFooterList));
+                NotifyOfPropertyChange(nameof(HeaderFooterList));
             }
         }
 
@@ -401,13 +401,13 @@ namespace FileVerification.CustomTemplate.ViewModel
             #endregion
 
             // true marks the dialog as confirmed; Cancel passes false and saves nothing.
-            TryClose(true);
+            TryCloseAsync(true);
         }
 
         /// <summary> 取消 </summary>
         public void Cancel()
         {
-            TryClose(false);
+            TryCloseAsync(false);
         }
 
         #endregion

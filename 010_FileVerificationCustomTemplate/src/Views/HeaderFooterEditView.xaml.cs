@@ -1,10 +1,8 @@
 using DevExpress.Xpf.Core;
 using FileVerification.Common;
-using FileVerification.CustomTemplate.Service;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
 using FileVerification.WPFBase.UserControls;
-using FileVerification.WPFBase.SystemFrame;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -1,11 +1,8 @@
 using FileVerification.Common;
-using FileVerification.Constants;
 using FileVerification.CustomTemplate.IView;
-using FileVerification.CustomTemplate.WordTemplateLib.Controls;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Helper;
 using FileVerification.WPFBase.UserControls;
 using Newtonsoft.Json;
 using System.Windows;
