@@ -299,7 +299,7 @@ namespace FileVerification.Model
                 // refresh this text unless it is cleared or set.
                 if (string.IsNullOrEmpty(_fileTypeStr) && this.FileType != AttachmentType.Unknown)
                 {
-                    _fileTypeStr = this.FileType.ToString();
+                    _fileTypeStr = EnumHelper.GetEnumName(this.FileType);
                 }
                 return _fileTypeStr;
             }
@@ -345,5 +345,6 @@ namespace FileVerification.Model
         public bool IsReference { get; set; }
         public bool IsSelected { get; set; }
         public int IsInUse { get; set; }
+        public string LocalFullPath { get => FullFilePath; set => FullFilePath = value; }
     }
 }
