@@ -23,7 +23,10 @@ namespace FileVerification.CustomTemplate.Common
         public const string Select = "选择";
         public const string WaterMarkPic = "水印图片";
     }
+}
 
+namespace FileVerification.CustomTemplate
+{
     /// <summary>File names of a template folder (FieldListViewModel).</summary>
     public static class CustomTemplateInfo
     {
