@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.Business.Buss;
 using Caliburn.Micro;
 using FileVerification.Model;
-using FileVerification.Business.Enum;
 using FileVerification.Common;
 using FileVerification.Business.Interface;
 using System.IO;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.Bid.ViewModel;
-using FileVerification.WPF.ViewModelBase.Buss.FileValidate;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 {
@@ -31,7 +28,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 			this.FileInfoList = base.CurrentProjectInfo.AttachmentFileInfoList;
 			this.FileTypeList = new List<string>
 			{
-				AttachmentType.其他.ToString()
+				AttachmentType.其他附件.ToString()
 			};
 		}
 
@@ -173,7 +170,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 			attachmentFileInfo.CanChangeFileType = true;
 			attachmentFileInfo.IsValueChange = true;
 			attachmentFileInfo.Operate = "删除";
-			attachmentFileInfo.FileType = AttachmentType.其他;
+			attachmentFileInfo.FileType = AttachmentType.其他附件;
 			this.FileInfoList.Add(attachmentFileInfo);
 			base.CurrentProjectInfo.IsChangeed = true;
 			base.GetVM<GenerateBidderFileViewModel>(false).IsCanGenrateFile = false;

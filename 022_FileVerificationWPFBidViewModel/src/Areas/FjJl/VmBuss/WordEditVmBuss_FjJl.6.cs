@@ -3,7 +3,6 @@ using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Util;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ using System.Windows.Forms;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         #region 分部分项工程报价明细表
         public WordDataTable GetBidderPriceDetailByScaleTable(BidderFileInfo prjFileInfo, IList<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList)
@@ -47,7 +46,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.OriginalValue = column.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     row.Cells.Add(cell);
                     cellIndex++;
                 }
@@ -95,11 +94,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                     && (cellInfo.Value.Value.ToLower() == "no"
                                     || cellInfo.Value.Value == "否"))
                                 {
-                                    cell.OriginalValue = YesOrNo.N.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.Y.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -129,13 +128,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             // are left-aligned.
                             if (valiColumn.Identity == "no")
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             cellIndex++;
                         }

@@ -1,20 +1,15 @@
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.DataUtils;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.TxFileUpdate.Jalnolix;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.Model;
-using FileVerification.WPF.Bid.ViewModel.LicenceForm;
-using FileVerification.WPF.Common;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Dialog;
 using Microsoft.JScript;
 using Microsoft.JScript.Vsa;
 using System;
@@ -52,7 +47,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
         /// <returns>返回值：是否继续执行后续更新操作</returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.Update)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //7.3.1.06投标函、报价明细表样式调整
                 if (prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion == VersionConst.VERSION_7_3_1 && prjFileInfo.UpdateVersionInfo.CurrentMustUpdateVersion < 1.06M)

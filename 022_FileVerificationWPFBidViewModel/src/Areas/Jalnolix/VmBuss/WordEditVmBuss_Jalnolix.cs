@@ -4,19 +4,12 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Gsjzc.VmBuss;
-using FileVerification.WPF.Bid.ViewModel.Areas.Gsjzc.VmBuss.Common;
 using FileVerification.WPF.Bid.ViewModel.Buss;
-using FileVerification.WPF.Bid.ViewModel.Model.Init;
-using FileVerification.WPF.Bid.ViewModel.Model.Win;
 using FileVerification.WPF.Bid.ViewModel.Word;
-using FileVerification.WPF.Bid.ViewModel.WPF.Bid.ViewModel.Areas.CityZcadPzwj;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Common.Entity;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.Win;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -515,7 +508,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
 
                     case "select":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, i) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                             {
                                 wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, i.Value);
                                 StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, i.Value, (x, y) => y = i.Value);
@@ -898,8 +891,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                 cell.RowIndex = rowIdex;
                 cell.ColIndex = cellIndex;
                 cell.OriginalValue = header.Key;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[widthIndex++];
                 row.Cells.Add(cell);
                 cellIndex++;
@@ -925,20 +918,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                             cell = new Cell();
                             cell.RowIndex = rowIdex;
                             cell.ColIndex = cellIndex;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // An empty TypeInword means a yes/no value. Yes is shown for "1" or
                             // the Yes code, and No for anything else, including null.
                             if (validate.TypeInword == "")
                             {
                                 if (cellInfo.Value != null && (cellInfo.Value.ToLower() == ((int)IsCheckBox.Yes).ToString() || cellInfo.Value == "1"))
                                 {
-                                    cell.OriginalValue = YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = YesOrNo.是.ToString();
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = YesOrNo.No.ToString();
+                                    cell.OriginalValue = YesOrNo.否.ToString();
                                 }
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
@@ -963,13 +956,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                                 // left-aligned.
                                 if (validate.Identity == ((int)IsCheckBox.Yes).ToString())
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row.Cells.Add(cell);
                             cellIndex++;
@@ -1082,8 +1075,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.Style.FontSize = 12;
                     cell.IsDynamicContent = true;
                     cell.Style.HasBorder = false;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
@@ -1135,8 +1128,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "名 称";
                     cell.Style.Width = 180;
                     row.Cells.Add(cell);
@@ -1147,7 +1140,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
                     cell.Style.Width = 100;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     // Each of these lookups expects a validate with this NameInWordTable under
                     // markName. Its Id is read directly.
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == ProjectInfoKey.investorName.ToString());
@@ -1213,8 +1206,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件信息";
                     cell.Style.Width = 180;
                     row.Cells.Add(cell);
@@ -1225,7 +1218,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
                     cell.Style.Width = 100;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "证件信息");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1282,8 +1275,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "经营性质";
                     row.Cells.Add(cell);
                     cellIndex++;
@@ -1292,7 +1285,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 2;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "经营性质");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1307,8 +1300,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1317,7 +1310,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行4
                     wordDataTable.Rows.Add(row);
@@ -1331,8 +1324,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.RowSpan = 1;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "项目管理机构";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1340,8 +1333,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "层级";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1350,15 +1343,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1367,7 +1360,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     // Row 5 moves to the next row index but keeps the same Row object, so both
@@ -1379,8 +1372,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业详细地址";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1389,15 +1382,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "境内/外";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1406,7 +1399,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行5
                     wordDataTable.Rows.Add(row);
@@ -1419,8 +1412,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "企业法定代表人(或项目负责人)";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1428,8 +1421,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "姓名";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1437,7 +1430,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     validateInfo = validates.FirstOrDefault(x => x.NameInWordTable == "企业法定代表人(或项目负责人)");
                     if (rowValues.ContainsKey(validateInfo.Id))
                     {
@@ -1450,8 +1443,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件号码";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1459,15 +1452,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1475,7 +1468,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行6
                     wordDataTable.Rows.Add(row);
@@ -1488,8 +1481,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "项目部负责人";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1497,8 +1490,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "姓名";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1506,15 +1499,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件号码";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1522,15 +1515,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += 1;
 
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系电话";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1538,7 +1531,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行7
                     wordDataTable.Rows.Add(row);
@@ -1551,8 +1544,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务属性";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1561,7 +1554,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
@@ -1569,8 +1562,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 3;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "一般机构";
                     row.Cells.Add(cell);
                     #endregion 行8
@@ -1584,8 +1577,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "国安线";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1594,7 +1587,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
 
@@ -1603,8 +1596,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     // This label spans four rows, so the rows that follow leave its column out.
                     cell.RowSpan = 4;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "具体人员信息";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1612,8 +1605,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证件类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1622,7 +1615,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行9
                     wordDataTable.Rows.Add(row);
@@ -1635,8 +1628,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "职责";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1645,7 +1638,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     // An extra step on top of ColSpan + 1 leaves room for the column taken by the
                     // four-row label above.
@@ -1655,8 +1648,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "联系方式";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1667,7 +1660,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
                     #endregion 行10
@@ -1679,8 +1672,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "类别";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1689,7 +1682,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1697,8 +1690,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务类型";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1709,7 +1702,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行11
 
@@ -1720,8 +1713,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "业务范围";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1730,7 +1723,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1738,8 +1731,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "资质/资格证书信息";
                     row.Cells.Add(cell);
                     wordDataTable.Rows.Add(row);
@@ -1750,7 +1743,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行12
 
@@ -1761,8 +1754,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "证书类型";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1771,7 +1764,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     cellIndex += cell.ColSpan + 1;
                     cellIndex += 1;
@@ -1779,8 +1772,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "有效期";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1789,7 +1782,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 1;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行13
                     wordDataTable.Rows.Add(row);
@@ -1802,8 +1795,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "等级";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1812,7 +1805,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行14
                     wordDataTable.Rows.Add(row);
@@ -1825,8 +1818,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "发证机关";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1835,7 +1828,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.OriginalValue = "证书编号(统一社会信用代TZ)" + System.Environment.NewLine + "" + System.Environment.NewLine + "" + System.Environment.NewLine + "";
                     row.Cells.Add(cell);
                     #endregion 行15
@@ -1849,8 +1842,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell = new Cell();
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                     cell.OriginalValue = "";
                     row.Cells.Add(cell);
                     cellIndex += 1;
@@ -1859,7 +1852,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     cell.RowIndex = rowIndex;
                     cell.ColIndex = cellIndex;
                     cell.ColSpan = 5;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     #endregion 行16
                     wordDataTable.Rows.Add(row);

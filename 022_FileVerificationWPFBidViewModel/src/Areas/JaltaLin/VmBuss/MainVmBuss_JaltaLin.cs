@@ -10,7 +10,6 @@ using System.Xml.XPath;
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.InfoConfig;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.TxFileUpdate.JaltaLin;
@@ -37,7 +36,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             //福建等格式升级
-            if (prjFileInfo.UpdateType == UpdateType.FormatUpdate)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

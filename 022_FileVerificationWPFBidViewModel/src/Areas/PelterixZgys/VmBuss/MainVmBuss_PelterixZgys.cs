@@ -3,7 +3,6 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.TxFileUpdate.PelterixZgys;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
@@ -30,9 +29,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
         /// </summary>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            // Only UpdateType.Update is handled here. Returning false tells the caller that
+            // Only UpdateType.VersionUpdate is handled here. Returning false tells the caller that
             // nothing was upgraded or re-read.
-            if (prjFileInfo.UpdateType == UpdateType.Update)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // The archive is upgraded before the data is read, so ReadBidderData sees the
                 // upgraded layout.

@@ -5,15 +5,10 @@ using System.Linq.Expressions;
 using System.Windows.Documents;
 using Caliburn.Micro;
 using FileVerification.Business;
-using FileVerification.Business.Proxy;
 using FileVerification.Common;
-using FileVerification.Common.C;
 using FileVerification.Model;
-using FileVerification.Model.M;
-using FileVerification.Model.WpfModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {
@@ -56,8 +51,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColIndex = i;
                 cell.OriginalValue = title;
                 //设置元格的样式
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 i++;
             }
@@ -85,8 +80,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = k.ToString();
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -123,8 +118,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             break;
                     }
                     cell.OriginalValue = zt;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -134,8 +129,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     // are left-aligned.
                     cell.OriginalValue = FBHJ == "/" ? "" : auditItem;
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.RightHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     miniModel.Rows.Add(row);
@@ -151,8 +146,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "投标总价(大写)";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             else
@@ -170,8 +165,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = k.ToString();
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -199,8 +194,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             break;
                     }
                     cell.OriginalValue = zt;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     cell = new Cell();
@@ -208,8 +203,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     cell.ColIndex = i;
                     cell.OriginalValue = FBHJ == "/" ? "" : auditItem;
                     //设置元格的样式
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.RightHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
                     i++;
                     miniModel.Rows.Add(row);
@@ -223,8 +218,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.ColSpan = 1;
                 cell.RowSpan = 1;
                 cell.OriginalValue = "总计(大写)";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.CenterHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
             }
             // This cell completes the words row begun in either branch. That row has no column 2
@@ -234,8 +229,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = 3;
             cell.OriginalValue = "人民币：" + (FBHJ == "/" ? "" : FBHJ); ;
             //设置元格的样式
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
             miniModel.Rows.Add(row);
 
@@ -248,8 +243,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell.ColIndex = 3;
             cell.OriginalValue = "小写：" + (FBHJ == "/" ? "" : Outlay);
             //设置元格的样式
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
             miniModel.Rows.Add(row);
             return miniModel;
@@ -308,8 +303,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     // production-unit count, QualificationLimit fills the staff count, and
                     // Inventoryday fills the sales amount in units of ten thousand yuan.
                     cell.OriginalValue = "我方为" + title + "，截止" + openDate + "，" + index + "，我方电梯总生产台数为" + Amount + "，从业人员为" + QualificationLimit + "，销售额为" + Inventoryday + "万元。";
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rw.Cells.Add(cell);
                     miniModel.Rows.Add(rw);
                     // i gives consecutive 1-based row indices in entry order, and the table has a
@@ -325,8 +320,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 cell.RowIndex = 1;
                 cell.ColIndex = 1;
                 cell.OriginalValue = "无";
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.LeftHorizontalAlignment;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.CenterVerticalAlignment;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 rw.Cells.Add(cell);
                 miniModel.Rows.Add(rw);
             }

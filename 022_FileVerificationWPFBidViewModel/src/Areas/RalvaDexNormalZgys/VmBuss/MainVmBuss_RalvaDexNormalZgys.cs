@@ -9,7 +9,6 @@ using System.Xml.XPath;
 using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
-using FileVerification.Business.ProjectFile.RalvaDexNormalZgys;
 using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.TxFileUpdate;
 using FileVerification.Business.TxFileUpdate.RalvaDexNormalZgys;
@@ -34,7 +33,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             // Only bid-type updates are handled. Older archives are upgraded before the bidder
             // data is read, so the read sees the upgraded layout. Any other update type returns
             // false.
-            if (prjFileInfo.UpdateType == UpdateType.Bid)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

@@ -2,7 +2,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.SystemRun;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel.Buss;
@@ -175,7 +174,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         if (!fieldCode.Contains("-"))
                         {
                             SelectInfo input = prjFileInfo.SelectList.FirstOrDefault(m => m.CatalogId == validate.CatalogId && m.ProjectInfoId == validate.ProjectInfoId);
-                            wordEditView.ShowEditElement(FieldEditElementType.Combox, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
+                            wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
                         }
                         else
                         {
@@ -287,7 +286,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     else
                     {
                         SelectInfo input = prjFileInfo.SelectList.FirstOrDefault(m => m.CatalogId == validate.CatalogId && m.ProjectInfoId == validate.ProjectInfoId);
-                        wordEditView.ShowEditElement(FieldEditElementType.Combox, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, input, (prjValidate, prjNumberInfo) => { }));
                     }
                     return false;
             }

@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using Selrivik.EbidFile;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
@@ -70,7 +69,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -90,7 +89,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 150
                 }
             };
@@ -107,7 +106,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -124,7 +123,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -141,7 +140,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -158,7 +157,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 200
                 }
             };
@@ -181,7 +180,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -197,7 +196,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 100
                 }
             };
@@ -213,7 +212,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 200
                 }
             };
@@ -230,7 +229,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 Style =
                 {
                     VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter,
-                    HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter,
+                    HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter,
                     Width = 120
                 }
             };
@@ -279,14 +278,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     // "0" gives Yes.
                                     if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "false" || cellInfo.Value == "否"))
                                     {
-                                        cell.OriginalValue = YesOrNo.No.ToString();
+                                        cell.OriginalValue = YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = YesOrNo.是.ToString();
                                     }
 
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
@@ -320,20 +319,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 switch (type)
                                 {
                                     case "repeat":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         break;
                                     case "bold":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "empty":
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                         break;
                                 }
 
                                 //若是取值类型，则直接确认为默认居中
                                 if (validateInfo != null && validateInfo.Identity == "0")
                                 {
-                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 row1.Cells.Add(cell);
 
@@ -363,7 +362,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             ColSpan = cell1.ColSpan,
                             Style =
                             {
-                                HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft,
+                                HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft,
                                 VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter
                             }
                         };
