@@ -271,10 +271,11 @@ namespace FileVerification.Fenreno.Model
         /// <param name="file"></param>
         public void QdInfoInit(string file)
         {
-            // Loads a saved QdDataFile.xml. The header fields are filled only when td rows exist,
-            // and the tables are always rebuilt from the same document.
+            // Loads a saved QdDataFile.xml as CreateQdDataXml writes it. The header fields are
+            // filled only when TD rows exist, and the tables are always rebuilt from the same
+            // document.
             XDocument config = XDocument.Load(file);
-            List<XElement> xElements = config.XPathSelectElements("data/projectQdInfo/td").ToList();
+            List<XElement> xElements = config.XPathSelectElements("DATA2/PROJECTQDINFO/TD").ToList();
             if (xElements != null && xElements.Count > 0)
             {
                 ProjectQdInfo = new GlyhqdEditorInfo();
@@ -285,9 +286,9 @@ namespace FileVerification.Fenreno.Model
                         GlyhqdInfoAttribute fieldIfno = typeof(GlyhqdEditorInfo).GetProperty(fi.Name).GetCustomAttribute<GlyhqdInfoAttribute>();
                         if (fieldIfno != null)
                         {
-                            // FieldCode is a comma-separated list of codes, and a td matches when
-                            // its colCode equals any one of them.
-                            XElement nodeAttribute = xElements.FirstOrDefault(x => fieldIfno.FieldCode.Split(',').Contains(XmlHelper.GetXmlAttributeValue(x, "colCode")));
+                            // FieldCode is a comma-separated list of codes, and a TD matches when
+                            // its dataCode equals any one of them.
+                            XElement nodeAttribute = xElements.FirstOrDefault(x => fieldIfno.FieldCode.Split(',').Contains(XmlHelper.GetXmlAttributeValue(x, "dataCode")));
                             if (nodeAttribute != null)
                             {
                                 // A missing value attribute passes null, which leaves bool, int
@@ -640,7 +641,7 @@ namespace FileVerification.Fenreno.Model
         {
             List<GlyhqdProjectTable> projectGlyhqdTabList = new List<GlyhqdProjectTable>();
             //表格行
-            var configTableList = configDoc.XPathSelectElements("data/qdTable").ToList();
+            var configTableList = configDoc.XPathSelectElements("DATA2/TABJEKTBPIZHU/qdTable").ToList();
             foreach (var item in configTableList)
             {
                 // Each qdTable element goes through JSON to reach the typed object, so element
