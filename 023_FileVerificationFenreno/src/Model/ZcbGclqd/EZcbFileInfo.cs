@@ -277,7 +277,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
             // Basic information is read before the tables; the fields are matched by any code in
             // the comma-separated FieldCode.
             XDocument xmlDoc = XDocument.Load(file);
-            var listInfo = xmlDoc.XPathSelectElements("/工程量清单/基本信息").ToList();
+            var listInfo = xmlDoc.XPathSelectElements("/PackageInfo/ListQdInfo/Data").ToList();
             if (listInfo != null && listInfo.Count > 0)
             {
                 ProjectQdInfo = new ZcbqdEditorInfo();
@@ -589,7 +589,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
             // Rebuilds the working lists from the SubEqdInfo nodes of a saved data file, the
             // reverse of the ListTabs part written by CreateQdDataXml.
             List<ZcbqdProjectTable> projectZcbqdTabList = new List<ZcbqdProjectTable>();
-            var lists = configDoc.XPathSelectElements("/工程量清单/汇总表数据/SubEqdInfo").ToList();
+            var lists = configDoc.XPathSelectElements("/PackageInfo/ListTabs/SubEqdInfo").ToList();
             foreach (var table in lists)
             {
                 // Each node goes through JSON, so the property names in the file must match the
