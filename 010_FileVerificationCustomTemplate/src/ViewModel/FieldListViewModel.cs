@@ -1,5 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Business;
+using FileVerification.Business.ProjectReuse;
 using FileVerification.Business.CustomTemplate;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;

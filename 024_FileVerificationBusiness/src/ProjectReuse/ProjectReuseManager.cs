@@ -1,5 +1,4 @@
-// Built here, in the namespace its 011/022 callers import; 010 holds the same class as
-// FileVerification.CustomTemplate.ViewModel.ProjectReuseManager (src/ViewModel/ProjectReuseManager.cs), out of its build.
+// Moved here from 010 (src/ViewModel/ProjectReuseManager.cs), into the namespace its 010/011/022 callers import.
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.TorreTec;

@@ -104,8 +104,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                         Cell bdCellTemp = new Cell();
                         bdCellTemp.Style.Width = 100;
-                        bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
-                        bdCellTemp.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        bdCellTemp.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         bdCellTemp.RowIndex = bdRow.RowIndex;
                         bdCellTemp.ColIndex = 1;
                         string temp = Helper.NumberToChinese(rowIndex);
@@ -141,7 +141,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                 Cell bdCellTemp = new Cell();
                 bdCellTemp.Style.Width = 100;
-                bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
+                bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 bdCellTemp.RowIndex = bdRowNull.RowIndex;
                 bdCellTemp.ColIndex = 1;
 
@@ -162,7 +162,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                 Cell bdCellTempYearTemp = new Cell();
                 bdCellTempYearTemp.Style.Width = 100;
-                bdCellTempYearTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
+                bdCellTempYearTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 bdCellTempYearTemp.RowIndex = bdRowNullYear.RowIndex;
                 bdCellTempYearTemp.ColIndex = 1;
 
@@ -185,7 +185,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
             // table that makes it row 2; with the placeholders it is row 3.
             zbxTableRow2.RowIndex = zbxTable.Rows.Count() + 1;
             Cell zbxTableCell2_2 = new Cell();
-            zbxTableCell2_2.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+            zbxTableCell2_2.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             zbxTableCell2_2.RowIndex = zbxTableRow2.RowIndex;
             zbxTableCell2_2.ColIndex = 1;
             zbxTableCell2_2.OriginalValue = "查勘单位/设计单位：";
@@ -312,8 +312,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                         Cell bdCellTemp = new Cell();
                         bdCellTemp.Style.Width = 100;
-                        bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
-                        bdCellTemp.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        bdCellTemp.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         bdCellTemp.RowIndex = bdRow.RowIndex;
                         bdCellTemp.ColIndex = 1;
                         string temp = Helper.NumberToChinese(rowIndex);
@@ -345,7 +345,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                 Cell bdCellTemp = new Cell();
                 bdCellTemp.Style.Width = 100;
-                bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
+                bdCellTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 bdCellTemp.RowIndex = bdRowNull.RowIndex;
                 bdCellTemp.ColIndex = 1;
 
@@ -366,7 +366,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                 Cell bdCellTempYearTemp = new Cell();
                 bdCellTempYearTemp.Style.Width = 100;
-                bdCellTempYearTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
+                bdCellTempYearTemp.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 bdCellTempYearTemp.RowIndex = bdRowNullYear.RowIndex;
                 bdCellTempYearTemp.ColIndex = 1;
 
@@ -387,7 +387,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
             Row zbxTableRow2 = new Row();
             zbxTableRow2.RowIndex = zbxTable.Rows.Count() + 1;
             Cell zbxTableCell2_2 = new Cell();
-            zbxTableCell2_2.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+            zbxTableCell2_2.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             zbxTableCell2_2.RowIndex = zbxTableRow2.RowIndex;
             zbxTableCell2_2.ColIndex = 1;
             zbxTableCell2_2.OriginalValue = "设计单位（公章）";
@@ -434,8 +434,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = c.Name;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 var width = Helper.ToInt(c.Width);
                 cell.Style.Width = width;
                 // Dictionary.Add throws if two visible columns share an Id, so visible column ids
@@ -501,10 +501,10 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             // centred.
                             case "segContent":
                             case "zztabldgk":
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             default:
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
 
                         }
@@ -535,8 +535,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = c.ColIndex;
                         cell.ColSpan = c.ColSpan;
-                        cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignParagraphLeft;
-                        cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     wordTable.Rows.Add(row);

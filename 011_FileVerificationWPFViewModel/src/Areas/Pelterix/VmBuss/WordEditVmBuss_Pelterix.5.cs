@@ -62,8 +62,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         value = Helper.TrimEnd(value, Environment.NewLine); ;
                         Cell ctd1 = new Cell();
                         ctd1.Style.Width = 100;
-                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         ctd1.RowIndex = row.RowIndex;
                         ctd1.ColIndex = 1;
                         //second:报价比较
@@ -88,7 +88,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_3.RowIndex = row_3.RowIndex + index++;
                 Cell ctd1_3 = new Cell();
                 ctd1_3.Style.Width = 100;
-                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_3.RowIndex = row_3.RowIndex;
                 ctd1_3.ColIndex = 1;
                 ctd1_3.OriginalValue = @"九、1、报价清单偏离分析：";
@@ -106,7 +106,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_4.RowIndex = row_4.RowIndex + index++;
                 Cell ctd1_4 = new Cell();
                 ctd1_4.Style.Width = 100;
-                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_4.RowIndex = row_4.RowIndex;
                 ctd1_4.ColIndex = 1;
                 ctd1_4.OriginalValue = @"九、2、报价清单偏离分析：";
@@ -126,7 +126,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
             Row rowOne = new Row();
             rowOne.RowIndex = table.Rows.Count() + 1;
             Cell ctdOne = new Cell();
-            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             ctdOne.RowIndex = rowOne.RowIndex;
             ctdOne.ColIndex = 1;
             ctdOne.OriginalValue = @"九、四、报价清单偏离分析：";
@@ -209,8 +209,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         value = Helper.TrimEnd(value, Environment.NewLine); ;
                         Cell ctd1 = new Cell();
                         ctd1.Style.Width = 100;
-                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         ctd1.RowIndex = row.RowIndex;
                         ctd1.ColIndex = 1;
                         //second:报价比较
@@ -235,7 +235,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_3.RowIndex = row_3.RowIndex + index++;
                 Cell ctd1_3 = new Cell();
                 ctd1_3.Style.Width = 100;
-                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_3.RowIndex = row_3.RowIndex;
                 ctd1_3.ColIndex = 1;
                 ctd1_3.OriginalValue = @"九、1、报价清单偏离分析：";
@@ -253,7 +253,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_4.RowIndex = row_4.RowIndex + index++;
                 Cell ctd1_4 = new Cell();
                 ctd1_4.Style.Width = 100;
-                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_4.RowIndex = row_4.RowIndex;
                 ctd1_4.ColIndex = 1;
                 ctd1_4.OriginalValue = @"九、2、报价清单偏离分析：";
@@ -273,7 +273,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
             Row rowOne = new Row();
             rowOne.RowIndex = table.Rows.Count() + 1;
             Cell ctdOne = new Cell();
-            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             ctdOne.RowIndex = rowOne.RowIndex;
             ctdOne.ColIndex = 1;
             ctdOne.OriginalValue = @"九、四、报价清单偏离分析：";
@@ -335,8 +335,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         value = Helper.TrimEnd(value, Environment.NewLine); ;
                         Cell ctd1 = new Cell();
                         ctd1.Style.Width = 100;
-                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        ctd1.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        ctd1.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         ctd1.RowIndex = row.RowIndex;
                         ctd1.ColIndex = 1;
                         //second:报价比较
@@ -361,7 +361,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_3.RowIndex = row_3.RowIndex + index++;
                 Cell ctd1_3 = new Cell();
                 ctd1_3.Style.Width = 100;
-                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_3.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_3.RowIndex = row_3.RowIndex;
                 ctd1_3.ColIndex = 1;
                 ctd1_3.OriginalValue = @"九、1、报价清单偏离分析：";
@@ -379,7 +379,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 row_4.RowIndex = row_4.RowIndex + index++;
                 Cell ctd1_4 = new Cell();
                 ctd1_4.Style.Width = 100;
-                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                ctd1_4.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                 ctd1_4.RowIndex = row_4.RowIndex;
                 ctd1_4.ColIndex = 1;
                 ctd1_4.OriginalValue = @"九、2、报价清单偏离分析：";
@@ -399,7 +399,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
             Row rowOne = new Row();
             rowOne.RowIndex = table.Rows.Count() + 1;
             Cell ctdOne = new Cell();
-            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            ctdOne.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             ctdOne.RowIndex = rowOne.RowIndex;
             ctdOne.ColIndex = 1;
             ctdOne.OriginalValue = @"九、四、报价清单偏离分析：";

@@ -71,8 +71,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         combineCell.OriginalValue = "本人参与合同金额";
                         combineCell.ColSpan = 2;
                         r0.Cells.Add(combineCell);
-                        combineCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                        combineCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        combineCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        combineCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                     }
                     tmpCell.RowIndex = j+1;
                     r2.Cells.Add(tmpCell);
@@ -85,13 +85,13 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     // The spending and area titles begin with a space, so they do not match the
                     // contract title as text.
                     headerTitle.OriginalValue = kv.Key == "监理（控制）合同金额（万元）" ? "总金额" : kv.Key == "经费支出金额(万元)" ? " 总金额" : " 总面积";
-                    headerTitle.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                    headerTitle.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                    headerTitle.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    headerTitle.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                     r1.Cells.Add(headerTitle);
                 }
 
-                tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 tmpCell.Style.Width = widthList[i - 1];
                 i++;
             }
@@ -170,22 +170,22 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         tmpCell.RowIndex = j;
                         tmpCell.ColIndex = i;
                         tmpCell.OriginalValue = kv.Value;
-                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         tmpCell.Style.Width = widthList[i - 1];
 
                         // The serial number is centred, amounts are right-aligned, and text is
                         // left-aligned.
                         if (kv.Key == "序号")
                         {
-                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else if (kv.Key == "监理（控制）合同金额（万元）" || kv.Key == "经费支出金额(万元)" || kv.Key == "占地面积（万平方米）")
                         {
-                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Right;
+                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalRight;
                         }
                         else
                         {
-                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Left;
+                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
 
                         r2.Cells.Add(tmpCell);
@@ -209,8 +209,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         tmpCell.RowIndex = j;
                         tmpCell.ColIndex = i;
                         tmpCell.OriginalValue = "";
-                        tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
 
                         r2.Cells.Add(tmpCell);
                     }
@@ -232,8 +232,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             tmpCell.ColIndex = 1;
             tmpCell.ColSpan = 3;
             tmpCell.OriginalValue = "合        计";
-            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             r2.Cells.Add(tmpCell);
 
             tmpCell = new Cell();
@@ -242,24 +242,24 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             // A zero total is shown as blank. "0.#" keeps one decimal, so 12.34 shows as "12.3"
             // and 5 shows as "5".
             tmpCell.OriginalValue = totalHt == 0 ? "" : totalHt.ToString("0.#");
-            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Right;
-            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalRight;
+            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             r2.Cells.Add(tmpCell);
 
             tmpCell = new Cell();
             tmpCell.RowIndex = j;
             tmpCell.ColIndex = 6;
             tmpCell.OriginalValue = totalJfzc == 0 ? "" : totalJfzc.ToString("0.#");
-            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Right;
-            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalRight;
+            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             r2.Cells.Add(tmpCell);
 
             tmpCell = new Cell();
             tmpCell.RowIndex = j;
             tmpCell.ColIndex = 7;
             tmpCell.OriginalValue = totalArea == 0 ? "" : totalArea.ToString("0.#");
-            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Right;
-            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalRight;
+            tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
             r2.Cells.Add(tmpCell);
             t.Rows.Add(r2);
             #endregion
@@ -305,8 +305,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 tmpCell.RowIndex = j;
                 tmpCell.ColIndex = i;
                 tmpCell.OriginalValue = kv.Key;
-                tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 tmpCell.Style.Width = widthList[i - 1];
 
                 r0.Cells.Add(tmpCell);
@@ -375,16 +375,16 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         tmpCell.RowIndex = j;
                         tmpCell.ColIndex = i;
                         tmpCell.OriginalValue = kv.Value;
-                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                        tmpCell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                         tmpCell.Style.Width = widthList[i - 1];
 
                         if (kv.Key == "序号")
                         {
-                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Left;
+                            tmpCell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
 
                         r0.Cells.Add(tmpCell);

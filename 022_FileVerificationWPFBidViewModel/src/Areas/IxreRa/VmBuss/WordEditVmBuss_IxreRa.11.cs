@@ -40,8 +40,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = tcol.Name;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 // A missing or zero width falls back to 100, so every column gets a positive
                 // width. Column Ids must be unique, or Dictionary.Add throws.
                 int colWidth = Common.Helper.ToInt(tcol.Width);
@@ -146,11 +146,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                             {
-                                cell.OriginalValue = Common.YesOrNo.Yes.ToString();
+                                cell.OriginalValue = Common.YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = Common.YesOrNo.No.ToString();
+                                cell.OriginalValue = Common.YesOrNo.否.ToString();
                             }
                         }
                         else
@@ -373,8 +373,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = tcol.Name;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 int colWidth = Common.Helper.ToInt(tcol.Width);
                 if (colWidth == 0)
                 {
@@ -422,11 +422,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                             {
-                                cell.OriginalValue = Common.YesOrNo.Yes.ToString();
+                                cell.OriginalValue = Common.YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = Common.YesOrNo.No.ToString();
+                                cell.OriginalValue = Common.YesOrNo.否.ToString();
                             }
                         }
                         else

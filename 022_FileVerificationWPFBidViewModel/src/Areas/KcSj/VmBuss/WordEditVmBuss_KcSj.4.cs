@@ -120,7 +120,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                     //将“是”“否”转变成“1、0”
                                     if (cellInfo.Value != null)
                                     {
-                                        if (cellInfo.Value.ToLower() == Common.YesOrNo.是.ToString() || cellInfo.Value == Common.YesOrNo.Yes.ToString())
+                                        if (cellInfo.Value.ToLower() == Common.YesOrNo.是.ToString() || cellInfo.Value == Common.YesOrNo.是.ToString())
                                         {
                                             cell.OriginalValue = Common.YesOrNo.否.ToString();
                                         }

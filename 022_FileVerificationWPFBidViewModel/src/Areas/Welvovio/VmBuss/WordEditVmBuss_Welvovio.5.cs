@@ -49,8 +49,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "名称",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 200,
                 },
             };
@@ -64,8 +64,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "单位性质",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -79,8 +79,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "成立时间",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -94,8 +94,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "地址",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 200,
                 },
             };
@@ -109,8 +109,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "经营范围",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 140,
                 },
             };
@@ -127,8 +127,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "从业人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 140,
                 },
             };
@@ -142,8 +142,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "总人数",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -156,8 +156,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "技术人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -170,8 +170,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "安全员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -184,8 +184,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "管理人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -201,8 +201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "法定代表人",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 120,
                 },
             };
@@ -237,7 +237,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         // name and the cell title, and its IsShowInWordTable is not "No". Cells
                         // without a matching entry are dropped, so data rows can have fewer cells
                         // than the ten header columns.
-                        if (valdateInfo != null && valdateInfo.IsShowInWordTable != nameof(Common.YesOrNo.No))
+                        if (valdateInfo != null && valdateInfo.IsShowInWordTable != nameof(Common.YesOrNo.否))
                         {
                             // ColIndex counts only the emitted cells (rowIndex restarts at 1 per
                             // row), so a hidden column shifts every later value one column left
@@ -257,16 +257,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                     // consumer rather than with the raw answer.
                                     if (cellInfo.Value.ToLower() == "yes" || cellInfo.Value == "是")
                                     {
-                                        cell.OriginalValue = Common.YesOrNo.No.ToString();
+                                        cell.OriginalValue = Common.YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = Common.YesOrNo.Yes.ToString();
+                                        cell.OriginalValue = Common.YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = Common.YesOrNo.Yes.ToString();
+                                    cell.OriginalValue = Common.YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -298,14 +298,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             }
                             if (valdateInfo.Identity=="yes")
                             {
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Center;
+                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Left;
+                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             
-                            cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Center;
+                            cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
                             firstRow.Cells.Add(cell);
                             rowIndex++;
                         }
@@ -331,8 +331,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             ColSpan = item.ColSpan,
                             Style =
                             {
-                                HorizontalAlignment = Common.WdHorizontalAlignment.Left,
-                                VerticalAlignment = Common.WdVerticalAlignment.Center,
+                                HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                                VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                             },
                         };
                         firstRow.Cells.Add(cell);
@@ -363,8 +363,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "序号",
                 Style =
                     {
-                        HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                        VerticalAlignment = Common.WdVerticalAlignment.Center,
+                        HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                        VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     },
             };
             row.Cells.Add(cell);
@@ -377,8 +377,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 + System.Environment.NewLine + "采购编号:" + CurrentProjectInfo.ProjectInfoList.Where(n => n.Name == "采购编号").Select(n => n.Value).FirstOrDefault() + System.Environment.NewLine,
                 Style =
                     {
-                        HorizontalAlignment = Common.WdHorizontalAlignment.Left,
-                        VerticalAlignment = Common.WdVerticalAlignment.Center,
+                        HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                        VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     },
             };
             row.Cells.Add(cell);
@@ -406,8 +406,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             OriginalValue = "序号",
                             Style =
                                 {
-                                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                                 },
                         };
                         row.Cells.Add(cell);
@@ -420,8 +420,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             OriginalValue = "",
                             Style =
                                 {
-                                    HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                                    VerticalAlignment = Common.WdVerticalAlignment.Center,
+                                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                                 },
                         };
                         row.Cells.Add(cell);
@@ -433,8 +433,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         OriginalValue = item.TabRows["包名"].Value,
                         Style =
                             {
-                                HorizontalAlignment = Common.WdHorizontalAlignment.Center,
-                                VerticalAlignment = Common.WdVerticalAlignment.Center,
+                                HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                             },
                     };
                     row.Cells.Add(cell);
@@ -445,8 +445,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         OriginalValue = item.TabRows["投标价（元）"].Value + System.Environment.NewLine,
                         Style =
                         {
-                            HorizontalAlignment = Common.WdHorizontalAlignment.Left,
-                            VerticalAlignment = Common.WdVerticalAlignment.Center,
+                            HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                            VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
                         },
                     };
                     row.Cells.Add(cell);
