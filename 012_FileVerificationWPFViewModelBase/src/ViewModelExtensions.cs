@@ -1,6 +1,7 @@
 namespace FileVerification.WPF.ViewModelBase
 {
     using System;
+    using System.Linq.Expressions;
     using System.Reflection;
     using Caliburn.Micro;
 
@@ -64,6 +65,14 @@ namespace FileVerification.WPF.ViewModelBase
             }
 
             return tObj;
+        }
+
+        /// <summary>
+        /// Change notice for the property of vm that the expression names.
+        /// </summary>
+        public static void OnPropertyChanged<TVm, TProp>(this TVm vm, Expression<Func<TVm, TProp>> property) where TVm : PropertyChangedBase
+        {
+            vm.NotifyOfPropertyChange(property.GetMemberInfo().Name);
         }
     }
 }

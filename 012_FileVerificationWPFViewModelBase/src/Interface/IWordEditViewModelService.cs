@@ -34,7 +34,7 @@ namespace FileVerification.WPF.ViewModelBase.Interface
             ConcurrentDictionary<string, string> wordTextFieldValues, ConcurrentDictionary<string, string> wordCheckBoxValues, ConcurrentDictionary<string, string> wordTextFieldEmptyValues,
             List<WordDataTable> wordDataTables, List<string> diabledWordFields, Dictionary<string, string> syncCanEditWordFieldDict,
             bool isNewPage = false, bool isBookmarBeginWithoutStart = false,
-            WordTemplateConfigInfo titleConfig = null, bool isSameBookmarkWithTarget = false);
+            WordTemplateConfigInfo titleConfig = null, bool isSameBookmarkWithTarget = false, bool loadFromWebServer = false, bool isEstable = false);
 
         /// <summary>
         /// Takes the same value collections as DynamicSwitchWord, without bookmark switching.
