@@ -1,11 +1,6 @@
 using FileVerification.Common;
-using FileVerification.Common.Helpers;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Dialog;
-using FileVerification.WPF.Bid.ViewModel.Models;
-using FileVerification.WPF.Bid.ViewModel.ViewModels.TzgViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.VmBuss;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +11,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
     /// <summary>
     /// word编辑更改器 辅具配齐清单（JL)
     /// </summary>
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public WordDataTable GetBidderSqrSituation(BidderFileInfo bidderFile, List<ProjectTable> inputTableList, ThreadSafeObservableCollection<ProjectNumberInfo> bidInfoList, string markName)
@@ -240,8 +235,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         table.Rows.Add(row);
                         rowIndex++;
@@ -267,7 +262,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (z == 0)
                                 {
                                     cell.ColSpan = 3;
@@ -317,8 +312,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     cell.ColSpan = 23;
                     cell.RowIndex = rowIndex;
                     cell.OriginalValue = tempProjectTable.Name;
-                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                    cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -345,8 +340,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = colIndex;
                             cell.OriginalValue = column.Name;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // Without a ColSpan the cell keeps its default span and colIndex moves
                             // by 1. With one, colIndex moves by span + 1, for example 4 → 9 for
                             // span 4.
@@ -420,13 +415,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                         // left-aligned.
                                         if (bidCol.Identity == "项目名称")
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
                                         else
                                         {
-                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
                                         prrow.Cells.Add(cell);
                                         colIndex += 1;
@@ -455,8 +450,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = prbc.ColIndex;
                                 cell.ColSpan = prbc.ColSpan;
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             table.Rows.Add(row);

@@ -7,31 +7,18 @@ using System.Linq;
 using System.Security.AccessControl;
 using System.Windows;
 using System.Windows.Controls;
-using FileVerification.WPF.Control.Model;
-using FileVerification.WPF.Control.Respository;
-using FileVerification.WPF.Control.Repository.DataTable;
-using FileVerification.WPF.Control;
-using FileVerification.Business.BidFile;
 using FileVerification.Business;
-using FileVerification.Model.DB;
-using OfficeOpenXml;
-using FileVerification.Business.AnderNetWork;
-using FileVerification.Model.AnderNetWork;
 using System.Runtime.CompilerServices;
-using FileVerification.Resources;
 using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.Bid.ViewModel.Events;
 using System.Windows.Shapes;
 using System.Linq.Expressions;
 using System.ComponentModel.DataAnnotations;
-using Line = FileVerification.EnvironmentUtil.Util.Line;
 using System.Data;
-using FileVerification.EnvironmentUtil.Util;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 {
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         /// <summary>
         /// 监理工程师表格
@@ -127,11 +114,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         }
                         if (val.Identity == "企业名称")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                         }
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
@@ -160,7 +147,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                 cell.ColSpan = 5;
                 cell.RowIndex = rowIndex;
                 cell.OriginalValue = item.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.FontSize = 12;
                 cell.Style.IsBlod = true;
@@ -214,7 +201,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             {
                                 cell.ColSpan = Helper.ToInt(info.ColSpan);
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             // The next cell starts right after this one. For example, a cell at
@@ -283,11 +270,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                     // left-aligned.
                                     if (info.Identity == "企业名称")
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
                                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
@@ -311,7 +298,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             cell.RowIndex = rowIndex;
                             cell.ColIndex = cellTmp.ColIndex;
                             cell.ColSpan = cellTmp.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowTemp.Cells.Add(cell);
                         }

@@ -5,7 +5,6 @@ using System.IO;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.EnvironmentUtil.Model;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.Business.DataManager;
@@ -18,8 +17,6 @@ using FileVerification.WPF.ViewModelBase;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Xml;
-using Selrivik.Common;
-using FileVerification.EnvironmentUtil.helper;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 {
@@ -34,7 +31,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
         {
             // Only a model upload upgrades the archive. For every other update type the method
             // returns false so the caller knows nothing was changed.
-            if (prjFileInfo.UpdateType == UpdateType.ModelZjUpload)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo, false);
                 // 模板升级由不识别的标签信息写入，导致原始信息丢失，所有需要重新读一次文件

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.ClassCore;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.Collections;
 using FileVerification.Common;
-using FileVerification.WPF.ViewModelBase.MenuDelegateBussBase;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 
@@ -65,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "序号";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -78,8 +76,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "拟投入人员姓名";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -91,8 +89,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职位分工";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -105,8 +103,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowSpan = 1;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "职称或注册执业资格（注册号）";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 150;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -117,8 +115,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "注册专业";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -130,8 +128,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "社保证明（月份）";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -142,8 +140,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "联系电话";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -156,8 +154,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.ColIndex = colIndex;
             cell.ColSpan = 2;
             cell.OriginalValue = "备注";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
 
@@ -171,8 +169,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "从何专业毕业或工作年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 120;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -190,8 +188,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "理论专业";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -202,8 +200,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "实施年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 100;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -214,8 +212,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
             cell.OriginalValue = "从何专业毕业或工作年限";
-            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
-            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.Width = 200;
             row.Cells.Add(cell);
             cells.Add(cell);
@@ -255,13 +253,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√"))
                             {
-                                cell.OriginalValue = YesOrNo.yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.no.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -286,13 +284,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         switch (alignment)
                         {
                             case "01":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "02":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "03":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                             default:
                                 break;
@@ -300,7 +298,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         // Identity "是" forces centring and overrides the alignment code above.
                         if (validateInfo != null && validateInfo.Identity == "是")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         row.Cells.Add(cell);
@@ -325,8 +323,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         cell.RowIndex = rowIndex;
                         cell.ColIndex = item.ColIndex;
                         cell.ColSpan = item.ColSpan;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     wordTable.Rows.Add(row);
@@ -394,7 +392,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = column.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 if (columnWidthDic.ContainsKey(column.Name))
                     cell.Style.Width = columnWidthDic[column.Name];
                 row.Cells.Add(cell);
@@ -475,7 +473,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 colIndex++;
                                 continue;
                             }
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdCellAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         }
 
                         #endregion
@@ -486,13 +484,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "是" || cellInfo.Value == "√"))
                             {
-                                cell.OriginalValue = YesOrNo.yes.ToString();
+                                cell.OriginalValue = YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = YesOrNo.no.ToString();
+                                cell.OriginalValue = YesOrNo.否.ToString();
                             }
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -511,20 +509,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         switch (alignment)
                         {
                             case "01":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphLeft;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                 break;
                             case "02":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 break;
                             case "03":
-                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphRight;
+                                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                                 break;
                             default:
                                 break;
                         }
                         if (validateInfo != null && validateInfo.Identity == "是")
                         {
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignParagraphCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                         }
 
                         row.Cells.Add(cell);

@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.SignatureData;
 using FileVerification.Business.TxFileUpdate.Glyh;
 using FileVerification.Common;
 using FileVerification.Model;
@@ -33,7 +32,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
         {
             // Only the 升级 type upgrades and then rereads the bidder data; every other type returns
             // false with nothing done.
-            if (prjFileInfo.UpdateType == UpdateType.升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 this.UpgradeOldArchives(prjFileInfo);
                 ProjectFileManager.Instance.ReadBidderData(prjFileInfo);

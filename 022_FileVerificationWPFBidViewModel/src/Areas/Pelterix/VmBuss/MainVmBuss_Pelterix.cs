@@ -14,9 +14,6 @@ using FileVerification.Business.TxFileUpdate.Pelterix;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.Config;
-using FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.ViewModel;
-using FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmContent;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
@@ -32,7 +29,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            if (prjFileInfo.UpdateType == UpdateType.File)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the new layout.

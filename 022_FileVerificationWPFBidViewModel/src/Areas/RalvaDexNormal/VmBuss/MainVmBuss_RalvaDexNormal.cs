@@ -20,7 +20,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
     /// <summary>
     /// 业务逻辑处理类
     /// </summary>
-    public class MainVmBuss_RalvaDexNormal : MainVmBussBase
+    public partial class MainVmBuss_RalvaDexNormal : MainVmBussBase
     {
         public MainVmBuss_RalvaDexNormal(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager,messageBoxService)
@@ -29,7 +29,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
             // Only an old-file upgrade is handled; any other update type returns false.
-            if (prjFileInfo.UpdateType == UpdateType.以旧文件升级)
+            if (prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 UpgradeOldArchives(prjFileInfo);
 

@@ -13,11 +13,9 @@ using FileVerification.Business.Interface;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.DataManager.Sj;
 using FileVerification.Business.TxFileUpdate.Sj;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.Business.UpdateFile.Sj;
 using FileVerification.Common.Update;
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 {
@@ -37,7 +35,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
         {
             // Only hotfix updates are handled here. Old archives are merged before the bidder data
             // is re-read so that the reload sees the merged files.
-            if(prjFileInfo.UpdateType == UpdateType.Hotfix)
+            if(prjFileInfo.UpdateType == UpdateType.VersionUpdate)
             {
                 //升级合并旧附件
                 UpgradeOldArchives(prjFileInfo);

@@ -21,7 +21,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
     /// <summary>
     /// 填表逻辑
     /// </summary>
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
         /// <summary>
         /// 文本字段编辑处理方法
@@ -128,7 +128,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         wordEditView.ShowEditElement(FieldEditElementType.WordOption, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         break;
                     case "fieldtype":
-                        wordEditView.ShowEditElement(FieldEditElementType.Select, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         break;
                     case "sourceinfo":
                     case "sourcecheckbox":

@@ -7,8 +7,6 @@ using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Events;
-using FileVerification.WPF.ViewModelBase.Helpers;
 using Microsoft.JScript;
 using Newtonsoft.Json;
 using System;
@@ -27,7 +25,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 	/// <summary>
 	/// this类不会连续被 调用，因为中间涉及用户选择
 	/// </summary>
-	public class WordEditVmBuss_Sl : WordeEditVmBussBase
+	public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
 	{
 		/// <summary>
 		/// 获取投标人-专业事项单位摘要表 数据
@@ -278,8 +276,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 						cell.Style.IsBlod = true;
 						cell.Style.FontSize = 12;
 						cell.Style.HasBorder = false;
-						cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						row.Cells.Add(cell);
 						wordDataTable.Rows.Add(row);
 						rowIndx += 1;
@@ -302,7 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 								cell = new Cell();
 								cell.RowIndex = rowIndx;
 								cell.ColIndex = colIndx;
-								cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+								cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 								if (j == 0)//标题栏的字段 根据匹配规则设置
 								{
 									if (name == Constants.INPUT_PersonCancelCarInfo)//投标人当前投标人的个人断卡统计
@@ -373,8 +371,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 					cell.ColSpan = 23;
 					cell.RowIndex = rowIndx;
 					cell.OriginalValue = pjtb.Name;
-					cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-					cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+					cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+					cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 					cell.Style.FontSize = 12;
 					cell.Style.IsBlod = true;
 					row.Cells.Add(cell);
@@ -400,8 +398,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 						cell.RowIndex = rowIndx;
 						cell.ColIndex = colIndx;
 						cell.OriginalValue = column.Name;
-						cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
-						cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+						cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 						// A cell without a ColSpan advances by only 1 column.
 						if (!string.IsNullOrEmpty(validate.ColSpan))
 						{
@@ -465,13 +463,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 									// left-aligned.
 									if (validate.Identity == Constants.VALIDATE_IDENTITY_TABLE)
 									{
-										cell.Style.HorizontalAlignment = WdHorizontalAlignment.Center;
+										cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
 									}
 									else
 									{
-										cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
+										cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
 									}
-									cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+									cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 									row.Cells.Add(cell);
 									colIndx += 1;
 								}
@@ -494,8 +492,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 								cell.RowIndex = rowIndx;
 								cell.ColIndex = headerCell.ColIndex;
 								cell.ColSpan = headerCell.ColSpan;
-								cell.Style.HorizontalAlignment = WdHorizontalAlignment.Left;
-								cell.Style.VerticalAlignment = WdVerticalAlignment.Center;
+								cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+								cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 								row.Cells.Add(cell);
 							}
 							wordDataTable.Rows.Add(row);

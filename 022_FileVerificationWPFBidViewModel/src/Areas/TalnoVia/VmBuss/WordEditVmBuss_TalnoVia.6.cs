@@ -2,20 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.Bid.ViewModel.Views.CA;
-using FileVerification.WPF.Bid.ViewModel.Views.BidRead;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.Bid.ViewModel.Views.Areas.Home;
-using FileVerification.WPF.Bid.ViewModel.Views.ProjectEdit;
-using FileVerification.WPF.ViewModelBase.Views.CA;
 using FileVerification.Model;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.WPF.Bid.ViewModel.Views.WordDecrypt;
-using Ciac.EbidFile.Word;
 using System.Linq;
-using FileVerification.Common.Log;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 {
@@ -23,7 +15,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
     /// Builds one Word table for a bid pre-review. Each applicant gets a qualification block,
     /// followed by its own staff, experience and project sub-tables.
     /// </summary>
-    public class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
+    public partial class WordEditVmBuss_TalnoVia : WordeEditVmBussBase
     {
         /// <summary>
         /// Returns an empty table when the applicant table is absent. When the applicant table has
@@ -280,8 +272,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         cell.Style.IsBlod = true;
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         result.Rows.Add(row);
                         markStartRow++;
@@ -302,7 +294,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = markStartRow;
                                 cell.ColIndex = dataStartRow;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (i == 0)
                                 {
                                     //第一列单独
@@ -383,8 +375,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 cell.ColSpan = 23;
                 cell.RowIndex = markStartRow;
                 cell.OriginalValue = hzTable.Name;
-                cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 row.Cells.Add(cell);
                 result.Rows.Add(row);
                 markStartRow++;
@@ -407,8 +399,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         cell.RowIndex = markStartRow;
                         cell.ColIndex = dataStartRow;
                         cell.OriginalValue = column.Name;
-                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         if (!string.IsNullOrEmpty(validateInfo.ColSpan))
                         {
                             cell.ColSpan = validateInfo.ColSpan.ToInt();
@@ -473,13 +465,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                     // left-aligned.
                                     if (validateInfo.Identity == Constants.TBDW_LINEGD)
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignCenter;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignLeft;
+                                        cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                     dataStartRow++;
                                 }
@@ -504,8 +496,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                             // aligned with the headers.
                             cell.ColIndex = columnCell.ColIndex;
                             cell.ColSpan = columnCell.ColSpan;
-                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.AlignLeft;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VerAlignCenter;
+                            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                         }
                         result.Rows.Add(row);
