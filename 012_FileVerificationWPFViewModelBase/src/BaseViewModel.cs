@@ -2,9 +2,7 @@ namespace FileVerification.WPF.ViewModelBase
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq.Expressions;
     using System.Reflection;
-    using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Media;
     using Caliburn.Micro;
@@ -89,9 +87,9 @@ namespace FileVerification.WPF.ViewModelBase
         {
         }
 
-        public T GetVM<T>(bool IfNotFindThenToEnd = false) where T : BaseViewModel
+        public T GetVM<T>(bool isResetState = false) where T : BaseViewModel
         {
-            return ViewModelExtensions.GetVM<T>(IfNotFindThenToEnd);
+            return ViewModelExtensions.GetVM<T>(isResetState);
         }
 
         /// <summary>
@@ -155,22 +153,6 @@ namespace FileVerification.WPF.ViewModelBase
             set { _configEnv = value; }
         }
 
-
-        /// <summary>
-        /// Change notice by name (the caller's member name when none is given).
-        /// </summary>
-        public void OnPropertyChanged([CallerMemberName] string name = null)
-        {
-            NotifyOfPropertyChange(name);
-        }
-
-        /// <summary>
-        /// Change notice for the property the expression names.
-        /// </summary>
-        public void OnPropertyChanged<T>(Expression<Func<T>> property)
-        {
-            NotifyOfPropertyChange(property.GetMemberInfo().Name);
-        }
 
         private bool? _windowDialogResult;
         public bool? WindowDialogResult

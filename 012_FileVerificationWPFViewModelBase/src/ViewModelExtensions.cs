@@ -1,7 +1,6 @@
 namespace FileVerification.WPF.ViewModelBase
 {
     using System;
-    using System.Linq.Expressions;
     using System.Reflection;
     using Caliburn.Micro;
 
@@ -73,14 +72,6 @@ namespace FileVerification.WPF.ViewModelBase
             }
 
             return tObj;
-        }
-
-        /// <summary>
-        /// Change notice for the property of vm that the expression names.
-        /// </summary>
-        public static void OnPropertyChanged<TVm, TProp>(this TVm vm, Expression<Func<TVm, TProp>> property) where TVm : PropertyChangedBase
-        {
-            vm.NotifyOfPropertyChange(property.GetMemberInfo().Name);
         }
     }
 }
