@@ -67,5 +67,29 @@ namespace FileVerification.WPF.ViewModelBase.Common
         /// 需要检查的双向关联域对象
         /// </summary>
         public static Dictionary<string, string> SyncCanEditWordFieldDict = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Table values by table bookmark name, each a field-to-value dictionary.
+        /// </summary>
+        public static ConcurrentDictionary<string, Dictionary<string, string>> TableBookmarkNameInfoCache = new ConcurrentDictionary<string, Dictionary<string, string>>();
+
+        /// <summary>
+        /// Check result of a failed row, as the design region's check service writes it.
+        /// </summary>
+        public const string Error = "否";
+
+        /// <summary>
+        /// Check result of a failed row, as the bill-of-quantities region's check service writes it.
+        /// </summary>
+        public const string CommonStr = "不通过";
+
+        /// <summary>
+        /// Property names the screen models raise change notices for.
+        /// </summary>
+        public static class PropName
+        {
+            public const string Items = "Items";
+            public const string ProjectEditInfo = "ProjectEditInfo";
+        }
     }
 }
