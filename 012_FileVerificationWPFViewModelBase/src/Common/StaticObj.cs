@@ -84,6 +84,16 @@ namespace FileVerification.WPF.ViewModelBase.Common
         public const string CommonStr = "不通过";
 
         /// <summary>
+        /// Time stamp in an exported archive's name (as the tender side names its copies).
+        /// </summary>
+        public const string ZipFileTimeFormat = "yyyyMMddHHmmss";
+
+        /// <summary>
+        /// Separates a checkbox field code from its option (a code without it is the whole field).
+        /// </summary>
+        public const string SyncSplitChar = "-";
+
+        /// <summary>
         /// Property names the screen models raise change notices for.
         /// </summary>
         public static class PropName
