@@ -70,8 +70,8 @@ namespace FileVerification.Business.DataManager
                     return new DataService.Areas.Pelterix.CheckAndVerifyFileService_Pelterix();
                 case TemplateFileType.工程量清单工程造价播报表投标资格预审:
                     return new DataService.Areas.PelterixZgys.CheckAndVerifyFileService_PelterixZgys();
-                // 公路施工项目异常低价投标复核 has a generator case but no checker case, so it is checked by the
-                // Normal service.
+                case TemplateFileType.公路施工项目异常低价投标复核:
+                    return new DataService.Areas.Jalnolix.CheckAndVerifyFileService_Jalnolix();
                 default:
                     return new DataService.Areas.Normal.CheckAndVerifyFileService_Normal();
             }

@@ -212,11 +212,12 @@ namespace FileVerification.Business.TorreTec
         private static JObject CreateRequestObject(ZbjgggInfo zbjgggInfo, string userId)
         {
             // Prepending string.Empty turns null values into "", so these three keys are always
-            // present as strings.
+            // present as strings; the callers fill "Data".
             return new JObject(
                 new JProperty("Bjbh", string.Empty + zbjgggInfo.Bjbh),
                 new JProperty("Bdh", string.Empty + zbjgggInfo.Bdh),
-                new JProperty("UserID", string.Empty + userId));
+                new JProperty("UserID", string.Empty + userId),
+                new JProperty("Data", new JObject()));
         }
         #endregion
     }

@@ -14,10 +14,9 @@ namespace FileVerification.Tests.Business
             Assert.IsType<FileVerification.DataService.Areas.Welvovio.DataGenerateService_Welvovio>(
                 CheckAndVerifyFileManager.CreateDataGenerateService(TemplateFileType.操作备案承诺书));
 
-            // The road-works review has its own generator but is checked by the Normal checker.
             Assert.IsType<FileVerification.DataService.Areas.Jalnolix.DataGenerateService_Jalnolix>(
                 CheckAndVerifyFileManager.CreateDataGenerateService(TemplateFileType.公路施工项目异常低价投标复核));
-            Assert.IsType<FileVerification.DataService.Areas.Normal.CheckAndVerifyFileService_Normal>(
+            Assert.IsType<FileVerification.DataService.Areas.Jalnolix.CheckAndVerifyFileService_Jalnolix>(
                 CheckAndVerifyFileManager.CreateCheckAndVerifyFileService(TemplateFileType.公路施工项目异常低价投标复核));
 
             Assert.IsType<FileVerification.DataService.Areas.Normal.DataGenerateService_Normal>(
