@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFBase.Util;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.ViewModel;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using FileVerification.WPF.Bid.Common.StaticService;
 using FileVerification.WPF.Bid.ViewModel;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.CustomControls;

@@ -1,4 +1,4 @@
-using FileVerification.WPF.Bid.Common.StaticService;
+using static FileVerification.WPF.Bid.Common.StaticService;
 using System.Windows;
 
 namespace FileVerification.WPF.Bid.Views

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using FileVerification.WPFBase.CustomControls;
 using System.Windows;
-using FileVerification.WPF.Bid.Common.StaticService;
 
 namespace FileVerification.WPF.Bid.Views
 {

@@ -3,7 +3,6 @@ using FileVerification.WPFBase.CustomControls;
 using System.Windows;
 using FileVerification.WPFBase;
 using System.Windows.Media.Animation;
-using FileVerification.WPF.Bid.Common.StaticService;
 using System.Windows.Threading;
 using System.Windows.Interop;
 

@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Messenger;
 using FileVerification.Common;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.ViewModel;
@@ -76,7 +76,7 @@ namespace FileVerification.WPF.Bid.Views
             txtContent.TextFormatter = new SimpleTextFormatter();
 
             eventAggregator = IoC.Get<IEventAggregator>();
-            eventAggregator.Subscribe(this);
+            eventAggregator.SubscribeOnPublishedThread(this);
 
             // Unsubscribing on unload keeps the event aggregator from keeping a reference to this
             // view and sending it messages.
@@ -85,6 +85,8 @@ namespace FileVerification.WPF.Bid.Views
                 eventAggregator.Unsubscribe(this);
             };
         }
+
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
 
         public void Handle(MessengerObj message)
         {

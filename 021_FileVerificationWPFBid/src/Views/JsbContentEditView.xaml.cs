@@ -2,7 +2,7 @@ using FileVerification.Business;
 using FileVerification.Business.Messenger;
 using FileVerification.Business.TxFileUpdate;
 using FileVerification.Common;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.ViewModel;
@@ -55,7 +55,7 @@ namespace FileVerification.WPF.Bid.Views
             // characters reach SelectChapter.ContentInfo.Value.
             this.txtContent.TextFormatter = new SimpleTextFormatter();
             _events = Caliburn.Micro.IoC.Get<Caliburn.Micro.IEventAggregator>();
-            _events.Subscribe(this);
+            Caliburn.Micro.EventAggregatorExtensions.SubscribeOnPublishedThread(_events, this);
             // Unsubscribing on Unloaded keeps the aggregator from holding this view and delivering
             // messages to it.
             Unloaded += (a,b) =>
@@ -93,6 +93,8 @@ namespace FileVerification.WPF.Bid.Views
 
         #region UI事件响应
         #region 消息处理
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(MessengerObj message)
         {
             // Navigation from elsewhere selects the chapter in the tree after the 50 ms delay, so

@@ -49,7 +49,7 @@ namespace FileVerification.WPF.Bid.Views
             // Resolved through IoC before Subscribe, so it must be registered before this view is
             // built.
             _eventAggregator = IoC.Get<IEventAggregator>();
-            _eventAggregator.Subscribe(this);
+            _eventAggregator.SubscribeOnPublishedThread(this);
 
             //界面卸载订阅
             this.Unloaded += (a, b) => { _eventAggregator.Unsubscribe(this); };
@@ -78,6 +78,8 @@ namespace FileVerification.WPF.Bid.Views
         /// 消息传递
         /// </summary>
         /// <param name="message"></param>
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(MessengerObj message)
         {
             // Only ShowJsb is handled; other messages on the shared aggregator are ignored.

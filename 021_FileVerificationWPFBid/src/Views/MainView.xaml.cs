@@ -8,7 +8,6 @@ using FileVerification.WPF.ViewModelBase;
 using System.Threading.Tasks;
 using FileVerification.Common;
 using System.IO;
-using view= FileVerification.WPF.ViewModelBase.View;
 
 namespace FileVerification.WPF.Bid.Views
 {
@@ -49,7 +48,7 @@ namespace FileVerification.WPF.Bid.Views
         //使用向导
         private void btnUserGuide_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", "https://help-portal.example/article/43", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/article/43", null, null, (int)1);
 
         }
 
@@ -60,13 +59,13 @@ namespace FileVerification.WPF.Bid.Views
             string formPageUrl = System.Configuration.ConfigurationManager.AppSettings["FormPageUrl"];
             string url = string.Format("{0}#/form/UserForm", formPageUrl);
 
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", url, "", "", (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", url, "", "", (int)1);
         }
 
         //软件帮助
         private void HelpMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)1);
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.WPF.Bid.Common.StaticService;
 using FileVerification.WPF.Bid.ViewModel;
 using FileVerification.WPFBase.CustomControls;
 using System.Windows.Controls;

@@ -28,7 +28,7 @@ namespace FileVerification.WPF.Bid.Views
         public ProjectInfoTextView()
         {
             InitializeComponent();
-            IoC.Get<IEventAggregator>().Subscribe(this);
+            IoC.Get<IEventAggregator>().SubscribeOnPublishedThread(this);
             // The static is shared by every instance, so each new view resets the jump position.
             SelectFieldId = "";
         }
@@ -96,6 +96,8 @@ namespace FileVerification.WPF.Bid.Views
         ///     获取或设置编辑区的滚动偏移量
         /// </summary>
         /// <param name="message"></param>
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(MessengerObj message)
         {
             // Get replies by writing the offset back into message.Value, so the sender reads it

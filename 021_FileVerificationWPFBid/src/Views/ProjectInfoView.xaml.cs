@@ -1,10 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using FileVerification.WPFBase.CustomControls;
 using System.Windows.Input;
 using FileVerification.WPF.Bid.ViewModel;
-using FileVerification.WPF.Bid.Common.StaticService;
+using static FileVerification.WPF.Bid.Common.StaticService;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using System.ComponentModel;

@@ -697,7 +697,7 @@ namespace FileVerification.WPF.Bid.Views
             bool isNewPage = false,
             bool isBookmarBeginWithoutStart = false,
             WordTemplateConfigInfo titleConfig = null,
-            bool isSameBookmarkWithTarget = false)
+            bool isSameBookmarkWithTarget = false, bool loadFromWebServer = false, bool isEstable = false)
         {
             this.textControl1.Dispatcher.Invoke((() =>
             {

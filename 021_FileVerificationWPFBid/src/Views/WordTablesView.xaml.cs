@@ -4,7 +4,6 @@ using FileVerification.Common;
 using System.Windows.Input;
 using FileVerification.WPF.Bid.ViewModel;
 using System.Windows.Interop;
-using FileVerification.WPF.Bid.Common.StaticService;
 using FileVerification.WPFBase.CustomControls;
 using System.Windows;
 

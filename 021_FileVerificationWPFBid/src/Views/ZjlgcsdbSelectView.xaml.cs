@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using FileVerification.WPFBase.CustomControls;
 using System.Windows;
-using FileVerification.WPF.Bid.Common.StaticService;
+using static FileVerification.WPF.Bid.Common.StaticService;
 
 namespace FileVerification.WPF.Bid.Views
 {

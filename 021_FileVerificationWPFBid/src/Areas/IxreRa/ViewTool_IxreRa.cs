@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.ViewModel;
-using FileVerification.WPF.BidBusiness;
 using FileVerification.WPFBase.CustomControls;
 using FileVerification.WPFBase.Core;
 using System.Windows.Media.Imaging;

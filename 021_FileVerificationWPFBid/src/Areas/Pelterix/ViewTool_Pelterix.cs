@@ -1,7 +1,4 @@
 using FileVerification.Business;
-using FileVerification.Business.Enums;
-using FileVerification.Business.FileOperate.WordOperate;
-using FileVerification.Business.PrjEdit;
 using FileVerification.Common;
 using FileVerification.WPFBase.Core;
 
@@ -20,7 +17,6 @@ using System.Windows.Media.Animation;
 using Caliburn.Micro;
 using FileVerification.WPF.Bid.ViewModel;
 using FileVerification.Model;
-using FileVerification.WPFBase.DAL;
 using ClientDLL;
 using Microsoft.Win32;
 using log4net;
