@@ -66,7 +66,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
 
 
-            SheetInfo sheetinfo = sheetInfos.Where(p => p.sheetname == name).FirstOrDefault();  //映射关系确定
+            SheetInfo sheetinfo = sheetInfos.Where(p => p.name == name).FirstOrDefault();  //映射关系确定
             List<ParentInfo> parentNodes = new List<ParentInfo>();//已经添加的父节点GUID
             // This list collects keys across all rows of this sheet only, so duplicates are
             // detected within a sheet and not across sheets.
@@ -174,7 +174,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
 
 
-            SheetInfo sheetinfo = sheetInfos.Where(p => p.sheetname == name).FirstOrDefault();  //映射关系确定
+            SheetInfo sheetinfo = sheetInfos.Where(p => p.name == name).FirstOrDefault();  //映射关系确定
             List<ParentInfo> parentNodes = new List<ParentInfo>();//已经添加的父节点GUID
             List<string> allworkstatus = new List<string>();
             string dqzt = "";
@@ -264,7 +264,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
 
 
-            SheetInfo sheetinfo = sheetInfos.Where(p => p.sheetname == name).FirstOrDefault();  //映射关系确定
+            SheetInfo sheetinfo = sheetInfos.Where(p => p.name == name).FirstOrDefault();  //映射关系确定
             List<ParentInfo> parentNodes = new List<ParentInfo>();//已经添加的父节点GUID
             List<string> allworkstatus = new List<string>();
             string dqzt = "";

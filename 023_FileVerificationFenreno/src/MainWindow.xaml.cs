@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml;
-using static FileVerification.Fenreno.ExportModels;
+using FileVerification.Fenreno.Galverio;
 
 namespace FileVerification.Fenreno
 {
@@ -42,11 +42,11 @@ namespace FileVerification.Fenreno
         /// <param name="e"></param>
         private void SpreadsheetControl_CellValueChanged(object sender, DevExpress.XtraSpreadsheet.SpreadsheetCellEventArgs e)
         {
-            // Recalculation happens only when dT8qyAWTNv is set and a sheet name is held.
-            if (!dT8qyAWTNv || string.IsNullOrEmpty(XUMq3bdVYw)) 
+            // Recalculation happens only when canEdit is set and a sheet name is held.
+            if (!canEdit || string.IsNullOrEmpty(activeSheetName)) 
                 return;
-            DevExpress.Spreadsheet.Worksheet sheet = spreadsheetControl1.Document.Worksheets[XUMq3bdVYw];
-            SheetInfo sheetInfo = (from g in NqEqNIrRbu where g.sheet == XUMq3bdVYw select g).FirstOrDefault();
+            DevExpress.Spreadsheet.Worksheet sheet = spreadsheetControl1.Document.Worksheets[activeSheetName];
+            SheetInfo sheetInfo = (from g in sheetInfos where g.name == activeSheetName select g).FirstOrDefault();
             // All three column indexes must be set; -1 means that column is absent for this sheet.
             if (sheet == null || sheetInfo == null || sheetInfo.countIndex == -1 || sheetInfo.djIndex == -1 || sheetInfo.hjIndex == -1) return;
             // Only edits to the count or unit-price column trigger a recalculation; editing the
@@ -79,18 +79,18 @@ namespace FileVerification.Fenreno
         /// <param name="e"></param>
         private void SpreadsheetControl_QuerySelectionChanged(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(XUMq3bdVYw)) 
+            if (string.IsNullOrEmpty(activeSheetName)) 
                 return;
-            DevExpress.Spreadsheet.Worksheet sheet = spreadsheetControl1.Document.Worksheets[XUMq3bdVYw];
-            // gAuqBVqKBc is false whenever the selection starts on the header row. RowsChanging
+            DevExpress.Spreadsheet.Worksheet sheet = spreadsheetControl1.Document.Worksheets[activeSheetName];
+            // isDocumentDirty is false whenever the selection starts on the header row. RowsChanging
             // and PreviewKeyDown use it to block row changes there.
             if (sheet.SelectedCell.TopRowIndex == 0)
             {
-                gAuqBVqKBc = false;
+                isDocumentDirty = false;
             }
             else
             {
-                gAuqBVqKBc = true;
+                isDocumentDirty = true;
             }
             //只有选中一个单元格才进行显示错误信息
             if (sheet.SelectedCell.Count() == 1)
@@ -99,12 +99,12 @@ namespace FileVerification.Fenreno
                 // text.
                 if (errorInfos != null && errorInfos.Count > 0)
                 {
-                    ErrorInfo errorInfo = (from g in errorInfos where g.name == XUMq3bdVYw select g).FirstOrDefault();
+                    ErrorInfo errorInfo = (from g in errorInfos where g.name == activeSheetName select g).FirstOrDefault();
                     if (errorInfo != null && errorInfo.errorLists.Count > 0)
                     {
-                        // If several spans contain the cell, the first one listed supplies the
+                        // If several errors name the cell, the first one listed supplies the
                         // message.
-                        ErrorList errorList = (from g in errorInfo.errorLists where g.Span.Contains(sheet.SelectedCell) select g).FirstOrDefault();
+                        ErrorList errorList = (from g in errorInfo.errorLists where g.row == sheet.SelectedCell.TopRowIndex && g.col == sheet.SelectedCell.LeftColumnIndex select g).FirstOrDefault();
                         if (errorList != null)
                         {
                             label1.Text = errorList.msg;
@@ -125,7 +125,7 @@ namespace FileVerification.Fenreno
         /// <param name="e"></param>
         private void Worksheet_RowsChanging(object sender, RowsChangingEventArgs e)
         {
-            if (!gAuqBVqKBc)
+            if (!isDocumentDirty)
             {
                 e.Cancel = true;
             }
@@ -138,7 +138,7 @@ namespace FileVerification.Fenreno
         /// <param name="e"></param>
         private void SpreadsheetControl1_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (!gAuqBVqKBc)
+            if (!isDocumentDirty)
             {
                 // This swallows every key, not only delete, while the selection starts on the
                 // header row.
@@ -171,20 +171,20 @@ namespace FileVerification.Fenreno
             try
             {
                 label1.Text = "";
-                LbtqtMvqO4.Filter = "xml文件|*.xml"; //过滤文件扩展名
-                // The previous file name is offered when JrAqoZkIDJ holds one; otherwise the name
+                saveFileDialog.Filter = "xml文件|*.xml"; //过滤文件扩展名
+                // The previous file name is offered when defaultFileName holds one; otherwise the name
                 // starts empty.
-                if (string.IsNullOrEmpty(JrAqoZkIDJ))
+                if (string.IsNullOrEmpty(defaultFileName))
                 {
-                    LbtqtMvqO4.FileName = "";
+                    saveFileDialog.FileName = "";
                 }
                 else
                 {
-                    LbtqtMvqO4.FileName = JrAqoZkIDJ;
+                    saveFileDialog.FileName = defaultFileName;
                 }
-                if (LbtqtMvqO4.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    savePath = LbtqtMvqO4.FileName;
+                    savePath = saveFileDialog.FileName;
                     XmlDocument doc = new XmlDocument();
                     XmlDeclaration xmldada = doc.CreateXmlDeclaration("1.0", "utf-8", null);
                     doc.AppendChild(xmldada);
@@ -211,7 +211,7 @@ namespace FileVerification.Fenreno
                     xmlRoot.Attributes.Append(codeAttribute);
                     codeAttribute = doc.CreateAttribute("jmjType");
                     // Any value other than 2, including 0, is exported as "1".
-                    if (OyhqhLGKFJ == 2)
+                    if (ReportMode == 2)
                     {
                         codeAttribute.Value = "2";
                     }
@@ -245,7 +245,7 @@ namespace FileVerification.Fenreno
 
                     // The same flag chooses between full export of the deformation sheets and
                     // AddXmlEntry for them.
-                    if (OyhqhLGKFJ == 2)
+                    if (ReportMode == 2)
                     {
                         WriteSheetXml(doc, xmlInfo, "变形尺寸链", "变形尺寸链");
                         WriteReportSheetRows(doc, xmlInfo, "变形数据判定", "变形数据判定");
@@ -269,8 +269,8 @@ namespace FileVerification.Fenreno
                     // Reached only when the sheets have passed the error check.
                     doc.Save(savePath);
                     FileVerification.WPFBase.UserControls.MessageBoxX.Info("提交成功. ");
-                    // After a successful save, gRoq0kiZbS decides whether the window closes.
-                    if (gRoq0kiZbS)
+                    // After a successful save, closeAfterSave decides whether the window closes.
+                    if (closeAfterSave)
                     {
                         this.Close();
                     }
@@ -311,7 +311,7 @@ namespace FileVerification.Fenreno
             errorInfos.Add(new ErrorInfo { name = name });
 
             //数据
-            t9SqdUThjy = 0;
+            blankRowCount = 0;
             int rowIndex = 0;
             string product_TL = "";
             string product_ZZ = "";
@@ -327,26 +327,26 @@ namespace FileVerification.Fenreno
             string FDD_5 = "";
             string FDD_6 = "";
             string FDD_7 = "";
-            var sheetInf = (from g in this.NqEqNIrRbu where g.sheet == name select g).FirstOrDefault();
+            var sheetInf = (from g in this.sheetInfos where g.name == name select g).FirstOrDefault();
             // The scan stops after six blank rows in a row; a filled row resets the count.
             // Example: rows 1–3 filled and rows 4–9 blank, so row 9 is the last one read. Row 0 is
             // the header and is never scanned.
-            while (t9SqdUThjy <= 5)
+            while (blankRowCount <= 5)
             {
                 rowIndex = rowIndex + 1;
 
                 // Every scanned row gets a white fill before it is tested, including the trailing
                 // blank rows.
                 sheet.Rows[rowIndex].FillColor = Color.White;
-                // Needs an entry in NqEqNIrRbu for this sheet name; without one this throws, and
+                // Needs an entry in sheetInfos for this sheet name; without one this throws, and
                 // the submit handler shows the exception text.
                 if (IsRowBlank(sheetInf.totalcol, sheet, rowIndex))
                 {
-                    t9SqdUThjy++;
+                    blankRowCount++;
                 }
                 else
                 {
-                    t9SqdUThjy = 0;
+                    blankRowCount = 0;
                     // The label is read from column 1 and its value from column 2. If a label
                     // appears more than once, the last row wins. A label that is never found keeps
                     // an empty string.

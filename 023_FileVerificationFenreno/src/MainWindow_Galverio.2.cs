@@ -50,7 +50,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
             // item is taken by substring match on the sheet name, and IsRowBlank reads
             // item.totalcol with no null check, so an unmatched name makes the loop fail.
-            var item = sheetInfos.Where(a => a.sheetname.Contains(name)).FirstOrDefault();
+            var item = sheetInfos.Where(a => a.name.Contains(name)).FirstOrDefault();
             List<Galverio.ParentInfo> List = new List<Galverio.ParentInfo>();
             List<string> history = new List<string>();
             string batchOfNumber = "";

@@ -66,7 +66,7 @@ namespace FileVerification.Fenreno
                 // FirstOrDefault yields null when no SheetInfo has this name, and the loop then
                 // fails on sheet.totalcol; every exported sheet needs a matching entry in
                 // sheetInfos.
-                SheetInfo sheet = sheetInfos.Where(t => t.sheetname == sheetname).FirstOrDefault();
+                SheetInfo sheet = sheetInfos.Where(t => t.name == sheetname).FirstOrDefault();
                 List<ParentInfo> GuidList = new List<ParentInfo>();
                 List<string> xhs = new List<string>();
                 string hpx = "";
@@ -173,7 +173,7 @@ namespace FileVerification.Fenreno
             }
             #endregion
             blankRowCount = 0;
-            SheetInfo sheet = sheetInfos.Where(t => t.sheetname == sheetname).FirstOrDefault();
+            SheetInfo sheet = sheetInfos.Where(t => t.name == sheetname).FirstOrDefault();
             List<ParentInfo> GuidList = new List<ParentInfo>();
             List<string> xhs = new List<string>();
             string hpx = "";

@@ -184,7 +184,7 @@ namespace FileVerification.Fenreno
 
                     string[] coldic = sdic.Split(',');  //分割字符串为字符串数组
 
-                    CodeDictionary dicinfo = DictionaryRules.Where(p => p.name == coldic[1]).FirstOrDefault();  //取出字典集合中"name"属性与"coldic"数组的第2位值相等的第一个
+                    CodeDictionary dicinfo = DictionaryRules.Where(p => p.code == coldic[1]).FirstOrDefault();  //取出字典集合中"code"属性与"coldic"数组的第2位值相等的第一个
 
                     if (dicinfo != null)  //"dicinfo"值不为空
                     {
@@ -251,7 +251,7 @@ namespace FileVerification.Fenreno
             ParentInfo tmpParent = null;
             if (!workSheet.Rows[rowindex][sheetInfo.totalcol].Value.IsEmpty && !string.IsNullOrWhiteSpace(workSheet.Rows[rowindex][sheetInfo.totalcol].Value.ToString()))
             {
-                tmpParent = fjsParents.Where(p => p.total == workSheet.Rows[rowindex][sheetInfo.totalcol].Value.ToString()).FirstOrDefault();
+                tmpParent = fjsParents.Where(p => p.ExtraKey == workSheet.Rows[rowindex][sheetInfo.totalcol].Value.ToString()).FirstOrDefault();
                 if (tmpParent != null)
                 {
                     tmpParent.child++;
@@ -302,6 +302,33 @@ namespace FileVerification.Fenreno
             xmlnodea.Attributes.Append(attrlx1);
             xmlElement.AppendChild(xmlnodea);
         }
+
+        /// <summary>
+        /// Writes one field of an exported row as an INFO element, like RowToElementInfoDefult but
+        /// for fields named by key rather than by column number: name is the key the sheet writer
+        /// builds, nameChinese its caption, and the text the cell value, trimmed when not blank.
+        /// </summary>
+        private void AppendCellElement(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo)
+        {
+            XmlElement xmlnodea = xmldoc.CreateElement("INFO");
+            xmlnodea.SetAttribute("name", name);
+            xmlnodea.SetAttribute("nameChinese", nameChinese);
+            if (!string.IsNullOrWhiteSpace(v))
+            {
+                v = v.Trim();
+            }
+            XmlHelper.WriteNodeValue(xmlnodea, v);
+            xmlElement.AppendChild(xmlnodea);
+        }
+
+        // The sheet writers call the same field writer under these names.
+        private void addLeafnode(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void AddFieldElement(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void Column(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void AppendToXml(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void AddData(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void AppendFieldNode(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
+        private void WriteIntoXMl(XmlDocument xmldoc, XmlElement xmlElement, string name, string nameChinese, string v, SheetInfo sheetInfo) => AppendCellElement(xmldoc, xmlElement, name, nameChinese, v, sheetInfo);
 
         private void OnShowReportClick(object sender, RoutedEventArgs e)
         {
@@ -380,6 +407,13 @@ namespace FileVerification.Fenreno
             xmlnodea.Attributes.Append(attrlx1);
         }
 
+        // The window has no XAML: InitializeComponent below builds these.
+        private bool IsComponentLoaded;
+        private DevExpress.Xpf.Spreadsheet.SpreadsheetControl spreadsheetControl1;
+        private MenuItem miReportZgxj;
+        private TextBlock label1;
+        private StackPanel lblFocus;
+
         /// <summary>
         /// Guarded so that repeated calls do not attach the closing handler twice or rebuild the
         /// layout.
@@ -395,15 +429,15 @@ namespace FileVerification.Fenreno
             this.Closing += OnWindowClosing;
 
             Menu menu = new Menu();
-            menu.Items.Add(CreateMenuItem(SaveTemplate));
-            menu.Items.Add(CreateMenuItem(BrowseAndLoadFile));
-            menu.Items.Add(CreateMenuItem(OnSaveClick));
-            menu.Items.Add(CreateMenuItem(OnSaveAsClick));
-            menu.Items.Add(CreateMenuItem(OnExportClick));
-            menu.Items.Add(CreateMenuItem(OnShowReportClick));
-            miReportZgxj = CreateMenuItem(OnOpenReportClick);
+            menu.Items.Add(CreateMenuItem("下载编制表", SaveTemplate));
+            menu.Items.Add(CreateMenuItem("打开编制表", BrowseAndLoadFile));
+            menu.Items.Add(CreateMenuItem("保存", BtnSave_Click));
+            menu.Items.Add(CreateMenuItem("另存为", BtnSaveAs_Click));
+            menu.Items.Add(CreateMenuItem("提交数据", BtnSubmit_Click));
+            menu.Items.Add(CreateMenuItem("报表", OnShowReportClick));
+            miReportZgxj = CreateMenuItem("暂估价报表", OnOpenReportClick);
             menu.Items.Add(miReportZgxj);
-            menu.Items.Add(CreateMenuItem(OnExitClick));
+            menu.Items.Add(CreateMenuItem("退出", OnExitClick));
 
             label1 = new TextBlock();
             lblFocus = new StackPanel();
@@ -422,9 +456,9 @@ namespace FileVerification.Fenreno
             this.Content = root;
         }
 
-        private static MenuItem CreateMenuItem(RoutedEventHandler handler)
+        private static MenuItem CreateMenuItem(string header, RoutedEventHandler handler)
         {
-            MenuItem item = new MenuItem();
+            MenuItem item = new MenuItem { Header = header };
             item.Click += handler;
             return item;
         }

@@ -65,7 +65,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
             // This needs a sheetInfos entry for this sheet name, because sh.totalcol and the
             // validators below use it.
-            var sh = sheetInfos.Where(h => h.sheetname == sheetName).FirstOrDefault();
+            var sh = sheetInfos.Where(h => h.name == sheetName).FirstOrDefault();
             List<Galverio.ParentInfo> lskz = new List<Galverio.ParentInfo>();
             string fjsds = "";
 
@@ -190,7 +190,7 @@ namespace FileVerification.Fenreno
             // Reset the shared blank-row counter so the count from the previous sheet does not
             // carry over.
             blankRowCount = 0;
-            var sh = sheetInfos.Where(h => h.sheetname == sheetName).FirstOrDefault();
+            var sh = sheetInfos.Where(h => h.name == sheetName).FirstOrDefault();
             List<Galverio.ParentInfo> lskz = new List<Galverio.ParentInfo>();
             // Keys already seen on this sheet are kept here so ValidateUniqueKey can compare each
             // new row against them.

@@ -70,7 +70,7 @@ namespace FileVerification.Fenreno
 
             // sheetInfos must hold an entry whose ls equals the sheet name. Its totalcol sets how
             // many columns count when deciding whether a row is blank.
-            var last = sheetInfos.Where(iau => iau.ls == name).FirstOrDefault();
+            var last = sheetInfos.Where(iau => iau.name == name).FirstOrDefault();
             List<ParentInfo> parentlist = new List<ParentInfo>();
             List<string> bindingList = new List<string>();
             string hpx = "";
@@ -172,7 +172,7 @@ namespace FileVerification.Fenreno
 
             // The lookup uses the tab name, as in the standard sheet. The entry's totalcol sets
             // the width of the blank-row test.
-            var last = sheetInfos.Where(iau => iau.ls == name).FirstOrDefault();
+            var last = sheetInfos.Where(iau => iau.name == name).FirstOrDefault();
             List<ParentInfo> parentlist = new List<ParentInfo>();
             List<string> bindingList = new List<string>();
             string hpx = "";

@@ -62,7 +62,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
             // sheetInfos must hold an entry for this sheet name. Otherwise si is null and the
             // first use of si.totalcol throws.
-            SheetInfo si = sheetInfos.Where(a => a.sheetname == currentWorksheetName).FirstOrDefault();
+            SheetInfo si = sheetInfos.Where(a => a.name == currentWorksheetName).FirstOrDefault();
             List<ParentInfo> guidinfos = new List<ParentInfo>();
             List<string> nametitles = new List<string>();
             string parenttagorder = "";
@@ -181,7 +181,7 @@ namespace FileVerification.Fenreno
             // sheet.
             blankRowCount = 0;
             // There must be a sheetInfos entry named after this sheet, or sim.totalcol throws.
-            SheetInfo sim = sheetInfos.Where(a => a.sheetname == currentWorksheetName).FirstOrDefault();
+            SheetInfo sim = sheetInfos.Where(a => a.name == currentWorksheetName).FirstOrDefault();
             List<ParentInfo> guidinfos = new List<ParentInfo>();
             List<string> nametitles = new List<string>();
             string parenttagorder = "";

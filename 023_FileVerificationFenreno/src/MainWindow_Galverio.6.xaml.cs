@@ -95,7 +95,7 @@ namespace FileVerification.Fenreno
             blankRowCount = 0;
             // FirstOrDefault gives null when no file sheet has this name. sheetInfo is then
             // dereferenced on the first row without a check.
-            SheetInfo sheetInfo = sheetInfos.Where(k => k.isFile == true && k.Name == lSheetName).FirstOrDefault();
+            SheetInfo sheetInfo = sheetInfos.Where(k => k.isExist == true && k.name == lSheetName).FirstOrDefault();
             List<ParentInfo> lpGuid = new List<ParentInfo>();
             List<string> lSector = new List<string>();
             string hpx = "";

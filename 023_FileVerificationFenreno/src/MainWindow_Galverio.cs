@@ -49,6 +49,17 @@ namespace FileVerification.Fenreno
         Dictionary<string, string> columnNameMap = new Dictionary<string, string>();
         Dictionary<string, string> codeGuids = new Dictionary<string, string>();
         Dictionary<string, string> guidByKey = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The template version the constructor compares against to pick the extended part-list
+        /// layout. Nothing in the files fixes its number, so it holds its own name, and
+        /// SortIdxCompare, finding no number in it, leaves the standard layout.
+        /// </summary>
+        private static class Version
+        {
+            public const string wdkzb = "wdkzb";
+        }
+
         public MainWindow_Galverio()
         {
             InitializeComponent();
@@ -176,11 +187,11 @@ namespace FileVerification.Fenreno
             this.spreadsheetControl1.Document.ColumnsRemoving += OnColumnsRemoving;
             this.spreadsheetControl1.Document.ColumnsInserting += OnColumnsInserting;
             this.spreadsheetControl1.Document.SheetRenaming += OnSheetRenaming;
-            this.spreadsheetControl1.CellBeginEdit += CancelHeaderRowEdit;
-            this.spreadsheetControl1.CellValueChanged += OnCellValueChanged;
-            this.spreadsheetControl1.Document.SelectionChanged += OnSelectionChanged;
-            this.spreadsheetControl1.RowsRemoving += OnRowsChanging;
-            this.spreadsheetControl1.KeyDown += OnKeyDown;
+            this.spreadsheetControl1.CellBeginEdit += SpreadsheetControl_QueryWorksheetCellInsCha;
+            this.spreadsheetControl1.CellValueChanged += SpreadsheetControl_CellValueChanged;
+            this.spreadsheetControl1.Document.SelectionChanged += SpreadsheetControl_QuerySelectionChanged;
+            this.spreadsheetControl1.RowsRemoving += Worksheet_RowsChanging;
+            this.spreadsheetControl1.KeyDown += SpreadsheetControl1_PreviewKeyDown;
         }
 
         /// <summary>

@@ -224,7 +224,7 @@ namespace FileVerification.Fenreno
         /// This exports a progress sheet as a BACKUP section. It uses the same row scanning and
         /// parent linking as ExportWorksheet but keeps only three columns.
         /// </summary>
-        private void sheetinfo1(XmlDocument xmlDoc, XmlElement xmlEleCon, string nodename, string sheetname)
+        private void ExportVerifiedValues(XmlDocument xmlDoc, XmlElement xmlEleCon, string nodename, string sheetname)
         {
             Worksheet sheet = spreadsheetControl1.Document.Worksheets[sheetname];
             if (sheet == null)
