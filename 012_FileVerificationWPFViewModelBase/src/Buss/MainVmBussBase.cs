@@ -919,6 +919,14 @@ namespace FileVerification.WPF.ViewModelBase.Buss
             // The base version always throws.
             throw new Exception("未实现读取外部工程量文件");
         }
+
+        /// <summary>
+        /// 获取外部文件（不返回解压目录）
+        /// </summary>
+        public virtual bool ReadProjectDataFormFile(out ThreadSafeObservableCollection<ProjectNumberInfo> prjInfos, out ThreadSafeObservableCollection<ProjectTable> tables, out string errorMsg)
+        {
+            return ReadProjectDataFormFile(out prjInfos, out tables, out _, out errorMsg);
+        }
         #endregion
 
         #region 大云数据导入保存

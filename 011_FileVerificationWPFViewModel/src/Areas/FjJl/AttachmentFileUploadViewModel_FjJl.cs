@@ -4,7 +4,6 @@ using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Buss.AttachmentFileUploadBuss;
 using System;
 using System.Collections.Generic;
 using System.Linq;

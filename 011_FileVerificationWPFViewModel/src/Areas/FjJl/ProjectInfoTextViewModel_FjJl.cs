@@ -1,33 +1,20 @@
 using Caliburn.Micro;
-using EnvironmentUtil.Config;
 using FileVerification.Business;
-using FileVerification.Business.Config;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.Helper;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.WPF.CommonWPF.Help;
-using FileVerification.WPF.Model;
 using FileVerification.WPF.ViewModelBase;
-using Zenrefen.BaseInfoCheck.WPF.ViewModel;
-using Zenrefen.UserControlCommon.Model;
 using System;
 using System.Linq;
 using System.Windows;
-using FileVerification.IDataService.Interface.DataMapperInterface;
-using FileVerification.IDataService.Impl.SqlSugarDataMapperImpl;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Velberel.PreConstructionDepth.Common.Business;
 using System.Windows.Forms;
-using Selrivik.EbidFile.Common;
 using FileVerification.EnvironmentUtil;
-using Selrivik.EbidFile.EbidLibrary;
 using Newtonsoft.Json.Linq;
 using Zenrefen.BaseInfoCheck;
-using FileVerification.WPF.Option;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl
 {

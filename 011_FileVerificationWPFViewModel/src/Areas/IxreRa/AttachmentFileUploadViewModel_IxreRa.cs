@@ -7,7 +7,6 @@ using System.IO;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.Model.Interface;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 

@@ -1,16 +1,11 @@
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.DataService;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Messenger;
 using FileVerification.Model;
-using FileVerification.Model.Config;
-using FileVerification.WPF.View;
-using FileVerification.WPF.ViewModel.View;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.BaseClass;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +16,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa
 {
     public class DetailEvaluateViewModel_IxreRa : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_IxreRa(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(messageBoxService, windowManager)
         {
 

@@ -5,7 +5,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Linq;
 
 namespace FileVerification.WPF.ViewModel.Areas.IxreRa

@@ -3,15 +3,10 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.IDataService.VO;
 using FileVerification.Model;
-using FileVerification.WPF.Common.Messages;
-using FileVerification.WPF.ViewModel.Areas.Shell;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.Business.DataManager.KnowledgeManagement;
-using FileVerification.WPF.ViewModelBase.Windows;
 using FileVerification.IDataService;
 using System.Windows;
 

@@ -5,19 +5,12 @@ using Caliburn.Micro;
 using Ciac;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.Exception;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Interface.DataBindInterface;
 using FileVerification.Common;
-using FileVerification.Common.Alert;
-using FileVerification.Common.Sqlite;
 using FileVerification.DataService;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.FWJ;
-using FileVerification.WPF.ViewModel.Areas.Global;
 using Zenrefen.BaseInfoCheck;
 using Newtonsoft.Json;
-using FileVerification.WPF.ViewModel.Areas.FWJ.Section4;
 using System.Runtime.CompilerServices;
 
 namespace FileVerification.WPF.ViewModel.Areas.Jalnolix

@@ -4,7 +4,6 @@ using FileVerification.Common;
 using FileVerification.Common.Messenger;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +17,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
     /// </summary>
     public class DetailEvaluateViewModel_JaltaLin : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_JaltaLin(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(messageBoxService, windowManager)
         {

@@ -1,25 +1,13 @@
 using Caliburn.Micro;
 using FileVerification.Common;
-using FileVerification.Common.EnumType;
 using FileVerification.Common.Messenger;
-using FileVerification.Common.Methods;
-using FileVerification.Common.Util;
-using FileVerification.Common.VMHelper;
-using FileVerification.EnvironmentUtil.Word;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.DetailEvaluateVM;
-using FileVerification.WPF.ViewModelBase.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenrefen.BaseInfoCheck;
-using FileVerification.Model.Data.ToServer;
-using FileVerification.Model.Data.FromServer;
-using FileVerification.Common.EnumType.Xgtb.Stbg;
 using Newtonsoft.Json;
-using FileVerification.Model.Data.ToServer.Submit;
-using FileVerification.Common.JosConfig;
 
 namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
 {
@@ -28,6 +16,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
     /// </summary>
     public class DetailEvaluateViewModel_ValnoVo : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_ValnoVo(Caliburn.Micro.IWindowManager windowManager, FileVerification.Business.Interface.IMessageBoxService messageBoxService)
             : base(messageBoxService, windowManager)
         {

@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
 
 
 namespace FileVerification.WPF.ViewModel.Areas.JaltaLin

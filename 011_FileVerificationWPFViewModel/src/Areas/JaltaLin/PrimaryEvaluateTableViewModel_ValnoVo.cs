@@ -1,10 +1,7 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.EnumType;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.DetailEvaluateVM;
-using FileVerification.WPF.ViewModelBase.MessageBox;
 using System.Windows;
 using System.Windows.Controls;
 

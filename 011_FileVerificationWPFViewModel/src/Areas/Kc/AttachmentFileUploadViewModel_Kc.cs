@@ -5,9 +5,7 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using System.IO;
 using System.Linq;
-using FileVerification.Business.Interface.IBusiness;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.ViewModel.Areas.Kc

@@ -16,6 +16,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
 {
     public class DetailEvaluateViewModel_Kc : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         /// <summary>
         /// 构造函数
         /// </summary>

@@ -1,11 +1,9 @@
 using Caliburn.Micro;
-using FileVerification.Business.DataCommon;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Messenger;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.DataCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +15,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
 {
     public class DetailEvaluateViewModel_KcSj : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_KcSj(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(messageBoxService, windowManager)
         {
         }

@@ -4,7 +4,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Model;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.WPF.ViewModel.Areas.ParameterSetting;
 
 namespace FileVerification.WPF.ViewModel.Areas.KcSj
 {

@@ -8,16 +8,7 @@ using System.Windows.Controls;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.IDataService.KcSj.REdit;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Uitl;
-using FileVerification.WPF.ViewModel.Areas.KcSj.WfWindow;
-using FileVerification.WPF.ViewModel.Areas.Common;
-using FileVerification.Business.Interface.KcSj.REdit;
-using FileVerification.Business.Interface.Common;
-using Zenrefen.BaseInfoCheck.Common;
-using FileVerification.Common.Contants;
-using FileVerification.Common.Extensions;
 using Zenrefen.BaseInfoCheck;
 
 namespace FileVerification.WPF.ViewModel.Areas.KcSj

@@ -8,7 +8,6 @@ using FileVerification.Model;
 using System.IO;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModel.Areas.Common;
 
 namespace FileVerification.WPF.ViewModel.Areas.Pelleno
 {

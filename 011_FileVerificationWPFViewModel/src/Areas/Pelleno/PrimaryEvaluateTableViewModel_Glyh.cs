@@ -4,19 +4,14 @@ using System.Linq;
 using FileVerification.Model;
 using FileVerification.Common;
 using FileVerification.Business.Interface;
-using FileVerification.Common.Extentsions;
-using FileVerification.Common.Events;
 using FileVerification.EnvironmentUtil;
 using System.Windows;
 using FileVerification.Business;
-using Selrivik.EbidFile;
 using FileVerification.IDataService;
 using System.Windows.Forms;
-using FileVerification.Business.Factory;
 using FileVerification.WPF.ViewModelBase;
 using Caliburn.Micro;
 using Newtonsoft.Json.Linq;
-using FileVerification.Common.Helper;
 using Zenrefen.BaseInfoCheck;
 
 namespace FileVerification.WPF.ViewModel.Areas.Pelleno

@@ -3,7 +3,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Models;
 using Zenrefen.BaseInfoCheck;
 using System;
 using System.Linq;

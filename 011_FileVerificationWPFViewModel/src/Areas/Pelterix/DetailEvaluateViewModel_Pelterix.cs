@@ -13,6 +13,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix
 {
     public class DetailEvaluateViewModel_Pelterix : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_Pelterix(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(messageBoxService, windowManager)
         {

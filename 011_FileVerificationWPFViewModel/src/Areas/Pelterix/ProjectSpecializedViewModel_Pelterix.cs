@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
 using System;
 using System.Linq;
 

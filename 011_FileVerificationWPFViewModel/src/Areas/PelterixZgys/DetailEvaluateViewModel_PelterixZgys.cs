@@ -13,6 +13,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
     /// </summary>
     public class DetailEvaluateViewModel_PelterixZgys : DetailEvaluateViewModel,IHandle<Common.Messenger.MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(Common.Messenger.MessengerString message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_PelterixZgys(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(messageBoxService, windowManager)
         {
           

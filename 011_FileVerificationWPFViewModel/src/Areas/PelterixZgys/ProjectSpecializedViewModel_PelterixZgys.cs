@@ -12,7 +12,6 @@ using System.Linq;
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.EbidLordaDorService.Base;
 using FileVerification.Model;
 
 namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys

@@ -3,7 +3,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

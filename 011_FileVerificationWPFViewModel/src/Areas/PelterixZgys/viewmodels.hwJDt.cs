@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Common;
 using FileVerification.WPF.ViewModel;
 using System;
 using System.Collections.Generic;

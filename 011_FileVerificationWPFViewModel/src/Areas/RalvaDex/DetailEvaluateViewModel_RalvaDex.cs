@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Models;
 using FileVerification.Business.DataManager;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex

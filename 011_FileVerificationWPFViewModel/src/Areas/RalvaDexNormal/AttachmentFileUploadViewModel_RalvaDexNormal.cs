@@ -11,7 +11,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Controls;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
 {

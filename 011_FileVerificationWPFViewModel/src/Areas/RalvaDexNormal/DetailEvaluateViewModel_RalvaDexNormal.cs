@@ -3,7 +3,6 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.Controls.CommControl;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
 {

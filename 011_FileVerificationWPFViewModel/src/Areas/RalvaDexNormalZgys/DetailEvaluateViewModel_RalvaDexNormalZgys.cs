@@ -1,12 +1,9 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.CacheData;
 using FileVerification.Common.Messenger;
 using FileVerification.DataService;
-using FileVerification.EnvironmentUtil.MappingHelper;
 using FileVerification.Model;
-using FileVerification.WPF.IService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +15,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
     /// </summary>
     public class DetailEvaluateViewModel_RalvaDexNormalZgys : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_RalvaDexNormalZgys(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(messageBoxService, windowManager)
         {
         }

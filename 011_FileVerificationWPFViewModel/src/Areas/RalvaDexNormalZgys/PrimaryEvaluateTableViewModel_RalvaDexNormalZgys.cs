@@ -4,16 +4,11 @@ using FileVerification.Model;
 using System.Windows;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
-using DData = FileVerification.Business.DocDataSettingService;
 using System.Windows.Forms;
 using System.Windows.Ink;
 using FileVerification.Business.Interface;
-using FileVerification.Common.Event;
 using System.Windows.Controls;
-using FileVerification.EnvironmentUtil.MemoryHelperService;
-using FileVerification.Common.CacheData;
 using FileVerification.Common.Messenger;
-using FileVerification.EnvironmentUtil.MappingHelper;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.CheckViewModel;
 
 namespace FileVerification.WPF.ViewModel.Areas.Sj
 {

@@ -8,7 +8,6 @@ using FileVerification.Common;
 using FileVerification.Common.Messenger;
 using FileVerification.Business.DataManager;
 using FileVerification.EnvironmentUtil;
-using FileVerification.EnvironmentUtil.Ucf;
 using FileVerification.WPF.ViewModelBase;
 
 namespace FileVerification.WPF.ViewModel.Areas.Sj
@@ -18,6 +17,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj
     /// </summary>
     public class DetailEvaluateViewModel_Sj : DetailEvaluateViewModel, IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_Sj(
             IWindowManager windowManager,
             IMessageBoxService messageBoxService)

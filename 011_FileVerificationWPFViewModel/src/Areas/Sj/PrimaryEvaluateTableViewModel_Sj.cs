@@ -3,8 +3,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;
 using System.Collections.Generic;

@@ -9,8 +9,6 @@ using FileVerification.Model;
 using System.IO;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.EnvironmentUtil.WordUtil;
-using FileVerification.IDataService.Model;
 using FileVerification.WPF.ViewModel.Areas.Sl.VmBuss;
 namespace FileVerification.WPF.ViewModel.Areas.Sl
 {

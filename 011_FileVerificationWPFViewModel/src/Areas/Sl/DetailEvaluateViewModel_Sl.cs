@@ -1,28 +1,18 @@
 using Caliburn.Micro;
-using FileVerification.Business.DataManager.TaskManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Common.BaseInfo;
-using FileVerification.Common.Helper;
 using FileVerification.Model;
-using FileVerification.WPF.Common.wordsend;
-using FileVerification.WPF.ViewModel.Areas.Flow;
 using System;
 using System.Linq;
 using System.Xml.Linq;
 using FileVerification.EnvironmentUtil;
 using System.Xml.XPath;
-using FileVerification.WPF.Common.Helper;
 using System.Collections.Concurrent;
 using System.Windows;
-using FileVerification.WPF.ViewModel.Areas.Uploade;
-using FileVerification.WPF.Common.Service;
-using FileVerification.WPF.Common;
 using FileVerification.Business.DataManager;
 using FileVerification.Business;
 using Zenrefen.BaseInfoCheck;
 using Ciac.EbidFile;
-using static FileVerification.Common.Global;
 
 namespace FileVerification.WPF.ViewModel.Areas.Sl
 {

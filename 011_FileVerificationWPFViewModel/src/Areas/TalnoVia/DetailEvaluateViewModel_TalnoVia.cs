@@ -3,7 +3,6 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Messenger;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.ViewModelBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +16,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
     public class DetailEvaluateViewModel_TalnoVia : DetailEvaluateViewModel,
                                 IHandle<MessengerString>
     {
+        public System.Threading.Tasks.Task HandleAsync(MessengerString message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
         public DetailEvaluateViewModel_TalnoVia(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(messageBoxService, windowManager)
         {
         }

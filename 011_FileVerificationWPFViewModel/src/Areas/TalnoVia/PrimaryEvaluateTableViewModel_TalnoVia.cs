@@ -1,13 +1,9 @@
 using System.Security.Cryptography;
 using FileVerification.Business.Interface;
 using FileVerification.Common.Messenger;
-using FileVerification.WPF.ViewModel.ViewModelBase;
 using Caliburn.Micro;
 using FileVerification.Common;
-using FileVerification.Common.Extentions;
-using DocumentFormat.OpenXml;
 using FileVerification.Model;
-using FileVerification.Common.Define;
 
 namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
 {

@@ -9,7 +9,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Expert;
 using System.Windows;
 using FileVerification.Business.Interface;
 

@@ -2,9 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
-using FileVerification.Extention;
 using FileVerification.Model;
-using FileVerification.WPF.Extention;
 using System;
 using System.Linq;
 

@@ -27,7 +27,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
         /// field code is always ignored.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, Action afterFieldClick)
+        public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)
         {
             // The cast yields null for any other view model type; only the command invocation in
             // the multi-checkbox branch uses it.

@@ -15,7 +15,7 @@ using Newtonsoft.Json;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
 {
-    public class WordEditVmBuss_FjJl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
     {
         public override void PrepareWordTable(BidderFileInfo prjFileInfo, List<string> tableIds = null)
         {

@@ -6,15 +6,12 @@ using System.Runtime.InteropServices;
 using System.Collections.Concurrent;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.EnvironmentUtil.BaseEnv.Config;
 using FileVerification.EnvironmentUtil.BaseEnv.Common;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl;
 using FileVerification.Business.DataManager;
-using Caliburn.Micro.Platform;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System.Runtime.CompilerServices;
-using Ciac.EbidFile.MergerSeal;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
 {

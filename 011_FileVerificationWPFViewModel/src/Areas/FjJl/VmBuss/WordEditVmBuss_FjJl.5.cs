@@ -7,7 +7,6 @@ using FileVerification.Common;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModel.Areas.ProjectInfoWindow;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
 using Zenrefen.BaseInfoCheck;

@@ -6,11 +6,9 @@ using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.Jl.Helper;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using Zenrefen.BaseInfoCheck.Common;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
 {

@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Dialog;
 using System.Windows;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss

@@ -9,7 +9,6 @@ using FileVerification.Model;
 using FileVerification.Common;
 
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using FileVerification.Business.DataManager;
 using System.Windows;
 using Newtonsoft.Json;

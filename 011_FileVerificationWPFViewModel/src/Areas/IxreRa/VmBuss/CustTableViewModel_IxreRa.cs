@@ -1,15 +1,12 @@
 using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
-using FileVerification.IDataService.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using static FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModel.Areas.V2;
 using System.Data;
 using FileVerification.Business.Interface;
 using System.Windows;

@@ -9,7 +9,6 @@ using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPF.ViewModel.Buss;
-using FileVerification.WPF.ViewModel.CommonVm;
 using FileVerification.WPF.ViewModel.Word;
 using System;
 using System.Collections.Generic;

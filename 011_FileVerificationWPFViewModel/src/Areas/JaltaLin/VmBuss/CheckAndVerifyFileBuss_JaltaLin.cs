@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase;
 namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss

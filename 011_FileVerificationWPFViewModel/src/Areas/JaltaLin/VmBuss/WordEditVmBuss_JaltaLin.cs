@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using FileVerification.Business.Buss;
-using FileVerification.Business.Buss.Impl;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
@@ -15,7 +13,7 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
-using Entities = FileVerification.WPF.ViewModelBase.Common.Entities;
+using Entities = FileVerification.Common.Entities;
 using CommonConstants = FileVerification.Common.Entities.Constants;
 
 

@@ -13,8 +13,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Helpers;
-using FileVerification.WPF.ViewModelBase.Views;
 using System;
 using System.Collections.Generic;
 using System.IO;

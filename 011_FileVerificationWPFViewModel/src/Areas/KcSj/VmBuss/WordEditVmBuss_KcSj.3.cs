@@ -1,7 +1,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Area_KcSj;
 using FileVerification.WPF.ViewModel.Buss;
 using System;
 using System.Collections.Generic;

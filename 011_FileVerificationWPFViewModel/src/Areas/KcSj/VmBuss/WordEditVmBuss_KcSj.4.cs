@@ -1,10 +1,8 @@
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.EnvironmentUtil.Entities.Para;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,7 +14,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
     /// <summary>
     /// word 编辑窗口业务逻辑层
     /// </summary>
-    public class WordEditVmBuss_KcSj : WordeEditVmBussBase
+    public partial class WordEditVmBuss_KcSj : WordeEditVmBussBase
     {
         #region 生成材料线
         [MethodImpl(MethodImplOptions.NoInlining)]

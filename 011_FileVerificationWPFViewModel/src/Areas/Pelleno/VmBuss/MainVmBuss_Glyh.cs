@@ -18,9 +18,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
     using WPF.ViewModelBase;
     using WPF.ViewModelBase.Buss;
     using WPF.ViewModelBase.Common;
-    using WPF.ViewModelBase.QueryViewModels;
-    using DataGridViewModels;
-    using Tabpages;
     public class MainVmBuss_Glyh : MainVmBussBase
     {
         public MainVmBuss_Glyh(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)

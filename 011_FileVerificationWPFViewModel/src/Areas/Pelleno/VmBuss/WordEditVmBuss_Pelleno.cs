@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelleno;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModel.Word;

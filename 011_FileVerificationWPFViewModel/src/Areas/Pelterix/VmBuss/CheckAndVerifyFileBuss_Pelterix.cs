@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
@@ -9,7 +8,6 @@ using FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Extension;
 using System;
 using System.Collections.Generic;
 using System.IO;

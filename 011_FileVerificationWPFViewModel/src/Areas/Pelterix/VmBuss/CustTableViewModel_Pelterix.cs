@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
-using FileVerification.Common.Util;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Common;
 
 namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss

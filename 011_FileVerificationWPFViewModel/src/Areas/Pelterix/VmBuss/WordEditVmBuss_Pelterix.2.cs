@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Extensions;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -14,8 +13,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using FileVerification.WPF.ViewModel.Word;
-using FileVerification.WPF.ViewModelBase.Extension;
-using FileVerification.WPF.ViewModelBase.CustomerLayout;
 using FileVerification.Business.Interface;
 using FileVerification.WPF.ViewModel.Areas.Pelterix;
 using FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss;
@@ -25,7 +22,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
     /// <summary>
     /// 下修招标编辑VmBuss
     /// </summary>
-    public class WordEditVmBuss_Pelterix : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Pelterix : WordeEditVmBussBase
     {
         /// <summary>
         /// Word单个表格编辑按钮点击

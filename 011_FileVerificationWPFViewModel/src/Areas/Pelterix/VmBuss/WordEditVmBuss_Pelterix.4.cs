@@ -8,29 +8,10 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.Model;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix;
 using FileVerification.Common.Entities;
-using FileVerification.WPF.View.MsgWinInterface;
-using FileVerification.WPF.View.ExceptionWinInterface;
-using FileVerification.WPF.View.AjcxmModel;
-using FileVerification.WPF.View.WriteModel;
-using FileVerification.WPF.View.PrintModel;
-using FileVerification.Com.OpenXML;
-using DocumentFormat.OpenXml;
-using FileVerification.Com.OpenXML.Word;
-using DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
-using JDF.Common.Util;
-using JDF.Tools.Win;
-using FileVerification.WPF.ViewModel.IModelInterface;
-using FileVerification.WPF.ViewModel.MsgModel;
-using FileVerification.EnvironmentUtil.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Zenrefen.BaseInfoCheck;
-using FileVerification.Business.Services;
-using FileVerification.Com.Utils;
-using FileVerification.WPF.ViewModelBase.Helper.Documents;
-using BaseFrame.Com;
-using FileVerification.Com.Ebid;
 
 namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 {

@@ -1,9 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.QualificationCheck.VmBuss;
-using FileVerification.WPF.ViewModel.Areas.ThreeElements.VmBuss;
-using FileVerification.WPF.ViewModel.Common;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Interface;
 using System;

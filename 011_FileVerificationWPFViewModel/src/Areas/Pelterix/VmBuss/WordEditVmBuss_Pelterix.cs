@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System.Runtime.CompilerServices;
 
-using Pb = FileVerification.Model.Begh.Pb;
 using FileVerification.Business.Interface;
 
 namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss {

@@ -8,30 +8,17 @@ using System.Xml.XPath;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
-using FileVerification.Business.ProjectReuse.Entities;
-using FileVerification.Business.PrjDataMapper;
 using FileVerification.Common;
-using FileVerification.Common.Areas.PelterixZgys.Entities;
 using FileVerification.Common.Entities;
 using FileVerification.Common.Enums;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys;
 using FileVerification.Model;
-using FileVerification.Model.Interface;
-using FileVerification.ViewModel.Entities;
-using FileVerification.WPF.ViewManagerBase.Entities;
-using FileVerification.WPF.ViewModel.DataMonitor;
-using FileVerification.WPF.ViewModel.TenderFileMake.VmBuss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.MainWord;
-using FileVerification.WPF.ViewModelBase.NodeTree;
 using Caliburn.Micro;
 using Newtonsoft.Json;
-using ValidateContext = FileVerification.ViewModel.Entities.ValidateContext;
-using FileVerification.WPF.ViewModelBase.Buss.PrjInfoCompose;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Translation;
 
 namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
 {

@@ -4,8 +4,6 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
-using FileVerification.WPF.ViewModelBase.ProgressBarHelper;
 
 namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 {

@@ -14,10 +14,6 @@ using System.IO.Compression;
 using FileVerification.EnvironmentUtil;
 using FileVerification.IDataService;
 using System.ComponentModel;
-using FileVerification.Business.DataManager.ExcelManager;
-using FileVerification.Business.DataManager.GdqcManager;
-using FileVerification.Model.Dto;
-using FileVerification.WPF.ViewModel.HelpManager;
 
 using FileVerification.WPF.ViewModelBase.Common;
 using System.Linq;

@@ -11,7 +11,6 @@ using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel;
 using FileVerification.Model;
-using FileVerification.Model.Config;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Zenrefen.BaseInfoCheck;
@@ -21,7 +20,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
     /// <summary>
     /// 主窗体相关业务
     /// </summary>
-    public class MainVmBuss_QuavoVel : MainVmBussBase
+    public partial class MainVmBuss_QuavoVel : MainVmBussBase
     {
         #region 读取工程信息
 

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
-using FileVerification.Business.Common;
 using FileVerification.Business.DataManager;
-using FileVerification.Business.TxFileUpdate.QuavoVel;
-using FileVerification.Business.Word;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
@@ -15,7 +12,7 @@ using FileVerification.WPF.ViewModelBase.Common;
 
 namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 {
-    public class MainVmBuss_QuavoVel : MainVmBussBase
+    public partial class MainVmBuss_QuavoVel : MainVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void AfterUpdate(BidderFileInfo prjFileInfo)

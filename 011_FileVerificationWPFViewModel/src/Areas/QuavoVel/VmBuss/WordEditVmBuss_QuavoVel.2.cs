@@ -3,7 +3,6 @@ using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Common.StaticObj;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,7 @@ using System.Xml.Linq;
 
 namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 {
-	public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+	public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
 	{
 		public override void PrepareWordFieldText(BidderFileInfo prjFileInfo, List<string> ids = null)
 		{

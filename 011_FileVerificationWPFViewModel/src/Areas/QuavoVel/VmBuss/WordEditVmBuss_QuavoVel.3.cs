@@ -1,17 +1,7 @@
-using FileVerification.Business.ModelLoader;
-using FileVerification.Business.Proxy;
-using FileVerification.Common.MsWord;
-using FileVerification.Common.Tool;
-using FileVerification.CustomException;
 using FileVerification.EnvironmentUtil;
-using FileVerification.File.Word;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Areas.FpLh.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using Zenrefen.Diagnostics.SogTimer;
-using Zenrefen.IF.Interface;
-using Zenrefen.Unity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

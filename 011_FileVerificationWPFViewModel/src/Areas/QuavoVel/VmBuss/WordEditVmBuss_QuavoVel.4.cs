@@ -32,7 +32,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
         /// code goes through the validate list and is dispatched on validate.Type.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, Action afterFieldClick)
+        public override bool FieldClick<T>(BidderFileInfo prjFileInfo, string fieldCode, string fieldRangeText, List<string> allFieldRangeText, string currentDocUrl, T prjInfoTextVmT, IWordEditViewModelService wordEditView, IWordOperate wordOperate, System.Action afterFieldClick)
         {
             // Falls back to null when the caller passes another view-model type. That value only
             // reaches the command invocations on the check-box path.

@@ -1,11 +1,9 @@
 using FileVerification.Model;
 using FileVerification.Model.MetaData;
-using FileVerification.WPF.ViewModel.Areas.YlJckc.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
-using Zenrefen.BaseInfoCheck.Buss;
 using System;
 using System.Collections.Generic;
 using System.Linq;

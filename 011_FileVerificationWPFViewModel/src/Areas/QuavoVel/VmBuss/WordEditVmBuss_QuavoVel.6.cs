@@ -13,7 +13,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
     /// Builds the technical scoring summary table for the QuavoVel area. The configuration version
     /// chooses the layout, and the lot flag chooses the column set.
     /// </summary>
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,11 +5,9 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Framework;
 using FileVerification.EnvironmentUtil;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Framework;
 using System.Linq;
 using System.Windows.Controls;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -20,7 +18,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
     /// Builds the bid-price summary tables for the generated Word bid document. Each table is keyed
     /// by the same mark name, so only one of the two layouts is meant to fill a given bookmark.
     /// </summary>
-    public class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
+    public partial class WordEditVmBuss_QuavoVel : WordeEditVmBussBase
     {
         /*【表1】工程/货物/服务项目投标报价汇总表*/
         private WordDataTable TableB1V1_2_0(BidderFileInfo bidderFileInfo)

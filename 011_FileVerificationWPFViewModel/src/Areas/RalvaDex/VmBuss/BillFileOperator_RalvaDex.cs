@@ -1,4 +1,3 @@
-using Caliburn.Micro.Platform;
 using FileVerification.Common;
 using FileVerification.Model;
 using System;

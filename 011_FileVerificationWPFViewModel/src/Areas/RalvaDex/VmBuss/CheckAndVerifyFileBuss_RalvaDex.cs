@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;

@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.BaseViewModel;
 using FileVerification.WPF.ViewModelBase.Common;
 using System.Collections.Generic;
 using System.Linq;

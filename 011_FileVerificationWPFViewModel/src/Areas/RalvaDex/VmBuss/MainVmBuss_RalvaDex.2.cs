@@ -6,7 +6,6 @@ using FileVerification.Common.Logger;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using Zenrefen.BaseInfoCheck.Common;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

@@ -3,7 +3,6 @@ using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModelBase.Main;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,19 +5,14 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using Ciac.EbidFile;
-using FileVerification.Common.Message;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex;
-using FileVerification.EnvironmentUtil.BaseEnv.BaseRt;
-using FileVerification.EnvironmentUtil.BaseEnv.UtilCopyFile;
-using FileVerification.EnvironmentUtil.BaseEnv.UtilFileVerify;
-using FileVerification.EnvironmentUtil.BaseEnv.UtilSolrRefer;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {
-    public class MainVmBuss_RalvaDex : MainVmBussBase
+    public partial class MainVmBuss_RalvaDex : MainVmBussBase
     {
         #region 保存项目表格信息
          

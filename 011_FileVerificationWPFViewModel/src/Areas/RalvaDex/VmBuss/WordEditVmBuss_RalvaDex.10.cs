@@ -6,12 +6,10 @@ using FileVerification.Model;
 using FileVerification.Business;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Common.Interface.Areas.RalvaDex;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.WPF.ViewModelBase.Common;
 using System.Windows.Controls;
-using FileVerification.WPF.ViewModelBase.Areas.RalvaDex.VmBuss;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using FileVerification.Common.Helper;
 using FileVerification.Model;
 using FileVerification.Model.Enumeration;
 using FileVerification.WPF.ViewModelBase.Buss;

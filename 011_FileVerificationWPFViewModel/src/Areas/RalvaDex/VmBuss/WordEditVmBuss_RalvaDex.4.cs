@@ -4,7 +4,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Etc.Entities;
 using FileVerification.WPF.ViewModel.Word;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -22,7 +21,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
     /// modal editor, an inline editor or a direct check-box toggle, and keeps the static field
     /// caches in step with what is written to the document.
     /// </summary>
-    public class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
     {
         /// <summary>
         /// Returns true when the document was changed here and the caller needs to follow up.

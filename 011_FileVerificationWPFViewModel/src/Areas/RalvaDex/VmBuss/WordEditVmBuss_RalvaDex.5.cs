@@ -1,6 +1,5 @@
 using FileVerification.Business.Interface;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModel.Admin;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -12,7 +11,7 @@ using System.Linq;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {
-    public class WordEditVmBuss_RalvaDex: WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex: WordeEditVmBussBase
     {
         public override bool IsFieldCanEdit(BidderFileInfo prjFileInfo, string fieldCode,ValidateInfo validate)
         {

@@ -6,7 +6,7 @@ using FileVerification.Model;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {
-    public class WordEditVmBuss_RalvaDex : ViewModelBase.Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : ViewModelBase.Buss.WordeEditVmBussBase
     {
         /// <summary>
         /// Builds the scoring table for the current layout: three header rows, one row per filed

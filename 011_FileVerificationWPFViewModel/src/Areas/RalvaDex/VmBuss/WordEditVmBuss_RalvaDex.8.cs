@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {
-    public class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDex : WordeEditVmBussBase
     {
         public static WordDataTable GetRalvaDexPrimaryTable(BidderFileInfo prjinfo, string name)
         {

@@ -7,14 +7,9 @@ using FileVerification.EnvironmentUtil;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.WPF.Service.ViewModel.Interface;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.ViewModel;
-using FileVerification.WPF.ViewModelBase.ViewModel.Service.RelayCommand;
-using FileVerification.Service.Business;
-using FileVerification.Service.Business.Interface;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -22,7 +17,6 @@ using System.Linq;
 using System.Windows;
 using System.Data;
 using Constants = FileVerification.Common.Entities.Constants;
-using FileVerification.WPF.ViewModelBase.Buss.Interface;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 {

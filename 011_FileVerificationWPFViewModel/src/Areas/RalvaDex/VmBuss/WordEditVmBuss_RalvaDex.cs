@@ -5,12 +5,9 @@ using System.Windows;
 using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Util;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.Model.A1;
-using FileVerification.Util;
 using FileVerification.WPF.ViewModelBase.Buss;
 
 #endregion

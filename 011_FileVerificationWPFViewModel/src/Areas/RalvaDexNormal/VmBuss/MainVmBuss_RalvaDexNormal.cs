@@ -13,7 +13,6 @@ using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal;
-using FileVerification.EnvironmentUtil.Config;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Newtonsoft.Json;

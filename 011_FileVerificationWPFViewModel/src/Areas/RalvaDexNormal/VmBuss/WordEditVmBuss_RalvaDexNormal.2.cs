@@ -1,8 +1,6 @@
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Helpers;
-using FileVerification.CommonView.Dialogs;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Word;
@@ -10,7 +8,6 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.sample;
 using Zenrefen.BaseInfoCheck;
 using System;
 using System.Collections.Concurrent;
@@ -26,7 +23,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
     /// the text, check-box and table caches are kept in step with what is written into the
     /// document.
     /// </summary>
-    public class WordEditVmBuss_RalvaDexNormal: WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDexNormal: WordeEditVmBussBase
     {
 
         /// <summary>

@@ -1,23 +1,19 @@
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Validator;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
-using FileVerification.WPF.ViewModelBase.Common.Fun;
 using FileVerification.WPF.ViewModelBase.Interface;
-using FileVerification.WPF.ViewModelBase.Util;
-using FileVerification.WPF.ViewModelBase.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
 {
-    public class WordEditVmBuss_RalvaDexNormal : WordeEditVmBussBase
+    public partial class WordEditVmBuss_RalvaDexNormal : WordeEditVmBussBase
     {
         public override bool IsFieldCanEdit(BidderFileInfo prjFileInfo, string fieldCode, ValidateInfo validate)
         {

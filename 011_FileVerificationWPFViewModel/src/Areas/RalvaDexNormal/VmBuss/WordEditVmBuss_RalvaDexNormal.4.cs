@@ -1,6 +1,5 @@
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Helpers;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
 using System;

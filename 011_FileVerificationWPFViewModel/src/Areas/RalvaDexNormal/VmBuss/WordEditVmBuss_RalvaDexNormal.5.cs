@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.Common.Config;
 using FileVerification.Common.Utils;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;

@@ -3,7 +3,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.IDataService;
 using FileVerification.Model;
-using FileVerification.Model.Enums;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;

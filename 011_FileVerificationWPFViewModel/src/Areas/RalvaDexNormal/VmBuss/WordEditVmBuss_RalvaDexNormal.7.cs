@@ -6,7 +6,6 @@ using FileVerification.EnvironmentUtil;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.FjStandard.VmBuss;
 using Newtonsoft.Json;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss

@@ -12,7 +12,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Ciac.EbidFile;
-using Ciac.EbidFile.Helper;
 
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss

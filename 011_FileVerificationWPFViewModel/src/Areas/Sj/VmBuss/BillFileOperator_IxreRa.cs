@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.Common.Excel2003;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using System.Collections.Generic;

@@ -4,17 +4,12 @@ using System.Linq;
 using Caliburn.Micro;
 using FileVerification.WPF.ViewModelBase;
 using System.Windows.Controls;
-using FileVerification.WPF.ViewModelBase.Areas;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.Model;
 using FileVerification.Business;
 using FileVerification.Business.Interface;
-using FileVerification.WPF.ViewModelBase.SharedViewModel;
 using FileVerification.Common;
-using FileVerification.WPF.ViewModelBase.Helper;
-using FileVerification.Common.NLog;
 using System.Windows;
-using FileVerification.WPF.ViewModelBase.Areas.Sj;
 
 namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
 {

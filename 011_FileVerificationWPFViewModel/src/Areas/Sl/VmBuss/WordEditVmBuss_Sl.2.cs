@@ -1,6 +1,5 @@
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Enum;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using System;

@@ -15,7 +15,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
     /// <summary>
     /// 文件编辑模块，处理表格生成
     /// </summary>
-    public class WordEditVmBuss_Sl : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Sl : WordeEditVmBussBase
     {
 
 

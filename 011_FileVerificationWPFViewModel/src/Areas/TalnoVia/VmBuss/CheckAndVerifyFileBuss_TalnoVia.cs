@@ -1,7 +1,4 @@
 using Caliburn.Micro;
-using Selrivik.EbidFile;
-using Selrivik.EbidFile.BPKC41_2015.Explorer.Ybsc;
-using Selrivik.EbidFile.Helper;
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;

@@ -11,7 +11,6 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
-using FileVerification.WPF.ViewModelBase.Model;
 using Newtonsoft.Json.Linq;
 using System.Xml.Linq;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo;

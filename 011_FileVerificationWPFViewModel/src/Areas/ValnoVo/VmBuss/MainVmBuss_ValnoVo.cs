@@ -14,7 +14,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo;
 using FileVerification.Model;
-using FileVerification.Model.ExportWord;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;

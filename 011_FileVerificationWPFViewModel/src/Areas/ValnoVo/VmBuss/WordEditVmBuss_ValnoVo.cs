@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using FileVerification.Business.Buss;
 using FileVerification.Business.Interface;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo;
 
@@ -7,7 +6,6 @@ using FileVerification.Common;
 
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.WPF.ViewModel.SystemSet;
 
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModel.Word;

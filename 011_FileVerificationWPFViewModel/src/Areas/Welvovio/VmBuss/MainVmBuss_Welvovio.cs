@@ -6,7 +6,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss;
-using FileVerification.WPF.ViewModel.Common;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;

@@ -12,7 +12,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using FileVerification.Common.Entities;
 using Newtonsoft.Json.Linq;
-using FileVerification.Business.WordOperate;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
@@ -26,7 +25,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
     /// fully handled here, with the document already updated. Every editor-popup path and every
     /// rejected click return false.
     /// </summary>
-    public class WordEditVmBuss_Welvovio : WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase
     {
         /// <summary>
         /// NoInlining keeps this override as its own frame instead of folding it into callers.

@@ -8,21 +8,16 @@ using FileVerification.Common;
 using Newtonsoft.Json;
 using FileVerification.WPF.ViewModelBase.Buss;
 using Caliburn.Micro;
-using FileVerification.WPF.ViewModelBase.Business;
 using FileVerification.Business.Interface;
 using FileVerification.EnvironmentUtil;
-using FileVerification.WPF.ViewModel.CustomExcelFilter;
-using FileVerification.Business.VerifyNotice;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.Buss.MessageBoxCustom;
-using FileVerification.WPF.ViewModel.Areas.MyProject.VMBuss;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 
 namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 {
-    public class WordEditVmBuss_Welvovio : Buss.WordeEditVmBussBase
+    public partial class WordEditVmBuss_Welvovio : ViewModelBase.Buss.WordeEditVmBussBase
     {
         /// <summary>
         /// 指定字段是否可以编辑

@@ -3,23 +3,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.CompilerServices;
-    using FileVerification.Business.BidderInfos;
     using FileVerification.Common;
     using FileVerification.Common.Entities;
-    using FileVerification.Common.Entities.AppConfigInfos;
-    using FileVerification.Common.Entities.BaseInfo;
-    using FileVerification.Common.Entities.BidderFileInfos.BuildEngineeringInfos;
-    using FileVerification.Common.Entities.BidderFileInfos.CivilInfos;
-    using FileVerification.Common.Entities.BidderFileInfos.ManageInfos;
-    using FileVerification.Common.Utils.Convert;
-    using FileVerification.Common.Utils.Files;
-    using FileVerification.Common.Utils.Messages;
-    using FileVerification.EnvironmentUtil.DataUtil;
     using FileVerification.IDataService;
     using FileVerification.Model;
-    using FileVerification.WPF.ViewModel.Ui.BasicTitles;
     using FileVerification.WPF.ViewModelBase.Buss;
-    using FileVerification.WPF.ViewModelBase.Views;
     using Newtonsoft.Json;
 
     public partial class WordEditVmBuss_Welvovio : WordeEditVmBussBase

@@ -4,17 +4,11 @@ using System.Linq;
 using System.Windows;
 using Caliburn.Micro;
 using FileVerification.Business.Interface;
-using FileVerification.Business.Buss;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.ServiceModel;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Constants;
-using FileVerification.ViewModel;
 using FileVerification.WPF.ViewModelBase;
-using FileVerification.BiddingManagerStatus;
-using FileVerification.Model.Web;
 using Newtonsoft.Json;
 using System.Dynamic;
 using FileVerification.WPF.ViewModelBase.Buss;
@@ -25,7 +19,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 	/// Per-project variant of the Word-template field preparation; fills the shared text,
 	/// empty-placeholder and checkbox caches that the template filler reads.
 	/// </summary>
-	public class WordEditVmBuss_Welvovio : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
+	public partial class WordEditVmBuss_Welvovio : FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase
     {
         public WordEditVmBuss_Welvovio(IWindowManager windowManager,IMessageBoxService messageBoxService) : base(windowManager,messageBoxService)
         {
