@@ -185,6 +185,51 @@ namespace FileVerification.Model
             }
         }
 
+        private bool? _siteIsOutput;
+        /// <summary>
+        /// 是否输出（章节列表单选列）
+        /// </summary>
+        public bool? SiteIsOutput
+        {
+            get { return _siteIsOutput; }
+            set
+            {
+                if (bool.Equals(_siteIsOutput, value)) return;
+                _siteIsOutput = value;
+                NotifyOfPropertyChange(() => SiteIsOutput);
+            }
+        }
+
+        private bool? _siteIsRequired;
+        /// <summary>
+        /// 是否必填（章节列表单选列）
+        /// </summary>
+        public bool? SiteIsRequired
+        {
+            get { return _siteIsRequired; }
+            set
+            {
+                if (bool.Equals(_siteIsRequired, value)) return;
+                _siteIsRequired = value;
+                NotifyOfPropertyChange(() => SiteIsRequired);
+            }
+        }
+
+        private bool? _siteIsPageBreak;
+        /// <summary>
+        /// 是否分页（章节列表单选列）
+        /// </summary>
+        public bool? SiteIsPageBreak
+        {
+            get { return _siteIsPageBreak; }
+            set
+            {
+                if (bool.Equals(_siteIsPageBreak, value)) return;
+                _siteIsPageBreak = value;
+                NotifyOfPropertyChange(() => SiteIsPageBreak);
+            }
+        }
+
         private bool? _isNeedWrite;
         /// <summary>
         /// 是否改写  [需要处理 可以点击的设置该值]

@@ -123,10 +123,15 @@ namespace DevExpress.Xpf.Grid
         public int GetRowVisibleIndexByHandle(int rowHandle) => rowHandle;
     }
 
+    public class RowHandle
+    {
+        public int Value { get; set; }
+    }
+
     public class RowData
     {
         public object Row { get; set; }
-        public int RowHandle { get; set; }
+        public RowHandle RowHandle { get; set; }
         public static RowData GetRowData(DependencyObject element) => null;
     }
 

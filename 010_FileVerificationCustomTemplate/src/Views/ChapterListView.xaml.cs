@@ -4,12 +4,11 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DevExpress.Data.TreeList;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Helper;
+using ChapterInfo = FileVerification.Model.WordTemplateConfigInfo;
 
 namespace FileVerification.CustomTemplate.Views
 {
