@@ -150,15 +150,17 @@ namespace FileVerification.WPF.Bid
             ViewModelLocator.ConfigureTypeMappings(mappings);
 
             var originalLocator = ViewLocator.LocateTypeForModelType;
-            // A type name containing "ViewModel" is always mapped into the
-            // FileVerification.WPF.Bid.Views namespace, ignoring the model's own namespace; e.g.
-            // MainViewModel becomes FileVerification.WPF.Bid.Views.MainView.
+            // A type name containing "ViewModel" is mapped into the FileVerification.WPF.Bid.Views
+            // namespace, ignoring the model's own namespace; e.g. MainViewModel becomes
+            // FileVerification.WPF.Bid.Views.MainView. A model in a sub-namespace (ViewModel.Word)
+            // finds its view in the same sub-namespace of Views (Views.Word) when Views holds none of that name.
             ViewLocator.LocateTypeForModelType = (modelType, displayLocation, context) =>
             {
                 if (modelType.Name.Contains("ViewModel"))
                     return AssemblySource.FindTypeByNames(new List<string>
                     {
-                        "FileVerification.WPF.Bid.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View"
+                        "FileVerification.WPF.Bid.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View",
+                        Helper.ReplaceLast(modelType.FullName.Replace(".ViewModel.", ".Views."), "ViewModel", "View")
                     });
 
                 var locatedType = originalLocator(modelType, displayLocation, context);
@@ -400,7 +402,7 @@ namespace FileVerification.WPF.Bid
                 {
                     (ee.View as Window).ContentRendered += (ooo, eee) =>
                     {
-                        mainVM.ButtonCommand("OpenDir", startupArgs[0]);
+                        mainVM.LoadProject(startupArgs[0]);
                     };
                 };
             }

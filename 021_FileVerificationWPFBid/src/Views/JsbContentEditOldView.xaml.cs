@@ -229,7 +229,7 @@ namespace FileVerification.WPF.Bid.Views
                                 imageSelectorGroup.Focus();
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Update)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Change)
                         {
                             string fileNameOld = Path.GetFileName(o.OldFileName);
                             string fileNameNew = Path.GetFileName(o.NewFileName);
@@ -292,7 +292,7 @@ namespace FileVerification.WPF.Bid.Views
                                 imageSelectorGroup.Focus();
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Remove)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Delete)
                         {
                             string fileName = Path.GetFileName(o.OldFileName);
 
@@ -312,7 +312,7 @@ namespace FileVerification.WPF.Bid.Views
                                 }
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.ApplyToAll)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Clicked)
                         {
                             string fileName = Path.GetFileName(o.OldFileName);
                             if (!string.IsNullOrEmpty(txtContent.Text) && txtContent.Text.Contains(fileName))
@@ -1114,7 +1114,7 @@ namespace FileVerification.WPF.Bid.Views
                     });
                 });
 
-                subBaseForm.HasParmAndNonReturnMethod(delegateHasParmAndNonReturn);
+                subBaseForm.HasParmAndNonReturnMethod(delegateHasParmAndNonReturn, null, null);
             }
         }
 

@@ -226,7 +226,7 @@ namespace FileVerification.WPF.Bid.Views
                             imageSelectorGroup.Focus();
                         }
                     }
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Modify)
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Change)
                     {
                         var oldFileName = Path.GetFileName(o.OldFileName);
                         var newFileName = Path.GetFileName(o.NewFileName);
@@ -282,7 +282,7 @@ namespace FileVerification.WPF.Bid.Views
                         }
                     }
                     //处理替换原图片
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Replace)//处理替换原图片
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Delete)//处理替换原图片
                     {
                         var fileName = Path.GetFileName(o.OldFileName);
                         if (!string.IsNullOrEmpty(this.txtContent.Text) && this.txtContent.Text.Contains(fileName))
@@ -301,7 +301,7 @@ namespace FileVerification.WPF.Bid.Views
                         }
                     }
                     //处理定位
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Location)//处理定位
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Clicked)//处理定位
                     {
                         var fileName = Path.GetFileName(o.OldFileName);
                         if (!string.IsNullOrEmpty(this.txtContent.Text) && this.txtContent.Text.Contains(fileName))
@@ -970,7 +970,7 @@ namespace FileVerification.WPF.Bid.Views
                 // The dialog runs the delegate and shows progress and a cancel option. All the
                 // work inside is marshalled onto the UI thread because it reads the view model and
                 // updates the dialog text.
-                subwindow.HasParmAndNonReturnMethod(d, null);
+                subwindow.HasParmAndNonReturnMethod(d, null, null);
             }
         }
         /// <summary>
@@ -1085,7 +1085,7 @@ namespace FileVerification.WPF.Bid.Views
         /// <param name="e">路由参数事件</param>
         private void JbtDraftNew_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.WPFBase.UserControls.TipMessage.Show("该功能暂时屏蔽！");
+            FileVerification.WPFBase.UserControls.TipMessage.Show("", "该功能暂时屏蔽！");
         }
 
         /// <summary>

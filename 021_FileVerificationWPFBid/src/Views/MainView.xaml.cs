@@ -45,6 +45,18 @@ namespace FileVerification.WPF.Bid.Views
             lblTitle.Focus();
         }
 
+        /// <summary>
+        /// Opens the history entry clicked (its Value is the file path).
+        /// </summary>
+        private void miHistoryItem_Click(object sender, RoutedEventArgs e)
+        {
+            var item = (sender as FrameworkElement)?.DataContext as FileVerification.Model.KeyValueItem;
+            if (item != null)
+            {
+                (this.DataContext as MainViewModel).OpenHistoryFile(item.Value);
+            }
+        }
+
         //使用向导
         private void btnUserGuide_Click(object sender, RoutedEventArgs e)
         {

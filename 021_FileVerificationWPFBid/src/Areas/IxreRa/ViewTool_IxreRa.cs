@@ -136,20 +136,20 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                             // item.TabRows is indexed by column Id, so every data row must contain
                             // a value for every listed column, or the dictionary lookup throws.
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true));
                         }
                         else if (itemColumn.Name == "JY004ZYAMJ")
                         {
                             if (rowSpan != -1)
                             {
                                 ProjectSpecializedInfo validates5 = item.TabRows[itemColumn.Id];
-                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, rowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true, HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, rowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Center));
                             }
                         }
                         else
                         {
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, isNumeric: true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true));
                         }
                         // The counter still advances when the JY004ZYAMJ cell is skipped, so the
                         // spanning cell from the earlier row keeps that column to itself.
@@ -245,12 +245,12 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                         if (itemColumn.Name == "JY004BXMMC")//文字框
                         {
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true));
                         }
                         else
                         {
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, isNumeric: true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true));
                         }
                         columnsIndex++;
                     }
@@ -341,7 +341,7 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                         if (itemColumn.Name == "JY004BXMMC")//文字框
                         {
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true));
                         }
                         else if (itemColumn.Name == "JY006LX" || itemColumn.Name == "JY006YHSS")
                         {
@@ -351,7 +351,7 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                             if (rowSpan != -1)
                             {
                                 ProjectSpecializedInfo validates5 = item.TabRows[itemColumn.Id];
-                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, rowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true, HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, rowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Center));
                             }
                         }
                         else if (itemColumn.Name == "JY006BZ")
@@ -362,18 +362,18 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                             if (prjValue == "合计" || prjValue == "小计")
                             {
                                 ProjectSpecializedInfo validates5 = item.TabRows[itemColumn.Id];
-                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, isNumeric: true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true, HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(validates5, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Center));
                             }
                             else
                             {
                                 ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                                gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true, HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Center));
                             }
                         }
                         else
                         {
                             ProjectSpecializedInfo validates4 = item.TabRows[itemColumn.Id];
-                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, isNumeric: true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), dwBinding: true, HorizontalAlignment.Left));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(validates4, "Name", rowsIndex, columnsIndex, maxLength, inputvalid, 1, 1, 1, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Left));
                         }
                         columnsIndex++;
                     }

@@ -11,6 +11,7 @@ using FileVerification.WPF.Bid.ViewModel;
 using FileVerification.Model;
 using System.Xml.Linq;
 using FileVerification.Common;
+using FileVerification.Common.Entities;
 using System.Windows.Media;
 using System.Linq.Expressions;
 

@@ -153,7 +153,7 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 					if (columnSize > 0)
 					{
 						ProjectSpecializedInfo content = tabRow.TabRows[tabColumn2.Id];
-						gridTb.Children.Add(TableHelper.CreateTextBox(content, "Name", num2, num, num4, inputValid, 1.0, 1.0, columnSize, 1, isTb: true, null, Convert.ToDouble(tabColumn2.Width.ToDecimal()), isMultiline: true));
+						gridTb.Children.Add(TableHelper.CreateTextBox(content, "Name", num2, num, num4, inputValid, 1.0, 1.0, columnSize, 1, true, null, Convert.ToDouble(tabColumn2.Width.ToDecimal()), true));
 					}
 					num++;
 				}
