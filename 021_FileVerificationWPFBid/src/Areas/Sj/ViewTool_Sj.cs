@@ -212,13 +212,13 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 			switch (text)
 			{
 			case "添加":
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client;component/Images/补充.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/补充.png", UriKind.RelativeOrAbsolute));
 				fButton.ToolTip = "添加";
 				fButton.Width = 43.0;
 				fButton.Height = 27.0;
 				break;
 			case "复制":
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client.Base;component/Images/复制.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/复制.png", UriKind.RelativeOrAbsolute));
 				fButton.ToolTip = "复制";
 				fButton.Width = 43.0;
 				fButton.Height = 27.0;
@@ -242,7 +242,7 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 				fButton.Height = 24.0;
 				break;
 			default:
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client;component/Images/补充.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/补充.png", UriKind.RelativeOrAbsolute));
 				break;
 			}
 			fButton.Content = new System.Windows.Controls.Image
