@@ -1,5 +1,4 @@
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

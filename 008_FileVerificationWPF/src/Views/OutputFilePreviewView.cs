@@ -8,9 +8,7 @@ using Caliburn.Micro;
 using DevExpress.XtraRichEdit;
 using FileVerification.WPFBase.UserControls;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPF.Areas.GenerateTable;
 using FileVerification.Model;
-using FileVerification.WPF.Controls;
 
 namespace FileVerification.WPF.Views
 {
@@ -19,12 +17,9 @@ namespace FileVerification.WPF.Views
     /// </summary>
     public partial class OutputFilePreviewView : UserControl
     {
-        /// <summary>
-        /// The constructor does not call InitializeComponent, so the control builds no XAML content
-        /// of its own here.
-        /// </summary>
         public OutputFilePreviewView()
         {
+            InitializeComponent();
         }
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)

@@ -14,30 +14,13 @@ namespace FileVerification.WPF.Views {
     /// <summary>
     /// PrimaryEvaluateTableView
     /// </summary>
-    public class PrimaryEvaluateTableView : System.Windows.Controls.UserControl, Caliburn.Micro.IHandle<string>, Caliburn.Micro.IHandle, System.Windows.Markup.IComponentConnector {
-        
-        
-        #line 22 "..\..\..\Views\PrimaryEvaluateTableView.xaml"
-        internal System.Windows.Controls.ScrollViewer scrollViewer1;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 24 "..\..\..\Views\PrimaryEvaluateTableView.xaml"
-        internal System.Windows.Controls.Grid gridTb;
-        
-        #line default
-        #line hidden
-        
-        private bool _contentLoaded;
+    public partial class PrimaryEvaluateTableView : System.Windows.Controls.UserControl, Caliburn.Micro.IHandle<string> {
         
         /// <summary>
         /// PrimaryEvaluateTableView
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PrimaryEvaluateTableView() {
-            JD3yyuH0Af3yDXSt3m.MJ9DHrateMyi1Ju4qJ.erGkUvHzPYwbb();
             this.InitializeComponent();
         }
 
@@ -79,45 +62,7 @@ namespace FileVerification.WPF.Views {
                 }
             }
         }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(uYEu271dlGSe4kvsVj.yUp3eKFR4ukptlrqS2.vB1ni2UUj9(7248), System.UriKind.Relative);
-            
-            #line 1 "..\..\..\Views\PrimaryEvaluateTableView.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.Loaded += new System.Windows.RoutedEventHandler(this.UserControl_Loaded);
-            return;
-            case 2:
-            this.scrollViewer1 = ((System.Windows.Controls.ScrollViewer)(target));
-            return;
-            case 3:
-            this.gridTb = ((System.Windows.Controls.Grid)(target));
-            return;
-            }
-            this._contentLoaded = true;
-        }
+
+        public System.Threading.Tasks.Task HandleAsync(string message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
     }
 }

@@ -11,7 +11,6 @@ using FileVerification.WPFBase.CustomControls;
 using FileVerification.WPF.ViewModel;
 using System.ComponentModel;
 using FileVerification.WPF.Areas;
-using FileVerification.WPF.Controls;
 
 namespace FileVerification.WPF.Views
 {

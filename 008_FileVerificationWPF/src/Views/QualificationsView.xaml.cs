@@ -1,7 +1,6 @@
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Util;
 using System.Windows;
 using System.Windows.Controls;
 

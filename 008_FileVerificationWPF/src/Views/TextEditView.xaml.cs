@@ -1,7 +1,5 @@
 using FileVerification.Common;
-using FileVerification.WPF.Properties;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Util;
 using System.Windows;
 using System.Windows.Controls;
 
