@@ -31,7 +31,6 @@ using log4net.Config;
 using DevExpress.XtraRichEdit;
 using FileVerification.Model;
 using DevExpress.XtraPrinting.Native;
-using FileVerification.Business.CacheManager;
 
 
 namespace FileVerification.WPF

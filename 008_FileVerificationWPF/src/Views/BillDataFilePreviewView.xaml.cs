@@ -1,7 +1,5 @@
-using FileVerification.WPF.Model;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPFBase.CustomControls;
-using Microsoft.JScript;
 using System.Windows;
 using FileVerification.WPFBase.UserControls;
 using Kyozy.MiniblinkNet;

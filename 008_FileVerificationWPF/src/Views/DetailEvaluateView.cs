@@ -70,6 +70,8 @@ namespace FileVerification.WPF.Views
             }
         }
 
+        public System.Threading.Tasks.Task HandleAsync(string message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(string message)
         {
             // Messages are ignored unless the control is loaded and visible, so hidden tabs do not

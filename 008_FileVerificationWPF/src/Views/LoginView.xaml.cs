@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using FileVerification.EnvironmentUtil.BaseEnv;
-using FileVerification.WPF.Common.StaticService;
+using static FileVerification.WPF.Common.StaticService;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.Common;

@@ -101,6 +101,8 @@ namespace FileVerification.WPF.Views
         /// 当接口范围发生变化要及时重刷
         /// </summary>
         /// <param name="message"></param>
+        public System.Threading.Tasks.Task HandleAsync(string message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(string message)
         {
             

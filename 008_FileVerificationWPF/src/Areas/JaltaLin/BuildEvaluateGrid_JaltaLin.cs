@@ -11,7 +11,6 @@ using FileVerification.Model;
 using System.Windows.Media;
 using System.Windows.Input;
 using FileVerification.WPF.ViewModel;
-using FileVerification.WPF.ViewModel.Common;
 
 namespace FileVerification.WPF.Areas.JaltaLin
 {

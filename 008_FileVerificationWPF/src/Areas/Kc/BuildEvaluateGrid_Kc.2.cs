@@ -1,9 +1,7 @@
-using FileVerification.Business.Common;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
-using FileVerification.WPF.ViewModel.TechReview;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.Core;
 using System;
@@ -19,12 +17,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xml.Linq;
-using FileVerification.WPF.Areas.TechReview;
 using Path = System.IO.Path;
 
 namespace FileVerification.WPF.Areas.Kc
 {
-    public class BuildEvaluateGrid_Kc : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Kc : BuildEvaluateBuss
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateKcZbDetailTable(Grid gridTb, XElement detailEvaElement, ProjectEditInfo prjInfo, string addProjectSpecialized = null, string deleteProjectSpecialized = null, string AddChildProjectSpecialized = null, string routedEventHandler = null, IList<TechReviewArticles> detailTable = null)

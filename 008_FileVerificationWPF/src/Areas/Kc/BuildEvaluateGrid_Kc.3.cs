@@ -10,7 +10,6 @@ using System.Windows.Media;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPF.Areas.Shared;
 
 namespace FileVerification.WPF.Areas.Kc {
     public partial class BuildEvaluateGrid_Kc : BuildEvaluateBuss {

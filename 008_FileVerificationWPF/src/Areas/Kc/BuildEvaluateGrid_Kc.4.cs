@@ -1,11 +1,7 @@
 using FileVerification.Common;
-using FileVerification.ExternalInterface;
 using FileVerification.Fenreno;
-using FileVerification.Fenreno.Model.Models;
 using FileVerification.Model;
-using FileVerification.WPF.ViewModelBase.Events;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFBase.LogCore;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,7 +16,7 @@ using Brushes = System.Windows.Media.Brushes;
 
 namespace FileVerification.WPF.Areas.Kc
 {
-    public class BuildEvaluateGrid_Kc : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Kc : BuildEvaluateBuss
     {
         #region 创建转设计要点大纲
         /// <summary>

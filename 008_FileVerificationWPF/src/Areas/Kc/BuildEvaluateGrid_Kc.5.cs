@@ -3,7 +3,6 @@ using FileVerification.Model;
 using FileVerification.WPF.Areas.Kc;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPFBase.Core;
-using Zenrefen.AutoUpdateLib.WPF.Module.DevFrameWork;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

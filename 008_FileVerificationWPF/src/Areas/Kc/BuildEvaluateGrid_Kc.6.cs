@@ -14,7 +14,7 @@ using System.Xml.Linq;
 
 namespace FileVerification.WPF.Areas.Kc
 {
-    public class BuildEvaluateGrid_Kc : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Kc : BuildEvaluateBuss
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void CreateKcZbDetailSwbTable(Grid gridTb, XElement detailEvaElement, ProjectEditInfo prjInfo,

@@ -8,18 +8,14 @@ using System.Windows.Media;
 using Xceed.Wpf.Toolkit;
 using FileVerification.Model;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPF.Areas.MainFrame.Components;
-using FileVerification.WPF.Areas.MainFrame.ViewModels;
 using System.Xml.Linq;
 using FileVerification.Common;
-using FileVerification.WPFBase.MVVM;
 using FileVerification.Business;
 using FileVerification.WPF.Areas.Kc;
-using FileVerification.WPF.Areas.Kc.ViewModel;
 
 namespace FileVerification.WPF.Areas.Kc
 {
-    public class BuildEvaluateGrid_Kc : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Kc : BuildEvaluateBuss
     {
         /// <summary>
         /// 生成专业表子表二数据

@@ -1,9 +1,5 @@
 using FileVerification.Common;
-using FileVerification.Common.Core;
 using FileVerification.Model;
-using FileVerification.WPF.Common.Helper;
-using FileVerification.WPF.Core;
-using FileVerification.WPF.ViewModels;
 using FileVerification.WPFBase.Core;
 using log4net;
 using System;
@@ -16,7 +12,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Linq;
 
-using FileVerification.ViewModels.Common.Helper;
 
 
 namespace FileVerification.WPF.Areas.Kc

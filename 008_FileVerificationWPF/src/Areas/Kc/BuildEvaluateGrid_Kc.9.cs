@@ -12,12 +12,9 @@ namespace FileVerification.WPF.Areas.Kc
     using FileVerification.Business;
     using FileVerification.Common;
     using FileVerification.Model;
-    using FileVerification.WPF.Areas.Glhgc;
-    using FileVerification.WPF.Core;
     using FileVerification.WPFBase;
     using FileVerification.WPFBase.Core;
 
-    using TXTextControl.DocumentServer.PDF;
 
     /// <summary>
     /// 造价-空调

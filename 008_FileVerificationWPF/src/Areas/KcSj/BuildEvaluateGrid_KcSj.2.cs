@@ -15,7 +15,7 @@ using System.Collections.ObjectModel;
 
 namespace FileVerification.WPF.Areas.KcSj
 {
-    public class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
     {
 
         #region 创建工程设计评估页面列表

@@ -15,7 +15,7 @@ using GeneralHelper = FileVerification.Common.Helper;
 
 namespace FileVerification.WPF.Areas.KcSj
 {
-    public class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateKcSjQtgcTable(Grid gridTb, XElement detailEvaElement, ProjectEditInfo prjInfo, string addProjectSpecialized = null,

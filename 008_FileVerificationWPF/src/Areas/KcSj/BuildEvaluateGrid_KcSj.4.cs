@@ -1,6 +1,5 @@
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Control;
 using FileVerification.WPFBase.Core;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace FileVerification.WPF.Areas.KcSj
     /// Lays the table out sideways in the grid: grid row 0 is the header and each entry is one grid
     /// row, while each column definition in proTable.TabColumns becomes one grid column.
     /// </summary>
-    public class BuildEvaluateGrid_KcSj:BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_KcSj:BuildEvaluateBuss
     {
 
         #region 构建科研实绩相关(科技奖励、专利、获奖论文)评估内容(科研实绩)

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFViewBase;
 
 namespace FileVerification.WPF.Areas.KcSj
 {
@@ -16,7 +15,7 @@ namespace FileVerification.WPF.Areas.KcSj
     /// Builds the indicator grid for survey and design projects. Each column comes from the
     /// project's table setup, and each row comes from one PrimaryEvaluateInfo.
     /// </summary>
-    public class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
     {
         /// <summary>
         /// 生成专指标数据表格

@@ -1,6 +1,5 @@
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPFBase.Base;
 using FileVerification.WPFBase.Core;
 using System;
 using System.Collections.Generic;

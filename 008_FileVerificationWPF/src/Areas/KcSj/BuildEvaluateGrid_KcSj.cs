@@ -10,7 +10,7 @@ using System.Xml.Linq;
 
 namespace FileVerification.WPF.Areas.KcSj
 {
-    public class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_KcSj : BuildEvaluateBuss
     {  
         /// <summary>
         /// 生成勘测技术审查单细表

@@ -3,7 +3,6 @@ using FileVerification.Business.DataManager;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
-using FileVerification.WPFBase.Base;
 using FileVerification.WPFBase.Core;
 using FileVerification.WPFBase.CustomControls;
 using System;

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             ViewModel.DetailEvaluateViewModel detailVm, 
             XElement detailEvaElement, 
             ProjectEditInfo prjInfo, 
-            Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable,
+            FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable,
             Grid GridTb, 
             string tabId = ""
         )
@@ -80,7 +80,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             ViewModel.DetailEvaluateViewModel detailVm,
             XElement detailEvaElement,
             ProjectEditInfo prjInfo,
-            Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable,
+            FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable,
             Grid GridTb,
             string tabId = ""
         )
@@ -107,7 +107,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             ViewModel.PrimaryEvaluateTableViewModel detailVm, 
             XElement primaryEvaElement, 
             ProjectEditInfo prjInfo,
-            Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable,
+            FileVerification.Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable,
             Grid GridTb, 
             string tabId = ""
         )
@@ -163,7 +163,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             ViewModel.PrimaryEvaluateTableViewModel detailVm,
             XElement primaryEvaElement,
             ProjectEditInfo prjInfo,
-            Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable,
+            FileVerification.Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable,
             Grid GridTb,
             string tabId = ""
         )
@@ -219,7 +219,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             string deleteProjectSpecialized = null,
             string AddChildProjectSpecialized = null,
             string routedEventHandler = null,
-            Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable = null)
+            FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable = null)
         {
             if (detailTable == null || gridTb == null) { return; }
             gridTb.BeginInit();
@@ -476,7 +476,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             string deleteProjectSpecialized = null, 
             string AddChildProjectSpecialized = null,
             string routedEventHandler = null, 
-            Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable = null)
+            FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable = null)
         {
             if (detailTable == null || gridTb == null) { return; }
             gridTb.BeginInit();
@@ -720,7 +720,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             string addProjectSpecialized = null,
             string deleteProjectSpecialized = null, 
             string routedEventHandler = null,
-            Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> primaryEvaTable = null,
+            FileVerification.Common.ThreadSafeObservableCollection<PrimaryEvaluateInfo> primaryEvaTable = null,
             string pbbf = null, 
             ProjectNumberInfo jsbFjqxInfo = null, ProjectNumberInfo jsbFjqxZjInfo = null)
         {

@@ -1,17 +1,6 @@
-using FileVerification.Business.Biz;
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.Model.Message;
-using FileVerification.WPF.Adorners;
-using FileVerification.WPF.Areas.YLZY;
-using FileVerification.WPF.Areas.YLZY.anquan;
-using FileVerification.WPF.Areas.YLZY.anquan.diy;
-using FileVerification.WPF.Areas.YLZY.diy;
-using FileVerification.WPF.Areas.YLZY.diy.Controls;
-using FileVerification.WPF.Areas.YLZY.Validate;
 using FileVerification.WPF.ViewModel;
-using FileVerification.WPF.WPFCommon;
-using FileVerification.WPFBase.Components;
 using FileVerification.WPFBase.Core;
 using System;
 using System.Collections;
@@ -21,14 +10,8 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Zenrefen.AutoUpdateLib.Win.UpdateWindow;
 using Zenrefen.BaseInfoCheck;
-using Zenrefen.BaseInfoCheck.Tools;
-using Zenrefen.BaseInfoCheck.ViewModels;
-using Zenrefen.Io;
 using System.Xml.Linq;
-using FileVerification.WPF.SingleWindowManager;
-using TX_InterfaceNAF.Model;
 
 namespace FileVerification.WPF.Areas.QuavoVel
 {

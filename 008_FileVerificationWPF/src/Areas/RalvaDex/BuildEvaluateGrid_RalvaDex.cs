@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using FileVerification.Business.ViewModel;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF;

@@ -3,8 +3,6 @@ using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFBase.Evas;
-using FileVerification.WPFBase.xceed;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using FileVerification.WPF.ViewModel;
 using FileVerification.Model;
 using System.Windows.Controls;
 using System.Windows;
-using SJModel;
 
 namespace FileVerification.WPF.Areas.Sj
 {

@@ -16,7 +16,7 @@ namespace FileVerification.WPF.Areas.Sj
     /// <summary>
     /// 生成评估表格
     /// </summary>
-    public class BuildEvaluateGrid_Sj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Sj : BuildEvaluateBuss
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateSjZbDetailTable_1_12(Grid gridTb, XElement detailEvaElement, ProjectEditInfo prjInfo, string addProjectSpecialized = null, string deleteProjectSpecialized = null, string AddChildProjectSpecialized = null,

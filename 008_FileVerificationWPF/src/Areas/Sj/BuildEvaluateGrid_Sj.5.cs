@@ -1,13 +1,4 @@
-using FileVerification.Model.NXTable;
-using FileVerification.ProjectEntity.ModelObjExtensions;
-using FileVerification.RelevantParty.LogicCenter.Document;
-using FileVerification.WPF.Areas.JianDuTable;
-using FileVerification.WPF.EvaluateReport.XmlReadWrite;
-using FileVerification.WPF.ViewModel.文件审查;
-using FileVerification.WPFBase.Controls;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFBase.Core.Extension;
-using FileVerification.WPFBase.Core.Tables.Interface;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -23,7 +14,7 @@ using System.Collections.ObjectModel;
 
 namespace FileVerification.WPF.Areas.Sj
 {
-    public class BuildEvaluateGrid_Sj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Sj : BuildEvaluateBuss
     {
         public void CreateSjZbSDetailTable(Grid gridTb, XElement detailEvaElement, ProjectEditInfo prjInfo, string addProjectSpecialized = null, string deleteProjectSpecialized = null,
             string AddChildProjectSpecialized = null, string routedEventHandler = null, IList<TechReviewArticles> detailTable = null,string group = null)

@@ -12,28 +12,12 @@ using FileVerification.Common;
 using FileVerification.WPFBase;
 using System.Windows.Media;
 using Caliburn.Micro;
-using Winista.Text.HtmlParser.Lex;
-using Winista.Text.HtmlParser.Util;
-using Winista.Text.HtmlParser.Tags;
-using Winista.Text.HtmlParser;
-using Winista.Text.HtmlParser.Filters;
 using FileVerification.WPF.ViewModel;
-using TXTextControl.DocumentServer.PDF.TX;
-using FileVerification.WPF.ViewModel.Evaluates.Mb.Sj;
 using System.Data;
-using Winista.Text.HtmlParser.Nodes;
-using DevExpress.Xpo.Exceptions;
 using System.Collections;
-using FileVerification.WPFBase.Behaviors;
-using FileVerification.WPF.ViewModel.Evaluates;
 using System.Drawing;
-using FileVerification.WPF.ViewModel.Evaluates.ReportHelper;
 using FileVerification.EnvironmentUtil;
-using FileVerification.WPF.Core;
 using FileVerification.Model;
-using FileVerification.Model.Evaluates;
-using FileVerification.Log;
-using FileVerification.Common.WordHelper;
 using PageSize = System.Drawing.Size;
 
 namespace FileVerification.WPF.Areas.Sj

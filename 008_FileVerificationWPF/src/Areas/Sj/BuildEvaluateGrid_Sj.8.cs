@@ -1,6 +1,5 @@
 using FileVerification.Common;
 using FileVerification.Model;
-using FileVerification.WPF.Areas.Patrol;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.Core;
 using System;
@@ -18,7 +17,7 @@ namespace FileVerification.WPF.Areas.Sj
     /// variants: CreateSjZbPrimaryTable (columns show_idx, verify_item, ver_z1, ver_z3, desc) and
     /// CreateSjZbPrimaryTable_NewVersion, which adds ver_z2.
     /// </summary>
-    public class BuildEvaluateGrid_Sj:BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Sj:BuildEvaluateBuss
     {
         #region 生成设计组自主验评--主体质量评估
         /// <summary>

@@ -1,6 +1,4 @@
 using FileVerification.Model;
-using FileVerification.WPF.Areas.Common;
-using FileVerification.WPF.Controls;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;

@@ -3,7 +3,6 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModel;
 using System.Linq;
 using System.Xml.Linq;
-using FileVerification.WPF.Areas.Other;
 using FileVerification.Business;
 using System.Runtime.CompilerServices;
 
@@ -13,7 +12,7 @@ namespace FileVerification.WPF.Areas.Sj
     /// <summary>
     /// 建设工程施工技术管理资料用表
     /// </summary>
-    public class BuildEvaluateGrid_Sj : BuildEvaluateBuss
+    public partial class BuildEvaluateGrid_Sj : BuildEvaluateBuss
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void BuildDetailEvaluateGrid(DetailEvaluateViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<TechReviewArticles> detailTable, System.Windows.Controls.Grid GridTb, string tabId = "")

@@ -9,20 +9,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using FileVerification.WPF.ViewModel;
 using System.Xml.XPath;
-using FileVerification.WPF.Areas.Sj.Views.Controls;
 using FileVerification.Model;
-using FileVerification.EnvironmentUtil.Dao;
-using FileVerification.Common.DownloadUpload.Upload;
-using FileVerification.WPF.Controls;
-using FileVerification.EnvironmentUtil.BllService;
-using FileVerification.CustomTemplate.DataHelper;
-using FileVerification.WPF.Core;
-using FileVerification.WPF.Areas.Xdgc.Views.Controls;
-using FileVerification.WPF.Service;
 using FileVerification.EnvironmentUtil;
-using FileVerification.WPF.Areas.Common;
 using System.Windows.Markup;
-using FileVerification.WPF.Areas.Xdgc.Views.Tool;
 using FileVerification.WPFBase.Core;
 
 namespace FileVerification.WPF.Areas.Sj

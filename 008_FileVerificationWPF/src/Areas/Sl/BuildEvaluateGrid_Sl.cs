@@ -11,7 +11,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Xml.Linq;
 using FileVerification.Model;
-using FileVerification.WPF.Models;
 
 namespace FileVerification.WPF.Areas.Sl
 {

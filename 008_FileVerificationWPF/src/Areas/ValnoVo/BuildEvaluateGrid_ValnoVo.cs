@@ -1,5 +1,4 @@
 using FileVerification.Common;
-using FileVerification.WPF.Areas.Fenreno.BuildEvaluateBuss;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPFBase.Core;
 using FileVerification.WPFBase.CustomControls;
