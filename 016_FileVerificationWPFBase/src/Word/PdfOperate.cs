@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
+using System.util;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
@@ -257,7 +258,9 @@ namespace FileVerification.WPFBase.Word
                 Image img = null;
                 if (isImageNotNull)
                 {
-                    img = Image.GetInstance(bmp, ImageFormat.Png);
+                    var pngStream = new MemoryStream();
+                    bmp.Save(pngStream, ImageFormat.Png);
+                    img = Image.GetInstance(pngStream.ToArray());
                     // The image is shrunk to 30%. Centering below multiplies by 0.3 again, so the
                     // image does not sit exactly centred. Example: a 1000-pt-wide image becomes
                     // 300 pt wide, but the code subtracts only 150 from the page centre instead of
@@ -285,7 +288,7 @@ namespace FileVerification.WPFBase.Word
                     //开始设置目录文档的跳转
                     if (j >= mainDocTotalPages && insertCatalogChapterStartPageNo - j < 2)
                     {
-                        var annotation = pdfReader.GetPageN(j).Get(PdfName.ANNOTS);
+                        var annotation = pdfReader.GetPageN(j).Get(PdfName.Annots);
                         //找到插入目录所占的页数
                         if (annotation != null)
                         {
@@ -311,10 +314,10 @@ namespace FileVerification.WPFBase.Word
                                         // to page 7.
                                         var pageNum = Helper.ToInt(bookmarkTitlePage.Value) + insertCatalogTotalPages;
                                         var obj = (PdfDictionary)PdfReader.GetPdfObjectRelease(currentwataMarkArray[k]);
-                                        if (PdfName.LINK.Equals(obj.Get(PdfName.SUBTYPE)))
+                                        if (PdfName.Link.Equals(obj.Get(PdfName.Subtype)))
                                         {
                                             var action = obj.Get(PdfName.A) as PdfDictionary;
-                                            if (action != null && PdfName.GOTO.Equals(action.Get(PdfName.S)))
+                                            if (action != null && PdfName.Goto.Equals(action.Get(PdfName.S)))
                                             {
                                                 if (action.Get(PdfName.D) != null)
                                                 {
@@ -326,7 +329,7 @@ namespace FileVerification.WPFBase.Word
                                                     var destination = new PdfArray();
                                                     var pageRef = pdfReader.GetPageOrigRef(pageNum);
                                                     destination.Add(pageRef);
-                                                    destination.Add(PdfName.FIT);
+                                                    destination.Add(PdfName.Fit);
                                                     action.Put(PdfName.D, destination);
                                                 }
                                             }
@@ -367,7 +370,7 @@ namespace FileVerification.WPFBase.Word
                         {
                             pdfPageContent.SaveState();
                             pdfPageContent.Fill();
-                            pdfPageContent.SetColorFill(BaseColor.BLACK);
+                            pdfPageContent.SetColorFill(BaseColor.Black);
 
                             var pageText = $"第{pageNo++}页 共{totalCount}页";
                             pdfPageContent.BeginText();
@@ -1591,11 +1594,11 @@ namespace FileVerification.WPFBase.Word
                 var pdfReader = new PdfReader(inputPdfFile);
                 // This global static flag lets iText open owner-password-protected PDFs, and it
                 // stays set for the rest of the process.
-                PdfReader.unethicalreading = true;
+                PdfReader.AllowOpenWithFullPermissions = true;
                 var pdfStamper = new PdfStamper(pdfReader, new FileStream(outputPdfFile, FileMode.Create));
                 BaseFont.CreateFont($"{Environment.GetFolderPath(Environment.SpecialFolder.System)}\\Fonts\\simsunb.ttf",
                     "Identity-H", false);
-                var outlines = new List<Dictionary<string, object>>();
+                var outlines = new List<INullValueDictionary<string, object>>();
                 bookmarkPageDict = new Dictionary<string, string>();
                 if (pdfBookMarkList.Count > 0)
                 {
@@ -1617,7 +1620,7 @@ namespace FileVerification.WPFBase.Word
                     {
                         foreach (var item in pdfBookMarkList.Where(t => t.Value == idx.ToString()).ToList())
                         {
-                            var bookmark = new Dictionary<string, object>();
+                            var bookmark = new NullValueDictionary<string, object>();
                             var keys = item.Key.Split('_');
                             bookmark.Add("Title", keys[1]);
                             decimal x = 0;
@@ -1706,7 +1709,7 @@ namespace FileVerification.WPFBase.Word
             var pageCount = 0;
             var totalPageCount = 0;
             var startTotalPageCount = 0;
-            var outlines = new List<Dictionary<string, object>>();
+            var outlines = new List<INullValueDictionary<string, object>>();
             notWatermarkPageNos = new List<int>();
             object obj;
 
@@ -1896,7 +1899,7 @@ namespace FileVerification.WPFBase.Word
                         // For an empty section flagged in GetPdfFileFromWord, its own page is
                         // dropped once an attachment is in place.
                         if (pdfFileInfoList[i].IsEmptyPdf && attachmentFileList.Count > 0 &&
-                            copy.PageEmpty)
+                            copy.IsPageEmpty())
                         {
                             continue;
                         }
@@ -1944,7 +1947,7 @@ namespace FileVerification.WPFBase.Word
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void GetBookmark(IList<WordTemplateConfigInfo> wordTemplateConfigs,
-            IList<Dictionary<string, object>> outlines, out List<KeyValuePair<string, string>> bookmarkInfos,
+            IList<INullValueDictionary<string, object>> outlines, out List<KeyValuePair<string, string>> bookmarkInfos,
             ref int mainDocTotalPages, string insertCatalogBookmarkName, ref int insertCatalogConfigNo)
         {
             // One entry per top-level outline, in outline order. Nested kids are not visited.
@@ -2114,7 +2117,7 @@ namespace FileVerification.WPFBase.Word
             Document document = new Document();
             PdfCopy copy = null;
             int totalPageCount = 0;
-            List<Dictionary<string, object>> outlines = new List<Dictionary<string, object>>();
+            List<INullValueDictionary<string, object>> outlines = new List<INullValueDictionary<string, object>>();
 
             insertCatalogPdfReader = new PdfReader(inputPdfFile);
             insertCatalogPdfReader.ConsolidateNamedDestinations();
@@ -2130,16 +2133,16 @@ namespace FileVerification.WPFBase.Word
 
             document = new Document(insertCatalogPdfReader.GetPageSizeWithRotation(1));
             copy = new PdfCopy(document, new FileStream(outputPdfFile, FileMode.Create));
-            outlines = new List<Dictionary<string, object>>();
+            outlines = new List<INullValueDictionary<string, object>>();
 
             var insertCatalogBookmarks = SimpleBookmark.GetBookmark(insertCatalogPdfReader);
-            var tempOutlines = new List<Dictionary<string, object>>();
+            var tempOutlines = new List<INullValueDictionary<string, object>>();
             document.Open();
             // The shift of 0 is a no-op. Catalogue pages are added later for bookmarks at or after
             // pageNo.
             SimpleBookmark.ShiftPageNumbers(insertCatalogBookmarks, totalPageCount, null);
 
-            var replaceBookMarkDict = new Dictionary<string, Dictionary<string, object>>();
+            var replaceBookMarkDict = new Dictionary<string, INullValueDictionary<string, object>>();
             PdfImportedPage importedPage = null;
 
             for (var j = 1; j <= insertCatalogTotalPages; j++)
@@ -2210,7 +2213,7 @@ namespace FileVerification.WPFBase.Word
 
                 foreach (var bookMark in insertCatalogBookmarks)
                 {
-                    outlines = new List<Dictionary<string, object>>();
+                    outlines = new List<INullValueDictionary<string, object>>();
 
                     bookMark.TryGetValue("Title", out var obj);
                     title = obj.ToString();
@@ -2224,7 +2227,7 @@ namespace FileVerification.WPFBase.Word
                         if (bookmarkPage >= pageNo)
                         {
                             SimpleBookmark.ShiftPageNumbers(
-                                new List<Dictionary<string, object>>() { bookMark },
+                                new List<INullValueDictionary<string, object>>() { bookMark },
                                 newTotalPages, null);
                         }
 
@@ -2247,7 +2250,7 @@ namespace FileVerification.WPFBase.Word
 
                 foreach (var bookMark in insertCatalogBookmarks)
                 {
-                    outlines = new List<Dictionary<string, object>>();
+                    outlines = new List<INullValueDictionary<string, object>>();
 
                     bookMark.TryGetValue("Title", out var obj);
                     title = obj.ToString();
@@ -2290,16 +2293,16 @@ namespace FileVerification.WPFBase.Word
                                     // ContainsValue matches any value, so a parent is found by
                                     // title only at the top level or one level down.
                                     var parentBookMark = tempOutlines.FirstOrDefault(t =>
-                                        t.ContainsValue(parentTemplateConfigInfo.Name));
+                                        t.Values.Contains(parentTemplateConfigInfo.Name));
                                     if (null == parentBookMark)
                                     {
                                         foreach (var m in tempOutlines)
                                         {
                                             if (m.ContainsKey("Kids"))
                                             {
-                                                foreach (var kid in (List<Dictionary<string, object>>)m["Kids"])
+                                                foreach (var kid in (List<INullValueDictionary<string, object>>)m["Kids"])
                                                 {
-                                                    if (kid.ContainsValue(parentTemplateConfigInfo.Name))
+                                                    if (kid.Values.Contains(parentTemplateConfigInfo.Name))
                                                     {
                                                         parentBookMark = kid;
                                                     }
@@ -2313,7 +2316,7 @@ namespace FileVerification.WPFBase.Word
                                         if (parentBookMark.ContainsKey("Kids"))
                                         {
                                             var parentBookList =
-                                                (List<Dictionary<string, object>>)parentBookMark["Kids"];
+                                                (List<INullValueDictionary<string, object>>)parentBookMark["Kids"];
                                             parentBookList.Add(bookMark);
                                             parentBookMark["Kids"] = parentBookList;
                                         }
@@ -2360,8 +2363,8 @@ namespace FileVerification.WPFBase.Word
         /// <param name="bookmarkIdxDict"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetKidBookmark(PdfReader pdfReader, int insertCatalogPageNo, int catalogTotalPages,
-            Dictionary<string, object> currentBookMark, IList<WordTemplateConfigInfo> wordTemplateConfigs,
-            string currentIdx, Dictionary<string, Dictionary<string, object>> tempBookmarks,
+            INullValueDictionary<string, object> currentBookMark, IList<WordTemplateConfigInfo> wordTemplateConfigs,
+            string currentIdx, Dictionary<string, INullValueDictionary<string, object>> tempBookmarks,
             Dictionary<string, string> bookmarkIdxDict)
         {
             // Children of currentIdx are visited in template order. oldStartPageNo only moves
@@ -2369,7 +2372,7 @@ namespace FileVerification.WPFBase.Word
             var children = wordTemplateConfigs.Where(t => t.IsBuildBookMark == true && t.ParentIdx.ToString() == currentIdx).ToList();
             if (children.Count > 0)
             {
-                var tempList = new List<Dictionary<string, object>>();
+                var tempList = new List<INullValueDictionary<string, object>>();
                 var oldStartPageNo = GetBookmarkPage(insertCatalogPageNo, catalogTotalPages, currentIdx, currentBookMark, bookmarkIdxDict, 0);
                 foreach (var child in children)
                 {
@@ -2389,7 +2392,7 @@ namespace FileVerification.WPFBase.Word
                             //找到下一个存在的章节，如果没有，就在文档的最后查找
                             var nextChapter = tempBookmarks.Where(x => Helper.ToDecimal(x.Key) > Helper.ToDecimal(child.Idx)).OrderBy(t => Helper.ToDecimal(t.Key)).FirstOrDefault();
                             var oldEndPageNo = oldStartPageNo;
-                            if (!nextChapter.Equals(new KeyValuePair<string, Dictionary<string, object>>()))
+                            if (!nextChapter.Equals(new KeyValuePair<string, INullValueDictionary<string, object>>()))
                             {
                                 var nextStartPage = GetBookmarkPage(insertCatalogPageNo, catalogTotalPages, nextChapter.Key, nextChapter.Value, bookmarkIdxDict, oldStartPageNo);
                                 if (nextStartPage != 0)
@@ -2443,7 +2446,7 @@ namespace FileVerification.WPFBase.Word
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetBookmarkPage(int insertCatalogPageNo, int catalogTotalPages, string idx,
-            Dictionary<string, object> bookMark, Dictionary<string, string> bookmarkIdxDict, int oldStartPage)
+            INullValueDictionary<string, object> bookMark, Dictionary<string, string> bookmarkIdxDict, int oldStartPage)
         {
             int bookmarkPage = 0; //通过word直接转换出来的书签省去了后来插入的目录占用的页面索引
             if (bookMark != null &&
@@ -2494,7 +2497,7 @@ namespace FileVerification.WPFBase.Word
         /// <param name="endPage"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Dictionary<string, object> GetNewBookMark(PdfReader pdfReader, int insertCatalogPageNo,
+        private static INullValueDictionary<string, object> GetNewBookMark(PdfReader pdfReader, int insertCatalogPageNo,
             int catalogTotalPages, string title, int startPage, int endPage)
         {
             if (string.IsNullOrEmpty(title)) { return null; }
@@ -2511,7 +2514,7 @@ namespace FileVerification.WPFBase.Word
                     var loc = strategy.TextLocationInfo[0].TopLeft.ToString().Split(',');
                     decimal x = Helper.ToDecimal(loc[0]);
                     decimal y = Helper.ToDecimal(loc[1]);
-                    Dictionary<string, object> dict = new Dictionary<string, object>
+                    INullValueDictionary<string, object> dict = new NullValueDictionary<string, object>
                     {
                         { "Title", title }
                     };
