@@ -79,3 +79,12 @@ namespace TXTextControl
         public event EventHandler<TextFieldEventArgs> TextFieldClicked;
     }
 }
+
+namespace TXTextControl
+{
+    /// <summary>Container the text control keeps in its TableControl; refreshing does nothing here.</summary>
+    public class TCContainerCtrl : System.Windows.Forms.Control
+    {
+        public void RefreshContainer() { }
+    }
+}

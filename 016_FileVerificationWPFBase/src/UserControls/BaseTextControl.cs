@@ -468,6 +468,14 @@ namespace FileVerification.WPFBase.UserControls
         }
 
         /// <summary>
+        /// The formatting tab follows whether the text at the caret may be edited.
+        /// </summary>
+        public void RaiseCanEditTemplateChange(bool isEnabled)
+        {
+            ToolTab.Enabled = isEnabled;
+        }
+
+        /// <summary>
         /// 工具栏
         /// </summary>
         public RibbonFormattingTab ToolTab

@@ -51,7 +51,7 @@ namespace FileVerification.WPFBase.UserControls
             set { SetValue(ProjectFileProperty, value); }
         }
 
-        public Dictionary<string, BookmarkRange> BookmarkRangeList { get => Oj0an1CSqd; set => Oj0an1CSqd = value; }
+        public Dictionary<string, BookmarkRange> BookmarkRangeList { get => suggestRibbonOriginRanges; set => suggestRibbonOriginRanges = value; }
 
         /// <summary>
         /// 文件名称
@@ -91,13 +91,13 @@ namespace FileVerification.WPFBase.UserControls
             // A null or empty file name is ignored and the current document stays.
             if (e.NewValue != null && !string.IsNullOrEmpty(e.NewValue.ToString()))
             {
-                view.DPjaDjDdk7 = e.NewValue.ToString();
+                view.openFileName = e.NewValue.ToString();
                 // Before the control is loaded the file is loaded from the Loaded handler instead.
                 // The handler is removed first so that repeated name changes leave only one
                 // subscription.
                 if (view.IsControlLoaded)
                 {
-                    view.LoadFile(view.DPjaDjDdk7);
+                    view.LoadFile(view.openFileName);
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace FileVerification.WPFBase.UserControls
         private static void Gridview_Loaded(object sender, RoutedEventArgs e)
         {
             var wordView = sender as CusTextControl;
-            wordView.LoadFile(wordView.DPjaDjDdk7);
+            wordView.LoadFile(wordView.openFileName);
         }
         #endregion
         #region 属性
@@ -227,9 +227,9 @@ namespace FileVerification.WPFBase.UserControls
         /// <summary>
         /// 添加文件后的之后事件
         /// </summary>
-        public AfterFileOperate AfterAddFileEvent { get => SDJaGoMAeC; set => SDJaGoMAeC = value; }
+        public AfterFileOperate AfterAddFileEvent { get => afterFileOperate; set => afterFileOperate = value; }
 
-        public LocationBookmark LocationBookmark { get => zeEayEhLAh; set => zeEayEhLAh = value; }
+        public LocationBookmark LocationBookmark { get => locationBookmark; set => locationBookmark = value; }
 
         public BaseViewModel ViewModel => this.DataContext as BaseViewModel;
 
@@ -239,11 +239,11 @@ namespace FileVerification.WPFBase.UserControls
             {
                 // Once the hosted control is disposed, an empty list is returned, so callers
                 // during teardown get no results instead of touching a disposed object.
-                if (R5UFONZ1Mi.TextControl.IsDisposed)
+                if (baseTextControl.TextControl.IsDisposed)
                 {
                     return new List<ApplicationField>();
                 }
-                return R5UFONZ1Mi.TextControl.ApplicationFields.OfType<ApplicationField>().Where(x => x != null);
+                return baseTextControl.TextControl.ApplicationFields.OfType<ApplicationField>().Where(x => x != null);
             }
         }
 
@@ -251,17 +251,17 @@ namespace FileVerification.WPFBase.UserControls
         {
             get
             {
-                if (R5UFONZ1Mi.TextControl.IsDisposed)
+                if (baseTextControl.TextControl.IsDisposed)
                 {
                     return new List<DocumentTarget>();
                 }
-                return R5UFONZ1Mi.TextControl.DocumentTargets.OfType<DocumentTarget>();
+                return baseTextControl.TextControl.DocumentTargets.OfType<DocumentTarget>();
             }
         }
 
-        protected List<KeyValuePair<DocumentTarget, DocumentTarget>> CanEditDocumentTargets { get => uQdaMxaEs0; set => uQdaMxaEs0 = value; }
+        protected List<KeyValuePair<DocumentTarget, DocumentTarget>> CanEditDocumentTargets { get => bookmarkModifys; set => bookmarkModifys = value; }
 
-        protected List<KeyValuePair<DocumentTarget, DocumentTarget>> DisabledDocumentTargets { get => jO4avlvSik; set => jO4avlvSik = value; }
+        protected List<KeyValuePair<DocumentTarget, DocumentTarget>> DisabledDocumentTargets { get => bookmarkDeletes; set => bookmarkDeletes = value; }
 
         #endregion
 
@@ -269,7 +269,7 @@ namespace FileVerification.WPFBase.UserControls
         /// <summary>
         /// 控件对象
         /// </summary>
-        public TextControl TextControl => this.R5UFONZ1Mi.TextControl;
+        public TextControl TextControl => this.baseTextControl.TextControl;
 
         #endregion
 
@@ -277,7 +277,7 @@ namespace FileVerification.WPFBase.UserControls
 
         public void HideTool()
         {
-            R5UFONZ1Mi.HideTool();
+            baseTextControl.HideTool();
         }
 
         public void LoadFile(string fileName)
@@ -287,37 +287,39 @@ namespace FileVerification.WPFBase.UserControls
             // while the new document is being read (table creation, content changes) do not run
             // the formatting and dirty-flag logic, and repeated loads never stack duplicate
             // handlers.
-            R5UFONZ1Mi.TextControl.InputPositionChanged -= TextControl_InputPositionChanged;
-            ((System.Windows.Forms.Control)R5UFONZ1Mi.TextControl).KeyPress -= TextControl_KeyPress;
-            ((System.Windows.Forms.Control)R5UFONZ1Mi.TextControl).KeyDown -= TextControl_KeyDown;
-            R5UFONZ1Mi.TextControl.TableCreated -= TextControl_TableCreated;
-            R5UFONZ1Mi.TextControl.Changed -= TextControl_Changed;
+            baseTextControl.TextControl.InputPositionChanged -= TextControl_InputPositionChanged;
+            baseTextControl.TextControl.InputPositionChanged -= TextControl_SelectionChanged;
+            ((System.Windows.Forms.Control)baseTextControl.TextControl).KeyPress -= TextControl_KeyPress;
+            ((System.Windows.Forms.Control)baseTextControl.TextControl).KeyDown -= TextControl_KeyDown;
+            baseTextControl.TextControl.TableCreated -= TextControl_TableCreated;
+            baseTextControl.TextControl.Changed -= TextControl_Changed;
             SetLoadingState(false);
-            DPjaDjDdk7 = fileName;
+            openFileName = fileName;
             // The remembered navigation target refers to the previous document and is dropped
             // before the new one is loaded.
-            kMMaz9Y9by = null;
-            R5UFONZ1Mi.LoadFile(fileName);
-            R5UFONZ1Mi.TextControl.InputPositionChanged += TextControl_InputPositionChanged;
-            ((System.Windows.Forms.Control)R5UFONZ1Mi.TextControl).KeyDown += TextControl_KeyDown;
-            ((System.Windows.Forms.Control)R5UFONZ1Mi.TextControl).KeyPress += TextControl_KeyPress;
-            R5UFONZ1Mi.TextControl.TableCreated += TextControl_TableCreated;
-            R5UFONZ1Mi.TextControl.Changed += TextControl_Changed;
+            currentBookmark = null;
+            baseTextControl.LoadFile(fileName);
+            baseTextControl.TextControl.InputPositionChanged += TextControl_InputPositionChanged;
+            baseTextControl.TextControl.InputPositionChanged += TextControl_SelectionChanged;
+            ((System.Windows.Forms.Control)baseTextControl.TextControl).KeyDown += TextControl_KeyDown;
+            ((System.Windows.Forms.Control)baseTextControl.TextControl).KeyPress += TextControl_KeyPress;
+            baseTextControl.TextControl.TableCreated += TextControl_TableCreated;
+            baseTextControl.TextControl.Changed += TextControl_Changed;
             // Change tracking is switched on only for this one industry value and explicitly
             // switched off otherwise, so a file loaded after a tracked one does not inherit the
             // previous setting.
             if (ProjectFile != null && ProjectFile.IndustryName == "TRACKED_CHANGE_INDUSTRY")
             {
-                R5UFONZ1Mi.SetTrackedChangeEnabled(true);
+                baseTextControl.SetTrackedChangeEnabled(true);
                 return;
             }
-            R5UFONZ1Mi.SetTrackedChangeEnabled(false);
+            baseTextControl.SetTrackedChangeEnabled(false);
         }
 
         private void TextControl_Changed(object sender, EventArgs e)
         {
             IsContentChanged = true;
-            R5UFONZ1Mi.SetFontSizeCmoboxValue();
+            baseTextControl.SetFontSizeCmoboxValue();
         }
 
         private void TextControl_TableCreated(object sender, TableEventArgs e)
@@ -355,7 +357,7 @@ namespace FileVerification.WPFBase.UserControls
         {
             IsDocumentLoaded = true;
             ReLoadElement();
-            this.Dispatcher.BeginInvoke(new Action(OnDocumentRendered));
+            this.Dispatcher.BeginInvoke(new Action(OnDocumentLoaded));
             AfterDocumentLoaded?.Invoke();
         }
 
@@ -420,12 +422,12 @@ namespace FileVerification.WPFBase.UserControls
 
         public void ReLoadElement()
         {
-            R5UFONZ1Mi.TextControl.Refresh();
+            baseTextControl.TextControl.Refresh();
         }
 
         public void SaveFile(string fileName)
         {
-            R5UFONZ1Mi.SaveFile(fileName);
+            baseTextControl.SaveFile(fileName);
         }
 
         public void NavigateToBookmark(string bookmarkName)
@@ -440,14 +442,14 @@ namespace FileVerification.WPFBase.UserControls
             }
             if (bookmark != null)
             {
-                kMMaz9Y9by = bookmark;
+                currentBookmark = bookmark;
                 // The flag is held while the caret moves, so handlers that check it (such as table
                 // formatting) skip work triggered by navigation.
                 IsUpdateBehind = true;
-                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(bookmark.Start);
+                baseTextControl.TextControl.InputPosition = new InputPosition(bookmark.Start);
                 // Scrolls so the target sits about 600 units below the top instead of at the edge,
                 // then lets the bookmark scroll itself into view.
-                R5UFONZ1Mi.TextControl.ScrollLocation = new System.Drawing.Point(0, R5UFONZ1Mi.TextControl.InputPosition.Location.Y - 600);
+                baseTextControl.TextControl.ScrollLocation = new System.Drawing.Point(0, baseTextControl.TextControl.InputPosition.Location.Y - 600);
                 bookmark.ScrollTo();
                 IsUpdateBehind = false;
             }
@@ -490,8 +492,8 @@ namespace FileVerification.WPFBase.UserControls
             dpEditElement.HideWordEditEvent = new HideWordEditEvent(HideWordEdit);
             dpEditElement.txtWordEdit.DataContext = dataContext;
             dpEditElement.txtWordEdit.IsEnabled = true;
-            ST9a762UJT = dpEditElement.txtWordEdit;
-            ST9a762UJT.Visibility = Visibility.Visible;
+            hostElement = dpEditElement.txtWordEdit;
+            hostElement.Visibility = Visibility.Visible;
             Canvas.SetLeft(editElementHost, left);
             Canvas.SetTop(editElementHost, top);
             editElementHost.Visibility = Visibility.Visible;
@@ -500,16 +502,16 @@ namespace FileVerification.WPFBase.UserControls
 
         public bool IsWordEditShow()
         {
-            return ST9a762UJT != null && editElementHost.Visibility == Visibility.Visible;
+            return hostElement != null && editElementHost.Visibility == Visibility.Visible;
         }
 
         public void HideWordEdit()
         {
             // Hiding is deferred, so focus and binding updates from the editor complete before the
             // element goes away. A call while nothing is shown does nothing.
-            if (ST9a762UJT != null && editElementHost.Visibility == Visibility.Visible)
+            if (hostElement != null && editElementHost.Visibility == Visibility.Visible)
             {
-                h8saRBMRFM.RunDelay(new Action(HideEditElement));
+                updateDelayTask.RunDelay(new Action(HideEditElement));
             }
         }
 
@@ -521,14 +523,14 @@ namespace FileVerification.WPFBase.UserControls
             dpEditElement.HideWordEditEvent = new HideWordEditEvent(HideWordEdit);
             dpEditElement.timeWordEdit.DataContext = dataContext;
             dpEditElement.timeWordEdit.IsEnabled = true;
-            ST9a762UJT = dpEditElement.timeWordEdit;
-            ST9a762UJT.Visibility = Visibility.Visible;
+            hostElement = dpEditElement.timeWordEdit;
+            hostElement.Visibility = Visibility.Visible;
             Canvas.SetLeft(editElementHost, left);
             Canvas.SetTop(editElementHost, top);
             editElementHost.Visibility = Visibility.Visible;
             // Focus goes to the editor at once, so the first keystroke and a later LostFocus both
             // reach it.
-            ST9a762UJT.Focus();
+            hostElement.Focus();
         }
 
         #endregion

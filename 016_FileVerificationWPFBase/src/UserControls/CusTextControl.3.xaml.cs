@@ -17,8 +17,8 @@ namespace FileVerification.WPFBase.UserControls
     {
         public bool IsContentChanged
         {
-            get { return t3faVxd5Pv; }
-            set { t3faVxd5Pv = value; }
+            get { return isDocumentModified; }
+            set { isDocumentModified = value; }
         }
 
         /// <summary>
@@ -27,8 +27,8 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         public void ShowWordDateEditor(object dataContext,double left, double top)
         {
-            // InitCusEditor must run before the new editor is hosted.
-            InitCusEditor();
+            // DisposeEditElement must run before the new editor is hosted.
+            DisposeEditElement();
             dpEditElement = new CusEditor();
             editElementHost.Child = dpEditElement;
             // The editor calls HideWordEdit back when it closes.
@@ -36,31 +36,31 @@ namespace FileVerification.WPFBase.UserControls
             dpEditElement.dateTimeWordEdit.DataContext = dataContext;
             dpEditElement.dateTimeWordEdit.IsEnabled = true;
 
-            ST9a762UJT = dpEditElement.dateTimeWordEdit;
-            ST9a762UJT.Visibility = Visibility.Visible;
+            hostElement = dpEditElement.dateTimeWordEdit;
+            hostElement.Visibility = Visibility.Visible;
             Canvas.SetLeft(editElementHost, left);
             Canvas.SetTop(editElementHost, top);
             editElementHost.Visibility = Visibility.Visible;
             // Focus goes to the picker last, after the host is positioned and visible.
-            ST9a762UJT.Focus();
+            hostElement.Focus();
         }
         /// <summary>
         /// Shows the list picker in the same way as the date editor.
         /// </summary>
         public void ShowWordComboxEditor(object dataContext,double left,double top)
         {
-            InitCusEditor();
+            DisposeEditElement();
             dpEditElement = new CusEditor();
             editElementHost.Child = dpEditElement;
             dpEditElement.HideWordEditEvent = new HideWordEditEvent(HideWordEdit);
             dpEditElement.cbWordEdit.DataContext = dataContext;
             dpEditElement.cbWordEdit.IsEnabled = true;
-            ST9a762UJT = dpEditElement.cbWordEdit;
-            ST9a762UJT.Visibility = Visibility.Visible;
+            hostElement = dpEditElement.cbWordEdit;
+            hostElement.Visibility = Visibility.Visible;
             Canvas.SetLeft(editElementHost, left);
             Canvas.SetTop(editElementHost, top);
             editElementHost.Visibility = Visibility.Visible;
-            ST9a762UJT.Focus();
+            hostElement.Focus();
         }
 
         /// <summary>
@@ -68,18 +68,18 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         public void ShowWordCheckComboxEditor(object dataContext, double left, double top)
         {
-            InitCusEditor();
+            DisposeEditElement();
             dpEditElement = new CusEditor();
             editElementHost.Child = dpEditElement;
             dpEditElement.HideWordEditEvent = new HideWordEditEvent(HideWordEdit);
             dpEditElement.checkCbWordEdit.DataContext = dataContext;
             dpEditElement.checkCbWordEdit.IsEnabled = true;
-            ST9a762UJT = dpEditElement.checkCbWordEdit;
-            ST9a762UJT.Visibility = Visibility.Visible;
+            hostElement = dpEditElement.checkCbWordEdit;
+            hostElement.Visibility = Visibility.Visible;
             Canvas.SetLeft(editElementHost, left);
             Canvas.SetTop(editElementHost, top);
             editElementHost.Visibility = Visibility.Visible;
-            ST9a762UJT.Focus();
+            hostElement.Focus();
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         private void TextControl_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            R5UFONZ1Mi.SetFontSizeCmoboxValue();
+            baseTextControl.SetFontSizeCmoboxValue();
             // Character input is allowed by default. Only Backspace over a bookmark clears this
             // flag, so that KeyPress also drops the character that follows.
             qU7axEjcxn = true;
@@ -138,12 +138,12 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         try
                         {
-                            if (XNcabOBIts && TextControl.Focused)
+                            if (isEditable && TextControl.Focused)
                             {
                                 if (ProjectFile != null)
                                 {
-                                    var start = R5UFONZ1Mi.TextControl.Selection.Start;
-                                    var end = start + R5UFONZ1Mi.TextControl.Selection.Length;
+                                    var start = baseTextControl.TextControl.Selection.Start;
+                                    var end = start + baseTextControl.TextControl.Selection.Length;
                                     // Stops the cut when the selection touches any bookmark, and
                                     // the edges count. With a bookmark at 10 and length 5, a
                                     // selection from 15 to 20 still counts as touching it.
@@ -159,7 +159,7 @@ namespace FileVerification.WPFBase.UserControls
                                         // caret is in a table, the whole table from its first cell
                                         // to its last is checked as well. A table that contains a
                                         // bookmark is never cut.
-                                        var currentTable= R5UFONZ1Mi.TextControl.Tables.GetItem();
+                                        var currentTable= baseTextControl.TextControl.Tables.GetItem();
                                         if (currentTable!=null && currentTable.Cells.Count>0)
                                         {
                                             // Cell indexes start at 1. The range ends at the start
@@ -212,7 +212,7 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         // Pasting is stopped when editing is not allowed or the text control does
                         // not have focus.
-                        if (!XNcabOBIts || !TextControl.Focused)
+                        if (!isEditable || !TextControl.Focused)
                         {
                             e.Handled = true;
                             return;
@@ -227,7 +227,7 @@ namespace FileVerification.WPFBase.UserControls
                             {
                                 // The template for the chapter is found from the bookmark at the
                                 // caret. When no template matches, the paste is left unlimited.
-                                var bookmak = GetBookmark(TextControl.Selection.Start);
+                                var bookmak = GetBookmarkByPosition(TextControl.Selection.Start)?.TargetName;
                                 var currentTemplate= ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(t => t.Bookmark == bookmak);
                                 if (currentTemplate!=null)
                                 {
@@ -241,18 +241,18 @@ namespace FileVerification.WPFBase.UserControls
                         }
                         // Every allowed paste goes through PasteWithoutBookmark. The flag is false
                         // only inside a contract chapter of a construction project.
-                        R5UFONZ1Mi.PasteWithoutBookmark(ok);
+                        baseTextControl.PasteWithoutBookmark(ok);
                         e.Handled = true;
                         return;
                     }
                     break;
                 case System.Windows.Forms.Keys.Back:
-                    if (!XNcabOBIts || !TextControl.Focused)
+                    if (!isEditable || !TextControl.Focused)
                     {
                         e.Handled = true;
                         return;
                     }
-                    var currentStart = R5UFONZ1Mi.TextControl.InputPosition.TextPosition;
+                    var currentStart = baseTextControl.TextControl.InputPosition.TextPosition;
                     // Only the caret position is checked here, not the selection. A caret anywhere
                     // from a bookmark's start to its end, edges included, blocks Backspace.
                     if (AllBookmarkList.Any(b => b.Start + b.Length >= currentStart && b.Start <= currentStart))
@@ -270,7 +270,7 @@ namespace FileVerification.WPFBase.UserControls
                         return;
                     }
                 case System.Windows.Forms.Keys.Delete:
-                    if (!XNcabOBIts || !TextControl.Focused)
+                    if (!isEditable || !TextControl.Focused)
                     {
                         e.Handled = true;
                         return;
@@ -279,8 +279,8 @@ namespace FileVerification.WPFBase.UserControls
                     // always passed through.
                     if (ProjectFile != null)
                     {
-                        var start = R5UFONZ1Mi.TextControl.Selection.Start;
-                        var end = start + R5UFONZ1Mi.TextControl.Selection.Length;
+                        var start = baseTextControl.TextControl.Selection.Start;
+                        var end = start + baseTextControl.TextControl.Selection.Length;
                         if (AllBookmarkList.Any(b => b.Start + b.Length >= start && b.Start <= end))
                         {
                             e.Handled = true;
@@ -308,7 +308,7 @@ namespace FileVerification.WPFBase.UserControls
                 // Any other key counts as typing. It marks the content as changed only when
                 // editing is allowed and the control has focus.
                 default://正常文字的输入
-                    if (!XNcabOBIts || !TextControl.Focused)
+                    if (!isEditable || !TextControl.Focused)
                     {
                         e.Handled = true;
                         return;
@@ -328,8 +328,8 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         private void TextControl_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            R5UFONZ1Mi.SetFontSizeCmoboxValue();
-            if (!XNcabOBIts || !qU7axEjcxn)
+            baseTextControl.SetFontSizeCmoboxValue();
+            if (!isEditable || !qU7axEjcxn)
             {
                 e.Handled = true;
             }

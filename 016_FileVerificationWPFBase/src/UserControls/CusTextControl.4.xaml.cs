@@ -31,13 +31,13 @@ namespace FileVerification.WPFBase.UserControls
             {
                 return;
             }
-            R5UFONZ1Mi.SetFontSizeCmoboxValue();
+            baseTextControl.SetFontSizeCmoboxValue();
             OshFmCciIm = false;
-            an0FaXbLXK = false;
+            m_bMultiSelectionChanged = false;
             bool canEdit = true;
 
-            int currentStart = R5UFONZ1Mi.TextControl.InputPosition.TextPosition;
-            int selectionLength = R5UFONZ1Mi.TextControl.Selection.Length;
+            int currentStart = baseTextControl.TextControl.InputPosition.TextPosition;
+            int selectionLength = baseTextControl.TextControl.Selection.Length;
             if (selectionLength == 0)
             {
                 var custBookmark = AllBookmarkList
@@ -55,8 +55,8 @@ namespace FileVerification.WPFBase.UserControls
                     hasBookmarkBegin = IsSectionInBookmarkBegin(out start);
                     if (hasBookmarkBegin)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
-                        var currentBookmark = R5UFONZ1Mi.TextControl.DocumentTargets.GetItem();
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
+                        var currentBookmark = baseTextControl.TextControl.DocumentTargets.GetItem();
                         if (currentBookmark == null)
                         {
                             currentStart = start;
@@ -72,7 +72,7 @@ namespace FileVerification.WPFBase.UserControls
                             if (!AllBookmarkList.Any(d => d.TargetName.Equals(currentBookmark.TargetName) && d.Start < start))
                             {
                                 currentBookmark.Deleteable = true;
-                                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                                baseTextControl.TextControl.InputPosition = new InputPosition(start);
                                 currentStart = start;
                                 break;
                             }
@@ -81,7 +81,7 @@ namespace FileVerification.WPFBase.UserControls
                         // example, a marker at 40 puts the caret at 42.
                         start = start + 2;
 
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
@@ -91,7 +91,7 @@ namespace FileVerification.WPFBase.UserControls
                     // such position.
                     if (start != 0)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
@@ -99,8 +99,8 @@ namespace FileVerification.WPFBase.UserControls
                     hasBookmarkBegin = IsSectionInBookmarkEnd(out start);
                     if (hasBookmarkBegin)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
-                        var currentBookmark = R5UFONZ1Mi.TextControl.DocumentTargets.GetItem();
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
+                        var currentBookmark = baseTextControl.TextControl.DocumentTargets.GetItem();
                         if (currentBookmark == null)
                         {
                             currentStart = start;
@@ -115,7 +115,7 @@ namespace FileVerification.WPFBase.UserControls
                             if (!AllBookmarkList.Any(d => d.TargetName.Equals(currentBookmark.TargetName) && d.Start > start))
                             {
                                 currentBookmark.Deleteable = true;
-                                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                                baseTextControl.TextControl.InputPosition = new InputPosition(start);
                                 currentStart = start;
                                 break;
                             }
@@ -125,14 +125,14 @@ namespace FileVerification.WPFBase.UserControls
                         // 42 becomes 40.
                         start = start - 2;
 
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
 
                     if (start != 0)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
@@ -140,8 +140,8 @@ namespace FileVerification.WPFBase.UserControls
                     hasBookmarkBegin = IsSectionInBookmarkEndWithBegin(out start);
                     if (hasBookmarkBegin)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
-                        var currentBookmark = R5UFONZ1Mi.TextControl.DocumentTargets.GetItem();
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
+                        var currentBookmark = baseTextControl.TextControl.DocumentTargets.GetItem();
                         if (currentBookmark == null)
                         {
                             currentStart = start;
@@ -154,7 +154,7 @@ namespace FileVerification.WPFBase.UserControls
                             if (!AllBookmarkList.Any(d => d.TargetName.Equals(currentBookmark.TargetName) && d.Start > start))
                             {
                                 currentBookmark.Deleteable = true;
-                                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                                baseTextControl.TextControl.InputPosition = new InputPosition(start);
                                 currentStart = start;
                                 break;
                             }
@@ -162,25 +162,25 @@ namespace FileVerification.WPFBase.UserControls
 
                         start = start - 2;
 
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
                     if (start != 0)
                     {
-                        R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                        baseTextControl.TextControl.InputPosition = new InputPosition(start);
                         currentStart = start;
                         break;
                     }
 
-                    var currentBk = R5UFONZ1Mi.TextControl.DocumentTargets.GetItem();
+                    var currentBk = baseTextControl.TextControl.DocumentTargets.GetItem();
                     if (currentBk == null)
                     {
                         break;
                     }
 
-                    var pageIndex = WordOperate.GetPageIndex(R5UFONZ1Mi.TextControl, currentBk.Start);
-                    if (!WordOperate.IsEmptyPage(R5UFONZ1Mi.TextControl, pageIndex))
+                    var pageIndex = WordOperate.GetPageIndex(baseTextControl.TextControl, currentBk.Start);
+                    if (!WordOperate.IsEmptyPage(baseTextControl.TextControl, pageIndex))
                     {
                         // The prefix is stripped on both sides before names are compared, so
                         // "OAP_x_l" matches "x_l". On an "_l" bookmark the caret moves one
@@ -188,7 +188,7 @@ namespace FileVerification.WPFBase.UserControls
                         hasBookmarkBegin = currentBk.TargetName.EndsWith("_l");
                         if (hasBookmarkBegin && custBookmark.Any(a => currentBk.TargetName.Replace("OAP_", "") == a.TargetName.Replace("OAP_", "")))
                         {
-                            R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(currentStart + 1);
+                            baseTextControl.TextControl.InputPosition = new InputPosition(currentStart + 1);
                             currentStart += 1;
                             continue;
                         }
@@ -197,7 +197,7 @@ namespace FileVerification.WPFBase.UserControls
                         hasBookmarkBegin = currentBk.TargetName.EndsWith("_s");
                         if (hasBookmarkBegin && custBookmark.Any(a => currentBk.TargetName.Replace("OAP_", "") == a.TargetName.Replace("OAP_", "")))
                         {
-                            R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(currentStart - 1);
+                            baseTextControl.TextControl.InputPosition = new InputPosition(currentStart - 1);
                             currentStart -= 1;
                             continue;
                         }
@@ -208,18 +208,18 @@ namespace FileVerification.WPFBase.UserControls
                         hasBookmarkBegin = currentBk.TargetName.EndsWith("_l");
                         if (hasBookmarkBegin && custBookmark.Any(a => currentBk.TargetName.Replace("OAP_", "") == a.TargetName.Replace("OAP_", "")))
                         {
-                            Page page = R5UFONZ1Mi.TextControl.GetPages()[pageIndex];
+                            TXTextControl.Page page = baseTextControl.TextControl.GetPages()[pageIndex];
                             // A page holding a single character gets a "-" inserted just before
                             // its start. The flag set around the insertion keeps the selection
                             // change it fires from re-running this handler.
                             if (page.Length == 1)
                             {
                                 IsUpdateBehind = true;
-                                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(page.Start - 1);
-                                R5UFONZ1Mi.TextControl.Selection.Text = "-";
+                                baseTextControl.TextControl.InputPosition = new InputPosition(page.Start - 1);
+                                baseTextControl.TextControl.Selection.Text = "-";
                                 IsUpdateBehind = false;
                             }
-                            R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(currentStart + 1);
+                            baseTextControl.TextControl.InputPosition = new InputPosition(currentStart + 1);
                             currentStart += 1;
                             continue;
                         }
@@ -235,11 +235,11 @@ namespace FileVerification.WPFBase.UserControls
 
                 #region 标记已处理部分
 
-                var currentTable = R5UFONZ1Mi.TextControl.Tables.GetItem();
+                var currentTable = baseTextControl.TextControl.Tables.GetItem();
                 bool isHasTable = false;
                 if (currentTable != null && currentTable.Rows.Count > 0)
                 {
-                    var tableBookmark = WordOperate.GetTableBookmarkName(R5UFONZ1Mi.TextControl, currentTable);
+                    var tableBookmark = WordOperate.GetTableBookmarkName(baseTextControl.TextControl, currentTable);
                     // An "_e" table is editable from its first cell. A "_b" table is editable only
                     // from row 2, so its first row stays locked. The +1 lets a caret sitting one
                     // position before the cell start still count as inside.
@@ -248,17 +248,17 @@ namespace FileVerification.WPFBase.UserControls
                             (tableBookmark.EndsWith("_b") && currentTable.Cells[2, 1].Start <= currentStart + 1)))
                     {
                         canEdit = true;
-                        R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
+                        baseTextControl.TextControl.EditMode = EditMode.Edit;
                         // This restores the saved input-method mode unless that saved mode is
                         // Disable. If the current mode is Disable, it is lifted to NoControl
                         // instead.
-                        if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                        if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                            baseTextControl.TextControl.ImeMode = imeMode;
                         }
-                        else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                        else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                            baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                         }
                         isHasTable = true;
                     }
@@ -290,9 +290,9 @@ namespace FileVerification.WPFBase.UserControls
                     // the position is read-only and input-method input is switched off.
                     if (CanEditBookmarks == null || CanEditBookmarks.Count == 0 || OshFmCciIm) //模块定义为空
                     {
-                        R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                        baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
                         canEdit = false;
-                        idca1AXH52 = false;
+                        canEditBookmarks = false;
                     }
                     else
                     {
@@ -304,8 +304,8 @@ namespace FileVerification.WPFBase.UserControls
                         // it.
                         if (canEditRangeInfo.Key != null && !DisabledDocumentTargets.Any(d => d.Key.Start < currentStart && d.Value.Start > currentStart))
                         {
-                            idca1AXH52 = true;
-                            var field = R5UFONZ1Mi.TextControl.ApplicationFields.GetItem();
+                            canEditBookmarks = true;
+                            var field = baseTextControl.TextControl.ApplicationFields.GetItem();
                             if (field != null && field.Start + field.Length - 1 >= currentStart)
                             {
                                 // A field whose third parameter is "IgnoreCanEdit" stays editable.
@@ -315,18 +315,18 @@ namespace FileVerification.WPFBase.UserControls
                                 if ((field.Parameters != null) && (field.Parameters.Length > 2) && (field.Parameters[2] == "IgnoreCanEdit"))
                                 {
                                     canEdit = true;
-                                    R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
-                                    if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                                    baseTextControl.TextControl.EditMode = EditMode.Edit;
+                                    if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                                     {
-                                        R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                                        baseTextControl.TextControl.ImeMode = imeMode;
                                     }
-                                    else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                                    else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                                     {
-                                        R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                                        baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                                     }
                                     OnCanEditChanged(canEdit);
-                                    XNcabOBIts = canEdit;
-                                    R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(field.Start + field.Length);
+                                    isEditable = canEdit;
+                                    baseTextControl.TextControl.InputPosition = new InputPosition(field.Start + field.Length);
                                     return;
                                 }
                                 else
@@ -335,25 +335,25 @@ namespace FileVerification.WPFBase.UserControls
                                     // disabled, so the editable branches can restore it later. A
                                     // mode of Disable is never saved, because restoring it would
                                     // keep input off.
-                                    if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && R5UFONZ1Mi.TextControl.ImeMode != System.Windows.Forms.ImeMode.Disable)
+                                    if (imeMode != baseTextControl.TextControl.ImeMode && baseTextControl.TextControl.ImeMode != System.Windows.Forms.ImeMode.Disable)
                                     {
-                                        zNxFoofudn = R5UFONZ1Mi.TextControl.ImeMode;
+                                        imeMode = baseTextControl.TextControl.ImeMode;
                                     }
-                                    R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                                    baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
                                     canEdit = false;
                                 }
                             }
                             else
                             {
                                 canEdit = true;
-                                R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
-                                if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                                baseTextControl.TextControl.EditMode = EditMode.Edit;
+                                if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                                 {
-                                    R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                                    baseTextControl.TextControl.ImeMode = imeMode;
                                 }
-                                else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                                else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                                 {
-                                    R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                                    baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                                 }
                             }
 
@@ -361,20 +361,20 @@ namespace FileVerification.WPFBase.UserControls
                         else if (DisabledDocumentTargets.Count == 0)
                         {
                             canEdit = true;
-                            R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
-                            if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                            baseTextControl.TextControl.EditMode = EditMode.Edit;
+                            if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                             {
-                                R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                                baseTextControl.TextControl.ImeMode = imeMode;
                             }
-                            else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                            else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                             {
-                                R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                                baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                             }
                         }
                         else
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
-                            idca1AXH52 = false;
+                            baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                            canEditBookmarks = false;
                             canEdit = false;
                         }
                     }
@@ -384,24 +384,24 @@ namespace FileVerification.WPFBase.UserControls
             {
                 #region 标记已处理部分
 
-                var currentTable = R5UFONZ1Mi.TextControl.Tables.GetItem();
+                var currentTable = baseTextControl.TextControl.Tables.GetItem();
                 bool isHasTable = false;
                 if (currentTable != null && currentTable.Rows.Count > 0)
                 {
-                    var tableBookmark = WordOperate.GetTableBookmarkName(R5UFONZ1Mi.TextControl, currentTable);
+                    var tableBookmark = WordOperate.GetTableBookmarkName(baseTextControl.TextControl, currentTable);
                     if (!String.IsNullOrEmpty(tableBookmark) &&
                             ((tableBookmark.EndsWith("_e") && currentTable.Cells[1, 1].Start <= currentStart + 1) ||
                             (tableBookmark.EndsWith("_b") && currentTable.Cells[2, 1].Start <= currentStart + 1)))
                     {
                         canEdit = true;
-                        R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
-                        if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                        baseTextControl.TextControl.EditMode = EditMode.Edit;
+                        if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                            baseTextControl.TextControl.ImeMode = imeMode;
                         }
-                        else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                        else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                            baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                         }
                         isHasTable = true;
                     }
@@ -423,17 +423,17 @@ namespace FileVerification.WPFBase.UserControls
 
                 if (!isHasTable)
                 {
-                    var selectonStart = R5UFONZ1Mi.TextControl.Selection.Start;
+                    var selectonStart = baseTextControl.TextControl.Selection.Start;
                     // For a selection, the caret position is tested against the ranges, while
                     // bookmark ownership is tested against the selection start.
                     var canEditRangeInfo = CanEditDocumentTargets.Where(a => a.Key.Start < currentStart && a.Value.Start >= currentStart).OrderBy(a => a.Key.Start).FirstOrDefault();
                     if (canEditRangeInfo.Key != null && !DisabledDocumentTargets.Any(d => d.Key.Start < currentStart && d.Value.Start > currentStart))
                     {
-                        an0FaXbLXK = true;
+                        m_bMultiSelectionChanged = true;
                         if (CanEditBookmarks == null || CanEditBookmarks.Count == 0)
                         {
-                            R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
-                            idca1AXH52 = false;
+                            baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                            canEditBookmarks = false;
                             canEdit = false;
                         }
                         else
@@ -441,19 +441,19 @@ namespace FileVerification.WPFBase.UserControls
                             // These are bookmarks with the editable range's name that start at or
                             // before the selection, excluding the one last reported. If any of
                             // them are editable bookmarks, the selection is made read-only.
-                            var bookmarks = AllBookmarkList.Where(a => a.Start <= selectonStart && a.TargetName != kMMaz9Y9by.TargetName && a.TargetName == canEditRangeInfo.Key.TargetName).Select(s => s.TargetName).ToList();
+                            var bookmarks = AllBookmarkList.Where(a => a.Start <= selectonStart && a.TargetName != currentBookmark.TargetName && a.TargetName == canEditRangeInfo.Key.TargetName).Select(s => s.TargetName).ToList();
                             if (bookmarks.Any(b => CanEditBookmarks.Contains(b)))
                             {
-                                R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
-                                idca1AXH52 = false;
+                                baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                                canEditBookmarks = false;
                                 canEdit = false;
                             }
                         }
                     }
                     else
                     {
-                        R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
-                        idca1AXH52 = false;
+                        baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
+                        canEditBookmarks = false;
                         canEdit = false;
                     }
                 }
@@ -464,44 +464,44 @@ namespace FileVerification.WPFBase.UserControls
             if (ProjectFile != null && ProjectFile.IsCustEditTemplate)  //Word模板允许自定义修改
             {
                 canEdit = true;
-                idca1AXH52 = true;
-                R5UFONZ1Mi.TextControl.EditMode = EditMode.Edit;
-                if (zNxFoofudn != R5UFONZ1Mi.TextControl.ImeMode && zNxFoofudn != System.Windows.Forms.ImeMode.Disable)
+                canEditBookmarks = true;
+                baseTextControl.TextControl.EditMode = EditMode.Edit;
+                if (imeMode != baseTextControl.TextControl.ImeMode && imeMode != System.Windows.Forms.ImeMode.Disable)
                 {
-                    R5UFONZ1Mi.TextControl.ImeMode = zNxFoofudn;
+                    baseTextControl.TextControl.ImeMode = imeMode;
                 }
-                else if (R5UFONZ1Mi.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
+                else if (baseTextControl.TextControl.ImeMode == System.Windows.Forms.ImeMode.Disable)
                 {
-                    R5UFONZ1Mi.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+                    baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.NoControl;
                 }
             }
 
             // The change event fires only when the result differs from the value stored below.
             // Repeated cursor moves inside the same kind of region stay silent.
-            if (canEdit != XNcabOBIts)
+            if (canEdit != isEditable)
             {
                 OnCanEditChanged(canEdit);
             }
 
             // Dragging is switched off at a marked table bookmark. Nothing here switches it back
             // on.
-            if (OshFmCciIm && R5UFONZ1Mi.TextControl.AllowDrag)
+            if (OshFmCciIm && baseTextControl.TextControl.AllowDrag)
             {
-                R5UFONZ1Mi.TextControl.AllowDrag = false;
+                baseTextControl.TextControl.AllowDrag = false;
             }
 
-            XNcabOBIts = canEdit;
+            isEditable = canEdit;
 
             if (LocationBookmark != null)
             {
                 // Listeners are told only when the bookmark name under the caret changes. A move
                 // to or from no bookmark counts as a change, because a null name differs from a
                 // non-null one.
-                DocumentTarget documentTarget = GetDocumentTarget(currentStart);
-                if (kMMaz9Y9by?.TargetName != documentTarget?.TargetName)
+                DocumentTarget documentTarget = GetBookmarkByPosition(currentStart);
+                if (currentBookmark?.TargetName != documentTarget?.TargetName)
                 {
                     LocationBookmark(documentTarget);
-                    kMMaz9Y9by = documentTarget;
+                    currentBookmark = documentTarget;
                 }
             }
         }
@@ -512,9 +512,9 @@ namespace FileVerification.WPFBase.UserControls
             // The notification is queued through the delay runner rather than raised at once. A
             // burst of selection changes therefore does not announce each intermediate state
             // immediately.
-            vqdFFIZE55.RunDelay(() =>
+            LoginUpdateCheckTask.RunDelay(() =>
             {
-                R5UFONZ1Mi.RaiseCanEditTemplateChange(isEnabled);
+                baseTextControl.RaiseCanEditTemplateChange(isEnabled);
             });
         }
         /// <summary>
@@ -529,9 +529,9 @@ namespace FileVerification.WPFBase.UserControls
             // Screen pixels are converted to twips, at 1440 per inch, and the scroll offset is
             // added. At 96 DPI the factor is 15, so x = 10 with a scroll of 300 gives 450. The
             // factor is truncated to an integer, so at 144 DPI it is 10.
-            Graphics g = this.R5UFONZ1Mi.TextControl.CreateGraphics();
-            int verticalOffset = this.R5UFONZ1Mi.TextControl.ScrollLocation.Y;
-            int horizontalOffset = this.R5UFONZ1Mi.TextControl.ScrollLocation.X;
+            Graphics g = this.baseTextControl.TextControl.CreateGraphics();
+            int verticalOffset = this.baseTextControl.TextControl.ScrollLocation.Y;
+            int horizontalOffset = this.baseTextControl.TextControl.ScrollLocation.X;
             return new Point
             {
                 X = x * (int)(1440f / g.DpiX) + horizontalOffset,
@@ -546,7 +546,7 @@ namespace FileVerification.WPFBase.UserControls
         {
             // The value comes straight from the wrapped control on every read and is not cached.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => R5UFONZ1Mi.GetMousePosition();
+            get => baseTextControl.GetMousePosition();
         }
 
         #endregion

@@ -33,13 +33,16 @@ namespace FileVerification.WPFBase.UserControls
             }
             jmxFKMw25c = true;
             var rootGrid = new Grid();
-            R5UFONZ1Mi = new BaseTextControl();
-            rootGrid.Children.Add(R5UFONZ1Mi);
+            baseTextControl = new BaseTextControl();
+            rootGrid.Children.Add(new WindowsFormsHost { Child = baseTextControl });
             dpEditElement = new CusEditor();
             editElementHost = new WindowsFormsHost();
             editElementHost.Visibility = Visibility.Collapsed;
             editElementHost.Child = dpEditElement;
-            rootGrid.Children.Add(editElementHost);
+            // The editors are placed with Canvas.Left/Top over the field they edit.
+            var editCanvas = new Canvas();
+            editCanvas.Children.Add(editElementHost);
+            rootGrid.Children.Add(editCanvas);
             this.Content = rootGrid;
         }
 
@@ -55,8 +58,8 @@ namespace FileVerification.WPFBase.UserControls
         public bool IsSectionInBookmarkBegin(out int inputPos)
         {
             inputPos = 0;
-            var currentStart = R5UFONZ1Mi.TextControl.InputPosition.TextPosition;
-            var currentPage = R5UFONZ1Mi.TextControl.InputPosition.Page;
+            var currentStart = baseTextControl.TextControl.InputPosition.TextPosition;
+            var currentPage = baseTextControl.TextControl.InputPosition.Page;
             var tableBookmarkList = AllBookmarkList.Where(x => x.TargetName.EndsWith("_b") || x.TargetName.EndsWith("_s"));
             var beforeBookmark = tableBookmarkList.Where(x => x.Start < currentStart).OrderByDescending(x => x.Start).FirstOrDefault();
             if (beforeBookmark == null)
@@ -73,7 +76,7 @@ namespace FileVerification.WPFBase.UserControls
             var result = afterBookmark.Start > (beforeBookmark.Start + 1) && beforeBookmark.TargetName.EndsWith("_b");
             if (result)
             {
-                result = !WordOperate.IsEmptyPage(R5UFONZ1Mi.TextControl, currentPage);
+                result = !WordOperate.IsEmptyPage(baseTextControl.TextControl, currentPage);
                 inputPos = beforeBookmark.Start + 2;
             }
             return result;
@@ -86,8 +89,8 @@ namespace FileVerification.WPFBase.UserControls
         public bool IsSectionInBookmarkEndWithBegin(out int inputPos)
         {
             inputPos = 0;
-            var currentStart = R5UFONZ1Mi.TextControl.InputPosition.TextPosition;
-            var currentPage = R5UFONZ1Mi.TextControl.InputPosition.Page;
+            var currentStart = baseTextControl.TextControl.InputPosition.TextPosition;
+            var currentPage = baseTextControl.TextControl.InputPosition.Page;
             var tableBookmarkList = AllBookmarkList.Where(x => x.TargetName.EndsWith("_b") || x.TargetName.EndsWith("_s"));
             var beforeBookmark = tableBookmarkList.Where(x => x.Start < currentStart).OrderByDescending(x => x.Start).FirstOrDefault();
             if (beforeBookmark == null)
@@ -109,7 +112,7 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     // The test selection is wrapped in one undo action so it is grouped as a
                     // single step in the undo history.
-                    R5UFONZ1Mi.TextControl.BeginUndoAction("");
+                    baseTextControl.TextControl.BeginUndoAction("");
                     // The gap between the two markers minus one position at each end; when the
                     // markers sit two apart this is 0, e.g. 10 and 12 give 12-1-10-1 = 0, so at
                     // least one character is selected.
@@ -118,25 +121,25 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         selectCount = 1;
                     }
-                    R5UFONZ1Mi.TextControl.Select(beforeBookmark.Start, selectCount);
+                    baseTextControl.TextControl.Select(beforeBookmark.Start, selectCount);
                     //判断选中的内容是否为空
-                    result = string.IsNullOrWhiteSpace(R5UFONZ1Mi.TextControl.Selection.Text);
+                    result = string.IsNullOrWhiteSpace(baseTextControl.TextControl.Selection.Text);
                     // The selection is collapsed before the page test so the selected text is not
                     // left highlighted.
-                    R5UFONZ1Mi.TextControl.Selection.Length = 0;
-                    if (result && WordOperate.IsEmptyPage(R5UFONZ1Mi.TextControl, currentPage))
+                    baseTextControl.TextControl.Selection.Length = 0;
+                    if (result && WordOperate.IsEmptyPage(baseTextControl.TextControl, currentPage))
                     {
                         result = false;
                     }
                 }
                 finally
                 {
-                    R5UFONZ1Mi.TextControl.EndUndoAction();
+                    baseTextControl.TextControl.EndUndoAction();
                     RestorePosition();
                 }
                 if (result)
                 {
-                    result = !WordOperate.IsEmptyPage(R5UFONZ1Mi.TextControl, currentPage);
+                    result = !WordOperate.IsEmptyPage(baseTextControl.TextControl, currentPage);
                     // Suggested input position is two before the "_s" marker, the mirror of the
                     // begin case which uses two after the "_b" marker.
                     inputPos = beforeBookmark.Start - 2;
@@ -204,8 +207,8 @@ namespace FileVerification.WPFBase.UserControls
                 return;
             }
 
-            var pages = R5UFONZ1Mi.TextControl.GetPages();
-            var currentPage = R5UFONZ1Mi.TextControl.InputPosition.Page;
+            var pages = baseTextControl.TextControl.GetPages();
+            var currentPage = baseTextControl.TextControl.InputPosition.Page;
             // pages is indexed by the page number the control reports for the caret.
             var pageWidth = pages[currentPage].TextBounds.Width;
             var columns = table.Columns.Cast<TXTextControl.TableColumn>();
@@ -230,8 +233,8 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         private void 直接删除内容ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            var start = R5UFONZ1Mi.TextControl.Selection.Start;
-            var end = start + R5UFONZ1Mi.TextControl.Selection.Length;
+            var start = baseTextControl.TextControl.Selection.Start;
+            var end = start + baseTextControl.TextControl.Selection.Length;
             if (ChapterBookmarkList != null && AllBookmarkList.Any(x => x.Start >= start && x.Start < end && ChapterBookmarkList.Contains(x.TargetName)))
             {
                 MessageBoxX.Warning("选择区域包含招标文件跳转目录，请细分选择范围");
@@ -252,9 +255,9 @@ namespace FileVerification.WPFBase.UserControls
             {
                 // Special objects are taken out before the text is cleared, then the caret returns
                 // to where the selection began.
-                WordOperate.RemoveSpecialObjectInSelection(R5UFONZ1Mi.TextControl, true);
-                R5UFONZ1Mi.TextControl.Selection.Text = "";
-                R5UFONZ1Mi.TextControl.InputPosition = new InputPosition(start);
+                WordOperate.RemoveSpecialObjectInSelection(baseTextControl.TextControl, true);
+                baseTextControl.TextControl.Selection.Text = "";
+                baseTextControl.TextControl.InputPosition = new InputPosition(start);
             }
         }
 
@@ -266,25 +269,25 @@ namespace FileVerification.WPFBase.UserControls
         private void DeleteWithBoomarkToolStripMenuItem_Click(object sender, EventArgs e)
         {
             var deleteBoomarkName = "";
-            var bookmark = AllBookmarkList.FirstOrDefault(x => x.Start <= R5UFONZ1Mi.TextControl.Selection.Start && (x.Start + x.Length) >= R5UFONZ1Mi.TextControl.Selection.Start);
+            var bookmark = AllBookmarkList.FirstOrDefault(x => x.Start <= baseTextControl.TextControl.Selection.Start && (x.Start + x.Length) >= baseTextControl.TextControl.Selection.Start);
             if (bookmark != null)
             {
                 deleteBoomarkName = bookmark.TargetName;
             }
-            R5UFONZ1Mi.TextControl.Selection.Text = "";
+            baseTextControl.TextControl.Selection.Text = "";
             if (!string.IsNullOrEmpty(deleteBoomarkName) && !AllBookmarkList.Any(x => x.TargetName == deleteBoomarkName))
             {
                 if (deleteBoomarkName.EndsWith("_s"))
                 {
-                    R5UFONZ1Mi.TextControl.Selection.Text = " ";
+                    baseTextControl.TextControl.Selection.Text = " ";
                 }
                 var docTarget = new DocumentTarget(deleteBoomarkName);
                 docTarget.Deleteable = false;
                 docTarget.Editable = false;
-                R5UFONZ1Mi.TextControl.DocumentTargets.Add(docTarget);
+                baseTextControl.TextControl.DocumentTargets.Add(docTarget);
                 if (deleteBoomarkName.EndsWith("_b"))
                 {
-                    R5UFONZ1Mi.TextControl.Selection.Text = " ";
+                    baseTextControl.TextControl.Selection.Text = " ";
                 }
                 // The table of contents is refreshed later on the dispatcher; IsUpdateBehind is
                 // set meanwhile so caret and mouse events do not hide the floating editor, and a
@@ -315,23 +318,23 @@ namespace FileVerification.WPFBase.UserControls
                 var trackedChange = menuItem.Tag as TXTextControl.TrackedChange;
                 if (trackedChange != null)
                 {
-                    R5UFONZ1Mi.TextControl.TrackedChanges.Remove(trackedChange, false);
+                    baseTextControl.TextControl.TrackedChanges.Remove(trackedChange, false);
                     return;
                 }
             }
             else
             {
                 //删除选择区域的部分修订
-                var start = R5UFONZ1Mi.TextControl.Selection.Start;
-                var end = R5UFONZ1Mi.TextControl.Selection.Start + R5UFONZ1Mi.TextControl.Selection.Length;
+                var start = baseTextControl.TextControl.Selection.Start;
+                var end = baseTextControl.TextControl.Selection.Start + baseTextControl.TextControl.Selection.Length;
                 // Overlap test with inclusive ends, so a change that only touches the selection
                 // edge is removed too.
-                var trackedChanges = R5UFONZ1Mi.TextControl.TrackedChanges.Cast<TXTextControl.TrackedChange>().Where(x => Math.Max(x.Start, start) <= Math.Min(x.Start + x.Length, end)).ToArray();
+                var trackedChanges = baseTextControl.TextControl.TrackedChanges.Cast<TXTextControl.TrackedChange>().Where(x => Math.Max(x.Start, start) <= Math.Min(x.Start + x.Length, end)).ToArray();
                 // Changes are removed from last to first so removing one does not shift the ones
                 // still waiting.
                 for (int i = trackedChanges.Length - 1; i >= 0; i--)
                 {
-                    R5UFONZ1Mi.TextControl.TrackedChanges.Remove(trackedChanges[i], false);
+                    baseTextControl.TextControl.TrackedChanges.Remove(trackedChanges[i], false);
                 }
             }
         }
@@ -340,7 +343,7 @@ namespace FileVerification.WPFBase.UserControls
         {
             get
             {
-                return R5UFONZ1Mi.IsToolExpand;
+                return baseTextControl.IsToolExpand;
             }
         }
 
@@ -359,7 +362,7 @@ namespace FileVerification.WPFBase.UserControls
                         || (ProjectFile != null && ProjectFile.IndustryName == "十九版"))
                     {
                         //十九版评标业务中使用的模板是另外一个目录，所以需要手动指定
-                        var bookmak = this.GetBookmark(TextControl.Selection.Start);
+                        var bookmak = this.GetBookmarkByPosition(TextControl.Selection.Start);
                         // A template entry matches the marker by its name or by that name with
                         // "_b" or "_s" added.
                         var configItem = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(x => x.BookMark == bookmak.TargetName || x.BookMark + "_b" == bookmak.TargetName || x.BookMark + "_s" == bookmak.TargetName);
@@ -387,11 +390,11 @@ namespace FileVerification.WPFBase.UserControls
             if (AllBookmarkList.Count() == 1)
             {
                 var onlyBookmark = AllBookmarkList.First();
-                R5UFONZ1Mi.TextControl.DocumentTargets.Remove(onlyBookmark);
+                baseTextControl.TextControl.DocumentTargets.Remove(onlyBookmark);
             }
             // Running the change handler and then clearing IsContentChanged means loading never
             // marks the document as changed.
-            XNcabOBIts = false;
+            isEditable = false;
             TextControl_Changed(null, null);
             EnvironmentTool.keybd_event((byte)118, (byte)0, 1u, 0);
             EnvironmentTool.keybd_event((byte)118, (byte)0, 3u, 0);
@@ -412,12 +415,12 @@ namespace FileVerification.WPFBase.UserControls
         {
             // Only runs when an element is shown and the host is visible, so repeated calls do
             // nothing; focus goes back to the text control.
-            if (ST9a762UJT != null && editElementHost.Visibility == Visibility.Visible)
+            if (hostElement != null && editElementHost.Visibility == Visibility.Visible)
             {
-                ST9a762UJT.Visibility = Visibility.Collapsed;
-                ST9a762UJT = null;
+                hostElement.Visibility = Visibility.Collapsed;
+                hostElement = null;
                 editElementHost.Visibility = Visibility.Collapsed;
-                R5UFONZ1Mi.TextControl.Focus();
+                baseTextControl.TextControl.Focus();
             }
         }
 

@@ -372,7 +372,7 @@ namespace FileVerification.WPFBase.UserControls
                     if (inputPos != 0)
                     {
                         TextControl.InputPosition = new InputPosition(inputPos);
-                        修订模式_Click(null, null);
+                        TextControl_SelectionChanged(null, EventArgs.Empty);
                     }
                 }
             }
@@ -394,12 +394,12 @@ namespace FileVerification.WPFBase.UserControls
                     LogCurrentPosition(true);
                     try
                     {
-                        R5UFONZ1Mi.TextControl.BeginUndoAction("");
+                        baseTextControl.TextControl.BeginUndoAction("");
                         AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Reload, BookmarkName = currentCtrlInfo.BookMark});
                     }
                     finally
                     {
-                        R5UFONZ1Mi.TextControl.EndUndoAction();
+                        baseTextControl.TextControl.EndUndoAction();
                         RestorePosition();
                     }
                 }
@@ -532,8 +532,8 @@ namespace FileVerification.WPFBase.UserControls
                 GSkFdFe5Y5 = TextControl.ScrollLocation.X;
                 M01F054sEj = TextControl.ScrollLocation.Y;
                 xNdFJk5Vr3 = TextControl.InputPosition.TextPosition;
-                BAgFqqO2TO = TextControl.Selection.Start;
-                PCbFfeHBAD = TextControl.Selection.Length;
+                recordStart = TextControl.Selection.Start;
+                recordLength = TextControl.Selection.Length;
             }
             HOEFtET0jU++;
         }
@@ -547,7 +547,7 @@ namespace FileVerification.WPFBase.UserControls
             if (HOEFtET0jU <= 1)
             {
                 TextControl.InputPosition = new InputPosition(xNdFJk5Vr3);
-                TextControl.Selection = new Selection(BAgFqqO2TO, PCbFfeHBAD);
+                TextControl.Selection = new Selection(recordStart, recordLength);
                 TextControl.ScrollLocation = new System.Drawing.Point(GSkFdFe5Y5, M01F054sEj);
                 HOEFtET0jU = 0;
             }
@@ -558,12 +558,12 @@ namespace FileVerification.WPFBase.UserControls
         }
         public void LogTrackChangesEnabled()
         {
-            R5UFONZ1Mi.LogTrackChangesEnabled();
+            baseTextControl.LogTrackChangesEnabled();
         }
 
         public void RestoreTrackChangesEnabled()
         {
-            R5UFONZ1Mi.RestoreTrackChangesEnabled();
+            baseTextControl.RestoreTrackChangesEnabled();
         }
 
         /// <summary>
@@ -574,8 +574,8 @@ namespace FileVerification.WPFBase.UserControls
         public bool IsSectionInBookmarkEnd(out int inputPos)
         {
             inputPos = 0;
-            int currentStart = R5UFONZ1Mi.TextControl.InputPosition.TextPosition;
-            int page = R5UFONZ1Mi.TextControl.InputPosition.Page;
+            int currentStart = baseTextControl.TextControl.InputPosition.TextPosition;
+            int page = baseTextControl.TextControl.InputPosition.Page;
             var endBookmarks = AllBookmarkList.Where(x => x.TargetName.EndsWith(CShape.WordEndBookmarkName));
             var startBookmark = endBookmarks.Where(x=>x.Start<currentStart).OrderByDescending(x => x.Start).FirstOrDefault();
             if (startBookmark == null) return false;
@@ -584,7 +584,7 @@ namespace FileVerification.WPFBase.UserControls
             bool result = stopBookmark.Start > startBookmark.Start + 1 && stopBookmark.TargetName.EndsWith("_End");
             if (result)
             {
-                result = !WordOperate.IsEmptyPage(R5UFONZ1Mi.TextControl, page);
+                result = !WordOperate.IsEmptyPage(baseTextControl.TextControl, page);
                 inputPos = stopBookmark.Start - 2;
             }
             return result;

@@ -89,13 +89,15 @@ namespace FileVerification.WPFBase.UserControls
 
             baseTextControl.TextControl.MouseWheel += TextControl_MouseWheel;
 
+            baseTextControl.TextControl.MouseDown += TextControl_MouseDown;
+
             baseTextControl.TextControl.GotFocus += TextControl_GotFocus;
 
             baseTextControl.TextControl.DocumentLoaded += TextControl_DocumentLoaded;
 
             baseTextControl.TextControl.TextContextMenuOpening += TextControl_TextContextMenuOpening;
 
-            baseTextControl.FileImportEvent = ExportWordToTbBid;
+            baseTextControl.FileImportEvent = 添加附件_Click;
 
             baseTextControl.GetPara = GetPara;
             LayoutUpdated += CusTextControl_LayoutUpdated;
@@ -146,7 +148,7 @@ namespace FileVerification.WPFBase.UserControls
                     var bookmark = GetBookmarkByPosition(TextControl.Selection.Start);
                     // The null check sits inside the predicate, so when the caret is not in a
                     // bookmark no config matches and bookmarkDefine stays null.
-                    var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => bookmark != null && p.Bookmarks.Any(r => r.Content.Contains(bookmark.TargetName)));
+                    var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => bookmark != null && p.BookMark != null && p.BookMark.Contains(bookmark.TargetName));
                     if (bookmarkDefine != null && bookmarkDefine.IsHtChapter == true)
                     {
                         isHtChapter = true;
@@ -171,9 +173,9 @@ namespace FileVerification.WPFBase.UserControls
                         ToolStripMenuItem editAttachmentMenu = new ToolStripMenuItem();
                         editAttachmentMenu.Tag = applicationField;
                         editAttachmentMenu.Text = TextResource.TxTextControlMenuEditAttachment;
-                        // The "edit attachment" entry is wired to DeleteField, the same handler
+                        // The "edit attachment" entry is wired to 删除附件元素_Click (DeleteField), the same handler
                         // used by the delete-field entry.
-                        editAttachmentMenu.Click += DeleteField;
+                        editAttachmentMenu.Click += 删除附件元素_Click;
                         baseTextControl.FieldMenu.Items.Add(editAttachmentMenu);
                         ToolStripMenuItem openAttachmentMenu = new ToolStripMenuItem();
                         openAttachmentMenu.Tag = applicationField;
@@ -192,7 +194,7 @@ namespace FileVerification.WPFBase.UserControls
                             ToolStripMenuItem deleteFieldMenu = new ToolStripMenuItem();
                             deleteFieldMenu.Tag = applicationField;
                             deleteFieldMenu.Text = TextResource.TxTextControlDeleteField;
-                            deleteFieldMenu.Click += DeleteField;
+                            deleteFieldMenu.Click += 删除附件元素_Click;
                             baseTextControl.FieldMenu.Items.Add(deleteFieldMenu);
                             baseTextControl.FieldMenu.Show(e.Location);
                         }
@@ -202,7 +204,7 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     // Matching is by substring, so a field name contained in a longer bookmark
                     // content string also counts as a match.
-                    var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => p.Bookmarks.Any(r => applicationField.Name != null && r.Content.Contains(applicationField.Name)));
+                    var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => applicationField.Name != null && p.BookMark != null && p.BookMark.Contains(applicationField.Name));
                     if (bookmarkDefine != null)
                     {
                         ToolStripMenuItem keepLevelMenu = new ToolStripMenuItem();
@@ -239,7 +241,7 @@ namespace FileVerification.WPFBase.UserControls
                             setSignatureMenu.Image = System.Drawing.Image.FromStream(imageStream);
                             // This handler lasts only until ClearEvent runs below on the same
                             // item, which is found again by its text.
-                            setSignatureMenu.Click += ExportWordToTbBid;
+                            setSignatureMenu.Click += 添加附件_Click;
                             insertFieldMenu.DropDownItems.Add(setSignatureMenu);
                             imageStream.Close();
                             var signatureItem = insertFieldMenu.DropDownItems.Cast<ToolStripItem>().FirstOrDefault(p => p.Text == TextResource.SetSignature);
@@ -301,7 +303,7 @@ namespace FileVerification.WPFBase.UserControls
                                             (ProjectFile != null && ProjectFile.IndustryName == Constants.CorporatePartner))
                                         {
                                             var bookmark = GetBookmarkByPosition(TextControl.Selection.Start);
-                                            var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => bookmark != null && p.Bookmarks.Any(r => r.Content.Contains(bookmark.TargetName)));
+                                            var bookmarkDefine = ViewModel.CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(p => bookmark != null && p.BookMark != null && p.BookMark.Contains(bookmark.TargetName));
                                             if (bookmarkDefine != null && bookmarkDefine.IsHtChapter == true)
                                             {
                                                 isFieldCanPaste = false;
@@ -309,7 +311,7 @@ namespace FileVerification.WPFBase.UserControls
                                                 // isFieldCanPaste is already false when the lambda
                                                 // captures it, so in an HT chapter the paste-field
                                                 // entry always calls PasteField(false).
-                                                insertFieldItem.Click += (s, args) => PasteField(isFieldCanPaste);
+                                                insertFieldItem.Click += (s, args) => baseTextControl.PasteWithoutBookmark(isFieldCanPaste);
                                             }
                                         }
                                     }
@@ -323,7 +325,7 @@ namespace FileVerification.WPFBase.UserControls
                         ToolStripMenuItem tableWidthLockMenu = new ToolStripMenuItem();
                         tableWidthLockMenu.Tag = table;
                         tableWidthLockMenu.Text = TextResource.TxTextControlToolbarAddField;
-                        tableWidthLockMenu.Click += TableWidthLock;
+                        tableWidthLockMenu.Click += 调整表格列宽ToolStripMenuItem_Click;
                         e.TextContextMenu.Items.Add(tableWidthLockMenu);
 
                         // A table that can be split but not merged has a single cell selected, and
@@ -484,7 +486,7 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         ToolStripMenuItem acceptSelectedMenu = new ToolStripMenuItem();
                         acceptSelectedMenu.Text = TextResource.SelectChange_TrackedChange;
-                        acceptSelectedMenu.Click += AcceptTrackChange;
+                        acceptSelectedMenu.Click += 删除此修订ToolStripMenuItem_Click;
                         e.TextContextMenu.Items.Add(acceptSelectedMenu);
                     }
                 }
@@ -498,7 +500,7 @@ namespace FileVerification.WPFBase.UserControls
                         // the selection entry above has no Tag.
                         acceptChangeMenu.Tag = trackedChange;
                         acceptChangeMenu.Text = TextResource.TxTextControlAcceptBookmark;
-                        acceptChangeMenu.Click += AcceptTrackChange;
+                        acceptChangeMenu.Click += 删除此修订ToolStripMenuItem_Click;
                         e.TextContextMenu.Items.Add(acceptChangeMenu);
                     }
                 }
