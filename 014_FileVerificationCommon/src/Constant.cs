@@ -62,5 +62,11 @@ namespace FileVerification.Common
         public const string Word_Field_Name_Spec_船厂 = "Word_Field_Name_Spec_船厂";
         public const string 文件为空提示语 = "文件为空，请重新选择";
         public const string 日期format = "yyyy-MM-dd";
+
+        // Quotation-mode field of the RalvaDexNormal tender and the two modes its quotation tabs
+        // switch to (CustTableViewModel_RalvaDexNormal); each holds its own name.
+        public const string ProjectNumber_RalvaDexNormal_BJFS = "ProjectNumber_RalvaDexNormal_BJFS";
+        public const string ProjectNumber_RalvaDexNormal_BJFS_Value_PJZ = "ProjectNumber_RalvaDexNormal_BJFS_Value_PJZ";
+        public const string ProjectNumber_RalvaDexNormal_BJFS_Value_DFZ = "ProjectNumber_RalvaDexNormal_BJFS_Value_DFZ";
     }
 }

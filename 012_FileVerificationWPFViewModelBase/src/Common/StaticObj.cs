@@ -94,6 +94,12 @@ namespace FileVerification.WPF.ViewModelBase.Common
         public const string SyncSplitChar = "-";
 
         /// <summary>
+        /// End of the review file's name inside a reused archive's solution folder (MainVmBuss_Sj matches
+        /// it against lower-cased names and loads it as XML).
+        /// </summary>
+        public const string ReviewFileName = "review.xml";
+
+        /// <summary>
         /// Property names the screen models raise change notices for.
         /// </summary>
         public static class PropName

@@ -8,6 +8,7 @@ using FileVerification.EnvironmentUtil;
 using FileVerification.Common;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
+using FileVerification.Common.Tree;
 
 
 namespace FileVerification.WPF.ViewModel.Areas.Jalnolix

@@ -10,6 +10,7 @@ using FileVerification.Common;
 using FileVerification.DataService;
 using FileVerification.Model;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 

@@ -54,7 +54,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
             ProjectEditInfo = CurrentProjectInfo.GetEditInfo(true);
             // Projects whose config version sorts before V3.3.006 get no separate clearing-sheet
             // Excel type. Later ones add QBSJBExcel between QBSJB and TZTSyCX.
-            if (FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, "V3.3.006", bPreSort: true))
+            if (FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, "V3.3.006", isEqualreturnTrue: true))
             {
                 // V3.3.006修改前
                 FileTypeList = new List<string>()
@@ -310,7 +310,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
             string dialogTitle = "";
             // Current versions at or after V3.3.006 offer only 清标表格.json. Earlier ones also accept
             // BillData.json.
-            if (FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "V3.3.006", bPreSort: false))
+            if (FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "V3.3.006", isEqualreturnTrue: false))
             {
                 dialogTitle = "国企清标表格|清标表格.json";
             }
@@ -334,7 +334,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal
                 if (filename.ToLower().EndsWith(".bd"))
                 {
                     string path = System.AppDomain.CurrentDomain.BaseDirectory + @"Required\BillData.xsd";
-                    List<string> fileList = XsdValidate.Validate(filename, path);
+                    var fileList = XsdValidate.Validate(filename, path);
                     if (fileList.Count > 0)
                     {
                         MessageBoxService.Warning("请导入正确的清标表单文件");

@@ -110,7 +110,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
             wordEditVM.WordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
             // The dialog result is set before closing so the caller sees the edit as confirmed.
             this.WindowDialogResult = true;
-            TryClose(true);
+            TryCloseAsync(true);
 
         }
 

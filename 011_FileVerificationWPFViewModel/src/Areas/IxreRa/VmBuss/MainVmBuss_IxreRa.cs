@@ -4,6 +4,7 @@ using FileVerification.Business.ProjectReuse;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
 using FileVerification.WPF.ViewModelBase.Buss;
+using FileVerification.WPF.ViewModelBase;
 using Caliburn.Micro;
 using System;
 using System.Collections.Generic;

@@ -104,7 +104,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
             {
                 //默认全部初始化
                 var projectEditInfo = bidderFile.GetEditInfo();
-                var info = VmBussFactory.CreateProjectInfoTextViewModel(bidderFile.TemplateFileType, projectEditInfo);
+                var info = VmBussFactory.CreateProjectInfoTextViewModel(bidderFile.TemplateFileType, projectEditInfo, null);
                 foreach (var item in bidderFile.ProjectInfoList)
                 {
                     // Only the first validate entry with a command for this Id is used.

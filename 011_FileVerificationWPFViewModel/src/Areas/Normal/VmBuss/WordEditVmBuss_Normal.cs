@@ -483,9 +483,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                             }));
                         }
                         break;
-                    // This case is reached only when the two TYPE_CHECK constants differ; if they
-                    // were equal the case labels would not compile.
-                    case FileVerification.Common.Entities.Constants.TYPE_CHECK:
+                    // Both TYPE_CHECK labels name the one constant, so the case above takes it and
+                    // this block is not reached.
+                    // case FileVerification.Common.Entities.Constants.TYPE_CHECK:
                         {
                             // The item is found by WordFieldName, not by Id; a missing item would
                             // fail at checkInfo.Name.

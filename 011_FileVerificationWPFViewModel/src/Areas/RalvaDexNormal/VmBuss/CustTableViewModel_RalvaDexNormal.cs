@@ -1,6 +1,7 @@
 using Caliburn.Micro;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
+using FileVerification.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,7 +124,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     );
                     // The dialog result is set before closing so the caller sees it as confirmed.
                     WindowDialogResult = true;
-                    TryClose(true);
+                    TryCloseAsync(true);
                 });
             }, "正在更新");
         }

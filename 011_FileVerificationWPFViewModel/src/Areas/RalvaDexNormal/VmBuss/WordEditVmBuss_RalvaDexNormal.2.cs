@@ -9,6 +9,7 @@ using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
 using FileVerification.WPF.ViewModelBase.Interface;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

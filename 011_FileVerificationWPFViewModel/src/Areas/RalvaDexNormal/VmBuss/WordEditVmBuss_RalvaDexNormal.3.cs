@@ -227,7 +227,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
             // cells further down must use the same key, or the price and content span handling
             // will not line up.
             bool isNewSubTotalTable = !isSwb
-                && FormatHelper.SortIdxCompare(item.UpdateVersionInfo.CurrentUpdateVersion, "3.36", ignoreEqual: true);
+                && FormatHelper.SortIdxCompare(item.UpdateVersionInfo.CurrentUpdateVersion, "3.36", isEqualreturnTrue: true);
             if (isNewSubTotalTable)
             {
                 headers.Add(ProductField.content, "参加评标基准价次数的价格");

@@ -17,6 +17,7 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
+using FileVerification.DataService;
 using System.Windows;
 
 namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss

@@ -127,7 +127,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             }
 
             //提取子节点值
-            var content = Env_RalvaDexNormalZgys.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList);
+            var content = Env_RalvaDexNormalZgys.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, EbidConstants.TableField_Zzneirongbc, true);
             // Empty qualification content still gets a placeholder line, so the field is never
             // left blank in the document.
             if (string.IsNullOrEmpty(content))

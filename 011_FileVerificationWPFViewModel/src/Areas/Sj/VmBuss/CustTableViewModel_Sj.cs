@@ -103,7 +103,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                                                            StaticObj.SyncCanEditWordFieldDict);
                 // The result is set before closing so the caller sees a confirmed dialog.
                 WindowDialogResult = true;
-                TryClose(true);
+                TryCloseAsync(true);
             });
         }
     }
