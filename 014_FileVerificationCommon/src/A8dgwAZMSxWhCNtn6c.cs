@@ -1077,6 +1077,7 @@ namespace FileVerification.Common
         项目经理简历 = 361,
         齐鲁中标二级 = 362,
         齐鲁中标通知书一级 = 363,
+        浙江省Excel模板_2010B59812E1C29A11DFAED00017F31C8470 = 364,
     }
 
     /// <summary>

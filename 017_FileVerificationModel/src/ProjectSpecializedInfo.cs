@@ -752,5 +752,7 @@ namespace FileVerification.Model
         public string EntityValue { get; set; }
         public string CategoryName { get; set; }
         public string NodeValidateName { get => Name; set => Name = value; }
+        /// <summary>Whether the column is read from Excel (the Sj tables leave out "No" columns).</summary>
+        public string ExcelRead { get; set; }
     }
 }

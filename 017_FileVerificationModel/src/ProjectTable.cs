@@ -975,5 +975,16 @@ namespace FileVerification.Model
         public const string 构建质量保证体系框图Id = "构建质量保证体系框图Id";
         public const string 项目安全生产保证体系框图Id = "项目安全生产保证体系框图Id";
         public const string 项目质量保证体系框图Id = "项目质量保证体系框图Id";
+        /// <summary>
+        /// Description of the table; the Sj bid tables are found by its Grapher (the table's
+        /// chapter-and-title text).
+        /// </summary>
+        public TableDescInfo DescInfo { get; set; } = new TableDescInfo();
+    }
+
+    /// <summary>Description of a project table.</summary>
+    public class TableDescInfo
+    {
+        public string Grapher { get; set; }
     }
 }

@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 
             // Uses only the first bidder table that has rows; if none exists, the published list
             // is just a copy of lstSource.
-            ProjectTable mprojectTable = CurrentProjectInfo.ProjectTableList.FirstOrDefault(x => x.Id == (int)SystemConstant.ClauseType.Bidder && x.TabRows != null && x.TabRows.Count > 0);
+            ProjectTable mprojectTable = CurrentProjectInfo.ProjectTableList.FirstOrDefault(x => x.Id == ((int)SystemConstant.ClauseType.Bidder).ToString() && x.TabRows != null && x.TabRows.Count > 0);
             if (mprojectTable != null)
             {
                 foreach (ProjectSpecializedRowInfo rowInfo in mprojectTable.TabRows)

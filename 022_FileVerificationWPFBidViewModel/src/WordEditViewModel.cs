@@ -222,7 +222,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             StaticObj.WordRichTextFieldBookmarkCache.Where(
                                 x => WordTemplateList.Any(y => y.DocumentUrl == doc && !string.IsNullOrEmpty(y.ContainwordFieldName) && y.ContainwordFieldName.Contains(x.Key))).ToDictionary(p => p.Key,
                                 p => p.Value);
-                        _wordOperate.DynamicSwitchWord(docPath, CurrentProjectInfo.ValidateList, richTextDict);
+                        _wordOperate.DynamicSwitchWord(docPath, CurrentProjectInfo.ValidateList, richTextDict, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
 
                     }
                     _wordOperate.UpdateAllWord(docPath, CurrentProjectInfo.ValidateList,

@@ -12,7 +12,8 @@ namespace Ciac.EbidFile
         招标包,
         清标工程量清单,
         GclqdDj,
-        GclqdDsj
+        GclqdDsj,
+        Gclqd
     }
 
     public class PackageInfo
@@ -37,13 +38,15 @@ namespace Ciac.EbidFile.EnumClass
     public enum XmType
     {
         工程量工单,
-        工程量清单
+        工程量清单,
+        Glyh
     }
 
     public enum ZyType
     {
         省定综合,
-        国网Lg
+        国网Lg,
+        Gl
     }
 }
 

@@ -142,7 +142,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
     /// <param name="obsList"></param>
     /// <param name="checkErrorMsg"></param>
     protected void GenEbidFileErrorInfo(BidderFileInfo CurrentProjectInfo,
-        ThreadSafeObservableCollection<CheckAndVerifyFileInfo> obsList, string checkErrorMsg, string[] codePrefixs)
+        ThreadSafeObservableCollection<CheckAndVerifyFileInfo> obsList, string checkErrorMsg, params string[] codePrefixs)
     {
       List<KeyValuePair<string, string>> tempErrorInfos = new List<KeyValuePair<string, string>>();
       // Splits on '\r' and '\n' separately, so a CRLF yields an empty entry, which is skipped

@@ -101,5 +101,35 @@ namespace FileVerification.WPF.ViewModelBase.Common
             public const string Items = "Items";
             public const string ProjectEditInfo = "ProjectEditInfo";
         }
+
+        /// <summary>
+        /// Name the Glyh bid side stores an imported bill under, and the field its quoted total
+        /// goes to.
+        /// </summary>
+        public const string BILL_DATA_QD_FILE_NAME = "billdata.xml";
+        public const string BID_QUOTE = "投标报价";
+
+        /// <summary>Question asked before an attachment row is removed.</summary>
+        public const string TipRemoveRowInfo = "确定要删除所选行吗？";
+        /// <summary>Window-setting keys handed to IWindowManager.ShowDialog.</summary>
+        public const string WindowsPropWidth = "Width";
+        public const string WindowsPropHeight = "Height";
+
+        /// <summary>
+        /// Files of the Sj bid file: the bid data and its encrypted copy in the working folder
+        /// (packed under the second name after the project code), the saved-as document, the
+        /// folder the template is unpacked to, and the code prefixes of package one.
+        /// </summary>
+        public const string BidderFileName = "BidderFileName";
+        public const string BidderFileName2 = "BidderFileName2";
+        public const string BidderEncryptFileName = "BidderEncryptFileName";
+        public const string BidderEncryptFileName2 = "BidderEncryptFileName2";
+        public const string BidderSaveAsFileName = "BidderSaveAsFileName";
+        public const string HtmlDirName = "HtmlDirName";
+        public static readonly string[] PackageOne = { "PackageOne" };
+
+        /// <summary>The IxreRa bid data file in the bid folder, and the label of its open-file filter.</summary>
+        public const string BidderDataXmlName = "BidderDataXmlName";
+        public const string bidfile = "投标文件";
     }
 }

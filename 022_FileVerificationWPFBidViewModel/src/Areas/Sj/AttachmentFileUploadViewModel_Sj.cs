@@ -4,6 +4,7 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
+using FileVerification.WPF.ViewModelBase.Buss;
 using System;
 using System.Collections.Generic;
 using System.Linq;

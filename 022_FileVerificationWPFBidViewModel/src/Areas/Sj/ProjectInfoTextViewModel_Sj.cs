@@ -59,7 +59,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj
                 var bmjNumberInfo = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == NumberInfoField.WORD_BM_TBBJ_PERCENT);
                 // Each value goes through ToDecimal before adding. For example, 100, 20.5, 0 and 3
                 // give "123.5". If none of the four fields is present, the total stored is "0".
-                var sum = numbers.Sum(x => Common.Helper.ToDecimal(x.Value));
+                var sum = numbers.Sum(x => Helper.ToDecimal(x.Value));
                 bmjNumberInfo.Value = sum.ToString();
                 // Runs after the new total is stored, with the same liveUpdate flag.
                 JlCostQuotedPriceConvert(EnumText.招标工程量清单, liveUpdate);
@@ -75,7 +75,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj
                                          .Contains(a.WordFieldName));
 
                 var bmNumber = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == NumberInfoField.WORD_BM_TBBJ_PERCENT);
-                var sum = numbers.Sum(x => Common.Helper.ToDecimal(x.Value));
+                var sum = numbers.Sum(x => Helper.ToDecimal(x.Value));
                 bmNumber.Value = sum.ToString();
                 JlCostQuotedPriceConvert(EnumText.招标工程量清单, liveUpdate);
             }

@@ -126,7 +126,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 
                 // If no attachment table was found, the empty ProjectTable created above is passed
                 // on.
-                WordDataTable tableAttach = GetAttachTable(prjFileInfo, tbAttach);
+                WordDataTable tableAttach = GetAttachFileTable(prjFileInfo, tbAttach.Bookmark);
                 if (tableAttach != null)
                 {
                     StaticObj.WordTableCache.Add(tableAttach);
@@ -309,7 +309,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
             }
             // The table editor view model is created before the switch, even for the attachment
             // case, which uses its own upload view model instead.
-            var vmWordTables = this.GetNewVM<WordTablesViewModel>();
+            var vmWordTables = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
             var editInfo = prjFileInfo.GetEditInfo();
             // The price-related bookmarks (bid price, price total, BOQ, bill quantity) are folded
             // into "Prj_Meas" so they all open the same whole-project fee detail editor. The

@@ -179,7 +179,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         {
                             // The inline editors below get an empty callback; this method returns
                             // false for them, because the editor applies the value itself.
-                            wordEditView.ShowEditElement(FieldEditElementType.Number, new WordEditorViewModel(validate, info, null, asyc: (validateInfo,projecctNumInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.Number, new WordEditorViewModel(validate, info, null, valueChanageAction: (validateInfo,projecctNumInfo) =>
                             {
                             }));
                             break;
@@ -187,7 +187,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 
                     case "double":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.Double,new WordEditorViewModel(validate, info, null, asyc: (validateInfo, projecctNumInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.Double,new WordEditorViewModel(validate, info, null, valueChanageAction: (validateInfo, projecctNumInfo) =>
                             {
                             }));
                             break;
@@ -195,7 +195,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     case "type-placeholder-2":
                     case "type-placeholder-3":
                         {
-                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, asyc: (validateInfo, projecctNumInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, valueChanageAction: (validateInfo, projecctNumInfo) =>
                             {
                             }));
                             break;
@@ -362,8 +362,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                 {
                                     // The select group holding this item, if any, is passed so the
                                     // editor can offer the group's other options.
-                                    var fieldValidateInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.SelectList.Contains(info));
-                                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, fieldValidateInfo, asyc: (validateInfo, projecctNumInfo) =>
+                                    var fieldValidateInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.SelectList.Any(s => s.WordFieldName == info.WordFieldName));
+                                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, fieldValidateInfo, valueChanageAction: (validateInfo, projecctNumInfo) =>
                                     {
                                     }));
                                 }                                   
@@ -372,8 +372,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 
                             }
 
-                            var selectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.SelectList.Contains(info));
-                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, asyc: (validateInfo, projecctNumInfo) =>
+                            var selectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.SelectList.Any(s => s.WordFieldName == info.WordFieldName));
+                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, valueChanageAction: (validateInfo, projecctNumInfo) =>
                             {
                             }));
 

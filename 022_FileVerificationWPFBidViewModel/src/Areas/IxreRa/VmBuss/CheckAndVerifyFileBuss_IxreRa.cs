@@ -30,12 +30,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
         /// in "$$".
         /// </summary>
         public Dictionary<string, string> ZipBidderFileListHast;
+        /// <summary>Result text of a failed check row.</summary>
+        private const string iWrongResult = "失败";
 
         public CheckAndVerifyFileBuss_IxreRa(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager, messageBoxService)
         {
             ZipBidderFileListHast = new Dictionary<string, string>();
-            ZipBidderFileListHast.Add("投标文件信息LOG.xml", "$$" + Common.iFileVerificationExtension + "$$");
+            ZipBidderFileListHast.Add("投标文件信息LOG.xml", "$$" + IxreRaConsts.iFileVerificationExtension + "$$");
             ZipBidderFileListHast.Add("AntiWormVirus.db", "$$.archive$$");
         }
 

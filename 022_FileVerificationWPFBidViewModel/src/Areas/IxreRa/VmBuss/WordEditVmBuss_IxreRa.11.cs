@@ -40,11 +40,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = tcol.Name;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 // A missing or zero width falls back to 100, so every column gets a positive
                 // width. Column Ids must be unique, or Dictionary.Add throws.
-                int colWidth = Common.Helper.ToInt(tcol.Width);
+                int colWidth = FileVerification.Common.Helper.ToInt(tcol.Width);
                 if (colWidth == 0)
                 {
                     colWidth = 100;
@@ -146,11 +146,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                             {
-                                cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = Common.YesOrNo.否.ToString();
+                                cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
                             }
                         }
                         else
@@ -373,9 +373,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = tcol.Name;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
-                int colWidth = Common.Helper.ToInt(tcol.Width);
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
+                int colWidth = FileVerification.Common.Helper.ToInt(tcol.Width);
                 if (colWidth == 0)
                 {
                     colWidth = 100;
@@ -422,11 +422,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             if (cellInfo.Value != null && (cellInfo.Value.ToLower() == "true" || cellInfo.Value == "是"))
                             {
-                                cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                             }
                             else
                             {
-                                cell.OriginalValue = Common.YesOrNo.否.ToString();
+                                cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
                             }
                         }
                         else

@@ -317,7 +317,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                             cell.Style.HorizontalAlignment =
                                 WdHorizontalAlignment
-                                    .WdHorizontalAlignmentCenter;
+                                    .wdAlignHorizontalCenter;
                         }
                         else
                         {
@@ -372,21 +372,21 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             cell.Style.HorizontalAlignment =
                                 WdHorizontalAlignment
-                                    .WdHorizontalAlignmentLeft;
+                                    .wdAlignHorizontalLeft;
                         }
                         else if (align ==
                                  TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33136))
                         {
                             cell.Style.HorizontalAlignment =
                                 WdHorizontalAlignment
-                                    .WdHorizontalAlignmentCenter;
+                                    .wdAlignHorizontalCenter;
                         }
                         else if (align ==
                                  TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(33152))
                         {
                             cell.Style.HorizontalAlignment =
                                 WdHorizontalAlignment
-                                    .WdHorizontalAlignmentRight;
+                                    .wdAlignHorizontalRight;
                         }
 
                         // This check runs after the column alignment, so identity cells are always
@@ -398,7 +398,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             //居中显示
                             cell.Style.HorizontalAlignment =
                                 WdHorizontalAlignment
-                                    .WdHorizontalAlignmentCenter;
+                                    .wdAlignHorizontalCenter;
                         }
 
                         rowInfo.Cells.Add(cell);
@@ -429,11 +429,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                         cell.Style.HorizontalAlignment =
                             WdHorizontalAlignment
-                                .WdHorizontalAlignmentLeft;
+                                .wdAlignHorizontalLeft;
 
                         cell.Style.VerticalAlignment =
                             WdVerticalAlignment
-                                .WdVerticalAlignmentCenter;
+                                .wdAlignVerticalCenter;
 
                         rowInfo.Cells.Add(cell);
                     }

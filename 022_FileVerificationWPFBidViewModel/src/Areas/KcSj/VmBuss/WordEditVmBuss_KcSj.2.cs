@@ -89,7 +89,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             // The project leader table is built from prjFileInfo, not from tb.
                             // Each table with this mark therefore adds one more copy built from
                             // the same data.
-                            WordDataTable kcOrSjXmrzrTable = GetKcOrSjXmrzrTable(prjFileInfo, kcSj: true);
+                            WordDataTable kcOrSjXmrzrTable = GetKcOrSjXmrzrTable(prjFileInfo, isKc: true);
                             if (kcOrSjXmrzrTable != null)
                             {
                                 StaticObj.WordTableCache.Add(kcOrSjXmrzrTable);
@@ -98,7 +98,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         }
                         if (tableValidate.WordMark == TableCon.KcOrSjXmrzrTable2)
                         {
-                            WordDataTable kcOrSjXmrzrTable2 = GetKcOrSjXmrzrTable(prjFileInfo, kcSj: false);
+                            WordDataTable kcOrSjXmrzrTable2 = GetKcOrSjXmrzrTable(prjFileInfo, isKc: false);
                             if (kcOrSjXmrzrTable2 != null)
                             {
                                 StaticObj.WordTableCache.Add(kcOrSjXmrzrTable2);
@@ -160,7 +160,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             }
             // Only tables whose Id is not in tableIds are processed here. Listed ids are left out
             // of this pass.
-            foreach (ProjectTable tb2 in prjFileInfo.ProjectTableList.Where((ProjectTable x) => !EnumerableExtension.Any(tableIds, (string y) => y == x.Id)))
+            foreach (ProjectTable tb2 in prjFileInfo.ProjectTableList.Where((ProjectTable x) => !Enumerable.Any(tableIds, (string y) => y == x.Id)))
             {
                 TableValidate tableValidate2 = prjFileInfo.TableValidateList.FirstOrDefault((TableValidate x) => tb2.TableValidateId == x.Id);
                 if (tableValidate2 == null)
@@ -204,7 +204,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                     }
                     if (tableValidate2.WordMark == TableCon.KcOrSjXmrzrTable1)
                     {
-                        WordDataTable kcOrSjXmrzrTable3 = GetKcOrSjXmrzrTable(prjFileInfo, kcSj: true);
+                        WordDataTable kcOrSjXmrzrTable3 = GetKcOrSjXmrzrTable(prjFileInfo, isKc: true);
                         if (kcOrSjXmrzrTable3 != null)
                         {
                             StaticObj.WordTableCache.Add(kcOrSjXmrzrTable3);
@@ -213,7 +213,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                     }
                     if (tableValidate2.WordMark == TableCon.KcOrSjXmrzrTable2)
                     {
-                        WordDataTable kcOrSjXmrzrTable4 = GetKcOrSjXmrzrTable(prjFileInfo, kcSj: false);
+                        WordDataTable kcOrSjXmrzrTable4 = GetKcOrSjXmrzrTable(prjFileInfo, isKc: false);
                         if (kcOrSjXmrzrTable4 != null)
                         {
                             StaticObj.WordTableCache.Add(kcOrSjXmrzrTable4);

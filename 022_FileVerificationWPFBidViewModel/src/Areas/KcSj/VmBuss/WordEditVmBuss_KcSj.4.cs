@@ -42,7 +42,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             int rowIndex = 1;
             // When the title is updated the header sits on row 2, so data rows start at 3 instead
             // of 2.
-            if (tableValidate.IsUpdateTableTitle == Common.YesOrNo.是.ToString())
+            if (tableValidate.IsUpdateTableTitle == FileVerification.Common.YesOrNo.是.ToString())
             {
                 //标题头设为两行
                 rowIndex = 2;
@@ -70,8 +70,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 cell.RowIndex = rowIndex;
                 cell.ColIndex = colIndex;
                 cell.OriginalValue = item.Key;
-                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Align_center;
-                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Align_center;
+                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                 // width1 is read in step with dd, so every entry added to dd needs a matching
                 // width or this indexing throws.
                 cell.Style.Width = width1[num++];
@@ -114,41 +114,41 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
-                                cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Align_center;
-                                if (g.TypeInword == Common.WordVmValidateInfo.判断.ToString())
+                                cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
+                                if (g.TypeInword == WordVmValidateInfo.判断.ToString())
                                 {
                                     //将“是”“否”转变成“1、0”
                                     if (cellInfo.Value != null)
                                     {
-                                        if (cellInfo.Value.ToLower() == Common.YesOrNo.是.ToString() || cellInfo.Value == Common.YesOrNo.是.ToString())
+                                        if (cellInfo.Value.ToLower() == FileVerification.Common.YesOrNo.是.ToString() || cellInfo.Value == FileVerification.Common.YesOrNo.是.ToString())
                                         {
-                                            cell.OriginalValue = Common.YesOrNo.否.ToString();
+                                            cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
                                         }
                                         else
                                         {
-                                            cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                            cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                                         }
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                        cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                                     }
-                                    cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Align_center;
+                                    cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
                                 else
                                 {
                                     DateTime dateValue;
                                     // A date-typed value that is empty or fails to parse falls
                                     // through to the raw value below, null included.
-                                    if (g.Type.ToLower() == Common.WordVmValidateInfo.日期年月日时分秒.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
+                                    if (g.Type.ToLower() == WordVmValidateInfo.日期年月日时分秒.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
                                     {
                                         cell.OriginalValue = dateValue.ToString("yyyy-MM-dd HH:mm:ss");
                                     }
-                                    else if (g.Type.ToLower() == Common.WordVmValidateInfo.日期年月日.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
+                                    else if (g.Type.ToLower() == WordVmValidateInfo.日期年月日.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
                                     {
                                         cell.OriginalValue = dateValue.ToString("yyyy年MM月dd日");
                                     }
-                                    else if (g.Type.ToLower() == Common.WordVmValidateInfo.日期年月.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
+                                    else if (g.Type.ToLower() == WordVmValidateInfo.日期年月.ToString().ToLower() && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dateValue))
                                     {
                                         cell.OriginalValue = dateValue.ToString("yyyy年MM月");
                                     }
@@ -159,15 +159,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                         cell.OriginalValue = cellInfo.Value;
                                     }
                                     //单行为居中
-                                    if (g.Identity == Common.YesOrNo.是.ToString())
+                                    if (g.Identity == FileVerification.Common.YesOrNo.是.ToString())
                                     {
-                                        cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Align_center;
+                                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                                     }
                                     else
                                     {
-                                        cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.Align_left;
+                                        cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                                     }
-                                    cell.Style.VerticalAlignment = Common.WdVerticalAlignment.Align_center;
+                                    cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                                 }
                                 row.Cells.Add(cell);
                                 colIndex++;

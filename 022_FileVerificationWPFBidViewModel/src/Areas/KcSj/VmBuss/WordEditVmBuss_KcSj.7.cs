@@ -75,7 +75,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         // Cells with no matching validation entry, or with IsShowInWordTable equal
                         // to 2, are dropped and do not consume a column index, so later cells in
                         // the row shift left.
-                        if ((info3 != null) && (info3.IsShowInWordTable != 2))
+                        if ((info3 != null) && (info3.IsShowInWordTable != "2"))
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             }
                             // Identity 0 forces centring and ignores the column's configured
                             // alignment; unknown alignment names also fall back to centre.
-                            if (info3.Identity == 0)
+                            if (info3.Identity == "0")
                             {
                                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
@@ -277,7 +277,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         {
                             ProjectSpecializedInfo cellInfo = pair.Value;
                             ValidateInfo info3 = prjinfo.ValidateList.FirstOrDefault<ValidateInfo>(s => s.Id == cellInfo.validfilterId);
-                            if ((info3 != null) && (info3.IsShowInWordTable != 2))
+                            if ((info3 != null) && (info3.IsShowInWordTable != "2"))
                             {
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
@@ -326,7 +326,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                         }
                                     }
                                 }
-                                if (info3.Identity == 0)
+                                if (info3.Identity == "0")
                                 {
                                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }

@@ -32,9 +32,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
         /// <returns></returns>
         public override bool UpdateFile(BidderFileInfo prjFileInfo)
         {
-            // Only the _2_UpdateFile type is upgraded and re-read; any other type returns false
+            // Only the VersionUpdate type is upgraded and re-read; any other type returns false
             // with the file untouched.
-            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType._2_UpdateFile)
+            if (prjFileInfo.UpdateType == FileVerification.Common.UpdateType.VersionUpdate)
             {
                 // The old archive is upgraded before the bidder data is read, so the reader sees
                 // the upgraded layout.
@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
         {
             // The file name is appended directly to BaseDir, so BaseDir must end with a path
             // separator.
-            bidderFile.XElementConfig.Save(bidderFile.BaseDir + Constants.ConfigFileName);
+            bidderFile.XElementConfig.Save(bidderFile.BaseDir + Constants.CONFIGXMLNAME);
             foreach (ProjectNumberInfo item in bidderFile.ProjectInfoList)
             {
                 item.IsValueChange = false;

@@ -389,7 +389,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
         {
             // Both version comparisons must hold before the general 2.9 to 4.8 update runs, so the
             // Word documents are only rebuilt on this first upgrade.
-            if (FormatHelper.SortIdxCompare("V4.8", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false) && FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, item2: "V2.9", returnTrueValue: false))
+            if (FormatHelper.SortIdxCompare("V4.8", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false) && FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "V2.9", false))
             {
                 //2.9-4.8版本的通用更新
                 TxFileUpdate_Glyh.UpdateBidTx_2_9(prjFileInfo);

@@ -181,7 +181,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             else if(!string.IsNullOrEmpty(allDeatialFile))
                             {
                                 //更新附加信息
-                                List<XElement> addElements = ProjectInfoManager.GetAllModel(allDeatialFile, compareProjectInfos);
+                                ProjectInfoManager.GetAllModel(allDeatialFile, compareProjectInfos);
                                 //更新附表数据
                                 ProjectInfoManager.GetProjectTableList(allDeatialFile, compareTables);
                             
@@ -439,7 +439,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 
                 wordVM.WordOperate.DynamicSwitchWord(currentPrjFile.BaseDir + item, currentPrjFile.ValidateList, linkWordDict, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache
                     , StaticObj.WordTextFieldEmptyValueCache
-                    , StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict, isSync: false);
+                    , StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
             }
 
             // The data XML is written last so that it captures the tender values, the associate

@@ -23,8 +23,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             // Only the text and checkbox caches are reset here. WordTextFieldEmptyValueCache is
             // not cleared, so its placeholders stay from earlier calls and are only added to or
             // overwritten.
-            this.StaticObj.WordTextFieldValueCache.Clear();
-            this.StaticObj.WordCheckBoxValueCache.Clear();
+            StaticObj.WordTextFieldValueCache.Clear();
+            StaticObj.WordCheckBoxValueCache.Clear();
 
             IList<ProjectNumberInfo> validateList = ids == null ? (IList<ProjectNumberInfo>)prjFileInfo.ProjectInfoList : prjFileInfo.ProjectInfoList.Where((m) => ids.Contains(m.Id)).ToList();
 
