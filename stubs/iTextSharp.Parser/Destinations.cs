@@ -1,5 +1,7 @@
 // Stand-in for three iText 5 members that the served LGPL port (4.1.6 line) lacks, called by
 // FileVerification.WPFBase.Word.PdfOperate; each does its work with the port's own API.
+using System.Reflection;
+
 namespace iTextSharp.text.pdf
 {
     public static class PdfDestinationExtensions
@@ -56,12 +58,25 @@ namespace iTextSharp.text.pdf
 
         /// <summary>
         /// Adds a named destination on the given page of the copy; it is written into the
-        /// document's name tree when the document closes.
+        /// document's name tree when the document closes. The port's LocalDestination asks the
+        /// writer for its current page, which for a copy is the page after the last one added
+        /// and makes the close fail; the copy's page counter is set to the destination's page
+        /// for the call and put back after it.
         /// </summary>
         public static void AddNamedDestination(this PdfCopy copy, string name, int page, PdfDestination dest)
         {
             dest.AddPage(copy.GetPageReference(page));
-            copy.DirectContent.LocalDestination(name, dest);
+            var counter = typeof(PdfWriter).GetField("currentPageNumber", BindingFlags.NonPublic | BindingFlags.Instance);
+            var current = counter.GetValue(copy);
+            counter.SetValue(copy, page);
+            try
+            {
+                copy.DirectContent.LocalDestination(name, dest);
+            }
+            finally
+            {
+                counter.SetValue(copy, current);
+            }
         }
 
         /// <summary>
