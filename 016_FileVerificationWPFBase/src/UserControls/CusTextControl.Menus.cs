@@ -125,13 +125,14 @@ namespace FileVerification.WPFBase.UserControls
         }
 
         /// <summary>
-        /// Accepts every tracked change of the document.
+        /// Settles every tracked change of the document the way 删除此修订ToolStripMenuItem_Click
+        /// settles one.
         /// </summary>
         private void DeleteAllEdittingBookMardMenu_Click(object sender, EventArgs e)
         {
             foreach (var change in TextControl.TrackedChanges.Cast<TrackedChange>().ToArray())
             {
-                TextControl.TrackedChanges.Remove(change, true);
+                TextControl.TrackedChanges.Remove(change, false);
             }
             IsContentChanged = true;
         }
