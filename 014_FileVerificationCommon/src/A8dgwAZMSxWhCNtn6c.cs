@@ -183,6 +183,7 @@ namespace FileVerification.Common
         附件监督结果 = 157,
         非公开申请其他审查文件_其他 = 158,
         项目pdf = 159,
+        招投标书提供的服务 = 160,
     }
 
     /// <summary>

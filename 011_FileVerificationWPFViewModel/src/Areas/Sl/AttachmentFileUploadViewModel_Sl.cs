@@ -33,7 +33,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl
                 if (Equals(projectEditInfo, value))
                     return;
                 projectEditInfo = value;
-                OnPropertyChanged(_ => ProjectEditInfo);
+                this.OnPropertyChanged(_ => ProjectEditInfo);
             }
         }
 

@@ -22,6 +22,10 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
     /// </summary>
     public class CheckAndVerifyFileBuss_RalvaDex : CheckVmBussBase
     {
+        // Prefixes of the field codes the bid-file checker's messages name.
+        private const string EncryptBSSC = "EncryptBSSC";
+        private const string EncryptZB = "EncryptZB";
+
         /// <summary>
         /// 压解标书文件列表
         /// </summary>

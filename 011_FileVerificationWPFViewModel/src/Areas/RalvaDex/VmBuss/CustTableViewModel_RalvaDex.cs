@@ -51,7 +51,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             
             // Set before TryClose so the caller sees a positive result once the dialog is closed.
             WindowDialogResult = true;
-            TryClose(true);
+            TryCloseAsync(true);
         }
     }
 }

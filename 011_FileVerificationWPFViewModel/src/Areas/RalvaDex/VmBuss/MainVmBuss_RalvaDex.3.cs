@@ -276,7 +276,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
-                ViewModelExtensions.GetVM<ViewModelBase.Main.WordEditViewModel>().LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                ViewModelExtensions.GetVM<WordEditViewModel>().LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
 
             //修改过的表分部数据
@@ -326,7 +326,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                ViewModelExtensions.GetVM<ViewModelBase.Main.WordEditViewModel>().LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
+                ViewModelExtensions.GetVM<WordEditViewModel>().LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
 
             //修改过的表分部数据

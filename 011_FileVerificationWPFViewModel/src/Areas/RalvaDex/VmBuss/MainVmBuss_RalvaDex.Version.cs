@@ -343,8 +343,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 }
             }
 
-            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "3.35", sameIssureIgnoreRest: false)
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "3.35", isEqualreturnTrue: false)
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 XElement prjInfoDb = prjFileInfo.XElementConfig.Element("PrjInfo");
                 var cyInfoBdElements = prjInfoDb?.Elements("Bd");
@@ -451,7 +451,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             }
 
             if (prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion == ""
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 if (prjFileInfo.ProjectInfoList.Where(t => t.Id == "").Select(t => t.Value).FirstOrDefault() == "")
                 {
@@ -498,8 +498,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 ViewModelExtensions.GetVM<WordEditViewModel>(false).UpdateAllWord(true);
             }
 
-            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", sameIssureIgnoreRest: false)
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", isEqualreturnTrue: false)
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 var projectInfo1 = prjFileInfo.ProjectInfoList.FirstOrDefault(t => t.Id == "");
                 if (projectInfo1 != null)
@@ -517,8 +517,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 ViewModelExtensions.GetVM<WordEditViewModel>(false).UpdateAllWord(true);
             }
 
-            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", sameIssureIgnoreRest: false)
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", isEqualreturnTrue: false)
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 var techArticle = prjFileInfo.TechArticlesList.FirstOrDefault(t => t.TitleNum == "");
                 if (techArticle != null)
@@ -569,8 +569,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 }
             }
 
-            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", sameIssureIgnoreRest: false)
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", isEqualreturnTrue: false)
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 XElement prjInfoDb = prjFileInfo.XElementConfig.Element("PrjInfo");
                 var cyInfoBdElements = prjInfoDb?.Elements("Bd");
@@ -607,7 +607,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             }
 
             if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "")
-                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false))
+                && FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false))
             {
                 var projectInfo1 = prjFileInfo.ProjectInfoList.Where(t => t.Id == "").FirstOrDefault();
                 if (projectInfo1 != null && projectInfo1.Value == "")
@@ -867,8 +867,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 }
             }
 
-            if (FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, sameIssureIgnoreRest: false)
-                && FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", sameIssureIgnoreRest: false))
+            if (FormatHelper.SortIdxCompare("", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, isEqualreturnTrue: false)
+                && FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "", isEqualreturnTrue: false))
             {
                 var projectInfo1 = prjFileInfo.ProjectInfoList.FirstOrDefault(t => t.Id == "");
                 if (projectInfo1 != null)

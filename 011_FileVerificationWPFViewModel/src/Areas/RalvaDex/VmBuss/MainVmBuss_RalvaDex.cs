@@ -3,6 +3,7 @@ using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
 using System;
+using System.Linq;
 using FileVerification.Business.DataManager;
 using FileVerification.WPF.ViewModelBase.Buss;
 
@@ -13,6 +14,48 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
         public MainVmBuss_RalvaDex(IWindowManager windowManager, IMessageBoxService messageBoxService)
            : base(windowManager, messageBoxService)
         { 
+        }
+
+        /// <summary>
+        /// Fills each row's summary column with the sum of its decimal and number columns, as the
+        /// table editor does when a cell is left (UCProjectTable); text that does not parse counts 0.
+        /// </summary>
+        private void InitProjectTableSumMoneyData(BidderFileInfo bidderFile)
+        {
+            foreach (ProjectTable table in bidderFile.ProjectTableList)
+            {
+                ProjectSpecializedInfo sumColumn = table.TabColumns?.FirstOrDefault(x => x.IsSummaryColumn);
+                if (sumColumn == null || table.TabRows == null)
+                {
+                    continue;
+                }
+                foreach (ProjectSpecializedRowInfo row in table.TabRows)
+                {
+                    double total = 0;
+                    foreach (ProjectSpecializedInfo column in table.TabColumns.Where(x => !x.IsSummaryColumn && (x.Type == "decimal" || x.Type == "number")))
+                    {
+                        if (row.TabRows.ContainsKey(column.Id))
+                        {
+                            double.TryParse(row.TabRows[column.Id].Value, out double value);
+                            total += value;
+                        }
+                    }
+                    if (row.TabRows.ContainsKey(sumColumn.Id))
+                    {
+                        row.TabRows[sumColumn.Id].Value = total.ToString();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the technical and preliminary evaluation lists from the config with the
+        /// project's current values.
+        /// </summary>
+        private void UpdateEvaluateInfoByProject(BidderFileInfo prjFileInfo)
+        {
+            prjFileInfo.TechArticlesList.ResetList(EvaluateInfoManager.ReLoadTechEvaluateInfo(prjFileInfo.SelectList, prjFileInfo.XElementConfig, prjFileInfo.ProjectInfoList));
+            prjFileInfo.PrimaryEvaluateInfoList.ResetList(EvaluateInfoManager.ReLoadPrimaryEvaluateInfo(prjFileInfo.XElementConfig, prjFileInfo.ProjectInfoList));
         }
 
         /// <summary>

@@ -370,9 +370,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                 PrepareWordFieldText(prjFileInfo, null);
                                 if (FileHelper.IsWordFile(wordPath))
                                 {
-                                    // This is the only inline editor that passes true as the last
-                                    // argument of the full document update.
-                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict, true);
+                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
                                 }
                             }));
                             return false;

@@ -33,7 +33,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTextFieldEmptyValueCache, FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache, FileVerification.WPF.ViewModelBase.Common.StaticObj.DiabledWordFields,
 FileVerification.WPF.ViewModelBase.Common.StaticObj.SyncCanEditWordFieldDict);
                     this.WindowDialogResult = true;
-                    this.TryClose(true);
+                    this.TryCloseAsync(true);
                 }));
             }), "2638");
         }

@@ -205,6 +205,16 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 {
                     return false;
                 }
+                // What the inline editors do on confirm: the value, or the field's empty
+                // placeholder, goes to the clicked range and the text cache, as after the text
+                // dialog below.
+                System.Action<ValidateInfo, ProjectNumberInfo> trySelectAction = (v, i) =>
+                {
+                    var selectedValue = string.IsNullOrWhiteSpace(i.Value) ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(i.WordFieldName) : i.Value;
+                    wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, selectedValue);
+                    StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, selectedValue, (id, oldText) => selectedValue);
+                    afterFieldClick();
+                };
                 switch (validate.Type)
                 {
                     case Am.Type.String:
