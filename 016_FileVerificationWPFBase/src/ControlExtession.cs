@@ -18,9 +18,9 @@ namespace FileVerification.WPFBase
         }
 
         /// <summary>
-        /// Selects, and brings into view, the tree item that shows item.
+        /// Selects, and brings into view, the tree item that shows item; false when no item shows it.
         /// </summary>
-        public static void SelectObject(ItemsControl tree, object item)
+        public static bool SelectObject(this ItemsControl tree, object item)
         {
             var container = FindContainer(tree, item);
             if (container != null)
@@ -28,6 +28,7 @@ namespace FileVerification.WPFBase
                 container.IsSelected = true;
                 container.BringIntoView();
             }
+            return container != null;
         }
 
         private static TreeViewItem FindContainer(ItemsControl parent, object item)

@@ -35,6 +35,7 @@ namespace Aspose.Words
         public void Save(Stream stream, SaveFormat saveFormat) { var b = System.Text.Encoding.UTF8.GetBytes(GetText()); stream.Write(b, 0, b.Length); }
         public void Save(Stream stream, Saving.SaveOptions saveOptions) => Save(stream, SaveFormat.Unknown);
         public new Document Clone() => (Document)MemberwiseClone();
+        public Document ExtractPages(int index, int count) => index < PageCount && count > 0 ? Clone() : new Document();
     }
 
     public enum RevisionType { Insertion, Deletion, FormatChange, StyleDefinitionChange, Moving }

@@ -907,6 +907,8 @@ namespace FileVerification.Common.Entities
     public const string SEL = "SEL";
     public const string SET_CONFIG_JSON = "SET_CONFIG_JSON";
     public const string SignRszy = "SignRszy";
+    public const string SjTaxType_Amount = "按金额模式";
+    public const string SjTaxType_Tab = "按费用列表";
     public const string SPACE_CHAR = "SPACE_CHAR";
     public const string SpecCharAttachmentOpenType = "SpecCharAttachmentOpenType";
     public const string SPECIAL_CHAR_FIELD_NAME = "SPECIAL_CHAR_FIELD_NAME";
