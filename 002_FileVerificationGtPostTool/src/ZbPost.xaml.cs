@@ -52,7 +52,7 @@ namespace FileVerification.GtPostTool
         private string _filePath = "";
         private bool _isSuccess = false;
         private string _fileFilter = "投标文件 (*.gxtzb)|*.gxtzb|投标文件 (*.gxtbiao)|*.gxtbiao|All Files (*.*)|*.*";
-        private string[] _allowedExts = {".PDF", ".TXT", ".DOC", ".DOCX", ".RTF", ".PNG", ".JPG", ".JPEG"};
+        private string[] _allowedExts = {".PDF", ".TXT", ".DOC", ".DOCX", ".RTF", ".PNG", ".JPG", ".JPEG", ".GXTZB", ".GXTBIAO"};
 
         #endregion
 
@@ -726,7 +726,7 @@ namespace FileVerification.GtPostTool
             // edition-specific business object prepares the document before it is loaded; the out
             // flag is not used afterwards.
             vmUnBuss.BeforeLoadData(document, false, out filterSyncToPrerequisiteDoc);
-            vmBuss.LoadData(document);
+            vmBuss.LoadData(document, false);
             ProjectFileManager.Instance.ReloadWordTemplateList(document);
             PdfOperate pdfBuss = new PdfOperate();
             List<WordTemplateConfigInfo> data = new List<WordTemplateConfigInfo>();

@@ -16,7 +16,7 @@ namespace FileVerification.Tests.GtPostTool
     {
         // Answers one request on 127.0.0.1 with the given body (plain HTTP over a socket, as Mono's
         // HttpListener and HttpWebRequest disagree on chunking); hands back request line and body.
-        private static Task<string[]> AnswerOnce(out string baseUrl, string body)
+        internal static Task<string[]> AnswerOnce(out string baseUrl, string body)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -31,14 +31,20 @@ namespace FileVerification.Tests.GtPostTool
                     int length = 0;
                     while (!string.IsNullOrEmpty(line = reader.ReadLine()))
                         if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(15).Trim());
-                    var received = new char[length];
-                    for (int n = 0; n < length; ) n += reader.Read(received, n, length - n);
+                    // Content-Length counts UTF-8 bytes, the reader hands back chars.
+                    var received = new StringBuilder();
+                    for (int n = 0; n < length; )
+                    {
+                        var c = (char)reader.Read();
+                        received.Append(c);
+                        n += Encoding.UTF8.GetByteCount(new[] { c });
+                    }
                     var answer = Encoding.UTF8.GetBytes(body);
                     var head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
                     stream.Write(head, 0, head.Length);
                     stream.Write(answer, 0, answer.Length);
                     listener.Stop();
-                    return new[] { requestLine.Split(' ')[1], new string(received) };
+                    return new[] { requestLine.Split(' ')[1], received.ToString() };
                 }
             });
         }
