@@ -335,5 +335,10 @@ namespace FileVerification.WPF.ViewModel
                 TryCloseAsync(true);
             });
         }
+
+        /// <summary>
+        /// Loading text shown while a region table saves (CustTableViewModel_QuavoVel).
+        /// </summary>
+        public const string HEIGHT = "保存中... ...";
     }
 }

@@ -231,9 +231,7 @@ namespace FileVerification.WPF.ViewModel
 
                     string clsbYgjjData = TorreTecManager.GetClsbYgjjData(ZbjgggInfo, _tbDataXmlPath, zbtzsFile, qdFilePath, isInGtNetwork);
 
-                    // "sss" formats the seconds as three digits with a leading zero, so 14:05:07
-                    // gives "140507" followed by "007".
-                    string generateTime = DateTime.Now.ToString("yyyyMMddHHmmsss");
+                    string generateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     string gtZbxxJson = TorreTecManager.GetGtZbxxJson(ZbjgggInfo, clsbYgjjData, isInGtNetwork, true, generateTime);
 
                     //提交观通行政监督平台

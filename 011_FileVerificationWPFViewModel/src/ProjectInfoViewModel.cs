@@ -301,7 +301,7 @@ namespace FileVerification.WPF.ViewModel
                         }
                     case "DetailEvaluateSwbViewModel":
                         {
-                            DetailEvaluateSwbTableViewModel tabTableItem = VmBussFactory.CreateDetailSwbEvaluateViewModel(CurrentProjectInfo.TemplateFileType);
+                            DetailEvaluateViewModel tabTableItem = VmBussFactory.CreateDetailSwbEvaluateViewModel(CurrentProjectInfo.TemplateFileType);
                             tabTableItem.IsSwb = true;
                             tabTableItem.Init(tabItem);
                             Helper.InsertObjToList(TabItems, tabInsertIndex++, tabTableItem);
@@ -673,7 +673,7 @@ namespace FileVerification.WPF.ViewModel
                         return;
                     }
                 }
-                TorreTecManager.HtDataConvert(CurrentProjectInfo, isReadOldData, ref containwordFieldName);
+                TorreTecManager.HtDataConvert(CurrentProjectInfo, out containwordFieldName);
                 TorreTecManager.LoadHtProjectInfos(CurrentProjectInfo);
                 foreach (var prj in CurrentProjectInfo.ProjectInfoList.Where(x => x.IsHtField))
                 {

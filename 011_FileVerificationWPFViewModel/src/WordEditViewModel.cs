@@ -177,7 +177,7 @@ namespace FileVerification.WPF.ViewModel
                         // That keeps rich-text content from being written into a file that has no
                         // such field.
                         var bookMarkContent = StaticObj.WordRichTextFieldBookmarkCache.Where(x => WordTemplateList.Any(y => y.DocumentUrl == doc && !string.IsNullOrEmpty(y.ContainwordFieldName) && y.ContainwordFieldName.Contains(x.Key))).ToDictionary(p => p.Key, p => p.Value);
-                        _WordOperate.DynamicSwitchWord(fullDoc, CurrentProjectInfo.ValidateList, bookMarkContent);
+                        _WordOperate.DynamicSwitchWord(fullDoc, CurrentProjectInfo.ValidateList, bookMarkContent, null, null, null, null, null, null);
                         // The rich-text cache is shared by every parallel iteration and is cleared
                         // once it has been consumed here.
                         StaticObj.WordRichTextFieldBookmarkCache.Clear();

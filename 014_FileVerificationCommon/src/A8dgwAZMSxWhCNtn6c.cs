@@ -1077,6 +1077,8 @@ namespace FileVerification.Common
         项目经理简历 = 361,
         齐鲁中标二级 = 362,
         齐鲁中标通知书一级 = 363,
+        KC_1_1 = 364,
+        招标函 = 365,
     }
 
     /// <summary>
@@ -1126,6 +1128,10 @@ namespace FileVerification.Common
         /// 后续更新
         /// </summary>
         BehindUpdate,
+        /// <summary>
+        /// 由模板新生成的投标文件 (MainVmBuss_Glyh)
+        /// </summary>
+        TemplateToBidder,
     }
 
     public enum WdHorizontalAlignment

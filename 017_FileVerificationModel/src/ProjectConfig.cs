@@ -336,5 +336,11 @@ namespace FileVerification.Model
             }
         }
 
+        /// <summary>
+        /// When set, a partial Welvovio document build also takes the tables with a negative fixed index
+        /// (WordEditVmBuss_Welvovio); off unless a caller turns it on.
+        /// </summary>
+        public static bool UseStrictEAManualHf { get; set; }
+
     }
 }

@@ -88,6 +88,16 @@ namespace FileVerification.WPF.ViewModel
         {
             public const string MessageOpenFolder = "文件已保存，是否打开所在文件夹？";
         }
+
+        /// <summary>
+        /// Flag texts of the field definitions (IsEnabled, IsCheckBox), the area field type and the
+        /// supplementary-tender field with its yes value (MainVmBuss_PelterixZgys).
+        /// </summary>
+        public const string StrYes = "true";
+        public const string StrNo = "false";
+        public const string StrArea = "area";
+        public const string StrIsSupplementTenderProjectCode = "StrIsSupplementTenderProjectCode";
+        public const string StrIsSupplementTenderY = "是";
     }
 
     /// <summary>

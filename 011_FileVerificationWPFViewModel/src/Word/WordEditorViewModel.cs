@@ -116,7 +116,7 @@ namespace FileVerification.WPF.ViewModel.Word
         /// Requires non-null validate and model, since their members are read here; select may be
         /// null, in which case SelectInfo and CheckCmbData stay unset.
         /// </summary>
-        public WordEditorViewModel(ValidateInfo validate, ProjectNumberInfo model, SelectInfo select, Action<ValidateInfo, ProjectNumberInfo> valueChanageAction)
+        public WordEditorViewModel(ValidateInfo validate, ProjectNumberInfo model, SelectInfo select = null, Action<ValidateInfo, ProjectNumberInfo> valueChanageAction = null)
         {
             _ModelValue = "";
             this.Validate = validate;

@@ -101,5 +101,25 @@ namespace FileVerification.WPF.ViewModelBase.Common
             public const string Items = "Items";
             public const string ProjectEditInfo = "ProjectEditInfo";
         }
+
+        /// <summary>
+        /// Marker in a text tab's display name for a tab without a word number (ProjectReuseInfoViewModel
+        /// leaves such tabs out); it holds its own name.
+        /// </summary>
+        public const string NullWordNumber = "NullWordNumber";
+
+        /// <summary>
+        /// Word field names of the rescue region's qualification, date, tender-sum and upload fields
+        /// (WordEditVmBuss_Pelleno) and the prefix of the survey region's load-bearing fields
+        /// (WordEditVmBuss_PelterixZgys); each holds its own name.
+        /// </summary>
+        public const string WT_ZZNR = "WT_ZZNR";
+        public const string WT_ZZXX = "WT_ZZXX";
+        public const string WT_DATE = "WT_DATE";
+        public const string WT_BEFORE_DATE = "WT_BEFORE_DATE";
+        public const string WT_SFGFSlsUpload = "WT_SFGFSlsUpload";
+        public const string WORD_TENDERSUM_LOT1 = "WORD_TENDERSUM_LOT1";
+        public const string WORD_TENDERSUM_LOT2 = "WORD_TENDERSUM_LOT2";
+        public const string LOADBAR = "LOADBAR";
     }
 }

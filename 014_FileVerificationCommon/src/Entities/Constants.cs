@@ -1217,5 +1217,32 @@ namespace FileVerification.Common.Entities
     public const string zipExtension = ".zip";
     public const string ZjlxIdentity = "ZjlxIdentity";
     public const string ZjnrIdentity = "ZjnrIdentity";
+    // Tender-side region names (011: JaltaLin, FjJl, Pelleno); each holds its own name.
+    public const string APPLY_NATURE_WORD_FIELD_CODE_G = "APPLY_NATURE_WORD_FIELD_CODE_G";
+    public const string APPLY_NATURE_WORD_FIELD_CODE_N = "APPLY_NATURE_WORD_FIELD_CODE_N";
+    public const string ImageType = "ImageType";
+    public const string MARK_APPLY_CONTENT = "MARK_APPLY_CONTENT";
+    public const string MARK_ATTACHMENT_FILE = "MARK_ATTACHMENT_FILE";
+    public const string MARK_BIDDE_CONFIGURATION = "MARK_BIDDE_CONFIGURATION";
+    public const string MARK_BIDDE_CONFIGURATION_CREDENTIAL_TABLE = "MARK_BIDDE_CONFIGURATION_CREDENTIAL_TABLE";
+    public const string MARK_OTHER_TABLE = "MARK_OTHER_TABLE";
+    public const string MARK_PJFS = "MARK_PJFS";
+    public const string MARK_PROJECT_INFO = "MARK_PROJECT_INFO";
+    public const string MARK_PROJECT_INFO_BIDDERANAME = "MARK_PROJECT_INFO_BIDDERANAME";
+    public const string MARK_PROJECT_INFO_BIDNUMBER = "MARK_PROJECT_INFO_BIDNUMBER";
+    public const string MARK_PROJECT_INFO_BID_SECTION_NAME = "MARK_PROJECT_INFO_BID_SECTION_NAME";
+    public const string MARK_PROJECT_INFO_INVCODE = "MARK_PROJECT_INFO_INVCODE";
+    public const string MARK_PROJECT_INFO_PARTYA = "MARK_PROJECT_INFO_PARTYA";
+    public const string MARK_PROJECT_INFO_PARTYBNAME = "MARK_PROJECT_INFO_PARTYBNAME";
+    public const string MARK_PROJECT_INFO_PROJECTABANAME = "MARK_PROJECT_INFO_PROJECTABANAME";
+    public const string PROJECT = "PROJECT";
+    public const string TABLENAME_SHZHGSJ = "TABLENAME_SHZHGSJ";
+    public const string TABLENAME_TBPJ = "TABLENAME_TBPJ";
+    public const string TABLENAME_ZTSHJL = "TABLENAME_ZTSHJL";
+    public const string XSLJZ = "XSLJZ";
+    public const string YESORNO = "YESORNO";
+    // Attachment subfolders of the TalnoVia tender documents and of the other attachments.
+    public const string TENDER_ATTACH_RELATIVEPATH = "投标文件";
+    public const string ATTACH_RELATIVEPATH = "资信业绩";
   }
 }

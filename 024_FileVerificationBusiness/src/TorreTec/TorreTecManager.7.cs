@@ -612,7 +612,7 @@ namespace FileVerification.Business.TorreTec
         public static string GetGtZbxxJson(ZbjgggInfo zbjgggInfo,
            string zbPostInfo, 
           
-            bool isInGtNetwork, bool isDzb)
+            bool isInGtNetwork, bool isDzb, string generateTime = null)
         {
             GtPostData data = new GtPostData
             {
@@ -623,7 +623,7 @@ namespace FileVerification.Business.TorreTec
 
             var dataSend = ProtoBufHelper.SerializeToString(data, true);
 
-            var time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            var time = generateTime ?? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
             var obj = new
             {
@@ -644,5 +644,66 @@ namespace FileVerification.Business.TorreTec
 
 
 
+            /// <summary>
+        /// File-archive record sent with the award files (BaseInfoCheck.CheckFileData); generateTime is the
+        /// ImportTime of the result record it belongs to (GetGtZbxxJson).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetFilePostInfo(ZbjgggInfo zbjgggInfo, bool isInGtNetwork, bool isDzb, string generateTime)
+        {
+            var obj = new
+            {
+                Xmmc = zbjgggInfo.Xmmc,
+                Bjbh = zbjgggInfo.Bjbh + zbjgggInfo.Bdh,
+                ImportTime = generateTime,
+                TemplateType = zbjgggInfo.TemplateType,
+                Format = "9",
+                User = BaseEnv.CurrentUser?.UserName ?? "",
+                IsDw = !isInGtNetwork,
+                IsDzb = isDzb
+            };
+
+            return JsonHelper.Serialize(obj);
+        }
+
+        /// <summary>
+        /// Package (section) number of the imported checklist: the biddingSectionNo value the award data
+        /// put into the project (ApplyGtZbInfo).
+        /// </summary>
+        public static string GetGtChbPackageId(BidderFileInfo prjFile)
+        {
+            return prjFile.ProjectInfoList.FirstOrDefault(p => p.Name == nameof(GtZbInfo.biddingSectionNo))?.Value ?? "";
+        }
+
+        /// <summary>
+        /// Writes the current values of the given contract fields into the fields of the contract chapter
+        /// documents, leaving everything else in them as it is.
+        /// </summary>
+        public static void ReloadContractFieldValue(BidderFileInfo prjFile, List<ValidateInfo> fields)
+        {
+            var htChapter = prjFile.WordTemplateConfigList.FirstOrDefault(x => x.IsHtChapter == true);
+            if (htChapter == null || fields == null || fields.Count == 0)
+                return;
+            var docs = prjFile.WordTemplateConfigList.Where(x => x == htChapter || x.ParentIdx == htChapter.Idx)
+                .Select(x => Path.Combine(prjFile.BaseDir, x.DocumentUrl ?? "")).Where(File.Exists).Distinct().ToList();
+            foreach (var doc in docs)
+            {
+                using (ServerTextControl sc = new ServerTextControl())
+                {
+                    sc.Create();
+                    sc.Load(doc, StreamType.WordprocessingML);
+                    foreach (ApplicationField field in sc.ApplicationFields.Cast<ApplicationField>().ToList())
+                    {
+                        if (field.Parameters == null || field.Parameters.Length < 2)
+                            continue;
+                        var v = fields.FirstOrDefault(x => x.WordFieldName == field.Parameters[1] || x.WordFieldName + "#" == field.Parameters[1]);
+                        var prj = v == null ? null : prjFile.ProjectInfoList.FirstOrDefault(p => p.Id == v.Id);
+                        if (prj != null)
+                            field.Text = prj.Value ?? "";
+                    }
+                    sc.Save(doc, StreamType.WordprocessingML);
+                }
+            }
+        }
     }
 }

@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using FileVerification.EnvironmentUtil;
 using Newtonsoft.Json.Linq;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 
 namespace FileVerification.WPF.ViewModel.Areas.FjJl
 {

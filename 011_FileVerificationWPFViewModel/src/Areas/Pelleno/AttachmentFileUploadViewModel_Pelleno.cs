@@ -239,7 +239,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno
                     // and rebuilds the whole document instead of just the attachment table.
                     if (file.FileType == AttachmentType.作业人员报名表)
                     {
-                        ShowSubBaseForm(delegate
+                        ShowSubBaseForm(() =>
                         {
                             CurrentProjectInfo.SaveEditProjectTable(ProjectEditInfo.AllProjectTableList);
                             GetVM<WordEditViewModel>().UpdateAllWord();
@@ -275,7 +275,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno
                 if (file.FileFormat.ToUpper().Equals("PDF"))
                 {
                     var vm = GetNewVM<PDFPreviewViewModel>();
-                    vm.SetPdfPath("预览", previewPath, isloop: true);
+                    vm.SetPdfPath("预览", previewPath);
                     WindowManager.ShowDialog(vm);
                 }
                 else if (file.FileType == AttachmentType.作业人员报名表)

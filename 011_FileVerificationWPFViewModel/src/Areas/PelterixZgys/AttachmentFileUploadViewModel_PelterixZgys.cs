@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 using FileVerification.Business;
 namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
 {
-    public class AttachmentFileUploadViewModel_PelterixZgys : FileVerification.WPF.ViewModelBase.Areas.Pelterix.AttachmentFileUploadViewModel
+    public class AttachmentFileUploadViewModel_PelterixZgys : AttachmentFileUploadViewModel
     {
         public AttachmentFileUploadViewModel_PelterixZgys(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager, messageBoxService)

@@ -122,6 +122,12 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
             EventAggregator.PublishOnUIThreadAsync("HeightRefresh");
         }
         /// <summary>
+        /// Project type values of the E-1-4 field (SetZgysJsnlType).
+        /// </summary>
+        private const string projectType_GzlName = "工作类";
+        private const string projectType_NotGzlName = "非工作类";
+
+        /// <summary>
         /// Accepts either a bool-like value or a list of [isSetGzl, isNeedRefresh]; isNeedRefresh
         /// defaults to true when absent.
         /// </summary>

@@ -15,6 +15,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
     /// </summary>
     public class PrimaryEvaluateTableViewModel_QuavoVel : PrimaryEvaluateTableViewModel
     {
+        /// <summary>
+        /// Command text of an added row.
+        /// </summary>
+        private const string Operate = "删除";
+
         public PrimaryEvaluateTableViewModel_QuavoVel(IMessageBoxService messageBoxService, IWindowManager windowMange) : base(messageBoxService, windowMange)
         {
         }

@@ -4,6 +4,7 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
+using FileVerification.WPF.ViewModelBase.Buss;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;

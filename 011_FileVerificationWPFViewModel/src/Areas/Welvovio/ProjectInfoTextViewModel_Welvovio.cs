@@ -5,6 +5,7 @@ using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Common;
 using Zenrefen.BaseInfoCheck;
+using Helper = FileVerification.Common.Helper;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -339,7 +339,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 var prjInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == @"工程投标资格预审标段描述");
                 if (prjInfo != null)
                 {
-                    var content = Env_FjJl.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, ZbdlEditInfo.TableCode1, isFont: true);
+                    var content = Env_FjJl.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, ZbdlEditInfo.TableCode1, true);
                     prjInfo.Value = content;
                 }
                 editTabIds.Add(@"工程投标资格预审标段描述");
@@ -351,7 +351,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 var prjInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == @"工程投标标段描述");
                 if (prjInfo != null)
                 {
-                    var content = Env_FjJl.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, ZbdlEditInfo.TableCode2, isFont: false);
+                    var content = Env_FjJl.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, ZbdlEditInfo.TableCode2, false);
                     prjInfo.Value = content;
                 }
                 editTabIds.Add(@"工程投标标段描述");

@@ -138,7 +138,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                                 {
                                     // Tables are passed as null here, so this refresh rewrites
                                     // text and checkboxes but leaves tables untouched.
-                                    wordOperate.UpdateAllWord(currentDocPath, prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, table: null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
+                                    wordOperate.UpdateAllWord(currentDocPath, prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
                                 }
                                 return true;
                             }
@@ -310,7 +310,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                                 PrepareWordFieldText(prjFileInfo);
                                 if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                                 {
-                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, table: null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
+                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
                                 }
                                 return true;
                             }

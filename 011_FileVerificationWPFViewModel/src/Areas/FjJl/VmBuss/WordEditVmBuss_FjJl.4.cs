@@ -307,7 +307,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 {
                     // Column E of the header shows the total maximum and minimum scores, summed
                     // over the top-level review items.
-                    cell.OriginalValue = string.Format("投标人最高得分：{0}，最低得分：{1}", techReviewArticleses.Sum(x => x.ScoreHeight), techReviewArticleses.Sum(x => x.ScoreLow));
+                    cell.OriginalValue = string.Format("投标人最高得分：{0}，最低得分：{1}", techReviewArticleses.Sum(x => Helper.ToDecimal(x.ScoreHeight)), techReviewArticleses.Sum(x => Helper.ToDecimal(x.ScoreLow)));
                 }
                 else
                 {

@@ -21,6 +21,11 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
         /// </summary>
         /// <param name="prjInfo"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Note added to the quantity-table wording for projects other than the 数政 types (GetFZGCTable).
+        /// </summary>
+        private const string isNullText = "（无更正的填写“无”）";
+
         public static WordDataTable GetFZGCTable(BidderFileInfo prjInfo)
         {
             // Only the presence of one of these field names counts here; their values are not

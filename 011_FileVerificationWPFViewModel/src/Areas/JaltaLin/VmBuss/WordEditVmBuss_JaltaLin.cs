@@ -993,7 +993,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                     cell.Style.Width = colWidths[colIndex - 1];
                                     cell.OriginalValue = tempTables.PfbzName;
                                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                                    cell.Style.VerticalAlignment = WdVerticalAlignment.Left;
+                                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                     row.Cells.Add(cell);
                                 }
                                 break;

@@ -137,22 +137,22 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                     {
                         if (!string.IsNullOrEmpty(prjInfo.Value) && !prjInfo.IsCanEditAfterSync)
                         {
-                            validateInfo.IsEnabled = false;
+                            validateInfo.IsEnabled = "false";
                             StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                         }
                         else
                         {
-                            validateInfo.IsEnabled = true;
+                            validateInfo.IsEnabled = "true";
                             // Dictionary.Add throws on a duplicate key, so two project infos
                             // mapping to the same WordFieldName abort the whole load.
                             StaticObj.SyncCanEditWordFieldDict.Add(validateInfo.WordFieldName, prjInfo.DefaultValue);
                         }
                     }
-                    else if (validateInfo.IsHtField && validateInfo.IsEnabled == false)
+                    else if (validateInfo.IsHtField && validateInfo.IsEnabled == "false")
                     {
                         StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                     }
-                    else if (!string.IsNullOrWhiteSpace(prjInfo.DefaultValue) && validateInfo.IsCheckBox != true && validateInfo.Type != "select" && validateInfo.Type != Constants.TipType && validateInfo.Type != Constants.SpecCharType)
+                    else if (!string.IsNullOrWhiteSpace(prjInfo.DefaultValue) && validateInfo.IsCheckBox != "true" && validateInfo.Type != "select" && validateInfo.Type != Constants.TipType && validateInfo.Type != Constants.SpecCharType)
                     {
                         StaticObj.SyncCanEditWordFieldDict.Add(validateInfo.WordFieldName, prjInfo.DefaultValue);
                     }

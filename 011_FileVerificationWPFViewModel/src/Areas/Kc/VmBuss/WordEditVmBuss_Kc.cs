@@ -37,7 +37,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         var editInfo = prjFileInfo.GetEditInfo(true);
                         tablesVm.Init(editInfo, "KC_Zb_Table_RY", "NRMS_KCSHCJGFB E.11", "");
                         WindowManager.ShowDialog(tablesVm);
-                        string content_tbqy = Env_Kc.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "NRMS_KCSHCJGFB E.10");
+                        string content_tbqy = Env_Kc.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "NRMS_KCSHCJGFB E.10", true);
                         var tqsx_hd = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "NRMS_KCSHCJGFB E.10");
                         if (tqsx_hd != null)
                         {
@@ -281,6 +281,35 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                 // before they can be edited.
                                 if (!IsFieldCanEdit(prjFileInfo, fieldCode, validate))
                                     return false;
+
+                                // Editor callbacks: the chosen value (or the field's empty text) goes
+                                // into the document and the cache; a checkbox group also re-marks its
+                                // "<field>-<value>" boxes.
+                                void FieldValueClicked(ValidateInfo v, ProjectNumberInfo i)
+                                {
+                                    var wordValue = string.IsNullOrWhiteSpace(i.Value) ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(i.WordFieldName) : i.Value;
+                                    wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, wordValue);
+                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeText, wordValue, (x, y) => y = wordValue);
+                                    afterFieldClick();
+                                }
+                                void FieldNumClicked(ValidateInfo v, ProjectNumberInfo i) => FieldValueClicked(v, i);
+                                void FieldYearMonthClicked(ValidateInfo v, ProjectNumberInfo i) => FieldValueClicked(v, i);
+                                void FieldDateClicked(ValidateInfo v, ProjectNumberInfo i) => FieldValueClicked(v, i);
+                                void FieldListBoxClicked(ValidateInfo v, ProjectNumberInfo i) => FieldValueClicked(v, i);
+                                void CombiefldClicked(ValidateInfo v, ProjectNumberInfo i) => FieldValueClicked(v, i);
+                                void BoolefleldClicked(ValidateInfo v, ProjectNumberInfo i)
+                                {
+                                    var dictionary = new Dictionary<string, string>();
+                                    foreach (var checkBoxField in allFieldRangeText.Where(x => x.Contains("-") && x.StartsWith(i.WordFieldName)))
+                                    {
+                                        var checkboxValue = checkBoxField.Split('-')[1] == i.Value ? Constants.WORD_CHECK : Constants.WORD_UNCHECK;
+                                        dictionary.AddOrUpdate(checkBoxField, checkboxValue);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(checkBoxField, checkboxValue, (x, y) => y = checkboxValue);
+                                    }
+                                    if (dictionary.Count > 0)
+                                        wordEditView.UpdateWordFieldText(prjFileInfo, dictionary);
+                                    FieldValueClicked(v, i);
+                                }
 
                                 switch (validate.Type)
                                 {
@@ -830,7 +859,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 }
             }
             //获取水泥生产厂拌试验项信息
-            content = Env_Kc.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "NRMS_KCSHCJGFB E.10");
+            content = Env_Kc.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "NRMS_KCSHCJGFB E.10", true);
             // An empty E.10 summary shows "未配置".
             if (string.IsNullOrEmpty(content))
             {

@@ -91,7 +91,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     // The dialog result is set before closing, so the caller sees the confirm as
                     // accepted.
                     this.WindowDialogResult = true;
-                    this.TryClose(true);
+                    this.TryCloseAsync(true);
                 });
             });
         }

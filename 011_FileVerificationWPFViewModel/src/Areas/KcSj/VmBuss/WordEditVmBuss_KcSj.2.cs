@@ -201,7 +201,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     wordEditView.ShowEditElement(FieldEditElementType.编辑信息, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         //弹出文本编辑窗口
-                        var textInfoDialog = ViewModelExtensions.GetVM<WordInfoEditViewModel>();
+                        var textInfoDialog = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         textInfoDialog.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (this.WindowManager.ShowDialog(textInfoDialog) == true)
                         {
@@ -218,7 +218,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         //弹出日期编辑窗口
-                        var textInfoDialog = ViewModelExtensions.GetVM<WordDateEditViewModel>();
+                        var textInfoDialog = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         textInfoDialog.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (this.WindowManager.ShowDialog(textInfoDialog) == true)
                         {
@@ -226,7 +226,9 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                             // whole document is refreshed rather than this range alone.
                             PrepareWordFieldText(prjFileInfo);
                             //更新当前域
-                            base.UpdateAllWord(prjFileInfo, wordEditView, allFieldRangeText, currentDocUrl);
+                            if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
+                                wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,
+                                    StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
                         }
                     }));
                     #endregion

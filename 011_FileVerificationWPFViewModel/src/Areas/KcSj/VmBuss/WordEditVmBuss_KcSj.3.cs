@@ -34,7 +34,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(normalTable);
                 }
 
-                var bimYyxqdTable1 = this.GetBIMYyxqdTable(prjFileInfo);
+                var bimYyxqdTable1 = GetBIMYyxqdTable(prjFileInfo);
                 if (bimYyxqdTable1 != null)
                 {
                     // The BIM table replaces any cached entry with this Pid instead of being added
@@ -63,7 +63,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     // way as in the full build.
                     if (projectTable.Bookmark == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(49260))
                     {
-                        var bimYyxqdTable1 = this.GetBIMYyxqdTable(prjFileInfo);
+                        var bimYyxqdTable1 = GetBIMYyxqdTable(prjFileInfo);
                         if (bimYyxqdTable1 != null)
                         {
                             var remTable = FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.FirstOrDefault(t => t.Pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58008));
@@ -116,17 +116,17 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 {
                     if (isGe30AccountForFile)
                     {
-                        wdt = this.GetKcZbPrimaryTable_NewVersion(prjFileInfo, false);
+                        wdt = GetKcZbPrimaryTable_NewVersion(prjFileInfo, false);
                     }
                     else
                     {
-                        wdt = this.GetKcZbPrimaryTable(prjFileInfo, false);
+                        wdt = GetKcZbPrimaryTable(prjFileInfo, false);
                     }
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59840))
                 {
                     //勘察设计综合单价信息表组装明细
-                    wdt = this.GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58104), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(2474));
+                    wdt = GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58104), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(2474));
                     // This Pid expands into four detail tables. The first three are cached here,
                     // and the fourth goes through the shared add at the end of the loop.
                     if (wdt != null)
@@ -135,14 +135,14 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(wdt);
                     }
 
-                    wdt = this.GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58132), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(37498));
+                    wdt = GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58132), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(37498));
                     if (wdt != null)
                     {
                         wdt.IsHideTable = this.LimitVisibleTable(projectTable, prjFileInfo.ProjectInfoList);
                         FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(wdt);
                     }
 
-                    wdt = this.GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58164), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(22056));
+                    wdt = GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58164), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(22056));
                     if (wdt != null)
                     {
                         wdt.IsHideTable = this.LimitVisibleTable(projectTable, prjFileInfo.ProjectInfoList);
@@ -151,62 +151,62 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
 
                     // No add here on purpose: the common block after the branches caches this last
                     // table, so adding it here too would cache it twice.
-                    wdt = this.GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58192), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48600));
+                    wdt = GetKcSjZbsDateilsTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58192), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48600));
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59876))
                 {
-                    wdt = this.GetKcZbsDateilsTable(prjFileInfo);
+                    wdt = GetKcZbsDateilsTable(prjFileInfo);
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59912))
                 {
                     if (isGe30AccountForFile)
                     {
-                        wdt = this.GetKcZbPrimaryTable_NewVersion(prjFileInfo, true);
+                        wdt = GetKcZbPrimaryTable_NewVersion(prjFileInfo, true);
                     }
                     else
                     {
-                        wdt = this.GetKcZbPrimaryTable(prjFileInfo, true);
+                        wdt = GetKcZbPrimaryTable(prjFileInfo, true);
                     }
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59948))
                 {
                     if (isGe30AccountForFile)
                     {
-                        wdt = this.GetKcZbsDateilsSwbTable_NewVersion(prjFileInfo);
+                        wdt = GetKcZbsDateilsSwbTable_NewVersion(prjFileInfo);
                     }
                     else
                     {
                         // With the older version this Pid gives three tables; the first two are
                         // cached here and the third by the common block at the end of the loop.
-                        wdt = this.GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50008), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48594));
+                        wdt = GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50008), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48594));
                         if (wdt != null)
                         {
                             wdt.IsHideTable = this.LimitVisibleTable(projectTable, prjFileInfo.ProjectInfoList);
                             FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(wdt);
                         }
 
-                        wdt = this.GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50036), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48600));
+                        wdt = GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50036), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(48600));
                         if (wdt != null)
                         {
                             wdt.IsHideTable = this.LimitVisibleTable(projectTable, prjFileInfo.ProjectInfoList);
                             FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(wdt);
                         }
 
-                        wdt = this.GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50064), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(41142));
+                        wdt = GetKcZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(50064), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(41142));
                     }
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59984))
                 {
                     //勘察设计书标综合单价信息表组装明细
-                    wdt = this.GetKcSjZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58252), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(41198));
+                    wdt = GetKcSjZbsDateilsSwbTable(prjFileInfo, WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(58252), WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(41198));
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59102))
                 {
-                    wdt = this.GetKcSjExtendTable(prjFileInfo);
+                    wdt = FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase.GetNormalTable(projectTable, prjFileInfo);
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(59160))
                 {
-                    wdt = this.GetKcSjExtendSubTable(prjFileInfo);
+                    wdt = FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase.GetNormalTable(projectTable, prjFileInfo);
                 }
                 else if (pid == WNBvjtRvVQJlBWQusg.Y3l9Fw2eaJDLiRFBB6.xLVWga0m0d(60020))
                 {

@@ -21,7 +21,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
             StaticObj.WordCheckBoxValueCache.Clear();
             // Stored as the text "true" or "false", because the cache holds strings only.
             string hyz = "false";
-            if (prjFileInfo.ProjectInfoList.Any(x => x.Idx == 11))
+            if (prjFileInfo.ProjectInfoList.Any(x => x.Idx == "11"))
             {
                 hyz = "true";
             }

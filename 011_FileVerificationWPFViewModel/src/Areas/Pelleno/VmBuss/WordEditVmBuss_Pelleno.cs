@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
+using FileVerification.EnvironmentUtil.BaseEnv.Areas.Glyh;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModel.Buss;
 using FileVerification.WPF.ViewModel.Word;
@@ -133,7 +134,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
             }
             // The qualification summary always has a value; an empty result is written as "无" so
             // the field never shows blank.
-            string content = Env_Pelleno.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList);
+            string content = Env_Glyh.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList);
             if (string.IsNullOrEmpty(content))
             {
                 content = "无";
@@ -142,7 +143,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
 
             // Second summary, built from the GT_Eight_Info table. When it is empty, a fixed
             // multi-line text with six numbered items is used instead.
-            content = Env_Pelleno.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, Constants.TableBookmark.GT_Eight_Info, false);
+            content = Env_Glyh.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, Constants.TableBookmark.GT_Eight_Info, false);
             if (string.IsNullOrEmpty(content))
             {
                 content = @"　　8．检验检疫资质情况: \n 　　①近五年未因产品质量问题受到县级及以上质检部门通报和处罚；无 \n 　　②近五年未因产品质量问题涉及诉讼、仲裁或被市场监督管理部门处罚；无 \n 　　③近五年未发生产品回收、退货情形，因发生产品质量问题受到惩罚性赔偿；无 \n 　　④已核发的产品认证证书符合法律法规要求，近五年未发生执行国家法律法规的产品认证工作中，被执法机构处罚现象；无 \n 　　⑤已通过的体系认证证书符合法律法规要求，近五年未因发生产品质量方面问题受到处罚或承担法律责任；无 \n 　　⑥有不良记录的行为是经国家质检总局确认的……。\n";

@@ -56,7 +56,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 // Set before TryClose so the caller reads a positive result.
                 WindowDialogResult = true;
 
-                this.TryClose(true);
+                this.TryCloseAsync(true);
             });
         }
 

@@ -164,14 +164,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     case "TextAreaEdit":
                         // Inline editors return at once. Edits reach linked fields later through
                         // the value-changed callback, not through the return value.
-                        wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.TextBox, new WordEditorViewModel(validate, info, valueChanageAction: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     case "DateEdit":
-                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, valueChanageAction: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     case "NumberEdit":
                     case "MoneyEdit":
-                        wordEditView.ShowEditElement(FieldEditElementType.Number, new WordEditorViewModel(validate, info, cellValueChanged: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
+                        wordEditView.ShowEditElement(FieldEditElementType.Number, new WordEditorViewModel(validate, info, valueChanageAction: (validateInfo, projectNumberInfo) => { LinkValueChanged(prjFileInfo, validateInfo, projectNumberInfo); }));
                         return false;
                     // CheckBoxEdit types are deliberately inert on click. Only IsCheckBox == "Y"
                     // below toggles boxes.

@@ -48,7 +48,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 // Set before TryClose so the caller reads a positive result once the dialog
                 // closes.
                 this.WindowDialogResult = true;
-                this.TryClose(true);
+                this.TryCloseAsync(true);
 
             });
         }

@@ -345,20 +345,20 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                     // recorded for the document field.
                     if (!string.IsNullOrEmpty(d.Value) && !d.IsCanEditAfterSync)
                     {
-                        validateInfo.IsEnabled = false;
+                        validateInfo.IsEnabled = "false";
                         StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                     }
                     else
                     {
-                        validateInfo.IsEnabled = true;
+                        validateInfo.IsEnabled = "true";
                         StaticObj.SyncCanEditWordFieldDict.Add(validateInfo.WordFieldName, d.DefaultValue);
                     }
                 }
-                else if (validateInfo.IsHtField && !validateInfo.IsEnabled)
+                else if (validateInfo.IsHtField && validateInfo.IsEnabled == "false")
                 {
                     StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                 }
-                else if (!string.IsNullOrWhiteSpace(d.DefaultValue) && validateInfo.IsCheckBox != true  &&
+                else if (!string.IsNullOrWhiteSpace(d.DefaultValue) && validateInfo.IsCheckBox != "true"  &&
                           validateInfo.Type != Constants.TipType 
                          && validateInfo.Type != Constants.SpecCharType
                          && validateInfo.Type != Constants.FileNodeType 

@@ -204,7 +204,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             }
                         }
                         //过滤结果集
-                        prjInfos = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjInfos.Where(p => p.IsVisible).ToList());
+                        prjInfos = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjInfos.Where(p => p.IsVisible != 0).ToList());
                         ProjectInfoManager.SetProjectInfoVisible(ProjectFileManager.CurrentBidderFileInfo, prjInfos);
                         // The temp folder is removed only on the success path, after all files
                         // from it have been read.

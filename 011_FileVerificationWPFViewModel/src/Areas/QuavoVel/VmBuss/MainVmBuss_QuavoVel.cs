@@ -92,7 +92,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             ProjectInfoManager.LoadProjectNumberData(bidderFile);
             ProjectTableManager.LoadProjectTableData(bidderFile);
             ProjectFileManager.Instance.LoadAttachmentFileData(bidderFile);
-            LoadAreaData(bidderFile);
+            LoadDataAfterSelectProject(bidderFile);
             // Technical evaluation data only exists in files that were saved before, so a new file
             // skips it.
             if (!isNewFile)

@@ -3,6 +3,7 @@ using FileVerification.Common.Entities;
 using FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase.Buss;
+using static FileVerification.WPF.ViewModelBase.Common.StaticObj;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 			{
 				text = "钻石会员";
 			}
-			if (Common.FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "NewPjbh_FlagStr", orEqual: true))
+			if (Common.FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "NewPjbh_FlagStr", isEqualreturnTrue: true))
 			{
 				text = Common.Helper.TrimAll(text);
 			}
@@ -136,7 +137,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 				content = "无特殊特药";
 			}
 			WordTextFieldValueCache.AddOrUpdate("#tsxm", content, (string v1, string v2) => content);
-			content = Env_QuavoVel.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList);
+			content = Env_QuavoVel.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "7", false);
 			if (string.IsNullOrEmpty(content))
 			{
 				content = "无体检推荐";
@@ -149,7 +150,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 				// The fallback code depends on whether the configuration version is at or after
 				// the NewPjbh_FlagStr marker. The same code is also written back to the "体检增项明细"
 				// item.
-				if (Common.FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "NewPjbh_FlagStr", orEqual: true))
+				if (Common.FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "NewPjbh_FlagStr", isEqualreturnTrue: true))
 				{
 					content = "free001";
 				}

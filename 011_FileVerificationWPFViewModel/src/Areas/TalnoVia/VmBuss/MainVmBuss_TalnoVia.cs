@@ -178,12 +178,12 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
 
                                 // The returned flag is not used; loading fills the lists on the
                                 // file as a side effect.
-                                bool hasValue = EvaluateInfoManager.LoadPrimaryEvaluateInfo(bidderFile, element.GetXmlAttributeValue("v"));
+                                EvaluateInfoManager.LoadPrimaryEvaluateInfo(bidderFile, element.GetXmlAttributeValue("v"));
                             }
                             break;
                         case "TechForm":
                             {
-                                bool hasValue = EvaluateInfoManager.LoadTechEvaluateInfo(bidderFile, element.GetXmlAttributeValue("v"));
+                                EvaluateInfoManager.LoadTechEvaluateInfo(bidderFile, element.GetXmlAttributeValue("v"));
                             }
                             break;
                         default:

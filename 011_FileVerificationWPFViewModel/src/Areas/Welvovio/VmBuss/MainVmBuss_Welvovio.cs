@@ -208,24 +208,24 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         // value is registered instead.
                         if (!string.IsNullOrEmpty(prjInfo.Value) && !prjInfo.IsCanEditAfterSync)
                         {
-                            validateInfo.IsEnabled = false;
+                            validateInfo.IsEnabled = "false";
                             StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                         }
                         else
                         {
-                            validateInfo.IsEnabled = true;
+                            validateInfo.IsEnabled = "true";
                             // Dictionary.Add throws if two parameters map to the same Word field
                             // name, so WordFieldName is expected to be unique among those that
                             // reach here.
                             StaticObj.SyncCanEditWordFieldDict.Add(validateInfo.WordFieldName, prjInfo.DefaultValue);
                         }
                     }
-                    else if (validateInfo.IsHtField && validateInfo.IsEnabled == false)
+                    else if (validateInfo.IsHtField && validateInfo.IsEnabled == "false")
                     {
                         StaticObj.DiabledWordFields.Add(validateInfo.WordFieldName);
                     }                 
                     else if (!string.IsNullOrWhiteSpace(prjInfo.DefaultValue)
-                        && validateInfo.IsCheckBox != true 
+                        && validateInfo.IsCheckBox != "true" 
                         && validateInfo.Type != ValueTypeConstants.ValueType_YeTou 
                         && validateInfo.Type != Constants.TipType
                         && validateInfo.Type != Constants.SpecCharType
@@ -341,7 +341,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                                 //招标文件配置Doc
                                 XDocument zbDocument = XDocument.Load(zhongBiaoPath);
                                 ProjectReuseManager.ProjectInfoCmpt(prjNumerInfos, pValidList, zbDocument);
-                                ProjectReuseManager.ProjectTableFieldCmpt(pTables, zbDocument, isReuse: true);
+                                ProjectReuseManager.ProjectTableFieldCmpt(pTables, zbDocument, true);
                             }
                             else if (!string.IsNullOrEmpty(xinanPath))
                             {
@@ -480,7 +480,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
-                ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(needReloadWordCatalogIds: projectEditInfo.NeedReloadWordCatalogIds);
+                ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
 
             //保存表格
@@ -524,7 +524,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
             if (projectEditInfo.NeedReloadWordCatalogIds.Count > 0)
             {
                 ProjectFileManager.Instance.ReloadWordTemplateList(prjFileInfo);
-                ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(needReloadWordCatalogIds: projectEditInfo.NeedReloadWordCatalogIds);
+                ViewModelExtensions.GetVM<WordEditViewModel>(false).LoadWordTemplateList(projectEditInfo.NeedReloadWordCatalogIds);
             }
 
             //保存表格

@@ -85,7 +85,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 if (tbValidateInfo == null || tbValidateInfo.IsEnabled == "false") return false;
 
 
-                var vm = this.GetNewVM<WordTablesViewModel>();
+                var vm = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
                 var editInfo = prjFileInfo.GetEditInfo();
                 switch (bookMarkName)
                 {
@@ -98,7 +98,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     case "技术、商务、资信评分明细表（票数法即合理因素得分规则）":
                     case "评分表名称占位一":
                     case "评分表名称占位二":
-                        var vmTable = this.GetVM<WordEvaluateTableViewModel>(false);
+                        var vmTable = ViewModelExtensions.GetVM<WordEvaluateTableViewModel>(false);
                         vmTable.Init(bookMarkName, tbValidateInfo.PId, tbValidateInfo.Id);
                         result = WindowManager.ShowDialog(vmTable);
                         break;
