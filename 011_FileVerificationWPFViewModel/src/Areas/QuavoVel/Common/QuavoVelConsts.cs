@@ -87,4 +87,14 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
 
         public string AllNodeTypeKey => "AllNodeType";
     }
+
+    /// <summary>
+    /// Upgrade of the QuavoVel tender document that MainVmBuss_QuavoVel runs after a template update to
+    /// 3.18. The edits of that version are not in the tree (the other regions' TxFileUpdate classes hold
+    /// theirs), so the document is left as it is; the caller then refreshes the open documents.
+    /// </summary>
+    public static class TxFileUpdate_QuavoVel
+    {
+        public static void UpdateTx_3_18(FileVerification.Model.BidderFileInfo prjFileInfo) { }
+    }
 }
