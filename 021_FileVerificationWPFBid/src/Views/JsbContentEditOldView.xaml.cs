@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business;
 using FileVerification.Business.Messenger;
 using FileVerification.Common;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.ViewModel;
@@ -76,7 +76,7 @@ namespace FileVerification.WPF.Bid.Views
             txtContent.TextFormatter = new SimpleTextFormatter();
 
             eventAggregator = IoC.Get<IEventAggregator>();
-            eventAggregator.Subscribe(this);
+            eventAggregator.SubscribeOnPublishedThread(this);
 
             // Unsubscribing on unload keeps the event aggregator from keeping a reference to this
             // view and sending it messages.
@@ -85,6 +85,8 @@ namespace FileVerification.WPF.Bid.Views
                 eventAggregator.Unsubscribe(this);
             };
         }
+
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
 
         public void Handle(MessengerObj message)
         {
@@ -227,7 +229,7 @@ namespace FileVerification.WPF.Bid.Views
                                 imageSelectorGroup.Focus();
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Update)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Change)
                         {
                             string fileNameOld = Path.GetFileName(o.OldFileName);
                             string fileNameNew = Path.GetFileName(o.NewFileName);
@@ -290,7 +292,7 @@ namespace FileVerification.WPF.Bid.Views
                                 imageSelectorGroup.Focus();
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Remove)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Delete)
                         {
                             string fileName = Path.GetFileName(o.OldFileName);
 
@@ -310,7 +312,7 @@ namespace FileVerification.WPF.Bid.Views
                                 }
                             }
                         }
-                        else if (o.Operate == ImageSelectorGroup.ImageOperate.ApplyToAll)
+                        else if (o.Operate == ImageSelectorGroup.ImageOperate.Clicked)
                         {
                             string fileName = Path.GetFileName(o.OldFileName);
                             if (!string.IsNullOrEmpty(txtContent.Text) && txtContent.Text.Contains(fileName))
@@ -1112,7 +1114,7 @@ namespace FileVerification.WPF.Bid.Views
                     });
                 });
 
-                subBaseForm.HasParmAndNonReturnMethod(delegateHasParmAndNonReturn);
+                subBaseForm.HasParmAndNonReturnMethod(delegateHasParmAndNonReturn, null, null);
             }
         }
 

@@ -2,7 +2,7 @@ using FileVerification.Business;
 using FileVerification.Business.Messenger;
 using FileVerification.Business.TxFileUpdate;
 using FileVerification.Common;
-using FileVerification.Common.Entities.CustomDelegate;
+using static FileVerification.Common.Entities.CustomDelegate;
 using FileVerification.Model;
 using FileVerification.WPF.Bid.Common;
 using FileVerification.WPF.Bid.ViewModel;
@@ -55,7 +55,7 @@ namespace FileVerification.WPF.Bid.Views
             // characters reach SelectChapter.ContentInfo.Value.
             this.txtContent.TextFormatter = new SimpleTextFormatter();
             _events = Caliburn.Micro.IoC.Get<Caliburn.Micro.IEventAggregator>();
-            _events.Subscribe(this);
+            Caliburn.Micro.EventAggregatorExtensions.SubscribeOnPublishedThread(_events, this);
             // Unsubscribing on Unloaded keeps the aggregator from holding this view and delivering
             // messages to it.
             Unloaded += (a,b) =>
@@ -93,6 +93,8 @@ namespace FileVerification.WPF.Bid.Views
 
         #region UI事件响应
         #region 消息处理
+        public System.Threading.Tasks.Task HandleAsync(MessengerObj message, System.Threading.CancellationToken cancellationToken) { Handle(message); return System.Threading.Tasks.Task.CompletedTask; }
+
         public void Handle(MessengerObj message)
         {
             // Navigation from elsewhere selects the chapter in the tree after the 50 ms delay, so
@@ -224,7 +226,7 @@ namespace FileVerification.WPF.Bid.Views
                             imageSelectorGroup.Focus();
                         }
                     }
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Modify)
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Change)
                     {
                         var oldFileName = Path.GetFileName(o.OldFileName);
                         var newFileName = Path.GetFileName(o.NewFileName);
@@ -280,7 +282,7 @@ namespace FileVerification.WPF.Bid.Views
                         }
                     }
                     //处理替换原图片
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Replace)//处理替换原图片
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Delete)//处理替换原图片
                     {
                         var fileName = Path.GetFileName(o.OldFileName);
                         if (!string.IsNullOrEmpty(this.txtContent.Text) && this.txtContent.Text.Contains(fileName))
@@ -299,7 +301,7 @@ namespace FileVerification.WPF.Bid.Views
                         }
                     }
                     //处理定位
-                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Location)//处理定位
+                    else if (o.Operate == ImageSelectorGroup.ImageOperate.Clicked)//处理定位
                     {
                         var fileName = Path.GetFileName(o.OldFileName);
                         if (!string.IsNullOrEmpty(this.txtContent.Text) && this.txtContent.Text.Contains(fileName))
@@ -968,7 +970,7 @@ namespace FileVerification.WPF.Bid.Views
                 // The dialog runs the delegate and shows progress and a cancel option. All the
                 // work inside is marshalled onto the UI thread because it reads the view model and
                 // updates the dialog text.
-                subwindow.HasParmAndNonReturnMethod(d, null);
+                subwindow.HasParmAndNonReturnMethod(d, null, null);
             }
         }
         /// <summary>
@@ -1083,7 +1085,7 @@ namespace FileVerification.WPF.Bid.Views
         /// <param name="e">路由参数事件</param>
         private void JbtDraftNew_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.WPFBase.UserControls.TipMessage.Show("该功能暂时屏蔽！");
+            FileVerification.WPFBase.UserControls.TipMessage.Show("", "该功能暂时屏蔽！");
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using FileVerification.WPF.ViewModelBase;
 using System.Threading.Tasks;
 using FileVerification.Common;
 using System.IO;
-using view= FileVerification.WPF.ViewModelBase.View;
 
 namespace FileVerification.WPF.Bid.Views
 {
@@ -46,10 +45,22 @@ namespace FileVerification.WPF.Bid.Views
             lblTitle.Focus();
         }
 
+        /// <summary>
+        /// Opens the history entry clicked (its Value is the file path).
+        /// </summary>
+        private void miHistoryItem_Click(object sender, RoutedEventArgs e)
+        {
+            var item = (sender as FrameworkElement)?.DataContext as FileVerification.Model.KeyValueItem;
+            if (item != null)
+            {
+                (this.DataContext as MainViewModel).OpenHistoryFile(item.Value);
+            }
+        }
+
         //使用向导
         private void btnUserGuide_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", "https://help-portal.example/article/43", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/article/43", null, null, (int)1);
 
         }
 
@@ -60,13 +71,13 @@ namespace FileVerification.WPF.Bid.Views
             string formPageUrl = System.Configuration.ConfigurationManager.AppSettings["FormPageUrl"];
             string url = string.Format("{0}#/form/UserForm", formPageUrl);
 
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", url, "", "", (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", url, "", "", (int)1);
         }
 
         //软件帮助
         private void HelpMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute((uint)0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)1);
         }
 
         #endregion
