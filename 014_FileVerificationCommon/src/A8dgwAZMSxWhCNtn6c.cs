@@ -533,6 +533,7 @@ namespace FileVerification.Common
         ZHIYEZIGETypeEdit = 81,
         复选框 = 82,
         编辑信息 = 83,
+        TextBoxEx = 84,
     }
     /// <summary>
     /// 属性类型

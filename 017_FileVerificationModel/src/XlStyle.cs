@@ -51,5 +51,7 @@ namespace FileVerification.Model
 
             
         }
+        /// <summary>Alignment option of a column in the printed table: 左对齐, 居中 or 右对齐.</summary>
+        public string 稿纸样式 { get; set; }
     }
 }

@@ -295,5 +295,8 @@ namespace FileVerification.WPF.Bid.ViewModel
                 GetVM<MembersBidViewModel>(false).UpdateBidderInfoToXml();
             }, "生成中");
         }
+
+        /// <summary>Folder (under the bid file's base folder) where the bid package is put together.</summary>
+        public const string GenerateEbidFileTempWorkDirName = @"GenerateEbid\";
     }
 }

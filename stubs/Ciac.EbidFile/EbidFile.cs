@@ -12,7 +12,11 @@ namespace Ciac.EbidFile
         招标包,
         清标工程量清单,
         GclqdDj,
-        GclqdDsj
+        GclqdDsj,
+        gclqd,
+        附件包,
+        投标文件包,
+        SETClAddition
     }
 
     public class PackageInfo
@@ -30,6 +34,48 @@ namespace Ciac.EbidFile
         {
         }
     }
+
+    /// <summary>Stand-in: the compliance check of a highway bill; it checks nothing and passes nothing.</summary>
+    public class QDCheckForGLYH : QdCheck.QDCheckBase
+    {
+    }
+
+    /// <summary>Section number, lot, project name and total price read from a bill.</summary>
+    public class XmxxInfo
+    {
+        public string bjbh { get; set; }
+        public string bdh { get; set; }
+        public string xmmc { get; set; }
+        public decimal tbzj { get; set; }
+    }
+
+    /// <summary>Stand-in: reads the bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSg
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
+
+    /// <summary>Stand-in: reads the water-works bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSgForSL
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
+}
+
+namespace Ciac.EbidFile.QdCheck
+{
+    /// <summary>Stand-in: the bill compliance check. It checks nothing, so it passes no bill.</summary>
+    public class QDCheckBase
+    {
+        public virtual bool ECSValueValidation(Stream qdStream, PackageInfo package, bool isCheckValue, ref string errMsg)
+        {
+            return false;
+        }
+    }
 }
 
 namespace Ciac.EbidFile.EnumClass
@@ -37,13 +83,25 @@ namespace Ciac.EbidFile.EnumClass
     public enum XmType
     {
         工程量工单,
-        工程量清单
+        工程量清单,
+        Bid,
+        GLGCSG,
+        Glyh,
+        ShiZheng,
+        gzLLm,
+        房建市政
     }
 
     public enum ZyType
     {
         省定综合,
-        国网Lg
+        国网Lg,
+        Gl,
+        JSHT,
+        TBR,
+        TradeCenter,
+        水电,
+        锑山高速闽粤大桥兴宁支线
     }
 }
 

@@ -101,5 +101,39 @@ namespace FileVerification.WPF.ViewModelBase.Common
             public const string Items = "Items";
             public const string ProjectEditInfo = "ProjectEditInfo";
         }
+        /// <summary>Working file of a bid (the signed data file) and the suffix its copy in the package gets.</summary>
+        public const string BidBd1FileName = "BidBd1.xml";
+        public const string BidderFileEndingStr = "_Bd1.xml";
+
+        /// <summary>Generated Word file of a bid and the suffix its copy in the package gets.</summary>
+        public const string BidBd2FileName = "BidBd2.docx";
+        public const string BidderEbidFileStr = "_Bd2.docx";
+
+        /// <summary>Folder (under the program folder) that holds the unpacked bid templates.</summary>
+        public const string TemplateFileBaseDir = @"Template";
+
+        /// <summary>Folder (under the program folder) where a project's checked files are put together.</summary>
+        public const string ScreenWordFileBaseDirName = @"Temp";
+
+        /// <summary>The generated Word file inside a project's check folder.</summary>
+        public const string BindBd2FileFullName = @"" + BidBd2FileName;
+
+        /// <summary>Sub-folder of the package staging folder that takes the bid files.</summary>
+        public const string BindFilesFileFullName = @"\Files";
+
+        /// <summary>Folder inside a project's check folder where the package is zipped.</summary>
+        public const string GenerateEbidDir = "GenerateEbid";
+
+        /// <summary>Signature text of a package: MD5 of the data file, then the stamp and seal certificates.</summary>
+        public const string GenerateSignMsg = "MD5={0}\r\nStampCAPubckeyTitle={1}\r\nStampCAPubckeySN={2}\r\nSealCAPubckeyTitle={3}\r\nSealCAPubckeySN={4}";
+
+        /// <summary>
+        /// Called by the Word field editors after a value changes: redraw the Word fields, open the
+        /// checked file, and apply a check-box choice. The Word edit screen sets them; by default
+        /// they do nothing.
+        /// </summary>
+        public static System.Action<ValidateInfo, ProjectNumberInfo> UpdateAllWord = (validate, info) => { };
+        public static System.Action<ValidateInfo, ProjectNumberInfo> OpenErrorFile = (validate, info) => { };
+        public static System.Action<ValidateInfo, ProjectNumberInfo> IChecked = (validate, info) => { };
     }
 }

@@ -60,5 +60,7 @@ namespace FileVerification.WPF.ViewModelBase.Interface
         /// Returns true or false and reports details through errorMsg.
         /// </summary>
         bool CheckChinessGarbled(out string errorMsg); //检查乱码文本框 
+        /// <summary>Redraws the drop-down content controls of the document now shown.</summary>
+        void RefreshCurrentFileComboxContentControl();
     }
 }

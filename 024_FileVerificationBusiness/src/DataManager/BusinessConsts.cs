@@ -49,6 +49,13 @@ namespace FileVerification.Business
         public const string XML_NODEPATH_BASEINFOTABLE = "XML_NODEPATH_BASEINFOTABLE";
         public const string ZBCHMCKEY = "ZBCHMCKEY";
         public const string ZZFZRYXX = "ZZFZRYXX";
+        /// <summary>Code of the signature table the bid side keeps out of the specialized tables (the code the other regions test).</summary>
+        public const string XY_CONST_TABK_QM = "32138";
+        /// <summary>Grades of the asset qualification field (甲级, 乙级) and the validate types they switch the drainage field to.</summary>
+        public const string Amj1 = "甲级";
+        public const string Ayi2 = "乙级";
+        public const string ValidateJs = "ValidateJs";
+        public const string ValidateAllow = "ValidateAllow";
     }
 
     /// <summary>

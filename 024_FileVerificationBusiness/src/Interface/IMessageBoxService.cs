@@ -42,5 +42,8 @@ namespace FileVerification.Business.Interface
         void CloseCurrentWindow(object window);
 
         MsgBoxResult YesNoMsgResult(string mes);
+
+        /// <summary>Warns with the message, leading and trailing blanks cut off.</summary>
+        void ShowWithTrim(string message);
     }
 }

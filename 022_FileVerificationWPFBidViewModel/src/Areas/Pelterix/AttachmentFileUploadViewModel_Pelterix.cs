@@ -297,7 +297,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 					if (file.FileFormat.ToUpper() == "PDF")
 					{
 						PDFPreviewViewModel pdfPreviewViewModel = GetNewVM<PDFPreviewViewModel>();
-						pdfPreviewViewModel.SetPdfPath("PDF预览", filePath);
+						pdfPreviewViewModel.SetPdfPath("PDF预览", filePath, true);
 						WindowManager.ShowDialog(pdfPreviewViewModel);
 						return;
 					}

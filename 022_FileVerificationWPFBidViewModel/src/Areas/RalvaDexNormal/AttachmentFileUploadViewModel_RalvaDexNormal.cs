@@ -1,4 +1,5 @@
 using Ciac.EbidFile;
+using EnumClass = Ciac.EbidFile.EnumClass;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;

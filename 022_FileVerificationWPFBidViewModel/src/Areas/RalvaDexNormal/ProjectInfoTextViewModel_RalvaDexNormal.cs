@@ -2,6 +2,7 @@ using FileVerification.Model;
 using System;
 using System.Linq;
 using Caliburn.Micro;
+using FileVerification.Business;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil;
 using System.Windows;

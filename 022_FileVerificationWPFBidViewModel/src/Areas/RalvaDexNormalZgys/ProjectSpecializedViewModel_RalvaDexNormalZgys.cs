@@ -1,4 +1,5 @@
 using Caliburn.Micro;
+using FileVerification.Business;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.EnvironmentUtil.BaseEnv;

@@ -10,6 +10,7 @@ using FileVerification.Model;
 using System.Xml.Linq;
 using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
+using EnumClass = Ciac.EbidFile.EnumClass;
 using FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 

@@ -41,7 +41,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
             //投标人相关信息（单位简介等走弹框编辑）
             if (BaseEnv.BidderInfoFields.Contains(fieldCode) || prjFileInfo.IsAcceptConsortium && BaseEnv.LhtInfoFields.Contains(fieldCode) && prjFileInfo.ProjectInfoList.Any(m => m.Value == "是"))
             {
-                WordTablesViewModel wordTablesViewModel = ViewModelExtensions.GetVM<WordTablesViewModel>(bIsCreate: false);
+                WordTablesViewModel wordTablesViewModel = ViewModelExtensions.GetVM<WordTablesViewModel>(isResetState: false);
                 var editInfo = prjFileInfo.GetEditInfo();
                 wordTablesViewModel.Init(editInfo, familyNameStatementTable1, bQualificationReview, "", 0);
                 base.WindowManager.ShowDialog(wordTablesViewModel);
@@ -105,7 +105,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         PrepareWordFieldText(prjFileInfo);//更新选中数据
                         if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                         {
-                            wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, diabledWordFields: StaticObj.DiabledWordFields, syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);//更新Word文本域
+                            wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, wordDataTables: null, diabledWordFields: StaticObj.DiabledWordFields, syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);//更新Word文本域
                         }
                         #endregion
 
@@ -171,7 +171,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 PrepareWordFieldText(prjFileInfo);//更新选中数据
                                 if (FileHelper.IsWordFile(prjFileInfo.BaseDir + currentDocUrl))
                                 {
-                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, diabledWordFields: StaticObj.DiabledWordFields, syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);//更新Word文本域
+                                    wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, wordDataTables: null, diabledWordFields: StaticObj.DiabledWordFields, syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict);//更新Word文本域
                                 }
                                 #endregion
                             }

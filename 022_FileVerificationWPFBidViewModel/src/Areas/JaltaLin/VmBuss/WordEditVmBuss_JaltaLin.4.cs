@@ -14,7 +14,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
         /// Only cells whose validation name matches a header key are kept. Returns null if t is
         /// null. tableValidate and needValidateList must not be null.
         /// </summary>
-        private WordDataTable BindCommonTableTwoOfTable(ProjectTable t,TableValidate tableValidate, IList<ValidateInfo> needValidateList)
+        private WordDataTable ParseImageTable(ProjectTable t,TableValidate tableValidate, IList<ValidateInfo> needValidateList)
         {
             if (t == null)
             {

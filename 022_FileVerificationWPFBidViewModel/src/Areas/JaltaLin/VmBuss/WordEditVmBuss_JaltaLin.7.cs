@@ -261,7 +261,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 }
                             }
                             // 为该单元格设置样式
-                            var alignment = allTabColumns.Where(x => x.Id == column.Key).Select(x => x.OfficeHorizontalAlignment).FirstOrDefault();
+                            var alignment = allTabColumns.Where(x => x.Id == column.Key).Select(x => x.Style?.稿纸样式).FirstOrDefault();
                             // Only these three exact labels change alignment. Any other text
                             // leaves the cell unchanged.
                             switch (alignment)

@@ -126,7 +126,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 #endregion
 
                 #region 项目信息及投标报价清单验证
-                var tmpProjectIdInfo = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == BaseEnv.Template.LocationCodeProjectId);
+                var tmpProjectIdInfo = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == EnvironmentUtil.BaseEnv.BaseEnv.Template.LocationCodeProjectId);
                 // These extra rules apply only when the located project field's value is exactly
                 // "是"; a missing field yields null and skips them.
                 if (tmpProjectIdInfo?.Value == "是")

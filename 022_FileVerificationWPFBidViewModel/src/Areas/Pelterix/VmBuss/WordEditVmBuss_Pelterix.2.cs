@@ -154,7 +154,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         // each navigation tree node.
                         wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (vl, pj) =>
                         {
-                            if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
+                            if (vl.IsValidate && vl.PassValidate == Constants.DisableString)
                             {
                                 MessageBoxService.ShowWithTrim(vl.ValidateMessage);
                             }
@@ -169,7 +169,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     case "ComboBoxFill":
                         wordEditView.ShowEditElement(FieldEditElementType.ComboBoxFill, new WordEditorViewModel(validate, info, null, (vl, pj) =>
                         {
-                            if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
+                            if (vl.IsValidate && vl.PassValidate == Constants.DisableString)
                             {
                                 MessageBoxService.ShowWithTrim(vl.ValidateMessage);
                             }
@@ -187,7 +187,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     case "DateChinese":
                         wordEditView.ShowEditElement(FieldEditElementType.ChildNumber, new WordEditorViewModel(validate, info, null, (vl, pj) =>
                         {
-                            if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
+                            if (vl.IsValidate && vl.PassValidate == Constants.DisableString)
                             {
                                 MessageBoxService.ShowWithTrim(vl.ValidateMessage);
                             }
@@ -344,7 +344,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             var commandSource = prjFileInfo.SelectList.FirstOrDefault(x => x.CommandSource == validate.CommandSource);
                             wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, commandSource, (vl, pj) =>
                             {
-                                if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
+                                if (vl.IsValidate && vl.PassValidate == Constants.DisableString)
                                 {
                                     MessageBoxService.ShowWithTrim(vl.ValidateMessage);
                                 }
@@ -361,7 +361,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                         var selectInfo = prjFileInfo.SelectList.FirstOrDefault(x => x.CommandSource == validate.CommandSource);
                         wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, (vl, pj) =>
                         {
-                            if (vl.IsValidate == Constants.EnableString && vl.PassValidate == Constants.DisableString)
+                            if (vl.IsValidate && vl.PassValidate == Constants.DisableString)
                             {
                                 MessageBoxService.ShowWithTrim(vl.ValidateMessage);
                             }

@@ -13,7 +13,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
     public partial class WordEditVmBuss_Pelterix : WordeEditVmBussBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private WordDataTable CreateListTabTableOne(ProjectTable project, TableValidate table, IList<ValidateInfo> validateInfos)
+        private WordDataTable GetBidderQmTable(ProjectTable project, TableValidate table, IList<ValidateInfo> validateInfos)
         {
             // With no project there is nothing to build, so callers must handle a null result.
             if (project == null)

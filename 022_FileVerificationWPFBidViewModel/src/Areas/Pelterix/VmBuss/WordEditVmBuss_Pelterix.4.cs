@@ -241,7 +241,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                                     cell.RowIndex = rowIndex;
                                     cell.ColIndex = colIndex;
                                     cell.Style.VerticalAlignment = WdVerticalAlignment
-                                        .wdCellAlignVerticalCenter;
+                                        .wdAlignVerticalCenter;
                                     if (j == 0) {
                                         cell.ColSpan = 3;
                                         colIndex += cell.ColSpan;
@@ -300,7 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss {
                             cell.ColIndex = colIndex;
                             cell.OriginalValue = column.Name;
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment
-                                .wdAlignParagraphCenter;
+                                .wdAlignHorizontalCenter;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             // An empty ColSpan leaves the cell's default span and only moves the
                             // index by one.

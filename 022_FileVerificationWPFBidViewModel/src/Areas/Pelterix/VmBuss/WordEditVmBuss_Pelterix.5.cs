@@ -256,7 +256,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             int rowCount = 1;
 
             // Only non-hidden columns are output, and CellCount follows their number.
-            var cols = tb.TabColumns.Where(t => t.IsHidden != TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(4224)).ToArray();
+            var cols = tb.TabColumns.Where(t => t.IsHidden.ToString() != TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(4224)).ToArray();
             tab.CellCount = cols.Length;
             Dictionary<string, float> colsDic = new Dictionary<string, float>();
             Dictionary<string, string> colsAlignDic = new Dictionary<string, string>();
@@ -450,7 +450,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             int cellCount = 1;
             int rowCount = 1;
 
-            var cols = tb.TabColumns.Where(t => t.IsHidden != TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(4224)).ToArray();
+            var cols = tb.TabColumns.Where(t => t.IsHidden.ToString() != TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(4224)).ToArray();
             tab.CellCount = cols.Length;
             Dictionary<string, float> colsDic = new Dictionary<string, float>();
             Dictionary<string, string> colsAlignDic = new Dictionary<string, string>();

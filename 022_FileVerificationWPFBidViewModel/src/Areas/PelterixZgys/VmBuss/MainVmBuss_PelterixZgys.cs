@@ -3,6 +3,7 @@ using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Business.ProjectReuse;
+using TxFileUpdate_PelterixZgys = FileVerification.Business.TxFileUpdate.BidUpdates1.TxFileUpdateBid1;
 using FileVerification.Common;
 using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;

@@ -24,7 +24,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
         /// <param name="validateInfos"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private WordDataTable GetTableValidateByTableSpecial(ProjectTable tabSpecial, TableValidate mxObj, IList<ValidateInfo> validateInfos)
+        private WordDataTable GetBidderTBHFile(ProjectTable tabSpecial, TableValidate mxObj, IList<ValidateInfo> validateInfos)
         {
             // A missing table yields null rather than an empty table, so callers must check for
             // null.

@@ -220,10 +220,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                 {
                     colIndex = 1;
                     tempRow = new Row();
-                    // Cells are placed in ascending numeric Identity order, so "2" comes before
-                    // "10". int.Parse throws if an Identity is not an integer.
+                    // Cells are placed in ascending SortIndex order, so 2 comes before 10.
                     foreach (KeyValuePair<string, ProjectSpecializedInfo> column in from p in info2.TabRows
-                                                                                    orderby int.Parse(p.Value.Identity)
+                                                                                    orderby p.Value.SortIndex
                                                                                     select p)
                     {
                         var cellInfo = column.Value;

@@ -59,7 +59,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             // is skipped and the numbered field keeps its old value. If no
                             // matching cell exists, FirstOrDefault yields null and the extension
                             // call receives null.
-                            var value = row.TabRows.Values.Where(r =>r.Name == SettingsHelper.GetString(12906)).Select(o => o.Value).FirstOrDefault().ReplaceChinesesWithSpace().Trim();
+                            var value = Helper.ReplaceChinesesWithSpace(row.TabRows.Values.Where(r =>r.Name == SettingsHelper.GetString(12906)).Select(o => o.Value).FirstOrDefault()).Trim();
                             if (int.TryParse(value, out int hzScore))
                             {
                                 var pNum = projNumList.FirstOrDefault(t =>t.Name == SettingsHelper.GetString(12914));
@@ -82,7 +82,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     {
                         if (row.TabRows.Values.Any(r =>r.Name == SettingsHelper.GetString(12921)))
                         {
-                            var value = row.TabRows.Values.Where(r =>r.Name == SettingsHelper.GetString(12927)).Select(o => o.Value).FirstOrDefault().ReplaceChinesesWithSpace().Trim();
+                            var value = Helper.ReplaceChinesesWithSpace(row.TabRows.Values.Where(r =>r.Name == SettingsHelper.GetString(12927)).Select(o => o.Value).FirstOrDefault()).Trim();
                             if (int.TryParse(value, out int hzScore))
                             {
                                 var pNum = projNumList.FirstOrDefault(t => t.Name == SettingsHelper.GetString(12935));
@@ -119,7 +119,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             var table = projTableList.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12964));
                             if (table != null)
                             {
-                                var cell = table.TabRows.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(6308));
+                                var cell = table.TabRows.FirstOrDefault(r =>r.RowName == SettingsHelper.GetString(6308));
                                 if (cell != null)
                                 {
                                     var celVal = cell.TabRows.Values.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12970));
@@ -136,7 +136,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             var table2 = projTableList.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12975));
                             if (table2 != null)
                             {
-                                var cell2 = table2.TabRows.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12981));
+                                var cell2 = table2.TabRows.FirstOrDefault(r =>r.RowName == SettingsHelper.GetString(12981));
                                 if (cell2 != null)
                                 {
                                     var celVal2 = cell2.TabRows.Values.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12987));
@@ -212,7 +212,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             var table = projTableList.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12964));
                             if (table != null)
                             {
-                                var cell = table.TabRows.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(6308));
+                                var cell = table.TabRows.FirstOrDefault(r =>r.RowName == SettingsHelper.GetString(6308));
                                 if (cell != null)
                                 {
                                     var celVal = cell.TabRows.Values.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12970));
@@ -234,7 +234,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             {
                 // Only rows with the given name are visited; each row's kind is read from one cell
                 // and picks which numbered field receives the amount cell.
-                foreach (var row in projTableList.First(item => item.Name == SettingsHelper.GetString(12891)).TabRows.Where(item =>item.Name == SettingsHelper.GetString(13180)))
+                foreach (var row in projTableList.First(item => item.Name == SettingsHelper.GetString(12891)).TabRows.Where(item =>item.RowName == SettingsHelper.GetString(13180)))
                 {
                     // The indexer throws when the row lacks the kind cell or the amount cell,
                     // unlike the FirstOrDefault lookups above.

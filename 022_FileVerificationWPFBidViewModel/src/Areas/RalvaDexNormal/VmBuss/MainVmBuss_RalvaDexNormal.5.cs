@@ -161,10 +161,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                 wordEditViewModel.WordOperate.DynamicSwitchWord(currentPrjFile.BaseDir + templateUrl,
                     currentPrjFile.ValidateList, linkFiles, StaticObj.WordTextFieldValueCache,
                     StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
-                    wordTableValueCache: StaticObj.WordTableCache,
-                    wordFieldDisabled: StaticObj.DiabledWordFields,
-                    syncFields: StaticObj.SyncCanEditWordFieldDict,
-                    hasChangeIsNeedTbbh: false, isSyncImage: false, editTemplateConfigInfo: null, isBackupFile: false);
+                    StaticObj.WordTableCache,
+                    StaticObj.DiabledWordFields,
+                    StaticObj.SyncCanEditWordFieldDict);
             }
             #endregion
 
@@ -270,10 +269,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     wordEditViewModel.WordOperate.DynamicSwitchWord(prjFileInfo.BaseDir + templateUrl,
                         prjFileInfo.ValidateList, linkFiles, StaticObj.WordTextFieldValueCache,
                         StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache,
-                        wordTableValueCache: StaticObj.WordTableCache,
-                        wordFieldDisabled: StaticObj.DiabledWordFields,
-                        syncFields: StaticObj.SyncCanEditWordFieldDict,
-                        hasChangeIsNeedTbbh: false, isSyncImage: false, editTemplateConfigInfo: null, isBackupFile: false);
+                        StaticObj.WordTableCache,
+                        StaticObj.DiabledWordFields,
+                        StaticObj.SyncCanEditWordFieldDict);
                 }
                 wordEditViewModel.UpdateAllWord();
             }

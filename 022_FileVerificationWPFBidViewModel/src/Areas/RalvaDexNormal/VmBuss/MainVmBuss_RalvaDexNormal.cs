@@ -256,7 +256,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             editPrjInfoIds.AddRange(tableIds);
             // editTableIds lists each Tab table once, even when several of its entries were
             // edited.
-            editTableIds.AddRange(projectEditInfo.AllProjectTableList.Where(t => t.SpecialType == SpecialType.Tab).Select(t => t.SpecialId).Distinct());
+            editTableIds.AddRange(projectEditInfo.AllProjectTableList.Where(t => t.SpecialType == SpecialType.Tab).Select(t => t.Id).Distinct());
         }
 
     }

@@ -177,7 +177,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     // the BIDDER_IS_LEADER field is Yes. Otherwise qtrxm, qtrfrdbName and every
                     // lht field are set to an empty string, which replaces the leader name written
                     // to qtrxm at line 105.
-                    var imLeader = prjFileInfo.IsAcceptConsortium && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString());
+                    var imLeader = prjFileInfo.IsAcceptConsortium && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString());
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("qtrxm", imLeader ? bidderName : "", (x, y) => y = imLeader ? bidderName : "");
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("qtrfrdbName", imLeader ? frdbName : "", (x, y) => y = imLeader ? frdbName : "");
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("lhtfdzs", imLeader ? fdzs : "", (x, y) => y = imLeader ? fdzs : "");
@@ -359,7 +359,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             // not edit inline. They open the bidders table dialog, and the click counts as
             // handled.
             if (BaseEnv.BidderInfoFields.Contains(fieldCode) || (prjFileInfo.IsAcceptConsortium && BaseEnv.LhtInfoFields.Contains(fieldCode)
-                && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString())))
+                && prjFileInfo.ProjectInfoList.Any(x => x.WordFieldName == Constants.BIDDER_IS_LEADER && x.Value == YesOrNo.是.ToString())))
             {
                 var vm = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
                 var projNameEdit = prjFileInfo.GetEditInfo();
@@ -849,7 +849,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                 cell.ColIndex = startCol;
                 cell.OriginalValue = title.Key;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = columnWiths[cIndex++];
                 row.Cells.Add(cell);
                 startCol++;
@@ -874,7 +874,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             cell = new Cell();
                             cell.RowIndex = startRow;
                             cell.ColIndex = startCol;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (validateInfo.TypeInword == "select")
                             {
                                 // Select cells show only Yes or No. The value "true" in any case,
@@ -910,7 +910,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 {
                                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                 }
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             }
                             row.Cells.Add(cell);
                             startCol++;
@@ -1135,7 +1135,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.Style.FontSize = 12;
                         cell.Style.HasBorder = false;
                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                         bidderDataTable.Rows.Add(row);
                         startRow++;
@@ -1153,7 +1153,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 cell = new Cell();
                                 cell.RowIndex = startRow;
                                 cell.ColIndex = startCol;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 if (k == 0)
                                 {
                                     if (name == "qtrgs")
@@ -1223,7 +1223,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     cell.RowIndex = startRow;
                     cell.OriginalValue = item.Name;
                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     cell.Style.FontSize = 12f;
                     cell.Style.IsBlod = true;
                     row.Cells.Add(cell);
@@ -1248,7 +1248,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             cell.ColIndex = startCol;
                             cell.OriginalValue = column.Name;
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (!string.IsNullOrEmpty(validateInfo.ColSpan))
                             {
                                 cell.ColSpan = FileVerification.Common.Helper.ToInt(validateInfo.ColSpan);
@@ -1302,7 +1302,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                         {
                                             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         }
-                                        cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         row.Cells.Add(cell);
                                         startCol++;
                                     }
@@ -1326,7 +1326,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 cell.ColIndex = cellInfo.ColIndex;
                                 cell.ColSpan = cellInfo.ColSpan;
                                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
-                                cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                                cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                 row.Cells.Add(cell);
                             }
                             bidderDataTable.Rows.Add(row);
@@ -1366,7 +1366,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "联系人";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1377,7 +1377,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "职务";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1388,7 +1388,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "电话";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1399,7 +1399,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "邮箱";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 200f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1410,7 +1410,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "公司地址";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1423,7 +1423,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColSpan = 3;
             cell.OriginalValue = "国际电话通讯号";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 140f;
             rowHead1.Cells.Add(cell);
 
@@ -1432,7 +1432,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "国家代码";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1442,7 +1442,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "地区代码";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1452,7 +1452,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "传真号";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 150f;
             rowHead2.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1462,7 +1462,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "分机号";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 100f;
             rowHead2.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1475,7 +1475,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColIndex = startCol++;
             cell.OriginalValue = "手机号";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = 120f;
             rowHead1.Cells.Add(cell);
             tabCols.Add(cell);
@@ -1537,7 +1537,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
 
-                            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             row.Cells.Add(cell);
                             startCol++;
                         }
@@ -1560,7 +1560,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.ColIndex = cellInfo.ColIndex;
                         cell.ColSpan = cellInfo.ColSpan;
                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     bidderDataTable.Rows.Add(row);
@@ -1589,18 +1589,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             cell.ColSpan = 1;
             cell.OriginalValue = "投标基本信息";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
 
             cell = new Cell();
             cell.ColIndex = 3;
-            var bdname = CurrentProjectInfo.ProjectInfoList.Where(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_NAME).Select(x => x.Value).FirstOrDefault();
-            var xybm = CurrentProjectInfo.ProjectInfoList.Where(x => x.WordFieldName == validationFlagTable.Constants.BIDDER_CODE).Select(x => x.Value).FirstOrDefault();
+            var bdname = CurrentProjectInfo.ProjectInfoList.Where(x => x.WordFieldName == Constants.BIDDER_NAME).Select(x => x.Value).FirstOrDefault();
+            var xybm = CurrentProjectInfo.ProjectInfoList.Where(x => x.WordFieldName == Constants.BIDDER_CODE).Select(x => x.Value).FirstOrDefault();
             // The bidder name and response code come from the fields marked BIDDER_NAME and
             // BIDDER_CODE. A missing field leaves its part empty.
             cell.OriginalValue = "投标人：" + bdname + "（盖单位电子章）" + Environment.NewLine + "响应编码：" + xybm + "（盖单位电子章）";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
-            cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             row.Cells.Add(cell);
 
             bidderDataTable.Rows.Add(row);
@@ -1625,7 +1625,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.RowSpan = tabRow1.Count - 1;
                         cell.OriginalValue = Constants.WORD_CHECK;
                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
                     else
@@ -1635,7 +1635,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         cell.RowIndex = startRow;
                         cell.OriginalValue = "";
                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                        cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                        cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         row.Cells.Add(cell);
                     }
 
@@ -1644,7 +1644,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     cell.RowIndex = startRow;
                     cell.OriginalValue = item.TabRows["amount_liter"].Value;
                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     cell = new Cell();
@@ -1653,7 +1653,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     // The amount in figures is followed by the stamp note "（盖单位电子章）".
                     cell.OriginalValue = item.TabRows["amount_num"].Value + "（盖单位电子章）";
                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
-                    cell.Style.VerticalAlignment = WdVerticalAlignment.VCenter;
+                    cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
 
                     startRow++;

@@ -37,7 +37,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             // bidder-info sets above are checked with the raw fieldCode.
             var code = FormatHelper.GetSourceFieldCode(fieldCode);
             //判断是否是投标人基础信息
-            bool isBidderInfo = BaseEnv.BaseEnv.BidderInfoFields.Contains(fieldCode) || (prjFileInfo.IsAcceptConsortium && BaseEnv.BaseEnv.LhtInfoFields.Contains(fieldCode) && prjFileInfo.ProjectInfoList.Any(m => m.IsLhtData));
+            bool isBidderInfo = EnvironmentUtil.BaseEnv.BaseEnv.BidderInfoFields.Contains(fieldCode) || (prjFileInfo.IsAcceptConsortium && EnvironmentUtil.BaseEnv.BaseEnv.LhtInfoFields.Contains(fieldCode) && prjFileInfo.ProjectInfoList.Any(m => m.IsLhtData));
             if (isBidderInfo)
             {
                 var prjInfoTextVM = ViewModelExtensions.GetVM<WordTablesViewModel>(false);
@@ -402,6 +402,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         return vm.GetValueOrDefault();
                     }
             }
+        }
+        /// <summary>
+        /// Opens the region's attachment upload dialog for an attachment field.
+        /// </summary>
+        private void ShowAttchmentVm(ValidateInfo validate)
+        {
+            var vm = VmBussFactory.CreateAttachmentFileUploadViewModel(FileVerification.Business.DataManager.ProjectFileManager.CurrentBidderFileInfo.TemplateFileType);
+            WindowManager.ShowDialog(vm, null, null);
         }
         #endregion
     }

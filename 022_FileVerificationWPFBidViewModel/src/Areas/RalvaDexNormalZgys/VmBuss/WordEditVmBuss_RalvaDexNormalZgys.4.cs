@@ -21,7 +21,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
         /// followed by one row per project row. Returns null when prjTable is null; tableValidate
         /// and validateList must be non-null.
         /// </summary>
-        private WordDataTable CreateLargeView(
+        private WordDataTable GetEnterpriseProfile(
             ProjectTable prjTable,
             TableValidate tableValidate, IList<ValidateInfo> validateList)
         {
