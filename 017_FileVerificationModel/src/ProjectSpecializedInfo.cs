@@ -752,5 +752,20 @@ namespace FileVerification.Model
         public string EntityValue { get; set; }
         public string CategoryName { get; set; }
         public string NodeValidateName { get => Name; set => Name = value; }
+
+        /// <summary>
+        /// The cell's column as the project-table save reads it: KeyValue and KeyForSave are the column
+        /// Key, IsKey is Identity (the column whose value is carried over).
+        /// </summary>
+        [XmlIgnore]
+        [Newtonsoft.Json.JsonIgnore]
+        public ColumnDefinition ColDef => new ColumnDefinition { KeyValue = Key, KeyForSave = Key, IsKey = Identity };
+
+        public class ColumnDefinition
+        {
+            public string KeyValue { get; set; }
+            public string KeyForSave { get; set; }
+            public bool IsKey { get; set; }
+        }
     }
 }

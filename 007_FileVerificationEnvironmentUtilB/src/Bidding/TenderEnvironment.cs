@@ -454,5 +454,8 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex
             }
             return tempRows;
         }
+
+        /// <summary>Ids of the project parameters that tell who is logged in (bidder or tender agency).</summary>
+        public static string[] ProjectConfigInfoMarkInTable = new string[] { "ProjectConfigInfoMarkInTable" };
     }
 }

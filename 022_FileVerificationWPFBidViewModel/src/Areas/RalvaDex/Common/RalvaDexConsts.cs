@@ -34,7 +34,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
         public const string NumberCatalogProjectNumber = "NumberCatalogProjectNumber";
         public const string NumberCatalogProjectType = "NumberCatalogProjectType";
         public const string NumberCatalogSectionNumber = "NumberCatalogSectionNumber";
-        public const string ProjectCatalog = "ProjectCatalog";
+        /// <summary>The project information catalog (its Id is the tables' CatalogId).</summary>
+        public static readonly Catalog ProjectCatalog = new Catalog("ProjectCatalog");
+
+        /// <summary>A catalog of project tables.</summary>
+        public class Catalog
+        {
+            public Catalog(string id)
+            {
+                Id = id;
+            }
+
+            public string Id { get; }
+        }
         public const string TableZbsZbyqs = "TableZbsZbyqs";
         public const string TableZbsZbyqsProjectName = "TableZbsZbyqsProjectName";
         public const string TableZbsZbyqsProjectNumber = "TableZbsZbyqsProjectNumber";

@@ -1,6 +1,6 @@
 namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 {
-    using Common;
+    using FileVerification.Common;
     using Model;
     using System.Linq;
     using ViewModelBase.Buss;

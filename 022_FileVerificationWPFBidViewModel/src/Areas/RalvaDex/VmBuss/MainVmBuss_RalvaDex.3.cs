@@ -3,7 +3,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
     using Caliburn.Micro;
     #region 引 用 命 名 空 间
 
-    using Common;
+    using FileVerification.Common;
     using FileVerification.EnvironmentUtil;
     using Model;
     using System.Collections.Generic;
@@ -267,7 +267,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             {
                 // The project-info view model is refreshed with data only before its edit info is
                 // marked. This makes the Word page pick up the new project type.
-                projectInfo.Init(projectInfo.IsInWordPage, loadDataOnly: true);
+                projectInfo.Init(projectInfo.IsInWordPage, isUpdateTab: true);
                 foreach (var needReloadCatalogId in needReloadCatalogIds)
                 {
                     // The id is added to both the caller's edit info and the view model's edit

@@ -101,7 +101,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 tmp_IsNeedTbbh.Value = currentPrjFile.IsNeedTbbh ? "是" : "否";
             }
 
-            var wordVM = FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.ViewModelBase.Areas.Ef.VM.WordEditViewModel>();
+            var wordVM = FileVerification.WPF.ViewModelBase.ViewModelExtensions.GetVM<FileVerification.WPF.Bid.ViewModel.WordEditViewModel>();
             // Templates are reloaded before grouping, so the rebuild works from the list for the
             // current tender.
             ProjectFileManager.Instance.ReloadWordTemplateList(currentPrjFile);

@@ -120,14 +120,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
                     //bookMarkRelationship中找到引用的模板，然后将当前模板中引用的字段都替换掉。当前字段没有引用的区域，保持不动
                     vmWordEdit.WordOperate.DynamicSwitchWord(
-                        filePath: prjFileInfo.BaseDir + path,
-                        valList: prjFileInfo.ValidateList,
-                        bookMarkRelationship: bookMarkRelationship,
-                        wordTextFieldValueCache: StaticObj.WordTextFieldValueCache,
-                        wordCheckBoxValueCache: StaticObj.WordCheckBoxValueCache,
-                        wordTextFieldEmptyValueCache: StaticObj.WordTextFieldEmptyValueCache,
-                        wordTableCache: StaticObj.WordTableCache,
-                        disabledWordFields: StaticObj.DiabledWordFields,
+                        fileName: prjFileInfo.BaseDir + path,
+                        validateInfos: prjFileInfo.ValidateList,
+                        switchWordBookmarks: bookMarkRelationship,
+                        wordTextFieldValues: StaticObj.WordTextFieldValueCache,
+                        wordCheckBoxValues: StaticObj.WordCheckBoxValueCache,
+                        wordTextFieldEmptyValues: StaticObj.WordTextFieldEmptyValueCache,
+                        wordDataTables: StaticObj.WordTableCache,
+                        diabledWordFields: StaticObj.DiabledWordFields,
                         syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict
                     );
                 }
@@ -176,14 +176,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
                     //bookMarkRelationship中找到引用的模板，然后将当前模板中引用的字段都替换掉。当前字段没有引用的区域，保持不动
                     vmWordEdit.WordOperate.DynamicSwitchWord(
-                        filePath: prjFileInfo.BaseDir + path,
-                        valList: prjFileInfo.ValidateList,
-                        bookMarkRelationship: bookMarkRelationship,
-                        wordTextFieldValueCache: StaticObj.WordTextFieldValueCache,
-                        wordCheckBoxValueCache: StaticObj.WordCheckBoxValueCache,
-                        wordTextFieldEmptyValueCache: StaticObj.WordTextFieldEmptyValueCache,
-                        wordTableCache: StaticObj.WordTableCache,
-                        disabledWordFields: StaticObj.DiabledWordFields,
+                        fileName: prjFileInfo.BaseDir + path,
+                        validateInfos: prjFileInfo.ValidateList,
+                        switchWordBookmarks: bookMarkRelationship,
+                        wordTextFieldValues: StaticObj.WordTextFieldValueCache,
+                        wordCheckBoxValues: StaticObj.WordCheckBoxValueCache,
+                        wordTextFieldEmptyValues: StaticObj.WordTextFieldEmptyValueCache,
+                        wordDataTables: StaticObj.WordTableCache,
+                        diabledWordFields: StaticObj.DiabledWordFields,
                         syncCanEditWordFieldDict: StaticObj.SyncCanEditWordFieldDict
                     );
                 }

@@ -83,7 +83,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
 
                 // Disabled fields stay read-only.
-                if (validate.IsEnabled == 0)
+                if (validate.IsEnabled == "0")
                 {
                     return false;
                 }
@@ -105,8 +105,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                 if(linkInfo.Value != validate.LinkValue && !linkInfo.Value.Split(',','|').Contains(validate.LinkValue) && !validate.LinkValue.Split(',', '|').Contains(linkInfo.Value))
                                 {
                                     // The warning lists only the LinkValue parts that
-                                    // EnumHelper.ToBool accepts.
-                                    string vals = string.Join("、", validate.LinkValue.Split(',', '|').Where(c => EnumHelper.ToBool(c)));
+                                    // Helper.ToBool accepts.
+                                    string vals = string.Join("、", validate.LinkValue.Split(',', '|').Where(c => FileVerification.Common.Helper.ToBool(c)));
                                     MessageBoxService.Warning($"投标文件中字段的显示和隐藏受「{linkInfo.Name}」控制，当其值为「{vals}」时才可点击编辑。");
                                     return false;
                                 }
@@ -308,7 +308,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
                         break;
                     default:
-                        if (validate.IsCheckBox == 1)
+                        if (validate.IsCheckBox == "1")
                         {
                             // A code without "-" is the group field itself and opens a radio
                             // editor; a code with "-" is one checkbox item of the group.

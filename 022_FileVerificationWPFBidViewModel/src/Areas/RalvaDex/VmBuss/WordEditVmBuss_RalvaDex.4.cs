@@ -145,7 +145,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
         /// Returns null for a null table.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private WordDataTable PrjTabInfo2Table(ProjectTable prjTable, TableValidate validate, IList<ValidateInfo> permissions)
+        private WordDataTable GetBidderXyqkSituation(ProjectTable prjTable, TableValidate validate, IList<ValidateInfo> permissions)
         {
             if (prjTable == null)
             {

@@ -426,7 +426,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 // The agency check reads the first project info value whose id is in
                 // ProjectConfigInfoMarkInTable. No match yields null, which takes the non-agency
                 // path.
-                if (currentProjectInfo.ProjectInfoList.Where(m => BaseEnv.Env.ProjectConfigInfoMarkInTable.Contains(m.Id)).Select(m => m.Value).FirstOrDefault() == "招标代理机构")//当前登录的投标人为招标代理机构
+                if (currentProjectInfo.ProjectInfoList.Where(m => Env_RalvaDex.ProjectConfigInfoMarkInTable.Contains(m.Id)).Select(m => m.Value).FirstOrDefault() == "招标代理机构")//当前登录的投标人为招标代理机构
                 {
                     WordDataTable dataTable2 = new WordDataTable();
                     dataTable2.CellCount = 3;
