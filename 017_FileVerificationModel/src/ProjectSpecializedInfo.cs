@@ -767,5 +767,7 @@ namespace FileVerification.Model
             public string KeyForSave { get; set; }
             public bool IsKey { get; set; }
         }
+        /// <summary>Whether the column is read from Excel (the Sj tables leave out "No" columns).</summary>
+        public string ExcelRead { get; set; }
     }
 }
