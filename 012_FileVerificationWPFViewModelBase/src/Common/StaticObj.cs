@@ -134,15 +134,6 @@ namespace FileVerification.WPF.ViewModelBase.Common
         public const string GenerateSignMsg = "MD5={0}\r\nStampCAPubckeyTitle={1}\r\nStampCAPubckeySN={2}\r\nSealCAPubckeyTitle={3}\r\nSealCAPubckeySN={4}";
 
         /// <summary>
-        /// Called by the Word field editors after a value changes: redraw the Word fields, open the
-        /// checked file, and apply a check-box choice. The Word edit screen sets them; by default
-        /// they do nothing.
-        /// </summary>
-        public static System.Action<ValidateInfo, ProjectNumberInfo> UpdateAllWord = (validate, info) => { };
-        public static System.Action<ValidateInfo, ProjectNumberInfo> OpenErrorFile = (validate, info) => { };
-        public static System.Action<ValidateInfo, ProjectNumberInfo> IChecked = (validate, info) => { };
-
-        /// <summary>
         /// Name the Glyh bid side stores an imported bill under, and the field its quoted total
         /// goes to.
         /// </summary>

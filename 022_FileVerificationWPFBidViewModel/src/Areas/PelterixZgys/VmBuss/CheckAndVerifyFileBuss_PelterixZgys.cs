@@ -1,4 +1,5 @@
 using Caliburn.Micro;
+using Ciac.EbidFile;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.Interface;
 using FileVerification.Common;

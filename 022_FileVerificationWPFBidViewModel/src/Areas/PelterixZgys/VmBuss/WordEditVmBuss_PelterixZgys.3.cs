@@ -179,19 +179,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     case "otherWord":
                     {
                         wordEditView.ShowEditElement(FieldEditElementType.OtherWord,
-                            new WordEditorViewModel(validate, info, null, StaticObj.UpdateAllWord));
+                            new WordEditorViewModel(validate, info, null, (v, p) => RefreshAllWord(prjFileInfo, wordEditView)));
                         return false;
                     }
                     case "file":
                     {
                         wordEditView.ShowEditElement(FieldEditElementType.File,
-                            new WordEditorViewModel(validate, info, null, StaticObj.OpenErrorFile));
+                            new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         return false;
                     }
                     case "radio":
                     {
                         wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor,
-                            new WordEditorViewModel(validate, info, null, StaticObj.IChecked));
+                            new WordEditorViewModel(validate, info, null, (v, p) => PrepareWordFieldText(prjFileInfo)));
                         return false;
                     }
                     case "other":
@@ -229,7 +229,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             {
                                 var radio = prjFileInfo.SelectList.FirstOrDefault(m => m.Number == validate.ProjectNumber);
                                 wordEditView.ShowEditElement(FieldEditElementType.RadioButton,
-                                    new WordEditorViewModel(validate, info, radio, StaticObj.IChecked));
+                                    new WordEditorViewModel(validate, info, radio, (v, p) => PrepareWordFieldText(prjFileInfo)));
                                 return false;
                             }
 
@@ -358,7 +358,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             var radio = prjFileInfo.SelectList.FirstOrDefault(m => 
                                 m.Number == validate.ProjectNumber);
                             wordEditView.ShowEditElement(FieldEditElementType.RadioButton,
-                                new WordEditorViewModel(validate, info, radio,StaticObj.IChecked));
+                                new WordEditorViewModel(validate, info, radio, (v, p) => PrepareWordFieldText(prjFileInfo)));
                             return false;
                         }
                     }

@@ -1,3 +1,7 @@
+using FileVerification.Model;
+using FileVerification.WPF.ViewModelBase.Common;
+using FileVerification.WPF.ViewModelBase.Interface;
+
 namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
 {
     /// <summary>
@@ -31,5 +35,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
         private const string Name = "Name";
         private const string Sex = "Sex";
         private const string Education = "Education";
+
+        /// <summary>
+        /// Rebuilds the Word field texts and redraws the whole document after an editor changed a value
+        /// that other fields show too.
+        /// </summary>
+        private void RefreshAllWord(BidderFileInfo prjFileInfo, IWordEditViewModelService wordEditView)
+        {
+            PrepareWordFieldText(prjFileInfo);
+            wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,
+                StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
+        }
     }
 }
