@@ -10,5 +10,8 @@ namespace FileVerification.Common
 
         /// <summary>A saved (zipped) bill project, as MainWindow saves it (*.glyhqdXM), compared in lower case.</summary>
         public const string ProjectExtNameXml = ".glyhqdxm";
+
+        /// <summary>Bookmark (and table id) of the QuavoVel bidder tables.</summary>
+        public const string APPTableBookMarkName = "APPTableBookMarkName";
     }
 }

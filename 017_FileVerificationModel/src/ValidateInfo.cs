@@ -1279,5 +1279,7 @@ namespace FileVerification.Model
 		public string SelectMember { get; set; }
 		public string MapName { get; set; }
 		public string Value { get; set; }
+		/// <summary>Name of the project field whose value a bound table cell shows (FjJl bid tables).</summary>
+		public string BindingTextBoxTag { get; set; }
 	}
 }

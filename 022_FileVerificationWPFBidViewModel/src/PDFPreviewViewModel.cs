@@ -35,7 +35,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             }
         }
 
-        public void SetPdfPath(string title, string pdfFilePath, bool isShowButton,bool isHideBookMark = false)
+        public void SetPdfPath(string title, string pdfFilePath, bool isShowButton = false,bool isHideBookMark = false)
         {
             Title = title;
             // 0 hides the tool row, as the ToolsRowHeight comment states.

@@ -13,7 +13,9 @@ namespace Ciac.EbidFile
         清标工程量清单,
         GclqdDj,
         GclqdDsj,
-        Gclqd
+        Gclqd,
+        提交项目管理机构,
+        清标端_投标工程量清单
     }
 
     public class PackageInfo
@@ -39,14 +41,18 @@ namespace Ciac.EbidFile.EnumClass
     {
         工程量工单,
         工程量清单,
-        Glyh
+        Glyh,
+        Bid,
+        房建市政
     }
 
     public enum ZyType
     {
         省定综合,
         国网Lg,
-        Gl
+        Gl,
+        JSHT,
+        锑山高速闽粤大桥兴宁支线
     }
 }
 

@@ -12,5 +12,15 @@ namespace FileVerification.WPF.ViewModelBase
         public const string CacheFgDir = BaseEnv.TemplateDir;
         public const string projectsDir = BaseEnv.ProjectIdDir;
         public const string filterFile = BaseEnv.TenderExportFileXml;
+
+        /// <summary>
+        /// Names the QuavoVel attachment screen reads: the folder and file an imported bidder bill
+        /// is kept under, the project's base-info file holding the bill versions (the Sl screen
+        /// reads the same 基本信息.xml) and the question asked before a row is removed.
+        /// </summary>
+        public const string BidderBillDirName = "BidderBill";
+        public const string FileName_BidderBillFromBillTbqd = "BidderBillFromBillTbqd.xml";
+        public const string XmlBaseInfoFileName = "基本信息.xml";
+        public const string DeleteMessage = "确定要删除所选行吗？";
     }
 }

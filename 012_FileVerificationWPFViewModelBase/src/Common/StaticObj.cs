@@ -131,5 +131,10 @@ namespace FileVerification.WPF.ViewModelBase.Common
         /// <summary>The IxreRa bid data file in the bid folder, and the label of its open-file filter.</summary>
         public const string BidderDataXmlName = "BidderDataXmlName";
         public const string bidfile = "投标文件";
+
+        /// <summary>Field codes of the ValnoVo second-format table rows and consortium agreement.</summary>
+        public const string 标段重复项 = "标段重复项";
+        public const string 牵头人代理协议_联合协议_成员及分工详细情况 = "牵头人代理协议_联合协议_成员及分工详细情况";
+        public const string 联合体协议书 = "联合体协议书";
     }
 }

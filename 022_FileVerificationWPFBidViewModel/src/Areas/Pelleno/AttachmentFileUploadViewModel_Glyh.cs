@@ -151,7 +151,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
                 if (file.FileFormat.ToUpper() == ".PDF")
                 {
                     var vm = this.GetNewVM<PDFPreviewViewModel>(false);
-                    vm.SetPdfPath("附件文件", filePath, false);
+                    vm.SetPdfPath("附件文件", filePath);
                     WindowManager.ShowDialog(vm);
                 }
                 else

@@ -453,7 +453,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
                         //上传清单后更新清单说明信息
                         if (warnDataInfoList.Count > 0)
                         {
-                            NormalTableInfo tbqd = WordeEditVmBussBase.GetNormalTable(this.CurrentProjectInfo.ProjectTableList.FirstOrDefault(t => t.Code== WordEditVmBuss_QuavoVel.NotePageBoqCode), this.CurrentProjectInfo);
+                            WordDataTable tbqd = WordeEditVmBussBase.GetNormalTable(this.CurrentProjectInfo.ProjectTableList.FirstOrDefault(t => t.Code== WordEditVmBuss_QuavoVel.NotePageBoqCode), this.CurrentProjectInfo);
                             wtList.Add(tbqd);
                             wordEditVm.WordEditBuss.PrepareWordFieldText(this.CurrentProjectInfo, null);
                         }

@@ -269,7 +269,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                 if (file.FileFormat.ToUpper() == "PDF")
                 {
                     PDFPreviewViewModel pdfPreviewVm = GetNewVM<PDFPreviewViewModel>(false);
-                    pdfPreviewVm.SetPdfPath("文件预览", fileFullPath, isShowReplaceBtn: true);
+                    pdfPreviewVm.SetPdfPath("文件预览", fileFullPath, isShowButton: true);
                     base.WindowManager.ShowDialog(pdfPreviewVm);
                 }
                 else if (file.FileType == AttachmentType.工程量清单)

@@ -523,5 +523,12 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
             }
         }
 
+
+        /// <summary>Settings of the program's appSettings the bid tables print.</summary>
+        public static class AppConfigSetting
+        {
+            /// <summary>Content version printed with the bid file (appSettings "BiddingFileContentVersion").</summary>
+            public static string BiddingFileContentVersion => System.Configuration.ConfigurationManager.AppSettings["BiddingFileContentVersion"];
+        }
     }
 }

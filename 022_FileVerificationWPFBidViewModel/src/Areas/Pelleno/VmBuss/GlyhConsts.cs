@@ -29,20 +29,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
         public const string AttachmentBillFolderName = @"Bill\";
     }
 
-    /// <summary>Bookmark numbers of the region's specialised tables.</summary>
-    public enum BillBookmarkEnum
-    {
-        /// <summary>Bidder tables (the consortium table among them); no file states the number.</summary>
-        BidderTable = 1,
-    }
-
-    /// <summary>Keys of the JSON a table button hands in (the base delete reads "Id" and "RowId").</summary>
-    public static class ParamKeyConst
-    {
-        public const string TabId = "Id";
-        public const string rowId = "RowId";
-    }
-
     /// <summary>
     /// Reads the bidder's bill file of the Glyh region (the QDWJ layout the tender side reads).
     /// </summary>
@@ -67,6 +53,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                 return false;
             }
         }
+    }
+}
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
+{
+    /// <summary>Bookmark numbers of the region's specialised tables.</summary>
+    public enum BillBookmarkEnum
+    {
+        /// <summary>Bidder tables (the consortium table among them); no file states the number.</summary>
+        BidderTable = 1,
+    }
+
+    /// <summary>Keys of the JSON a table button hands in (the base delete reads "Id" and "RowId").</summary>
+    public static class ParamKeyConst
+    {
+        public const string TabId = "Id";
+        public const string rowId = "RowId";
     }
 }
 

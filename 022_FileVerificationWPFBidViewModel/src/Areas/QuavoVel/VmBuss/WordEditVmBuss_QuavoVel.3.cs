@@ -118,7 +118,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 if (!string.IsNullOrEmpty(validate.TypeLinkId))
                 {
                     //报价项
-                    var infos = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjFileInfo.ProjectInfoList.Where(a => a.HeadIndex == validate.TypeLinkId).ToList());
+                    var infos = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjFileInfo.ProjectInfoList.Where(a => a.HeadIndex.ToString() == validate.TypeLinkId).ToList());
 
                     if (infos != null)
                     {
@@ -257,7 +257,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     //复选框域对应
                     if (!fieldCode.Contains("-"))
                     {
-                        var select = prjFileInfo.SelectList.FirstOrDefault(a => a.HeadIndex == validate.WordFieldName);
+                        var select = prjFileInfo.SelectList.FirstOrDefault(a => a.HeadIndex.ToString() == validate.WordFieldName);
 
                         wordEditView.ShowEditElement(FieldEditElementType.Checkbox,
                      new WordEditorViewModel(validate, info, select, (vali, pnInfo) =>
@@ -393,7 +393,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 else
                 {
                     // Any other type falls back to the check-box editor with its option list.
-                    var info1 = prjFileInfo.SelectList.FirstOrDefault(a => a.HeadIndex == validate.WordFieldName);
+                    var info1 = prjFileInfo.SelectList.FirstOrDefault(a => a.HeadIndex.ToString() == validate.WordFieldName);
 
                     wordEditView.ShowEditElement(FieldEditElementType.Checkbox,
                       new WordEditorViewModel(validate, info, info1, (vali, pnInfo) =>

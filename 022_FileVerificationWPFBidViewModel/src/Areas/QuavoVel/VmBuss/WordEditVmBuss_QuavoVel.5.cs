@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
         {
             // The version check runs once, and its result only decides whether the commitment
             // label gets the extra line naming where the information is obtained.
-            bool isCompareIdx280 = FormatHelper.SortIdxCompare(bidderFile.UpdateVersionInfo.ConfigUpdateVersion, Common.Entities.Constants.UPDATE_VERSION_280, true);
+            bool isCompareIdx280 = FormatHelper.SortIdxCompare(bidderFile.UpdateVersionInfo.ConfigUpdateVersion, Constants.UPDATE_VERSION_280, true);
 
             var result = new WordDataTable();
             // The table is laid out on a 24-column grid, so the full-width title cells below use
@@ -51,12 +51,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             int j = 1;
             // Table ID4 is the main project table; tables ID5, ID7, ID9 and ID11 supply the rows
             // for the four sub-tables that follow each project.
-            var tableInfo = inputTableList.FirstOrDefault(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID4);
+            var tableInfo = inputTableList.FirstOrDefault(t => t.Id == Constants.PROJECT_TABLE_ID4);
             List<ProjectTable> tableList = new List<ProjectTable>();
-            var tableInfo5 = inputTableList.FirstOrDefault(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID5);
-            var tableInfo7 = inputTableList.FirstOrDefault(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID7);
-            var tableInfo9 = inputTableList.FirstOrDefault(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID9);
-            var tableInfo11 = inputTableList.FirstOrDefault(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID11);
+            var tableInfo5 = inputTableList.FirstOrDefault(t => t.Id == Constants.PROJECT_TABLE_ID5);
+            var tableInfo7 = inputTableList.FirstOrDefault(t => t.Id == Constants.PROJECT_TABLE_ID7);
+            var tableInfo9 = inputTableList.FirstOrDefault(t => t.Id == Constants.PROJECT_TABLE_ID9);
+            var tableInfo11 = inputTableList.FirstOrDefault(t => t.Id == Constants.PROJECT_TABLE_ID11);
             // Without the main table, the result has only its name and cell count and no rows.
             if (tableInfo == null)
             {
@@ -243,19 +243,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             dic.Add(3, list3);
             // The commitment row is added only when SortIdxCompare of the config attribute against
             // UPDATE_VERSION_265 returns true.
-            if (FormatHelper.SortIdxCompare(XmlHelper.GetXmlAttributeValue(bidderFile.XElementConfig, Common.Entities.Constants.ATTRIBUTE_NAME), Common.Entities.Constants.UPDATE_VERSION_265, true))
+            if (FormatHelper.SortIdxCompare(XmlHelper.GetXmlAttributeValue(bidderFile.XElementConfig, Constants.ATTRIBUTE_NAME), Constants.UPDATE_VERSION_265, true))
             {
                 List<string> list4 = new List<string>() { "承诺情况  :" };
                 dic.Add(4, list4);
             }
             // A per-project title row is written only when there is more than one project, so a
             // single project gets no heading.
-            var isMore = tableList.Count(q => q.Id == Common.Entities.Constants.PROJECT_TABLE_ID4) > 1;
+            var isMore = tableList.Count(q => q.Id == Constants.PROJECT_TABLE_ID4) > 1;
 
 
             #region 子表table处理
 
-            foreach (var tab in tableList.Where(t => t.Id == Common.Entities.Constants.PROJECT_TABLE_ID4))
+            foreach (var tab in tableList.Where(t => t.Id == Constants.PROJECT_TABLE_ID4))
             {
                 // i is the column cursor and starts again on each table. j is the row index and
                 // keeps counting across the whole result.

@@ -69,7 +69,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 var isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
 
                 string errMsg = string.Empty;
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref errMsg, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, targetPath + StaticObj.BidderSaveAsFileName, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, templateFilePath: UnZipPath))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref errMsg, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, targetPath + StaticObj.BidderSaveAsFileName, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, templateXmlPath: UnZipPath))
                 {
                     MessageBoxService.Warning("生成Word文件时出错：" + errMsg);
                     isPass = false;

@@ -32,7 +32,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 
             var tableValidate =
                 bidderFile.TableValidateList.FirstOrDefault(
-                    p => p.DataConfigId == table.DataConfigID && p.ColumnValidateList.Any());
+                    p => p.DataConfigId == table.Id && p.ColumnValidateList.Any());
             if (tableValidate == null)
             {
                 return null;
@@ -208,7 +208,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                     foreach (var column in item.TabRows)
                     {
                         var cellInfo = column.Value;
-                        var columnValidate = bidderFile.ValidateList.FirstOrDefault(p => p.DataConfigId == cellInfo.Identity);
+                        var columnValidate = bidderFile.ValidateList.FirstOrDefault(p => p.DataConfigId == cellInfo.Id);
                         // Cells with no matching validation entry, or marked hidden for Word, are
                         // skipped without advancing colIndex, so later cells move left to fill the
                         // gap.
@@ -274,7 +274,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         // The alignment set from column config overrides any earlier alignment,
                         // including the centering applied to Excel results; an unknown or missing
                         // setting leaves the earlier alignment unchanged.
-                        var horizontalAlignment = columns.Where(p => p.XmlId == cellInfo.Name)
+                        var horizontalAlignment = columns.Where(p => p.Name == cellInfo.Name)
                             .Select(p => p.ExcelHorizontalAlignment).FirstOrDefault();
                         switch (horizontalAlignment)
                         {
@@ -343,7 +343,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 
             var tableValidate =
                 bidderFile.TableValidateList.FirstOrDefault(
-                    p => p.DataConfigId == table.DataConfigID && p.ColumnValidateList.Any());
+                    p => p.DataConfigId == table.Id && p.ColumnValidateList.Any());
             if (tableValidate == null)
             {
                 return null;
@@ -462,7 +462,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             continue;
                         }
                         var columnValidate =
-                            bidderFile.ValidateList.FirstOrDefault(p => p.DataConfigId == cellInfo.Identity);
+                            bidderFile.ValidateList.FirstOrDefault(p => p.DataConfigId == cellInfo.Id);
                         if (columnValidate == null
                             || columnValidate.IsShowInWordTable == YesOrNo.否.ToString())
                         {
@@ -538,7 +538,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             }
                         }
 
-                        var horizontalAlignment = columns.Where(p => p.XmlId == cellInfo.Name)
+                        var horizontalAlignment = columns.Where(p => p.Name == cellInfo.Name)
                             .Select(p => p.ExcelHorizontalAlignment).FirstOrDefault();
                         switch (horizontalAlignment)
                         {

@@ -14,6 +14,7 @@ using FileVerification.WPF.ViewModelBase;
 using System.Runtime.CompilerServices;
 using Microsoft.JScript;
 using FileVerification.Common;
+using Constants = FileVerification.Common.Entities.Constants;
 using ClientDLL;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss

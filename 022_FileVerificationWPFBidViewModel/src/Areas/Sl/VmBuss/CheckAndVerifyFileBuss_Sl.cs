@@ -426,7 +426,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 
                         try
                         {
-                            editViewModel.PdfOperate.GenerateProjectToPdf(CurrentProjectInfo, editViewModel.WordTemplateList, EbidFilePath, showMsg: true, IsGenPDFFooter: BaseEnv.IsGenPDFFooter);
+                            editViewModel.PdfOperate.GenerateProjectToPdf(CurrentProjectInfo, editViewModel.WordTemplateList, EbidFilePath, isNeedCompress: false, isWritePageNumber: BaseEnv.IsGenPDFFooter);
 
                         }
                         catch
@@ -440,7 +440,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             //保存所有的信息得到改写后的内容
                             editViewModel.WordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList, null, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
                             editViewModel.WordEditView.SaveCurrentWord();
-                            editViewModel.PdfOperate.GenerateProjectToPdf(CurrentProjectInfo, editViewModel.WordTemplateList, EbidFilePath, showMsg: true, IsGenPDFFooter: BaseEnv.IsGenPDFFooter);
+                            editViewModel.PdfOperate.GenerateProjectToPdf(CurrentProjectInfo, editViewModel.WordTemplateList, EbidFilePath, isNeedCompress: false, isWritePageNumber: BaseEnv.IsGenPDFFooter);
 
                         }
 

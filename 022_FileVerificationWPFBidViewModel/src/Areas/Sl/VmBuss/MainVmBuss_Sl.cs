@@ -470,7 +470,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                     // is trimmed, so only a purely numeric account is taken over.
                                     // For example, "12345(张三)" is not numeric after stripping, so
                                     // project info keeps its value.
-                                    var tbrzh = Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p=>p.Value).FirstOrDefault()).Trim();
+                                    var tbrzh = FileVerification.Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p=>p.Value).FirstOrDefault()).Trim();
                                     int tbrzhNum;
                                     if (int.TryParse(tbrzh, out tbrzhNum)){
                                            var tbrzhB = allBidInfoList.FirstOrDefault(p => p.Name == "投标人账号");
@@ -486,7 +486,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                             {
                                 if (item.TabRows.Values.Any(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)" && p.IsValueChange))
                                 {
-                                    var tbrzh2 = Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
+                                    var tbrzh2 = FileVerification.Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
                                     int tbrzh2Num;
                                     if (int.TryParse(tbrzh2, out tbrzh2Num))
                                     {
@@ -703,7 +703,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     {
                         if (item.TabRows.Values.Any(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)" && p.IsValueChange))
                         {
-                            var tbrzh = Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
+                            var tbrzh = FileVerification.Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
                             int tbrzhNum;
                             if (int.TryParse(tbrzh, out tbrzhNum))
                             {
@@ -725,7 +725,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                     {
                         if (item.TabRows.Values.Any(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)" && p.IsValueChange))
                         {
-                            var tbrzh2 = Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
+                            var tbrzh2 = FileVerification.Common.Helper.ReplaceChinesesWithSpace(item.TabRows.Values.Where(p => p.Name == "登录账号(程序管理员)姓名(职业资格证书编号)").Select(p => p.Value).FirstOrDefault()).Trim();
                             int tbrzh2Num;
                             if (int.TryParse(tbrzh2, out tbrzh2Num))
                             {

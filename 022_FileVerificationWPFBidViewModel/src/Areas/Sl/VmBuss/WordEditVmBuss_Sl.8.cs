@@ -218,7 +218,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         var validateInfo = prjFile.ValidateList.FirstOrDefault(x => x.Identity == iden);
                         // A cell whose identity has no matching validation entry, or whose entry
                         // is flagged not to show in the Word table, is dropped entirely.
-                        if (validateInfo == null || validateInfo.IsShowInWordTable == false) //不是word文档中的内容不填入表格
+                        if (validateInfo == null || validateInfo.IsShowInWordTable == "False") //不是word文档中的内容不填入表格
                             continue;
                         cell = new Cell()
                         {

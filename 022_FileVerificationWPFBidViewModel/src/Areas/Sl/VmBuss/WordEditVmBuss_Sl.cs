@@ -141,7 +141,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 ProjectSpecializedRowInfo itemRowRepeat = null;
                 if (projectTable.TabRows != null && projectTable.TabRows.Count > 0)
                 {
-                    itemRowRepeat = projectTable.TabRows.FirstOrDefault(x => x.FirstOrDefault(y => y.Value == "1") != null);
+                    itemRowRepeat = projectTable.TabRows.FirstOrDefault(x => x.TabRows.Values.FirstOrDefault(y => y.Value == "1") != null);
                     // Prefer the first row whose cells include a value "1"; if none has one, the
                     // first row is used as the lead bidder. This row feeds every cznx_tb* field.
                     if (itemRowRepeat == null)

@@ -210,12 +210,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         GenerateVm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebsp";
                         string genInfo = "";
                         GenerateFileBegin(false, ref genInfo);
-                        var CheckEbidFile = new CheckEbidFile();
-                        CheckEbidFile.Initialize(GenerateVm.SavePath, 4, Path.GetTempPath() + Guid.NewGuid().ToString());
-                        CheckEbidFile.FileVerify();
-                        if (!string.IsNullOrEmpty(CheckEbidFile.ErrMsg))
+                        var checkEbidFile = new CheckEbidFile();
+                        checkEbidFile.Initialize(GenerateVm.SavePath, 4, Path.GetTempPath() + Guid.NewGuid().ToString());
+                        checkEbidFile.FileVerify();
+                        if (!string.IsNullOrEmpty(checkEbidFile.ErrMsg))
                         {
-                            GenEbidFileErrorInfo(CurrentProjectInfo, CheckAndVerifyFileInfoList, CheckEbidFile.ErrMsg, new string[] { "文件" });
+                            GenEbidFileErrorInfo(CurrentProjectInfo, CheckAndVerifyFileInfoList, checkEbidFile.ErrMsg, new string[] { "文件" });
                             isPass = false;
                         }
                         // The trial archive and the copied parameter.xml are removed, so only the

@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // After the user picks an XML option, the matching child project item is
                         // attached. It matches on PId and value when a value is given, otherwise
                         // on the first child of that PId.
-                        wordEditView.ShowEditElement(FieldEditElementType.WordEdit, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.WordEdit, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -156,7 +156,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         }));
                         return false;
                     case "detailedTable":
-                        wordEditView.ShowEditElement(FieldEditElementType.Table, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.Table, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -182,7 +182,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         return false;
                     case "img":
                     case "file":
-                        wordEditView.ShowEditElement(FieldEditElementType.Image, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.Image, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -232,7 +232,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             if (!fieldCode.Contains(StaticObj.SyncSplitChar))
                             {
                                 var selectInfo = prjFileInfo.SelectList.FirstOrDefault(c => c.ID == fieldCode);
-                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, xmlSelectType: (v, numberInfo) =>
+                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, valueChanageAction: (v, numberInfo) =>
                                 {
                                     if (v != null)
                                     {
@@ -375,7 +375,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         else
                         {
                             var prjInfo = prjFileInfo.SelectList.FirstOrDefault(c => c.ID == fieldCode);
-                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, prjInfo, xmlSelectType: (v, numberInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, prjInfo, valueChanageAction: (v, numberInfo) =>
                             {
                                 if (v != null)
                                 {

@@ -167,7 +167,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             // The whole table depends on a "cymd" entry marked Yes. Without it, or when its rows
             // are null, only the two header rows are returned, with no data and no empty
             // placeholder rows.
-            var cymdTable = inputTableList.FirstOrDefault(t => t.Identity == "cymd" && t.IsExit == YesOrNo.是.ToString());
+            var cymdTable = inputTableList.FirstOrDefault(t => t.Identity == "cymd" && t.IsExit);
 
             if (cymdTable == null || cymdTable.TabRows == null)
             {

@@ -211,9 +211,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             // Only columns sourced from the bidder are kept; they are used solely to look up each
             // column's alignment by code.
             var tabColumns = tb.TabColumns.Where(q => (q.ClieckSourceType == "投标行时" || q.ClieckSourceType == "投标人")).ToArray();
+            Row enumerableRow;
             if (tb.TabRows != null && tb.TabRows.Count > 0)
             {
-                Row enumerableRow;
 
                 foreach (var rowData in tb.TabRows)
                 {
@@ -224,8 +224,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     // Cells are emitted in their stored ColIndex order, not in dictionary order.
                     foreach (var column in rowData.TabRows.OrderBy(p => p.Value.ColIndex))
                     {
-                        Cell cellInfo = column.Value;
-                        ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(q => q.Id == cellInfo.ValidateIdentity);//校会信息
+                        ProjectSpecializedInfo cellInfo = column.Value;
+                        ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(q => q.Id == cellInfo.Id);//校会信息
                         // A cell without a matching validation entry is dropped, as is one marked
                         // not to show in the Word table.
                         if (validateInfo != null && validateInfo.IsShowInWordTable != "否")//要在文档中显示
@@ -277,7 +277,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             // The column's configured alignment overrides the centring set for
                             // checkboxes above; an unknown or missing alignment leaves the current
                             // setting unchanged.
-                            var alingment = tabColumns.Where(p => p.Code == column.Key).Select(p => p.Alignment).FirstOrDefault();
+                            var alingment = tabColumns.Where(p => p.Code == column.Key).Select(p => p.WordHorizontalAlignment).FirstOrDefault();
                             switch (alingment)
                             {
                                 case "靠左":
