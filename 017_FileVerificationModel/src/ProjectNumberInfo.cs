@@ -1628,5 +1628,8 @@ namespace FileVerification.Model
         public string Budget { get; set; }
         public string ProjectContent { get => Value; set => Value = value; }
         public string LotSectionPrice { get; set; }
+        /// <summary>Id of the select field an editor set this field from (ValnoVo), and the chosen option's field.</summary>
+        public string XmlSelectType { get; set; }
+        public ProjectNumberInfo XmlSelectInfo { get; set; }
     }
 }

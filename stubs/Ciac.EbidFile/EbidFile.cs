@@ -15,7 +15,8 @@ namespace Ciac.EbidFile
         GclqdDsj,
         Gclqd,
         提交项目管理机构,
-        清标端_投标工程量清单
+        清标端_投标工程量清单,
+        投标文件
     }
 
     public class PackageInfo
@@ -52,7 +53,8 @@ namespace Ciac.EbidFile.EnumClass
         国网Lg,
         Gl,
         JSHT,
-        锑山高速闽粤大桥兴宁支线
+        锑山高速闽粤大桥兴宁支线,
+        水电
     }
 }
 

@@ -136,5 +136,34 @@ namespace FileVerification.WPF.ViewModelBase.Common
         public const string 标段重复项 = "标段重复项";
         public const string 牵头人代理协议_联合协议_成员及分工详细情况 = "牵头人代理协议_联合协议_成员及分工详细情况";
         public const string 联合体协议书 = "联合体协议书";
+
+        /// <summary>
+        /// Names the Jalnolix check and package builder read: the price and unit-price files of
+        /// the bid, the folders it works in, the template version from which the project-number
+        /// check runs, its texts, and the record formats of the package.
+        /// </summary>
+        public const string ProjectPriceFileName = "ProjectPrice.xml";
+        public const string UnitPriceAnalysisFileName = "UnitPriceAnalysis.xml";
+        public const string PriceConfigFile = "PriceConfig.xml";
+        public const string TemplateDir = "Temp";
+        public const string BidWordModelDir = @"Temp\BidderFile\";
+        public const string BidderFileCopy = "_Copy.doc";
+        public const string ZipTempFile = "ZipTemp";
+        public const string SaveZipDir = "SaveZip";
+        public const string FileAttachDir = @"\FileAttach";
+        public const string ExtraDir = @"\Extra";
+        public const string AttachmentFileDown = ".";
+        public const string StartSupportProjectNumberVerify = "7.3.1";
+        public const string SaveSupportProjectNumberVerifyInfo = "投标文件与报名信息一致性检查";
+        public const string SaveSupportProjectNumberErrorInfo = "附表8填写了其他项目，项目名称也须选择其他项目";
+        public const string NotSupportProjectNumberErrorInfo = "项目名称选择了其他项目，附表8须填写其他项目";
+        public const string Att_LastModifiedBy = "LastModifiedBy";
+        public const string Att_Created = "Created";
+        public const string Att_Name = "Name";
+        public const string Att_Number = "Number";
+        /// <summary>Package record: {0} MD5 of the price file, then its modifier, creation time, name and number.</summary>
+        public const string GenerateUnEncryptePassword = "<BidderXmlFile key='{0}' modifiedBy='{1}' created='{2}' name='{3}' number='{4}'/>";
+        /// <summary>Package record: {0} SHA1 of the package, {1} MAC addresses, {2} disk serials.</summary>
+        public const string GenerateHardwareInfo = "<Generate sha1Name='{0}' macAddr='{1}' phyAddr='{2}' />";
     }
 }

@@ -1217,5 +1217,18 @@ namespace FileVerification.Common.Entities
     public const string zipExtension = ".zip";
     public const string ZjlxIdentity = "ZjlxIdentity";
     public const string ZjnrIdentity = "ZjnrIdentity";
+
+    /// <summary>
+    /// Names the QuavoVel bid tables read: the config attribute holding the template version,
+    /// the versions from which rows change, and the ids of the project table and its sub-tables.
+    /// </summary>
+    public const string ATTRIBUTE_NAME = "Version";
+    public const string UPDATE_VERSION_265 = "2.65";
+    public const string UPDATE_VERSION_280 = "2.80";
+    public const string PROJECT_TABLE_ID4 = "4";
+    public const string PROJECT_TABLE_ID5 = "5";
+    public const string PROJECT_TABLE_ID7 = "7";
+    public const string PROJECT_TABLE_ID9 = "9";
+    public const string PROJECT_TABLE_ID11 = "11";
   }
 }

@@ -796,13 +796,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
             }
             var view4 = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
             var editInfo = prjFileInfo.GetEditInfo();
+            bool? result1;
             switch (bookMarkName)
             {
                 // This bookmark always opens the attachment upload view, whatever the table
                 // settings say.
                 case "f_gszzxy":
                     var view = VmBussFactory.CreateAttachmentFileUploadViewModel(prjFileInfo.TemplateFileType);
-                    var result1 = WindowManager.ShowDialog(view, null, null);
+                    result1 = WindowManager.ShowDialog(view, null, null);
                     break;
 
                 case "fg-投标人及其他方面人员的简历":

@@ -275,7 +275,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         // including the centering applied to Excel results; an unknown or missing
                         // setting leaves the earlier alignment unchanged.
                         var horizontalAlignment = columns.Where(p => p.Name == cellInfo.Name)
-                            .Select(p => p.ExcelHorizontalAlignment).FirstOrDefault();
+                            .Select(p => p.WordHorizontalAlignment).FirstOrDefault();
                         switch (horizontalAlignment)
                         {
                             case "居左":
@@ -539,7 +539,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         }
 
                         var horizontalAlignment = columns.Where(p => p.Name == cellInfo.Name)
-                            .Select(p => p.ExcelHorizontalAlignment).FirstOrDefault();
+                            .Select(p => p.WordHorizontalAlignment).FirstOrDefault();
                         switch (horizontalAlignment)
                         {
                             case "居左":

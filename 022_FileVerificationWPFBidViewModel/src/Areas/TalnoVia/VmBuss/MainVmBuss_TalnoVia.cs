@@ -390,7 +390,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 // rebuilt. Reversing these calls would rebuild the documents from stale field
                 // text.
                 wordEditViewModel.WordEditBuss.PrepareWordFieldText(prjFileInfo);
-                wordEditViewModel.UpdateAllWord(isUpdate: true);
+                wordEditViewModel.UpdateAllWord(isWriteDoc: true);
             }
             
             if (prjFileInfo.UpdateVersionInfo.CurrentMustUpdateVersion <= 3.93m)

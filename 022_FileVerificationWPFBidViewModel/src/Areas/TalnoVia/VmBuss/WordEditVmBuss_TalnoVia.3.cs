@@ -46,7 +46,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             {
                 var vm = GetVM<WordTablesViewModel>(false);
                 ProjectEditInfo projectEditInfo = prjFileInfo.GetEditInfo();
-                vm.Init(projectEditInfo, "投标人基本信息一览表");
+                vm.Init(projectEditInfo, "投标人基本信息一览表", "投标人基本信息一览表");
                 base.WindowManager.ShowDialog(vm);
                 return true;
             }
@@ -138,15 +138,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                     wordEditView.ShowEditElement(FieldEditElementType.Word, new WordEditorViewModel(validate, info, null, (validate1, info1) =>
                     {
                         this.UpdateTextAreaFieldWord(validate1, info1.Value);
-                        if (validate1.FieldLink.IsNotNullOrEmpty() && prjInfoTextVm != null)
+                        if (!string.IsNullOrEmpty(validate1.FieldLink) && prjInfoTextVm != null)
                         {
                             var linkValidate = prjFileInfo.ValidateList.FirstOrDefault(d => d.Id == validate1.FieldLink);
-                            if (linkValidate != null && prjInfoTextVm.LFieldInfo != null)
+                            if (linkValidate != null && prjFileInfo.ProjectInfoList != null)
                             {
-                                var linkInfo = prjInfoTextVm.LFieldInfo.FirstOrDefault(d => d.WordFieldName == linkValidate.WordFieldName);
+                                var linkInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(d => d.WordFieldName == linkValidate.WordFieldName);
                                 if (linkInfo != null)
                                 {
-                                    linkInfo.PropertyChangedEvent.Execute(info);
+                                    LinkValueChanged(prjFileInfo, linkInfo.WordFieldName, linkInfo.Value, new Dictionary<string, string>());
                                 }
                             }
                         }
@@ -155,14 +155,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 case BidderValidateTypeConstants.TYPE_FILE_MULTI:
                     wordEditView.ShowEditElement(FieldEditElementType.File, new WordEditorViewModel(validate, info, null, (validate1, info1) =>
                     {
-                        this.UpdateFileFieldWord(false, k => info1.GetFilePathList(k).FirstOrDefault(), v => info1.FilePath = v);
+                        this.UpdateTextAreaFieldWord(validate1, info1.Value);
                     }));
                     break;
                 case BidderValidateTypeConstants.TYPE_FILE_SINGLE:
                 case BidderValidateTypeConstants.TYPE_IMAGE:
                     wordEditView.ShowEditElement(FieldEditElementType.Image, new WordEditorViewModel(validate, info, null, (validate1, info1) =>
                     {
-                        this.UpdateFileFieldWord(true, k => info1.FilePath, v => info1.FilePath = v);
+                        this.UpdateTextAreaFieldWord(validate1, info1.Value);
                     }));
                     break;
                 case BidderValidateTypeConstants.TYPE_WORD_TABLE:
@@ -374,7 +374,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             {
                 case "SealValidate":
                     projectEditInfo = prjFileInfo.GetEditInfo();
-                        vm.Init(projectEditInfo, "投标人印章信息（封面、侧面）");
+                        vm.Init(projectEditInfo, "投标人印章信息（封面、侧面）", "投标人印章信息（封面、侧面）");
                         result = base.WindowManager.ShowDialog(vm);
                     break;
                 case "BidderSignValidate":
@@ -383,7 +383,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                     break;
                 case "chart_2_33":
                     projectEditInfo = prjFileInfo.GetEditInfo();
-                    vm.Init(projectEditInfo, "投标函一");
+                    vm.Init(projectEditInfo, "投标函一", "投标函一");
                     result = base.WindowManager.ShowDialog(vm);
                     break;
                 default:

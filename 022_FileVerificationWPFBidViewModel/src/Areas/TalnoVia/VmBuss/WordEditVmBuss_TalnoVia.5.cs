@@ -57,7 +57,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "年份",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);
@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "业务委托单",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);
@@ -80,7 +80,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "正常支付金额(万元)",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);
@@ -92,7 +92,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "超30天支付金额(万元)",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 200 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);
@@ -103,7 +103,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "截至到投标截至日(万元)",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);
@@ -118,7 +118,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 ColIndex = colIndex,
                 ColSpan = 3,
                 OriginalValue = "银行融资",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 140 },
             };
             headerRow.Cells.Add(cell);
 
@@ -129,7 +129,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "机构名称",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
             };
             headerRow2.Cells.Add(cell);
             headCellList.Add(cell);
@@ -140,7 +140,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "年度",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
             };
             headerRow2.Cells.Add(cell);
             headCellList.Add(cell);
@@ -152,7 +152,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "融资金额(万元)",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 150 },
             };
             headerRow2.Cells.Add(cell);
             headCellList.Add(cell);
@@ -162,7 +162,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowIndex = 2,
                 ColIndex = colIndex++,
                 OriginalValue = "还清年月",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 100 },
             };
             headerRow2.Cells.Add(cell);
             headCellList.Add(cell);
@@ -177,7 +177,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 RowSpan = 1,
                 ColIndex = colIndex++,
                 OriginalValue = "客户投资/参股公司金额(万元)",
-                Style = new CellStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 120 },
+                Style = new XlStyle() { HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter, VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter, Width = 120 },
             };
             headerRow.Cells.Add(cell);
             headCellList.Add(cell);

@@ -387,7 +387,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 
                 //投标单位信息表可展示列表
 
-                var tabCols = hzTable.TabColumns.OrderBy(m => m.OrderNo.ToInt()).ToList();
+                var tabCols = hzTable.TabColumns.OrderBy(m => m.Idx.ToInt()).ToList();
                 foreach (var column in tabCols)
                 {
                     var validateInfo = bidderFile.ValidateList.FirstOrDefault(m => m.Name == column.Name);

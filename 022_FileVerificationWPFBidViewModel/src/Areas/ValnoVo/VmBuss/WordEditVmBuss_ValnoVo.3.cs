@@ -40,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             {
                 var vm = GetVM<WordTablesViewModel>(false);
                 var editInfo = prjFileInfo.GetEditInfo(true);
-                vm.Init(editInfo, TableBookMarkName.项目经理简历表, TemplateFileType.项目经理简历, "", 0);
+                vm.Init(editInfo, TableBookMarkName.项目经理简历表, TemplateFileType.项目经理简历.ToString(), "", 0);
                 WindowManager.ShowDialog(vm);
                 return true;
             }
@@ -460,7 +460,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             {
                 case TableBookMarkName.评分分项表:
                     editInfo = prjFileInfo.GetEditInfo(true);
-                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历, "", 0);
+                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历.ToString(), "", 0);
                     isClear = WindowManager.ShowDialog(vm);
                     break;
                 case TableBookMarkName.附件:
@@ -469,7 +469,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     break;
                 case TableBookMarkName.杂项费用报价表:
                     editInfo = prjFileInfo.GetEditInfo(true);
-                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历, "", 0);
+                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历.ToString(), "", 0);
                     isClear = WindowManager.ShowDialog(vm);
                     break;
                 default:

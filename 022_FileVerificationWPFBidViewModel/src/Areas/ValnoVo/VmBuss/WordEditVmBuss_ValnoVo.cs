@@ -147,7 +147,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 {
                     // The row marked as the section repeat is preferred; otherwise the first row
                     // is used as the bidder row.
-                    itemRowRepeat = firstProject.TabRows.FirstOrDefault(rows => rows.FieldInfo.Code == StaticObj.标段重复项);
+                    itemRowRepeat = firstProject.TabRows.FirstOrDefault(rows => rows.Code == StaticObj.标段重复项);
                     if (itemRowRepeat == null)
                     {
                         itemRowRepeat = firstProject.TabRows[0];
@@ -228,7 +228,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     // Members are numbered from 2 because the lead bidder counts as the first
                     // member; Helper.ToChinese converts the ordinal for display.
                     var i = 2;
-                    foreach (var p in firstProject.TabRows.Where(p => p.FieldInfo.Code == StaticObj.牵头人代理协议_联合协议_成员及分工详细情况))
+                    foreach (var p in firstProject.TabRows.Where(p => p.Code == StaticObj.牵头人代理协议_联合协议_成员及分工详细情况))
                     {
                         var x1 = Helper.ToChinese(i);
                         // The third placeholder is labelled as an ID number but is filled from the

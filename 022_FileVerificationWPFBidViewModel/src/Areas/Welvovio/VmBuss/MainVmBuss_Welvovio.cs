@@ -768,7 +768,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             }
 
             //重新生成当前文件文件的data.xml,指标无编辑前数据
-            _ = ProjectFileManager.Instance.CreateDataXml(currentPrjFile);
+            ProjectFileManager.Instance.CreateDataXml(currentPrjFile);
             #endregion
         }
 

@@ -69,7 +69,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         {
                             // The bid price table is built from the whole file, not from tb, so a
                             // second matching table would add a duplicate entry.
-                            WordDataTable bidPriceTb = this.GetBidPriceTable(prjFileInfo);
+                            WordDataTable bidPriceTb = GetBidPriceTable(prjFileInfo);
                             StaticObj.WordTableCache.Add(bidPriceTb);
                         }
                         else if (sameMarkTable.Name == "项目分项投资估算表")
@@ -212,7 +212,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 StaticObj.WordTableCache.Add(cymdTable);
             }
             //附加提取项 提取投标报价表
-            var bidPriceTable = this.GetBidPriceTable(prjFileInfo);
+            var bidPriceTable = GetBidPriceTable(prjFileInfo);
             // On the filtered path the bid price table is always rebuilt. Any existing entry with
             // this key is removed first so the cache ends with exactly one, assuming
             // GetBidPriceTable returns a table with that key.

@@ -49,8 +49,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "名称",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 200,
                 },
             };
@@ -64,8 +64,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "单位性质",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -79,8 +79,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "成立时间",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -94,8 +94,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "地址",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 200,
                 },
             };
@@ -109,8 +109,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "经营范围",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 140,
                 },
             };
@@ -127,8 +127,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "从业人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 140,
                 },
             };
@@ -142,8 +142,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "总人数",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -156,8 +156,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "技术人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -170,8 +170,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "安全员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 150,
                 },
             };
@@ -184,8 +184,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "管理人员",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 100,
                 },
             };
@@ -201,8 +201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "法定代表人",
                 Style =
                 {
-                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     Width = 120,
                 },
             };
@@ -212,12 +212,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
 
             // Without a DeclarationItem table the result holds only the two header rows, with no
             // blank placeholder rows either. That table's contents are otherwise not read here.
-            var sourceData = inputTableList.FirstOrDefault(m => m.TableType == Common.TempleteFileType.DeclarationItem);
+            var sourceData = inputTableList.FirstOrDefault(m => m.TableType == TempleteFileType.DeclarationItem);
             if (sourceData == null || sourceData.TabRows == null)
             {
                 return outTemplate;
             }
-            var findData = inputTableList.FirstOrDefault(t => t.TableType == Common.TempleteFileType.IntroduceCompany);
+            var findData = inputTableList.FirstOrDefault(t => t.TableType == TempleteFileType.IntroduceCompany);
             // rowIndex here is really the column counter within a data row. bidRowIndex starts at
             // 3 because rows 1 and 2 are the header.
             var rowIndex = 1;
@@ -237,7 +237,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         // name and the cell title, and its IsShowInWordTable is not "No". Cells
                         // without a matching entry are dropped, so data rows can have fewer cells
                         // than the ten header columns.
-                        if (valdateInfo != null && valdateInfo.IsShowInWordTable != nameof(Common.YesOrNo.否))
+                        if (valdateInfo != null && valdateInfo.IsShowInWordTable != nameof(FileVerification.Common.YesOrNo.否))
                         {
                             // ColIndex counts only the emitted cells (rowIndex restarts at 1 per
                             // row), so a hidden column shifts every later value one column left
@@ -247,7 +247,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 RowIndex = bidRowIndex,
                                 ColIndex = rowIndex,
                             };
-                            if (valdateInfo.TypeInword == nameof(Common.DataType.Image))
+                            if (valdateInfo.TypeInword == nameof(DataType.Image))
                             {
                                 if (cellInfo.Value != null)
                                 {
@@ -257,16 +257,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                     // consumer rather than with the raw answer.
                                     if (cellInfo.Value.ToLower() == "yes" || cellInfo.Value == "是")
                                     {
-                                        cell.OriginalValue = Common.YesOrNo.否.ToString();
+                                        cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
                                     }
                                     else
                                     {
-                                        cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                        cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    cell.OriginalValue = Common.YesOrNo.是.ToString();
+                                    cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                                 }
                             }
                             else
@@ -298,14 +298,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             }
                             if (valdateInfo.Identity=="yes")
                             {
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
                             else
                             {
-                                cell.Style.HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
+                                cell.Style.HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft;
                             }
                             
-                            cell.Style.VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter;
+                            cell.Style.VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter;
                             firstRow.Cells.Add(cell);
                             rowIndex++;
                         }
@@ -331,8 +331,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             ColSpan = item.ColSpan,
                             Style =
                             {
-                                HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
-                                VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                                HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                                VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                             },
                         };
                         firstRow.Cells.Add(cell);
@@ -363,8 +363,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 OriginalValue = "序号",
                 Style =
                     {
-                        HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                        VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                        HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                        VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     },
             };
             row.Cells.Add(cell);
@@ -377,8 +377,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 + System.Environment.NewLine + "采购编号:" + CurrentProjectInfo.ProjectInfoList.Where(n => n.Name == "采购编号").Select(n => n.Value).FirstOrDefault() + System.Environment.NewLine,
                 Style =
                     {
-                        HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
-                        VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                        HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                        VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                     },
             };
             row.Cells.Add(cell);
@@ -386,7 +386,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             // Lot rows are numbered from 2 because row 1 is the title row.
             int rowIndex = 2;
 
-            var markTable = CurrentProjectInfo.ProjectTableList.FirstOrDefault(m => m.TableType == Common.TempleteFileType.OpenTable);
+            var markTable = CurrentProjectInfo.ProjectTableList.FirstOrDefault(m => m.TableType == TempleteFileType.OpenTable);
             // With no OpenTable data, only the title row is returned.
             if (markTable != null && markTable.TabRows != null && markTable.TabRows.Count > 0)
             {
@@ -406,8 +406,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             OriginalValue = "序号",
                             Style =
                                 {
-                                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                                 },
                         };
                         row.Cells.Add(cell);
@@ -420,8 +420,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             OriginalValue = "",
                             Style =
                                 {
-                                    HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                                    VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                                    HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                    VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                                 },
                         };
                         row.Cells.Add(cell);
@@ -433,8 +433,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         OriginalValue = item.TabRows["包名"].Value,
                         Style =
                             {
-                                HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
-                                VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                                HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalCenter,
+                                VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                             },
                     };
                     row.Cells.Add(cell);
@@ -445,8 +445,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         OriginalValue = item.TabRows["投标价（元）"].Value + System.Environment.NewLine,
                         Style =
                         {
-                            HorizontalAlignment = Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
-                            VerticalAlignment = Common.WdVerticalAlignment.wdAlignVerticalCenter,
+                            HorizontalAlignment = FileVerification.Common.WdHorizontalAlignment.wdAlignHorizontalLeft,
+                            VerticalAlignment = FileVerification.Common.WdVerticalAlignment.wdAlignVerticalCenter,
                         },
                     };
                     row.Cells.Add(cell);

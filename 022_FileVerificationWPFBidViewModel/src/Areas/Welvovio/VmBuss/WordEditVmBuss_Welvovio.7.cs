@@ -344,7 +344,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     foreach (var item in rowInfo.TabRows)
                     {
                         var cellInfo = item.Value;
-                        var validItem = prjFile.ValidateList.FirstOrDefault(m => m.ColumnsId == cellInfo.Column.ColumnId);
+                        var validItem = prjFile.ValidateList.FirstOrDefault(m => m.ColumnsId == cellInfo.ColumnId);
 
                         if (validItem != null && validItem.IsShowInWordTable != "false")
                         {
