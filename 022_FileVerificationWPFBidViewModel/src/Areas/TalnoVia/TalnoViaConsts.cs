@@ -91,7 +91,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
         /// </summary>
         private void UpdateTextAreaFieldWord(ValidateInfo validate, string value)
         {
-            string wordValue = !string.IsNullOrEmpty(value) ? value : StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(validate.WordFieldName);
+            string wordValue = value;
+            if (string.IsNullOrEmpty(wordValue))
+                StaticObj.WordTextFieldEmptyValueCache.TryGetValue(validate.WordFieldName, out wordValue);
             StaticObj.WordTextFieldValueCache.AddOrUpdate(validate.WordFieldName, wordValue, (k, v) => wordValue);
             ViewModelExtensions.GetVM<WordEditViewModel>(false)?.WordEditView?.UpdateWordFieldText(ProjectFileManager.CurrentBidderFileInfo, validate.WordFieldName, wordValue);
         }

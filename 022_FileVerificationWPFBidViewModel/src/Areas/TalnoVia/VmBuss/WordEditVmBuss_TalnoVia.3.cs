@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             // when the current file is a Word file.
             if (!string.IsNullOrEmpty(validate.TypeLinkId))
             {
-                var infoList = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjFileInfo.ProjectInfoList.Where(d => d.NumIndex == validate.TypeLinkId).ToList());
+                var infoList = new ThreadSafeObservableCollection<ProjectNumberInfo>(prjFileInfo.ProjectInfoList.Where(d => d.NumIndex.ToString() == validate.TypeLinkId).ToList());
                 var vm = GetNewVM<WordProjectInfoViewModel>(true);
                 vm.Init(validate.Name, infoList);
                 var result = base.WindowManager.ShowDialog(vm);

@@ -142,9 +142,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 ProjectSpecializedRowInfo itemRowRepeat = null;
                 if (proTable.TabRows != null && proTable.TabRows.Count > 0)
                 {
-                    // The lead bidder is the row with Idx 4, or else the first row; rows with Idx
+                    // The lead bidder is the row with RowIndex 4, or else the first row; rows with RowIndex
                     // above 4 are treated as the other consortium members.
-                    itemRowRepeat = proTable.TabRows.FirstOrDefault(x => x.Idx == 4);
+                    itemRowRepeat = proTable.TabRows.FirstOrDefault(x => x.RowIndex == 4);
                     if (itemRowRepeat == null)
                     {
                         itemRowRepeat = proTable.TabRows[0];
@@ -214,7 +214,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 
                 if (itemRowRepeat != null)
                 {
-                    var itemRowsRepeatGroupN = proTable.TabRows.Where(x => x.Idx > 4);
+                    var itemRowsRepeatGroupN = proTable.TabRows.Where(x => x.RowIndex > 4);
                     List<string> listQtr = new List<string>();
                     List<string> listCy = new List<string>();
                     List<string> listCy1 = new List<string>();
