@@ -13,6 +13,10 @@ namespace Ciac.EbidFile
         清标工程量清单,
         GclqdDj,
         GclqdDsj,
+        gclqd,
+        附件包,
+        投标文件包,
+        SETClAddition,
         Gclqd,
         提交项目管理机构,
         清标端_投标工程量清单,
@@ -34,6 +38,48 @@ namespace Ciac.EbidFile
         {
         }
     }
+
+    /// <summary>Stand-in: the compliance check of a highway bill; it checks nothing and passes nothing.</summary>
+    public class QDCheckForGLYH : QdCheck.QDCheckBase
+    {
+    }
+
+    /// <summary>Section number, lot, project name and total price read from a bill.</summary>
+    public class XmxxInfo
+    {
+        public string bjbh { get; set; }
+        public string bdh { get; set; }
+        public string xmmc { get; set; }
+        public decimal tbzj { get; set; }
+    }
+
+    /// <summary>Stand-in: reads the bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSg
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
+
+    /// <summary>Stand-in: reads the water-works bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSgForSL
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
+}
+
+namespace Ciac.EbidFile.QdCheck
+{
+    /// <summary>Stand-in: the bill compliance check. It checks nothing, so it passes no bill.</summary>
+    public class QDCheckBase
+    {
+        public virtual bool ECSValueValidation(Stream qdStream, PackageInfo package, bool isCheckValue, ref string errMsg)
+        {
+            return false;
+        }
+    }
 }
 
 namespace Ciac.EbidFile.EnumClass
@@ -42,8 +88,11 @@ namespace Ciac.EbidFile.EnumClass
     {
         工程量工单,
         工程量清单,
-        Glyh,
         Bid,
+        GLGCSG,
+        Glyh,
+        ShiZheng,
+        gzLLm,
         房建市政
     }
 
@@ -53,8 +102,10 @@ namespace Ciac.EbidFile.EnumClass
         国网Lg,
         Gl,
         JSHT,
-        锑山高速闽粤大桥兴宁支线,
-        水电
+        TBR,
+        TradeCenter,
+        水电,
+        锑山高速闽粤大桥兴宁支线
     }
 }
 

@@ -12,7 +12,6 @@ using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
 using FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
-using EnumClass = Ciac.EbidFile.EnumClass;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
 {

@@ -19,8 +19,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
     /// <summary>
     /// Bid-file check and package builder of the QuavoVel region, which VmBussFactory names and
     /// no file held. It follows the neighbouring TalnoVia region (the same template family):
-    /// the document is generated from the unpacked template and checked, required imports are
-    /// checked, and the package holds the attachments with the SHA1 and machine record.
+    /// the bid data is generated from the unpacked template into Bid.xml in the bid folder (the
+    /// config, IList.xml, is left alone) and checked, required imports are checked, and the
+    /// package holds the formal Bid.ebid and the attachments with the SHA1 and machine record.
     /// </summary>
     public class CheckAndVerifyFileBuss_QuavoVel : CheckVmBussBase
     {
@@ -39,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
 
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 var ErrorInfo = string.Empty;
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ErrorInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.BaseDir + @"IList.xml", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipFileDir))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ErrorInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.BaseDir + ProjectInfoConstants.Bid + ".xml", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipFileDir))
                 {
                     MessageBoxService.Warning($"报错提示：{ErrorInfo}");
                     isPass = false;
