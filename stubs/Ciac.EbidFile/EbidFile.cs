@@ -13,14 +13,13 @@ namespace Ciac.EbidFile
         清标工程量清单,
         GclqdDj,
         GclqdDsj,
-        gclqd,
-        附件包,
-        投标文件包,
-        SETClAddition,
         Gclqd,
         提交项目管理机构,
         清标端_投标工程量清单,
-        投标文件
+        gclqd,
+        附件包,
+        投标文件包,
+        SETClAddition
     }
 
     public class PackageInfo
@@ -70,30 +69,18 @@ namespace Ciac.EbidFile
     }
 }
 
-namespace Ciac.EbidFile.QdCheck
-{
-    /// <summary>Stand-in: the bill compliance check. It checks nothing, so it passes no bill.</summary>
-    public class QDCheckBase
-    {
-        public virtual bool ECSValueValidation(Stream qdStream, PackageInfo package, bool isCheckValue, ref string errMsg)
-        {
-            return false;
-        }
-    }
-}
-
 namespace Ciac.EbidFile.EnumClass
 {
     public enum XmType
     {
         工程量工单,
         工程量清单,
-        Bid,
-        GLGCSG,
         Glyh,
+        Bid,
+        房建市政,
+        GLGCSG,
         ShiZheng,
-        gzLLm,
-        房建市政
+        gzLLm
     }
 
     public enum ZyType
@@ -102,10 +89,10 @@ namespace Ciac.EbidFile.EnumClass
         国网Lg,
         Gl,
         JSHT,
+        锑山高速闽粤大桥兴宁支线,
         TBR,
         TradeCenter,
-        水电,
-        锑山高速闽粤大桥兴宁支线
+        水电
     }
 }
 

@@ -12,6 +12,9 @@ namespace FileVerification.WPF.ViewModelBase
         public const string CacheFgDir = BaseEnv.TemplateDir;
         public const string projectsDir = BaseEnv.ProjectIdDir;
         public const string filterFile = BaseEnv.TenderExportFileXml;
+        /// <summary>Bill version and data version of the highway bill the bid check names as its own.</summary>
+        public const string qdVersion_sg_ggLLm_kbbGy_07 = "sg_ggLLm_kbbGy_07";
+        public const string dataVersion_sgzLLm_08 = "sgzLLm_08";
 
         /// <summary>
         /// Names the QuavoVel attachment screen reads: the folder and file an imported bidder bill

@@ -523,6 +523,12 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
             }
         }
 
+        /// <summary>Word field names of the bid templates the check services look for.</summary>
+        public static class Template
+        {
+            /// <summary>Field telling whether the project is located by its code (its value "是" turns on the extra period checks).</summary>
+            public const string LocationCodeProjectId = "LocationCodeProjectId";
+        }
 
         /// <summary>Settings of the program's appSettings the bid tables print.</summary>
         public static class AppConfigSetting
