@@ -19,7 +19,8 @@ namespace Ciac.EbidFile
         gclqd,
         附件包,
         投标文件包,
-        SETClAddition
+        SETClAddition,
+        投标文件
     }
 
     public class PackageInfo
