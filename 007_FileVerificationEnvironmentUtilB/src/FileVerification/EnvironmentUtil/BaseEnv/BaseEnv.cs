@@ -529,5 +529,12 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
             /// <summary>Field telling whether the project is located by its code (its value "是" turns on the extra period checks).</summary>
             public const string LocationCodeProjectId = "LocationCodeProjectId";
         }
+
+        /// <summary>Settings of the program's appSettings the bid tables print.</summary>
+        public static class AppConfigSetting
+        {
+            /// <summary>Content version printed with the bid file (appSettings "BiddingFileContentVersion").</summary>
+            public static string BiddingFileContentVersion => System.Configuration.ConfigurationManager.AppSettings["BiddingFileContentVersion"];
+        }
     }
 }
