@@ -290,7 +290,7 @@ namespace FileVerification.CustomTemplate
                 registerViewModels.Add("WordEvaluateTableViewModel");
                 // EmptyWindowViewModel is not a single instance, and its name is not added to the
                 // list, so the scan below also registers a provider for it.
-                builder.RegisterType<EmptyWindowViewModel>();
+                builder.RegisterType<FileVerification.WPF.ViewModel.EmptyWindowViewModel>();
                 builder.RegisterType<GtZbInfoViewModel>().SingleInstance();
                 registerViewModels.Add("GtZbInfoViewModel");
                 builder.RegisterType<LoginViewModel>().SingleInstance();

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using FileVerification.CustomTemplate.Properties;
 using FileVerification.CustomTemplate.ViewModel;
 using FileVerification.IDataService;
 using TXTextControl;
-using TXTextControl.DocumentServer;
 using FileVerification.WPFBase.CustomControls;
 using FileVerification.Model;
 using FileVerification.WPFBase.UserControls;
@@ -21,7 +19,6 @@ using FileVerification.Common;
 using FileVerification.Common.Entities;
 using Common= FileVerification.Common;
 using ListBox = System.Windows.Controls.ListBox;
-using FileVerification.WPFBase.Interface;
 using System.Collections;
 using Clipboard = System.Windows.Clipboard;
 using ToolBar = System.Windows.Controls.ToolBar;
@@ -165,7 +162,7 @@ namespace FileVerification.CustomTemplate.Views
 					{
 						if (!textControl1.TextControl.TextFields.CanAdd)
 						{
-							MessageBoxX.Warning(CustomTemplateResource.INSERT_FIELDERROR);
+							MessageBoxX.Warning(FileVerification.Common.Entities.Constants.MSG_TemplateSaveReplace);
 							return;
 						}
 
@@ -279,7 +276,7 @@ namespace FileVerification.CustomTemplate.Views
 								applicationField.DoubledInputPosition = true;
 								if (!textControl1.TextControl.TextFields.Add(applicationField))
 								{
-									MessageBoxX.Warning(CustomTemplateResource.INSERT_FIELDERROR);
+									MessageBoxX.Warning(FileVerification.Common.Entities.Constants.MSG_TemplateSaveReplace);
 									return;
 								}
 								else
@@ -294,7 +291,7 @@ namespace FileVerification.CustomTemplate.Views
 										// For option fields, the display text is swapped for the
 										// unchecked-box glyph. The symbol font is set first so the
 										// glyph renders.
-										textControl1.TextControl.Selection.Text = Common.Entities.Constants.WORD_UNCHECK;
+										textControl1.TextControl.Selection.Text = FileVerification.Common.Entities.Constants.WORD_UNCHECK;
 										textControl1.TextControl.InputPosition = new InputPosition(applicationField.Start + applicationField.Length);
 										textControl1.TextControl.Selection.Text = option.Value;
 										textControl1.TextControl.Selection.ForeColor = SystemColors.WindowText;
@@ -323,7 +320,7 @@ namespace FileVerification.CustomTemplate.Views
 								applicationField.DoubledInputPosition = true;
 								if (!textControl1.TextControl.TextFields.Add(applicationField))
 								{
-									MessageBoxX.Warning(CustomTemplateResource.INSERT_FIELDERROR);
+									MessageBoxX.Warning(FileVerification.Common.Entities.Constants.MSG_TemplateSaveReplace);
 									return;
 								}
 								else
@@ -335,7 +332,7 @@ namespace FileVerification.CustomTemplate.Views
 									if (fieldName == FormatHelper.APPLICATIONSELECT)
 									{
 										textControl1.TextControl.Selection.FontName = "Segoe UI Symbol";
-										textControl1.TextControl.Selection.Text = Common.Entities.Constants.WORD_UNCHECK;
+										textControl1.TextControl.Selection.Text = FileVerification.Common.Entities.Constants.WORD_UNCHECK;
 										// This places the caret one character earlier than in the
 										// select-all branch above before the selected text is
 										// written.
@@ -411,7 +408,7 @@ namespace FileVerification.CustomTemplate.Views
 								applicationField.DoubledInputPosition = true;
 								if (!textControl1.TextControl.TextFields.Add(applicationField))
 								{
-									MessageBoxX.Warning(CustomTemplateResource.INSERT_FIELDERROR);
+									MessageBoxX.Warning(FileVerification.Common.Entities.Constants.MSG_TemplateSaveReplace);
 									return;
 								}
 
@@ -428,7 +425,7 @@ namespace FileVerification.CustomTemplate.Views
 								if (fieldName == FormatHelper.APPLICATIONSELECT)
 								{
 									textControl1.TextControl.Selection.FontName = "Segoe UI Symbol";
-									textControl1.TextControl.Selection.Text = Common.Entities.Constants.WORD_UNCHECK;
+									textControl1.TextControl.Selection.Text = FileVerification.Common.Entities.Constants.WORD_UNCHECK;
 									textControl1.TextControl.InputPosition =
 										new InputPosition(applicationField.Start + applicationField.Length);
 								}
@@ -463,7 +460,7 @@ namespace FileVerification.CustomTemplate.Views
 						textControl1.TextControl.Selection.Length = 0;
 						if (!textControl1.TextControl.Tables.CanAdd)
 						{
-							MessageBoxX.Warning(CustomTemplateResource.INSERT_TABLEERROR);
+							MessageBoxX.Warning(FileVerification.Common.Entities.Constants.MSG_TemplateSaveAppendError);
 							return;
 						}
 
@@ -550,10 +547,10 @@ namespace FileVerification.CustomTemplate.Views
 				cell.ColIndex = columnIndex;
 				cell.OriginalValue = columnData.Name;
 				cell.Style.HorizontalAlignment =
-					HorizontalAlignment.Center;
-				cell.Style.VerticalAlignment = VerticalAlignment.Center;
+					WdHorizontalAlignment.wdAlignHorizontalCenter;
+				cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 				int width =
-					Common.Helper.ToInt(columnData.Width);
+					FileVerification.Common.Helper.ToInt(columnData.Width);
 				if (width == 0)
 				{
 					// A width of zero means unset or unparsable, so the width falls back to 100.
@@ -653,7 +650,7 @@ namespace FileVerification.CustomTemplate.Views
 						if (columnData.Identity)
 						{
 							cell.Style.HorizontalAlignment =
-								HorizontalAlignment.Center;
+								WdHorizontalAlignment.wdAlignHorizontalCenter;
 						}
 						else
 						{
@@ -661,23 +658,23 @@ namespace FileVerification.CustomTemplate.Views
 							{
 								case "Left":
 									cell.Style.HorizontalAlignment =
-										HorizontalAlignment.Left;
+										WdHorizontalAlignment.wdAlignHorizontalLeft;
 									break;
 								case "Center":
 									cell.Style.HorizontalAlignment =
-										HorizontalAlignment.Center;
+										WdHorizontalAlignment.wdAlignHorizontalCenter;
 									break;
 								case "Right":
 									cell.Style.HorizontalAlignment =
-										HorizontalAlignment.Right;
+										WdHorizontalAlignment.wdAlignHorizontalRight;
 									break;
 								default:
 									cell.Style.HorizontalAlignment =
-										HorizontalAlignment.Center;
+										WdHorizontalAlignment.wdAlignHorizontalCenter;
 									break;
 							}
 						}
-						cell.Style.VerticalAlignment = VerticalAlignment.Center;
+						cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
 						row.Cells.Add(cell);
 						columnIndex++;

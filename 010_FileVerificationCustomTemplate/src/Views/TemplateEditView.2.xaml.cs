@@ -63,7 +63,7 @@ namespace FileVerification.CustomTemplate.Views
                     }
                     else
                     {
-                        WordDataTable tableDefine = this.BuildTableDefine(tableModel);
+                        WordDataTable tableDefine = this.GetTableData(tableModel);
                         WordOperate.UpdateTable(this.textControl1.TextControl, new List<WordDataTable> { tableDefine });
                     }
                 }
@@ -244,7 +244,7 @@ namespace FileVerification.CustomTemplate.Views
                             // The selected bid chapter content is loaded into the loaded
                             // template's current selection, which is its start, and the whole file
                             // is then written back.
-                            serverText.Selection.Load(data, BinaryStreamType.InternalUnicodeFormat, this.VZJMmIUCSW);
+                            serverText.Selection.Load(data, BinaryStreamType.InternalUnicodeFormat, this.loadSetting);
                             serverText.Save(fileName, StreamType.InternalUnicodeFormat);
                         }
                     }
@@ -331,7 +331,7 @@ namespace FileVerification.CustomTemplate.Views
                         }
                         // The loaded content replaces the selection set up just before, which runs
                         // from the inserted line to the header-configuration bookmark.
-                        this.textControl1.TextControl.Selection.Load(data, BinaryStreamType.InternalUnicodeFormat, this.VZJMmIUCSW);
+                        this.textControl1.TextControl.Selection.Load(data, BinaryStreamType.InternalUnicodeFormat, this.loadSetting);
                     }
                     this.textControl1.TextControl.ClearUndo();
                 }

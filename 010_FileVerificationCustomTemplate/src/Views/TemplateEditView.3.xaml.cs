@@ -294,7 +294,7 @@ namespace FileVerification.CustomTemplate.Views
                                     textControl1.TextControl.InputFormat.Underline = false;
                                     textControl1.TextControl.Selection.FontSize = 210;
                                     textControl1.TextControl.Selection.Bold = false;
-                                    textControl1.TextControl.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                                    textControl1.TextControl.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                                 }
 
                                 // A non-deletable "doc end doc target" mark is placed before the
@@ -398,7 +398,7 @@ namespace FileVerification.CustomTemplate.Views
                             textControl1.TextControl.InputFormat.Underline = false;
                             textControl1.TextControl.Selection.FontSize = 210;
                             textControl1.TextControl.Selection.Bold = false;
-                            textControl1.TextControl.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                            textControl1.TextControl.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                         }
 
                         // The table is matched by name, ignoring case, or by the id of one of its
@@ -419,7 +419,7 @@ namespace FileVerification.CustomTemplate.Views
                             DocumentTarget target = new DocumentTarget(table.Bookmark);
                             textControl1.TextControl.DocumentTargets.Add(target);
 
-                            var wordTableInfo = GetWordTableInfo(table);
+                            var wordTableInfo = GetTableData(table);
                             WordOperate.UpdateTable(this.textControl1.TextControl, new List<WordDataTable>() { wordTableInfo });
                         }
 
@@ -447,9 +447,9 @@ namespace FileVerification.CustomTemplate.Views
 
                         // Only the first bookmark is kept for a given table id. Later inserts that
                         // produce the same id do not overwrite it.
-                        if (table != null && !SMrMZJ4rMu.ContainsKey(tableId))
+                        if (table != null && !tableIdDic.ContainsKey(tableId))
                         {
-                            SMrMZJ4rMu.Add(tableId, table.Bookmark);
+                            tableIdDic.Add(tableId, table.Bookmark);
                         }
                     }
                 }

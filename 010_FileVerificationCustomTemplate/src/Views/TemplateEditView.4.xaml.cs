@@ -1,10 +1,7 @@
 using FileVerification.Common;
 using FileVerification.CustomTemplate.IView;
 using FileVerification.Model;
-using FileVerification.WPFBase.Common;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Login;
-using FileVerification.WPFBase.Page;
 using FileVerification.WPFBase.Word;
 using Ralr0uhuZ15EX1dLVX;
 using System;
@@ -23,7 +20,7 @@ namespace FileVerification.CustomTemplate.Views
     {
 
         /// <summary>
-        /// Builds one block per top-level chapter (Pid == 0) in tx. When tx1 and chapters1 are both
+        /// Builds one block per top-level chapter (ParentIdx == 0) in tx. When tx1 and chapters1 are both
         /// given, each chapter's body, last-paragraph indents and heading style are carried over
         /// from tx1, and a changed heading name is written back into its field.
         /// </summary>
@@ -32,7 +29,7 @@ namespace FileVerification.CustomTemplate.Views
             
             // Only top-level chapters get a block here; children are placed by AppendReference
             // under their parent.
-            var list = chapters.Where(x => x.Pid == 0).ToArray();
+            var list = chapters.Where(x => x.ParentIdx == 0).ToArray();
             var isBid = TemplateFileInfo != null && TemplateFileInfo.IsBidTemplate;
             for (int i = 0; i < list.Length; i++)
             {
@@ -50,7 +47,7 @@ namespace FileVerification.CustomTemplate.Views
                 // 440 gives 44 pt otherwise.
                 tx.Selection.FontSize = isBid ? 36 * 10 : 44 * 10;
                 tx.Selection.Bold = true;
-                tx.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Center;
+                tx.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Center;
                 tx.Selection.Text = Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4140);
 
                 //3.为该章添加字段
@@ -94,7 +91,7 @@ namespace FileVerification.CustomTemplate.Views
 
                 // Resetting the font after the field keeps the heading style from spreading into
                 // the text typed next.
-                tx.SetInputPosition(field.Start + field.Length);
+                WordOperate.SetInputPosition(tx, field.Start + field.Length);
                 tx.Selection.Length = 0;
                 //字体字号等设为正文样式
                 tx.Selection.FontName = Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4082);
@@ -116,7 +113,7 @@ namespace FileVerification.CustomTemplate.Views
                 tg = new DocumentTarget(chapter.BookMark);
                 tx.DocumentTargets.Add(tg);
                 tg.Deleteable = false;
-                tx.SetInputPosition(tg.Start + tg.Length);
+                WordOperate.SetInputPosition(tx, tg.Start + tg.Length);
                 tx.Selection.Length = 0;
                 // 210 is 21 pt in the same tenths-of-a-point units used for the heading size.
                 tx.Selection.FontSize = 210;
@@ -125,7 +122,7 @@ namespace FileVerification.CustomTemplate.Views
                 tx.Selection.Text = Environment.NewLine;
                 tx.Selection.Text = Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4140);
                 tx.Selection.Length = 0;
-                tx.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                tx.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                 tx.Selection.FontSize = 210;
                 tx.Selection.Bold = false;
                 tg = new DocumentTarget(chapter.BookMark + Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4162));
@@ -140,7 +137,7 @@ namespace FileVerification.CustomTemplate.Views
                     // The old block for a chapter ends at its own end target, or at the start
                     // target of its first child when it has one, so child blocks are not copied
                     // twice.
-                    var oldFirstChild = chapters1.Where(x => x.Pid == chapter.Id).OrderBy(x => x.Idx).FirstOrDefault();
+                    var oldFirstChild = chapters1.Where(x => x.ParentIdx == chapter.Idx).OrderBy(x => x.Idx).FirstOrDefault();
                     if (oldFirstChild != null)
                     {
                         var endTag = docTargetList.FirstOrDefault(x => x.Name == oldFirstChild.BookMark + Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4166));
@@ -158,7 +155,7 @@ namespace FileVerification.CustomTemplate.Views
                         var endTag = targetList.FirstOrDefault(x => x.Name == chapter.BookMark + Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4185));
                         // The new end marker is found the same way as the old one, so the copied
                         // span and the replaced span cover matching regions.
-                        var firstChild = chapters.Where(x => x.Pid == chapter.Id).OrderBy(x => x.Idx).FirstOrDefault();
+                        var firstChild = chapters.Where(x => x.ParentIdx == chapter.Idx).OrderBy(x => x.Idx).FirstOrDefault();
                         if (firstChild != null)
                         {
                             var item = targetList.FirstOrDefault(x => x.Name == firstChild.BookMark + Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4166));
@@ -172,18 +169,18 @@ namespace FileVerification.CustomTemplate.Views
                             // The length stops 2 positions short of the end marker, which leaves
                             // out the paragraph break and the marker's own position. For example,
                             // a start of 100 and an end of 150 select 48 characters.
-                            tx1.SetSelection(oldFirstTag.Start, oldEndTag.Start - oldFirstTag.Start - 2);
+                            WordOperate.SetSelection(tx1, oldFirstTag.Start, oldEndTag.Start - oldFirstTag.Start - 2);
                             byte[] obj;
                             tx1.Selection.Save(out obj, BinaryStreamType.WordprocessingML);
                             // The old last paragraph is read before the new text is loaded, so its
                             // format can be copied to the matching new paragraph.
                             var oldEndParagraph = tx1.Paragraphs.GetItem(oldEndTag.Start - 2);
-                            tx.SetSelection(firstTag.Start, endTag.Start - firstTag.Start - 2);
+                            WordOperate.SetSelection(tx, firstTag.Start, endTag.Start - firstTag.Start - 2);
                             // Special objects are removed first, then the same range is selected
                             // again, so the Load replaces plain content only.
-                            tx.RemoveSpecialObjectInSelection();
-                            tx.SetSelection(firstTag.Start, endTag.Start - firstTag.Start - 2);
-                            tx.Selection.Load(obj, BinaryStreamType.WordprocessingML, VZJMmIUCSW);
+                            WordOperate.RemoveSpecialObjectInSelection(tx);
+                            WordOperate.SetSelection(tx, firstTag.Start, endTag.Start - firstTag.Start - 2);
+                            tx.Selection.Load(obj, BinaryStreamType.WordprocessingML, loadSetting);
                             //是否复制新旧版本缩进值
                             var newEndParagraph = tx.Paragraphs.GetItem(endTag.Start - 2);
                             newEndParagraph.Format.LeftIndent = oldEndParagraph.Format.LeftIndent;
@@ -204,7 +201,7 @@ namespace FileVerification.CustomTemplate.Views
                                 var titleStyleInfo = StaticObj.TitleStyleList.FirstOrDefault(x => x.Id == chapter.SelectTitleStyleId);
                                 // The heading style is applied again because loading the old
                                 // content can change the formatting around the field.
-                                var field = tx.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.FieldName == chapter.BookMark);
+                                field = tx.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.FieldName == chapter.BookMark);
                                 if (titleStyleInfo != null && field != null)
                                 {
                                     tx.Selection = new Selection(field.Start - 1, field.Length);
@@ -232,7 +229,7 @@ namespace FileVerification.CustomTemplate.Views
                     //当引用标题名称被修改后，要在文档中把修改后的标题名称给到引用处
                     if (!string.IsNullOrEmpty(chapter.OldName) && chapter.OldName != chapter.Name)
                     {
-                        var field = tx.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.FieldName == chapter.BookMark);
+                        field = tx.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.FieldName == chapter.BookMark);
                         if (field != null)
                         {
                             field.Text = chapter.Name;
@@ -241,9 +238,9 @@ namespace FileVerification.CustomTemplate.Views
                 }
 
                 //4.添加该章引用
-                tx.SetInputPosition(tg.Start + tg.Length - 2);
-                AppendReference(tx, chapters, chapter.Idx, 1, tx1, chapters1);
-                tx.SetInputPosition(tg.Start + tg.Length);
+                WordOperate.SetInputPosition(tx, tg.Start + tg.Length - 2);
+                InitData(tx, chapters, chapter.Idx, 1, tx1, chapters1);
+                WordOperate.SetInputPosition(tx, tg.Start + tg.Length);
                 // No page break follows the last chapter, so the document does not end with a
                 // blank page.
                 if (i < list.Length - 1)

@@ -211,7 +211,7 @@ namespace FileVerification.CustomTemplate.Views
                                 // Loading replaces the selected range. The replacement can move or
                                 // drop this heading's field, so the title style is applied again
                                 // below.
-                                toc.Selection.Load(srcBytes, BinaryStreamType.InternalUnicodeFormat, this.VZJMmIUCSW);
+                                toc.Selection.Load(srcBytes, BinaryStreamType.InternalUnicodeFormat, this.loadSetting);
 
                                 TXTextControl.Paragraph tocParagraph = toc.Paragraphs.GetItem(currentFirstChildPosition.Start - 2);
                                 tocParagraph.Format.LeftIndent = oldTocParagraph.Format.LeftIndent;
@@ -495,7 +495,7 @@ namespace FileVerification.CustomTemplate.Views
                 }
                 else
                 {
-                    this.textControl1.AfterLoadDocument = this.LoadTableBookmark;
+                    this.textControl1.AfterLoadDocument = this.SetTableBookmark;
                 }
             }
         }
@@ -506,7 +506,7 @@ namespace FileVerification.CustomTemplate.Views
         private void SetTableBookmark()
         {
             // The table-to-bookmark map is rebuilt from scratch each time.
-            this.SMrMZJ4rMu.Clear();
+            this.tableIdDic.Clear();
             if (this.textControl1.TextControl.Tables != null)
             {
                 foreach (TXTextControl.Table table in this.textControl1.TextControl.Tables.OfType<TXTextControl.Table>().Where(a => a != null))
@@ -523,9 +523,9 @@ namespace FileVerification.CustomTemplate.Views
                         {
                             // Only the first matching bookmark per table ID is kept. Later ones in
                             // the same cell are ignored.
-                            if (TemplateFileInfo.TableList.FirstOrDefault(a => a.Bookmark == bookmark.TargetName) != null && !this.SMrMZJ4rMu.ContainsKey(table.ID))
+                            if (TemplateFileInfo.TableList.FirstOrDefault(a => a.Bookmark == bookmark.TargetName) != null && !this.tableIdDic.ContainsKey(table.ID))
                             {
-                                this.SMrMZJ4rMu.Add(table.ID, bookmark.TargetName);
+                                this.tableIdDic.Add(table.ID, bookmark.TargetName);
                             }
                         }
                     }

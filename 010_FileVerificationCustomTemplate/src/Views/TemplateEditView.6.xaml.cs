@@ -10,7 +10,6 @@ using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPFBase;
 using FileVerification.WPFBase.CustomControls;
 using FileVerification.WPFBase.UserControls;
-using FileVerification.WPFBase.Utils;
 using FileVerification.WPFBase.Word;
 using System;
 using System.Collections.Generic;
@@ -90,9 +89,9 @@ namespace FileVerification.CustomTemplate.Views
             var tempEditViewModel = DataContext as TemplateEditViewModel;
             var fieldListViewModel = ViewModelExtensions.GetVM<FieldListViewModel>();
             fieldListViewModel.Init(TemplateFileInfo, tempEditViewModel.RefreshFieldList);
-            if (fieldListViewModel.AddField())
+            if (fieldListViewModel.AddField(null))
             {
-                var tempBaseDir = TemplateFileInfo.BaseDir + TempHostConfig.TemplateName;
+                var tempBaseDir = TemplateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName;
                 //保存域信息
                 TemplateManager.SaveField(tempBaseDir, fieldListViewModel.FieldList);
                 //保存可选信息
@@ -136,20 +135,6 @@ namespace FileVerification.CustomTemplate.Views
             }
         }
 
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (asuMD9PFUP)
-            {
-                return;
-            }
-            asuMD9PFUP = true;
-            System.Uri resourceLocater = new System.Uri("/FileVerification.CustomTemplate;component/views/templateeditview.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
         #endregion
 
 
@@ -171,7 +156,7 @@ namespace FileVerification.CustomTemplate.Views
             {
                 AddHerderAndFooter(vm.CurrTemplateInfo.HeaderFooterId, textControl1.TextControl);
             }
-            JoJMfH5Bhv();
+            FileVerification.WPFBase.UserControls.SubBaseForm.HideCurrentLoadingForm();
         }
         #endregion
     }

@@ -1,13 +1,8 @@
 using FileVerification.Common;
-using FileVerification.Constants;
 using FileVerification.CustomTemplate.IView;
-using FileVerification.CustomTemplate.ProjectStrategyBase;
-using FileVerification.CustomTemplate.WordTemplateLib;
 using FileVerification.IDataService;
 using FileVerification.Model;
 using FileVerification.WPFBase.CustomControls;
-using FileVerification.WPFBase.Enum;
-using FileVerification.WPFBase.Helper;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,5 +15,20 @@ namespace FileVerification.CustomTemplate.Views
     /// </summary>
     public partial class TemplateEditView : WindowBase, ITemplateEditView
     {
+        // Set while a tree selection moves the caret, so SelectChapter does not select back.
+        private bool j9FMLwvUcy;
+        // Set while SelectChapter selects a tree node, so tvNav_SelectedItemChanged does not move the caret.
+        private bool vrlMgiipMG;
+
+        // Header and footer positions as HeaderFooterEditView stores them (HLastRowPosition, FLastRowPosition).
+        private const string HEADER_FOOTER_POSITION_LEFT = "左对齐";
+        private const string HEADER_FOOTER_POSITION_RIGHT = "右对齐";
+        private const string HEADER_FOOTER_POSITION_MIDDLE = "水平居中";
+        private const string HEADER_FOOTER_POSITION_DOUBLE_ENDS = "两端对齐";
+
+        private void TemplateEditView_ContentRendered(object sender, System.EventArgs e)
+        {
+            AddCurrentHeaderAndFooter();
+        }
     }
 }

@@ -4,7 +4,6 @@ namespace FileVerification.CustomTemplate.Views
     using FileVerification.Common;
     using FileVerification.CustomTemplate.Common;
     using FileVerification.CustomTemplate.IView;
-    using FileVerification.CustomTemplate.Message;
     using FileVerification.CustomTemplate.ViewModel;
     using FileVerification.Model;
     using FileVerification.WPFBase;
@@ -51,16 +50,16 @@ namespace FileVerification.CustomTemplate.Views
         public TemplateEditView()
         {
             this.InitializeComponent();
-            this.AfterDataObjChanged = this.AfterDataObjChangedHandler;
+            this.AfterDataObjChanged = this.SetTemplateType;
             this.ContentRendered += TemplateEditView_ContentRendered;
             //注册定位书签方法
-            this.textControl1.LocationBookmark = this.LocationBookmark;
+            this.textControl1.LocationBookmark = this.SelectChapter;
             //注册删除域后的方法
-            this.textControl1.AfterDeleteFieldEvent = this.FindChapterEvent;
+            this.textControl1.AfterDeleteFieldEvent = this.DeleteFeildRelation;
             //删除表格域的事件
             this.textControl1.TextControl.TableDeleted += TextControl_TableDeleted;
             //添加新域后的事件
-            this.textControl1.AddNewFieldInfoEvent += this.AddNewFieldInfoEvent;
+            this.textControl1.AddNewFieldInfoEvent += this.BtnAddFieldClick;
             // The shared header and footer list is copied in at construction, so ids are matched
             // against the list as it was when the window was opened.
             HeaderFooterList.ResetList(StaticObj.HeaderFooterList);
@@ -73,10 +72,10 @@ namespace FileVerification.CustomTemplate.Views
             {
                 // The table code is looked up before the id is removed from tableIdDic. Tables
                 // without a matching code keep their entry.
-                string tableCode = TemplateFileInfo.TableList.FirstOrDefault(x => x.TableId == e.Table.ID)?.Code;
+                string tableCode = TemplateFileInfo.TableList.FirstOrDefault(x => x.Bookmark == tableIdDic[e.Table.ID])?.Code;
                 if(tableCode != null)
                 {
-                    this.FindChapterEvent(tableCode);
+                    this.DeleteFeildRelation(tableCode);
                     tableIdDic.Remove(e.Table.ID);
                 }
             }
@@ -103,7 +102,7 @@ namespace FileVerification.CustomTemplate.Views
                         templateFileStream.Close();
                     }
                     ///测试，添加章节操作
-                    AddChapterBase(textControl, templateFileInfo.ChapterList, null,null);
+                    ApplyTemplateChapters(textControl, templateFileInfo.ChapterList, null,null);
                     //需要重新设置页眉页脚的问题(题目)
                     var viewModel = (this.DataContext as TemplateEditViewModel);
                     // This throws if the DataContext is not a TemplateEditViewModel.
@@ -185,16 +184,16 @@ namespace FileVerification.CustomTemplate.Views
                         case null:
                         case "":
                         case HEADER_FOOTER_POSITION_LEFT:
-                            hfHeader.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                            hfHeader.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                             break;
                         case HEADER_FOOTER_POSITION_RIGHT:
-                            hfHeader.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Right;
+                            hfHeader.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Right;
                             break;
                         case HEADER_FOOTER_POSITION_MIDDLE:
-                            hfHeader.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Centered;
+                            hfHeader.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Center;
                             break;
                         case HEADER_FOOTER_POSITION_DOUBLE_ENDS:
-                            hfHeader.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Justified;
+                            hfHeader.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Justify;
                             break;
                     }
                     #endregion
@@ -204,7 +203,7 @@ namespace FileVerification.CustomTemplate.Views
                     // With no stored header text, a single space is written so the header area
                     // keeps one left-aligned line instead of being empty.
                     hfHeader.Selection.Text = " ";//填充空字符
-                    hfHeader.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                    hfHeader.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                 }
 
                 //页脚信息
@@ -235,16 +234,16 @@ namespace FileVerification.CustomTemplate.Views
                         case null:
                         case "":
                         case HEADER_FOOTER_POSITION_LEFT:
-                            hfFoot.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                            hfFoot.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                             break;
                         case HEADER_FOOTER_POSITION_RIGHT:
-                            hfFoot.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Right;
+                            hfFoot.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Right;
                             break;
                         case HEADER_FOOTER_POSITION_MIDDLE:
-                            hfFoot.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Centered;
+                            hfFoot.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Center;
                             break;
                         case HEADER_FOOTER_POSITION_DOUBLE_ENDS:
-                            hfFoot.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Justified;
+                            hfFoot.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Justify;
                             break;
                     }
                     #endregion
@@ -252,7 +251,7 @@ namespace FileVerification.CustomTemplate.Views
                 else
                 {
                     hfFoot.Selection.Text = " ";//填充空字符
-                    hfFoot.Selection.ParagraphFormat.Alignment = HorizontalAlignment.Left;
+                    hfFoot.Selection.ParagraphFormat.Alignment = TXTextControl.HorizontalAlignment.Left;
                 }
             }
 
@@ -367,12 +366,12 @@ namespace FileVerification.CustomTemplate.Views
                                         tmptextControl.Load(templateFileStream, StreamType.WordprocessingML);
                                         templateFileStream.Close();
                                     }
-                                    AddChapterBase(textControl, newChapterList, tmptextControl, oldChapterList);
+                                    ApplyTemplateChapters(textControl, newChapterList, tmptextControl, oldChapterList);
                                 }
                             }
                             else
                             {
-                                AddChapterBase(textControl, newChapterList, null, oldChapterList);
+                                ApplyTemplateChapters(textControl, newChapterList, null, oldChapterList);
                             }
                             #region 删除的章节有文字,须将文字删除
                             if (oldChapterList != null && oldChapterList.Count > 0)
@@ -436,7 +435,7 @@ namespace FileVerification.CustomTemplate.Views
                         // The live editor control is the source of existing chapter content here,
                         // so it must still hold the old document when this runs. LoadFile is
                         // called only afterwards.
-                        AddChapterBase(textControl, chapterList, this.textControl1.TextControl, oldChapterList);
+                        ApplyTemplateChapters(textControl, chapterList, this.textControl1.TextControl, oldChapterList);
                         #region 删除的章节有文字,须将文字删除
                         if (oldChapterList != null && oldChapterList.Count > 0)
                         {
@@ -500,7 +499,7 @@ namespace FileVerification.CustomTemplate.Views
                         // generated inside chapters is cleared through FindChapterEvent.
                         this.textControl1.TextControl.ApplicationFields.Remove(field);
                         //移除文件域的同时也需要处理该文件域在章节中生成的内容
-                        this.FindChapterEvent(field.Parameters[1]);
+                        this.DeleteFeildRelation(field.Parameters[1]);
                     }
                     else
                     {

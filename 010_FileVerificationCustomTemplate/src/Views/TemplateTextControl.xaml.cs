@@ -90,7 +90,7 @@ namespace FileVerification.CustomTemplate.Views
                          new FrameworkPropertyMetadata(OnFileNameChanged));
 
         public static readonly DependencyProperty WordTemplateInfoProperty =
-            DependencyProperty.Register(nameof(WordTemplateInfo), typeof(WordTemplateConfigInfo), typeof(TemplateTextControl),
+            DependencyProperty.Register("WordTemplateInfo", typeof(WordTemplateConfigInfo), typeof(TemplateTextControl),
                 new FrameworkPropertyMetadata(null));
 
         public static readonly DependencyProperty CanEditBookmarksProperty =
@@ -213,7 +213,7 @@ namespace FileVerification.CustomTemplate.Views
                     // A table counts as marked when the bookmark found for it by GetTableBookmark
                     // ends with either marker suffix. Then the menu offers removal instead of
                     // insertion.
-                    var docTarget = jhTextControl.TextControl.GetTableBookmark(table, 1);
+                    var docTarget = WordOperate.GetTableBookmark(jhTextControl.TextControl, table, 1);
                     if (docTarget != null)
                     {
                         if (docTarget.TargetName.EndsWith("表格标书签局部") || docTarget.TargetName.EndsWith("表格标书签整页"))
@@ -390,7 +390,7 @@ namespace FileVerification.CustomTemplate.Views
             {
                 // Special objects in the selection are removed before the text is cleared, and the
                 // caret then returns to the selection start.
-                jhTextControl.TextControl.RemoveSpecialObjectInSelection(false);
+                WordOperate.RemoveSpecialObjectInSelection(jhTextControl.TextControl, false);
                 jhTextControl.TextControl.Selection.Text = "";
                 jhTextControl.TextControl.InputPosition = new InputPosition(start);
             }
@@ -826,7 +826,7 @@ namespace FileVerification.CustomTemplate.Views
                     // The one-step nudge only applies when the bookmark under the caret sits on a
                     // page that IsEmptyPage reports as not empty. Otherwise the loop stops, unless
                     // the last check left needbreakLoop true.
-                    if (activeBookmark != null && !jhTextControl.TextControl.IsEmptyPage(jhTextControl.TextControl.GetPageIndex(activeBookmark.Start)))
+                    if (activeBookmark != null && !WordOperate.IsEmptyPage(jhTextControl.TextControl, WordOperate.GetPageIndex(jhTextControl.TextControl, activeBookmark.Start)))
                     {
                         // A caret on a "表格标书签局部" marker steps right by one, but only if the paired
                         // "表格标书签整页" marker, with the same prefix, starts more than one character
@@ -1105,7 +1105,7 @@ namespace FileVerification.CustomTemplate.Views
                     // Even for whitespace-only text, the caret is moved only when the page read
                     // before the probe is not reported empty. In that case it goes two characters
                     // before the whole-page marker.
-                    _a = !jhTextControl.TextControl.IsEmptyPage(page);
+                    _a = !WordOperate.IsEmptyPage(jhTextControl.TextControl, page);
                     if (_a)
                     {
                         inputPos = beforeBookmark.Start - 2;
