@@ -3,9 +3,7 @@ using System.Windows.Media;
 using FileVerification.Business;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
-using FileVerification.WPFBase.DelegateCommands;
 using FileVerification.WPFBase.Core;
-using FileVerification.WPFBase.Util;
 using FileVerification.Common;
 using System;
 using System.Linq;
@@ -155,7 +153,7 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 					if (columnSize > 0)
 					{
 						ProjectSpecializedInfo content = tabRow.TabRows[tabColumn2.Id];
-						gridTb.Children.Add(TableHelper.CreateTextBox(content, "Name", num2, num, num4, inputValid, 1.0, 1.0, columnSize, 1, isTb: true, null, Convert.ToDouble(tabColumn2.Width.ToDecimal()), isMultiline: true));
+						gridTb.Children.Add(TableHelper.CreateTextBox(content, "Name", num2, num, num4, inputValid, 1.0, 1.0, columnSize, 1, true, null, Convert.ToDouble(tabColumn2.Width.ToDecimal()), true));
 					}
 					num++;
 				}
@@ -214,13 +212,13 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 			switch (text)
 			{
 			case "添加":
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client;component/Images/补充.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/补充.png", UriKind.RelativeOrAbsolute));
 				fButton.ToolTip = "添加";
 				fButton.Width = 43.0;
 				fButton.Height = 27.0;
 				break;
 			case "复制":
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client.Base;component/Images/复制.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/复制.png", UriKind.RelativeOrAbsolute));
 				fButton.ToolTip = "复制";
 				fButton.Width = 43.0;
 				fButton.Height = 27.0;
@@ -244,7 +242,7 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 				fButton.Height = 24.0;
 				break;
 			default:
-				bitmapImage = new BitmapImage(new Uri("/FileVerification.Client;component/Images/补充.png", UriKind.RelativeOrAbsolute));
+				bitmapImage = new BitmapImage(new Uri("/FileVerification.WPF.Bid;component/Images/补充.png", UriKind.RelativeOrAbsolute));
 				break;
 			}
 			fButton.Content = new System.Windows.Controls.Image
