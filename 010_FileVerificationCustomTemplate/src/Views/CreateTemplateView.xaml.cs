@@ -41,8 +41,8 @@ namespace FileVerification.CustomTemplate.Views
         {
 
             var btn = sender as Button;
-            // The clicked tab header's data context identifies the target tab passed to ChangeTab.
-            DataContext.CallMethod("ChangeTab", new[] { btn.DataContext });
+            // The clicked tab header's data context identifies the target tab passed to TabProject_SelectionChanged.
+            DataContext.CallMethod("TabProject_SelectionChanged", new[] { btn.DataContext });
         }
 
     }
