@@ -9,8 +9,6 @@ namespace FileVerification.CustomTemplate.Views
     {
         public FieldEditView()
         {
-            // Caliburn.Micro binds btnConfirm and btnCancel to view-model members with those
-            // names.
             InitializeComponent();
         }
     }
