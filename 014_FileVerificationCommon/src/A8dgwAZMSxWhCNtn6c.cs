@@ -534,6 +534,7 @@ namespace FileVerification.Common
         ZHIYEZIGETypeEdit = 81,
         复选框 = 82,
         编辑信息 = 83,
+        TextBoxEx = 84,
     }
     /// <summary>
     /// 属性类型
@@ -1079,6 +1080,8 @@ namespace FileVerification.Common
         齐鲁中标二级 = 362,
         齐鲁中标通知书一级 = 363,
         浙江省Excel模板_2010B59812E1C29A11DFAED00017F31C8470 = 364,
+        KC_1_1 = 365,
+        招标函 = 366,
     }
 
     /// <summary>
@@ -1128,6 +1131,10 @@ namespace FileVerification.Common
         /// 后续更新
         /// </summary>
         BehindUpdate,
+        /// <summary>
+        /// 由模板新生成的投标文件 (MainVmBuss_Glyh)
+        /// </summary>
+        TemplateToBidder,
     }
 
     public enum WdHorizontalAlignment

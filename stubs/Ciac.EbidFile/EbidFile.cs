@@ -13,7 +13,13 @@ namespace Ciac.EbidFile
         清标工程量清单,
         GclqdDj,
         GclqdDsj,
-        Gclqd
+        Gclqd,
+        提交项目管理机构,
+        清标端_投标工程量清单,
+        gclqd,
+        附件包,
+        投标文件包,
+        SETClAddition
     }
 
     public class PackageInfo
@@ -31,6 +37,36 @@ namespace Ciac.EbidFile
         {
         }
     }
+
+    /// <summary>Stand-in: the compliance check of a highway bill; it checks nothing and passes nothing.</summary>
+    public class QDCheckForGLYH : QdCheck.QDCheckBase
+    {
+    }
+
+    /// <summary>Section number, lot, project name and total price read from a bill.</summary>
+    public class XmxxInfo
+    {
+        public string bjbh { get; set; }
+        public string bdh { get; set; }
+        public string xmmc { get; set; }
+        public decimal tbzj { get; set; }
+    }
+
+    /// <summary>Stand-in: reads the bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSg
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
+
+    /// <summary>Stand-in: reads the water-works bill's project header; it reads nothing and leaves xmxx as handed in.</summary>
+    public static class CheckOtherBussinessSgForSL
+    {
+        public static void GetXmxxFromQdwj(Stream qdwj, XmxxInfo xmxx, string qdVersion)
+        {
+        }
+    }
 }
 
 namespace Ciac.EbidFile.EnumClass
@@ -39,14 +75,24 @@ namespace Ciac.EbidFile.EnumClass
     {
         工程量工单,
         工程量清单,
-        Glyh
+        Glyh,
+        Bid,
+        房建市政,
+        GLGCSG,
+        ShiZheng,
+        gzLLm
     }
 
     public enum ZyType
     {
         省定综合,
         国网Lg,
-        Gl
+        Gl,
+        JSHT,
+        锑山高速闽粤大桥兴宁支线,
+        TBR,
+        TradeCenter,
+        水电
     }
 }
 

@@ -409,5 +409,23 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel
             }                      
             return list;
         }
+    
+        /// <summary>
+        /// After a choice in a parent field of a linked address (province, city, county), empties the
+        /// fields below it along ProjectNumberParentAndChildFieldMaps, so no child keeps a value of the
+        /// former parent (011 WordEditVmBuss_QuavoVel).
+        /// </summary>
+        public static void TridAddress(ValidateInfo validate, BidderFileInfo prjFile)
+        {
+            var visited = new HashSet<string>();
+            var field = validate?.WordFieldName;
+            while (!string.IsNullOrEmpty(field) && visited.Add(field) && ProjectNumberParentAndChildFieldMaps.TryGetValue(field, out var child))
+            {
+                var childInfo = prjFile.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == child);
+                if (childInfo != null)
+                    childInfo.Value = "";
+                field = child;
+            }
+        }
     }
 }

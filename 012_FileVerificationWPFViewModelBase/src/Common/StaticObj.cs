@@ -107,6 +107,51 @@ namespace FileVerification.WPF.ViewModelBase.Common
             public const string Items = "Items";
             public const string ProjectEditInfo = "ProjectEditInfo";
         }
+        /// <summary>Working file of a bid (the signed data file) and the suffix its copy in the package gets.</summary>
+        public const string BidBd1FileName = "BidBd1.xml";
+        public const string BidderFileEndingStr = "_Bd1.xml";
+
+        /// <summary>Generated Word file of a bid and the suffix its copy in the package gets.</summary>
+        public const string BidBd2FileName = "BidBd2.docx";
+        public const string BidderEbidFileStr = "_Bd2.docx";
+
+        /// <summary>Folder (under the program folder) that holds the unpacked bid templates.</summary>
+        public const string TemplateFileBaseDir = @"Template";
+
+        /// <summary>Folder (under the program folder) where a project's checked files are put together.</summary>
+        public const string ScreenWordFileBaseDirName = @"Temp";
+
+        /// <summary>The generated Word file inside a project's check folder.</summary>
+        public const string BindBd2FileFullName = @"" + BidBd2FileName;
+
+        /// <summary>Sub-folder of the package staging folder that takes the bid files.</summary>
+        public const string BindFilesFileFullName = @"\Files";
+
+        /// <summary>Folder inside a project's check folder where the package is zipped.</summary>
+        public const string GenerateEbidDir = "GenerateEbid";
+
+        /// <summary>Signature text of a package: MD5 of the data file, then the stamp and seal certificates.</summary>
+        public const string GenerateSignMsg = "MD5={0}\r\nStampCAPubckeyTitle={1}\r\nStampCAPubckeySN={2}\r\nSealCAPubckeyTitle={3}\r\nSealCAPubckeySN={4}";
+
+        /// <summary>
+        /// Marker in a text tab's display name for a tab without a word number (ProjectReuseInfoViewModel
+        /// leaves such tabs out); it holds its own name.
+        /// </summary>
+        public const string NullWordNumber = "NullWordNumber";
+
+        /// <summary>
+        /// Word field names of the rescue region's qualification, date, tender-sum and upload fields
+        /// (WordEditVmBuss_Pelleno) and the prefix of the survey region's load-bearing fields
+        /// (WordEditVmBuss_PelterixZgys); each holds its own name.
+        /// </summary>
+        public const string WT_ZZNR = "WT_ZZNR";
+        public const string WT_ZZXX = "WT_ZZXX";
+        public const string WT_DATE = "WT_DATE";
+        public const string WT_BEFORE_DATE = "WT_BEFORE_DATE";
+        public const string WT_SFGFSlsUpload = "WT_SFGFSlsUpload";
+        public const string WORD_TENDERSUM_LOT1 = "WORD_TENDERSUM_LOT1";
+        public const string WORD_TENDERSUM_LOT2 = "WORD_TENDERSUM_LOT2";
+        public const string LOADBAR = "LOADBAR";
 
         /// <summary>
         /// Name the Glyh bid side stores an imported bill under, and the field its quoted total
