@@ -1669,6 +1669,12 @@ namespace FileVerification.WPF.Views
         /// <summary>
         /// 隐藏比较界面
         /// </summary>
+        /// <summary>Redraws the document now shown, so its drop-down content controls show their new values.</summary>
+        public void RefreshCurrentFileComboxContentControl()
+        {
+            textControl1.TextControl.Refresh();
+        }
+
         public void HideComparePanel()
         {
             this.Dispatcher.BeginInvoke(new Action(() =>

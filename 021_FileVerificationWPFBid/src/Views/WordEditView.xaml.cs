@@ -1450,6 +1450,12 @@ namespace FileVerification.WPF.Bid.Views
                 gsSplitterr2.IsEnabled = false;
             }));
         }
+        /// <summary>Redraws the document now shown, so its drop-down content controls show their new values.</summary>
+        public void RefreshCurrentFileComboxContentControl()
+        {
+            textControl1.TextControl.Refresh();
+        }
+
         public void HideComparePanel()
         {
         }

@@ -126,3 +126,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
         public static void UpdateBidTx_3_21_4_02(BidderFileInfo prjFileInfo) { }
     }
 }
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
+{
+    /// <summary>Word marks of the QuavoVel composite tables; each holds its own name.</summary>
+    public static class TableType
+    {
+        public const string CompositeTable = "CompositeTable";
+        public const string CompositeTableChater = "CompositeTableChater";
+    }
+}

@@ -122,3 +122,25 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
         }
     }
 }
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
+{
+    /// <summary>
+    /// File names, extensions and version attributes the Sl bid file is opened and packed with; the
+    /// tick values are the 是/否 the region stores, the others hold their own name.
+    /// </summary>
+    public static class Const
+    {
+        public const string BooleanYes_ZB = "是";
+        public const string BooleanNo_ZB = "否";
+        public const string Config_fileName = "Config_fileName";
+        public const string config_fileName = "config_fileName";
+        public const string bidFileExtension = "bidFileExtension";
+        public const string bidFileHxExtension = "bidFileHxExtension";
+        public const string tbFileExtension_zxtb = "tbFileExtension_zxtb";
+        public const string versin = "versin";
+        public const string sectionBidInfo_version = "sectionBidInfo_version";
+        public const string e_version = "e_version";
+        public const string projectInfo_Url = "projectInfo_Url";
+    }
+}

@@ -324,7 +324,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 
     public override void ImportTenderData(XmlDocument zbXml, BidderFileInfo currentPrjFile)
     {
-      List<ProjectNumberInfo> projInfolist = DataManager.ProjectInfoManager.GetTenderFileInfo(zbXml, currentPrjFile.ValidateList);
+      List<ProjectNumberInfo> projInfolist = ProjectInfoManager.GetTenderFileInfo(zbXml, currentPrjFile.ValidateList);
 
       if (currentPrjFile.ProjectInfoList == null)
         currentPrjFile.ProjectInfoList = new ThreadSafeObservableCollection<ProjectNumberInfo>();

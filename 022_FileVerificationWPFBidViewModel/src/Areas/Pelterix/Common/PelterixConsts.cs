@@ -109,3 +109,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
         public const string HALIGN_RIGHT = "右对齐";
     }
 }
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
+{
+    /// <summary>The ticked value and the date column type the Pelterix table cells are written with.</summary>
+    public static class CommonConst
+    {
+        public const string Yes = "是";
+        public const string DateTime = "DateTime";
+    }
+}

@@ -17,6 +17,7 @@ using FileVerification.Model;
 using FileVerification.WPF.ViewModelBase;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
+using FileVerification.DataService;
 
 namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 {

@@ -69,3 +69,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
         Index = 1
     }
 }
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
+{
+    /// <summary>Folders, file names and the step attribute of the PelterixZgys bid file; each holds its own name.</summary>
+    public static class Define
+    {
+        public const string PrjTempFileName = "PrjTempFileName";
+        public const string UserTempDir = "UserTempDir\\";
+        public const string PRJ_STEP = "PRJ_STEP";
+        public const string PRJ_XML_SIGN2 = "prj_xml_sign2";
+        public const string PRJ_DATA_FILENAME = "PRJ_DATA_FILENAME";
+        public const string PrjBlueMapperFile = "PrjBlueMapperFile";
+        public const string AttachmentTENPrefix = "AttachmentTENPrefix";
+        public const string AttachmentBidr = "AttachmentBidr";
+        public const string AttachmentBase_Prefix = "ATTACHMENTBASE_PREFIX";
+    }
+}

@@ -101,3 +101,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
         }
     }
 }
+
+namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
+{
+    /// <summary>Element, attribute and XPath names of the RalvaDexNormal template config; each holds its own name.</summary>
+    public static class StringHelper
+    {
+        public const string NodeProjectBuildingCheckingPublishConfig = "NodeProjectBuildingCheckingPublishConfig";
+        public const string NodeBidder = "NodeBidder";
+        public const string AttributeIsTender = "AttributeIsTender";
+        public const string SelectValueString = "SelectValueString";
+    }
+}
