@@ -165,7 +165,7 @@ namespace FileVerification.WPF
                 {
                     // Fallback when the default locator finds nothing. Every "ViewModel" in the
                     // full name becomes "Views", then the last "Model" becomes "View".
-                    type = AssemblySource.FindTypeByNames(new[] { Helper.ReplaceLast(modelType.FullName.Replace("ViewModel", "Views"), "Model", "View") });
+                    type = AssemblySource.FindTypeByNames(new[] { FileVerification.Common.Helper.ReplaceLast(modelType.FullName.Replace("ViewModel", "Views"), "Model", "View") });
                 }
                 return type;
             };

@@ -51,7 +51,7 @@ namespace FileVerification.WPF.Views
             try
             {
                 bool authsuccess=false;
-                string ss = AuthorityHlp.Login(strUserName, strPassWord, isRemeber, string.Format(MessageInfo.User_LimitError, Constants.AuthorityCode_Zb, Constants.AuthorityCode_ZbGtInternal, Constants.AuthorityCode_ZbGtZbdl), ref authsuccess, isAutoLogin);
+                string ss = ClientDLL.Buss.V1.ServiceClient.Login(strUserName, strPassWord, isRemeber, string.Format(MessageInfo.User_LimitError, Constants.AuthorityCode_Zb, Constants.AuthorityCode_ZbGtInternal, Constants.AuthorityCode_ZbGtZbdl), null, ref authsuccess, isAutoLogin);
                 if (!string.IsNullOrEmpty(ss))
                 { 
                   
@@ -64,7 +64,7 @@ namespace FileVerification.WPF.Views
 
                 BaseEnv.CurrentUser = new LoginUserInfo { UserName = strUserName };
 
-                var userInfo = (Dictionary<string, object>)AuthorityHlp.GetAccredit();
+                var userInfo = ClientDLL.Buss.V1.ServiceClient.GetAccredit();
                 var permissions=(System.Collections.ArrayList)userInfo["Permissions"];
                 BaseEnv.CurrentUser.Permissions.Clear();
                 foreach (var item in permissions)
@@ -73,7 +73,7 @@ namespace FileVerification.WPF.Views
                     {
                         if (kv.Key=="FunctionCode" && !BaseEnv.CurrentUser.Permissions.ContainsKey(kv.Value.ToString())) 
                         { 
-                                BaseEnv.CurrentUser.Permissions.Add(kv.Value.ToString(), 0);
+                                BaseEnv.CurrentUser.Permissions.Add(kv.Value.ToString(), (Dictionary<string, object>)item);
                         }
                     }
                 }
@@ -104,7 +104,7 @@ namespace FileVerification.WPF.Views
         {
             try
             {
-                Dictionary<string, object> dic = AuthorityHlp.GetCookUserInfo();
+                Dictionary<string, object> dic = ClientDLL.Buss.V1.ServiceClient.GetCookUserInfo();
 
                 if (dic == null)
                 {

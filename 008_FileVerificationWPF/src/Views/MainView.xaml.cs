@@ -233,7 +233,7 @@ namespace FileVerification.WPF.Views
                     {
                         // An empty or null result means success; any other text is the failure
                         // reason that is shown to the user.
-                        string loginResult = AuthorityHlp.Login(userName, "", false, "", ref loginFlag, false, true);
+                        string loginResult = ClientDLL.Buss.V1.ServiceClient.Login(userName, "", false, "", null, ref loginFlag, false, true);
                         if (string.IsNullOrEmpty(loginResult))
                         {
                             ViewModelExtensions.GetVM<MainViewModel>(false).CurrentUserName = userName;
@@ -241,7 +241,7 @@ namespace FileVerification.WPF.Views
                             // The permission list is rebuilt from scratch on every refresh, so
                             // codes revoked on the server do not linger.
                             BaseEnv.CurrentUser.Permissions.Clear();
-                            Dictionary<string, object> accredit = AuthorityHlp.GetAccredit();
+                            Dictionary<string, object> accredit = ClientDLL.Buss.V1.ServiceClient.GetAccredit();
                             if (accredit.ContainsKey("Data"))
                             {
                                 foreach (object item in (ArrayList)accredit["Data"])
@@ -252,7 +252,7 @@ namespace FileVerification.WPF.Views
                                         // codes are skipped so Add does not throw.
                                         if (pair.Key == "Code" && !BaseEnv.CurrentUser.Permissions.ContainsKey(pair.Value.ToString()))
                                         {
-                                            BaseEnv.CurrentUser.Permissions.Add(pair.Value.ToString(), 0);
+                                            BaseEnv.CurrentUser.Permissions.Add(pair.Value.ToString(), (Dictionary<string, object>)item);
                                         }
                                     }
                                 }
