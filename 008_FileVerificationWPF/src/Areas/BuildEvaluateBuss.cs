@@ -150,7 +150,7 @@ namespace FileVerification.WPF.Areas
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15d, grid, GridUnitType.Pixel);
                 }
-                grid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground));
+                grid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 column++;
             }
 
@@ -162,7 +162,7 @@ namespace FileVerification.WPF.Areas
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 150d, grid, GridUnitType.Pixel);
-                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground);
+                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     grid.Children.Add(border);
                 }
             }
@@ -475,7 +475,7 @@ namespace FileVerification.WPF.Areas
                     TableHelper.InitColumns(1, tmpWidth, gridTb, GridUnitType.Pixel);
                 }
 
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 column++;
                 widthTotal += tmpWidth;
             }
@@ -486,7 +486,7 @@ namespace FileVerification.WPF.Areas
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
-                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground);
+                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border);
                 }
             }

@@ -11,3 +11,17 @@ internal static class uYEu271dlGSe4kvsVj
         }
     }
 }
+
+// Hidden-string stand-in: the second string table, which the Kc/KcSj region grids call.
+// No string is decoded or written here: every lookup returns null.
+internal static class YhmKohcfDbb
+{
+    internal static class hc7HQyUOi3QmQw7vg9
+    {
+        /// <summary>Always null: the table's strings are not available.</summary>
+        internal static string bTNNRpehe1(int index)
+        {
+            return null;
+        }
+    }
+}

@@ -20,6 +20,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using Point = System.Windows.Point;
+using ShowWindowCommands = FileVerification.Common.Helper.ShowWindowCommands;
 
 namespace FileVerification.WPF.Views
 {

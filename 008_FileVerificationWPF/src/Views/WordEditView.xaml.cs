@@ -1,14 +1,10 @@
 using Caliburn.Micro;
-using FileVerification.Business.BLL;
 using FileVerification.Common;
 using FileVerification.Common.Entities;
-using FileVerification.Common.Entities.CustomDelegate;
-using FileVerification.CustomTemplate.View;
 using FileVerification.CustomTemplate.ViewModel;
 using FileVerification.EnvironmentUtil.BaseEnv;
 using FileVerification.Model;
 using FileVerification.WPF.Common;
-using FileVerification.WPF.Utility;
 using FileVerification.WPF.ViewModel;
 using FileVerification.WPF.ViewModelBase.Interface;
 using FileVerification.WPFBase.Word;
@@ -825,7 +821,7 @@ namespace FileVerification.WPF.Views
         ConcurrentDictionary<string, string> wordTextFieldValues, ConcurrentDictionary<string, string> wordCheckBoxValues,
         ConcurrentDictionary<string, string> wordTextFieldEmptyValues,
         List<WordDataTable> wordDataTables, List<string> diabledWordFields, Dictionary<string, string> syncCanEditWordFieldDict,
-        bool isNewPage = false, bool isBookmarBeginWithoutStart = false, WordTemplateConfigInfo titleConfig = null)
+        bool isNewPage = false, bool isBookmarBeginWithoutStart = false, WordTemplateConfigInfo titleConfig = null, bool isSameBookmarkWithTarget = false, bool loadFromWebServer = false, bool isEstable = false)
         {
             this.textControl1.Dispatcher.Invoke(new Action(() =>
            {

@@ -16,6 +16,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Xml.Linq;
+using Constant = FileVerification.WPFBase.Core.Constant;
 
 namespace FileVerification.WPF.Areas.Pelterix
 {

@@ -37,7 +37,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
         )
         {
             ViewModel = detailVm;
-            if (Common.FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, UpdateVersion.Version_2_4_0, true))
+            if (FileVerification.Common.FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, UpdateVersion.Version_2_4_0, true))
             {
                 //新
                 this.CreateRalvaDexDetailTableNew(

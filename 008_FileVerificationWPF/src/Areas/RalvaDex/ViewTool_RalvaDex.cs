@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Linq;
 using TXTextControl;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
 
 namespace FileVerification.WPF.Areas.RalvaDex
 {

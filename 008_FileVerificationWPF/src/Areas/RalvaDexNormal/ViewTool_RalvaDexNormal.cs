@@ -378,7 +378,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                     var dicKey = new Dictionary<string, string>();
                     dicKey.Add("table", table.Id);
                     dicKey.Add("row", row.RowId);
-                    btnPins = TableHelper.CreateButton("删除", 40, @"Bt_Dele_asdbdb_rowBch_Click", Common.JsonHelper.Serialize(dicKey));
+                    btnPins = TableHelper.CreateButton("删除", 40, @"Bt_Dele_asdbdb_rowBch_Click", FileVerification.Common.JsonHelper.Serialize(dicKey));
                     stackpanel.Children.Add(btnPins);
 
                     stackpanel.Orientation = Orientation.Horizontal;

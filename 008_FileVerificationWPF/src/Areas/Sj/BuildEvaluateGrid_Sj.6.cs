@@ -19,6 +19,8 @@ using System.Drawing;
 using FileVerification.EnvironmentUtil;
 using FileVerification.Model;
 using PageSize = System.Drawing.Size;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
+using VerticalAlignment = System.Windows.VerticalAlignment;
 
 namespace FileVerification.WPF.Areas.Sj
 {
