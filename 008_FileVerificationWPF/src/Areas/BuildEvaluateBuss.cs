@@ -15,6 +15,11 @@ namespace FileVerification.WPF.Areas
     
     public class BuildEvaluateBuss
     {
+        /// <summary>
+        /// The attribute of an evaluation config element that names its project table (read with this
+        /// name by the data service's reader and the region grids).
+        /// </summary>
+        public const string xmlAttrTableId = "tableId";
         public object ViewModel { get; set; }
         /// <summary>
         /// Static, so the flags are shared by every instance.

@@ -6,6 +6,7 @@ namespace FileVerification.WPF.Areas
     {
         public const string BuildingCKey = "BuildingCKey";
         public const string CPlanSubjectMc = "CPlanSubjectMc";
+        public const string ScopePicture = "ScopePicture";
         public const string Check = "Check";
         public const string CheckedMark = "CheckedMark";
         public const string Content = "Content";
@@ -222,4 +223,41 @@ namespace FileVerification.WPF.Areas
         public const string JpBbjgb1 = "JpBbjgb1";
     }
 
+    public static class ConstData
+    {
+        public static class Table
+        {
+            public static class ValnoVo
+            {
+                public static class table
+                {
+                    public const string AddChildProject = "AddChildProject";
+                    public const string AddProject = "AddProject";
+                    public const string DeleteProject = "DeleteProject";
+                    public const string ReviewGridRouteEvent = "ReviewGridRouteEvent";
+                }
+            }
+        }
+    }
+
+    public static class TableName
+    {
+        public const string Pelterix_Table_cgyj = "Pelterix_Table_cgyj";
+    }
+
+    public static class Consts
+    {
+        public const string Select_Title = "Select_Title";
+    }
+
+    public static class UpdateVersion
+    {
+        public const string Version_2_4_0 = "Version_2_4_0";
+    }
+
+    public static class Resource
+    {
+        public const string Combox = "Combox";
+        public const string LevelName = "LevelName";
+    }
 }

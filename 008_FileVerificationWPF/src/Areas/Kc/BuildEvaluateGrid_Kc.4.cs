@@ -36,7 +36,7 @@ namespace FileVerification.WPF.Areas.Kc
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
             var projectTable = prjInfo.AllProjectTableList.FirstOrDefault(c =>
-            c.Id == "TechReviewArticles" || (c.TabSourceTable == "TechReviewArticles" && c.TabType == "2"));
+            c.Id == "TechReviewArticles" || (c.TabSourceTable == "TechReviewArticles" && c.TabType == 2));
             // This return comes after the grid was cleared and BeginInit was called, so the grid
             // is left empty and EndInit is never reached.
             if (projectTable == null)
@@ -146,7 +146,7 @@ namespace FileVerification.WPF.Areas.Kc
                         }
                     }
                     //创建内容
-                    else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == ControlType.Text)
+                    else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == FileVerification.Common.Entities.Constants.TextFieldType)
                     {
                         int HirBoxSpan = valueper;
                         // The column position doubles as an index into dict's insertion order, so

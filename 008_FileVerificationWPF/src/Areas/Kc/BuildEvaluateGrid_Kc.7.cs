@@ -106,8 +106,8 @@ namespace FileVerification.WPF.Areas.Kc
                     // The extra 100-pixel header column only appears when some record has HardDisk
                     // "硬盘".
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
-                    Border bd1 = TableHelper.CreateTextBlock("", 0, nColumns - 1, 1, 1, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
-                    gridTb.Children.Add(bd1);
+                    Border bd2 = TableHelper.CreateTextBlock("", 0, nColumns - 1, 1, 1, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+                    gridTb.Children.Add(bd2);
                 }
 
             }

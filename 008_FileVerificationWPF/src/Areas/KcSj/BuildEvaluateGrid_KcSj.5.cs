@@ -161,7 +161,7 @@ namespace FileVerification.WPF.Areas.KcSj
                     {
                         // Only untyped or date-typed columns get an editor. Columns of any other
                         // type get an empty placeholder cell.
-                        if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == ConfigHelper.DateTimeType)
+                        if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == FileVerification.Common.Entities.Constants.DateTimeFieldType)
                         {
                             int span = 1;
                             // Finds the span rule by position. The entry at index col in ld_Dic is
@@ -412,7 +412,7 @@ namespace FileVerification.WPF.Areas.KcSj
                     }
                     else
                     {
-                        if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == ConfigHelper.DateTimeType)
+                        if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == FileVerification.Common.Entities.Constants.DateTimeFieldType)
                         {
                             int span = 1;
                             // Compares the entry at position col in ld_Dic, so ld_Dic and

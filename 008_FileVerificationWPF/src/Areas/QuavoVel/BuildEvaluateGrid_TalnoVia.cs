@@ -220,7 +220,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 										tabGrid.Children.Add(TableHelper.CreateTextBlock(pointAward++.ToString(), row, column, 0.5, 0.5, HorizontalAlignment.Center, rowSpan, 1, null));
 									}
 								}
-								else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == Resource.Field_Text)
+								else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == FileVerification.Common.Entities.Constants.TextFieldType)
 								{
 									int columnSpan = 1;
 									// The key is chosen by the column's position, so the order of
@@ -450,7 +450,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 													, null, 0, true, HorizontalAlignment.Left));
 
 									}
-									else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == Resource.Field_Text)
+									else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == FileVerification.Common.Entities.Constants.TextFieldType)
 									{
 										// A column with a command gets a text box bound to that
 										// command through the grid's DataContext, wrapped in its
@@ -488,7 +488,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 										// For text-type children, the drop-down offers only the
 										// child's current MaxAndMinScore. Other types take the
 										// options of the first select list with a matching type.
-										if (string.IsNullOrEmpty(childItem.Type) || childItem.Type == Resource.Field_Text)
+										if (string.IsNullOrEmpty(childItem.Type) || childItem.Type == FileVerification.Common.Entities.Constants.TextFieldType)
 										{
 											if (!string.IsNullOrEmpty(childItem.MaxAndMinScore))
 											{
