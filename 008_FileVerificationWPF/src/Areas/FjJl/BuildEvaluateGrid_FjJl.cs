@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 }
                 // Header cells are placed at currentColI - 1 because the counter starts at 1. Data
                 // rows reset it to 0, so both address the same columns.
-                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 currentColI++;
             }
             if (detailTable != null)
@@ -141,7 +141,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 if (detailTable.Any(d => d.IsCanEdit) || isSore)
                 {
                     TableHelper.InitColumns(1, 150, tableGrid, GridUnitType.Pixel);
-                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                   
                     tableGrid.Children.Add(itemBorder);
                 }
@@ -588,7 +588,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, tableGrid, GridUnitType.Pixel);
                 }
-                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 currentColI++;
             }
             if (primaryEvaTable != null)
@@ -597,7 +597,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 if (primaryEvaTable.Any(x => x.IsEnabled))
                 {
                     TableHelper.InitColumns(1, 100, tableGrid, GridUnitType.Pixel);
-                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     tableGrid.Children.Add(itemBorder);
                 }
             }

@@ -153,7 +153,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 }
                 // TotalColumn starts at 1 here, so the header cell goes in column TotalColumn - 1,
                 // which is zero-based.
-                gridTb.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 TotalColumn++;
             }
 
@@ -165,7 +165,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 if (detailTable.Any(p => p.IsCanEdit == false))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
-                    Border border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    Border border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border);
                 }
             }
@@ -475,7 +475,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(item.Width) + 15, _subgrid, GridUnitType.Pixel);
                 }
-                _subgrid.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                _subgrid.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 TotalColumn++;
             }
 
@@ -485,7 +485,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 if (primaryEvaTable.Any(x => x.IsEnabled))
                 {
                     TableHelper.InitColumns(1, 100, _subgrid, GridUnitType.Pixel);
-                    Border _border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    Border _border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     _subgrid.Children.Add(_border);
                 }
             }
@@ -687,7 +687,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(item.Width) + 15, _subgrid, GridUnitType.Pixel);
                 }
-                _subgrid.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                _subgrid.Children.Add(TableHelper.CreateTextBlock(item.Name, 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 TotalColumn++;
             }
 
@@ -696,7 +696,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
                 if (primaryEvaTable.Any(x => x.IsEnabled))
                 {
                     TableHelper.InitColumns(1, 100, _subgrid, GridUnitType.Pixel);
-                    Border _border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    Border _border = TableHelper.CreateTextBlock("", 0, TotalColumn - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     _subgrid.Children.Add(_border);
                 }
             }

@@ -91,7 +91,7 @@ namespace FileVerification.WPF.Areas.KcSj
                     {
                         TableHelper.InitColumns(1, Convert.ToDouble(co.Width) + 15d, gridTb);
                     }
-                    gridTb.Children.Add(TableHelper.CreateTextBlock(co.Name, 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock(co.Name, 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, tabHaedBackground: TableHelper.TabHaedBackground));
                     // Only columns that exist in the table advance the counter, so header
                     // positions stay packed even when some mapped names are missing.
                     row++;
@@ -102,7 +102,7 @@ namespace FileVerification.WPF.Areas.KcSj
                 if (detailTable.Any(e => e.Group == "劳务地方150补贴"))
                 {
                     TableHelper.InitColumns(1, 100, gridTb);
-                    var band = TableHelper.CreateTextBlock("", 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, background: TableHelper.TabHaedBackground);
+                    var band = TableHelper.CreateTextBlock("", 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(band);
                 }
             }

@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                     TableHelper.InitColumns(1, Convert.ToDouble(col.Width) + 15, tableGrid, GridUnitType.Pixel);
                 }
 
-                tableGrid.Children.Add(TableHelper.CreateTextBlock(col.Name, 0, curCol - 1, 1, 1, HorizontalAlignment.Center, backColor: TableHelper.TabHaedBackground));
+                tableGrid.Children.Add(TableHelper.CreateTextBlock(col.Name, 0, curCol - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 curCol++;
             }
             
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 190, tableGrid, GridUnitType.Pixel);
-                    var exp = TableHelper.CreateTextBlock("", 0, curCol - 1, 1, 1, HorizontalAlignment.Center, backColor: TableHelper.TabHaedBackground);                    
+                    var exp = TableHelper.CreateTextBlock("", 0, curCol - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);                    
                     tableGrid.Children.Add(exp);
                 }
             }
@@ -188,7 +188,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                             {
                                 if (spanNumber > 0)
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBlock((curRow++).ToString(), curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, spanNumber, backColor: null));
+                                    tableGrid.Children.Add(TableHelper.CreateTextBlock((curRow++).ToString(), curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, spanNumber, tabHaedBackground: null));
                                 }
                             }
                             else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == "input")//文本框
@@ -319,7 +319,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                             }
                             else//非文本框
                             {
-                                tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, backColor: null));
+                                tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, tabHaedBackground: null));
                             }
 
                             curCol++;
@@ -375,7 +375,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                     {
                         // Non-editable rows still get an empty cell in this column so that the
                         // grid lines stay continuous.
-                        tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, backColor: null));
+                        tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 0.5, 0.5, HorizontalAlignment.Center, tabHaedBackground: null));
                     }
                     // The main row is finished before its children, so the children are drawn
                     // directly beneath it.
@@ -540,7 +540,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                 }
                                 else
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 1, 1, HorizontalAlignment.Center, backColor: null));
+                                    tableGrid.Children.Add(TableHelper.CreateTextBlock("", curRowIdx, curCol, 1, 1, HorizontalAlignment.Center, tabHaedBackground: null));
                                 }                                
                                 // Each visible child advances the row index exactly once. This
                                 // keeps the rows in step with the tabRows total used to size the

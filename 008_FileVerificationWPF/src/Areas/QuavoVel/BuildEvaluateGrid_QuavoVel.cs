@@ -274,7 +274,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     TableHelper.InitColumns(1, 50, gridTb, System.Windows.GridUnitType.Auto);
                 else //按像素显示
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb, System.Windows.GridUnitType.Pixel);
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 col++;
             }
 
@@ -287,7 +287,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border1); // 操作
                 }
             }
@@ -533,17 +533,17 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 // for this configured column.
                 if (itemColumn.Name == PropotionScore && showScoreTop == false)
                 {
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("不超过分值", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("不超过分值", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                     col++;
                     // This header is placed at the fixed column 7, not at a position derived from
                     // col.
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("添加同章评价表", 0, 7, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("添加同章评价表", 0, 7, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
 
                     if (string.IsNullOrEmpty(itemColumn.Width))
                         TableHelper.InitColumns(1, 50, gridTb, System.Windows.GridUnitType.Auto);
                     else //按像素显示
                         TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb, System.Windows.GridUnitType.Pixel);
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("子项不超过分值合计", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("子项不超过分值合计", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                     // FileNode is removed and added back so it stays after the two new score keys,
                     // keeping key positions in step with the widened grid columns.
                     uiFormItems.Remove(PropotionScore);
@@ -554,7 +554,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 }
                 else
                 {
-                    gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 }
                 col++;
             }
@@ -565,7 +565,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border1); // 操作
                 }
             }
@@ -754,7 +754,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     TableHelper.InitColumns(1, 50, gridTb2, System.Windows.GridUnitType.Auto);
                 else //按像素显示
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb2, System.Windows.GridUnitType.Pixel);
-                gridTb2.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                gridTb2.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 num++;
             }
 
@@ -768,7 +768,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     // The action column is wider (170 px) than in the detail tables to fit the
                     // label plus combo box or button.
                     TableHelper.InitColumns(1, 170, gridTb2, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb2.Children.Add(border1); // 操作
                 }
             }

@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, tabTableGrid, GridUnitType.Pixel);
                 }
-                tabTableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, idx - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                tabTableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, idx - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 idx++;
             }
             if (detailTable != null)
@@ -105,7 +105,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 190, tabTableGrid, GridUnitType.Pixel);
-                    Border border = TableHelper.CreateTextBlock("", 0, idx - 1, 1, 1, background: TableHelper.TabHaedBackground);
+                    Border border = TableHelper.CreateTextBlock("", 0, idx - 1, 1, 1, tabHaedBackground: TableHelper.TabHaedBackground);
                     tabTableGrid.Children.Add(border);
                 }
             }
