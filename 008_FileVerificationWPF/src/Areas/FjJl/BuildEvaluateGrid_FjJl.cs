@@ -672,7 +672,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                 // from the group's first row shows through.
                                 if (colSpans > 0)
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpans: colSpans,
+                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpan: colSpans,
                                         isReadOnly: itemRow.IsEnabled, width: Convert.ToDouble(itemColumn.Width.ToDecimal())));
                                 }
                             }
@@ -682,7 +682,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                 // through the add and delete buttons.
                                 if (colSpans > 0)
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpans: colSpans,
+                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpan: colSpans,
                                        isReadOnly: true, width: Convert.ToDouble(itemColumn.Width.ToDecimal())));
                                 }
                             }

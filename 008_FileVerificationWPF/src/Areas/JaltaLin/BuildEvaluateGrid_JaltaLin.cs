@@ -299,7 +299,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                         // covers this spot, so nothing is drawn here.
                                         if (currrowSpan > 0)
                                         {
-                                            newTableDesiger.Children.Add(TableHelper.CreateTextBox(itemRow, maxLengthDict[itemColumn.Name], cRow, cCol, maxLength, maxInputValid, 0.5, 0.5, currrowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlign: horizontalAlign));
+                                            newTableDesiger.Children.Add(TableHelper.CreateTextBox(itemRow, maxLengthDict[itemColumn.Name], cRow, cCol, maxLength, maxInputValid, 0.5, 0.5, currrowSpan, 1, false, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: horizontalAlign));
                                         }
                                     }
                                     else if (currrowSpan > 0)

@@ -304,7 +304,7 @@ namespace FileVerification.WPF.Areas.KcSj
             {
                 TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
                 //增加明细
-                Border border = TableHelper.CreateButton("增加", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group:" + detailTable[0].Group, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                Border border = TableHelper.CreateButton("增加", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group:" + detailTable[0].Group, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                 gridTb.Children.Add(border);
             }
             gridTb.EndInit();

@@ -573,7 +573,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Name", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, background: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Name", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
                                     }
                                     break;
                                 }
@@ -581,7 +581,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Title", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, background: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Title", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
                                     }
                                     break;
                                 }
@@ -589,7 +589,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Options", row, col, 5000, String.Empty, 0.5, 0.5, 1, 1, true, background: null, width: 150, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Options", row, col, 5000, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 150, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
 
                                     }
                                     break;
