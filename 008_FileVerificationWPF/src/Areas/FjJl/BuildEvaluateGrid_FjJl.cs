@@ -405,7 +405,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                     {
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "MaxAndMinScore", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, isEnabled: true, isRead: true, isShow: false));
+                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, isEnable: true, isRead: true, isShow: false));
                                                     }
                                                     else
                                                     {
@@ -452,7 +452,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                         // FileNodeNew is empty.
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "Result", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, isEnabled: true, isRead: true));
+                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, isEnable: true, isRead: true));
                                                     }
                                                 }
                                             }

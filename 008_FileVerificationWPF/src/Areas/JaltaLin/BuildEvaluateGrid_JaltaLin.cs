@@ -305,7 +305,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                     else if (currrowSpan > 0)
                                     {
                                         Border fieldTextBox = TableHelper.CreateTextBox(itemRow, maxLengthDict[itemColumn.Name],
-                                     cRow, cCol, maxLength, maxInputValid, 0.5, 0.5, currrowSpan, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlign: HorizontalAlignment.Left);
+                                     cRow, cCol, maxLength, maxInputValid, 0.5, 0.5, currrowSpan, 1, true, null, Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Left);
                                         newTableDesiger.Children.Add(fieldTextBox);
 
                                         FieldTextBox txtBox = fieldTextBox.Child as FieldTextBox;
@@ -475,7 +475,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                     if (itemColumn.Identity)
                                     {
                                         Border fieldTx = TableHelper.CreateTextBox(childItem, "index",
-                                     cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, false, null, 0, horizontalAlign: HorizontalAlignment.Left);
+                                     cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, false, null, 0, horizontalAlignment: HorizontalAlignment.Left);
 
                                         newTableDesiger.Children.Add(fieldTx);
                                     }
@@ -504,7 +504,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                             else
                                             {
                                                 newTableDesiger.Children.Add(TableHelper.CreateTextBox(childItem, maxLengthDict[itemColumn.Name],
-                                             cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, itemRow.IsCanEdit, horizontalAlign: HorizontalAlignment.Left));
+                                             cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, itemRow.IsCanEdit, horizontalAlignment: HorizontalAlignment.Left));
 
                                             }
                                            
@@ -569,7 +569,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                         if (!childItem.IsCanEdit)
                                         {
                                             newTableDesiger.Children.Add(TableHelper.CreateTextBox(childItem, maxLengthDict[itemColumn.Name],
-                                            cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, itemRow.IsCanEdit, null, Convert.ToInt32(itemColumn.Width.ToInt()), horizontalAlign: HorizontalAlignment.Left));
+                                            cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, itemRow.IsCanEdit, null, Convert.ToInt32(itemColumn.Width.ToInt()), horizontalAlignment: HorizontalAlignment.Left));
 
                                         }
                                         else

@@ -212,7 +212,7 @@ namespace FileVerification.WPF.Areas.Sj
                             else
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: itemRow.IsCanEdit,
-                               columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Left));
+                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Left));
 
                             }
                         }
@@ -229,13 +229,13 @@ namespace FileVerification.WPF.Areas.Sj
                                 if (rowspan2 > 0)
                                 {
                                     gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: false,
-                                     columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                     width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
                                 }
                             }
                             else if (rowspan2 > 0)
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                             columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
                             }
                         }
                         else if (keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major
@@ -247,24 +247,24 @@ namespace FileVerification.WPF.Areas.Sj
                             if (rowspan2 > 0 && itemRow.FieldCode == Id_SjTable_1_12.pcTotal)
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: false,
-                                 columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
 
                             }
                             else
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                                 columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
                             }
                         }
                         else if (keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.professionalQualifica && rowspan2 > 0)
                         {
                             gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                             columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
                         }
                         else if (rowspan2 > 0)
                         {
                             gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                               columnWidth: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major ? HorizontalAlignment.Left : HorizontalAlignment.Center));
+                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major ? HorizontalAlignment.Left : HorizontalAlignment.Center));
                         }
                     }
                     else

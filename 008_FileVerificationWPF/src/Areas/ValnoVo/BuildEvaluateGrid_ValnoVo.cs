@@ -426,7 +426,7 @@ namespace FileVerification.WPF.Areas.ValnoVo
                                             {
                                                 grid.Children.Add(TableHelper.CreateTextBox(childItem, minMaxScoreDict[itemColumn.Name],
                                                    nRowLength, i, nShowLength, validateInfo, 1, 1, 1, 1, itemRow.IsCanEdit,
-                                                    columnWidth: 0, isStaffWidthOrHeight: true,
+                                                    width: 0, isStaffWidthOrHeight: true,
                                                     hal: HorizontalAlignment.Left));
                                             }
                                         }
@@ -506,7 +506,7 @@ namespace FileVerification.WPF.Areas.ValnoVo
                                             else
                                             {
                                                 grid.Children.Add(TableHelper.CreateTextBox(childItem, minMaxScoreDict[itemColumn.Name], nRowLength, i, nShowLength, validateInfo,
-                                                    1, 1, 1, 1, itemRow.IsCanEdit, columnWidth: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), isStaffWidthOrHeight: true,
+                                                    1, 1, 1, 1, itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), isStaffWidthOrHeight: true,
                                                     hal: HorizontalAlignment.Left));
                                             }
 
