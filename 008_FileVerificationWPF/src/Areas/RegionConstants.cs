@@ -260,4 +260,14 @@ namespace FileVerification.WPF.Areas
         public const string Combox = "Combox";
         public const string LevelName = "LevelName";
     }
+
+    public static class PropName
+    {
+        public const string BaseProject = "BaseProject";
+        public const string Bz = "Bz";
+        public const string Detail = "Detail";
+        public const string Name = "Name";
+        public const string Number = "Number";
+        public const string Tsry = "Tsry";
+    }
 }
