@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 }
                 // Header cells are placed at currentColI - 1 because the counter starts at 1. Data
                 // rows reset it to 0, so both address the same columns.
-                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 currentColI++;
             }
             if (detailTable != null)
@@ -141,7 +141,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 if (detailTable.Any(d => d.IsCanEdit) || isSore)
                 {
                     TableHelper.InitColumns(1, 150, tableGrid, GridUnitType.Pixel);
-                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                   
                     tableGrid.Children.Add(itemBorder);
                 }
@@ -405,7 +405,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                     {
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "MaxAndMinScore", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, isEnabled: true, isRead: true, isShow: false));
+                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, isEnable: true, isRead: true, isShow: false));
                                                     }
                                                     else
                                                     {
@@ -452,7 +452,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                         // FileNodeNew is empty.
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "Result", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, isEnabled: true, isRead: true));
+                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, isEnable: true, isRead: true));
                                                     }
                                                 }
                                             }
@@ -588,7 +588,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, tableGrid, GridUnitType.Pixel);
                 }
-                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                tableGrid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 currentColI++;
             }
             if (primaryEvaTable != null)
@@ -597,7 +597,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 if (primaryEvaTable.Any(x => x.IsEnabled))
                 {
                     TableHelper.InitColumns(1, 100, tableGrid, GridUnitType.Pixel);
-                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var itemBorder = TableHelper.CreateTextBlock("", 0, currentColI - 1, horizontalAlignment: HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     tableGrid.Children.Add(itemBorder);
                 }
             }
@@ -672,7 +672,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                 // from the group's first row shows through.
                                 if (colSpans > 0)
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpans: colSpans,
+                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpan: colSpans,
                                         isReadOnly: itemRow.IsEnabled, width: Convert.ToDouble(itemColumn.Width.ToDecimal())));
                                 }
                             }
@@ -682,7 +682,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                 // through the add and delete buttons.
                                 if (colSpans > 0)
                                 {
-                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpans: colSpans,
+                                    tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, textIndex[itemColumn.Name], currentColJ, currentColI, columnWidth, inputValid, 0.5, 0.5, rowSpan: colSpans,
                                        isReadOnly: true, width: Convert.ToDouble(itemColumn.Width.ToDecimal())));
                                 }
                             }
