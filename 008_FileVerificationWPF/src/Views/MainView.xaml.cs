@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Views
 
         private void lbShortVideoUpload_MouseDown(object sender, RoutedEventArgs e)
         {
-            Helper.ShellExecute(0, "open", "http://203.0.113.10:8000/", null, null, (int)ShowWindowCommands.SW_NORMAL);
+            Helper.ShellExecute(0, "open", System.Configuration.ConfigurationManager.AppSettings["ShortVideoUploadUrl"], null, null, (int)ShowWindowCommands.SW_NORMAL);
         }
 
         /// <summary>
