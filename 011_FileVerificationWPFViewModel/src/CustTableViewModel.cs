@@ -340,5 +340,10 @@ namespace FileVerification.WPF.ViewModel
         /// Loading text shown while a region table saves (CustTableViewModel_QuavoVel).
         /// </summary>
         public const string HEIGHT = "保存中... ...";
+
+        /// <summary>
+        /// Property of a table cell (ProjectSpecializedInfo) that Sl's ViewTool binds its text boxes to.
+        /// </summary>
+        public const string ItemKey = "Value";
     }
 }

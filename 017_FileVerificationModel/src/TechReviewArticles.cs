@@ -885,5 +885,7 @@ namespace FileVerification.Model
         public string SortNbr { get; set; }
         public string FileType { get; set; }
         public string Ssjz { get; set; }
+        /// <summary>Check options of the article (Kc's ZbS detail table adds a column when any article has some).</summary>
+        public List<string> CheckOption { get; set; } = new List<string>();
     }
 }

@@ -186,7 +186,7 @@ namespace FileVerification.WPFBase.Core
         /// <param name="columnSpan"></param>
         /// <param name="tabHaedBackground"></param>
         /// <returns></returns>
-        public static Border CreateTextBlock(string text, int row, int column, double right, double bottom, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left, int rowSpan = 1, int columnSpan = 1, Brush tabHaedBackground = null)
+        public static Border CreateTextBlock(string text, int row, int column, double right = 0, double bottom = 0, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left, int rowSpan = 1, int columnSpan = 1, Brush tabHaedBackground = null)
         {
             // Read-only text cell. The right and bottom parameters are unused here; the border
             // always draws only its right and bottom edges, so neighbouring cells do not draw a
@@ -384,7 +384,7 @@ namespace FileVerification.WPFBase.Core
         /// <param name="columnSpan"></param>
         /// <returns></returns>
         public static Border CreateTextBox(object bindingSource, string bindingPath, int row, int column, int maxLength, string inputValid,
-            double right, double bottom, int rowSpan = 1, int columnSpan = 1, bool IsEnabled = true, Brush tabHaedBackground = null, double width = 0, bool isHasBorder = true, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left)
+            double right = 0, double bottom = 0, int rowSpan = 1, int columnSpan = 1, bool IsEnabled = true, Brush tabHaedBackground = null, double width = 0, bool isHasBorder = true, HorizontalAlignment horizontalAlignment = HorizontalAlignment.Left, bool isReadOnly = false)
         {
 
             // Editable multi-line text cell. right and bottom are unused; the border edge colour
@@ -446,6 +446,7 @@ namespace FileVerification.WPFBase.Core
                     textbox.SetBinding(System.Windows.Controls.TextBox.TextProperty, binding);
                 }
             }
+            textbox.IsReadOnly |= isReadOnly;
             if (width > 0)
             {
                 textbox.Width = width;

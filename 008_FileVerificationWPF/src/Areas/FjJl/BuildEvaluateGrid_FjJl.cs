@@ -217,12 +217,12 @@ namespace FileVerification.WPF.Areas.FjJl
                             };
 
                             StackPanel buttonStackPanel = new StackPanel();
-                            Button button = TableHelper.CreateButton(AddChildProjectSpecialized, 70, AddChildProjectSpecialized, DataContext: ((ReviewArticles)itemRow).ShowIdx,
-                                 HorizontalAlignment: HorizontalAlignment.Center); 
+                            Button button = TableHelper.CreateButton(AddChildProjectSpecialized, 70, AddChildProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
+                                 horizontalAlignment: HorizontalAlignment.Center); 
                             button.Margin = new Thickness(0, 0, 10, 0);
                             buttonStackPanel.Children.Add(button);
-                            button = TableHelper.CreateButton(DeleteProjectSpecialized, 40, DeleteProjectSpecialized, DataContext: ((ReviewArticles)itemRow).ShowIdx,
-                                HorizontalAlignment: HorizontalAlignment.Center);
+                            button = TableHelper.CreateButton(DeleteProjectSpecialized, 40, DeleteProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
+                                horizontalAlignment: HorizontalAlignment.Center);
                             buttonStackPanel.Children.Add(button);
                             buttonStackPanel.Orientation = Orientation.Horizontal;
                             buttonStackPanel.HorizontalAlignment = HorizontalAlignment.Center;
@@ -405,7 +405,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                     {
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "MaxAndMinScore", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, isEnable: true, isRead: true, isShow: false));
+                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, 0, null, null, null, isEnable: true));
                                                     }
                                                     else
                                                     {
@@ -452,7 +452,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                         // FileNodeNew is empty.
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "Result", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, isEnable: true, isRead: true));
+                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, 0, null, null, null, isEnable: true));
                                                     }
                                                 }
                                             }
@@ -706,8 +706,8 @@ namespace FileVerification.WPF.Areas.FjJl
                     StackPanel buttonStackPanel = new StackPanel();
 
                     Button button = TableHelper.CreateButton(
-                        addProjectSpecialized, 40, addProjectSpecialized, DataContext: itemRow.ShowIdx,
-                        HorizontalAlignment: HorizontalAlignment.Center);
+                        addProjectSpecialized, 40, addProjectSpecialized, commandParameter: itemRow.ShowIdx,
+                        horizontalAlignment: HorizontalAlignment.Center);
                     button.Margin = new Thickness(0, 0, 10, 0);
 
                     // The add button is placed only on the last data row, because currentColJ
@@ -719,8 +719,8 @@ namespace FileVerification.WPF.Areas.FjJl
                     }
 
                     button = TableHelper.CreateButton(
-                        deleteProjectSpecialized, 40, deleteProjectSpecialized, DataContext: itemRow.ShowIdx,
-                        HorizontalAlignment: HorizontalAlignment.Center);
+                        deleteProjectSpecialized, 40, deleteProjectSpecialized, commandParameter: itemRow.ShowIdx,
+                        horizontalAlignment: HorizontalAlignment.Center);
                     buttonStackPanel.Children.Add(button);
                     buttonStackPanel.Orientation = Orientation.Horizontal;
                     buttonStackPanel.HorizontalAlignment = HorizontalAlignment.Center;

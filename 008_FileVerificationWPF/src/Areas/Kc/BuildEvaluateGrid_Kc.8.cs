@@ -274,7 +274,17 @@ namespace FileVerification.WPF.Areas.Kc
         }
         #endregion
 
+        /// <summary>The select list that gives the file-node options of the table above.</summary>
+        private bool BuildSelectCodeFilter(SelectInfo info)
+        {
+            return info.Type == SelectType.FileNode;
+        }
 
+        /// <summary>Rows that get the add and delete buttons (the same test the row loop uses).</summary>
+        private Func<TechReviewArticles, bool> BuildFilter()
+        {
+            return itemRow => itemRow.IsCanEdit && itemRow.PSYS != "SJ" && itemRow.FieldCode != "zzdx";
+        }
 
     }
 }

@@ -305,8 +305,8 @@ namespace FileVerification.WPF.Areas.Kc
                     var btnAdd = TableHelper.CreateButton(
                         "新增工程专业",
                         40,
-                        routedEventHandler: addProjectSpecialized,
-                        dataContext: rowData,
+                        rc: addProjectSpecialized,
+                        commandParameter: rowData,
                         horizontalAlignment: HorizontalAlignment.Center);
                     btnAdd.Margin = new Thickness(0, 0, 10, 0);
                     //增加的按钮独立增加1次创建即可
@@ -318,8 +318,8 @@ namespace FileVerification.WPF.Areas.Kc
                     var btn = TableHelper.CreateButton(
                         "删除",
                         40,
-                        routedEventHandler: deleteProjectSpecialized,
-                        dataContext: rowData,
+                        rc: deleteProjectSpecialized,
+                        commandParameter: rowData,
                         horizontalAlignment: HorizontalAlignment.Center);
                     currSp.Children.Add(btn);
                     currSp.Orientation = Orientation.Horizontal;
@@ -671,8 +671,8 @@ namespace FileVerification.WPF.Areas.Kc
                     var btnAdd = TableHelper.CreateButton(
                         "新增工程专业",
                         40,
-                        routedEventHandler: addProjectSpecialized,
-                        dataContext: rowData,
+                        rc: addProjectSpecialized,
+                        commandParameter: rowData,
                         horizontalAlignment: HorizontalAlignment.Center);
                     btnAdd.Margin = new Thickness(0, 0, 10, 0);
                     //增加的按钮独立增加1次创建即可
@@ -684,8 +684,8 @@ namespace FileVerification.WPF.Areas.Kc
                     var btn = TableHelper.CreateButton(
                         "删除",
                         40,
-                        routedEventHandler: deleteProjectSpecialized,
-                        dataContext: rowData,
+                        rc: deleteProjectSpecialized,
+                        commandParameter: rowData,
                         horizontalAlignment: HorizontalAlignment.Center);
                     currSp.Children.Add(btn);
                     currSp.Orientation = Orientation.Horizontal;

@@ -573,7 +573,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Name", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Name", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, horizontalAlignment: HorizontalAlignment.Left));
                                     }
                                     break;
                                 }
@@ -581,7 +581,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Title", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Title", row, col, 100, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 100, horizontalAlignment: HorizontalAlignment.Left));
                                     }
                                     break;
                                 }
@@ -589,7 +589,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                 {
                                     if (groupValue.FieldCode != "BG_ZJGC_YF" && groupValue.Title != "变更前有无在建工程")
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Options", row, col, 5000, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 150, addTextChangedHander: true, textAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(groupValue, "Options", row, col, 5000, String.Empty, 0.5, 0.5, 1, 1, true, tabHaedBackground: null, width: 150, horizontalAlignment: HorizontalAlignment.Left));
 
                                     }
                                     break;
@@ -1041,8 +1041,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                                   rowSpanVal, 1,
                                                   itemRow.IsEnabled,
                                                   width: Convert.ToDouble(itemColumn.Width.ToDecimal()),
-                                                  addTextChangedHander: true,
-                                                  textAlignment: HorizontalAlignment.Left));
+                                                  horizontalAlignment: HorizontalAlignment.Left));
                                         }
                                 }
                                 else if (!itemRow.IsEnabled)
@@ -1061,8 +1060,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                                 rowSpanVal, 1,
                                                 itemRow.IsEnabled,
                                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()),
-                                                addTextChangedHander: true,
-                                                textAlignment: HorizontalAlignment.Left));
+                                                horizontalAlignment: HorizontalAlignment.Left));
                                             }
                                 }
                                 else
@@ -1078,8 +1076,7 @@ namespace FileVerification.WPF.Areas.Pelterix
                                                 rowSpanVal, 1,
                                                 true,
                                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()),
-                                                addTextChangedHander: true,
-                                                textAlignment: HorizontalAlignment.Left));
+                                                horizontalAlignment: HorizontalAlignment.Left));
                                             }
                                 }
                         }

@@ -238,14 +238,14 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                     // empty.
                                     if (rowSpan > 0)
                                     {
-                                        tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, 0.5, 0.5, isLeft: rowSpan, textWrapping: true, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horInputAlign: horAL));
+                                        tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, 0.5, 0.5, rowSpan: rowSpan, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horizontalAlignment: horAL));
                                     }
                                 }
                                 else
                                 {
                                     if (rowSpan > 0)
                                     {
-                                        var textBox = TableHelper.CreateTextBox(itemRow, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, 0.5, 0.5, isLeft: rowSpan, textWrapping: true, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horInputAlign: HorizontalAlignment.Left, editShow: true);
+                                        var textBox = TableHelper.CreateTextBox(itemRow, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, 0.5, 0.5, rowSpan: rowSpan, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horizontalAlignment: HorizontalAlignment.Left, IsEnabled: true);
                                         tableGrid.Children.Add(textBox);
                                         var fieldTextBox = textBox.Child as FieldTextBox;
                                         // The Tag records the cell value as it was when the grid
@@ -350,12 +350,12 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                             {
                                 // The button keeps the same size and position in both states, so
                                 // the row height does not change when the button is disabled.
-                                button = TableHelper.CreateButton("手动设置专家(不可用)", 180, "handDesignExpert", isShow: false, horAlign: HorizontalAlignment.Left);
+                                button = TableHelper.CreateButton("手动设置专家(不可用)", 180, "handDesignExpert", null, HorizontalAlignment.Left); button.IsEnabled = false;
                                 button.Height = 40;
                             }
                             else
                             {
-                                button = TableHelper.CreateButton("手动设置专家", 180, "handDesignExpert", isShow: true, horAlign: HorizontalAlignment.Left);
+                                button = TableHelper.CreateButton("手动设置专家", 180, "handDesignExpert", null, HorizontalAlignment.Left);
                                 button.Height = 40;
                             }
                             
@@ -411,7 +411,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                     //标记列
                                     if (itemColumn.Identity)
                                     {
-                                        var tbTag = TableHelper.CreateTextBox(childItem, "WJSCCS-217548", curRowIdx, curCol, maxLength, maxData, isLeft: 1, textWrapping: true);
+                                        var tbTag = TableHelper.CreateTextBox(childItem, "WJSCCS-217548", curRowIdx, curCol, maxLength, maxData, rowSpan: 1);
                                         tableGrid.Children.Add(tbTag);
                                     }
                                     //文本框
@@ -441,7 +441,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                         }
                                         else
                                         {
-                                            tableGrid.Children.Add(TableHelper.CreateTextBox(childItem, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, isLeft: 1, textWrapping: true, editShow: itemRow.IsCanEdit));
+                                            tableGrid.Children.Add(TableHelper.CreateTextBox(childItem, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, rowSpan: 1, IsEnabled: itemRow.IsCanEdit));
                                         }                                        
                                         
                                     }
@@ -495,7 +495,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                     {
                                         if (!childItem.IsCanEdit)
                                         {
-                                            tableGrid.Children.Add(TableHelper.CreateTextBox(childItem, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, isLeft: 1, textWrapping: true, editShow: itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horInputAlign: HorizontalAlignment.Left));
+                                            tableGrid.Children.Add(TableHelper.CreateTextBox(childItem, IdentityDic[itemColumn.Name], curRowIdx, curCol, maxLength, maxData, rowSpan: 1, IsEnabled: itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), horizontalAlignment: HorizontalAlignment.Left));
                                         }
                                         else
                                         {

@@ -23,6 +23,26 @@ namespace FileVerification.WPF.Areas.QuavoVel
         private double scrollHorizontalOffset;
         private double scrollVerticalOffset;
 
+        // Names the tables below read and no part held, written from their callers: the bound
+        // property names of the cells (the member's own name where no file fixes it), the field
+        // codes of the special primary rows, and the action of the precision button.
+        private const string TextBox = "TextBox";
+        private const string TitleTextBox = "Title";
+        private const string DetailTextBox = "DetailTextBox";
+        private const string FilePageTextBox = "FilePageTextBox";
+        private const string DetailsEvaluationRequirements = ColumnCode.DetailsEvaluationRequirements;
+        private const string MultiComboBox = "FileNodeNew";
+        private const string PropotionScore = ColumnCode.PropotionScore;
+        private const string FileNode = ColumnCode.FileNode;
+        private const string MainFactorTextBox = "MainFactorTextBox";
+        private const string SubentryScoreTextBox = "SubentryScoreTextBox";
+        private const string CriteriaTextBox = "CriteriaTextBox";
+        private const string FileNodeTextBox = "FileNodeTextBox";
+        private const string JsbjcbZgbfy = "JsbjcbZgbfy";
+        private const string JsbjcbZgbfz = "JsbjcbZgbfz";
+        private const string JsbFjqx = "JsbFjqx";
+        private const string AddPrecisionSpecialized = "AddPrecisionSpecialized";
+
         #region 旧详细
         /// <summary>
         /// 创建详细评价表
@@ -379,7 +399,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                                     Items = selectList,
                                     SelectItems = new ObservableCollection<string>(zlhtz),
                                 };
-                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, MultiComboBox, num, col, ngTemp, itemRow.FileNodeNew, height: 0, selectionChanged: null, source: gridTb.DataContext));
+                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, MultiComboBox, num, col, ngTemp, itemRow.FileNodeNew, 0, null, gridTb.DataContext));
                             }
                             else
                             {
@@ -878,7 +898,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                                     Items = selectList,
                                     SelectItems = new ObservableCollection<string>(zlhtz),
                                 };
-                                gridTb2.Children.Add(TableHelper.CreateMultiComboBox(jsbFjqxZjInfo, "Value", num2, num, ngTemp, itemRow.FileNodeNew, height: 0, selectionChanged: null, source: gridTb.DataContext));
+                                gridTb2.Children.Add(TableHelper.CreateMultiComboBox(jsbFjqxZjInfo, "Value", num2, num, ngTemp, itemRow.FileNodeNew, 0, null, gridTb.DataContext));
                             }
                         }
                         else if (itemRow.FieldCode == JsbjcbZgbfy && field == FileNode)

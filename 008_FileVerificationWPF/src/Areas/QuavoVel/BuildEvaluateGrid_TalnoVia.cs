@@ -535,7 +535,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 													//赋值下拉默认值为各子项下拉默认值          
 													string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore
 													, 0, null, childItem.ShowIdx,
-													gridTb.DataContext, contansDefauleValue: true, canSelectValueChanged: true, canSelectDataContextFun: true));
+													gridTb.DataContext));
 											}
 										}
 									}
@@ -569,7 +569,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 													validateInfo.ComboxCanEditable,
 													//赋值下拉默认值为各子项下拉默认值
 													string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, 0, null,
-													null, null, contansDefauleValue: true, canSelectValueChanged: true, canSelectDataContextFun: true));
+													null, null));
 											}
 										}
 									}

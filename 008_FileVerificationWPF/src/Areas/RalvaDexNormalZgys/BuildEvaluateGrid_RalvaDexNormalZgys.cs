@@ -182,8 +182,8 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                             {
                                 if (mergeRow > 0)
                                 {
-                                    tabTableGrid.Children.Add(TableHelper.CreateTextBlock((index++).ToString(), rowIdx: iRow, ColumnIdx: idx,
-                                        w: 0.5, h: 0.5, HorizontalAlignment.Center,
+                                    tabTableGrid.Children.Add(TableHelper.CreateTextBlock((index++).ToString(), iRow, idx,
+                                        0.5, 0.5, HorizontalAlignment.Center,
                                         rowSpan: mergeRow));
                                 }
                             }
@@ -232,9 +232,9 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                                 {
                                     if (columnSpan > 0)
                                     {
-                                        tabTableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, lstColumn[itemColumn.Name], rowIdx: iRow, ColumnIdx: idx, maxLength: maxLength,
-                                        childHeader, w: 0.5, h: 0.5, columnSpan, 1, isCanInput: false, cellWidth: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)),
-                                        textAlign: horizontalAlignment));
+                                        tabTableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, lstColumn[itemColumn.Name], iRow, idx, maxLength: maxLength,
+                                        childHeader, 0.5, 0.5, columnSpan, 1, IsEnabled: false, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)),
+                                        horizontalAlignment: horizontalAlignment));
                                     }
                                 }
                                 else
@@ -242,10 +242,10 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                                     if (columnSpan > 0)
                                     {
                                         Border border = TableHelper.CreateTextBox(itemRow, lstColumn[itemColumn.Name],
-                                            rowIdx: iRow, ColumnIdx: idx, maxLength: maxLength,
-                                            childHeader, w: 0.5, h: 0.5, columnSpan, 1, isCanInput: true,
-                                            cellWidth: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)),
-                                            textAlign: HorizontalAlignment.Left);
+                                            iRow, idx, maxLength: maxLength,
+                                            childHeader, 0.5, 0.5, columnSpan, 1, IsEnabled: true,
+                                            width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)),
+                                            horizontalAlignment: HorizontalAlignment.Left);
                                         tabTableGrid.Children.Add(border);
 
                                         // The Tag snapshots the cell value at build time.
@@ -317,8 +317,8 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                             }
                             else
                             {
-                                tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", rowIdx: iRow, ColumnIdx: idx,
-                                    w: 0.5, h: 0.5, HorizontalAlignment.Center));
+                                tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", iRow, idx,
+                                    0.5, 0.5, HorizontalAlignment.Center));
                             }
                             idx++;
                         }
@@ -366,8 +366,8 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
 
                     }
                     else
-                        tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", rowIdx: iRow, ColumnIdx: idx,
-                            w: 0.5, h: 0.5,
+                        tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", iRow, idx,
+                            0.5, 0.5,
                             HorizontalAlignment.Center));
                     iRow++;
                     if (itemRow.Children != null)
@@ -408,13 +408,13 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                                             {
                                                 Border itemTextBox = TableHelper.CreateTextBox(childItem,
                                                   lstColumn[itemColumn.Name], iRow, idx, maxLength, childHeader,
-                                                  isCanInput: itemRow.IsCanEdit, cellWidth: 0);
+                                                  IsEnabled: itemRow.IsCanEdit, width: 0);
                                                 tabTableGrid.Children.Add(itemTextBox);
                                             }
                                             else
                                             {
                                                 FieldTextBox itemTextBox = TableHelper.CreateTextBox(childItem,
-                                                    lstColumn[itemColumn.Name], maxLength, childHeader, validateInfo.CommandName, childItem.ShowIdx, gridTb.DataContext, isCanInput: itemRow.IsCanEdit, cellWidth: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)));
+                                                    lstColumn[itemColumn.Name], maxLength, childHeader, validateInfo.CommandName, childItem.ShowIdx, gridTb.DataContext, IsEnabled: itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)));
                                                 Border border = new Border()
                                                 {
                                                     BorderBrush = new SolidColorBrush(Colors.Gray),
@@ -476,7 +476,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                                         else if (childItem.IsCanEdit == false)
                                         {
                                             tabTableGrid.Children.Add(TableHelper.CreateTextBox(childItem,
-                                                lstColumn[itemColumn.Name], iRow, idx, maxLength, childHeader, isCanInput: itemRow.IsCanEdit, cellWidth: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width))));
+                                                lstColumn[itemColumn.Name], iRow, idx, maxLength, childHeader, IsEnabled: itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width))));
                                         }
                                         else
                                         {
@@ -514,8 +514,8 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                                 }
                                 else
                                 {
-                                    tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", rowIdx: iRow, ColumnIdx: idx,
-                                        w: 1, h: 1,
+                                    tabTableGrid.Children.Add(TableHelper.CreateTextBlock("", iRow, idx,
+                                        1, 1,
                                         HorizontalAlignment.Center));
                                 }
 

@@ -128,17 +128,17 @@ namespace FileVerification.WPF.Areas.Sj
                 // colspn is the count of entries with a FileNode plus one.
                 if (iRowCount <= detailTable.Count)
                 {
-                    if (!detailTable.Any(x=> x.FileNode != ""))
+                    if (!detailTable.Any(x=> x.FileNodeNew != ""))
                     {
                         detailTable.Count(x => x.FileName != "");
                     }
-                    if (detailTable.Any(x => x.FileNode == ""))
+                    if (detailTable.Any(x => x.FileNodeNew == ""))
                     {
                         colspn = -1;
                     }
                     else
                     {
-                        colspn = detailTable.Count(x => x.FileNode != "") + 1;
+                        colspn = detailTable.Count(x => x.FileNodeNew != "") + 1;
                     }
                 }
                 foreach (var itemColumn in tbMain.TabColumns)
@@ -381,17 +381,17 @@ namespace FileVerification.WPF.Areas.Sj
                 // the numbering cells.
                 if (iRowCount <= detailTable.Count)
                 {
-                    if (!detailTable.Any(x => x.FileNode != ""))
+                    if (!detailTable.Any(x => x.FileNodeNew != ""))
                     {
                         detailTable.Count(x => x.FileName != "");
                     }
-                    if (detailTable.Any(x => x.FileNode == ""))
+                    if (detailTable.Any(x => x.FileNodeNew == ""))
                     {
                         colspn = -1;
                     }
                     else
                     {
-                        colspn = detailTable.Count(x => x.FileNode != "") + 1;
+                        colspn = detailTable.Count(x => x.FileNodeNew != "") + 1;
                     }
                 }
                 foreach (var itemColumn in tbMain.TabColumns)

@@ -207,12 +207,12 @@ namespace FileVerification.WPF.Areas.Sj
                                     Items = optionList,
                                     SelectItems = new ObservableCollection<string>((itemRow.FileNodeNew ?? "").Split(';').Where(o => !string.IsNullOrWhiteSpace(o)).ToArray()),
                                 };
-                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, "FileNodeNew", rowCount, colCount, vm, itemRow.FileNodeNew, valueChangeCallBakWay: null, dataContext: gridTb.DataContext));
+                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, "FileNodeNew", rowCount, colCount, vm, itemRow.FileNodeNew, 0, null, gridTb.DataContext));
                             }
                             else
                             {
-                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: itemRow.IsCanEdit,
-                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Left));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: itemRow.IsCanEdit,
+                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Left));
 
                             }
                         }
@@ -228,14 +228,14 @@ namespace FileVerification.WPF.Areas.Sj
                             {
                                 if (rowspan2 > 0)
                                 {
-                                    gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: false,
-                                     width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                    gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: false,
+                                     width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Center));
                                 }
                             }
                             else if (rowspan2 > 0)
                             {
-                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: true,
+                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Center));
                             }
                         }
                         else if (keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major
@@ -246,25 +246,25 @@ namespace FileVerification.WPF.Areas.Sj
                             // these columns always get a text box.
                             if (rowspan2 > 0 && itemRow.FieldCode == Id_SjTable_1_12.pcTotal)
                             {
-                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: false,
-                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: false,
+                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Center));
 
                             }
                             else
                             {
-                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: true,
+                                 width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Center));
                             }
                         }
                         else if (keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.professionalQualifica && rowspan2 > 0)
                         {
-                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: HorizontalAlignment.Center));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: true,
+                             width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: HorizontalAlignment.Center));
                         }
                         else if (rowspan2 > 0)
                         {
-                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, text: text, rowspan: rowspan2, isCanEdit: true,
-                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), isVertical: true, HorizontalAlignment: keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major ? HorizontalAlignment.Left : HorizontalAlignment.Center));
+                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, keyList[itemColumn.Name], rowCount, colCount, 0, text, rowSpan: rowspan2, IsEnabled: true,
+                               width: Convert.ToDouble(itemColumn.Width.ToDecimal()), horizontalAlignment: keyList.Keys.ToArray()[colCount] == Id_SjTable_1_12.major ? HorizontalAlignment.Left : HorizontalAlignment.Center));
                         }
                     }
                     else

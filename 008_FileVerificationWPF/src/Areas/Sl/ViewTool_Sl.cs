@@ -96,14 +96,14 @@ namespace FileVerification.WPF.Areas.Sl
             if (rcSpan > 0)
             {
               var newRow = itemRow.TabRows[kv.Value];
-              gridTb.Children.Add(TableHelper.CreateTextBox(newRow, CustTableViewModel.ItemKey, row, col, depth, title, 0.5, 0.5, rcSpan, 1, true, align:HorizontalAlignment.Left));
+              gridTb.Children.Add(TableHelper.CreateTextBox(newRow, CustTableViewModel.ItemKey, row, col, depth, title, 0.5, 0.5, rcSpan, 1, true, horizontalAlignment: HorizontalAlignment.Left));
             }
             // col advances even when a cell is skipped, so each key keeps its fixed column.
             col++;
             continue;
           }
           if (rcSpan > 0)
-            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow.TabRows[kv.Value], CustTableViewModel.ItemKey, row, col, depth, title, 0.5, 0.5, rcSpan, 1, false, align: kv.Key == "办理情况" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
+            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow.TabRows[kv.Value], CustTableViewModel.ItemKey, row, col, depth, title, 0.5, 0.5, rcSpan, 1, false, horizontalAlignment: kv.Key == "办理情况" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
           col++;
         }
         row++;

@@ -426,8 +426,8 @@ namespace FileVerification.WPF.Areas.ValnoVo
                                             {
                                                 grid.Children.Add(TableHelper.CreateTextBox(childItem, minMaxScoreDict[itemColumn.Name],
                                                    nRowLength, i, nShowLength, validateInfo, 1, 1, 1, 1, itemRow.IsCanEdit,
-                                                    width: 0, isStaffWidthOrHeight: true,
-                                                    hal: HorizontalAlignment.Left));
+                                                    width: 0, 
+                                                    horizontalAlignment: HorizontalAlignment.Left));
                                             }
                                         }
                                         else if (validateAllInfo1.Type == "文本选择框")
@@ -506,8 +506,8 @@ namespace FileVerification.WPF.Areas.ValnoVo
                                             else
                                             {
                                                 grid.Children.Add(TableHelper.CreateTextBox(childItem, minMaxScoreDict[itemColumn.Name], nRowLength, i, nShowLength, validateInfo,
-                                                    1, 1, 1, 1, itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), isStaffWidthOrHeight: true,
-                                                    hal: HorizontalAlignment.Left));
+                                                    1, 1, 1, 1, itemRow.IsCanEdit, width: Convert.ToDouble(Helper.ToDecimal(itemColumn.Width)), 
+                                                    horizontalAlignment: HorizontalAlignment.Left));
                                             }
 
 

@@ -368,7 +368,7 @@ namespace FileVerification.WPF.Areas.Welvovio
                     if (item.Key == "hlzd")
                     {
                         if (source.Count > 0)
-                            tableGrid.Children.Add(TableHelper.CreateComboBox(itemRow, "Value", tableRowsCount, columnsIndex, source, false));
+                            tableGrid.Children.Add(TableHelper.CreateComboBox(itemRow, "Value", tableRowsCount, columnsIndex, source, false, null, 0, null, null, null));
                         else
                             tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, item.Value, tableRowsCount, columnsIndex, directionInput, stringFormat, 0.5, 0.5, idxRowSpan, 1, itemRow.IsEnabled, null, Convert.ToDouble(widths[columnsIndex]), true, HorizontalAlignment.Left));
                     }
@@ -730,7 +730,7 @@ namespace FileVerification.WPF.Areas.Welvovio
                     if (item.Key == "hlzd")
                     {
                         if (source.Count > 0)
-                            tableGrid.Children.Add(TableHelper.CreateComboBox(itemRow, "Value", tableRowsCount, columnsIndex, source, false));
+                            tableGrid.Children.Add(TableHelper.CreateComboBox(itemRow, "Value", tableRowsCount, columnsIndex, source, false, null, 0, null, null, null));
                         else
                             tableGrid.Children.Add(TableHelper.CreateTextBox(itemRow, item.Value, tableRowsCount, columnsIndex, directionInput, stringFormat, 0.5, 0.5, idxRowSpan, 1, itemRow.IsEnabled, null, Convert.ToDouble(widths[columnsIndex]), true, HorizontalAlignment.Left));
                     }
