@@ -811,7 +811,7 @@ namespace FileVerification.WPFBase.Core
         /// <returns></returns>
         public static Border CreateComboBox(object bindingSource, string bindingPath, int row, int column, IList<string> itemSource, bool isEditable
          , object enumValue, double elementWidth, string commandName, object commandParam, object gridContext, bool dragRightBorder = false, bool dragBottomBorder = false,
-            bool isEnable = true)
+            bool isEnable = true, bool isRead = false)
         {
             // Swapped as in the other combo boxes: dragRightBorder sets the bottom edge and
             // dragBottomBorder sets the right edge.
@@ -850,6 +850,7 @@ namespace FileVerification.WPFBase.Core
             combobox.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, binding);
             combobox.IsEnabled = isEnable;
             combobox.IsEditable = isEditable;
+            combobox.IsReadOnly = isRead;
             combobox.Height = 25;
             border.Child = combobox;
             // Records the text at creation time. The binding is already set, so this may be the

@@ -405,7 +405,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                     {
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "MaxAndMinScore", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, 0, null, null, null, isEnable: true));
+                                                           string.IsNullOrEmpty(childItem.MaxAndMinScore) ? itemColumn.DefaultData : childItem.MaxAndMinScore, 0, null, null, null, isEnable: true, isRead: true));
                                                     }
                                                     else
                                                     {
@@ -452,7 +452,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                                         // FileNodeNew is empty.
                                                         tableGrid.Children.Add(TableHelper.CreateComboBox(childItem,
                                                            "Result", currentColJ, currentColI, comboxLst, validateInfo.ComboxCanEditable,
-                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, 0, null, null, null, isEnable: true));
+                                                           string.IsNullOrEmpty(childItem.FileNodeNew) ? itemColumn.DefaultData : childItem.FileNodeNew, 0, null, null, null, isEnable: true, isRead: true));
                                                     }
                                                 }
                                             }
