@@ -24,6 +24,20 @@ namespace FileVerification.Tests.BidViewModel
                 VmBussFactory.CreateBidderMainBuss(TemplateFileType.招标, null, null));
         }
 
+        [Fact]
+        public void TenderDataFileIsFoundInTheUnpackedFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Assert.Equal("", FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss.MainVmBuss_RalvaDex.GetZbXmlFile(dir));
+
+            Directory.CreateDirectory(dir + "xml");
+            File.WriteAllText(Path.Combine(dir + "xml", "data.xml"), "<a/>");
+            Assert.EndsWith("data.xml", FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss.MainVmBuss_RalvaDex.GetZbXmlFile(dir));
+            // A file marked as the tender's (_ZB) wins over any other xml file.
+            File.WriteAllText(Path.Combine(dir + "xml", "p1_zb.dat"), "<a/>");
+            Assert.EndsWith("p1_zb.dat", FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss.MainVmBuss_RalvaDex.GetZbXmlFile(dir));
+        }
+
         private static string Write(string xml)
         {
             string path = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".xml");

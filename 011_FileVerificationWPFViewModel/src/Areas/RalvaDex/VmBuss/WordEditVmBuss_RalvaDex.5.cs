@@ -192,7 +192,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             /*如果是室内项目，则移出1对应*/
             if (tb.Id == "j8de8796-4c8f-4a42-9f77-8b3857543970")
             {
-                if (projectInfoList.FirstOrDefault(m=>m.Value == "2").Value != "2"){
+                if (projectInfoList.FirstOrDefault(m=>m.Value == "2")?.Value != "2"){
                     // The rows are cleared as well as the table being reported hidden, so the
                     // table has no rows left.
                     tb.TabRows.Clear();
