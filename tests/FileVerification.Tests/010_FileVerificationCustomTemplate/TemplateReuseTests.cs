@@ -39,5 +39,27 @@ namespace FileVerification.Tests.CustomTemplate
             Assert.Equal(new[] { "s0", "s1" }, selects.Select(s => s.Id));
             Assert.Equal(new[] { "是", "否" }, selects[1].OptionList.Select(o => o.Value));
         }
+        [Fact]
+        public void TemplateConfigGivesItsFieldsAndTables()
+        {
+            var config = System.Xml.Linq.XElement.Parse(
+                "<Template><Field Id=\"p\"><Items><Item id=\"f1\" name=\"工程名称\" wordFieldName=\"gcmc\" /></Items></Field>" +
+                "<Tabs><Tab id=\"t1\" name=\"人员表\">" +
+                "<Columns id=\"xm\" name=\"姓名\" /><Columns id=\"bz\" name=\"备注\" isHide=\"true\" /><Columns id=\"zw\" name=\"职务\" />" +
+                "</Tab><Rows Id=\"t1\"><Row><Col Id=\"xm\" Value=\"张三\" /><Col Id=\"bz\" Value=\"x\" /></Row></Rows></Tabs></Template>");
+            FileVerification.Business.DataServiceIoc.InitDataService();
+            var service = FileVerification.Business.DataServiceIoc.GetDataService<FileVerification.IDataService.ITemplateService>();
+
+            var field = Assert.Single(service.GetFields(config));
+            Assert.Equal("gcmc", field.WordFieldName);
+
+            var table = Assert.Single(service.GetTables(config));
+            // A hidden column is no column of the table; a row has one cell per column, filled where the file has one.
+            Assert.Equal(new[] { "xm", "zw" }, table.TabColumns.Select(c => c.Id));
+            var row = Assert.Single(table.TabRows);
+            Assert.Equal(new[] { "xm", "zw" }, row.TabRows.Keys);
+            Assert.Equal("张三", row.TabRows["xm"].Value);
+            Assert.Null(row.TabRows["zw"].Value);
+        }
     }
 }
