@@ -15,6 +15,11 @@ namespace FileVerification.WPF.Areas
     
     public class BuildEvaluateBuss
     {
+        /// <summary>
+        /// The attribute of an evaluation config element that names its project table (read with this
+        /// name by the data service's reader and the region grids).
+        /// </summary>
+        public const string xmlAttrTableId = "tableId";
         public object ViewModel { get; set; }
         /// <summary>
         /// Static, so the flags are shared by every instance.
@@ -150,7 +155,7 @@ namespace FileVerification.WPF.Areas
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15d, grid, GridUnitType.Pixel);
                 }
-                grid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground));
+                grid.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 column++;
             }
 
@@ -162,7 +167,7 @@ namespace FileVerification.WPF.Areas
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 150d, grid, GridUnitType.Pixel);
-                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground);
+                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     grid.Children.Add(border);
                 }
             }
@@ -475,7 +480,7 @@ namespace FileVerification.WPF.Areas
                     TableHelper.InitColumns(1, tmpWidth, gridTb, GridUnitType.Pixel);
                 }
 
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 column++;
                 widthTotal += tmpWidth;
             }
@@ -486,7 +491,7 @@ namespace FileVerification.WPF.Areas
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
-                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, horBackground: TableHelper.TabHaedBackground);
+                    var border = TableHelper.CreateTextBlock("", 0, column - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border);
                 }
             }

@@ -20,6 +20,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 using Point = System.Windows.Point;
+using ShowWindowCommands = FileVerification.Common.Helper.ShowWindowCommands;
 
 namespace FileVerification.WPF.Views
 {
@@ -67,7 +68,7 @@ namespace FileVerification.WPF.Views
 
         private void lbShortVideoUpload_MouseDown(object sender, RoutedEventArgs e)
         {
-            Helper.ShellExecute(0, "open", "http://203.0.113.10:8000/", null, null, (int)ShowWindowCommands.SW_NORMAL);
+            Helper.ShellExecute(0, "open", System.Configuration.ConfigurationManager.AppSettings["ShortVideoUploadUrl"], null, null, (int)ShowWindowCommands.SW_NORMAL);
         }
 
         /// <summary>
@@ -233,7 +234,7 @@ namespace FileVerification.WPF.Views
                     {
                         // An empty or null result means success; any other text is the failure
                         // reason that is shown to the user.
-                        string loginResult = AuthorityHlp.Login(userName, "", false, "", ref loginFlag, false, true);
+                        string loginResult = ClientDLL.Buss.V1.ServiceClient.Login(userName, "", false, "", null, ref loginFlag, false, true);
                         if (string.IsNullOrEmpty(loginResult))
                         {
                             ViewModelExtensions.GetVM<MainViewModel>(false).CurrentUserName = userName;
@@ -241,7 +242,7 @@ namespace FileVerification.WPF.Views
                             // The permission list is rebuilt from scratch on every refresh, so
                             // codes revoked on the server do not linger.
                             BaseEnv.CurrentUser.Permissions.Clear();
-                            Dictionary<string, object> accredit = AuthorityHlp.GetAccredit();
+                            Dictionary<string, object> accredit = ClientDLL.Buss.V1.ServiceClient.GetAccredit();
                             if (accredit.ContainsKey("Data"))
                             {
                                 foreach (object item in (ArrayList)accredit["Data"])
@@ -252,7 +253,7 @@ namespace FileVerification.WPF.Views
                                         // codes are skipped so Add does not throw.
                                         if (pair.Key == "Code" && !BaseEnv.CurrentUser.Permissions.ContainsKey(pair.Value.ToString()))
                                         {
-                                            BaseEnv.CurrentUser.Permissions.Add(pair.Value.ToString(), 0);
+                                            BaseEnv.CurrentUser.Permissions.Add(pair.Value.ToString(), (Dictionary<string, object>)item);
                                         }
                                     }
                                 }

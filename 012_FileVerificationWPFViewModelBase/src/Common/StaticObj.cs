@@ -107,6 +107,51 @@ namespace FileVerification.WPF.ViewModelBase.Common
             public const string Items = "Items";
             public const string ProjectEditInfo = "ProjectEditInfo";
         }
+        /// <summary>Working file of a bid (the signed data file) and the suffix its copy in the package gets.</summary>
+        public const string BidBd1FileName = "BidBd1.xml";
+        public const string BidderFileEndingStr = "_Bd1.xml";
+
+        /// <summary>Generated Word file of a bid and the suffix its copy in the package gets.</summary>
+        public const string BidBd2FileName = "BidBd2.docx";
+        public const string BidderEbidFileStr = "_Bd2.docx";
+
+        /// <summary>Folder (under the program folder) that holds the unpacked bid templates.</summary>
+        public const string TemplateFileBaseDir = @"Template";
+
+        /// <summary>Folder (under the program folder) where a project's checked files are put together.</summary>
+        public const string ScreenWordFileBaseDirName = @"Temp";
+
+        /// <summary>The generated Word file inside a project's check folder.</summary>
+        public const string BindBd2FileFullName = @"" + BidBd2FileName;
+
+        /// <summary>Sub-folder of the package staging folder that takes the bid files.</summary>
+        public const string BindFilesFileFullName = @"\Files";
+
+        /// <summary>Folder inside a project's check folder where the package is zipped.</summary>
+        public const string GenerateEbidDir = "GenerateEbid";
+
+        /// <summary>Signature text of a package: MD5 of the data file, then the stamp and seal certificates.</summary>
+        public const string GenerateSignMsg = "MD5={0}\r\nStampCAPubckeyTitle={1}\r\nStampCAPubckeySN={2}\r\nSealCAPubckeyTitle={3}\r\nSealCAPubckeySN={4}";
+
+        /// <summary>
+        /// Marker in a text tab's display name for a tab without a word number (ProjectReuseInfoViewModel
+        /// leaves such tabs out); it holds its own name.
+        /// </summary>
+        public const string NullWordNumber = "NullWordNumber";
+
+        /// <summary>
+        /// Word field names of the rescue region's qualification, date, tender-sum and upload fields
+        /// (WordEditVmBuss_Pelleno) and the prefix of the survey region's load-bearing fields
+        /// (WordEditVmBuss_PelterixZgys); each holds its own name.
+        /// </summary>
+        public const string WT_ZZNR = "WT_ZZNR";
+        public const string WT_ZZXX = "WT_ZZXX";
+        public const string WT_DATE = "WT_DATE";
+        public const string WT_BEFORE_DATE = "WT_BEFORE_DATE";
+        public const string WT_SFGFSlsUpload = "WT_SFGFSlsUpload";
+        public const string WORD_TENDERSUM_LOT1 = "WORD_TENDERSUM_LOT1";
+        public const string WORD_TENDERSUM_LOT2 = "WORD_TENDERSUM_LOT2";
+        public const string LOADBAR = "LOADBAR";
 
         /// <summary>
         /// Name the Glyh bid side stores an imported bill under, and the field its quoted total
@@ -137,5 +182,39 @@ namespace FileVerification.WPF.ViewModelBase.Common
         /// <summary>The IxreRa bid data file in the bid folder, and the label of its open-file filter.</summary>
         public const string BidderDataXmlName = "BidderDataXmlName";
         public const string bidfile = "投标文件";
+
+        /// <summary>Field codes of the ValnoVo second-format table rows and consortium agreement.</summary>
+        public const string 标段重复项 = "标段重复项";
+        public const string 牵头人代理协议_联合协议_成员及分工详细情况 = "牵头人代理协议_联合协议_成员及分工详细情况";
+        public const string 联合体协议书 = "联合体协议书";
+
+        /// <summary>
+        /// Names the Jalnolix check and package builder read: the price and unit-price files of
+        /// the bid, the folders it works in, the template version from which the project-number
+        /// check runs, its texts, and the record formats of the package.
+        /// </summary>
+        public const string ProjectPriceFileName = "ProjectPrice.xml";
+        public const string UnitPriceAnalysisFileName = "UnitPriceAnalysis.xml";
+        public const string PriceConfigFile = "PriceConfig.xml";
+        public const string TemplateDir = "Temp";
+        public const string BidWordModelDir = @"Temp\BidderFile\";
+        public const string BidderFileCopy = "_Copy.doc";
+        public const string ZipTempFile = "ZipTemp";
+        public const string SaveZipDir = "SaveZip";
+        public const string FileAttachDir = @"\FileAttach";
+        public const string ExtraDir = @"\Extra";
+        public const string AttachmentFileDown = ".";
+        public const string StartSupportProjectNumberVerify = "7.3.1";
+        public const string SaveSupportProjectNumberVerifyInfo = "投标文件与报名信息一致性检查";
+        public const string SaveSupportProjectNumberErrorInfo = "附表8填写了其他项目，项目名称也须选择其他项目";
+        public const string NotSupportProjectNumberErrorInfo = "项目名称选择了其他项目，附表8须填写其他项目";
+        public const string Att_LastModifiedBy = "LastModifiedBy";
+        public const string Att_Created = "Created";
+        public const string Att_Name = "Name";
+        public const string Att_Number = "Number";
+        /// <summary>Package record: {0} MD5 of the price file, then its modifier, creation time, name and number.</summary>
+        public const string GenerateUnEncryptePassword = "<BidderXmlFile key='{0}' modifiedBy='{1}' created='{2}' name='{3}' number='{4}'/>";
+        /// <summary>Package record: {0} SHA1 of the package, {1} MAC addresses, {2} disk serials.</summary>
+        public const string GenerateHardwareInfo = "<Generate sha1Name='{0}' macAddr='{1}' phyAddr='{2}' />";
     }
 }

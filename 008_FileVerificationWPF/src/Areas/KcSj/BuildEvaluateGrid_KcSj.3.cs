@@ -91,7 +91,7 @@ namespace FileVerification.WPF.Areas.KcSj
                     {
                         TableHelper.InitColumns(1, Convert.ToDouble(co.Width) + 15d, gridTb);
                     }
-                    gridTb.Children.Add(TableHelper.CreateTextBlock(co.Name, 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock(co.Name, 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, tabHaedBackground: TableHelper.TabHaedBackground));
                     // Only columns that exist in the table advance the counter, so header
                     // positions stay packed even when some mapped names are missing.
                     row++;
@@ -102,7 +102,7 @@ namespace FileVerification.WPF.Areas.KcSj
                 if (detailTable.Any(e => e.Group == "劳务地方150补贴"))
                 {
                     TableHelper.InitColumns(1, 100, gridTb);
-                    var band = TableHelper.CreateTextBlock("", 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, background: TableHelper.TabHaedBackground);
+                    var band = TableHelper.CreateTextBlock("", 0, row - 1, 1, 1, HorizontalAlignment.Center, 1, 1, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(band);
                 }
             }
@@ -304,7 +304,7 @@ namespace FileVerification.WPF.Areas.KcSj
             {
                 TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
                 //增加明细
-                Border border = TableHelper.CreateButton("增加", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group:" + detailTable[0].Group, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                Border border = TableHelper.CreateButton("增加", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group:" + detailTable[0].Group, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                 gridTb.Children.Add(border);
             }
             gridTb.EndInit();

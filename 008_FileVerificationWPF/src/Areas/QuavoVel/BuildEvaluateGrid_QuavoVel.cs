@@ -23,6 +23,26 @@ namespace FileVerification.WPF.Areas.QuavoVel
         private double scrollHorizontalOffset;
         private double scrollVerticalOffset;
 
+        // Names the tables below read and no part held, written from their callers: the bound
+        // property names of the cells (the member's own name where no file fixes it), the field
+        // codes of the special primary rows, and the action of the precision button.
+        private const string TextBox = "TextBox";
+        private const string TitleTextBox = "Title";
+        private const string DetailTextBox = "DetailTextBox";
+        private const string FilePageTextBox = "FilePageTextBox";
+        private const string DetailsEvaluationRequirements = ColumnCode.DetailsEvaluationRequirements;
+        private const string MultiComboBox = "FileNodeNew";
+        private const string PropotionScore = ColumnCode.PropotionScore;
+        private const string FileNode = ColumnCode.FileNode;
+        private const string MainFactorTextBox = "MainFactorTextBox";
+        private const string SubentryScoreTextBox = "SubentryScoreTextBox";
+        private const string CriteriaTextBox = "CriteriaTextBox";
+        private const string FileNodeTextBox = "FileNodeTextBox";
+        private const string JsbjcbZgbfy = "JsbjcbZgbfy";
+        private const string JsbjcbZgbfz = "JsbjcbZgbfz";
+        private const string JsbFjqx = "JsbFjqx";
+        private const string AddPrecisionSpecialized = "AddPrecisionSpecialized";
+
         #region 旧详细
         /// <summary>
         /// 创建详细评价表
@@ -37,7 +57,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
         )
         {
             ViewModel = detailVm;
-            if (Common.FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, UpdateVersion.Version_2_4_0, true))
+            if (FileVerification.Common.FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, UpdateVersion.Version_2_4_0, true))
             {
                 //新
                 this.CreateRalvaDexDetailTableNew(
@@ -274,7 +294,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     TableHelper.InitColumns(1, 50, gridTb, System.Windows.GridUnitType.Auto);
                 else //按像素显示
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb, System.Windows.GridUnitType.Pixel);
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 col++;
             }
 
@@ -287,7 +307,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border1); // 操作
                 }
             }
@@ -379,7 +399,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                                     Items = selectList,
                                     SelectItems = new ObservableCollection<string>(zlhtz),
                                 };
-                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, MultiComboBox, num, col, ngTemp, itemRow.FileNodeNew, height: 0, selectionChanged: null, source: gridTb.DataContext));
+                                gridTb.Children.Add(TableHelper.CreateMultiComboBox(itemRow, MultiComboBox, num, col, ngTemp, itemRow.FileNodeNew, 0, null, gridTb.DataContext));
                             }
                             else
                             {
@@ -533,17 +553,17 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 // for this configured column.
                 if (itemColumn.Name == PropotionScore && showScoreTop == false)
                 {
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("不超过分值", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("不超过分值", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                     col++;
                     // This header is placed at the fixed column 7, not at a position derived from
                     // col.
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("添加同章评价表", 0, 7, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("添加同章评价表", 0, 7, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
 
                     if (string.IsNullOrEmpty(itemColumn.Width))
                         TableHelper.InitColumns(1, 50, gridTb, System.Windows.GridUnitType.Auto);
                     else //按像素显示
                         TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb, System.Windows.GridUnitType.Pixel);
-                    gridTb.Children.Add(TableHelper.CreateTextBlock("子项不超过分值合计", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock("子项不超过分值合计", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                     // FileNode is removed and added back so it stays after the two new score keys,
                     // keeping key positions in step with the widened grid columns.
                     uiFormItems.Remove(PropotionScore);
@@ -554,7 +574,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 }
                 else
                 {
-                    gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                    gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 }
                 col++;
             }
@@ -565,7 +585,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, col - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb.Children.Add(border1); // 操作
                 }
             }
@@ -754,7 +774,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     TableHelper.InitColumns(1, 50, gridTb2, System.Windows.GridUnitType.Auto);
                 else //按像素显示
                     TableHelper.InitColumns(1, Convert.ToDouble(itemColumn.Width) + 15, gridTb2, System.Windows.GridUnitType.Pixel);
-                gridTb2.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground));
+                gridTb2.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground));
                 num++;
             }
 
@@ -768,7 +788,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                     // The action column is wider (170 px) than in the detail tables to fit the
                     // label plus combo box or button.
                     TableHelper.InitColumns(1, 170, gridTb2, System.Windows.GridUnitType.Pixel); // 不确定个数列宽
-                    var border1 = TableHelper.CreateTextBlock("", 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, background: TableHelper.TabHaedBackground);
+                    var border1 = TableHelper.CreateTextBlock("", 0, num - 1, 1, 1, System.Windows.HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                     gridTb2.Children.Add(border1); // 操作
                 }
             }
@@ -878,7 +898,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
                                     Items = selectList,
                                     SelectItems = new ObservableCollection<string>(zlhtz),
                                 };
-                                gridTb2.Children.Add(TableHelper.CreateMultiComboBox(jsbFjqxZjInfo, "Value", num2, num, ngTemp, itemRow.FileNodeNew, height: 0, selectionChanged: null, source: gridTb.DataContext));
+                                gridTb2.Children.Add(TableHelper.CreateMultiComboBox(jsbFjqxZjInfo, "Value", num2, num, ngTemp, itemRow.FileNodeNew, 0, null, gridTb.DataContext));
                             }
                         }
                         else if (itemRow.FieldCode == JsbjcbZgbfy && field == FileNode)

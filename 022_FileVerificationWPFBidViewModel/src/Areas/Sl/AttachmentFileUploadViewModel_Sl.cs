@@ -10,6 +10,7 @@ using FileVerification.Model;
 using System.Xml.Linq;
 using FileVerification.WPF.ViewModelBase.Common;
 using Ciac.EbidFile;
+using EnumClass = Ciac.EbidFile.EnumClass;
 using FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 
@@ -269,7 +270,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                 if (file.FileFormat.ToUpper() == "PDF")
                 {
                     PDFPreviewViewModel pdfPreviewVm = GetNewVM<PDFPreviewViewModel>(false);
-                    pdfPreviewVm.SetPdfPath("文件预览", fileFullPath, isShowReplaceBtn: true);
+                    pdfPreviewVm.SetPdfPath("文件预览", fileFullPath, isShowButton: true);
                     base.WindowManager.ShowDialog(pdfPreviewVm);
                 }
                 else if (file.FileType == AttachmentType.工程量清单)

@@ -40,7 +40,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             {
                 var vm = GetVM<WordTablesViewModel>(false);
                 var editInfo = prjFileInfo.GetEditInfo(true);
-                vm.Init(editInfo, TableBookMarkName.项目经理简历表, TemplateFileType.项目经理简历, "", 0);
+                vm.Init(editInfo, TableBookMarkName.项目经理简历表, TemplateFileType.项目经理简历.ToString(), "", 0);
                 WindowManager.ShowDialog(vm);
                 return true;
             }
@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // After the user picks an XML option, the matching child project item is
                         // attached. It matches on PId and value when a value is given, otherwise
                         // on the first child of that PId.
-                        wordEditView.ShowEditElement(FieldEditElementType.WordEdit, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.WordEdit, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -156,7 +156,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         }));
                         return false;
                     case "detailedTable":
-                        wordEditView.ShowEditElement(FieldEditElementType.Table, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.Table, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -182,7 +182,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         return false;
                     case "img":
                     case "file":
-                        wordEditView.ShowEditElement(FieldEditElementType.Image, new WordEditorViewModel(validate, info, xmlSelectType: (v, numberInfo) =>
+                        wordEditView.ShowEditElement(FieldEditElementType.Image, new WordEditorViewModel(validate, info, null, valueChanageAction: (v, numberInfo) =>
                         {
                             if (v != null)
                             {
@@ -232,7 +232,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             if (!fieldCode.Contains(StaticObj.SyncSplitChar))
                             {
                                 var selectInfo = prjFileInfo.SelectList.FirstOrDefault(c => c.ID == fieldCode);
-                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, xmlSelectType: (v, numberInfo) =>
+                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, selectInfo, valueChanageAction: (v, numberInfo) =>
                                 {
                                     if (v != null)
                                     {
@@ -375,7 +375,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         else
                         {
                             var prjInfo = prjFileInfo.SelectList.FirstOrDefault(c => c.ID == fieldCode);
-                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, prjInfo, xmlSelectType: (v, numberInfo) =>
+                            wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, prjInfo, valueChanageAction: (v, numberInfo) =>
                             {
                                 if (v != null)
                                 {
@@ -460,7 +460,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             {
                 case TableBookMarkName.评分分项表:
                     editInfo = prjFileInfo.GetEditInfo(true);
-                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历, "", 0);
+                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历.ToString(), "", 0);
                     isClear = WindowManager.ShowDialog(vm);
                     break;
                 case TableBookMarkName.附件:
@@ -469,7 +469,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     break;
                 case TableBookMarkName.杂项费用报价表:
                     editInfo = prjFileInfo.GetEditInfo(true);
-                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历, "", 0);
+                    vm.Init(editInfo, TableBookMarkName.评标资料汇总表, TemplateFileType.项目经理简历.ToString(), "", 0);
                     isClear = WindowManager.ShowDialog(vm);
                     break;
                 default:
