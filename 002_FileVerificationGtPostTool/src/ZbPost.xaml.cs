@@ -731,9 +731,9 @@ namespace FileVerification.GtPostTool
             PdfOperate pdfBuss = new PdfOperate();
             List<WordTemplateConfigInfo> data = new List<WordTemplateConfigInfo>();
             ConfigInfoManager.GetWordTemplateTreeData(document.WordTemplateConfigList, 0, ref data);
-            // The PDFs are written to a new GUID folder under the temp path and the same folder is
+            // The PDF is written to a new GUID file under the temp path and the same file is
             // passed to PostZbResultData.
-            var zbPdf = Path.GetTempPath() + @"\" + Guid.NewGuid().ToString() + @"\";
+            var zbPdf = Path.GetTempPath() + @"\" + Guid.NewGuid().ToString() + @".pdf";
 
             pdfBuss.GenerateProjectToPdf(document, data, zbPdf, false, false, false);
 
