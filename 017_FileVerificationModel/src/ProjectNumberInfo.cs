@@ -1541,7 +1541,7 @@ namespace FileVerification.Model
         public int WordTableIndex { get; set; }
         public int WordRowIndex { get; set; }
         public int WordCellIndex { get; set; }
-        public string DictionaryID { get; set; }
+        public string DictionaryID { get => Id; set => Id = value; }
         public bool IsSpecialProject { get; set; }
         public bool NeedChangeValue { get; set; }
         public int ValidateType { get; set; }

@@ -1179,7 +1179,7 @@ namespace FileVerification.Model
 		public List<string> IdentityList { get; set; } = new List<string>();
 		public string FormName { get; set; }
 		public string FieldName { get => Name; set => Name = value; }
-		public string DictionaryID { get; set; }
+		public string DictionaryID { get => Id; set => Id = value; }
 		public string SourceWordFieldCode { get; set; }
 		public ProjectNumberInfo ProjectNumberInfo { get; set; }
 		public string XmlFlag { get; set; }

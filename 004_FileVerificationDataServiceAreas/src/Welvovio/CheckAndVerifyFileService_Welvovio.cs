@@ -28,15 +28,14 @@ namespace FileVerification.DataService.Areas.Welvovio
             List<CheckAndVerifyFileInfo> CheckAndVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
 
             //判断是否存在：招标文件参数文件
-            string pathName = System.AppDomain.CurrentDomain.BaseDirectory + @"DataConfig/" + projectInfo.ProjectID + @"/";
-            string fileName = "ProjectTableList.txt";//文件全称名
+            string pathName = System.AppDomain.CurrentDomain.BaseDirectory + @"GenLegalFile/" + projectInfo.ProjectID + @"/";
+            string fileName = "zbwj.xml";//文件全称名
 
             // Running sequence number. Each numbered entry takes i++, so the numbers run from 1
             // with no gaps in the order the entries are added.
             int i = 1;
-            // The settings file is only tested for existence under
-            // BaseDirectory/DataConfig/<ProjectID>/. Its content is not read here. Without it, no
-            // info, table or attachment checks run.
+            // The file the check's generation wrote (BaseDirectory/GenLegalFile/<ProjectID>/zbwj.xml)
+            // is only tested for existence. Without it, no info, table or attachment checks run.
             if (File.Exists(pathName + fileName))
             {
                 List<CheckAndVerifyFileInfo> ChkVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
@@ -123,7 +122,7 @@ namespace FileVerification.DataService.Areas.Welvovio
             string pathName = projectInfo.BaseDir;//目录
             // BaseDir is joined by plain concatenation, so it must end with a path separator for
             // the file to be found.
-            string fileName = @"DataConfig.txt";
+            string fileName = @"投标方信息配置文件.xml";
 
             int i = 1;
             if (File.Exists(pathName + fileName))

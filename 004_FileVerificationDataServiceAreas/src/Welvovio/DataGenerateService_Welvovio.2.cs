@@ -429,7 +429,7 @@ namespace FileVerification.DataService.Areas.Welvovio
                     xmlDoc.Save(destPath);
 
                     ///在生产一个xml到程序运行目录，方便第三方读取方案
-                    HandlerVerificationFile(currentProjectInfo, templateXmlPath);
+                    HandlerVerificationFile(currentProjectInfo, destPath);
 
                     // True is returned only after the save and the verification hand-off both
                     // complete; an exception in either returns false with its message.

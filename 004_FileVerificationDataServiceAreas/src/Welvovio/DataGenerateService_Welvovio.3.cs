@@ -23,6 +23,7 @@ namespace FileVerification.DataService.Areas.Welvovio
             // The copy overwrites any earlier file at bidderTagXmlPath, so each run starts from a
             // fresh template. If the section is not found further down, that plain template copy
             // is what stays on disk.
+            Directory.CreateDirectory(Path.GetDirectoryName(bidderTagXmlPath));
             File.Copy(tempSaveFullPath + Gv.CcsbConstAttr.专业工程.EfmesmXml路径, bidderTagXmlPath, true);
             string result = "";
             var myDataDoc = new XmlDocument();

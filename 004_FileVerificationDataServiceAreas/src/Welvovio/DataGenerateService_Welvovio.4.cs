@@ -215,9 +215,9 @@ namespace FileVerification.DataService.Areas.Welvovio
         /// <summary>
         /// 在程序运行目录生成一份以工程ID命名的xml, 方便第三方读取
         /// </summary>
-        private void HandlerVerificationFile(BidderFileInfo currentProjectInfo, string templateXmlPath)
+        private void HandlerVerificationFile(BidderFileInfo currentProjectInfo, string xmlPath)
         {
-            File.Copy(templateXmlPath + ".xml", AppDomain.CurrentDomain.BaseDirectory + "\\" + currentProjectInfo.ProjectID + ".xml", true);
+            File.Copy(xmlPath, AppDomain.CurrentDomain.BaseDirectory + "\\" + currentProjectInfo.ProjectID + ".xml", true);
         }
     }
 }

@@ -84,7 +84,7 @@ namespace FileVerification.DataService.Areas.Welvovio
                 if (!currentProjectInfo.IsAcceptConsortium)
                 {
                     var baseInfo = new ProjectNumberInfo { Name = "是否接受联合体投标" };
-                    var valid = validInfoList.FirstOrDefault(v => v.Id == baseInfo.Id);
+                    var valid = validInfoList.FirstOrDefault(v => v.Name == baseInfo.Name);
                     var info = currentProjectInfo.ProjectInfoList.Where(d => d.Id == valid.Id).FirstOrDefault();
                     if (info == null)
                     {

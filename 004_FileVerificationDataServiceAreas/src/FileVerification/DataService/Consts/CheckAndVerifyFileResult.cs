@@ -1,13 +1,16 @@
 using System;
+using System.ComponentModel;
 using FileVerification.Common;
 
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// Check result read by Welvovio/CheckAndVerifyFileService_Welvovio.cs through EnumAnnotation.
+    /// Check result read by Welvovio/CheckAndVerifyFileService_Welvovio.cs through EnumAnnotation;
+    /// its rows are failures, and the Welvovio check Buss (011 and 022) stop on "失败".
     /// </summary>
     public enum CheckAndVerifyFileResult
     {
+        [Description("失败")]
         Correct
     }
 

@@ -2,7 +2,8 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by Welvovio/DataGenerateService_Welvovio.3.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these values, so each value is the member's own name, except the
+    /// template file copied from the template folder (the zbwj.xml the Welvovio check unzips there).
     /// </summary>
     public static class Gv
     {
@@ -10,7 +11,7 @@ namespace FileVerification.DataService
         {
             public static class 专业工程
             {
-                public const string EfmesmXml路径 = "EfmesmXml路径";
+                public const string EfmesmXml路径 = "zbwj.xml";
                 public const string Specialized_EngineeringQualification = "Specialized_EngineeringQualification";
                 public const string MoneyFormXml = "MoneyFormXml";
                 public const string RecordTag = "RecordTag";

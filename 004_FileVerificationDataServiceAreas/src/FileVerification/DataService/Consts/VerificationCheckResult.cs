@@ -1,12 +1,13 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Ralvadex/CheckAndVerifyFileService_Ralvadex.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Check results written by Ralvadex/CheckAndVerifyFileService_Ralvadex.cs. A failure is the
+    /// text the RalvaDex check Buss stops on (BaseEnv.FailStr); the other has no reader, so its
+    /// value is the member's own name.
     /// </summary>
     public static class VerificationCheckResult
     {
-        public const string CheckFailures = "CheckFailures";
+        public const string CheckFailures = "不通过";
         public const string CheckForSuccess = "CheckForSuccess";
     }
 }

@@ -40,15 +40,12 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
             try
             {
                 var projectTypes = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "projectTypes");
-                // The template is looked for first in the folder for its project type, then
-                // unzipped if that folder is missing. If unzipping still produces no such folder,
-                // the folder without the type suffix is used.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 var unZipBaseFilePath = AppDomain.CurrentDomain.BaseDirectory + "/Areas/FjJl/ProjectMoudel/" + CurrentProjectInfo.TemplateFileName + projectTypes + "/";
                 if (!Directory.Exists(unZipBaseFilePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, projectTypes);
-                    if (!Directory.Exists(unZipBaseFilePath))
-                        unZipBaseFilePath = AppDomain.CurrentDomain.BaseDirectory + "/Areas/FjJl/ProjectMoudel/" + CurrentProjectInfo.TemplateFileName + "/";
+                    unZipBaseFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, projectTypes) + "\\";
                 }
                 var projectBaseDir = CurrentProjectInfo.BaseDir;
                 // The template MPaperProj.xml always replaces TenderProject.xml, so every check
@@ -180,9 +177,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
             var unZipBaseFilePath = AppDomain.CurrentDomain.BaseDirectory + "/Areas/FjJl/ProjectMoudel/" + CurrentProjectInfo.TemplateFileName + projectTypes + "/";
             if (!Directory.Exists(unZipBaseFilePath))
             {
-                ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, projectTypes);
-                if (!Directory.Exists(unZipBaseFilePath))
-                    unZipBaseFilePath = AppDomain.CurrentDomain.BaseDirectory + "/Areas/FjJl/ProjectMoudel/" + CurrentProjectInfo.TemplateFileName + "/";
+                unZipBaseFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, projectTypes) + "\\";
             }
             var projectBaseDir = CurrentProjectInfo.BaseDir;
             File.Copy(unZipBaseFilePath + "MPaperProj.xml", projectBaseDir + "/TenderProject.xml", true);

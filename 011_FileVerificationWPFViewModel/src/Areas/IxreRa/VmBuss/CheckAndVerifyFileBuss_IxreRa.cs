@@ -41,18 +41,11 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
             {
                 string formId = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "templateID");
                 string sPath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileTemplate\\" + CurrentProjectInfo.TemplateFileName + formId + "\\";
-                // The template folder is keyed by template name plus templateID; if it is absent
-                // the zipped template is unpacked, and if it is still absent the folder without
-                // the ID is used.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(sPath))
                 {
-                    ProjectFileManager
-                          .Instance
-                          .UnZipZbTemplateFile(CurrentProjectInfo, formId);
-                    if (!Directory.Exists(sPath))
-                    {
-                        sPath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileTemplate\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    sPath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, formId) + "\\";
                 }
 
                 string destFilePath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID;//工程文件缓存路径

@@ -47,16 +47,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 var templateFileName = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "Suffix");
                 string templateFilePath = AppDomain.CurrentDomain.BaseDirectory + "Data/Temp/" +
                                           CurrentProjectInfo.TemplateFileName + templateFileName + "/";
-                // If the unpacked template folder is missing, unpack it once; if it still does not
-                // exist, fall back to the folder named without the Suffix value.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(templateFilePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileName);
-                    if (!Directory.Exists(templateFilePath))
-                    {
-                        templateFilePath = AppDomain.CurrentDomain.BaseDirectory + "Data/Temp/" +
-                                                 CurrentProjectInfo.TemplateFileName+"/";
-                    }
+                    templateFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileName) + "\\";
                 }
 
                 string sourceArchivesPath = AppDomain.CurrentDomain.BaseDirectory + "Data/TenderFileArchives/" +

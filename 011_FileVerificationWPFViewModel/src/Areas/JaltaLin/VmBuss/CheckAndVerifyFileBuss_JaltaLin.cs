@@ -43,16 +43,12 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
             try
             {
                 var templateFileType = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "TemplateFileType");//模板类型
-                // The template is unpacked on demand. If the folder with the template-type suffix
-                // still does not exist, the plain TemplateFileName folder is used instead.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 var path = AppDomain.CurrentDomain.BaseDirectory + "\\CheckFileTmp\\" + CurrentProjectInfo.TemplateFileName + templateFileType + "\\";
                 if (!Directory.Exists(path))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileType);
-                    if (!Directory.Exists(path))
-                    {
-                        path = AppDomain.CurrentDomain.BaseDirectory + "\\CheckFileTmp\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    path = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileType) + "\\";
                 }
 
                 //准备文件

@@ -44,18 +44,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
             {
                 //解压报表模板文件
                 string zipFileName = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "WordTemplateZipName");
-                // The path ends with a backslash, so file names below are appended directly. If
-                // unzipping does not create this folder, the template root folder is used instead.
+                // The path ends with a backslash, so file names below are appended directly. If that
+                // folder is missing, the template is unzipped and the folder it is unzipped to is used.
                 string WordTemplatePath = AppDomain.CurrentDomain.BaseDirectory + CommonConfig.TemplatePath + CurrentProjectInfo.TemplateFileName + zipFileName + "\\";
                 //表示未解压
                 if (!Directory.Exists(WordTemplatePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, zipFileName);
-                    //如果还未解压成功
-                    if (!Directory.Exists(WordTemplatePath))
-                    {
-                        WordTemplatePath = AppDomain.CurrentDomain.BaseDirectory + CommonConfig.TemplatePath + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    WordTemplatePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, zipFileName) + "\\";
                 }
 
                 string projFileName = CurrentProjectInfo.BaseDir;

@@ -44,13 +44,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 var xPath = AppDomain.CurrentDomain.BaseDirectory + "ConfigFiles\\FileTemplate\\" + CurrentProjectInfo.TemplateFileName + xFile + "\\";
                 if (!Directory.Exists(xPath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, xFile);
-                    if (!Directory.Exists(xPath))
-                    {
-                        // If unzipping still produced no such folder, fall back to the template
-                        // folder without the attribute suffix.
-                        xPath = AppDomain.CurrentDomain.BaseDirectory + "ConfigFiles\\FileTemplate\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    xPath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, xFile) + "\\";
                 }
                 var savepath = AppDomain.CurrentDomain.BaseDirectory + @"ProjectFile\" + CurrentProjectInfo.ProjectID;
                 // Overwrite the project's 投标文件.xml with the template copy, so generation below

@@ -36,19 +36,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
             try
             {
                 var tenderCode = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "TenderFileType");
-                // The template folder is first looked up with the tender type appended to the
-                // template name. If it is missing, the template archive is unzipped for that type
-                // and the lookup is repeated.
+                // The template folder is first looked up with the tender type appended to the template
+                // name. If that folder is missing, the template is unzipped and the folder it is
+                // unzipped to is used.
                 string templateDir = AppDomain.CurrentDomain.BaseDirectory + "Template\\" + CurrentProjectInfo.TemplateFileName + tenderCode + "\\";
                 if (!Directory.Exists(templateDir))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, tenderCode);
-                    if (!Directory.Exists(templateDir))
-                    {
-                        // If unzipping still gives no type-specific folder, the plain
-                        // template-name folder is used instead. Its existence is not checked here.
-                        templateDir = AppDomain.CurrentDomain.BaseDirectory + "Template\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    templateDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, tenderCode) + "\\";
                 }
                 string projectDir = AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + CurrentProjectInfo.ProjectID;
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;

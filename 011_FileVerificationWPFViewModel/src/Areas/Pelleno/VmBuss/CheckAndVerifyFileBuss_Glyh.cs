@@ -60,14 +60,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                 var openFilePath = AppDomain.CurrentDomain.BaseDirectory + @"Temp\BidderFile\" + CurrentProjectInfo.TemplateFileName + bookMarkFileName + "\\";
                 if (!Directory.Exists(openFilePath))
                 {
-                    // The template is unpacked only when the bookmark folder is absent. If
-                    // unpacking still yields no such folder, the plain template folder is used
-                    // instead.
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, bookMarkFileName);
-                    if (!Directory.Exists(openFilePath))
-                    {
-                        openFilePath = AppDomain.CurrentDomain.BaseDirectory + @"Temp\BidderFile\" + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    // If that folder is missing, the template is unzipped and the folder it is unzipped
+                    // to is used.
+                    openFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, bookMarkFileName) + "\\";
                 }
 
                 #region 将模板批注文件复制出来

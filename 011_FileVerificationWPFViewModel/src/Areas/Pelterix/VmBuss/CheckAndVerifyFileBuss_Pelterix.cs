@@ -53,22 +53,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
         {
             try
             {
-                // The template Md5 is part of the unpacked folder name, so each template version
-                // gets its own folder and a changed template is unpacked afresh instead of reusing
-                // stale files.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 var templateMd5 = CurrentProjectInfo.XElementConfig.GetXmlAttributeValue("Md5");
                 var templateFilePath = AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.TempConfigFilePath + CurrentProjectInfo.TemplateFileName + templateMd5 + @"\";
                 if (!Directory.Exists(templateFilePath))
                 {
                     //当模板未解压时，先解压模板
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateMd5);
-                    // If unpacking did not create the Md5-suffixed folder, the plain template-name
-                    // folder is used instead; it is not checked for existence here, so a missing
-                    // document.xml there throws and lands in the catch below.
-                    if (!Directory.Exists(templateFilePath))
-                    {
-                        templateFilePath = AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.TempConfigFilePath + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    templateFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateMd5) + "\\";
                 }
                 var fileGenFolder = AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + CurrentProjectInfo.ProjectID;
                 // The generated check file is written over a fresh copy of the template

@@ -47,18 +47,14 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
         {
             try
             {
-                // Template folder is Temp\<TemplateFileName><ZBTemplates>\. If it is still missing
-                // after unzipping, the folder without the ZBTemplates suffix is used instead.
+                // Template folder is Temp\<TemplateFileName><ZBTemplates>\. If that folder is missing,
+                // the template is unzipped and the folder it is unzipped to is used.
                 var xElementConfig = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "ZBTemplates");
                 string TemplatePath = AppDomain.CurrentDomain.BaseDirectory + "\\Temp\\" + CurrentProjectInfo.TemplateFileName + xElementConfig + "\\";
                 if (!Directory.Exists(TemplatePath))
                 {
                     //先解压目录没有生成
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, xElementConfig);
-                    if (!Directory.Exists(TemplatePath))
-                    {
-                        TemplatePath = AppDomain.CurrentDomain.BaseDirectory + "\\Temp\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    TemplatePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, xElementConfig) + "\\";
                 }
                 //项目文件目录
                 var ProjectPath = AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + CurrentProjectInfo.ProjectID;

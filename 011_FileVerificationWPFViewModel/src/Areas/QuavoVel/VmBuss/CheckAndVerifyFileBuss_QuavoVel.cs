@@ -40,15 +40,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 
                 //加载模板文件夹路径
                 string templatePath = AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.TemplateDir + CurrentProjectInfo.TemplateFileName + templateFileName + @"\";
-                // If the versioned template folder is missing, the template zip is unpacked first.
-                // If it is still missing, the unversioned template folder is used instead.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(templatePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileName);
-                    if (!Directory.Exists(templatePath))
-                    {
-                        templatePath = AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.TemplateDir + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    templatePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileName) + "\\";
                 }
 
                 //工作区文件夹

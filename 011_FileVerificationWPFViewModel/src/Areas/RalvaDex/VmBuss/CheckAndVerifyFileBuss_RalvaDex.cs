@@ -56,17 +56,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             try
             {
                 string fileStyle = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "ModelListVersion");
-                // The template folder name is TemplateFileName followed by the ModelListVersion
-                // attribute; if missing after unpacking, the unversioned folder is used as a
-                // fallback.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 string templateDir = AppDomain.CurrentDomain.BaseDirectory + @"Template\" + CurrentProjectInfo.TemplateFileName + fileStyle + @"\";
                 if (!Directory.Exists(templateDir))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, fileStyle);
-                    if (!Directory.Exists(templateDir))
-                    {
-                        templateDir = AppDomain.CurrentDomain.BaseDirectory + @"Template\" + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    templateDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, fileStyle) + "\\";
                 }
                 var projectTempDir = AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + CurrentProjectInfo.ProjectID;
                 //复制模板文件到临时项目文件

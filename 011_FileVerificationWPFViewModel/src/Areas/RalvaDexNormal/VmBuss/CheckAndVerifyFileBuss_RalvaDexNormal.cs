@@ -47,13 +47,9 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 string WordModelFilePath = AppDomain.CurrentDomain.BaseDirectory + "WordModel\\" + CurrentProjectInfo.TemplateFileName + type + "\\";
                 if (!Directory.Exists(WordModelFilePath))
                 {
-                    // If the template folder for this template number is missing, it is unpacked
-                    // once. If it is still missing, the folder without the number suffix is used.
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, type);
-                    if (!Directory.Exists(WordModelFilePath))
-                    {
-                        WordModelFilePath = AppDomain.CurrentDomain.BaseDirectory + "WordModel\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    // If that folder is missing, the template is unzipped and the folder it is unzipped
+                    // to is used.
+                    WordModelFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, type) + "\\";
                 }
                 string TargetPath = AppDomain.CurrentDomain.BaseDirectory + "Files\\" + CurrentProjectInfo.ProjectID;
 

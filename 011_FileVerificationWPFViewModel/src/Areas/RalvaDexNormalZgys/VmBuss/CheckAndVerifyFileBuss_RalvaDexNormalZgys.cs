@@ -47,17 +47,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 var templateFile = AppDomain.CurrentDomain.BaseDirectory + @"Data/Word模板/" +
                                                 CurrentProjectInfo.TemplateFileName + templateFileExce + "/";
 
-                // If the format-specific template folder is missing, it is unzipped first. If it
-                // is still missing, the plain template folder without the format suffix is used.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(templateFile))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileExce);
-
-                    if (!Directory.Exists(templateFile))
-                    {
-                        templateFile = AppDomain.CurrentDomain.BaseDirectory + @"Data/Word模板/" +
-                                        CurrentProjectInfo.TemplateFileName + "/";
-                    }
+                    templateFile = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileExce) + "\\";
                 }
 
                 var projectTemp = AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + CurrentProjectInfo.ProjectID;

@@ -45,13 +45,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 //判断该目录是否存在  不存在是以前打开的标书文件
                 if (!Directory.Exists(wordfilepath))
                 {
-                    // If the versioned template folder is still missing after unzipping, the
-                    // unversioned template folder is used instead.
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, XmlTemplateFileName);
-                    if (!Directory.Exists(wordfilepath))
-                    {
-                        wordfilepath = AppDomain.CurrentDomain.BaseDirectory + @"\ZbTemplateFile\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    // If that folder is missing, the template is unzipped and the folder it is unzipped
+                    // to is used.
+                    wordfilepath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, XmlTemplateFileName) + "\\";
                 }
                 var doZipTenderFilepath = System.AppDomain.CurrentDomain.BaseDirectory + @"oldProjectZips\\" + CurrentProjectInfo.ProjectID;
                 // The template's technical XML overwrites Technicalfile.xml in the project folder.

@@ -46,16 +46,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             {
                 var newVersion = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "新旧版本");
                 var sourcePath = AppDomain.CurrentDomain.BaseDirectory + DataManager.ProjectFileDir + "\\" + CurrentProjectInfo.TemplateFileName + newVersion + "\\";
-                // A version-specific template folder is preferred. If it is missing, the template
-                // is unpacked first. If it is still missing after that, the folder without the
-                // version suffix is used.
+                // A version-specific template folder is preferred. If that folder is missing, the
+                // template is unzipped and the folder it is unzipped to is used.
                 if (!Directory.Exists(sourcePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, newVersion);
-                    if (!Directory.Exists(sourcePath))
-                    {
-                        sourcePath = AppDomain.CurrentDomain.BaseDirectory + DataManager.ProjectFileDir + "\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    sourcePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, newVersion) + "\\";
                 }
 
                 //复制xml文件

@@ -42,16 +42,12 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
 
                 //从数据库获得的文檔路径
                 string templateFileBaseDir = AppDomain.CurrentDomain.BaseDirectory + @"Area\" + CurrentProjectInfo.TemplateFileName + templateFileDirkey + @"\";
-                // If the keyed template folder is missing, the template is unzipped first. If the
-                // folder is still missing after that, the path without the key is used.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(templateFileBaseDir))
                 {
                     //创建目录解压
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileDirkey);
-                    if (!Directory.Exists(templateFileBaseDir))
-                    {
-                        templateFileBaseDir = AppDomain.CurrentDomain.BaseDirectory + @"Area\" + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    templateFileBaseDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateFileDirkey) + "\\";
                 }
 
                 string templateFileDir = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID;

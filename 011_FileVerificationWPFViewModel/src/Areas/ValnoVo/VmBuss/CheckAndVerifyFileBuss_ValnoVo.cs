@@ -50,11 +50,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                 //验证文件是否在本地是否存在(该路径已经解压过)
                 if (!Directory.Exists(downZbTemplateFileDir))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, TemplateFileVersion);
-                    if(!Directory.Exists(downZbTemplateFileDir))
-                    {
-                        downZbTemplateFileDir = AppDomain.CurrentDomain.BaseDirectory + @"Download\ZbTemplateFile\" + CurrentProjectInfo.TemplateFileName + @"\";
-                    }
+                    downZbTemplateFileDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, TemplateFileVersion) + "\\";
                 }
 
                 string entitySheetFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + CurrentProjectInfo.ProjectID;

@@ -25,7 +25,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
     {
         /// <summary>
         /// This maps a source name under the project folder to a suffix appended after the project
-        /// code in the package. An entry ending in a backslash names a folder, not a file.
+        /// code in the package; each names a file the check writes there.
         /// </summary>
         public Dictionary<string, string> ZipTenderFileListHast;
 
@@ -36,8 +36,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
             ZipTenderFileListHast.Add("zbwj.xml", "zbwj.xml");
-            ZipTenderFileListHast.Add("tzsxx.htm", "tzsxx.htm");
-            ZipTenderFileListHast.Add(@"zbwjsm\", @"zbwjsm\");
         }
 
         /// <summary>
@@ -53,18 +51,15 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
             {
                 //解压投标文件模板
                 var packgeName = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "PackageName");
-                // The package-specific template folder is tried first. If it is still missing
-                // after unzipping, the path falls back to the folder without the package name.
+                // The package-specific template folder is tried first. If that folder is missing, the
+                // template is unzipped and the folder it is unzipped to is used.
                 string templatePath = AppDomain.CurrentDomain.BaseDirectory + @"Config\" + CurrentProjectInfo.TemplateFileName + packgeName + @"template\";
                 if (!Directory.Exists(templatePath))
                 {
-                    ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, packgeName);
-                    if (!Directory.Exists(templatePath))
-                    {
-                        templatePath = AppDomain.CurrentDomain.BaseDirectory + @"Config\" + CurrentProjectInfo.TemplateFileName + @"template\";
-                    }
+                    templatePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, packgeName) + "\\";
                 }
                 string generatePath = AppDomain.CurrentDomain.BaseDirectory + @"\GenLegalFile\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(generatePath);
                 //将投标人信息添加到模板中
                 File.Copy(templatePath + @"zbwj.xml", generatePath + @"\zbwj.xml", true);
                 //添加对应集合代码数据

@@ -28,7 +28,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             // each gets the project code as a prefix.
             ZipBidderFileListHast = new Dictionary<string, string>();
             ZipBidderFileListHast.Add("投标方信息配置文件.xml", "A13_3BidderInfo.xml");
-            ZipBidderFileListHast.Add("A13_2投标人标识码及特征参数.xlsx", "BATJSON_投标人标识码及特征参数.xlsx");
+            ZipBidderFileListHast.Add(@"Attachment\A13_2投标人标识码及特征参数.xlsx", "BATJSON_投标人标识码及特征参数.xlsx");
         }
 
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
@@ -47,10 +47,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 string baseDir = CurrentProjectInfo.BaseDir;
                 // Always overwrites the bidder config from the template, so the file checked is
                 // the template's current version.
-                System.IO.File.Copy(unZipDir + ZipBidderFileListHast["投标方信息配置文件.xml"], baseDir + ZipBidderFileListHast["投标方信息配置文件.xml"], true);
+                System.IO.File.Copy(unZipDir + ZipBidderFileListHast["投标方信息配置文件.xml"], baseDir + "投标方信息配置文件.xml", true);
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 string generateError = null;
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref generateError, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + ZipBidderFileListHast["投标方信息配置文件.xml"], CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipDir))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref generateError, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + "投标方信息配置文件.xml", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipDir))
                 {
                     base.MessageBoxService.Warning("生成该模板下对应的配置文件失败！错误信息：" + generateError);
                     isPass = false;
@@ -60,9 +60,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 CurrentProjectInfo.GetHideOrDiabledTableIds();
                 List<CheckAndVerifyFileInfo> original_CheckAndVerifyFileInfoList = CheckAndVerifyFileManager.GetCheckAndVerifyFileInfo(CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.ValidateList, null);
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> checkAndVerifyFileInfoList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                // Starts true and only drops to false if any template finding is "未通过", so an
-                // empty findings list passes.
-                isPass &= original_CheckAndVerifyFileInfoList.All(x => x.CheckResult != "未通过");
+                // Starts true and only drops to false if any template finding is "失败" (what the
+                // Welvovio check service writes for a failure), so an empty findings list passes.
+                isPass &= original_CheckAndVerifyFileInfoList.All(x => x.CheckResult != "失败");
                 checkAndVerifyFileInfoList.AddRange(original_CheckAndVerifyFileInfoList);
 
                 string BidderFileExcelPath = CurrentProjectInfo.AttachmentDir + "A13_2投标人标识码及特征参数.xlsx";
@@ -71,7 +71,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 {
                     // The package is built and checked against the tender file only when every
                     // template rule passed, so a failing bidder never triggers file generation.
-                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "未通过"))
+                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "失败"))
                     {
                         string dicTempPath = AppDomain.CurrentDomain.BaseDirectory + "\\Config\\" + CurrentProjectInfo.ProjectID + "\\字典.xls";
                         System.IO.File.Copy(AppDomain.CurrentDomain.BaseDirectory + "\\Config\\" + CurrentProjectInfo.ProjectID + "\\标准化命名.xls", dicTempPath, true);
