@@ -13,11 +13,11 @@ namespace FileVerification.DataService.Areas.Fjjl
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath ="") {
 
             List<CheckAndVerifyFileInfo> records = new List<CheckAndVerifyFileInfo>();
-            // The project folder is resolved under the application base directory. Whether the bid
-            // file exists there is the only thing that decides between running the checks and
-            // returning the fixed failure rows.
-            string physicalPath = AppDomain.CurrentDomain.BaseDirectory + "tenders/" + projectInfo.ProjectID + "/";
-            string docName = FileVerification.Common.Constant.BidFileName;
+            // Whether the TenderProject.xml the check generated exists in the project folder is
+            // the only thing that decides between running the checks and returning the fixed
+            // failure rows.
+            string physicalPath = projectInfo.BaseDir;
+            string docName = "TenderProject.xml";
             int num = 1;
             if (System.IO.File.Exists(physicalPath + docName))//对招标文件进行验证
             {
@@ -50,8 +50,8 @@ namespace FileVerification.DataService.Areas.Fjjl
 
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "") {
             List<CheckAndVerifyFileInfo> records = new List<CheckAndVerifyFileInfo>();
-            string physicalPath = AppDomain.CurrentDomain.BaseDirectory + "tenders/" + projectInfo.ProjectID + "/";
-            string docName = FileVerification.Common.Constant.BidFileName;
+            string physicalPath = projectInfo.BaseDir;
+            string docName = "OLD.docx";
             int num = 1;
 
             if (System.IO.File.Exists(physicalPath + docName))//对招标文件进行验证

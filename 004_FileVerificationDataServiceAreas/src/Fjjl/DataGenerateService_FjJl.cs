@@ -554,6 +554,7 @@ namespace FileVerification.DataService.Areas.Fjjl
         {
             // templateXmlPath is joined to the file name by plain concatenation, so it must end
             // with a path separator.
+            Directory.CreateDirectory(Path.GetDirectoryName(destPath));
             File.Copy(templateXmlPath + "公共数据表和附件表.xml", destPath, true);
 
             XmlDocument xmlDoc = new XmlDocument();

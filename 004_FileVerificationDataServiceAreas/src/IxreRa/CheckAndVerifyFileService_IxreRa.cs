@@ -22,8 +22,8 @@ namespace FileVerification.DataService.Areas.IxreRa
             List<CheckAndVerifyFileInfo> result = new List<CheckAndVerifyFileInfo>();
             // The path ends with a backslash so the file name can be appended directly. The folder
             // is keyed by ProjectID, so each project is checked against its own generated file.
-            string baseDir = AppDomain.CurrentDomain.BaseDirectory + $"Areas\\IxreRa\\Combines\\{projectInfo.ProjectID}\\";
-            string file = $"Word.docx";
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory + $"ProjectFileCache\\{projectInfo.ProjectID}\\";
+            string file = $"开标唱标表.xml";
             var index = 1;
 
             if (System.IO.File.Exists(baseDir + file))
@@ -95,7 +95,7 @@ namespace FileVerification.DataService.Areas.IxreRa
             // BaseDir is joined to the file name with no separator, so it must already end with
             // one.
             string baseDir = projectInfo.BaseDir;
-            string file = $"Bid.docx";
+            string file = $"投标文件信息LOG.xml";
             var index = 1;
             if (System.IO.File.Exists(baseDir + file))
             {

@@ -28,10 +28,10 @@ namespace FileVerification.DataService.Areas.Jalnolix
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> resultInfoList = new List<CheckAndVerifyFileInfo>();
-            // The path is rooted at the application base directory and keyed by ProjectID, so each
-            // project reads from its own folder.
-            string filePath = AppDomain.CurrentDomain.BaseDirectory + @"Temple\" + projectInfo.ProjectID + @"\招展投标附件资料库.pdf";
-            string pdfFilePath = "投标函.pdf";
+            // The checks run only when the file the check generated (Data/TenderFileArchives/
+            // <ProjectID>/投标拟参考.XCLX) exists.
+            string filePath = AppDomain.CurrentDomain.BaseDirectory + @"Data/TenderFileArchives/" + projectInfo.ProjectID + "/";
+            string pdfFilePath = "投标拟参考.XCLX";
 
             int index = 1;
 
@@ -111,7 +111,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
 
             CheckAndVerifyFileInfo tmpInfo = new CheckAndVerifyFileInfo();
             string filePath = projectInfo.BaseDir;
-            string pdfFilePath = "投标函.pdf";
+            string pdfFilePath = "ProjectPrice.xml";
 
             int index = 1;
 

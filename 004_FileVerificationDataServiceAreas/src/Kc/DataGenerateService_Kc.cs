@@ -418,7 +418,7 @@ namespace FileVerification.DataService.Areas.Kc
                     // disk is complete even if the next step throws.
                     xmlDoc.Save(destPath);
                     #region 随机复制证券附件
-                    GenerateZqAttachment(currentProjectInfo, templateXmlPath);
+                    GenerateZqAttachment(currentProjectInfo, destPath);
 
                     #endregion
                     writeFlag = true;
@@ -937,7 +937,8 @@ namespace FileVerification.DataService.Areas.Kc
             // separator. The source is templatePath + "xml". Both are plain string joins.
             string txmCopyToSavePath = AppDomain.CurrentDomain.BaseDirectory + "Data/temp_zq_" + info.ProjectID + "xml";
 
-            File.Copy(templatePath + "xml", txmCopyToSavePath, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(txmCopyToSavePath));
+            File.Copy(templatePath, txmCopyToSavePath, true);
             XmlDocument xmlDocTxmFile = new XmlDocument();
             xmlDocTxmFile.Load(txmCopyToSavePath);
 

@@ -449,7 +449,7 @@ namespace FileVerification.DataService.Areas.KcSj
                     // The document is saved to the file it was loaded from, and only after that is
                     // ChangeCanDeleteNodeName run against the template path.
                     srcXmlDocument.Save(destPath);
-                    FillProjectInfoXml(currentProjectInfo, templateXmlPath);
+                    FillProjectInfoXml(currentProjectInfo, destPath);
                     flag = true;
                 }
             }

@@ -28,7 +28,7 @@ namespace FileVerification.DataService.Areas.KcSj
             var xmlFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + data.ProjectID + ".xml";
             // Overwrite is on, so a leftover file from an earlier run is replaced rather than
             // making the copy fail.
-            File.Copy(templatePath + ".xml", xmlFilePath, true);
+            File.Copy(templatePath, xmlFilePath, true);
             var xmlDoc = new XmlDocument();
             xmlDoc.Load(xmlFilePath);
             // Only a root element named "file" matches this path, so the loop runs at most once.

@@ -368,7 +368,7 @@ namespace FileVerification.DataService.Areas.Pelterix
                     returnvalue = true;
                     // Reads spglAlgId back from the root so the XMLM file carries the same value,
                     // or an empty one when none was set.
-                    GenerateXmlmFile(currentProjectInfo, templateXmlPath, XmlHelper.GetXmlAttributeValue(xmlRootNode, "spglAlgId"));
+                    GenerateXmlmFile(currentProjectInfo, destPath, XmlHelper.GetXmlAttributeValue(xmlRootNode, "spglAlgId"));
                 }
             }
             catch (Exception ce)
@@ -549,13 +549,14 @@ namespace FileVerification.DataService.Areas.Pelterix
         }
 
         /// <summary>
-        /// Copies the XMLM template next to the backup and fills each node that has a columnsign
-        /// attribute with the project field of that name; fields not found are written as null.
+        /// Copies the XML generation has just saved to an .XMLM next to the backup and fills each
+        /// node that has a columnsign attribute with the project field of that name; fields not found are written as null.
         /// </summary>
         private void GenerateXmlmFile(BidderFileInfo currentProjectInfo, string templateXmlPath, string spglAlgId)
         {
             var destPath = AppDomain.CurrentDomain.BaseDirectory + "\\Content\\BackUp\\" + currentProjectInfo.ProjectID + ".XMLM";
-            File.Copy(templateXmlPath + ".XMLM", destPath, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(destPath));
+            File.Copy(templateXmlPath, destPath, true);
             var xDoc = new XmlDocument();
             xDoc.Load(destPath);
             var xlist = xDoc.SelectNodes("xmlData/tablecolumncolumncolumncoding/tablecolumnData-name");

@@ -756,7 +756,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                     // content.
                     xmlDocument.Save(destPath);
                     //将报文输出固定目录
-                    個別処理_ライフ(currentProjectInfo, templateXmlPath, XmlHelper.GetXmlAttributeValue(xmlElement, "entryVersion"));
+                    個別処理_ライフ(currentProjectInfo, destPath, XmlHelper.GetXmlAttributeValue(xmlElement, "entryVersion"));
                     result = true;
                 }
             }

@@ -13,8 +13,9 @@ namespace FileVerification.DataService.Areas.QuavoVel
         {
             var targetPath = System.AppDomain.CurrentDomain.BaseDirectory + "Upload/" + bidderInfo.ProjectID + ".xml";
             // Overwrite is true, so an existing upload for the same ProjectID is replaced. The
-            // source path is passed without its ".xml" extension.
-            System.IO.File.Copy(sourcePath + ".xml", targetPath, true);
+            // source is the XML file generation has just saved.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(targetPath));
+            System.IO.File.Copy(sourcePath, targetPath, true);
 
 
             var xmldoc = new XmlDocument();

@@ -815,7 +815,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                     // attachment xml was found.
                     xmlDoc.Save(destPath);
 
-                    fixProjectNumber(currentProjectInfo, templateXmlPath, XmlHelper.GetXmlAttributeValue(rootXmlElment, "ProjectBMGuid"));
+                    fixProjectNumber(currentProjectInfo, destPath, XmlHelper.GetXmlAttributeValue(rootXmlElment, "ProjectBMGuid"));
 
                     result = true;
                 }

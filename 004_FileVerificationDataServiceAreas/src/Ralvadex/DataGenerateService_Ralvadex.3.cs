@@ -13,14 +13,15 @@ namespace FileVerification.DataService.Areas.Ralvadex
     public partial class DataGenerateService_Ralvadex : IDataGenerateService
     {
         /// <summary>
-        /// Overwrites a per-project copy under Temp, so the source tender file is never modified;
-        /// the caller must ensure the Temp folder exists.
+        /// Overwrites a per-project copy, under Temp, of the tender XML generation has just saved,
+        /// so that file is never modified.
         /// </summary>
         void fixProjectNumber(BidderFileInfo b, string tenderFilePath, string textOfficeVersion)
         {
             string filePath = AppDomain.CurrentDomain.BaseDirectory + "\\Temp\\" + b.ProjectID + ".xml";
 
-            File.Copy(tenderFilePath + ".xml", filePath, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            File.Copy(tenderFilePath, filePath, true);
 
             XmlDocument xd = new XmlDocument();
             xd.Load(filePath);

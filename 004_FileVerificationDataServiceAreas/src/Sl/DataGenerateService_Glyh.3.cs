@@ -18,7 +18,8 @@ namespace FileVerification.DataService.Areas.Sl
             // overwrite one temp file.
             string path = AppDomain.CurrentDomain.BaseDirectory + "/Temp/kbjl_" + fileInfo.ProjectID + ".xml";
             // Overwrite is true, so a leftover copy from an earlier run is replaced.
-            System.IO.File.Copy(sourceFilePath + ".xml", path, true);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            System.IO.File.Copy(sourceFilePath, path, true);
             XmlDocument document = new XmlDocument();
             document.Load(path);
             var bjzNodes = document.SelectNodes("/tempRoot/Table1");

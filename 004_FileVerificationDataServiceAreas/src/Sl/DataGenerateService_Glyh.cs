@@ -399,7 +399,7 @@ namespace FileVerification.DataService.Areas.Sl
                     // filling or saving throws, the JSON step is never reached.
                     xmlDoc.Save(destPath);
                     //保证jsonConfig中的保证金额xml与xml一致
-                    GenerateKaBiaoJiLu(currentProjectInfo, templateXmlPath);
+                    GenerateKaBiaoJiLu(currentProjectInfo, destPath);
                     result = true;
                 }
             }

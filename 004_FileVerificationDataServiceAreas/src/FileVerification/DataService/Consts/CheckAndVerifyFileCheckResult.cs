@@ -1,11 +1,11 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Jalnolix/CheckAndVerifyFileService_Jalnolix.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Result text of a failed row that Jalnolix/CheckAndVerifyFileService_Jalnolix.cs writes: the
+    /// text the Jalnolix check Buss (011 and 022) stop on.
     /// </summary>
     public static class CheckAndVerifyFileCheckResult
     {
-        public const string 验证失败 = "验证失败";
+        public const string 验证失败 = "不完整";
     }
 }

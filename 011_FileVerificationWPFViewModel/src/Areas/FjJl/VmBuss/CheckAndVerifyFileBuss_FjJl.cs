@@ -26,9 +26,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
             : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("MPaperProj.dll", "MPaperProj.dll");
-            ZipTenderFileListHast.Add("MPaperProj.ini", "MPaperProj.ini");
-            ZipTenderFileListHast.Add("MPaperProj.xml", "MPaperProj.xml");
+            ZipTenderFileListHast.Add("TenderProject.xml", "MPaperProj.xml");
         }
 
         /// <summary>
@@ -75,11 +73,6 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                     //避免工程文件格式解析验证错误
                     if (!obsResultList.Any(x => x.CheckResult == ActionConst.Error))
                     {
-                        // The build check packs the project through GenerateFileBegin, which only
-                        // runs when temp\<ProjectID>\MPaperProj.ebid exists, so TenderProject.ebid
-                        // is copied to that name first and removed again below.
-                        string tmpPath = AppDomain.CurrentDomain.BaseDirectory + @"\temp\" + CurrentProjectInfo.ProjectID + @"\MPaperProj.ebid";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"\temp\" + CurrentProjectInfo.ProjectID + @"\TenderProject.ebid", tmpPath, true);
                         //不要删掉，用于测试生成的工程文件是否可以正常解析
                         GenerateViewModel generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tmpSavePath = generateViewModel.SavePath;
@@ -105,8 +98,6 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
 
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = tmpSavePath;
-
-                        File.Delete(tmpPath);
                     }
                 }
                 // Generating and checking the files may change IsNeedUpdateWord, so the value
@@ -221,11 +212,10 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
         public override void GenerateFileBegin(bool isShowMsg, ref string genInfo)
         {
             GenerateViewModel generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
-            // GenerateFileBegin requires the MPaperProj.ebid copy under temp\<ProjectID>; the
-            // build check creates it and deletes it once the check finishes. Without it, nothing
-            // is packed, genInfo is left unchanged and the method returns quietly unless isShowMsg
-            // is set.
-            var tempProjectFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\temp\" + generateViewModel.CurrentProjectInfo.ProjectID + @"\MPaperProj.ebid";
+            // GenerateFileBegin requires the TenderProject.xml the check writes into the project
+            // folder. Without it, nothing is packed, genInfo is left unchanged and the method
+            // returns quietly unless isShowMsg is set.
+            var tempProjectFilePath = generateViewModel.CurrentProjectInfo.BaseDir + "TenderProject.xml";
             if (!File.Exists(tempProjectFilePath))
             {
                 string text = "请先验证工程文件";
@@ -268,7 +258,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 // Each tender file is copied under a name prefixed with the project code; for
                 // example, code P01 gives P01MPaperProj.xml in Supplements.
                 File.Copy(projectBaseDir + "/" + FileIt.Key, tenderDataZipPath + "/" + projCode + FileIt.Value, true);
-                if (FileIt.Key == "MPaperProj.xml")
+                if (FileIt.Key == "TenderProject.xml")
                 {
                     var genInfoFile = tenderDataZipPath + "/" + projCode + FileIt.Value;
                     // The hash is taken from the copied file, which matches the one that gets

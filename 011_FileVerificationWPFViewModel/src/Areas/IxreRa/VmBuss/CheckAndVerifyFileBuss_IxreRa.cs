@@ -49,6 +49,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 }
 
                 string destFilePath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID;//工程文件缓存路径
+                Directory.CreateDirectory(destFilePath);
 
                 // Overwrites any cached bid-opening table with the template copy before generation
                 // fills it in.
@@ -75,12 +76,12 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
 
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> resultData = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 // isPass starts true after generation succeeds and drops to false if any row is
-                // marked "×"; a construction project's TenderMarking failure removed below still
+                // marked "不通过" (the IxreRa check service's failure text); a construction project's TenderMarking failure removed below still
                 // leaves isPass false here.
-                isPass = isPass && datas.All(x => x.CheckResult != "×");
+                isPass = isPass && datas.All(x => x.CheckResult != "不通过");
                 resultData.AddRange(datas);
 
-                CheckAndVerifyFileInfo checkTenderMarking = resultData.FirstOrDefault(x => x.WordFieldName == "TenderMarking" && x.CheckResult == "×");
+                CheckAndVerifyFileInfo checkTenderMarking = resultData.FirstOrDefault(x => x.WordFieldName == "TenderMarking" && x.CheckResult == "不通过");
                 if (checkTenderMarking != null)
                 {
                     // A failed TenderMarking row is dropped only when PJO_C_PSPJS is "施工"; for
@@ -94,13 +95,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 if (isCheckBuildFile)
                 {
                     //增加唱标表的生成
-                    if (!resultData.Any(x => x.CheckResult == "×"))
+                    if (!resultData.Any(x => x.CheckResult == "不通过"))
                     {
-                        string path = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID + "\\" + CurrentProjectInfo.TemplateFileName + ".xml";
-                        // The _Temp.xml copy is put in place under the plain template name for the
-                        // trial build and removed again at 123, so the cache holds it only during
-                        // verification.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID + "\\" + CurrentProjectInfo.TemplateFileName + "_Temp.xml", path, true);
 
                         GenerateViewModel generateViewModelTemp = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         string OldSavePath = generateViewModelTemp.SavePath;
@@ -127,8 +123,6 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         File.Delete(generateViewModelTemp.SavePath);
 
                         generateViewModelTemp.SavePath = OldSavePath;
-
-                        File.Delete(path);
 
                     }
                 }

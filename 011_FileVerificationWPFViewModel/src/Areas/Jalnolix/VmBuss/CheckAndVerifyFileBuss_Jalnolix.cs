@@ -21,7 +21,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
     {
         /// <summary>
         /// Files copied from the project archive folder into 投标文件; the value is appended to
-        /// ProjectCode to give the target name. Only the "投标文件.XCLX" entry feeds the hash line.
+        /// ProjectCode to give the target name. The one entry is the 投标拟参考.XCLX the check
+        /// generates, packed as 投标文件.XCLX; it feeds the hash line.
         /// </summary>
         public Dictionary<string, string> ZipTenderFileListHast;
 
@@ -30,9 +31,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
         {
             ZipTenderFileListHast = new Dictionary<string, string>()
             {
-                {"投标文件.XCLX", "投标文件.XCLX"},
-                {"投标文件函.XCLX", "投标文件函.XCLX"},
-                {"费用报价文件.XCLX", "费用报价文件.XCLX"},
+                {"投标拟参考.XCLX", "投标文件.XCLX"},
             };
         }
 
@@ -56,6 +55,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
 
                 string sourceArchivesPath = AppDomain.CurrentDomain.BaseDirectory + "Data/TenderFileArchives/" +
                                             CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(sourceArchivesPath);
 
                 // Overwrites the working copy every run, so generation always starts from the
                 // template file.
@@ -228,16 +228,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 {
                     if (!returnData.Any(x => x.CheckResult == "不完整"))
                     {
-                        // Runs only when no row so far is "不完整"; the step overwrites the
-                        // local-check copy and builds a real package to verify, which costs time
-                        // and disk.
-                        string newWordPath = AppDomain.CurrentDomain.BaseDirectory + "Data/TenderFileArchives/" +
-                                             CurrentProjectInfo.ProjectID + "/投标文件本地校验.XCLX";
-                        File.Copy(
-                            AppDomain.CurrentDomain.BaseDirectory + "Data/TenderFileArchives/" +
-                            CurrentProjectInfo.ProjectID + "/投标拟参考.XCLX"
-                            , newWordPath,
-                            true);
+                        // Runs only when no row so far is "不完整"; the step builds a real package
+                        // to verify, which costs time and disk.
                         var viewmodel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var oldPath = viewmodel.SavePath;
                         // The shared GenerateViewModel is pointed at a throwaway temp path so
@@ -246,8 +238,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         // outer catch runs and SavePath is left on the temp path.
                         viewmodel.SavePath = Path.GetTempPath() + Guid.NewGuid() + ".xclx";
                         var tempInfo = "";
-                        // GenerateFileBegin needs 投标文件本地校验.XCLX to exist (copied just above),
-                        // otherwise it returns early without building the temp package.
+                        // GenerateFileBegin needs the 投标拟参考.XCLX generated above, otherwise it
+                        // returns early without building the temp package.
                         GenerateFileBegin(false, ref tempInfo);
                         var ckeFile = new CheckEbidFile();
                         // ckeFile checks the package written by GenerateFileBegin; a non-empty
@@ -264,11 +256,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                             isPass = false;
                         }
 
-                        // The temp package and the local-check copy are removed only on this path;
-                        // the unpack folder given to Initialize is not deleted here.
+                        // The temp package is removed only on this path; the unpack folder given to
+                        // Initialize is not deleted here.
                         File.Delete(viewmodel.SavePath);
                         viewmodel.SavePath = oldPath;
-                        File.Delete(newWordPath);
                     }
                 }
                 #endregion
@@ -357,7 +348,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
             var errInfo = "";
 
             if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory +
-                             @"Data\TenderFileArchives\" + vm.CurrentProjectInfo.ProjectID + @"\投标文件本地校验.XCLX"))
+                             @"Data\TenderFileArchives\" + vm.CurrentProjectInfo.ProjectID + @"\投标拟参考.XCLX"))
             {
                 errInfo = "请先点击【步骤一：本地校验】进行校验";
                 if (isShowMsg)
@@ -429,7 +420,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 // so it reaches the caller.
                 File.Copy(ymlsUnPackPath + @"\" + kv.Key, bidZipFilePath + @"\" + tradeID + kv.Value, true);
 
-                if (kv.Key == "投标文件.XCLX")
+                if (kv.Key == "投标拟参考.XCLX")
                 {
                     var filePath = bidZipFilePath + @"\" + tradeID + kv.Value;
                     string strMD5 = FileEncryptTool.GetMD5(filePath);

@@ -33,16 +33,14 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 
         /// <summary>
         /// Maps each file name in the project temp folder to the suffix it gets after the project
-        /// code inside Verify, e.g. F_Tender.xml becomes &lt;ProjectCode&gt;F_Tender_T.xml;
-        /// F_WordText.xml keeps its name.
+        /// code inside Verify: the F_WordText_Temp.xml the check writes from the template's
+        /// F_Tender.xml becomes &lt;ProjectCode&gt;F_Tender_T.xml.
         /// </summary>
         public CheckAndVerifyFileBuss_RalvaDex(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("F_Tender.xml", "F_Tender_T.xml");
-            ZipTenderFileListHast.Add("F_Electronic.xml", "F_Electronic_T.xml");
-            ZipTenderFileListHast.Add("F_WordText.xml", "F_WordText.xml");
+            ZipTenderFileListHast.Add("F_WordText_Temp.xml", "F_Tender_T.xml");
         }
 
         /// <summary>
@@ -64,6 +62,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     templateDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, fileStyle) + "\\";
                 }
                 var projectTempDir = AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(projectTempDir);
                 //复制模板文件到临时项目文件
                 File.Copy(templateDir + "F_Tender.xml", projectTempDir + "\\F_WordText_Temp.xml", true);
                 //验证文件
@@ -366,10 +365,6 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     {
                         // The check build only runs when no finding so far is a failure; warnings
                         // do not block it.
-                        var buildEbidFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + CurrentProjectInfo.ProjectID + @"\Tender.ebid";
-                        // The temporary Tender.ebid is copied from Tender.bwsrc and deleted again
-                        // after verification, so the bwsrc file stays as the source.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + CurrentProjectInfo.ProjectID + @"\Tender.bwsrc", buildEbidFilePath, true);
                         var generateModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
 
                         var oldSavePath = generateModel.SavePath;
@@ -399,7 +394,6 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         }
                         File.Delete(generateModel.SavePath);
                         generateModel.SavePath = oldSavePath;
-                        File.Delete(buildEbidFilePath);
                     }
                 }
                 #endregion
@@ -466,9 +460,9 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
         {
             var generateModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             var msg = "";
-            // Tender.bwsrc marks that a check has run; without it nothing is built, and genInfo
-            // stays unchanged.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + generateModel.CurrentProjectInfo.ProjectID + @"\" + "Tender.bwsrc"))
+            // F_WordText_Temp.xml, which the check writes, marks that a check has run; without it
+            // nothing is built, and genInfo stays unchanged.
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\TempFile\" + generateModel.CurrentProjectInfo.ProjectID + @"\" + "F_WordText_Temp.xml"))
             {
                 msg = "文件未检查，请先执行文件检查！";
                 if (isShowMsg)
@@ -522,7 +516,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 // F_Tender.xml must exist in the temp folder; File.Copy throws otherwise, and this
                 // happens before the try below.
                 File.Copy(tenderBaseFileTempDir + @"\" + tenderFilePath.Key, verifyDir + @"\" + projectCode + tenderFilePath.Value, true);
-                if (tenderFilePath.Key == "F_Tender.xml")
+                if (tenderFilePath.Key == "F_WordText_Temp.xml")
                 {
                     var tenderxmlPath = verifyDir + @"\" + projectCode + tenderFilePath.Value;
                     var mD5 = FileEncryptTool.GetMD5(tenderxmlPath);

@@ -107,12 +107,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                     if (!modeListNew.Any())
                     {
                         var projectBaseInfo = CurrentProjectInfo;
-                        var tempWordFileName = AppDomain.CurrentDomain.BaseDirectory
-                            + @"DirTemp\" + projectBaseInfo.ProjectID + @"\LocationInfoSpace.docx";
-                        // The overwrite copy means an existing LocationInfoSpace.docx from an
-                        // earlier run does not stop the copy.
-                        System.IO.File.Copy(AppDomain.CurrentDomain.BaseDirectory
-                          + @"DirTemp\" + projectBaseInfo.ProjectID + @"\LocationInfo.docx", tempWordFileName, true);
                         var vmGenerateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var oldSAvepath = vmGenerateViewModel.SavePath;
                         // The shared GenerateViewModel has its SavePath pointed at a throwaway
@@ -125,8 +119,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
 
                         // The first attachment whose name contains "投标文件最终稿" is unpacked and
                         // checked. When there is none, the trial build is not checked at all.
-                        var zipFileList = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory
-                            + @"DirTemp\" + projectBaseInfo.ProjectID + @"\Attachment\", "*投标文件最终稿*").FirstOrDefault();
+                        var zipFileList = Directory.GetFiles(projectBaseInfo.AttachmentDir, "*投标文件最终稿*").FirstOrDefault();
                         if (!string.IsNullOrEmpty(zipFileList))
                         {
                             CheckEbidFile cef = new CheckEbidFile();
@@ -142,8 +135,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         // File.Delete does not throw for a missing file.
                         File.Delete(vmGenerateViewModel.SavePath);
                         vmGenerateViewModel.SavePath = oldSAvepath;
-
-                        File.Delete(tempWordFileName);
                     }
                     #endregion
                 }

@@ -47,6 +47,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss.Common
     /// <summary>Texts the FjJl check writes to and compares with a check row (read as Common.Constants).</summary>
     public static class Constants
     {
-        public const string CheckResultFailed = "失败";
+        public const string CheckResultFailed = FileVerification.Common.Constant.UnQualified;
     }
 }

@@ -25,13 +25,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
     public class CheckAndVerifyFileBuss_IxreRa : CheckVmBussBase
     {
         /// <summary>
-        /// Maps each file name in the build directory to the suffix it gets after the project code
+        /// Maps each file name in the project folder to the suffix it gets after the project code
         /// inside BidFile. The information log is packed under the verification extension wrapped
         /// in "$$".
         /// </summary>
         public Dictionary<string, string> ZipBidderFileListHast;
         /// <summary>Result text of a failed check row.</summary>
-        private const string iWrongResult = "失败";
+        private const string iWrongResult = "不通过";
 
         public CheckAndVerifyFileBuss_IxreRa(IWindowManager windowManager, IMessageBoxService messageBoxService)
             : base(windowManager, messageBoxService)
@@ -105,11 +105,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     // touches the temp files or SavePath.
                     if (!checkAndVerifyFileInfoInfoList.Any(x => x.CheckResult == iWrongResult))
                     {
-                        var copyPath = AppDomain.CurrentDomain.BaseDirectory + "Bid/ProjectTemplate/Buildfilegenerator/" + CurrentProjectInfo.ProjectID + @"/投标文件生成LOG.xml";
-
-                        // GenerateFileBegin returns early unless the generation log exists, so the
-                        // .temp copy is put in place as that log before the trial build.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + "Bid/ProjectTemplate/Buildfilegenerator/" + CurrentProjectInfo.ProjectID + @"/投标文件生成LOG.temp", copyPath, true);
 
 
                         var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>();
@@ -138,10 +133,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         }
 
                         // If an exception is thrown before this point, SavePath stays set to the
-                        // temp path and the copied log is not removed.
+                        // temp path.
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = savePath;
-                        File.Delete(copyPath);
                     }
 
                 }
@@ -208,7 +202,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 string errInfo = string.Empty;
 
                 var buildfiledir = AppDomain.CurrentDomain.BaseDirectory + "Bid/ProjectTemplate/Buildfilegenerator/" + generateViewModel.CurrentProjectInfo.ProjectID;
-                if (!File.Exists(buildfiledir + @"/投标文件生成LOG.xml"))
+                if (!File.Exists(generateViewModel.CurrentProjectInfo.BaseDir + "投标文件信息LOG.xml"))
                 {
                     errInfo = "程序出错，生成投标书时，如果日志文件不存在！";
                     if (isShowMsg)
@@ -264,7 +258,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 var bidderCode = generateViewModel.CurrentProjectInfo.ProjectCode;
                 foreach (var key in ZipBidderFileListHast)
                 {
-                    File.Copy(buildfiledir + @"\" + key.Key, unzipdir + @"\BidFile\" + bidderCode + key.Value, true);
+                    File.Copy(generateViewModel.CurrentProjectInfo.BaseDir + key.Key, unzipdir + @"\BidFile\" + bidderCode + key.Value, true);
                     if (key.Key == "投标文件信息LOG.xml")
                     {
                         var filePath = unzipdir + @"\BidFile\" + bidderCode + key.Value;

@@ -121,12 +121,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     //没有错误项时，检查投标文件
                     if (!InfoList.Any(x => x.CheckResult == Env.Common.IsErrorResult))
                     {
-                        //拷贝投标文件副本为需要检查的文件，然后生成压缩文件
-                        string tempFilePath = AppDomain.CurrentDomain.BaseDirectory + StaticObj.BidWordModelDir +
-                            CurrentProjectInfo.ProjectID + Env.Common.TempBidderFile;
-                        //复制投标文件副本
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + StaticObj.BidWordModelDir +
-                            CurrentProjectInfo.ProjectID + StaticObj.BidderFileCopy, tempFilePath, true);
                         GenerateViewModel mvm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         string tempsavepath = mvm.SavePath;
                         // The check package goes to a fresh temp path so the user's chosen save
@@ -158,8 +152,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                         // and SavePath is put back before the temp bidder copy is removed.
                         File.Delete(mvm.SavePath);
                         mvm.SavePath = tempsavepath;
-
-                        File.Delete(tempFilePath);
                     }
                 }
                 // Restores the flag read before generation, since the generate and check steps may

@@ -9,9 +9,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Commons
         public static class Common
         {
             /// <summary>
-            /// 核对结果：不通过
+            /// 核对结果：不完整 (the failure text the Jalnolix check service writes)
             /// </summary>
-            public const string IsErrorResult = "不通过";
+            public const string IsErrorResult = "不完整";
             public const string ProgressFailPrefix = "检查失败：";
             public const string RefreshAnalysisMsg = "请重新解析招标文件后再检查";
             public const string CreateZipHasNoConfigInFile = "投标配置文件已被删除，不能生成投标文件";
