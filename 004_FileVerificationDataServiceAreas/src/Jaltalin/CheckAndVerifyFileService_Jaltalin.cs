@@ -31,8 +31,8 @@ namespace FileVerification.DataService.Areas.Jaltalin
             // projectStrList are copied into this list and renumbered.
             List<CheckAndVerifyFileInfo> returnCheckAndVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
 
-            var DBPath = AppDomain.CurrentDomain.BaseDirectory + "Data/" + projectInfo.ProjectID + "/TargetFile.docx";
-            var TargetPath = "Resources\\TargetFile\\xmxxb-sj.doxc";
+            var DBPath = AppDomain.CurrentDomain.BaseDirectory + "Tenders/" + projectInfo.ProjectID + "/";
+            var TargetPath = "tenderbiz.xml";
 
             int i = 1;
             //检验目标文件是否存在
@@ -117,8 +117,8 @@ namespace FileVerification.DataService.Areas.Jaltalin
         {
             List<CheckAndVerifyFileInfo> returnCheckAndVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
 
-            var DBPath = AppDomain.CurrentDomain.BaseDirectory + "Data/" + projectInfo.ProjectID + "/TargetFile.docx";
-            var TargetPath = "Resources\\TargetFile\\xmxxb-sj.doxc";
+            var DBPath = projectInfo.BaseDir;
+            var TargetPath = "Main.ebid";
 
             int i = 1;
             if (File.Exists(DBPath + TargetPath))

@@ -22,12 +22,11 @@ namespace FileVerification.DataService.Areas.Kc
         {
             List<CheckAndVerifyFileInfo> checkratelist = new List<CheckAndVerifyFileInfo>();
 
-            string jtyspFileName = AppDomain.CurrentDomain.BaseDirectory + "Content\\" + projectInfo.ProjectID + "\\" + "" + "jtysp.xml";
-            string frozenrateFileName = "restrictfrozenrate.xml";
+            string jtyspFileName = projectInfo.BaseDir;
+            string frozenrateFileName = "title_教育类_solretor.v";
             int i = 1;
-            // The file name is appended straight onto jtyspFileName, so the name tested ends in
-            // "jtysp.xmlrestrictfrozenrate.xml". Only when that file exists do the detailed checks
-            // run.
+            // Only when the file the check generated in the project folder exists do the detailed
+            // checks run.
             if (File.Exists(jtyspFileName + frozenrateFileName))
             {
                 List<CheckAndVerifyFileInfo> itemlistCheckAndVerifys = new List<CheckAndVerifyFileInfo>();
@@ -110,7 +109,7 @@ namespace FileVerification.DataService.Areas.Kc
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> checkratelist = new List<CheckAndVerifyFileInfo>();
-            string jtyspFileName = projectInfo.BaseDir + "bdzj.xml";
+            string jtyspFileName = projectInfo.BaseDir + "DistEvaBidBook.xml";
             int i = 1;
             if (File.Exists(jtyspFileName))
             {

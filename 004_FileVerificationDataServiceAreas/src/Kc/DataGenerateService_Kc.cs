@@ -59,10 +59,10 @@ namespace FileVerification.DataService.Areas.Kc
                     // without setting errorMsg.
                     if (xmlElementRoot == null) return writeFlag;
                     //xml配置文件
-                    string tableXmlPath = xElementConfig.Attribute("武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0") == null ? "" : xElementConfig.Attribute("武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0").Value;
-                    if (xElementConfig.Attribute("武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新") != null)
+                    string tableXmlPath = ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0") == null ? "" : ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0").Value;
+                    if (ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新") != null)
                     {
-                        string a = xElementConfig.Attribute("武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新").Value;
+                        string a = ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新").Value;
                     }
                     //当前工具版本号
                     Assembly.GetEntryAssembly().GetName().Version.ToString();
@@ -924,6 +924,15 @@ namespace FileVerification.DataService.Areas.Kc
             #endregion
 
             return xmlDataContent;
+        }
+
+        /// <summary>
+        /// The config element at a '/'-separated path of element names under the config root, or
+        /// null when any step is missing (names are compared as text, so none is parsed as a name).
+        /// </summary>
+        private static XElement ConfigPathElement(XElement config, string path)
+        {
+            return path.Split('/').Aggregate(config, (element, name) => element?.Elements().FirstOrDefault(x => x.Name.LocalName == name));
         }
 
         /// <summary>

@@ -20,9 +20,9 @@ namespace FileVerification.DataService.Areas.KcSj
         {
             List<CheckAndVerifyFileInfo> list = new List<CheckAndVerifyFileInfo>();
 
-            string fileName = System.AppDomain.CurrentDomain.BaseDirectory + "Export\\Result\\" + projectInfo.ProjectID + "\\WordInfos.xml";
+            string fileName = System.AppDomain.CurrentDomain.BaseDirectory + "ProjectFile\\" + projectInfo.ProjectID + "\\";
             #region 标书编制器校验
-            string fileName2 = "Product/ProjectDetail.xml";
+            string fileName2 = "投标文件.xml";
             int index = 1;
             if (File.Exists(fileName + fileName2))
             {
@@ -95,7 +95,7 @@ namespace FileVerification.DataService.Areas.KcSj
             CheckAndVerifyFileInfo tmp = new CheckAndVerifyFileInfo();
 
             string fileName = projectInfo.BaseDir;//基本目录
-            string fileName2 = "Product/ProjectDetail.xml";
+            string fileName2 = "BidderFile.Bidder";
             int index = 1;
 
             // BaseDir is joined to the relative path without a separator, so it must already end

@@ -20,11 +20,10 @@ namespace FileVerification.DataService.Areas.Normal
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> cavfileInfoList = new List<CheckAndVerifyFileInfo>();
-            // The existence test appends the pdf segment to this xml file path, so the checked
-            // path is "...\难易程度(H)调整后清单文件.xml\imports\清标文件.pdf", a file under a directory named
-            // like the xml file.
-            string designPath = AppDomain.CurrentDomain.BaseDirectory + @"\设计文件\" + projectInfo.ProjectID + @"\难易程度(H)调整后清单文件.xml";
-            string bidPath = @"\imports\清标文件.pdf";
+            // The checks run only when the export XML the Normal check generated in
+            // TempWord\<ProjectID> exists.
+            string designPath = AppDomain.CurrentDomain.BaseDirectory + @"TempWord\" + projectInfo.ProjectID;
+            string bidPath = @"\" + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml;
             int idx = 1;
             if (System.IO.File.Exists(designPath + bidPath))
             {

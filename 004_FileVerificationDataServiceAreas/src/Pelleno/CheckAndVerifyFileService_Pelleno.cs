@@ -24,8 +24,8 @@ namespace FileVerification.DataService.Areas.Glyh
 
             // The tender file is looked up under Tables\<ProjectID>\ beside the running program.
             // The Bid variant uses BaseDir instead.
-            string path = @AppDomain.CurrentDomain.BaseDirectory + @"\Tables\" + projectInfo.ProjectID + @"\";
-            string name = @"招标文件信息.xml";
+            string path = @AppDomain.CurrentDomain.BaseDirectory + @"Temp\FileCreator\" + projectInfo.ProjectID + @"\";
+            string name = @"NotationTemplate.xml";
             int index = 1;
 
             if (File.Exists(path + name))
@@ -100,7 +100,7 @@ namespace FileVerification.DataService.Areas.Glyh
             var itemResult = new CheckAndVerifyFileInfo();
 
             var pathRoot = projectInfo.BaseDir/*招标文件解析路径*/;
-            string name = @"招标文件信息.xml";
+            string name = @"bidFiledata.xml";
             int index = 1;
 
             // pathRoot and name are joined with no separator, so BaseDir must already end with a

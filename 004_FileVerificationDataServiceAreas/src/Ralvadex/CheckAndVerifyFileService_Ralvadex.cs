@@ -31,12 +31,12 @@ namespace FileVerification.DataService.Areas.Ralvadex
             var list = new List<CheckAndVerifyFileInfo>();
             // The trailing slash is required, because the file name is appended directly to this
             // folder path below.
-            var tbSystemFile = AppDomain.CurrentDomain.BaseDirectory + "api/out/tbxfile/" + projectInfo.ProjectID + @"/";
+            var tbSystemFile = AppDomain.CurrentDomain.BaseDirectory + @"TempFile/" + projectInfo.ProjectID + @"/";
 
-            string pecFile = "xml47.xml";
+            string pecFile = "F_WordText_Temp.xml";
             int index = 1;
-            // Every content check runs only when the exported data file exists. Otherwise just two
-            // fixed failure rows are returned.
+            // Every content check runs only when the file the check generated exists. Otherwise
+            // just two fixed failure rows are returned.
             if (System.IO.File.Exists(tbSystemFile + pecFile))
             {
                 var listxml = new List<CheckAndVerifyFileInfo>();
@@ -168,7 +168,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
         {
             var list = new List<CheckAndVerifyFileInfo>();
 
-            string pecFile = "xml47.xml";
+            string pecFile = "1.定位文件.xml";
             int index = 1;
             // BaseDir is concatenated directly with the file name, so it must already end with a
             // path separator.
@@ -189,7 +189,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                     if(item.TabRows == null || item.TabRows.Count == 0)
                     {
                         //表格空
-                        listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "",$"校验“{item.Name}”时发现异常。", VerificationCheckResult.CheckFailures));
+                        listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "",$"校验“{item.Name}”时发现异常。", VerificationCheckResult.BidCheckFailures));
                     }
                     else
                     {
@@ -203,7 +203,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                                 // its own entry, so two equal names give two failures.
                                 if (itemRowRepeat.TabRows.ContainsKey("PriceSubitemsName") && item.TabRows.Where(x => x.TabRows["PriceSubitemsName"].Value != null && (x.TabRows["PriceSubitemsName"].Value ?? "").Trim() == (itemRowRepeat.TabRows["PriceSubitemsName"].Value ?? "").Trim()).Count() > 1)
                                 {
-                                    listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"{itemRowRepeat.TabRows["PriceSubitemsName"].Name}”存在重复行。", VerificationCheckResult.CheckFailures));
+                                    listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"{itemRowRepeat.TabRows["PriceSubitemsName"].Name}”存在重复行。", VerificationCheckResult.BidCheckFailures));
                                 }
                             }
                             // In duplicate-name mode, a table with a single row is treated as
@@ -211,7 +211,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                             if(item.TabRows.Count <= 1)
                             {
                                 //科目名称还没填写
-                                listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"科目名称为空，第{1.ToString()}行。", VerificationCheckResult.CheckFailures));
+                                listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"科目名称为空，第{1.ToString()}行。", VerificationCheckResult.BidCheckFailures));
                             }
                         }
                         else
@@ -221,7 +221,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                             {
                                 // The reported row number is always 1, whichever row is the extra
                                 // one.
-                                listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"同一表的一套资金来源只允许一行数据，第{1.ToString()}行。", VerificationCheckResult.CheckFailures));
+                                listxml.Add(CheckAndGenerateUtil.GetErrorData($"{item.Bookmark}#{item.Name}", "", "", $"同一表的一套资金来源只允许一行数据，第{1.ToString()}行。", VerificationCheckResult.BidCheckFailures));
                             }
                         }
                     }
@@ -234,7 +234,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                     // ignoring case. A null value counts as empty and does not pass.
                     if (!listdesignbid.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "进度计划" && (y.Value.Value ?? "").ToLower() == "true")))
                     {
-                        listxml.Add(CheckAndGenerateUtil.GetErrorData(listdesignbid.Name, listdesignbid.Code, "", "没有找到进度计划", VerificationCheckResult.CheckFailures));
+                        listxml.Add(CheckAndGenerateUtil.GetErrorData(listdesignbid.Name, listdesignbid.Code, "", "没有找到进度计划", VerificationCheckResult.BidCheckFailures));
                     }
                 }
                 // The generic table checks run after the custom ones, so their entries follow them
@@ -246,15 +246,15 @@ namespace FileVerification.DataService.Areas.Ralvadex
                 {
                     if (projectInfo.AttachmentFileInfoList.Any(x => string.IsNullOrWhiteSpace(x.FileName)))
                     {
-                        listxml.Add(CheckAndGenerateUtil.GetErrorData("附件内有文件名为空。", "", "", "附件不能为空或空白", VerificationCheckResult.CheckFailures));
+                        listxml.Add(CheckAndGenerateUtil.GetErrorData("附件内有文件名为空。", "", "", "附件不能为空或空白", VerificationCheckResult.BidCheckFailures));
                     }
                     if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
-                        listxml.Add(CheckAndGenerateUtil.GetErrorData("附件内有文件名为空。", "", "文件名超过了80个全角字符长度。", "附件不能为空或空白", VerificationCheckResult.CheckFailures));
+                        listxml.Add(CheckAndGenerateUtil.GetErrorData("附件内有文件名为空。", "", "文件名超过了80个全角字符长度。", "附件不能为空或空白", VerificationCheckResult.BidCheckFailures));
                     }
                 }
 
-                if (!listxml.Any(x => x.CheckResult == VerificationCheckResult.CheckFailures))
+                if (!listxml.Any(x => x.CheckResult == VerificationCheckResult.BidCheckFailures))
                 {
                     list.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.CheckFile.ToString(), "", (index++).ToString(), "", VerificationCheckResult.CheckForSuccess));
                 }
@@ -266,15 +266,15 @@ namespace FileVerification.DataService.Areas.Ralvadex
             else
             {
                 // Here the missing-file rows use the running index, so they are numbered 1 and 2.
-                list.Add(CheckAndGenerateUtil.GetErrorData(nameof(CheckAndVerifyFileType.SystemFile), "", (index++).ToString(), "没有找到C级政务平台上传的package.xml文件", VerificationCheckResult.CheckFailures));
-                list.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.CheckFile.ToString(), "", (index++).ToString(), "没有找到C级政务平台上传的package.xml文件", VerificationCheckResult.CheckFailures));
+                list.Add(CheckAndGenerateUtil.GetErrorData(nameof(CheckAndVerifyFileType.SystemFile), "", (index++).ToString(), "没有找到C级政务平台上传的package.xml文件", VerificationCheckResult.BidCheckFailures));
+                list.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.CheckFile.ToString(), "", (index++).ToString(), "没有找到C级政务平台上传的package.xml文件", VerificationCheckResult.BidCheckFailures));
             }
 
             // The PDF check runs even when the data file is missing, so its number follows
             // whichever rows came before.
             if (projectInfo.AttachmentFileInfoList == null || !projectInfo.AttachmentFileInfoList.Any(x => x.FileType == AttachmentType.PDF && !string.IsNullOrWhiteSpace(x.FileName)))
             {
-                list.Add(CheckAndGenerateUtil.GetErrorData(@"UploadPDF", @"UploadPDF", (index++).ToString(), "请上传需要检查的PDF文件。", VerificationCheckResult.CheckFailures));
+                list.Add(CheckAndGenerateUtil.GetErrorData(@"UploadPDF", @"UploadPDF", (index++).ToString(), "请上传需要检查的PDF文件。", VerificationCheckResult.BidCheckFailures));
             }
             return list;
         }

@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using FileVerification.Business.Interface;
 using FileVerification.Common;
 using FileVerification.Model;
+using FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex;
 using FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss;
 using FileVerification.WPF.ViewModelBase.Buss;
 using FileVerification.WPF.ViewModelBase.Common;
@@ -281,17 +282,17 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                     // is accepted.
                     if (dataSrc != null && dataSrc.Count > 0)
                     {
-                        // In this code an IsMatch value of "" marks a matched item. A pre-import
-                        // check item (IsCheckBillOfBeforeImporting) that shows "" aborts the
+                        // The bill reader marks each item 一致 or 不一致 (SpecialChar). A pre-import
+                        // check item (IsCheckBillOfBeforeImporting) that does not match aborts the
                         // import and names that item.
-                        var firstChapterItemModel = dataSrc.Where(t => t.IsCheckBillOfBeforeImporting && t.IsMatch == "").FirstOrDefault();
+                        var firstChapterItemModel = dataSrc.Where(t => t.IsCheckBillOfBeforeImporting && t.IsMatch == SpecialChar.SpecialCharX).FirstOrDefault();
                         if (firstChapterItemModel != null)
                         {
                             MessageBoxService.Error(firstChapterItemModel.Name + "不符合规范。请检查后重新进行报价清单导入。");
                             return;
                         }
-                        // If no item shows "", the import is accepted without asking.
-                        if (dataSrc.Any(t => t.IsMatch == "") == false)
+                        // If no item mismatches, the import is accepted without asking.
+                        if (dataSrc.Any(t => t.IsMatch == SpecialChar.SpecialCharX) == false)
                         {
                             result = true;
                         }
@@ -321,12 +322,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         FileHelper.FileCopy(fileName, csvFilePath);
 
                         fileInfo.IsValueChange = true;
-                        fileInfo.FilePath = @"开标一览表";
+                        fileInfo.FilePath = Path.GetDirectoryName(@"开标一览表\" + this.kcRelatFilePath);
                         fileInfo.FileFormat = Path.GetExtension(csvFilePath).Trim('.').ToUpper();
                         fileInfo.FileName = Path.GetFileNameWithoutExtension(csvFilePath);
                         fileInfo.CanChangeFileType = false;
-                        // Only items with IsMatch "" are written into the document data.
-                        var billData = dataSrc.Where(t => t.IsMatch == "").ToList();
+                        // Only matched items are written into the document data.
+                        var billData = dataSrc.Where(t => t.IsMatch == SpecialChar.SpecialCharCheck).ToList();
                         //更新word/开标一览表中相关数据
                         BillFileOperator_RalvaDex.UpdateDataFromTbqd(CurrentProjectInfo, detailInfo, billData);
 

@@ -1,11 +1,11 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Normal/CheckAndVerifyFileService_Normal.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// Result text of a failed row that Normal/CheckAndVerifyFileService_Normal.cs writes: the
+    /// text the Normal check Buss (011 and 022) stop on.
     /// </summary>
     public static class NotPassType
     {
-        public const string notPassed = "notPassed";
+        public const string notPassed = "失败";
     }
 }

@@ -4,13 +4,14 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// Text tables read by Kc/CheckAndVerifyFileService_Kc.cs, keyed as the callers key them.
-    /// The texts are not known from any other file, so each entry holds its own key.
+    /// The texts are not known from any other file, so each entry holds its own key, except the
+    /// failure text, which is the one the Kc check Buss (011 and 022) stop on.
     /// </summary>
     public static class Resources
     {
         public static readonly Dictionary<string, string> CONST_CN_Res = new Dictionary<string, string>
         {
-            ["Text_Error"] = "Text_Error",
+            ["Text_Error"] = "不符合",
         };
 
         public static readonly Dictionary<string, string> CONST_Content_Detected_Title = new Dictionary<string, string>

@@ -8,6 +8,8 @@ namespace FileVerification.DataService
     public static class VerificationCheckResult
     {
         public const string CheckFailures = "不通过";
+        /// <summary>A failure of the bid check: the text the RalvaDex bid check Buss stops on.</summary>
+        public const string BidCheckFailures = "检查失败";
         public const string CheckForSuccess = "CheckForSuccess";
     }
 }

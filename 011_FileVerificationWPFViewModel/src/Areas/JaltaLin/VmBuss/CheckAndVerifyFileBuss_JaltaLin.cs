@@ -28,13 +28,11 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
 
         public CheckAndVerifyFileBuss_JaltaLin(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
-            // The key is the file name under the project's Tenders folder. The value is the name
-            // the file gets inside the archive's tender folder, after a ProjectCode prefix. All
-            // three source files must exist there, or the copy in GenerateFileBegin throws.
+            // The key is the file name under the project's Tenders folder: the tenderbiz.xml the
+            // check generates. The value is the name the file gets inside the archive's tender
+            // folder, after a ProjectCode prefix.
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("bizmodel.xml", "投标文件_电子签名正文.xml");
-            ZipTenderFileListHast.Add("sign.info", "投标文件_电子签名文件.info");
-            ZipTenderFileListHast.Add("sign.small", "sign.small");
+            ZipTenderFileListHast.Add("tenderbiz.xml", "投标文件_电子签名正文.xml");
         }
 
         public Dictionary<string, string> ZipTenderFileListHast;
@@ -56,6 +54,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                 // Overwrites tenderbiz.xml with the template's bizmodel.xml each time, so
                 // generation always starts from the template before the filled-in values are
                 // applied.
+                Directory.CreateDirectory(rootpath);
                 File.Copy(path + "bizmodel.xml", rootpath + "\\tenderbiz.xml",true);
                 // Saved here and written back before returning, so the steps in between leave
                 // IsNeedUpdateWord as it was on entry.
@@ -83,7 +82,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                 isPass = true;
                 // isPass is taken from the manager's results only. The date-order entries added
                 // below carry "成功" and never change it.
-                isPass &= list.All(x => x.CheckResult != "失败");
+                isPass &= list.All(x => x.CheckResult != "未通过");
                 pList.AddRange(list);
 
                 // Each of these lookups yields null when no field matches or the value is empty,
@@ -269,9 +268,9 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                     }
                 }
 
-                // The entries added above never hold "失败", so this runs only when the manager's
+                // The entries added above never hold "未通过", so this runs only when the manager's
                 // list had no failure and the caller asked for the bid file check.
-                if (isCheckBuildFile &&!pList.Any(x => x.CheckResult == "失败"))
+                if (isCheckBuildFile &&!pList.Any(x => x.CheckResult == "未通过"))
                 {
                     //调用外部组件的方法效验
                     var ebidFile = AppDomain.CurrentDomain.BaseDirectory + "\\Tenders\\" + CurrentProjectInfo.ProjectID + "\\tender.ebid";
@@ -436,7 +435,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
             foreach (var item in ZipTenderFileListHast)
             {
                 File.Copy(rootpath + "\\" + item.Key, zipTenderPath + "\\" + xxtldoc + item.Value, true);
-                if(item.Key == "bizmodel.xml")
+                if(item.Key == "tenderbiz.xml")
                 {
                     // The attributes are read from the copied bizmodel.xml. genInfo is overwritten
                     // here, not appended.

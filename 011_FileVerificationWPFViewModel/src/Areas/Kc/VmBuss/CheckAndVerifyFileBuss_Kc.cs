@@ -25,12 +25,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
             : base(windowManager,messageBoxService)
         {
             // Each key is a file name in BaseDir, and each value is the suffix its copy gets after
-            // the project code. For example, code "P01" turns BidResult.dat into
-            // "P01BidResult.dat".
+            // the project code. The one entry is the file the check generates from the template's
+            // 电子投标文件签章.xml; code "P01" packs it as "P01DRAVANIX_标准版.xml".
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("电子投标文件签章.xml", "DRAVANIX_标准版.xml");
-            ZipTenderFileListHast.Add("投标P7签章数据文件.xml", "DRAVANIX_标准版P7.xml");
-            ZipTenderFileListHast.Add("BidResult.dat", "BidResult.dat");
+            ZipTenderFileListHast.Add("title_教育类_solretor.v", "DRAVANIX_标准版.xml");
         }
 
         public Dictionary<string, string> ZipTenderFileListHast;
@@ -79,20 +77,15 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
 
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> CheckAndVerifyFileList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 isPass = true;
-                // isPass is only true when no row carries the "验证通过" result, and this same test
-                // decides whether the trial build below runs.
-                isPass = isPass && checkAndVerifyFileList.All(x => x.CheckResult != "验证通过");
+                // isPass is only true when no row carries the "不符合" result (the Kc check
+                // service's failure text), and this same test decides whether the trial build
+                // below runs.
+                isPass = isPass && checkAndVerifyFileList.All(x => x.CheckResult != "不符合");
                 CheckAndVerifyFileList.AddRange(checkAndVerifyFileList);
                 if (isCheckBuildFile)
                 {
-                    if (!CheckAndVerifyFileList.Any(x => x.CheckResult == "验证通过"))
+                    if (!CheckAndVerifyFileList.Any(x => x.CheckResult == "不符合"))
                     {
-                        // GenerateFileBegin looks for the full package under the plain
-                        // GenFileTemplateEbid name. The project-prefixed copy is placed there
-                        // first and deleted again after the trial.
-                        string dicGenFileTemplateEbid = AppDomain.CurrentDomain.BaseDirectory + CommonConfig.UserDataPath + CurrentProjectInfo.ProjectID + "\\" + CommonConfig.GenFileTemplateEbid;
-                        string sourceFile = AppDomain.CurrentDomain.BaseDirectory + CommonConfig.UserDataPath + CurrentProjectInfo.ProjectID + "\\" + CurrentProjectInfo.ProjectID + CommonConfig.GenFileTemplateEbid; ;
-                        File.Copy(sourceFile, dicGenFileTemplateEbid, true);
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var _SavePathOld = vm.SavePath;
                         // Point the generator at a throwaway zip in the temp folder so the trial
@@ -121,7 +114,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         // SavePath names the real output.
                         File.Delete(vm.SavePath);
                         vm.SavePath = _SavePathOld;
-                        File.Delete(dicGenFileTemplateEbid);
                     }
                 }
 
@@ -182,7 +174,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 {
                     Idx = "序号",
                     CheckContent = "校验内容",
-                    CheckResult = "验证通过",
+                    CheckResult = "不符合",
                     ErrorInfo = ex.Message,
                     IsVisibilityLocation = Visibility.Hidden,
                 });
@@ -200,8 +192,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
         {
             var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             //提示：投标文件总包下的内容不应改变，否则可能会导致加密、签章、解密验签、生成失败
-            if (!System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + CommonConfig.UserDataPath + vm.CurrentProjectInfo.ProjectID + "\\"
-            + CommonConfig.GenFileTemplateEbid))
+            if (!System.IO.File.Exists(vm.CurrentProjectInfo.BaseDir + "title_教育类_solretor.v"))
             {
                 string errMessage = "投标文件模版的完整包不存在，请先下载投标文件模版的完整包";
                 if (isShowMsg)
@@ -254,7 +245,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                 File.Copy(projFileName + CommonConfig.UserDataPathPathSplit + ZipTenderFileItem.Key, projectManagerDir + CommonConfig.UserDataPathPathSplit + projectCode + ZipTenderFileItem.Value, true);
                 // Only the signature XML supplies the fingerprint and header attributes. genInfo
                 // is assigned here and appended to after zipping.
-                if (ZipTenderFileItem.Key == "电子投标文件签章.xml")
+                if (ZipTenderFileItem.Key == "title_教育类_solretor.v")
                 {
                     string filePath = projectManagerDir + CommonConfig.UserDataPathPathSplit + projectCode + ZipTenderFileItem.Value;
                     string fileMD5 = FileEncryptTool.GetMD5(filePath);

@@ -23,16 +23,14 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
     {
         /// <summary>
         /// Maps each file name in the project folder to the suffix it gets after the project code
-        /// inside the upload folder. For example, with project code P01, 报价表.xml is packaged as
-        /// upload\P01开标一览表.xml.
+        /// inside the upload folder. The one entry is the 投标文件.xml the check generates from the
+        /// template's 标书文件.xml; with project code P01 it is packaged as upload\P01投标文件.xml.
         /// </summary>
         public Dictionary<string, string> ZipTenderFileListHast;
         public CheckAndVerifyFileBuss_KcSj(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("标书文件.xml", "投标文件.xml");
-            ZipTenderFileListHast.Add("报价表.xml", "开标一览表.xml");
-            ZipTenderFileListHast.Add("封面文件.xml", "封面文件.xml");
+            ZipTenderFileListHast.Add("投标文件.xml", "投标文件.xml");
         }
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
         {
@@ -47,6 +45,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     xPath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, xFile) + "\\";
                 }
                 var savepath = AppDomain.CurrentDomain.BaseDirectory + @"ProjectFile\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(savepath);
                 // Overwrite the project's 投标文件.xml with the template copy, so generation below
                 // always starts from the template and not from a previous run.
                 File.Copy(xPath + "标书文件.xml", savepath + "\\投标文件.xml", true);
@@ -274,7 +273,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
             var message = "";
             // Packaging stops here without touching genInfo or any folder. A dialog shows only
             // when isShowMsg is set.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"ProjectFile\" + vm.CurrentProjectInfo.ProjectID + "\\" + ".xml"))
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"ProjectFile\" + vm.CurrentProjectInfo.ProjectID + "\\" + "投标文件.xml"))
             {
                 message = "未找到项目投标文件，文件整理终止";
                 if (isShowMsg)
@@ -310,7 +309,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 // Copies every mapped file. A missing source file throws, and this method does not
                 // catch that.
                 File.Copy(savePath + @"\" + zipTenderFileList.Key, upload + @"\" + projectCode + zipTenderFileList.Value, true);
-                if (zipTenderFileList.Key == "标书文件.xml")
+                if (zipTenderFileList.Key == "投标文件.xml")
                 {
                     var tempTenderPdf = upload + @"\" + projectCode + zipTenderFileList.Value;
                     var md5 = FileEncryptTool.GetMD5(tempTenderPdf);

@@ -26,8 +26,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
         public CheckAndVerifyFileBuss_Normal(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("ZBProject.xml", "\\开标一览表xml.xml");
-            ZipTenderFileListHast.Add("FileList.xml", "\\投标文件列表xml.xml");
+            ZipTenderFileListHast.Add(EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, "\\开标一览表xml.xml");
         }
 
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
@@ -45,8 +44,12 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                     templateDir = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, tenderCode) + "\\";
                 }
                 string projectDir = AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + CurrentProjectInfo.ProjectID;
+                // The template's export XML is copied into the project's work folder and filled
+                // there, as the custom-template check does with the same generator.
+                Directory.CreateDirectory(projectDir);
+                File.Copy(templateDir + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, projectDir + "\\" + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, true);
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
-                bool success = CheckAndVerifyFileManager.GetGenerateFile(ref logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\Generate", CurrentProjectInfo.XElementConfig,
+                bool success = CheckAndVerifyFileManager.GetGenerateFile(ref logInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, projectDir + "\\" + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, templateDir);
                 if (!success)
                 {
@@ -116,9 +119,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
         {
             var vmgenerate = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             string errorInfo = "";
-            // Packing requires the generated "技术标.doc" in the project's temp folder. Without it
-            // nothing is created and genInfo is left unchanged.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + vmgenerate.CurrentProjectInfo.ProjectID + "\\" + "技术标.doc"))
+            // Packing requires the export XML the check generates in the project's temp folder.
+            // Without it nothing is created and genInfo is left unchanged.
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + LocalApp.PathConfig.TempWordFolder + "\\" + vmgenerate.CurrentProjectInfo.ProjectID + "\\" + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml))
             {
                 errorInfo = "文件不存在,无法打包！";
                 if (isShowMsg)
@@ -157,11 +160,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
             //复制投标文件列表和ZB文件
             var newProjectCode = vmgenerate.CurrentProjectInfo.ProjectCode;
             // Each generated index file is copied into the zip folder under a name prefixed with
-            // the project code. Only the ZBProject copy is hashed and read to build genInfo.
+            // the project code. The generated export XML's copy is hashed and read to build genInfo.
             foreach (var zipTenderFile in ZipTenderFileListHast)
             {
                 System.IO.File.Copy(generateFilePath + "\\" + zipTenderFile.Key, tempZippath + "\\" + newProjectCode + zipTenderFile.Value, true);
-                if (zipTenderFile.Key == "ZBProject.xml")
+                if (zipTenderFile.Key == EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml)
                 {
                     //获取投标文件的MD5
                     var zipTenderFilePath = tempZippath + "\\" + newProjectCode + zipTenderFile.Value;

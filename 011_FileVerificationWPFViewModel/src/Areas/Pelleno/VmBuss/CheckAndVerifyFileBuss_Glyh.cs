@@ -38,9 +38,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
             // stay the first entry added. Each value is appended to the project code to name the
             // copy in TenderFileInfo.
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("SignedTenderFile.bds", "投标文件.uptg0");
-            ZipTenderFileListHast.Add("TenderFileProductInfo.info", "Environment.info");
-            ZipTenderFileListHast.Add("TenderFile.xml", "TenderFile.xml");
+            ZipTenderFileListHast.Add("NotationTemplate.xml", "投标文件.uptg0");
         }
 
         /// <summary>
@@ -67,7 +65,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
 
                 #region 将模板批注文件复制出来
                 var saveFileFolder = AppDomain.CurrentDomain.BaseDirectory + @"Temp\FileCreator\" + CurrentProjectInfo.ProjectID;
-                File.Copy(openFilePath + ZipTenderFileListHast.Keys.First(), saveFileFolder + @"\\NotationTemplate.xml", true);
+                Directory.CreateDirectory(saveFileFolder);
+                File.Copy(openFilePath + "SignedTenderFile.bds", saveFileFolder + @"\\NotationTemplate.xml", true);
                 #endregion
 
                 // The flag is read here and written back after generation and the test pack, so
@@ -95,13 +94,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                 var allInfoCollection = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 // A CheckResult of "--" marks a failed item. One such row is enough to make isPass
                 // false.
-                isPass = isPass && CheckAndVerifyFileInfoList.All(x => x.CheckResult != "--");
+                isPass = isPass && CheckAndVerifyFileInfoList.All(x => x.CheckResult != "检查未通过");
                 allInfoCollection.AddRange(CheckAndVerifyFileInfoList);
                 //电子标书校验
                 if (isCheckBuildFile)
                 {
                     // The electronic bid test pack runs only when every template check passed.
-                    if (!allInfoCollection.Any(x => x.CheckResult == "--"))
+                    if (!allInfoCollection.Any(x => x.CheckResult == "检查未通过"))
                     {
                         string Target = AppDomain.CurrentDomain.BaseDirectory + @"Temp\FileCreator\" + CurrentProjectInfo.ProjectID + @"\TemptEbidNotationTemplate.xml";
                         //复制一份模板批注文件到避免当前批注文件被FileCreator文件夹中的批注文件覆盖
@@ -252,7 +251,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                 // code "P1" with "TenderFile.xml" gives "P1TenderFile.xml".
                 File.Copy(openFilePath + "\\" + zipTenderFile.Key, TenderFileInfoPath + "\\" + procode + zipTenderFile.Value, true);
                 //如果是批注文档生成电子标书MD5并给电子标书与标书代码赋值
-                if (zipTenderFile.Key == "SignedTenderFile.bds")
+                if (zipTenderFile.Key == "NotationTemplate.xml")
                 {
                     var tenderFileMdiFilePath = TenderFileInfoPath + "\\" + procode + zipTenderFile.Value;
                     var tenderFileMdi = FileEncryptTool.GetMD5(tenderFileMdiFilePath);

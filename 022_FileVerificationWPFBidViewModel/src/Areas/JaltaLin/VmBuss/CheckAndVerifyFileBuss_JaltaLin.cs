@@ -27,7 +27,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
     public class CheckAndVerifyFileBuss_JaltaLin : CheckVmBussBase
     {
         /// <summary>
-        /// Maps each file name in the project's bidding folder to the suffix it gets after the
+        /// Maps each file name in the project folder (Main.ebid is the one the check generates)
+        /// to the suffix it gets after the
         /// project code when packed. For example, with project code "P1", Main.ebid is packed as
         /// "P1_Main.ebid" and BidFile.BidInfo as "P1_Info.ebid". GenerateFileBegin copies every
         /// entry, so both source files must exist.
@@ -69,7 +70,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 // On failure sss holds the reason, which is appended to the warning. The method
                 // then returns null, not an empty list, with isPass false, so callers must handle
                 // null.
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref sss, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, $"{xmlPath}graph\\", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, path))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref sss, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, $"{xmlPath}Main.ebid", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, path))
                 {
                     MessageBoxService.Warning("请打开最新程序生成投标文件。" + sss);
                     isPass = false;
@@ -81,7 +82,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 isPass = true;
                 // isPass starts from the manager's results. Checks added later only ever set it to
                 // false, never back to true.
-                isPass = isPass && checkAndVerifyFileInfoInfoListInfo.All(x => x.CheckResult != "校验不通过");
+                isPass = isPass && checkAndVerifyFileInfoInfoListInfo.All(x => x.CheckResult != "未通过");
                 CheckAndVerifyFileInfoInfoList.AddRange(checkAndVerifyFileInfoInfoListInfo);
                 //几项必填项检查.
                 var projectTenderName = CurrentProjectInfo.ProjectInfoList.Where(x => x.Name == "进场确认书编号").Select(x => x.Value).FirstOrDefault();
@@ -107,7 +108,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                     {
                                         Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                         CheckContent = "投标文件特定位置字段校验",
-                                        CheckResult = "校验不通过",
+                                        CheckResult = "未通过",
                                         ErrorInfo = "当前标书对应标段号与特定位置字段【进场确认书编号】不匹配,请检查。",
                                         WordFieldName = "定位标识"
                                     });
@@ -123,7 +124,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                     {
                                         Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                         CheckContent = "投标文件特定位置字段校验",
-                                        CheckResult = "校验不通过",
+                                        CheckResult = "未通过",
                                         ErrorInfo = "当前标书对应业务单元代码与特定位置字段【业务单元名称】不匹配,请检查。",
                                         WordFieldName = "定位标识"
                                     });
@@ -149,7 +150,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             CheckAndVerifyFileInfoInfoList.Add(new CheckAndVerifyFileInfo
                             {
                                 CheckContent = item.Name,
-                                CheckResult = "校验不通过",
+                                CheckResult = "未通过",
                                 ErrorInfo = "必须导入的文件为导入",
                                 Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible,
@@ -177,7 +178,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             {
                                 CheckContent = "业务单元名称必须为“业务单元代码”",
                                 WordFieldName = "$Project_100_0_1",
-                                CheckResult = "校验不通过",
+                                CheckResult = "未通过",
                                 ErrorInfo = "当前模板的业务单元名称，请进入特定位置重新配置为业务单元代码",
                                 Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible
@@ -189,7 +190,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             {
                                 CheckContent = "业务单元名称必须为“业务单元代码”",
                                 WordFieldName = "$Project_100_0_1",
-                                CheckResult = "校验不通过",
+                                CheckResult = "未通过",
                                 ErrorInfo = "当前模板的业务单元代码，请进入特定位置重新配置为业务单元名称",
                                 Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible
@@ -204,12 +205,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 {
                     // A trial pack and seal check runs only if no check has failed so far, so a
                     // failing bid never reaches generation.
-                    if (!CheckAndVerifyFileInfoInfoList.Any(x => x.CheckResult == "校验不通过"))
+                    if (!CheckAndVerifyFileInfoInfoList.Any(x => x.CheckResult == "未通过"))
                     {
-                        // The trial works on the bidding-folder Main.ebid. It is rebuilt from
-                        // Main_old.ebid, which must exist, and deleted again afterwards.
-                        string ebidPath = AppDomain.CurrentDomain.BaseDirectory + "bidding\\" + CurrentProjectInfo.ProjectID + "\\Main.ebid";
-                        File.Copy($"{AppDomain.CurrentDomain.BaseDirectory}bidding\\{CurrentProjectInfo.ProjectID}\\Main_old.ebid", ebidPath, true);
                         var currentSavePath = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var savePath = currentSavePath.SavePath;
                         // The shared view model's save path is pointed at a unique temp file, so
@@ -235,7 +232,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         }
                         File.Delete(currentSavePath.SavePath);
                         currentSavePath.SavePath = savePath;
-                        File.Delete(ebidPath);//2.11生成时没有删除Manin.ebid
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = _isNeedUpdateWordLocal;
@@ -288,7 +284,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 LogHelper.WriteLog("BidVerViewModel.GetCheckAndVerifyFileInfoInfoList Exception" + ex);
                 isPass = false;
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> tmp = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                tmp.Add(new CheckAndVerifyFileInfo { Idx = "1", CheckContent = "出现异常", CheckResult = "校验不通过", ErrorInfo = ex.InnerException != null ? ex.InnerException.Message : ex.Message, IsVisibilityLocation = Visibility.Hidden });
+                tmp.Add(new CheckAndVerifyFileInfo { Idx = "1", CheckContent = "出现异常", CheckResult = "未通过", ErrorInfo = ex.InnerException != null ? ex.InnerException.Message : ex.Message, IsVisibilityLocation = Visibility.Hidden });
                 return tmp;
             }
         }
@@ -307,9 +303,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 //暂存目录
                 string tmpPath = string.Empty, zip2007FilePath = string.Empty, zip2010FilePath = string.Empty;
                 string LogPath = AppDomain.CurrentDomain.BaseDirectory + "bidding\\" + currentSavePath.CurrentProjectInfo.ProjectID;
-                // Main.ebid in the project's bidding folder is required. Without it, generation
+                // The Main.ebid the check generates in the project folder is required. Without it, generation
                 // stops before anything is deleted or created.
-                if (!File.Exists($@"{LogPath}\Main.ebid"))
+                if (!File.Exists(currentSavePath.CurrentProjectInfo.BaseDir + "Main.ebid"))
                 {
                     tmpPath = "【投标文件生成出错】：请打开最新程序生成投标。";
                     if (isShowMsg)
@@ -372,7 +368,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 var projectCode = currentSavePath.CurrentProjectInfo.ProjectCode;
                 foreach (var item in ZipBidderFileListHast)
                 {
-                    File.Copy(LogPath + @"\" + item.Key, zipfileName + @"\" + projectCode + item.Value, true);
+                    File.Copy(currentSavePath.CurrentProjectInfo.BaseDir + item.Key, zipfileName + @"\" + projectCode + item.Value, true);
                     if (item.Key == "Main.ebid")
                     {
                         //获取投标人文件

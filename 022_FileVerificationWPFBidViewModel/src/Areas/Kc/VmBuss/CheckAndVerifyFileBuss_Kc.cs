@@ -104,7 +104,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         // regenerating the package cannot leave it lost; the backup copy is
                         // deleted once the comparison finishes.
                         var DistEvaBidBookPath = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + "-BackUP.xml";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + "-DistEvaBidBook.xml",
+                        Directory.CreateDirectory(Path.GetDirectoryName(DistEvaBidBookPath));
+                        File.Copy(unzipBiderPath + "DistEvaBidBook.xml",
                                   DistEvaBidBookPath,
                                   true);
                         var generateVm = ViewModelExtensions.GetVM<GenerateViewModel>(false);

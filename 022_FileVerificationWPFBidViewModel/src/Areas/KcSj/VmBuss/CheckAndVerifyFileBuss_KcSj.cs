@@ -68,18 +68,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                     CurrentProjectInfo.GetHideOrDiabledTableIds();
                     List<CheckAndVerifyFileInfo> checkAndVerifyFileInfoInfoList = CheckAndVerifyFileManager.GetCheckAndVerifyFileInfo(CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.ValidateList, null);
                     ThreadSafeObservableCollection<CheckAndVerifyFileInfo> CheckAndVerifyFileInfoInfoListThreadSafe = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                    // isPass stays true only if no item has CheckResult "错误"; the trial package
-                    // build below can still turn it false.
-                    isPass = isPass && checkAndVerifyFileInfoInfoList.All(x => x.CheckResult != "错误");
+                    // isPass stays true only if no item has CheckResult "不通过" (the KcSj check
+                    // service's failure text); the trial package build below can still turn it false.
+                    isPass = isPass && checkAndVerifyFileInfoInfoList.All(x => x.CheckResult != "不通过");
                     CheckAndVerifyFileInfoInfoListThreadSafe.AddRange(checkAndVerifyFileInfoInfoList);
                     if (isCheckBuildFile)
                     {
-                        // The trial package is built only when validation produced no "错误" item.
-                        if (!CheckAndVerifyFileInfoInfoListThreadSafe.Any(x => x.CheckResult == "错误"))
+                        // The trial package is built only when validation produced no "不通过" item.
+                        if (!CheckAndVerifyFileInfoInfoListThreadSafe.Any(x => x.CheckResult == "不通过"))
                         {
-                            string path = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" +
-                                   CurrentProjectInfo.ProjectID + @".xml";
-                            File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + @".Bidder", path, true);
                             var dd = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                             string SavePath = dd.SavePath;
                             // GenerateFileBegin writes to the view model's SavePath, so it is
@@ -111,7 +108,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             }                          
                             File.Delete(dd.SavePath);
                             dd.SavePath = SavePath;
-                            File.Delete(path);
                         }
                     }
                     // IsNeedUpdateWord is read before generation and written back here, so

@@ -62,23 +62,17 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                 var checkAndVerifyFileInfoList = CheckAndVerifyFileManager.GetCheckAndVerifyFileInfo(CurrentProjectInfo.TemplateFileType, CurrentProjectInfo,
                     CurrentProjectInfo.ValidateList);
                 var checkAndVerifyFileInfoInfoList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                // isPass becomes false when any rule check reports "失败"; an empty list counts as
+                // isPass becomes false when any rule check reports "检查未通过"; an empty list counts as
                 // passing.
-                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "失败");
+                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "检查未通过");
                 checkAndVerifyFileInfoInfoList.AddRange(checkAndVerifyFileInfoList);
                 if (isCheckBuildFile)
                 {
 
                     // The trial package is only built when no rule check failed, since a failing
                     // document would not produce a valid package.
-                    if(!checkAndVerifyFileInfoInfoList.Any(x=>x.CheckResult  == "失败"))
+                    if(!checkAndVerifyFileInfoInfoList.Any(x=>x.CheckResult  == "检查未通过"))
                     {
-                        var bidderFilePath = AppDomain.CurrentDomain.BaseDirectory + ProjectConst.TempDir + CurrentProjectInfo.ProjectID +"-1.zip";
-                        // The "<ProjectID>_upload.zip" file is copied to "<ProjectID>-1.zip" for
-                        // the duration of the build and removed afterwards; the source zip must
-                        // already exist in the temp directory or Copy throws into the catch below.
-                        System.IO.File.Copy(AppDomain.CurrentDomain.BaseDirectory + ProjectConst.TempDir +CurrentProjectInfo.ProjectID+ "_upload.zip",
-                            bidderFilePath, true);
                         var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
 
                         var dist = generateViewModel.SavePath;
@@ -114,7 +108,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                         }
                         System.IO.File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = dist;
-                        System.IO.File.Delete(bidderFilePath);
                     }
                     
 
