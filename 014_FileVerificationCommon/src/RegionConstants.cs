@@ -154,11 +154,12 @@ namespace FileVerification.Common.Utils
 namespace FileVerification.Common.Enums
 {
     /// <summary>
-    /// Names read by Areas/TalnoVia/VmBuss/CheckAndVerifyFileBuss_TalnoVia.cs.
+    /// Names read by Areas/TalnoVia/VmBuss/CheckAndVerifyFileBuss_TalnoVia.cs. Fail is the
+    /// failure text the TalnoVia and QuavoVel check services write.
     /// </summary>
     public static class ProjectInfoConstants
     {
-        public const string Fail = "Fail";
+        public const string Fail = "不通过";
         public const string Check = "Check";
         public const string Bid = "Bid";
         public const string Exception = "Exception";

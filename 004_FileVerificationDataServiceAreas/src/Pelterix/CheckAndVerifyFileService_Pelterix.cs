@@ -25,10 +25,10 @@ namespace FileVerification.DataService.Areas.Pelterix
             List<CheckAndVerifyFileInfo> configFileInfoList = new List<CheckAndVerifyFileInfo>();
 
             //设置基础目录
-            string filepath = AppDomain.CurrentDomain.BaseDirectory + @"SaveFileList\" + projectInfo.ProjectID + @"\";
+            string filepath = AppDomain.CurrentDomain.BaseDirectory + @"CheckAndVerify\" + projectInfo.ProjectID;
 
             //判断文件是否存在
-            string sysXmlPath = @"\sys.xml";
+            string sysXmlPath = @"\document.xml";
             int sum = 1;
             // If sys.xml is missing, only two failure rows are returned, numbered "2" and "3"
             // directly; sum is not used on this path.
@@ -145,7 +145,7 @@ namespace FileVerification.DataService.Areas.Pelterix
             string filepath = projectInfo.BaseDir;
 
             //判断文件是否存在
-            string sysXmlPath = @"\sys.xml";
+            string sysXmlPath = @"Bid.dbf";
             // Unlike the other method, the missing-config rows here are numbered 1 and 2 through
             // sum.
             int sum = 1;

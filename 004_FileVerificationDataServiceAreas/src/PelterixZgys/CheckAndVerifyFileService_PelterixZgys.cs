@@ -24,10 +24,9 @@ namespace FileVerification.DataService.Areas.PelterixZgys
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> cavflist = new List<CheckAndVerifyFileInfo>();
-            // The path is a plain concatenation, so the configured directory names must carry
-            // their own separators.
-            var priceLibDpath = AppDomain.CurrentDomain.BaseDirectory + ConfigInfo.WorkDirectoryName + projectInfo.ProjectID + ConfigInfo.PriceFileDirectoryName;
-            var tbbZbxxmbfile = ConfigInfo.TbbZbxxmbFileName;
+            // The file the check generated (FileIndex\<ProjectID>\endpricecheck.dat) gates the checks.
+            var priceLibDpath = AppDomain.CurrentDomain.BaseDirectory + @"FileIndex\" + projectInfo.ProjectID + @"\";
+            var tbbZbxxmbfile = "endpricecheck.dat";
             var yzSeq = 1;
             // If the template is missing, no field or table checks run and only the two fixed
             // failing rows are returned.
@@ -95,8 +94,8 @@ namespace FileVerification.DataService.Areas.PelterixZgys
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> cavflist = new List<CheckAndVerifyFileInfo>();
-            var priceLibDpath = AppDomain.CurrentDomain.BaseDirectory + ConfigInfo.WorkDirectoryName + projectInfo.ProjectID + ConfigInfo.PriceFileDirectoryName;
-            var tbbZbxxmbfile = ConfigInfo.TbbFileName;
+            var priceLibDpath = projectInfo.BaseDir;
+            var tbbZbxxmbfile = "BidBd1.xml";
             var yzSeq = 1;
             if (File.Exists(priceLibDpath + tbbZbxxmbfile))
             {

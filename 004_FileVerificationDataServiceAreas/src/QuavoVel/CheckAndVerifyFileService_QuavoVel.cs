@@ -20,8 +20,8 @@ namespace FileVerification.DataService.Areas.QuavoVel
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> fileInfoList = new List<CheckAndVerifyFileInfo>();
-            string sourceFile = AppDomain.CurrentDomain.BaseDirectory + HttpHelper.Folder + $"{projectInfo.ProjectID}\\业务表.xml";
-            string xmlPath = HttpHelper.BusinessDocPath;
+            string sourceFile = AppDomain.CurrentDomain.BaseDirectory + $"ProjectFile\\{projectInfo.ProjectID}\\";
+            string xmlPath = "BidderExport.xml";
             int listNum = 1;
             if (File.Exists(sourceFile + xmlPath))
             {
@@ -164,9 +164,9 @@ namespace FileVerification.DataService.Areas.QuavoVel
             List<CheckAndVerifyFileInfo> fileInfoList = new List<CheckAndVerifyFileInfo>();
 
             string sourceFile = projectInfo.BaseDir;
-            string xmlPath = HttpHelper.BusinessDocPath;
+            string xmlPath = "Bid.xml";
             int listNum = 1;
-            // All checks depend on the business document existing under the bidder's base
+            // All checks depend on the Bid.xml the check generated existing under the bidder's base
             // directory. Otherwise only the two missing-file failures are returned.
             if (File.Exists(sourceFile + xmlPath))
             {

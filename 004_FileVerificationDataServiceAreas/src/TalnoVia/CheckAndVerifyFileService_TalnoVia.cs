@@ -17,8 +17,8 @@ namespace FileVerification.DataService.Areas.TalnoVia
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             var list = new List<CheckAndVerifyFileInfo>();
-            string pdfWordFolder = AppDomain.CurrentDomain.BaseDirectory + ConstHelper.pdfWordFolder + projectInfo.ProjectID + @"\";
-            string pdfWordPath = ConstHelper.resultPDF;
+            string pdfWordFolder = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + projectInfo.ProjectID + @"\";
+            string pdfWordPath = "文件校验Xml_技术专家城电子标书.xml";
             int i = 1;
             if (File.Exists(pdfWordFolder + pdfWordPath))
             {
@@ -104,8 +104,8 @@ namespace FileVerification.DataService.Areas.TalnoVia
         {
             var list = new List<CheckAndVerifyFileInfo>();
             CheckAndVerifyFileInfo fileInfo = new CheckAndVerifyFileInfo();
-            string pdfWordFolder = AppDomain.CurrentDomain.BaseDirectory + ConstHelper.pdfWordFolder + projectInfo.ProjectID + @"\";
-            string pdfWordPath = ConstHelper.resultPDF;
+            string pdfWordFolder = projectInfo.BaseDir;
+            string pdfWordPath = "BidTemplate.xml";
             int i = 1;
             string generateBidFolder = pdfWordFolder + @"\";
             if (File.Exists(pdfWordFolder + pdfWordPath))

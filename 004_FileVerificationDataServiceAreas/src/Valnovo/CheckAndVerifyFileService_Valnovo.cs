@@ -20,8 +20,8 @@ namespace FileVerification.DataService.Areas.Valnovo
             List<CheckAndVerifyFileInfo> checkAndVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
 
             //打开文档
-            string fileFolder = AppDomain.CurrentDomain.BaseDirectory + ConstData.UserConfigFolderName + projectInfo.ProjectID + "\\";
-            string filePath = ConstData.LoadFileName;
+            string fileFolder = AppDomain.CurrentDomain.BaseDirectory + @"BidderFile\" + projectInfo.ProjectID + "\\";
+            string filePath = "DataConfigUse.xml";
             int i = 1;
 
             // A missing data file is reported as two unparsable entries, and no content checks
@@ -90,8 +90,8 @@ namespace FileVerification.DataService.Areas.Valnovo
             List<CheckAndVerifyFileInfo> checkAndVerifyFileInfoList = new List<CheckAndVerifyFileInfo>();
 
             //打开文档
-            string fileFolder = AppDomain.CurrentDomain.BaseDirectory + ConstData.UserConfigFolderName + projectInfo.ProjectID + "\\";
-            string filePath = ConstData.BidLoadFileName;
+            string fileFolder = projectInfo.BaseDir;
+            string filePath = "parameter.xml";
 
             int i = 1;
             if (File.Exists(fileFolder + filePath))

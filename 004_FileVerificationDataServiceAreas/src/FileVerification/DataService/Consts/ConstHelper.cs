@@ -11,7 +11,8 @@ namespace FileVerification.DataService
         public const string resultPDF = "resultPDF";
         public const string attachmentFileName = "attachmentFileName";
         public const string notEmpty = "notEmpty";
-        public const string checkNotPass = "checkNotPass";
+        /// <summary>Failure text of the TalnoVia check: the one its Buss (011 and 022) stop on.</summary>
+        public const string checkNotPass = "不通过";
         public const string attachmentFileNameMaxLength = "attachmentFileNameMaxLength";
         public const string attachmentName = "attachmentName";
         public const string checkPass = "checkPass";

@@ -2,11 +2,12 @@ namespace FileVerification.DataService
 {
     /// <summary>
     /// XML node, attribute and text names read by QuavoVel/CheckAndVerifyFileService_QuavoVel.cs.
-    /// No writer elsewhere fixes these values, so each value is the member's own name.
+    /// No writer elsewhere fixes these values, so each value is the member's own name, except the
+    /// failure text, which is the one the QuavoVel check Buss (011 and 022) stop on.
     /// </summary>
     public static class SysConstant
     {
-        public const string WRONG = "WRONG";
+        public const string WRONG = "不通过";
         public const string StartTime = "StartTime";
         public const string EndTime = "EndTime";
         public const string OptionalTrue = "OptionalTrue";

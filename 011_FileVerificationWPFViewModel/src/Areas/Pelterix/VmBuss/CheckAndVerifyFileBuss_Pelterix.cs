@@ -31,16 +31,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
         public Dictionary<string, string> ZipTenderFileListHast;
 
         /// <summary>
-        /// Fills the three files every tender package carries; GenerateFileBegin copies exactly
-        /// these and fails on File.Copy if any is absent.
+        /// Fills the file every tender package carries: the document.xml the check generates;
+        /// GenerateFileBegin copies exactly these and fails on File.Copy if any is absent.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CheckAndVerifyFileBuss_Pelterix(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
             ZipTenderFileListHast.Add("document.xml", "document.xml");
-            ZipTenderFileListHast.Add("content.xml", "content.xml");
-            ZipTenderFileListHast.Add("bidder_file_name.xml", "bidder_file_name.xml");
         }
 
         /// <summary>
@@ -63,6 +61,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     templateFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, templateMd5) + "\\";
                 }
                 var fileGenFolder = AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(fileGenFolder);
                 // The generated check file is written over a fresh copy of the template
                 // document.xml each run, so results from an earlier run never carry over.
                 File.Copy(templateFilePath + "document.xml", fileGenFolder + "\\document.xml", true);
@@ -82,8 +81,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 List<CheckAndVerifyFileInfo> checkAndVerifyFileInfoList = CheckAndVerifyFileManager.GetCheckAndVerifyFileInfo(CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.ValidateList);
                 var observable = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
 
-                // Any single "未通过" result fails the whole check; an empty result list passes.
-                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "未通过");
+                // Any single "不通过" result (the Pelterix check service's failure text) fails the
+                // whole check; an empty result list passes.
+                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "不通过");
                 observable.AddRange(checkAndVerifyFileInfoList);
 
                 // 判断投标人范字类型
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         observable.Add(new CheckAndVerifyFileInfo
                         {
                             CheckContent = "投标人范字类型表格",
-                            CheckResult = "未通过",
+                            CheckResult = "不通过",
                             ErrorInfo = "文档中定义的章节在投标文件里不存在,章节："+ string.Join(",", idList) + "已标记为特殊章节",
                             Idx = (observable.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -128,7 +128,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                             observable.Add(new CheckAndVerifyFileInfo
                             {
                                 CheckContent = "检查投标文件",
-                                CheckResult = "未通过",
+                                CheckResult = "不通过",
                                 ErrorInfo = "由于《投标人须知表》发生重大更改，请重新生成投标文件",
                                 Idx = (observable.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Collapsed
@@ -141,13 +141,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 if (isCheckBuildFile)
                 {
                     // 只有在校验成功时进行下一步检查
-                    if (!observable.Any(x => x.CheckResult == "未通过"))
+                    if (!observable.Any(x => x.CheckResult == "不通过"))
                     {
                         //生成新的下载文件；
-                        var downfile = AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + CurrentProjectInfo.ProjectID + "\\down.ebid";
-                        // The down.ebid copy exists only for the duration of this verification and
-                        // is deleted afterwards.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + CurrentProjectInfo.ProjectID + @"\temp.ebid", downfile, true);
                         var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var oldPath = generateViewModel.SavePath;
                         // SavePath is pointed at a unique temp file so GenerateFileBegin writes
@@ -169,7 +165,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = oldPath;
-                        File.Delete(downfile);
                     }
                 }
 
@@ -229,7 +224,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 {
                     Idx = "-1",
                     CheckContent = "内部错误",
-                    CheckResult = "未通过",
+                    CheckResult = "不通过",
                     ErrorInfo = e.Message,
                     IsVisibilityLocation = Visibility.Collapsed
                 });
@@ -245,9 +240,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
         {
             var projectViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             string msg = "";
-            // content.xml is written only once all fixed-format text is filled in, so its absence
-            // means the bid is incomplete; genInfo is left unchanged in that case.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + projectViewModel.CurrentProjectInfo.ProjectID + @"\content.xml"))
+            // document.xml is written by the check, so its absence means the bid is not checked;
+            // genInfo is left unchanged in that case.
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + GlobalConstant.CheckAndVerifyPath + projectViewModel.CurrentProjectInfo.ProjectID + @"\document.xml"))
             {
                 msg = "投标文件（固定格式文字）内容还没填写完。请返回至投标文件填写其余固定格式文字内容";
                 if (isShowMsg)

@@ -27,11 +27,6 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
 
-            //标书企业文件
-            ZipTenderFileListHast.Add("configdoc.xml", "configdoc.xml");
-            ZipTenderFileListHast.Add("signdoc.xml", "signdoc.xml");
-
-
             // endpricecheck.dat is the copy of the template configdoc.xml made during the check,
             // so it must exist before a package is generated.
             ZipTenderFileListHast.Add("endpricecheck.dat", "endpricecheck.dat");
@@ -60,6 +55,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 var ProjectPath = AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + CurrentProjectInfo.ProjectID;
                 string sourceFile = TemplatePath + "configdoc.xml";
                 string goalFile = ProjectPath + "\\endpricecheck.dat";
+                Directory.CreateDirectory(ProjectPath);
                 // The template's configdoc.xml is copied over the project's endpricecheck.dat on
                 // every run, replacing any earlier copy, before the generated file is produced
                 // from it.
@@ -84,7 +80,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 isPass = true;
                 // The date rules below add failed rows without clearing isPass, so the later
                 // package build checks the rows themselves through notPassFile.
-                isPass &= CheckAndVerifyFileInfoList.All(x => x.CheckResult != "不合格");
+                isPass &= CheckAndVerifyFileInfoList.All(x => x.CheckResult != "不通过");
                 ChcekAndVerifyFileList.AddRange(CheckAndVerifyFileInfoList);
 
                 //判断Word中包含的项目专用号的项目编号是否为空
@@ -107,7 +103,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "检查评标办法的专用表格",
-                            CheckResult = "不合格",
+                            CheckResult = "不通过",
                             ErrorInfo = "模板文件与评标办法不匹配模板包含的如下评标办法文件为空：" + string.Join(",", EmpFileError) + "；请检查招标人是否上传正确的招投标文件并重新解压模板.",
                             Idx = (ChcekAndVerifyFileList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -179,7 +175,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "检车评标时间格式",
-                            CheckResult = "不合格",
+                            CheckResult = "不通过",
                             ErrorInfo = "评标日期应在开标后4日至30日内，请重新核对时间后再点击【生成标书】",
                             Idx = (ChcekAndVerifyFileList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -197,7 +193,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "检车评标时间格式",
-                            CheckResult = "不合格",
+                            CheckResult = "不通过",
                             ErrorInfo = "开标日期应在投标截止时间之后，请重新核对时间后再点击【生成标书】",
                             Idx = (ChcekAndVerifyFileList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -215,7 +211,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "检车评标时间格式",
-                            CheckResult = "不合格",
+                            CheckResult = "不通过",
                             ErrorInfo = "投标截止时间应在开标时间之前，请重新核对时间后再点击【生成标书】",
                             Idx = (ChcekAndVerifyFileList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -233,7 +229,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "检车评标时间格式",
-                            CheckResult = "不合格",
+                            CheckResult = "不通过",
                             ErrorInfo = "评标日期应在开标后4日至30日内，请重新核对时间后再点击【生成标书】",
                             Idx = (ChcekAndVerifyFileList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -247,12 +243,10 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 if (isCheckBuildFile)
                 {
                     // The package is built and verified only when no row, including the date rows,
-                    // is marked "不合格".
-                    var notPassFile = ChcekAndVerifyFileList.Any(x => x.CheckResult == "不合格");
+                    // is marked "不通过".
+                    var notPassFile = ChcekAndVerifyFileList.Any(x => x.CheckResult == "不通过");
                     if (!notPassFile)
                     {
-                        string newFile = AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + CurrentProjectInfo.ProjectID + "\\生成文件.doc";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + CurrentProjectInfo.ProjectID + "\\检查文件.docx", newFile, true);
                         GenerateViewModel bidViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var genfilePath = bidViewModel.SavePath;
                         // GenerateFileBegin reads SavePath from the shared view model, so it is
@@ -329,7 +323,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 isPass = false;
                 var ChcekAndVerifyFileList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 // Idx "-1" marks the error row that replaces the whole list when any step throws.
-                ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo() { Idx = "-1", CheckContent = "检查错误", CheckResult = "不合格", ErrorInfo = ex.Message, IsVisibilityLocation = Visibility.Hidden });
+                ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo() { Idx = "-1", CheckContent = "检查错误", CheckResult = "不通过", ErrorInfo = ex.Message, IsVisibilityLocation = Visibility.Hidden });
                 return ChcekAndVerifyFileList;
             }
         }
@@ -344,9 +338,10 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
         {
             GenerateViewModel bidViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             string Msg = "";
-            // 检查文件.docx is the marker that a check has been run; without it nothing is generated
-            // and the method returns silently unless isShowMsg is set.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + bidViewModel.CurrentProjectInfo.ProjectID + "\\"+ "检查文件.docx"))
+            // endpricecheck.dat, which the check writes, is the marker that a check has been run;
+            // without it nothing is generated and the method returns silently unless isShowMsg
+            // is set.
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\FileIndex\\" + bidViewModel.CurrentProjectInfo.ProjectID + "\\"+ "endpricecheck.dat"))
             {
                 Msg = "未合格时，不能生成标书!";
                 if (isShowMsg) { bidViewModel.MessageBoxService.Error(Msg); }
@@ -402,9 +397,9 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
             {
                 //拷贝文件
                 File.Copy(newfilePath + "\\" + item.Key, JsonDir + "\\" + bidderAgencyCode + item.Value, true);
-                // Only configdoc.xml contributes to genInfo: its MD5 and four version and time
-                // attributes, separated by slashes.
-                if (item.Key == "configdoc.xml")
+                // Only endpricecheck.dat (the check's filled copy of configdoc.xml) contributes to
+                // genInfo: its MD5 and four version and time attributes, separated by slashes.
+                if (item.Key == "endpricecheck.dat")
                 {
                     var File1 = JsonDir + "\\" + bidderAgencyCode + item.Value;
                     var MD5 = FileEncryptTool.GetMD5(File1);

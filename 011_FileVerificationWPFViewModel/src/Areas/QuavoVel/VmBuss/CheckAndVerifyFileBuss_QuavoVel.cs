@@ -25,10 +25,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
             // Maps each workspace file name to the name it gets in the log folder, where it is
-            // prefixed with the project code; the template-config file keeps its own name.
-            ZipTenderFileListHast.Add(FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml);
-            ZipTenderFileListHast.Add(FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_TemplateExportFileXml, FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_BidderTemplateExportFileXml);
-            ZipTenderFileListHast.Add(FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_TmplConfigExportFileXml,FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_TmplConfigExportFileXml);
+            // prefixed with the project code: the bidder export the check generates.
+            ZipTenderFileListHast.Add(FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml, FileVerification.EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml);
         }
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
         {
@@ -51,14 +49,15 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 string newProjectPath = AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.ProjectIdDir + CurrentProjectInfo.ProjectID;
                 // The bidder export file is always overwritten with the template's tender export,
                 // so every check run builds from a fresh copy.
-                File.Copy(templatePath + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, newProjectPath + EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml, true);
+                Directory.CreateDirectory(newProjectPath);
+                File.Copy(templatePath + EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml, newProjectPath + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml, true);
 
                 // The flag is saved here and put back after all checks, because generation and the
                 // trial build below may change it.
                 var isUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 // On failure the method returns null rather than an empty list, and isPass is
                 // false.
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref result, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, newProjectPath + EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, templatePath))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref result, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, newProjectPath + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, templatePath))
                 {
                     MessageBoxService.Warning("生成失败！错误信息如下：" + result);
                     isPass = false;
@@ -362,11 +361,6 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                     //失败检查无错误则生成文件
                     if (!resultList.Any(x => x.CheckResult == EnvironmentUtil.BaseEnv.BaseEnv.FailCheckCodeCText))
                     {
-                        // GenerateFileBegin refuses to run without this QuavoVel save file. Copying
-                        // the project save under that name lets the trial build proceed, and the
-                        // copy is removed again below.
-                        string exportFilePath = AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.ProjectIdDir + CurrentProjectInfo.ProjectID + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_BidderProjectXmlSave;
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.ProjectIdDir + CurrentProjectInfo.ProjectID + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.BidderProjectSave, exportFilePath, true);
 
                         GenerateViewModel gvm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tmpFilepath = gvm.SavePath;
@@ -390,11 +384,10 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                             isPass = false;
                         }
 
-                        // The temporary package and the copied save file are deleted whether or
-                        // not verification reported errors.
+                        // The temporary package is deleted whether or not verification reported
+                        // errors.
                         File.Delete(gvm.SavePath);
                         gvm.SavePath = tmpFilepath;
-                        File.Delete(exportFilePath);
                     }
                 }
                 #endregion
@@ -463,9 +456,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             GenerateViewModel gvm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             string result = "";
 
-            // This file exists only after the check step has copied it. Without it nothing is
+            // This file exists only after the check step has generated it. Without it nothing is
             // built, and genInfo is left unchanged.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.ProjectIdDir + gvm.CurrentProjectInfo.ProjectID + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.QuavoVel_BidderProjectXmlSave))
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + EnvironmentUtil.BaseEnv.BaseEnv.ProjectIdDir + gvm.CurrentProjectInfo.ProjectID + @"\" + EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml))
             {
                 result = "工作区配置数据已缺失，请先进行检查模块后生成投标文件";
                 if (isShowMsg)
@@ -512,9 +505,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             foreach (var item in ZipTenderFileListHast)
             {
                 File.Copy(projectPath + @"\" + item.Key, TaskLogPath + @"\" + projectCode + item.Value, true);
-                // Only the tender export supplies the summary. Its MD5 and attributes are read
+                // Only the bidder export supplies the summary. Its MD5 and attributes are read
                 // from the copy in the log folder, which is the file that gets packaged.
-                if (item.Key == EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml)
+                if (item.Key == EnvironmentUtil.BaseEnv.BaseEnv.BidderExportFileXml)
                 {
                     var info = TaskLogPath + @"\" + projectCode + item.Value;
                     var md5 = FileEncryptTool.GetMD5(info);

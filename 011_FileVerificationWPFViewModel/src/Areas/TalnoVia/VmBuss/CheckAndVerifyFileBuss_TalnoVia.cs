@@ -21,16 +21,15 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
     public class CheckAndVerifyFileBuss_TalnoVia : CheckVmBussBase
     {
         /// <summary>
-        /// Each key is a file name inside the project's temp folder. Each value is appended after
-        /// ProjectCode to name the copy in the 原始目录 folder.
+        /// Each key is a file name inside the project's temp folder (the one the check generates from
+        /// the template's Bidder.xml). Each value is appended after ProjectCode to name the copy in
+        /// the 原始目录 folder.
         /// </summary>
         public Dictionary<string, string> ZipTenderFileListHast;
         public CheckAndVerifyFileBuss_TalnoVia(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("Bidder.xml", "Bidder.xml");
-            ZipTenderFileListHast.Add("Project.xml", "Project.xml");
-            ZipTenderFileListHast.Add("文件校验Xml_技术专家城电子标书", "文件校验Xml_技术专家城电子标书");
+            ZipTenderFileListHast.Add("文件校验Xml_技术专家城电子标书.xml", "Bidder.xml");
         }
 
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
@@ -53,6 +52,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                 string templateFileDir = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID;
                 // The template Bidder.xml is copied into the project's temp folder under the check
                 // file's name, and it overwrites any earlier copy.
+                Directory.CreateDirectory(templateFileDir);
                 File.Copy(templateFileBaseDir + "Bidder.xml", templateFileDir + @"\文件校验Xml_技术专家城电子标书.xml", true);
 
                 //是否需要更新word中的工期
@@ -84,7 +84,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                 isPass = true;
                 // isPass starts from the manager's own results only. Rows added later change it
                 // only where a branch sets it explicitly.
-                isPass = isPass & resultList.All(x => x.CheckResult != "失败");
+                isPass = isPass & resultList.All(x => x.CheckResult != "不通过");
                 checkAndVerifyFileInfoList.AddRange(resultList);
 
                 //外观评审文件列表验证
@@ -106,7 +106,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                         checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "外观评审文件列表验证",
-                            CheckResult = "失败",
+                            CheckResult = "不通过",
                             ErrorInfo = "以下文件排序为空，不能装订" + string.Join(",", pfbznameIsNullList) + "。请登录【湖南省信息类、工程类、服务类招标投标综合管理系统-湖南省信息类、工程类、服务类电子交易助手】下载相应的外观评审文件列表【文件列表.xml】文件,放到Config文件夹下即可。",
                             Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -179,7 +179,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                         checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "开标日期验证",
-                            CheckResult = "失败",
+                            CheckResult = "不通过",
                             ErrorInfo = "投标截止时间不能小于投标时间4个自然天",
                             Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -195,7 +195,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                     {
                         CheckContent = "开标日期验证",
-                        CheckResult = "失败",
+                        CheckResult = "不通过",
                         ErrorInfo = "竞价（竞拍）时间应大于投标截止时间，请修改！",
                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                         IsVisibilityLocation = Visibility.Visible,
@@ -208,7 +208,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                     {
                         CheckContent = "开标日期验证",
-                        CheckResult = "失败",
+                        CheckResult = "不通过",
                         ErrorInfo = "备注确认开始时间应大于竞拍时间，请修改！",
                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                         IsVisibilityLocation = Visibility.Visible,
@@ -228,7 +228,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                         checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                         {
                             CheckContent = "开标日期验证",
-                            CheckResult = "失败",
+                            CheckResult = "不通过",
                             ErrorInfo = "开标日期不能小于投标截止日期4个自然天，请修改！",
                             Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                             IsVisibilityLocation = Visibility.Visible,
@@ -242,7 +242,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo()
                     {
                         CheckContent = "开标日期验证",
-                        CheckResult = "失败",
+                        CheckResult = "不通过",
                         ErrorInfo = "竞价（竞拍）时间应大于开标时间，请修改！",
                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                         IsVisibilityLocation = Visibility.Visible,
@@ -254,16 +254,12 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
 
                 // The package is built and checked only when isCheckBuildFile is set, and the
                 // inner test skips it whenever any row so far, from the manager or from the date
-                // and list checks, reads "失败".
+                // and list checks, reads "不通过".
                 if (isCheckBuildFile)
                 {
                     //电子文件校验
-                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "失败"))
+                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "不通过"))
                     {
-                        string ebiddir = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + @"\" + CurrentProjectInfo.ProjectID + ".ebid";
-                        // This .ebid copy has to exist before GenerateFileBegin runs, because that
-                        // method returns without building anything when the file is missing.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + @"\文件校验Xml_技术专家城电子标书.xml", ebiddir, true);
 
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
 
@@ -363,7 +359,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                 {
                     Idx = "1",
                     CheckContent = "文件校验",
-                    CheckResult = "失败",
+                    CheckResult = "不通过",
                     ErrorInfo = ex.Message,
                     IsVisibilityLocation = Visibility.Hidden
 
@@ -376,9 +372,9 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
         {
             var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             string msg = "";
-            // Generation requires the .ebid produced by a prior validation. Without it, the method
+            // Generation requires the XML produced by a prior validation. Without it, the method
             // returns with genInfo unchanged.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + vm.CurrentProjectInfo.ProjectID + @"\" + vm.CurrentProjectInfo.ProjectID + ".ebid"))
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + vm.CurrentProjectInfo.ProjectID + @"\文件校验Xml_技术专家城电子标书.xml"))
             {
                 msg = "请先验证文件，再生成投标文件";
                 if (isShowMsg)
@@ -433,7 +429,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
 
                 // Only Bidder.xml feeds genInfo, using its MD5 and the directory attributes from
                 // the copied file.
-                if (item.Key == "Bidder.xml")
+                if (item.Key == "文件校验Xml_技术专家城电子标书.xml")
                 {
                     //获取g类特征码、目录Id、父目录Id
                     var md5 = FileEncryptTool.GetMD5(orginlDirectoryName + @"\" + ProjectCode + item.Value);

@@ -29,12 +29,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
         {
 
             ZipTenderFileListHast = new Dictionary<string, string>();
-            //商务文件
-            ZipTenderFileListHast.Add(EnvFile.dataConfigFileName, FileSource.file_sw.GetDescription());
-            //技术文件
-            ZipTenderFileListHast.Add(EnvFile.tenderFileName_j, FileSource.file_j.GetDescription());
-            //投标完整性和一致性声明函
-            ZipTenderFileListHast.Add(FileSource.file_t.GetDescription(), FileSource.file_t.GetDescription());
+            //商务文件: the data configuration the check generates
+            ZipTenderFileListHast.Add(EnvFile.dataConfigFileNameUse, FileSource.file_sw.GetDescription());
         }
 
         /// <summary>
@@ -54,6 +50,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                 }
 
                 string entitySheetFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(entitySheetFilePath);
                 File.Copy(downZbTemplateFileDir + EnvFile.dataConfigFileName, entitySheetFilePath + @"\" + EnvFile.dataConfigFileNameUse, true);
 
                 var isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
@@ -304,8 +301,6 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     //绑定文件名称
                     if (!thObCollection.Any(x => x.CheckResult == "不通过"))
                     {
-                        var tenderFileDir = AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + CurrentProjectInfo.ProjectID + @"\tenderFile.xml";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + CurrentProjectInfo.ProjectID + @"\dataConfig.xml", tenderFileDir, true);
 
 
                         //生成压缩包
@@ -389,7 +384,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
         {
             var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             //检验文件
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + vm.CurrentProjectInfo.ProjectID + @"\tenderFile.xml"))
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\BidderFile\" + vm.CurrentProjectInfo.ProjectID + @"\" + EnvFile.dataConfigFileNameUse))
             {
                 var errorInfo = "未含招标文件内容，请先点击校验文件";
                 if (isShowMsg)
@@ -440,7 +435,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                 File.Copy(fileDirRoot + @"\" + item.Key, tenderFileLiZhengLiaoDir + @"\" + fileName + item.Value, true);
 
 
-                if (item.Key == "dataConfig.xml")
+                if (item.Key == EnvFile.dataConfigFileNameUse)
                 {
 
                     var tenderFileDir1 = tenderFileLiZhengLiaoDir + @"\" + fileName + item.Value;

@@ -257,10 +257,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                     // do not block it.
                     if (!bidderFileInfoList.Any(x => x.CheckResult == "不通过"))//检验未通过的话就不做文件检验了
                     {
-                        string bidFilePath = AppDomain.CurrentDomain.BaseDirectory + $"投标方工具\\{CurrentProjectInfo.ProjectID}\\{DbfHelper.BidDbfName}";
-                        // The working-area dbf is copied up one level because GenerateFileBegin
-                        // reads the dbf from the project folder, not from the work area.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + $"投标方工具\\{CurrentProjectInfo.ProjectID}\\工作区\\{DbfHelper.BidDbfName}", bidFilePath, true);
 
                         GenerateViewModel genVM = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         string savePath = genVM.SavePath;
@@ -294,11 +290,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             }
                         }
                         // Cleanup runs only on the success path; an exception above leaves the
-                        // temp zip and the copied dbf in place and genVM.SavePath still pointing
-                        // at the temp file.
+                        // temp zip in place and genVM.SavePath still pointing at the temp file.
                         File.Delete(genVM.SavePath);
                         genVM.SavePath = savePath;
-                        File.Delete(bidFilePath);
                     }
                 }
 
@@ -369,9 +363,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 string tipInformation = string.Empty;
 
                 var template = genVM.CurrentProjectInfo;
-                var bidTempPath = $"{System.AppDomain.CurrentDomain.BaseDirectory}投标方工具\\{template.ProjectID}";
-                // Without the bidder-tool dbf nothing is packed and the method returns with
-                // genInfo unchanged.
+                var bidTempPath = template.BaseDir.TrimEnd('\\');
+                // Without the dbf the check generated in the project folder nothing is packed and
+                // the method returns with genInfo unchanged.
                 if (!File.Exists(bidTempPath + "\\" + DbfHelper.BidDbfName))
                 {
                     tipInformation = "数字证书文件丢失，请重新生成！";

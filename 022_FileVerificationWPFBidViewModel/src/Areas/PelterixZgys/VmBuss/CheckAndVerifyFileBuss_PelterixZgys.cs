@@ -66,7 +66,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;//是否需要重新生成相关的文件
                 // When generation fails, ebidWordPath holds the error text shown to the user, and
                 // the method returns null instead of a list.
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ebidWordPath, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + StaticObj.BidBd2FileName, xelementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, tempBaseDir))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ebidWordPath, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + StaticObj.BidBd1FileName, xelementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, tempBaseDir))
                 {
                     MessageBoxService.Warning("生成Word报错：" + ebidWordPath);
                     isPass = false;
@@ -171,9 +171,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     {
                         #region 生成EBID文件
 
-                        var bd2Path = AppDomain.CurrentDomain.BaseDirectory + @"Temp\ScreenWord\" + CurrentProjectInfo.ProjectID + @"_bidder2.ebid";
-
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp\ScreenWord\" + CurrentProjectInfo.ProjectID + @"_bidder2.doc", bd2Path, true);//拷贝Bd2文件，用ebid生成工具生成
 
                         var generateVM = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tempOldSavePath = generateVM.SavePath;
@@ -206,7 +203,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         File.Delete(generateVM.SavePath);
                         generateVM.SavePath = tempOldSavePath;
 
-                        File.Delete(bd2Path);
 
                         #endregion
                     }
@@ -293,7 +289,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                 string messageStr = string.Empty;
                 #region 第一层校验
                 var tempdir = AppDomain.CurrentDomain.BaseDirectory + StaticObj.ScreenWordFileBaseDirName + generateM.CurrentProjectInfo.ProjectID;
-                var tempBdPath = tempdir + StaticObj.BindBd2FileFullName;
+                var tempBdPath = generateM.CurrentProjectInfo.BaseDir + StaticObj.BidBd1FileName;
                 //校验bid应用环境
                 if (!File.Exists(tempBdPath))
                 {
@@ -369,7 +365,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
 
                 foreach (var item in ZipBidderFileListHast)
                 {
-                    File.Copy(tempdir + @"\" + item.Key, tempCopyFilesDir + @"\" + pCode + item.Value, true);
+                    File.Copy(generateM.CurrentProjectInfo.BaseDir + item.Key, tempCopyFilesDir + @"\" + pCode + item.Value, true);
 
                     //生成签名信息
                     if (item.Key == StaticObj.BidBd1FileName)

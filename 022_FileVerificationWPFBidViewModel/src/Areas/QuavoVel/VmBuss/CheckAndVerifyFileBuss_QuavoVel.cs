@@ -38,6 +38,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 if (!Directory.Exists(unZipFileDir))
                     unZipFileDir = StaticObj.MainBuss.UnZipBidTemplateFile(CurrentProjectInfo, extractPath);
 
+                File.Copy(unZipFileDir + ProjectInfoConstants.Bid + ".xml", CurrentProjectInfo.BaseDir + ProjectInfoConstants.Bid + ".xml", true);
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 var ErrorInfo = string.Empty;
                 if (!CheckAndVerifyFileManager.GetGenerateFile(ref ErrorInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.BaseDir + ProjectInfoConstants.Bid + ".xml", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipFileDir))
@@ -109,7 +110,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             if (vm == null)
                 return;
             var projectDir = AppDomain.CurrentDomain.BaseDirectory + @"Content\" + vm.CurrentProjectInfo.ProjectID;
-            if (!File.Exists(projectDir + @"\" + ProjectInfoConstants.Bid + ".ebid"))
+            if (!File.Exists(vm.CurrentProjectInfo.BaseDir + ProjectInfoConstants.Bid + ".xml"))
             {
                 if (isShowMsg)
                     vm.MessageBoxService.Error("未找到正式文件，请先生成正式文件再进行生成递交件");
@@ -119,7 +120,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             if (Directory.Exists(stageDir))
                 Directory.Delete(stageDir, true);
             Directory.CreateDirectory(stageDir + @"\Standard");
-            File.Copy(projectDir + @"\" + ProjectInfoConstants.Bid + ".ebid", stageDir + @"\" + ProjectInfoConstants.Bid + ".ebid", true);
+            File.Copy(vm.CurrentProjectInfo.BaseDir + ProjectInfoConstants.Bid + ".xml", stageDir + @"\" + ProjectInfoConstants.Bid + ".xml", true);
             foreach (var attachmentFile in vm.CurrentProjectInfo.AttachmentFileInfoList.ToList())
             {
                 var path = vm.CurrentProjectInfo.AttachmentDir + attachmentFile.RelativePath;

@@ -64,7 +64,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 // back to its prior value once the checks are done.
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 var ErrorInfo = string.Empty;
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ErrorInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + @"Bid\招标文件.docx", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipFileDir))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref ErrorInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, baseDir + "BidTemplate.xml", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unZipFileDir))
                 {
                     MessageBoxService.Warning($"报错提示：{ErrorInfo}");
                     isPass = false;
@@ -206,11 +206,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                     // The costly build-and-verify step runs only when every earlier check passed.
                     if (!ServerInfoList.Any(x => x.CheckResult == ProjectInfoConstants.Fail))
                     {
-                        var tempFilePath = AppDomain.CurrentDomain.BaseDirectory + @"Content\" + CurrentProjectInfo.ProjectID + $"_temp_{ProjectInfoConstants.Bid}.ebid";
-
-                        // Works on a temporary copy of Bid.ebid, which is deleted after
-                        // verification.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Content\" + CurrentProjectInfo.ProjectID + @"\" + ProjectInfoConstants.Bid + ".ebid", tempFilePath, true);
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tempSavePath = vm.SavePath;
 
@@ -233,7 +228,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         }
                         File.Delete(vm.SavePath);
                         vm.SavePath = tempSavePath;
-                        File.Delete(tempFilePath);
                     }
                 }
                 #endregion
@@ -316,9 +310,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 string tipInfo = string.Empty;
 
                 var projectid = AppDomain.CurrentDomain.BaseDirectory + @"Content\" + vm.CurrentProjectInfo.ProjectID;
-                // Without the formal Bid.ebid no package can be built, so the method returns
-                // before touching any folders.
-                if (!File.Exists(projectid + "\\Bid.ebid"))
+                // Without the BidTemplate.xml the check generates in the project folder no package
+                // can be built, so the method returns before touching any folders.
+                if (!File.Exists(vm.CurrentProjectInfo.BaseDir + "BidTemplate.xml"))
                 {
                     tipInfo = "未找到正式文件，请先生成正式文件再进行生成递交件";
                     if (isShowMsg)
@@ -372,7 +366,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                 {
                     // The destination name is the project code followed by the mapped name. For
                     // example, code "P01" gives "P01BidAttachment.xml".
-                    File.Copy(projectid + @"\" + item.Key, fileListDirPath + @"\" + projectCode + item.Value, true);
+                    File.Copy(vm.CurrentProjectInfo.BaseDir + item.Key, fileListDirPath + @"\" + projectCode + item.Value, true);
                     if (item.Key == "BidTemplate.xml")
                     {
                         string newPath = fileListDirPath + @"\" + projectCode + item.Value;

@@ -61,7 +61,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 
                 string tips = null;
                 if (!CheckAndVerifyFileManager.GetGenerateFile(ref tips, CurrentProjectInfo.TemplateFileType,
-                   CurrentProjectInfo, tarpath + @"\评标.doc", CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList,
+                   CurrentProjectInfo, xmlPath, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList,
                    CurrentProjectInfo.TableValidateList, null, null, tempWordPath))
                 {
                     this.MessageBoxService.Warning("核查文件不通过，异常信息：" + tips);
@@ -73,7 +73,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 var CheckAndVerifyFileInfoList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 isPass = true;
                 // Any row from the manager marked as an error fails the whole check.
-                isPass = isPass && list.All(x => x.CheckResult != "异常");
+                isPass = isPass && list.All(x => x.CheckResult != "不通过");
                 CheckAndVerifyFileInfoList.AddRange(list);
                 //检查工程编号
                 string projectNumber = CurrentProjectInfo.ProjectInfoList.Where(x => x.Name == "a_SgxkzbhLabel").Select(x => x.Value).FirstOrDefault();
@@ -100,7 +100,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                                     {
                                         Idx = (CheckAndVerifyFileInfoList.Count + 1).ToString(),
                                         CheckContent = "投标文件中【施工许可证编号】与工程介绍里的【施工许可证编号】缺失或者不一致.",
-                                        CheckResult = "异常",
+                                        CheckResult = "不通过",
                                         ErrorInfo = "请检查封面、企业简介表章节、投标函公章表的施工许可证编号是否一致",
                                         WordFieldName = "投标文件中【施工许可证编号】缺失或者不一致."
                                     });
@@ -120,7 +120,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                                     {
                                         Idx = (CheckAndVerifyFileInfoList.Count + 1).ToString(),
                                         CheckContent = "投标文件中【施工许可证编号】与工程介绍里的【施工许可证编号】缺失或者不一致.",
-                                        CheckResult = "异常",
+                                        CheckResult = "不通过",
                                         ErrorInfo = "请检查封面、企业简介表章节、投标函公章表的工程编号是否一致",
                                         WordFieldName = "投标文件中【工程编号】缺失或者不一致."
                                     });
@@ -146,7 +146,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             CheckAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo
                             {
                                 CheckContent = item.Name,
-                                CheckResult = "异常",
+                                CheckResult = "不通过",
                                 ErrorInfo = "请导入定制的xml文件",
                                 Idx = (CheckAndVerifyFileInfoList.Count + 1).ToString(),
                                 WordFieldName = item.Idx + "." + item.ParentIdx,
@@ -173,7 +173,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             {
                                 CheckContent = "无完整纸质投标函扫描件，需要添加标段编号",
                                 WordFieldName = "施工置业标段编号",
-                                CheckResult = "异常",
+                                CheckResult = "不通过",
                                 ErrorInfo = "正文缺少标段编号",
                                 Idx = (CheckAndVerifyFileInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = System.Windows.Visibility.Visible
@@ -185,7 +185,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             {
                                 CheckContent = "无完整纸质投标函扫描件，需要添加标段编号",
                                 WordFieldName = "施工置业标段编号",
-                                CheckResult = "异常",
+                                CheckResult = "不通过",
                                 ErrorInfo = "正文添加了标段编号",
                                 Idx = (CheckAndVerifyFileInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = System.Windows.Visibility.Visible
@@ -197,12 +197,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 {
                     // The trial archive is built only when every earlier check passed, because
                     // packing an invalid document gives no useful result.
-                    if (!CheckAndVerifyFileInfoList.Any(x => x.CheckResult == "异常"))
+                    if (!CheckAndVerifyFileInfoList.Any(x => x.CheckResult == "不通过"))
                     {
-                        string xmlPath2 = AppDomain.CurrentDomain.BaseDirectory + @"\BidFile\" + CurrentProjectInfo.ProjectID + @"\parameter.xml";
-                        // The supplier-proof copy of parameter.xml is put back in the project
-                        // root, where GenerateFileBegin requires it.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"\BidFile\" + CurrentProjectInfo.ProjectID + @"\供应商证明文件\parameter.xml", xmlPath2, true);
                         var GenerateVm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         string saveParh = GenerateVm.SavePath;
                         // SavePath is swapped to a unique temp .ebsp, so the trial build never
@@ -218,11 +214,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             GenEbidFileErrorInfo(CurrentProjectInfo, CheckAndVerifyFileInfoList, checkEbidFile.ErrMsg, new string[] { "文件" });
                             isPass = false;
                         }
-                        // The trial archive and the copied parameter.xml are removed, so only the
-                        // user's real output remains.
+                        // The trial archive is removed, so only the user's real output remains.
                         File.Delete(GenerateVm.SavePath);
                         GenerateVm.SavePath = saveParh;
-                        File.Delete(xmlPath2);
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = isNeedUpdateWord;
@@ -274,7 +268,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 {
                     Idx = "标段介绍",
                     CheckContent = "标段基本信息",
-                    CheckResult = "异常",
+                    CheckResult = "不通过",
                     ErrorInfo = ex.InnerException != null ? ex.InnerException.Message : ex.Message,
                     IsVisibilityLocation = System.Windows.Visibility.Hidden
                 });
@@ -295,8 +289,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 string savePath = generateVM.SavePath;
                 string tips = string.Empty;
                 string currentPath = AppDomain.CurrentDomain.BaseDirectory + @"\BidFile\" + generateVM.CurrentProjectInfo.ProjectID;
-                // Without the project's parameter.xml nothing is packed.
-                if (!File.Exists(currentPath + @"\parameter.xml"))
+                // Without the parameter.xml the check generated in the project folder nothing is
+                // packed.
+                if (!File.Exists(generateVM.CurrentProjectInfo.BaseDir + "parameter.xml"))
                 {
                     tips = "xml文件不存在！";
                     if (isShowMsg)
@@ -359,7 +354,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 {
                     // With ProjectCode "P1", parameter.xml lands at
                     // "供应商证明文件\程序数据\P1\程序数据\parameter.xml".
-                    File.Copy(currentPath + "\\" + item.Key, OtherFileTempDir + "\\" + PorjectCode + item.Value, true);
+                    File.Copy(generateVM.CurrentProjectInfo.BaseDir + item.Key, OtherFileTempDir + "\\" + PorjectCode + item.Value, true);
                     if (item.Key == "parameter.xml")
                     {
                         var md5Path = OtherFileTempDir + "\\" + PorjectCode + item.Value;
