@@ -63,7 +63,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin
     public static class ViewModelConstants
     {
         public const string 联合体协议 = "联合体协议";
-        public const string TableId = "TableId";
+        public const string TableId = "Id";
         public const string RowId = "RowId";
         public const string ExcelCol_C = "C";
         public const string ExcelCol_D = "D";
