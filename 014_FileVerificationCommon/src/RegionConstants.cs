@@ -49,11 +49,11 @@ namespace FileVerification.Common.Cpm
     /// </summary>
     public static class BaseConstant
     {
-        public const string FileExtension_zip = "FileExtension_zip";
+        public const string FileExtension_zip = ".zip";
         public const string FileExtension_gysw = "FileExtension_gysw";
         public const string XML_ATTRIBUTE_ALIAS = "XML_ATTRIBUTE_ALIAS";
         public const string BundleBidFileName = "BundleBidFileName";
-        public const string FileExtension_tb = "FileExtension_tb";
+        public const string FileExtension_tb = ".tb";
         public const string XML_NODE_ROOT = "XML_NODE_ROOT";
         public const string FileExtension_txb = "FileExtension_txb";
         public const string TempDir = "TempDir";
@@ -291,10 +291,10 @@ namespace FileVerification.Common.Tree
         public const string UpdateType_zip = "UpdateType_zip";
         public const string UpdateType_rar = "UpdateType_rar";
         public const string ProjectData = "ProjectData";
-        public const string UpdateType_ebid = "UpdateType_ebid";
+        public const string UpdateType_ebid = ".ebid";
         public const string TechTempalteDir = "TechTempalteDir";
         public const string CachedKeyXmlName = "CachedKeyXmlName";
-        public const string UpdateType_ssl = "UpdateType_ssl";
+        public const string UpdateType_ssl = ".ssl";
         public const string SslTemplateDir = "SslTemplateDir";
         public const string NoFile = "NoFile";
     }

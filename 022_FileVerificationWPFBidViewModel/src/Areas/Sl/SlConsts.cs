@@ -137,7 +137,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
         public const string config_fileName = "config_fileName";
         public const string bidFileExtension = "bidFileExtension";
         public const string bidFileHxExtension = "bidFileHxExtension";
-        public const string tbFileExtension_zxtb = "tbFileExtension_zxtb";
+        public const string tbFileExtension_zxtb = ".zxtb";
         public const string versin = "versin";
         public const string sectionBidInfo_version = "sectionBidInfo_version";
         public const string e_version = "e_version";
