@@ -210,7 +210,7 @@ namespace FileVerification.WPF
                     // ViewModelProvider<T>, which GetInstance resolves with TryResolve.
                     if (typeof(FileVerification.WPF.ViewModelBase.BaseViewModel).IsAssignableFrom(type) && !lstSingle.Contains(type.Name) && type.Name != "BaseViewModel")
                     {
-                        if (type.Name.EndsWith("ViewModel") || type.Name.Contains("WordEditViewModel"))
+                        if (type.Name.EndsWith("ViewModel") || type.Name.Contains("ViewModel"))
                         {
                             var providerType = typeof(ViewModelProvider<>).MakeGenericType(type);
                             builder.RegisterType(providerType).SingleInstance();

@@ -641,9 +641,11 @@ namespace FileVerification.WPF.ViewModel
             switch (CurrentProjectInfo.TemplateFileType)
             {
                 case Common.TemplateFileType.KC_1_1:
+                case Common.TemplateFileType.交通机电资格预审文件及附录附件:
                     dict = Env_Kc.wordCodeRelationDic;
                     break;
                 case Common.TemplateFileType.QuavoVel:
+                case Common.TemplateFileType.银离类项目资格预审文件及附录附件:
                     dict = Env_QuavoVel.wordCodeRelationDic;
                     break;
             }

@@ -600,9 +600,12 @@ namespace FileVerification.Common
         [System.ComponentModel.Description("(公投专版)")]
         Gt = 1,
         /// <summary>
+        /// The land edition: the same value as Gt, "1", which MainViewModel writes and checks for land-edition files.
+        /// </summary>
+        国土版 = 1,
+        /// <summary>
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
-        国土版 = 2,
         ConstructionMode = 3,
         PwbqSy = 4,
         十九版评标 = 5,
@@ -746,11 +749,11 @@ namespace FileVerification.Common
         /// <summary>
         /// Members the callers use that this list did not hold; they take the next free values.
         /// </summary>
-        ADD_MENU_WORD = 31,
-        AddProject_30 = 32,
-        AddProject_37 = 33,
-        AddProject_40 = 34,
-        AttachmentFileUpload = 35,
+        ADD_MENU_WORD = 367,
+        AddProject_30 = 368,
+        AddProject_37 = 369,
+        AddProject_40 = 370,
+        AttachmentFileUpload = 371,
         BiaoPing = 36,
         Bid = 37,
         BidConfig = 38,
@@ -911,7 +914,10 @@ namespace FileVerification.Common
         TemplateBIDExportV50_GXWLCSDX = 193,
         TemplateBIDExportV50_XSBJ_Tender = 194,
         TemplateExportWord = 195,
-        TemplateNotSet = 196,
+        /// <summary>
+        /// No template type set: 0, the value an unset field holds.
+        /// </summary>
+        TemplateNotSet = 0,
         TemplateZHJMGYXJX_WORD = 197,
         TenderFileEvaluation = 198,
         TenderFileType = 199,

@@ -17,10 +17,10 @@ namespace FileVerification.WPF.Bid.Areas
 		{
 			return templateFileType switch
 			{
-				TemplateFileType.Sj => new FileVerification.WPF.Bid.Areas.Sj.ViewTool_Sj(),
-				TemplateFileType.IxreRa => new FileVerification.WPF.Bid.Areas.IxreRa.ViewTool_IxreRa(),
-				TemplateFileType.Kcsj => new FileVerification.WPF.Bid.Areas.Kcsj.ViewTool_Kcsj(),
-				TemplateFileType.Pelterix => new FileVerification.WPF.Bid.Areas.Pelterix.ViewTool_Pelterix(),
+				TemplateFileType.Sj or TemplateFileType.设计文件 => new FileVerification.WPF.Bid.Areas.Sj.ViewTool_Sj(),
+				TemplateFileType.IxreRa or TemplateFileType.建筑师负责制设计文件 => new FileVerification.WPF.Bid.Areas.IxreRa.ViewTool_IxreRa(),
+				TemplateFileType.Kcsj or TemplateFileType.招标文件_广西_康采尔设计施工合并 => new FileVerification.WPF.Bid.Areas.Kcsj.ViewTool_Kcsj(),
+				TemplateFileType.Pelterix or TemplateFileType.工程咨询标段采购监理_广西_南宁市 => new FileVerification.WPF.Bid.Areas.Pelterix.ViewTool_Pelterix(),
 				_ => new ViewTool(),
 			};
 		}

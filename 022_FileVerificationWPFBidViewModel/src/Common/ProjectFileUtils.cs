@@ -38,7 +38,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Common
             var zbTempDir = Path.Combine(new string[] { prjFile.BaseDir + "招标文件_AutoGenerate" });
 
             // Each known template type has its own locator for the tender XML; any other type
-            // falls back to unzipping Zb.zip in the same folder.
+            // falls back to unzipping Zb.zip in the same folder. Each case also names the type that
+            // VmBussFactory sends to the same region.
             switch(prjFile.TemplateFileType)
             {
                 case TemplateFileType.DBFXS_Zb_2017SHX_V1:
@@ -47,36 +48,46 @@ namespace FileVerification.WPF.Bid.ViewModel.Common
                 case TemplateFileType.FhggSX_Zb:
                 case TemplateFileType.WuYeShangWu_Zb:
                 case TemplateFileType.QtxsSX_Zb:
+                case TemplateFileType.资格预审公告条件_广西_最高投标限价预审查:
                     zbFilePath = MainVmBuss_RalvaDex.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.FHGG_ZGYS_V1:
                 case TemplateFileType.QTXS_ZGYS_V1:
                 case TemplateFileType.WYGS_SX_ZGYS_V1:
                 case TemplateFileType.TLBYZLZ_ZGYS_V1:
+                case TemplateFileType.合同_材料设备采购合同模板_广西_非监督招标_最高投标限价预审查:
                      zbFilePath = MainVmBuss_JaltaLin.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.FJJL_V1:
+                case TemplateFileType.监理投标资格预审文件:
                      zbFilePath = MainVmBuss_FjJl.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.Welvovio_V1:
+                case TemplateFileType.标段_设备材料采购_广西_全过程咨询:
                     zbFilePath = MainVmBuss_Welvovio.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.KcV1:
+                case TemplateFileType.招标文件_广西_normelia:
                      zbFilePath = MainVmBuss_Kc.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.Sj:
+                case TemplateFileType.设计文件:
                      zbFilePath = MainVmBuss_Sj.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.IXRERA_V1:
+                case TemplateFileType.建筑师负责制设计文件:
                      zbFilePath = MainVmBuss_IxreRa.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.KcSj_V1:
+                case TemplateFileType.招标文件_广西_康采尔设计施工合并:
                      zbFilePath = MainVmBuss_KcSj.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.Pelterix_V1:
+                case TemplateFileType.工程咨询标段采购监理_广西_南宁市:
                      zbFilePath = MainVmBuss_Pelterix.GetZbXmlFile(zbTempDir);
                     break;
                 case TemplateFileType.PelterixZgys_V1:
+                case TemplateFileType.工程咨询总包采购监理_广西_南宁市:
                      zbFilePath = MainVmBuss_PelterixZgys.GetZbXmlFile(zbTempDir);
                     break;
                 default:

@@ -31,46 +31,83 @@ namespace FileVerification.Business.DataManager
         public static ICheckAndVerifyFileService CreateCheckAndVerifyFileService(TemplateFileType templateFileType)
         {
             // Any template type without its own case falls through to the Normal checker, so this
-            // method never returns null.
+            // method never returns null. Each case names this part's type first, then the tender and
+            // bid types that the VmBussFactory of 011 and 022 sends to the same region.
             switch (templateFileType)
             {
                 case TemplateFileType.投标人封皮:
+                case TemplateFileType.监理:
+                case TemplateFileType.监理投标资格预审文件:
                     return new DataService.Areas.Fjjl.CheckAndVerifyFileService_Fjjl(); 
                 case TemplateFileType.招标人封皮:
+                case TemplateFileType.招标:
+                case TemplateFileType.资格预审公告条件_广西_最高投标限价预审查:
                     return new DataService.Areas.Ralvadex.CheckAndVerifyFileService_Ralvadex();
                 case TemplateFileType.招标人投标人审查表:
+                case TemplateFileType.资格预审文件及附录附件有评分因素:
+                case TemplateFileType.合同_材料设备采购合同模板_广西_非监督招标_最高投标限价预审查:
                     return new DataService.Areas.Jaltalin.CheckAndVerifyFileService_Jaltalin();
                 case TemplateFileType.废标项审核表:
+                case TemplateFileType.标准资格预审文件及附录附件:
+                case TemplateFileType.标段_最高投标限价预审查_非监督_施工:
                     return new DataService.Areas.RalvaDexNormal.CheckAndVerifyFileService_RalvaDexNormal();
                 case TemplateFileType.废标项审核表资格预审:
+                case TemplateFileType.标准资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段最高投标限价预审查_非监督_总包:
                     return new DataService.Areas.RalvaDexNormalZgys.CheckAndVerifyFileService_RalvaDexNormalZgys();
                 case TemplateFileType.勘查:
+                case TemplateFileType.交通机电资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_normelia:
                     return new DataService.Areas.Kc.CheckAndVerifyFileService_Kc();
                 case TemplateFileType.设计:
+                case TemplateFileType.室内装饰资格预审文件及附录附件:
+                case TemplateFileType.设计文件:
                     return new DataService.Areas.Sj.CheckAndVerifyFileService_Sj();
                 case TemplateFileType.勘查设计:
+                case TemplateFileType.科创器材资格预审文件及附录附件及器材清单:
+                case TemplateFileType.招标文件_广西_康采尔设计施工合并:
                     return new DataService.Areas.KcSj.CheckAndVerifyFileService_KcSj();
                 case TemplateFileType.隧道软基处理:
+                case TemplateFileType.银离类项目资格预审文件及附录附件:
+                case TemplateFileType.标段_勘设_材料_全过程跟踪审计:
                     return new DataService.Areas.QuavoVel.CheckAndVerifyFileService_QuavoVel();
                 case TemplateFileType.隧道软基处理投标资格预审:
+                case TemplateFileType.银离类项目资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段_总包_勘设_材料_全过程跟踪审计:
                     return new DataService.Areas.TalnoVia.CheckAndVerifyFileService_TalnoVia();
                 case TemplateFileType.设立承包部:
+                case TemplateFileType.市设一级建造师执业文书:
+                case TemplateFileType.监理中标服务费广西_标段:
                     return new DataService.Areas.Sl.CheckAndVerifyFileService_Sl();
                 case TemplateFileType.设立承包部投标资格预审:
+                case TemplateFileType.市设一级建造师执业文书有评分因素:
+                case TemplateFileType.监理中标服务费广西_标段_总包:
                     return new DataService.Areas.Valnovo.CheckAndVerifyFileService_Valnovo();
                 // This type gets the checker from the Glyh area, while the generator switch takes
                 // its Glyh generator from the Sl area.
                 case TemplateFileType.投标人资格条件落实表:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_钢筋连接:
                     return new DataService.Areas.Glyh.CheckAndVerifyFileService_Glyh();
                 case TemplateFileType.甲方家数及定标情况登记表:
+                case TemplateFileType.室内装饰建筑师及结构工程师执业文书:
+                case TemplateFileType.建筑师负责制设计文件:
                     return new DataService.Areas.IxreRa.CheckAndVerifyFileService_IxreRa();
                 case TemplateFileType.操作备案承诺书:
+                case TemplateFileType.非招标普通施工招标资格预审文件及附录附件:
+                case TemplateFileType.标段_设备材料采购_广西_全过程咨询:
                     return new DataService.Areas.Welvovio.CheckAndVerifyFileService_Welvovio();
                 case TemplateFileType.工程量清单工程造价播报表:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件:
+                case TemplateFileType.工程咨询标段采购监理_广西_南宁市:
                     return new DataService.Areas.Pelterix.CheckAndVerifyFileService_Pelterix();
                 case TemplateFileType.工程量清单工程造价播报表投标资格预审:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件有评分因素:
+                case TemplateFileType.工程咨询总包采购监理_广西_南宁市:
                     return new DataService.Areas.PelterixZgys.CheckAndVerifyFileService_PelterixZgys();
                 case TemplateFileType.公路施工项目异常低价投标复核:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
+                case TemplateFileType.工程量清单_广西_省本级_政府采购_钢结构:
                     return new DataService.Areas.Jalnolix.CheckAndVerifyFileService_Jalnolix();
                 default:
                     return new DataService.Areas.Normal.CheckAndVerifyFileService_Normal();
@@ -88,41 +125,77 @@ namespace FileVerification.Business.DataManager
             switch (templateFileType)
             {
                 case TemplateFileType.投标人封皮:
+                case TemplateFileType.监理:
+                case TemplateFileType.监理投标资格预审文件:
                     return new FileVerification.DataService.Areas.Fjjl.DataGenerateService_FjJl();
                 case TemplateFileType.招标人封皮:
+                case TemplateFileType.招标:
+                case TemplateFileType.资格预审公告条件_广西_最高投标限价预审查:
                     return new FileVerification.DataService.Areas.Ralvadex.DataGenerateService_Ralvadex();
                 case TemplateFileType.招标人投标人审查表:
+                case TemplateFileType.资格预审文件及附录附件有评分因素:
+                case TemplateFileType.合同_材料设备采购合同模板_广西_非监督招标_最高投标限价预审查:
                     return new FileVerification.DataService.Areas.Jaltalin.DataGenerateService_Jaltalin();
                 case TemplateFileType.废标项审核表:
+                case TemplateFileType.标准资格预审文件及附录附件:
+                case TemplateFileType.标段_最高投标限价预审查_非监督_施工:
                     return new DataService.Areas.RalvaDexNormal.DataGenerateService_RalvaDexNormal();
                 case TemplateFileType.废标项审核表资格预审:
+                case TemplateFileType.标准资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段最高投标限价预审查_非监督_总包:
                     return new FileVerification.DataService.Areas.RalvaDexNormalZgys.DataGenerateService_RalvaDexNormalZgys();
 
                 case TemplateFileType.勘查:
+                case TemplateFileType.交通机电资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_normelia:
                     return new FileVerification.DataService.Areas.Kc.DataGenerateService_Kc();
                 case TemplateFileType.设计:
+                case TemplateFileType.室内装饰资格预审文件及附录附件:
+                case TemplateFileType.设计文件:
                     return new FileVerification.DataService.Areas.Sj.DataGenerateService_Sj();
                 case TemplateFileType.勘查设计:
+                case TemplateFileType.科创器材资格预审文件及附录附件及器材清单:
+                case TemplateFileType.招标文件_广西_康采尔设计施工合并:
                     return new FileVerification.DataService.Areas.KcSj.DataGenerateService_KcSj();
                 case TemplateFileType.隧道软基处理:
+                case TemplateFileType.银离类项目资格预审文件及附录附件:
+                case TemplateFileType.标段_勘设_材料_全过程跟踪审计:
                     return new FileVerification.DataService.Areas.QuavoVel.DataGenerateService_QuavoVel();
                 case TemplateFileType.隧道软基处理投标资格预审:
+                case TemplateFileType.银离类项目资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段_总包_勘设_材料_全过程跟踪审计:
                     return new FileVerification.DataService.Areas.TalnoVia.DataGenerateService_TalnoVia();
                 case TemplateFileType.设立承包部:
+                case TemplateFileType.市设一级建造师执业文书:
+                case TemplateFileType.监理中标服务费广西_标段:
                     return new DataService.Areas.Sl.DataGenerateService_Sl();
                 case TemplateFileType.设立承包部投标资格预审:
+                case TemplateFileType.市设一级建造师执业文书有评分因素:
+                case TemplateFileType.监理中标服务费广西_标段_总包:
                     return new FileVerification.DataService.Areas.Valnovo.DataGenerateService_Valnovo();
                 case TemplateFileType.投标人资格条件落实表:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_钢筋连接:
                     return new FileVerification.DataService.Areas.Sl.DataGenerateService_Glyh();
                 case TemplateFileType.甲方家数及定标情况登记表:
+                case TemplateFileType.室内装饰建筑师及结构工程师执业文书:
+                case TemplateFileType.建筑师负责制设计文件:
                     return new FileVerification.DataService.Areas.IxreRa.DataGenerateService_IxreRa();
                 case TemplateFileType.公路施工项目异常低价投标复核:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
+                case TemplateFileType.工程量清单_广西_省本级_政府采购_钢结构:
                     return new FileVerification.DataService.Areas.Jalnolix.DataGenerateService_Jalnolix();
                 case TemplateFileType.操作备案承诺书:
+                case TemplateFileType.非招标普通施工招标资格预审文件及附录附件:
+                case TemplateFileType.标段_设备材料采购_广西_全过程咨询:
                     return new FileVerification.DataService.Areas.Welvovio.DataGenerateService_Welvovio();
                 case TemplateFileType.工程量清单工程造价播报表:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件:
+                case TemplateFileType.工程咨询标段采购监理_广西_南宁市:
                     return new FileVerification.DataService.Areas.Pelterix.DataGenerateService_Pelterix();
                 case TemplateFileType.工程量清单工程造价播报表投标资格预审:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件有评分因素:
+                case TemplateFileType.工程咨询总包采购监理_广西_南宁市:
                     return new FileVerification.DataService.Areas.PelterixZgys.DataGenerateService_PelterixZgys();
                 default:
                     return new DataService.Areas.Normal.DataGenerateService_Normal();

@@ -475,48 +475,85 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         /// <summary>
         /// Maps each template type to its environment subclass; the subclasses override the virtual
         /// members here. Types not listed fall back to Env_Normal, so a new enum value gets default
-        /// behaviour until a case is added.
+        /// behaviour until a case is added. Each case also names the tender and bid types that the
+        /// VmBussFactory of 011 and 022 sends to the same region.
         /// </summary>
         public static BaseEnv GetEnv(TemplateFileType templateFileType)
         {
             switch (templateFileType)
             {
                 case TemplateFileType.FjJl:
+                case TemplateFileType.监理:
+                case TemplateFileType.监理投标资格预审文件:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl.Env_FjJl();
                 case TemplateFileType.RalvaDex:
+                case TemplateFileType.招标:
+                case TemplateFileType.资格预审公告条件_广西_最高投标限价预审查:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex.Env_RalvaDex();
                 case TemplateFileType.JaltaLin:
+                case TemplateFileType.资格预审文件及附录附件有评分因素:
+                case TemplateFileType.合同_材料设备采购合同模板_广西_非监督招标_最高投标限价预审查:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.JaltaLin.Env_JaltaLin();
                 case TemplateFileType.RalvaDexNormal:
+                case TemplateFileType.标准资格预审文件及附录附件:
+                case TemplateFileType.标段_最高投标限价预审查_非监督_施工:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal.Env_RalvaDexNormal();
                 case TemplateFileType.RalvaDexNormalZgys:
+                case TemplateFileType.标准资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段最高投标限价预审查_非监督_总包:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormalZgys.Env_RalvaDexNormalZgys();
                 case TemplateFileType.Jalnolix:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件有退出机制:
+                case TemplateFileType.工程量清单_广西_省本级_政府采购_钢结构:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Jalnolix.Env_Jalnolix();
                 case TemplateFileType.KcSj:
+                case TemplateFileType.科创器材资格预审文件及附录附件及器材清单:
+                case TemplateFileType.招标文件_广西_康采尔设计施工合并:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj.Env_KcSj();
                 case TemplateFileType.Kc:
+                case TemplateFileType.交通机电资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_normelia:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Kc.Env_Kc();
                 case TemplateFileType.Sj:
+                case TemplateFileType.室内装饰资格预审文件及附录附件:
+                case TemplateFileType.设计文件:
                     // KcSj and Sj map to different classes even though both cover survey/design.
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Sj();//勘察设计
                 case TemplateFileType.JzsfzhRalvaDexZz:
+                case TemplateFileType.室内装饰建筑师及结构工程师执业文书:
+                case TemplateFileType.建筑师负责制设计文件:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa.Env_IxreRa();
                 case TemplateFileType.QuavoVel:
+                case TemplateFileType.银离类项目资格预审文件及附录附件:
+                case TemplateFileType.标段_勘设_材料_全过程跟踪审计:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel.Env_QuavoVel();
                 case TemplateFileType.TalnoVia:
+                case TemplateFileType.银离类项目资格预审文件及附录附件有评分因素:
+                case TemplateFileType.标段_总包_勘设_材料_全过程跟踪审计:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia.Env_TalnoVia();
                 case TemplateFileType.Sl:
+                case TemplateFileType.市设一级建造师执业文书:
+                case TemplateFileType.监理中标服务费广西_标段:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl.Env_Sl();
                 case TemplateFileType.ValnoVo:
+                case TemplateFileType.市设一级建造师执业文书有评分因素:
+                case TemplateFileType.监理中标服务费广西_标段_总包:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.ValnoVo.Env_ValnoVo();
                 case TemplateFileType.Glyh:
+                case TemplateFileType.救助类营设项目资格预审文件及附录附件:
+                case TemplateFileType.招标文件_广西_钢筋连接:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Glyh.Env_Glyh();
                 case TemplateFileType.Welvovio:
+                case TemplateFileType.非招标普通施工招标资格预审文件及附录附件:
+                case TemplateFileType.标段_设备材料采购_广西_全过程咨询:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Welvovio.Env_Welvovio();
                 case TemplateFileType.Pelterix:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件:
+                case TemplateFileType.工程咨询标段采购监理_广西_南宁市:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix.Env_Pelterix();
                 case TemplateFileType.PelterixZgys:
+                case TemplateFileType.勘察费用招标资格预审文件及附录附件有评分因素:
+                case TemplateFileType.工程咨询总包采购监理_广西_南宁市:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys.Env_PelterixZgys();
                 default:
                     return new FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Normal();

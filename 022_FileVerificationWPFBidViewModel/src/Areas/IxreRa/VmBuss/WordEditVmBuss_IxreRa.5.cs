@@ -78,14 +78,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 case "Table1_3_1_1":
                     // The custom-table cases do not use outTable, so they still open when no
                     // TableValidate entry matches.
-                    var userAssignModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.IxreRa);
+                    var userAssignModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.建筑师负责制设计文件);
                     userAssignModel.Init(projectEditInfo, new ProjectInfoTabParam { TabId = "ProItem-UserAssign", TabName = "Table1_3_1_1" });
                     // These windows are opened through EmptyWindowViewModel at 900 by 556, not
                     // through WindowManager.
                     result = EmptyWindowViewModel.ShowDialog(userAssignModel, 900, 556);
                     break;
                 case "Table1_3_1_3":
-                    var subContractModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.IxreRa);
+                    var subContractModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.建筑师负责制设计文件);
                     subContractModel.Init(projectEditInfo, new ProjectInfoTabParam { TabId = "ProItem-SubContract", TabName = "Table1_3_1_3" });
                     result = EmptyWindowViewModel.ShowDialog(subContractModel, 900, 556);
                     break;
@@ -121,14 +121,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                 #region 进度预付款
                 case "Table13_2_1":
-                    var progressAdvanceModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.IxreRa);
+                    var progressAdvanceModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.建筑师负责制设计文件);
                     progressAdvanceModel.Init(projectEditInfo, new ProjectInfoTabParam { TabId = "plannedProgressAdvance", TabName = "Table13_2_1" });
                     result = EmptyWindowViewModel.ShowDialog(progressAdvanceModel, 900, 556);
                     break;
                 #endregion
                 #region 进度预付款 专项费用进度支付
                 case "Table14_1_1":
-                    var specialCostModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.IxreRa);
+                    var specialCostModel = VmBussFactory.CreateCustTableViewModel(TemplateFileType.建筑师负责制设计文件);
                     specialCostModel.Init(projectEditInfo, new ProjectInfoTabParam { TabId = "progressAdvanceConSpecialCost", TabName = "Table14_1_1" });
                     result = EmptyWindowViewModel.ShowDialog(specialCostModel, 900, 556);
                     break;
