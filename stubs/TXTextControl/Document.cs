@@ -270,10 +270,12 @@ namespace TXTextControl
         public DocumentTargetCollection DocumentTargets { get; } = new DocumentTargetCollection();
         public void Activate() { }
         public void Deactivate() { }
-        public void Load(string data, StreamType streamType) { }
-        public void Load(byte[] data, BinaryStreamType streamType) { }
-        public void Save(out string data, StringStreamType streamType) { data = ""; }
-        public void Save(out byte[] data, BinaryStreamType streamType) { data = new byte[0]; }
+        readonly DocumentContent content = new DocumentContent();
+        string text = "";
+        public void Load(string data, StreamType streamType) => text = content.Load(data, streamType);
+        public void Load(byte[] data, BinaryStreamType streamType) => text = content.Load(data, streamType);
+        public void Save(out string data, StringStreamType streamType) { data = text; }
+        public void Save(out byte[] data, BinaryStreamType streamType) { data = content.Save(text, streamType); }
     }
 
     public class FormattingStyle

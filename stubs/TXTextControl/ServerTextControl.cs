@@ -1,5 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): ServerTextControl. It holds the
-// loaded text in memory and its collections as plain values; no document is laid out.
+// loaded text in memory and its collections as plain values; no document is laid out. Loading and saving
+// go through DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text).
 using System;
 
 namespace TXTextControl
@@ -32,36 +33,31 @@ namespace TXTextControl
         public PageSize PageSize { get; set; } = new PageSize();
         public HeaderFooterCollection HeadersAndFooters => Sections.GetItem().HeadersAndFooters;
 
+        readonly DocumentContent content = new DocumentContent();
         public void Load(string data, StreamType streamType) => Load(data, streamType, null);
-        public void Load(string data, StreamType streamType, LoadSettings settings)
-        {
-            if (streamType == StreamType.PlainText || streamType == StreamType.HTMLFormat || streamType == StreamType.RichTextFormat)
-                Text = data;
-            else
-                Text = System.IO.File.Exists(data) ? System.IO.File.ReadAllText(data) : "";
-        }
+        public void Load(string data, StreamType streamType, LoadSettings settings) => Text = content.Load(data, streamType);
         public void Load(System.IO.Stream stream, StreamType streamType) => Load(stream, streamType, null);
-        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) => Text = new System.IO.StreamReader(stream).ReadToEnd();
+        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) => Text = content.Load(stream, streamType);
         public void Load(byte[] data, BinaryStreamType streamType) => Load(data, streamType, null);
-        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Text = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]);
-        public void Load(string data, StringStreamType streamType) => Text = data;
-        public void Load(string data, StringStreamType streamType, LoadSettings settings) => Text = data;
+        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Text = content.Load(data, streamType);
+        public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
+        public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Text = data; }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
-        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllText(fileName, Text ?? "");
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType));
         public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
         public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
         {
-            var bytes = System.Text.Encoding.UTF8.GetBytes(Text ?? "");
+            var bytes = content.Save(Text, streamType);
             stream.Write(bytes, 0, bytes.Length);
         }
         public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
-        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = System.Text.Encoding.UTF8.GetBytes(Text ?? "");
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType);
         public void Save(out string data, StringStreamType streamType) => data = Text;
         public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
 
-        public void Append(string data, StreamType streamType, AppendSettings settings) => Text += System.IO.File.Exists(data) ? System.IO.File.ReadAllText(data) : "";
-        public void Append(byte[] data, BinaryStreamType streamType, AppendSettings settings) => Text += System.Text.Encoding.UTF8.GetString(data ?? new byte[0]);
+        public void Append(string data, StreamType streamType, AppendSettings settings) => Text += new DocumentContent().Load(data, streamType);
+        public void Append(byte[] data, BinaryStreamType streamType, AppendSettings settings) => Text += DocumentContent.TextOf(data ?? new byte[0]);
         public void Append(string data, StringStreamType streamType, AppendSettings settings) => Text += data;
 
         public int Find(string text) => Find(text, 0, FindOptions.None);
