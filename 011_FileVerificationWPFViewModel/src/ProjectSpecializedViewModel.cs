@@ -312,7 +312,7 @@ namespace FileVerification.WPF.ViewModel
                 Dictionary<string, string> hastId = null;
                 try
                 {
-                    // param is a JSON object holding the table "Id" and the row "RowId". Malformed
+                    // param is a JSON object holding the table "tableId" and the row "rowId". Malformed
                     // JSON is swallowed and treated like a missing row; a valid object lacking
                     // either key throws KeyNotFoundException from the indexer below.
                     hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
@@ -326,14 +326,14 @@ namespace FileVerification.WPF.ViewModel
                     return;
                 }
 
-                var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+                var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
                 if (tiptitle == null)
                 {
                     MessageBoxService.Warning("删除数据异常！");
                     return;
                 }
 
-                var delrow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+                var delrow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
                 if (delrow == null)
                 {
                     MessageBoxService.Warning("删除数据异常！");
@@ -357,7 +357,7 @@ namespace FileVerification.WPF.ViewModel
             Dictionary<string, string> hastId = null;
             try
             {
-                // Same JSON shape as delete: "Id" and "RowId". Bad input here returns silently
+                // Same JSON shape as delete: "tableId" and "rowId". Bad input here returns silently
                 // with no message.
                 hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
             }
@@ -370,13 +370,13 @@ namespace FileVerification.WPF.ViewModel
                 return;
             }
 
-            var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+            var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
             if (tiptitle == null)
             {
                 return;
             }
 
-            var currow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+            var currow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
             if (currow == null)
             {
                 return;
@@ -417,13 +417,13 @@ namespace FileVerification.WPF.ViewModel
                 return;
             }
 
-            var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+            var tiptitle = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
             if (tiptitle == null)
             {
                 return;
             }
 
-            var currow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+            var currow = tiptitle.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
             if (currow == null)
             {
                 return;

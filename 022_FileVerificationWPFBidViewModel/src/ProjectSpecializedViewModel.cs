@@ -272,7 +272,7 @@ namespace FileVerification.WPF.Bid.ViewModel {
                 Dictionary<string, string> hastId = null;
                 try
                 {
-                    // The parameter is expected to be JSON with "Id" (the table) and "RowId" (the
+                    // The parameter is expected to be JSON with "tableId" (the table) and "rowId" (the
                     // row). If it can't be parsed, the user gets a warning and nothing is deleted.
                     hastId = FileVerification.Common.JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
                 }
@@ -284,13 +284,13 @@ namespace FileVerification.WPF.Bid.ViewModel {
                     MessageBoxService.Warning("删除数据时发生错误！"); return;
                 }
 
-                ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+                ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
                 if (table == null)
                 {
                     MessageBoxService.Warning("删除数据时发生错误！"); return;
                 }
 
-                var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+                var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
                 if (item == null)
                 {
                     MessageBoxService.Warning("删除数据时发生错误！"); return;
@@ -328,13 +328,13 @@ namespace FileVerification.WPF.Bid.ViewModel {
             if (hastId == null)
             { return; }
 
-            ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+            ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
             if (table == null)
             {
                 return;
             }
 
-            var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+            var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
             if (item == null)
             {
                 return;
@@ -372,13 +372,13 @@ namespace FileVerification.WPF.Bid.ViewModel {
             if (hastId == null)
             { return; }
 
-            ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["Id"]);
+            ProjectTable table = ProjectTabList.FirstOrDefault(a => a.Id == hastId["tableId"]);
             if (table == null)
             {
                 return;
             }
 
-            var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]);
+            var item = table.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]);
             if (item == null)
             {
                 return;

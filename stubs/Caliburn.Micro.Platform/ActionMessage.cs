@@ -1,5 +1,6 @@
 // Stand-in for the Caliburn.Micro WPF platform part: an action that calls a method of the view model
-// (the DataContext of the element it is attached to) when its trigger fires.
+// (the nearest DataContext, from the element it is attached to upwards, that has the method: an element
+// in an item template reaches the view's model) when its trigger fires.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,13 +15,14 @@ namespace Caliburn.Micro
     {
         public string MethodName { get; set; }
 
-        /// <summary>Argument texts: $eventArgs, $source, $dataContext, $view, 'text', a number, or an element name.</summary>
+        /// <summary>Argument texts: $eventArgs, $source, $dataContext, $view, 'text', a number, or an element name;
+        /// "$this.Path" or "elementName.Path" gives the value at that property path.</summary>
         public List<string> Parameters { get; } = new List<string>();
 
         protected override void Invoke(object eventArgs)
         {
             var source = this.AssociatedObject;
-            var target = source?.DataContext;
+            var target = FindTarget(source, this.MethodName, this.Parameters.Count);
             if (target == null || string.IsNullOrEmpty(this.MethodName))
             {
                 return;
@@ -41,8 +43,35 @@ namespace Caliburn.Micro
             Action.Invoke(target, this.MethodName, FindView(source) as DependencyObject, source, eventArgs, args);
         }
 
+        private static object FindTarget(FrameworkElement source, string methodName, int parameterCount)
+        {
+            DependencyObject current = source;
+            while (current != null)
+            {
+                var context = (current as FrameworkElement)?.DataContext;
+                if (context != null && Action.FindMethod(context.GetType(), methodName, parameterCount) != null)
+                {
+                    return context;
+                }
+                current = LogicalTreeHelper.GetParent(current) ?? (current is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(current) : null);
+            }
+            return source?.DataContext;
+        }
+
         private object Evaluate(string text, FrameworkElement source, object eventArgs)
         {
+            var dot = text.IndexOf('.');
+            if (dot > 0 && !text.StartsWith("'") && !double.TryParse(text, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out _))
+            {
+                var head = text.Substring(0, dot);
+                object value = head.ToLowerInvariant() == "$this" ? source
+                    : (FindView(source) as FrameworkElement)?.FindName(head) ?? source.FindName(head);
+                foreach (var name in text.Substring(dot + 1).Split('.'))
+                {
+                    value = value?.GetType().GetProperty(name)?.GetValue(value);
+                }
+                return value;
+            }
             switch (text.ToLowerInvariant())
             {
                 case "$eventargs":

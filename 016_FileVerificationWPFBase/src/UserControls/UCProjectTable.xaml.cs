@@ -551,8 +551,8 @@ namespace FileVerification.WPFBase.UserControls
                             stackPanel1.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                             stackPanel1.Orientation = System.Windows.Controls.Orientation.Horizontal;
                             stackPanel1.Children.Add(CreateButton("Add", 0, colIndex - 1, 1, 1, 57, tabItem.Id, horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, TabHaedBackground));
-                            // ColPicker is routed to the view model's DeleteItem with the table
-                            // id, not a row id.
+                            // ColPicker is the bulk add: the view model's TabPage_AddBulkButtonClick
+                            // takes the table id.
                             stackPanel1.Children.Add(CreateButton("ColPicker", 0, colIndex - 1, 1, 1, 57, tabItem.Id, horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, TabHaedBackground));
                             border1.Child = stackPanel1;
                             stackPanel.Children.Add(border1);
@@ -1091,19 +1091,19 @@ namespace FileVerification.WPFBase.UserControls
                 case "Add":
                     // The method is called by name on the DataContext, with the button's parameter
                     // as its only argument.
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "AddItem", null, null, null, new object[] { parms[1] });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "TabPage_AddButtonClick", null, null, null, new object[] { parms[1] });
                     break;
                 case "ColPicker":
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "DeleteItem", null, null, null, new object[] { parms[1] });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "TabPage_AddBulkButtonClick", null, null, null, new object[] { parms[1] });
                     break;
                 case "Up":
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "UpItem", null, null, null, new object[] { parms[1] });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "TabPage_UpButtonClick", null, null, null, new object[] { parms[1] });
                     break;
                 case "Down":
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "DownItem", null, null, null, new object[] { parms[1] });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "TabPage_DownButtonClick", null, null, null, new object[] { parms[1] });
                     break;
                 case StyleConstants.Delete:
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "DeleteItem", null, null, null, new object[] { parms[1] });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "TabPage_DelButtonClick", null, null, null, new object[] { parms[1] });
                     break;
                 default:
                     break;
