@@ -12,6 +12,8 @@ namespace FileVerification.WPF.Views {
     public partial class WordProjectInfoView : WindowBase {
         public WordProjectInfoView() {
             InitializeComponent();
+            // The grid's rows come from its DataSource property, which has no CLR accessor for XAML.
+            prjInfoGrid.SetBinding(BaseModelGrid.DataSourceProperty, "ProjectEdit.ProjectNumberList");
         }
     }
 }
