@@ -24,8 +24,8 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
         {
             List<CheckAndVerifyFileInfo> list = new List<CheckAndVerifyFileInfo>();
 
-            string savePath = AppDomain.CurrentDomain.BaseDirectory + @"RalvaDexNormal\" + projectInfo.ProjectID + @"\CheckResultData.json";
-            string fileName = @"WordPdf\ResultBase.json";
+            string savePath = AppDomain.CurrentDomain.BaseDirectory + @"Files\" + projectInfo.ProjectID + @"\";
+            string fileName = @"标书.xml";
             int index = 1;
             if (File.Exists(savePath + fileName))
             {
@@ -111,7 +111,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
 
             CheckAndVerifyFileInfo errorCheck = new CheckAndVerifyFileInfo();
             string savePath = projectInfo.BaseDir;
-            string fileName = @"WordPdf\ResultBase.json";
+            string fileName = @"BidAttr.xml";
             int index = 1;
             if (File.Exists(savePath + fileName))
             {

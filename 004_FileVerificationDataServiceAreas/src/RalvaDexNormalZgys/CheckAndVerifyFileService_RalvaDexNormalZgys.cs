@@ -30,8 +30,8 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
             List<CheckAndVerifyFileInfo> returnList = new List<CheckAndVerifyFileInfo>();
             // The path is built by plain concatenation, so ProjectDataPath must not end with a
             // separator.
-            string projectBasePath = AppDomain.CurrentDomain.BaseDirectory + AppNormalConfig.ProjectDataPath + @"\\" + projectInfo.ProjectID + @"\\";
-            string settingFilePath = AppNormalConfig.SettingFileName;
+            string projectBasePath = AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + projectInfo.ProjectID + @"/";
+            string settingFilePath = "施工招标文件.docx";
             int index = 1;
             // The setting file's presence stands for "data has been saved"; without it no field
             // checks run.
@@ -110,9 +110,9 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
             //返回结果列表
             List<CheckAndVerifyFileInfo> returnList = new List<CheckAndVerifyFileInfo>();
             //项目基础路径
-            string projectBasePath = AppDomain.CurrentDomain.BaseDirectory + AppNormalConfig.ProjectDataPath + @"\\" + projectInfo.ProjectID + @"\\";
+            string projectBasePath = projectInfo.BaseDir;
             //设置文件路径
-            string settingFilePath = AppNormalConfig.SettingFileName;
+            string settingFilePath = "BidderFile.xml";
             int index = 1;
             if (File.Exists(projectBasePath + settingFilePath))
             {

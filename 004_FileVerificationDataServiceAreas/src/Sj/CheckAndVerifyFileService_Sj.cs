@@ -23,7 +23,7 @@ namespace FileVerification.DataService.Areas.Sj
 
             // The reference file sits under XmlFile in the application base directory and is named
             // by project ID with TableRow.xml appended.
-            string ltcTableXMLIampath = AppDomain.CurrentDomain.BaseDirectory + "XmlFile/" + projectInfo.ProjectID + "TableRow.xml";//投标文件对应的ltc表格参考文件
+            string ltcTableXMLIampath = AppDomain.CurrentDomain.BaseDirectory + "oldProjectZips/" + projectInfo.ProjectID + "/Technicalfile.xml";//检查生成的投标文件
 
             int index = 1;
             if (File.Exists(ltcTableXMLIampath))
@@ -90,7 +90,7 @@ namespace FileVerification.DataService.Areas.Sj
             CheckAndVerifyFileInfo info = new CheckAndVerifyFileInfo();
             // The reference file is looked up by BaseDir with TableRow.xml appended, so BaseDir is
             // expected to end with a path separator.
-            string ltcTableXMLIampath = projectInfo.BaseDir + "TableRow.xml";//投标文件对应的ltc表格参考文件
+            string ltcTableXMLIampath = projectInfo.BaseDir + "BidderFileName";//检查生成的投标文件 (StaticObj.BidderFileName)
             int index = 1;
             if (File.Exists(ltcTableXMLIampath))
             {

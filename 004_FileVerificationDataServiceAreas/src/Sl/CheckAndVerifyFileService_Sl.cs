@@ -23,8 +23,8 @@ namespace FileVerification.DataService.Areas.Sl
             List<CheckAndVerifyFileInfo> checkResultList = new List<CheckAndVerifyFileInfo>();
             // The data folder is keyed by ProjectID under the application's base directory, and
             // the trailing separator is needed because file names are appended as is.
-            string rootPath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFiles\\" + projectInfo.ProjectID + "\\";
-            string fileName_2 = "2.json";
+            string rootPath = AppDomain.CurrentDomain.BaseDirectory + "DirTemp\\" + projectInfo.ProjectID + "\\";
+            string fileName_2 = "电子标书模版.xml";
             int autoIndex = 1;
             bool isExist_2 = File.Exists(rootPath + fileName_2);
             if (isExist_2)
@@ -37,7 +37,7 @@ namespace FileVerification.DataService.Areas.Sl
 
                 #region 对检验项目列表的校验
                 //检验项目
-                if (!checkResultList_1.Any(x => x.CheckResult == "错误"))
+                if (!checkResultList_1.Any(x => x.CheckResult == "未通过"))
                 {
                     checkResultList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.投标_检验项目.ToString(), "", (autoIndex++).ToString(), "", "检验文件《检验项目模板表》 投标人【检验项目】检查通过"));
                 }
@@ -56,13 +56,13 @@ namespace FileVerification.DataService.Areas.Sl
                 {
                     if (projectInfo.AttachmentFileInfoList.Any(x => string.IsNullOrWhiteSpace(x.FileName)))
                     {
-                        checkResultList.Add(CheckAndGenerateUtil.GetErrorData("附件", "", "", "缺少 授权书的扫描件", "错误"));
+                        checkResultList.Add(CheckAndGenerateUtil.GetErrorData("附件", "", "", "缺少 授权书的扫描件", "未通过"));
                     }
                     // The length limit of 160 is measured by Helper.GetTextLength. A list holding
                     // a blank file name can raise both findings.
                     if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
-                        checkResultList.Add(CheckAndGenerateUtil.GetErrorData("附件", "", "授权书", "缺少 授权书的扫描件", "错误"));
+                        checkResultList.Add(CheckAndGenerateUtil.GetErrorData("附件", "", "授权书", "缺少 授权书的扫描件", "未通过"));
                     }
                 }
                 //2、是否提供了法人供应商的授权书
@@ -78,7 +78,7 @@ namespace FileVerification.DataService.Areas.Sl
                 // null or empty attachment list counts as missing.
                 if (projectInfo.IsSupplementTender && !isExistProsecutor)
                 {
-                    checkResultList.Add(CheckAndGenerateUtil.GetErrorData("法人供应商的授权书", "", "", "附件中未找到法人供应商的授权书", "错误"));
+                    checkResultList.Add(CheckAndGenerateUtil.GetErrorData("法人供应商的授权书", "", "", "附件中未找到法人供应商的授权书", "未通过"));
                 }
                 #endregion
             }
@@ -86,8 +86,8 @@ namespace FileVerification.DataService.Areas.Sl
             {
                 // These indices are fixed at 2 and 3 rather than taken from autoIndex, which is
                 // still 1 here.
-                checkResultList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.投标_项目信息表.ToString(), "", (2).ToString(), "与该【供应商】对应的《项目信息表》不存在。", "错误"));
-                checkResultList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.投标_检验项目.ToString(), "", (3).ToString(), "与该【供应商】对应的《项目信息表》不存在。", "错误"));
+                checkResultList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.投标_项目信息表.ToString(), "", (2).ToString(), "与该【供应商】对应的《项目信息表》不存在。", "未通过"));
+                checkResultList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.投标_检验项目.ToString(), "", (3).ToString(), "与该【供应商】对应的《项目信息表》不存在。", "未通过"));
             }
             return checkResultList;
         }
@@ -96,7 +96,7 @@ namespace FileVerification.DataService.Areas.Sl
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> checkResultList = new List<CheckAndVerifyFileInfo>();
-            string fileName_6 = "1.json";
+            string fileName_6 = "投标文件.xml";
             // BaseDir is joined directly to the file name, so it must already end with a path
             // separator.
             string pdfPath1 = projectInfo.BaseDir + fileName_6;

@@ -9,8 +9,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
     /// <summary>Marks, folders and packed file names of the Sl bid file.</summary>
     public static class AppConfigInfo
     {
-        /// <summary>CheckResult of a failed check row (warnings use "○").</summary>
-        public const string ErrorMark = "×";
+        /// <summary>CheckResult of a failed check row, as the Sl check service writes it (warnings use "○").</summary>
+        public const string ErrorMark = "错误";
         public const string CorrectMark = "√";
         /// <summary>Folder, under the bid folder, of the technical-bid pages and their attachments.</summary>
         public const string JsbBasePath = @"Jsb\";

@@ -30,8 +30,6 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
             // project code inside the electronic-tender folder.
             ZipTenderFileListHast = new Dictionary<string, string>();
             ZipTenderFileListHast.Add("标书.xml", "标书.xml");
-            ZipTenderFileListHast.Add("格式化响应投标文件.html", "格式化响应投标文件.html");
-            ZipTenderFileListHast.Add("项目基本信息表.xml", "项目基本信息表.xml");
         }
         /// <summary>
         /// 参数检验
@@ -52,6 +50,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     WordModelFilePath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, type) + "\\";
                 }
                 string TargetPath = AppDomain.CurrentDomain.BaseDirectory + "Files\\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(TargetPath);
 
                 //复制文件到当前文件
                 File.Copy(WordModelFilePath + "标书.xml", TargetPath + "\\标书.xml", true);
@@ -247,8 +246,6 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // The probe build below runs only when no earlier check has failed. It
                         // writes the archive to a temporary path, verifies it, then deletes it and
                         // puts the user's save path back.
-                        string xmlFile = AppDomain.CurrentDomain.BaseDirectory + "Files\\" + CurrentProjectInfo.ProjectID + "\\标书.xml";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + "Files\\" + CurrentProjectInfo.ProjectID + "\\标书.xml", xmlFile, true);
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>();
                         var SavePathBk = vm.SavePath;
                         // The save path is swapped for a fresh temporary .zip, so
@@ -276,7 +273,6 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // set on the shared view model.
                         File.Delete(vm.SavePath);
                         vm.SavePath = SavePathBk;
-                        File.Delete(xmlFile);
                     }
                 }
                 #endregion 文件验签

@@ -26,13 +26,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
         public CheckAndVerifyFileBuss_RalvaDexNormalZgys(IWindowManager windowManager, IMessageBoxService messageBoxService) 
             : base(windowManager, messageBoxService)
         {
-            // Keys are file names inside the project temp folder. Values are appended to the
+            // Keys are file names inside the project temp folder (the one the check generates from
+            // the template's FzbNormalxmData.dmpx). Values are appended to the
             // project code to name the copies in the package. Adding a duplicate key throws, so
             // each file may appear only once.
             ZipTenderFileListHast = new Dictionary<string, string>();
-            ZipTenderFileListHast.Add("FzbNormalxmData.dmpx", "FzbNormalxmData.dmpx");
-            ZipTenderFileListHast.Add("FzbNormalxmData.xml", "FzbNormalxmData.xml");
-            ZipTenderFileListHast.Add("tenderProjectJJmd5.txt", "tenderProjectJJmd5.txt");
+            ZipTenderFileListHast.Add("施工招标文件.docx", "FzbNormalxmData.dmpx");
         }
 
         #region override
@@ -55,6 +54,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 }
 
                 var projectTemp = AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(projectTemp);
                 // The template data file is copied over the working document on every run, so each
                 // check starts from the template.
                 File.Copy(templateFile + "FzbNormalxmData.dmpx",
@@ -77,9 +77,9 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     CurrentProjectInfo, CurrentProjectInfo.ValidateList);
                 var checkAndVerifyFileInfoInfoListT = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 isPass = true;
-                // Any "-" result marks the check as failed. Rows with other results leave isPass
-                // unchanged.
-                isPass = isPass && checkAndVerifyFileInfoInfoList.All(x => x.CheckResult != "-");
+                // Any "不通过" result (the RalvaDexNormalZgys check service's failure text) marks the
+                // check as failed. Rows with other results leave isPass unchanged.
+                isPass = isPass && checkAndVerifyFileInfoInfoList.All(x => x.CheckResult != "不通过");
                 checkAndVerifyFileInfoInfoListT.AddRange(checkAndVerifyFileInfoInfoList);
 
                 // Each date takes the first field with this name. An empty value gives null, and
@@ -163,8 +163,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 // must be present, or the rule is skipped.
                 if (oldtime.HasValue && newtime.HasValue && newtime.Value < oldtime.Value.AddDays(4))
                 {
-                    // Date rules add "X" rows, not "-" rows. They never change isPass and never
-                    // block the test build below, which looks only for "-".
+                    // Date rules add "X" rows, not "不通过" rows. They never change isPass and never
+                    // block the test build below, which looks only for "不通过".
                     checkAndVerifyFileInfoInfoListT.Add(new CheckAndVerifyFileInfo()
                     {
                         CheckContent = "日期验证",
@@ -257,11 +257,9 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
 
                 if (isCheckBuildFile)
                 {
-                    // The package is test-built only when no check returned "-".
-                    if (!checkAndVerifyFileInfoInfoListT.Any(x => x.CheckResult == "-"))
+                    // The package is test-built only when no check returned "不通过".
+                    if (!checkAndVerifyFileInfoInfoListT.Any(x => x.CheckResult == "不通过"))
                     {
-                        var ebidFile = AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + CurrentProjectInfo.ProjectID + @"/施工招标文件.ebid-demo";
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + CurrentProjectInfo.ProjectID + @"/施工标/施工标施工标施工招标文件.ebid", ebidFile, true);
                         var generateVM = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var orginSavePath = generateVM.SavePath;
                         // SavePath points at a throwaway temp file so that GenerateFileBegin
@@ -347,9 +345,9 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             var generateVM = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             var orginSavePath = generateVM.SavePath;
             var ebidFilePath = "";
-            // A package can be built only after file verification has produced the .docx.ebid
-            // file. Without it the method returns with genInfo unchanged.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + generateVM.CurrentProjectInfo.ProjectID + @"/施工招标文件.docx" + ".ebid"))
+            // A package can be built only after file verification has produced the .docx file.
+            // Without it the method returns with genInfo unchanged.
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + generateVM.CurrentProjectInfo.ProjectID + @"/施工招标文件.docx"))
             {
                 ebidFilePath = "请先进行文件校核验证";
                 if (isShowMsg)
@@ -396,7 +394,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 // The data file is also loaded as XML to read the attributes shown to the user,
                 // alongside its MD5. Content that is not valid XML throws here, outside the try
                 // below.
-                if (zipTenderFile.Key == "FzbNormalxmData.dmpx")
+                if (zipTenderFile.Key == "施工招标文件.docx")
                 {
                     var path = projectTempDirName + @"/" + projectcode + zipTenderFile.Value;
                     var md5 = FileEncryptTool.GetMD5(path);

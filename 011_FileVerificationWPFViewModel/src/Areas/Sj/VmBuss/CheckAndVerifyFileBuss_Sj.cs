@@ -27,14 +27,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
         public CheckAndVerifyFileBuss_Sj(IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
             ZipTenderFileListHast = new Dictionary<string, string>();
-            // Each key is a path relative to the project's oldProjectZips folder. Each value is
-            // appended to ProjectCode to name the packaged copy, e.g. code "P01" gives
-            // "P01Technicalfile.xml".
-            ZipTenderFileListHast.Add("技术标/全文.xml", "Technicalfile" + ".xml");
-            ZipTenderFileListHast.Add("商务标/商务卷正文.xml", "businessfile" + ".xml");
-            // This value keeps its subfolder, so the packaged copy lands under a 施工组织设计 folder
-            // beneath the ProjectCode prefix.
-            ZipTenderFileListHast.Add("施工组织设计/施工组织设计正文.xml", "施工组织设计/施工组织设计正文.xml");
+            // Each key is a path relative to the project's oldProjectZips folder: the file the check
+            // generates from the template's 技术标/全文.xml. Each value is appended to ProjectCode to
+            // name the packaged copy, e.g. code "P01" gives "P01Technicalfile.xml".
+            ZipTenderFileListHast.Add("Technicalfile.xml", "Technicalfile" + ".xml");
         }
         public override ThreadSafeObservableCollection<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoInfoList(BidderFileInfo CurrentProjectInfo, out bool isPass, bool isCheckBuildFile = true)
         {
@@ -50,6 +46,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                     wordfilepath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, XmlTemplateFileName) + "\\";
                 }
                 var doZipTenderFilepath = System.AppDomain.CurrentDomain.BaseDirectory + @"oldProjectZips\\" + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(doZipTenderFilepath);
                 // The template's technical XML overwrites Technicalfile.xml in the project folder.
                 // Generation then writes into that copy.
                 File.Copy(wordfilepath + "技术标/全文.xml", doZipTenderFilepath + "\\Technicalfile.xml", true);
@@ -87,7 +84,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             {
                                 Idx = (result.Count + 1).ToString(),
                                 CheckContent = "【Group】填写错误",
-                                CheckResult = CheckResultWord.NO.ToString(),
+                                CheckResult = "否",
                                 WordFieldName = string.Format("\u201c[{0}]\u201d", "Group"),
                                 ErrorInfo = "目前评分标准A方案",
                                 IsVisibilityLocation = Visibility.Visible
@@ -103,7 +100,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             {
                                 Idx = (result.Count + 1).ToString(),
                                 CheckContent = "【Group】填写错误",
-                                CheckResult = CheckResultWord.NO.ToString(),
+                                CheckResult = "否",
                                 WordFieldName = string.Format("\u201c[{0}]\u201d", "Group"),
                                 ErrorInfo = "目前评分标准为B方案",
                                 IsVisibilityLocation = Visibility.Visible
@@ -143,7 +140,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             {
                                 Idx = (result.Count + 1).ToString(),
                                 CheckContent = "【评分模板】填写错误",
-                                CheckResult = CheckResultWord.NO.ToString(),
+                                CheckResult = "否",
                                 WordFieldName = "0",
                                 ErrorInfo = "Id（" + string.Join(",", ids) + "）标签错误",
                                 IsVisibilityLocation = Visibility.Visible
@@ -173,7 +170,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             {
                                 Idx = (result.Count + 1).ToString(),
                                 CheckContent = "技术评审得分区间错误",
-                                CheckResult = CheckResultWord.NO.ToString(),
+                                CheckResult = "否",
                                 WordFieldName = "",
                                 ErrorInfo = "技术评审标准“" + item.PSYS + "”满分" + item.ScoreLow + "分不能高于" + item.ScoreHeight + "分",
                                 IsVisibilityLocation = Visibility.Visible
@@ -183,19 +180,16 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 }
 
                 var resultList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                // Any entry whose result is NO fails the check, even when generation succeeded.
-                isPass = isPass && result.All(x => x.CheckResult != CheckResultWord.NO.ToString());
+                // Any entry whose result is "否" (the Sj check service's failure text) fails the
+                // check, even when generation succeeded.
+                isPass = isPass && result.All(x => x.CheckResult != "否");
                 resultList.AddRange(result);
                 if (isCheckBuildFile)
                 {
                     // The trial package is built only when no rule failed, so the verifier never
                     // sees a document that already failed.
-                    if (!resultList.Any(x => x.CheckResult == CheckResultWord.NO.ToString()))
+                    if (!resultList.Any(x => x.CheckResult == "否"))
                     {
-                        var doEbidFilepath = System.AppDomain.CurrentDomain.BaseDirectory + @"oldProjectZips\\" + CurrentProjectInfo.ProjectID + @"\tendervs.ebid";
-                        // The previous ebid is copied to tendervs.ebid for the duration of the
-                        // trial and removed afterwards.
-                        File.Copy(System.AppDomain.CurrentDomain.BaseDirectory + @"oldProjectZips\\" + CurrentProjectInfo.ProjectID + "\\Technicalfileold.ebid", doEbidFilepath, true);
                         var dvm = ViewModelExtensions.GetVM<GenerateViewModel>();
                         var oldpath = dvm.SavePath;
                         // SavePath is pointed at a unique temp file so the trial package does not
@@ -218,7 +212,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         }
                         File.Delete(dvm.SavePath);
                         dvm.SavePath = oldpath;
-                        File.Delete(doEbidFilepath);
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = currentProNum;
@@ -271,7 +264,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 {
                     Idx = "1",
                     CheckContent = "生成报文",
-                    CheckResult = CheckResultWord.NO.ToString(),
+                    CheckResult = "否",
                     ErrorInfo = ex.Message,
                     IsVisibilityLocation = Visibility.Hidden
                 });
@@ -286,9 +279,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
         {
             var dvm = ViewModelExtensions.GetVM<GenerateViewModel>();
             var cp = "";
-            // Technicalfileold.ebid is produced by a prior check. Without it nothing is packaged,
-            // and with isShowMsg false the method returns silently with genInfo unchanged.
-            if (!System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "oldProjectZips\\" + dvm.CurrentProjectInfo.ProjectID + "\\Technicalfileold.ebid"))
+            // Technicalfile.xml is produced by a prior check. Without it nothing is packaged, and
+            // with isShowMsg false the method returns silently with genInfo unchanged.
+            if (!System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "oldProjectZips\\" + dvm.CurrentProjectInfo.ProjectID + "\\Technicalfile.xml"))
             {
                 cp = "您需要先检验方可生成文件!";
                 if (isShowMsg) dvm.MessageBoxService.Error(cp);
@@ -318,7 +311,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 File.Copy(filepath + "\\" + zipFilepath.Key, tempZbFilepath + "\\" + projectPath + zipFilepath.Value, true);
 
                 // Only the technical XML is hashed and read for identity attributes.
-                if (zipFilepath.Key == "技术标/全文.xml")
+                if (zipFilepath.Key == "Technicalfile.xml")
                 {
                     var newFilepath = tempZbFilepath + "\\" + projectPath + zipFilepath.Value;
                     var md5Code = FileEncryptTool.GetMD5(newFilepath);

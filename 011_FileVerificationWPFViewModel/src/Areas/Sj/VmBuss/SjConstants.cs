@@ -1,14 +1,6 @@
 namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
 {
     /// <summary>
-    /// Result word of a check entry (CheckAndVerifyFileBuss_Sj writes NO into CheckResult and reads it back).
-    /// </summary>
-    public enum CheckResultWord
-    {
-        NO
-    }
-
-    /// <summary>
     /// The way a project is opened; CheckAndVerifyFileBuss_Sj compares the project's version with Tender.
     /// </summary>
     public enum ProjectOpenType

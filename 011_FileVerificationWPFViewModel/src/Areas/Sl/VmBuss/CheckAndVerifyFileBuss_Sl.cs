@@ -30,8 +30,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
         {
             this.ZipTenderFileListHast = new Dictionary<string, string>();
             this.ZipTenderFileListHast.Add("电子标书模版.xml", "电子标书模版.xml");
-            this.ZipTenderFileListHast.Add("电子标书.bid", "电子标书.bid");
-            this.ZipTenderFileListHast.Add("program.abc0", "program.abc0");
         }
 
         /// <summary>
@@ -55,6 +53,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 
                 //复制xml文件
                 var tempTenderDir = AppDomain.CurrentDomain.BaseDirectory + DataManager.TempTenderDir + CurrentProjectInfo.ProjectID;
+                Directory.CreateDirectory(tempTenderDir);
                 // The template XML is overwritten into the project's temp folder before
                 // generation, because generation reads it from that location.
                 File.Copy(sourcePath + "电子标书模版.xml", tempTenderDir + "\\电子标书模版.xml", true);
@@ -422,9 +421,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     if (!CheckAndVerifyFileInfoInfoList.Any(x => x.CheckResult == "未通过"))
                     {
                         //生成文件
-                        var sourceFile = AppDomain.CurrentDomain.BaseDirectory + DataManager.TempTenderDir + CurrentProjectInfo.ProjectID + DataBaseLibrary.ExcelFileExtenionStrandard;
-                        var destFile = AppDomain.CurrentDomain.BaseDirectory + DataManager.TempTenderDir + CurrentProjectInfo.ProjectID + DataBaseLibrary.ArcFileExtenion2007Standard;
-                        File.Copy(sourceFile, destFile, true);
 
                         var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
 
@@ -459,7 +455,6 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         // success. An exception in between leaves them on disk.
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = generateViewModelSavePath;
-                        File.Delete(destFile);
                     }
                 }
  
@@ -537,9 +532,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
         {
             var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
             var resultMmsg = "";
-            // Without the management-side XML no archive is built. The function returns with
+            // Without the XML the check generates no archive is built. The function returns with
             // genInfo left unchanged, and any previous archive at SavePath stays in place.
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + DataManager.TempTenderDir + generateViewModel.CurrentProjectInfo.ProjectID + "\\" + "事务所管理端标书.xml"))
+            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + DataManager.TempTenderDir + generateViewModel.CurrentProjectInfo.ProjectID + "\\" + "电子标书模版.xml"))
             {
                 resultMmsg = "电子标书缺少事务所管理端信息！";
                 if (isShowMsg)

@@ -75,9 +75,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
 
                 var checkAndVerifyFileInfoList = CheckAndVerifyFileManager.GetCheckAndVerifyFileInfo(CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, CurrentProjectInfo.ValidateList);
                 var result = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
-                // Only results marked "错误" clear isPass. The "失败" rows added below for the
+                // Only results marked "不合格" (the RalvaDexNormal check service's failure text)
+                // clear isPass. The "失败" rows added below for the
                 // invitation code and insurance checks do not change it.
-                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "错误");
+                isPass = isPass && checkAndVerifyFileInfoList.All(x => x.CheckResult != "不合格");
                 result.AddRange(checkAndVerifyFileInfoList);
                 var attFilePath = CurrentProjectInfo.AttachmentDir + Business_RalvaDexNormalEbid.EBID_ATT_FILE;
                 bool attIsExist = File.Exists(attFilePath);
@@ -134,19 +135,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                 }
 
 
-                // The archive is built only for a full check and only when no "错误" result exists.
+                // The archive is built only for a full check and only when no "不合格" result exists.
                 // "失败" rows do not block it.
                 if (isCheckBuildFile)
                 {
                     //如果是检查，并且没有任何检查错误则生成文件
-                    if (!result.Any(x => x.CheckResult == "错误"))
+                    if (!result.Any(x => x.CheckResult == "不合格"))
                     {
-                        //将createFileFolderInfo.xml复制到此目录，以便后续加密
-                        string createFileInfoXmlTempPath = AppDomain.CurrentDomain.BaseDirectory + EbidConsts.UN_ZIP_TEMP_FOLDER_NAME + CurrentProjectInfo.ProjectID + EbidConsts.CORE_PATH_NAME;
-                        // The creation-info XML must be in the core folder before packing, for
-                        // later encryption. It is deleted again once the trial archive has been
-                        // checked.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + EbidConsts.UN_ZIP_TEMP_FOLDER_NAME + CurrentProjectInfo.ProjectID + EbidConsts.CREATE_FILE_INFO_XML_PATH_NAME, createFileInfoXmlTempPath, true);
 
                         //保存到临时目录
                         GenerateViewModel generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
@@ -184,7 +179,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // normal generate step is unaffected.
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = old_path;
-                        File.Delete(createFileInfoXmlTempPath);
                     }
                 }
                 // This puts back the flag saved before generation.

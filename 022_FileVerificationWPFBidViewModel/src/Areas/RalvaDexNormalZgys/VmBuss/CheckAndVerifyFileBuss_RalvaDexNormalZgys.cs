@@ -78,7 +78,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
 
                 // When temporary file generation fails, the method returns null rather than an
                 // empty list, with isPass false, so callers must handle null.
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref genInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, tempPath + @"TempTemplateFile\",
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref genInfo, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, tempPath + "BidderFile.xml",
                     CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null, unzipFilePath))
                 {
                     MessageBoxService.Warning("生成临时文件异常。异常信息：" + genInfo);
@@ -95,7 +95,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 isPass = true;
                 // isPass starts true and stays true only if no custom validation row failed; later
                 // checks can only turn it false.
-                isPass = isPass && list.All(x => x.CheckResult != "校验不通过");
+                isPass = isPass && list.All(x => x.CheckResult != "不通过");
                 checkAndVerifyFileInfoList.AddRange(list);
 
 
@@ -131,7 +131,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     {
                                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                                         CheckContent = "导入检查",
-                                        CheckResult = "校验不通过",
+                                        CheckResult = "不通过",
                                         ErrorInfo = "导入的工程名称与最高投标限价电子评审资料不符",
                                         WordFieldName = "GCGLGYSDL_GCMC"
                                     });
@@ -147,7 +147,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     {
                                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                                         CheckContent = "导入检查",
-                                        CheckResult = "校验不通过",
+                                        CheckResult = "不通过",
                                         ErrorInfo = "导入的标段名称与最高投标限价电子评审资料不符",
                                         WordFieldName = "GCGLGYSDL_BDMC"
                                     });
@@ -177,7 +177,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo
                             {
                                 CheckContent = t.Name,
-                                CheckResult = "校验不通过",
+                                CheckResult = "不通过",
                                 ErrorInfo = "未导入文件",
                                 Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible,
@@ -192,14 +192,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
 
                 if (isCheckBuildFile)
                 {
-                    // The test build runs only when no row so far reads "校验不通过".
-                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "校验不通过"))
+                    // The test build runs only when no row so far reads "不通过".
+                    if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "不通过"))
                     {
-                        string guolvgenPath = AppDomain.CurrentDomain.BaseDirectory + @"TempOperationSavaFile\" + CurrentProjectInfo.ProjectID + ".ebid";
-                        // GenerateFileBegin refuses to run unless ProjectID + ".ebid" exists, so
-                        // the "_跳过文件校验" copy is placed under that name for the test build and
-                        // deleted again at line 200.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"TempOperationSavaFile\" + CurrentProjectInfo.ProjectID + "_跳过文件校验.ebid", guolvgenPath, true);
                         GenerateViewModel generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var temp = generateViewModel.SavePath;
                         // Point the shared view model's SavePath at a unique temp file so the test
@@ -223,7 +218,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         }
                         File.Delete(generateViewModel.SavePath);
                         generateViewModel.SavePath = temp;
-                        File.Delete(guolvgenPath);
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = tempIsNeedUpdateWord;
@@ -290,7 +284,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
 
                     Idx = "1",
                     CheckContent = "导入检查",
-                    CheckResult = "校验不通过",
+                    CheckResult = "不通过",
                     ErrorInfo = e.InnerException != null ? e.InnerException.Message : e.Message,
                     IsVisibilityLocation = Visibility.Hidden
                 });
@@ -313,11 +307,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 var genPath = generateViewModel.SavePath;
                 string genFileName = string.Empty;
                 string tempPath = string.Empty;
-                // The working directory and the required .ebid file share one base path: the
-                // folder is ProjectID and the file is ProjectID + ".ebid".
+                // The required file is the BidderFile.xml the check generates in the project folder.
                 string tempGenerateSavePath = AppDomain.CurrentDomain.BaseDirectory + @"TempOperationSavaFile\" + generateViewModel.CurrentProjectInfo.ProjectID;
 
-                string tempGenerateFilePath = tempGenerateSavePath + ".ebid";
+                string tempGenerateFilePath = generateViewModel.CurrentProjectInfo.BaseDir + "BidderFile.xml";
 
                 if (!File.Exists(tempGenerateFilePath))
                 {
@@ -380,7 +373,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     // Each source file is packaged as project code plus its mapped name. For
                     // example, BidderFile.xml becomes the project code followed by
                     // "福建工程量清单与最高投标限价文件电子评审.xml".
-                    File.Copy(tempGenerateSavePath + @"\" + t.Key, tempPath + @"\" + projectCode + t.Value, true);
+                    File.Copy(generateViewModel.CurrentProjectInfo.BaseDir + t.Key, tempPath + @"\" + projectCode + t.Value, true);
 
                     if (t.Key == "BidderFile.xml")
                     {

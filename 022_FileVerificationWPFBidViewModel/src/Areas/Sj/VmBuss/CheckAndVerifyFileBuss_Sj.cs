@@ -69,7 +69,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 var isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
 
                 string errMsg = string.Empty;
-                if (!CheckAndVerifyFileManager.GetGenerateFile(ref errMsg, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, targetPath + StaticObj.BidderSaveAsFileName, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, templateXmlPath: UnZipPath))
+                if (!CheckAndVerifyFileManager.GetGenerateFile(ref errMsg, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo, targetPath + StaticObj.BidderFileName, CurrentProjectInfo.XElementConfig, CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, templateXmlPath: UnZipPath))
                 {
                     MessageBoxService.Warning("生成Word文件时出错：" + errMsg);
                     isPass = false;
@@ -93,11 +93,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                     // that fails validation would not be packed anyway.
                     if (!CheckInfoList.Any(x => x.CheckResult == StaticObj.Error))
                     {
-                        // GenerateFileBegin looks for the bid file at Temp\ plus the project ID
-                        // plus the file name, with no separator, so the saved-as document is
-                        // copied to that exact path.
-                        string tempFileName = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + StaticObj.BidderFileName;
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + CurrentProjectInfo.ProjectID + @"\" + StaticObj.BidderSaveAsFileName, tempFileName, true);
                         var genVm = ViewModelExtensions.GetVM<GenerateViewModel>();
                         var oldsavepath = genVm.SavePath;
                         // The trial archive goes to a throwaway temp path so the user's chosen
@@ -127,7 +122,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         File.Delete(genVm.SavePath);
                         genVm.SavePath = oldsavepath;
 
-                        File.Delete(tempFileName);
                     }
                 }
 
@@ -197,9 +191,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 string savePath = genVm.SavePath;
                 string ErrMsg = string.Empty;
                 string tempBidderFilePath = AppDomain.CurrentDomain.BaseDirectory + @"Temp\" + genVm.CurrentProjectInfo.ProjectID;
-                // The bid file is expected next to the project folder, not inside it: the project
-                // ID and file name are joined with no backslash.
-                if (!File.Exists(tempBidderFilePath + StaticObj.BidderFileName))
+                // The bid file is the one the check generates in the project folder.
+                if (!File.Exists(genVm.CurrentProjectInfo.BaseDir + StaticObj.BidderFileName))
                 {
                     ErrMsg = "投标文件不存在！";
                     if (isShowMsg)
@@ -240,7 +233,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 string projectCode = genVm.CurrentProjectInfo.ProjectCode;
                 foreach (KeyValuePair<string, string> kvp in ZipBidderFileListHast)
                 {
-                    System.IO.File.Copy(tempBidderFilePath + @"\" + kvp.Key, uploadDir + @"\" + projectCode + kvp.Value, true);
+                    System.IO.File.Copy(genVm.CurrentProjectInfo.BaseDir + kvp.Key, uploadDir + @"\" + projectCode + kvp.Value, true);
 
                     if (kvp.Key == StaticObj.BidderFileName)
                     {

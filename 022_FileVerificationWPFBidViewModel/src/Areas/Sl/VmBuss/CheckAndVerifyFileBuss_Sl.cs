@@ -640,11 +640,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             GenerateViewModel vm = ViewModelExtensions.GetVM<GenerateViewModel>();
             string sErrorInfo = "";
             string CurrentProjectInfoPath = vm.CurrentProjectInfo.BaseDir;
-            // Without the spreadsheet named by ExcelFileName nothing is packed and genInfo is left
+            // Without the 投标文件.xml the check generates nothing is packed and genInfo is left
             // unchanged.
-            if (!File.Exists(CurrentProjectInfoPath + AppConfigInfo.ExcelFileName))
+            if (!File.Exists(CurrentProjectInfoPath + "投标文件.xml"))
             {
-                sErrorInfo = $"{AppConfigInfo.ExcelFileName} 文件不存在！";
+                sErrorInfo = "投标文件.xml 文件不存在！";
                 if (isShowMsg)
                 {
                     vm.MessageBoxService.Error(sErrorInfo);
