@@ -64,20 +64,17 @@ namespace FileVerification.WPF.ViewModelBase.Buss
       string calcTempDirectoryPath = AppDomain.CurrentDomain.BaseDirectory + Config.CacheFgDir + CurrentProjectInfo.TemplateFileName + calcTempAttributeValue + "/";
       string fileDirPath = AppDomain.CurrentDomain.BaseDirectory + Config.projectsDir + CurrentProjectInfo.ProjectID;
 
-      // Unzips only when the cache folder is missing. If the unzip produced no attribute-suffixed
-      // folder, the plain template folder is used instead.
+      // Unzips only when the cache folder is missing; the folder the template is unzipped to is
+      // then used.
       if (!Directory.Exists(calcTempDirectoryPath))
       {
-        ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, calcTempAttributeValue);
+        calcTempDirectoryPath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, calcTempAttributeValue) + "/";
 
-        if (!Directory.Exists(calcTempDirectoryPath))
-          calcTempDirectoryPath = AppDomain.CurrentDomain.BaseDirectory + Config.CacheFgDir + CurrentProjectInfo.TemplateFileName + "/";
-
-        // Copies the filter file into the project folder, overwriting any copy there. If neither
-        // folder exists nothing is copied, and generation is still attempted with that path.
+        // Copies the filter file into the project folder, overwriting any copy there.
         if (Directory.Exists(calcTempDirectoryPath))
         {
           string tgFile = calcTempDirectoryPath + Config.filterFile;
+          Directory.CreateDirectory(fileDirPath);
           File.Copy(tgFile, fileDirPath + "/" + Config.filterFile, true);
         }
       }
