@@ -356,7 +356,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                     string	safeContent=FileVerification.EnvironmentUtil.BaseEnv.Areas.Jalnolix.Env_Jalnolix.GetZzContent(currentProjectInfo.ProjectTableList, "baohanfw", false);
                     CheckAndGenerateUtil.SetXmlContent(xmlDocument, "safetyContent", safeContent);
                     //进度计划输出xml文件
-                    string outDir = AppDomain.CurrentDomain.BaseDirectory + "Output/" + currentProjectInfo.ProjectID + "/";
+                    string outDir = AppDomain.CurrentDomain.BaseDirectory + "Output/" + currentProjectInfo.ProjectID + "/表格模板.xml";
                     string outputXml = ReplaceResultFileTemplate(currentProjectInfo, outDir, validInfoList, xElementConfig, templateXmlPath);
                     XmlNode outputXMLDir = xmlDocument.SelectSingleNode("//projectBaseInfo/ContractFile");
                     if (outputXMLDir != null)

@@ -8,6 +8,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
         {
             var targetFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + bidderInfo.ProjectID + "\\" + "清标.xml";
             // Overwrite is true, so each run starts again from a fresh copy of the template.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(targetFilePath));
             System.IO.File.Copy(qualificationFileDirectory + "清标.xml", targetFilePath, true);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.Load(targetFilePath);

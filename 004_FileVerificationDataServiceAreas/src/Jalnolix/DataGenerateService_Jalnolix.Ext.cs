@@ -22,6 +22,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
             // output file exists even when the section is not found. In that case the file keeps
             // the whole template and the method returns an empty string. _globalTemplatePath must
             // end with a directory separator because the file name is appended to it directly.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(FilePath));
             File.Copy(_globalTemplatePath + "表格模板.xml", FilePath, true);
             string r = "";
             XmlDocument Doc = new XmlDocument();

@@ -465,6 +465,7 @@ namespace FileVerification.DataService.Areas.Kc
         {
             // The template name is templatePath + "backup.xml" with no separator, and any existing
             // copy is overwritten. A missing template throws and makes GenerateFile return false.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(savePath));
             File.Copy(templatePath + "backup.xml", savePath, true);
             string xmlDataContent = "";
 

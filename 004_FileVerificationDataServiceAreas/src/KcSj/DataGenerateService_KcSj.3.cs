@@ -23,6 +23,7 @@ namespace FileVerification.DataService.Areas.KcSj
 			// The template is copied over the output path with overwrite on, so an older file
 			// there is replaced. The copy is then read back as the source document, and the same
 			// path is overwritten again at the end.
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(strBidderXml_ServiceID));
 			File.Copy(WaringAuditPath + "\\BiddFileTemplate_市政.xml", strBidderXml_ServiceID, true);
 			string result = "";
 			XmlDocument xmlDocument = new XmlDocument();

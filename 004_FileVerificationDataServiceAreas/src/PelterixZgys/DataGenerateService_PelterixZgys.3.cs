@@ -89,6 +89,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
                             + @"\DataFile\Logo.xml";
 
             // Overwrite is true, so a rerun replaces any earlier copy instead of throwing.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(newFilePath));
             File.Copy(xmlFilePath + @"\DataFile\Logo.xml", newFilePath, true);
 
             XmlDocument xmlDoc = new XmlDocument();

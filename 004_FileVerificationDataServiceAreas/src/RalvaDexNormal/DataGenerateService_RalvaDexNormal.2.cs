@@ -429,8 +429,8 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                     }
 
 
-                    // The folder is per project, under the application base directory.
-                    string projectFolder = AppDomain.CurrentDomain.BaseDirectory + "ZhongZhangTemp\\" + currentProjectInfo.ProjectID + "\\";
+                    // The copy of the template's XML is per project, under the application base directory.
+                    string projectFolder = AppDomain.CurrentDomain.BaseDirectory + "ZhongZhangTemp\\" + currentProjectInfo.ProjectID + "\\" + Env_RalvaDexNormal.XML_Name;
                     string desDocFileName = SaveXml(currentProjectInfo, projectFolder, validInfoList, validTableList, xElementConfig, templateXmlPath);
                     // The SQB node receives the document file name returned by
                     // DealWithSqbFileName, which is called even when the node is absent.

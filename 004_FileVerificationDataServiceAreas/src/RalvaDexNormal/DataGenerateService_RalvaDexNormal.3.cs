@@ -26,6 +26,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
 			// The template is copied over any existing file at saveFilePath. If the spec node is
 			// missing, the method stops here, and the file stays an unchanged copy of the whole
 			// template.
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(saveFilePath));
 			File.Copy(dataSourceFilePath + Env_RalvaDexNormal.XML_Name, saveFilePath, true);
 			string xmlStr = "";
 

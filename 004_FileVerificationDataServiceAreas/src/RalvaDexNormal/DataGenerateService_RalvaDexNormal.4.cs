@@ -31,6 +31,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
             string destFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\UserDataFolder\\" + bidderFileInfo.ProjectID + "\\ztbnbbh.xml";
             // The template overwrites any existing file for this project, so every run starts from
             // the template's contents.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(destFilePath));
             File.Copy(templatePath + "\\ztbnbbh.xml", destFilePath, true);
             XmlDocument doc = new XmlDocument();
             doc.Load(destFilePath);

@@ -87,6 +87,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
 
             // The third argument is true, so an earlier copy for the same project is overwritten
             // and filled again from a fresh template.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(targetPath));
             File.Copy(filePath + @"\fjzbgys-sj-0.xml", targetPath, true);
 
             XmlDocument sjXmlDoc = new XmlDocument();

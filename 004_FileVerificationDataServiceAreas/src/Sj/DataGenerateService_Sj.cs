@@ -395,6 +395,7 @@ namespace FileVerification.DataService.Areas.Sj
             string xmlresult = string.Empty;
             // Overwrite is on, so every run starts again from the template and values from a
             // previous run are not kept.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(destPath));
             System.IO.File.Copy(templateXmlPath + @"\DocAttachment\Word\投标人提供其他资料（示例代理机构2020年5月）.xml", destPath, true);
             XmlDocument xmlAttachDoc = new XmlDocument();
             xmlAttachDoc.Load(destPath);
@@ -669,6 +670,7 @@ namespace FileVerification.DataService.Areas.Sj
         static void LinGenerateXml(BidderFileInfo currentProjectInfo, string templateXmlPath)
         {
             var currentSaveProject = System.AppDomain.CurrentDomain.BaseDirectory + @"..\FileVerification.Resource\" + currentProjectInfo.ProjectID + "\\ZzOr.xml";
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(currentSaveProject));
             System.IO.File.Copy(templateXmlPath + "\\ZzOr.xml", currentSaveProject, true);
             XmlDocument xmlDocResultNowTwo = new XmlDocument();
             xmlDocResultNowTwo.Load(currentSaveProject);

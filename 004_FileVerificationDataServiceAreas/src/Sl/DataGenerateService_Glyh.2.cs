@@ -20,6 +20,7 @@ namespace FileVerification.DataService.Areas.Sl
            ThreadSafeObservableCollection<ValidateInfo> collection, XElement xel, string fulltemplatefilepath)
         {
             // 每次都必须从标准包重新复制，避免在自定义包基础上修改
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(outlinefilepath));
             File.Copy(fulltemplatefilepath + "\\TemplateFiles\\浙江绍兴单项工程\\管理系统评审客观分表.xml", outlinefilepath, true);
             // An empty string stays the result when no matching project node is found. In that
             // case the full template copy stays on disk unchanged.

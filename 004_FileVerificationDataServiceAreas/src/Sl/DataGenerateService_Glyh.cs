@@ -306,7 +306,7 @@ namespace FileVerification.DataService.Areas.Sl
                     CheckAndGenerateUtil.SetXmlContent(xmlDoc, signatoryQualificatioZZID, value2);
 
                     //账户相关
-                    var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\";
+                    var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\管理系统评审客观分表.xml";
 
                     //现代账户
                     var xianDaiTemp = ExportSymmaryXmlByProj(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);

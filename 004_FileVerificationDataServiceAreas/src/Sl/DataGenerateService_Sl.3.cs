@@ -24,6 +24,7 @@ namespace FileVerification.DataService.Areas.Sl
 
             // Overwrites any earlier copy for this project, so each run starts from the source
             // file.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             File.Copy(s_file + @"DataXml.xml", path, true);
             XmlDocument docXml = new XmlDocument();
             docXml.Load(path);

@@ -124,6 +124,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
             string templateFile = System.AppDomain.CurrentDomain.BaseDirectory + "\\Template\\" + bidderInfo.ProjectID + "_tbcx_template.ofml";
             // Overwrite is true, so a rerun for the same project replaces any earlier filled copy
             // instead of throwing.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(templateFile));
             File.Copy(fromFilePath + "_tbcx_template.ofml", templateFile, true);
 
             XmlDocument xmlDoc = new XmlDocument();

@@ -68,6 +68,7 @@ namespace FileVerification.DataService.Areas.Valnovo
             // The working copy is named by ProjectID, so the true overwrite in the copy replaces
             // any earlier file for the same project.
             string generateFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\ImportManager\\" + bidderFileInfo.ProjectID + ErrorTables.表4_批量价格;
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(generateFilePath));
             File.Copy(uploadFilePath + ErrorTables.表4_批量价格, generateFilePath, true);
             XmlDocument doc = new XmlDocument();
             doc.Load(generateFilePath);
