@@ -5,7 +5,7 @@ namespace FileVerification.CustomTemplate.Resx
     public static class TemplateManagment
     {
         public const string ZipFileLegacy = ".bill";
-        public const string WordFileLegacy = ".doc";
+        public const string WordFileLegacy = ".docx";
         public const string TemplateInfoXml = @"\bill_config.xml";
         public const string TemplateName = "Name";
         public const string TemplateShowName = "ShowName";

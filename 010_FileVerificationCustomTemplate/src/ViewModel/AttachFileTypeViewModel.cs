@@ -181,7 +181,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 // Only the isNeedSave path writes the settings file and closes the window;
                 // otherwise the result is just returned.
-                FileVerification.Business.CustomTemplate.TemplateManager.SaveAttachFileType(_templateFileInfo.BaseDir + @"\CustomTemplate.doc.xml", AttachFileTypeList);
+                FileVerification.Business.CustomTemplate.TemplateManager.SaveAttachFileType(_templateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName, AttachFileTypeList);
 
                 WindowDialogResult = true;
                 TryCloseAsync(true);

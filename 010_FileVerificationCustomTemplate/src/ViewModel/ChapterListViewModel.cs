@@ -357,7 +357,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 // double drops trailing zeros from the decimal, so 1.10m and 1.1m give the same
                 // bookmark "Des1D1".
                 chater.BookMark = "Des" + ((decimal)(double)chater.Idx).ToString().Replace(".", "D");
-                chater.DocumentUrl = _templateFileInfo.TemplateName + "/表格内容填写";
+                chater.DocumentUrl = _templateFileInfo.TemplateName + FileUtil.FILE_SUFFIX_DOCX;
                 chapterIndex++;
             }
 
@@ -365,7 +365,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 // When isNeedSave is false, nothing is written to disk, but the in-memory template
                 // is still updated and marked IsNeedSave below.
-                TemplateManager.SaveChapter(_templateFileInfo.BaseDir + @"\章节目录.json", ChapterList);
+                TemplateManager.SaveChapter(_templateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName, ChapterList);
             }
 
             _templateFileInfo.ChapterList.ResetList(ChapterList);

@@ -172,9 +172,8 @@ namespace FileVerification.CustomTemplate.ViewModel
             #region 持久化
             if (isNeedSave)
             {
-                // Tables and selection lists are saved under the template's base directory in the
-                // "表操作" subfolder.
-                var projectPath = _TemplateFileInfo.BaseDir + @"\表操作";
+                // Tables and selection lists are saved into the template's config file.
+                var projectPath = _TemplateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName;
                 TemplateManager.SaveTable(projectPath, TableList, false);
                 TemplateManager.SaveSelectInfo(projectPath, SelectList, false);
             }

@@ -118,14 +118,14 @@ namespace FileVerification.CustomTemplate.ViewModel
             TemplateInfo = new TemplateInfo();
             TemplateInfo.Id = Guid.NewGuid().ToString();
             List<SelectInfo> allselect = TemplateManager.GetBaseSelectInfos();
-            // The base select infos must contain both the "BasicInfomationSelect" and
-            // "EditTemplateSelect" types; the option values become the drop-down lists.
+            // The base select infos must contain both the "TenderWay" and "ProjectType" types;
+            // the option values become the drop-down lists.
             TenderWayList =
-                allselect.FirstOrDefault(x => x.Type == "BasicInfomationSelect")
+                allselect.FirstOrDefault(x => x.Type == "TenderWay")
                     .OptionList.Select(x => x.Value)
                     .ToList();
             ProjectTypeList =
-                allselect.FirstOrDefault(x => x.Type == "EditTemplateSelect")
+                allselect.FirstOrDefault(x => x.Type == "ProjectType")
                     .OptionList.Select(x => x.Value)
                     .ToList();
             _templateFileInfo = new TemplateFileInfo(true);
@@ -167,11 +167,11 @@ namespace FileVerification.CustomTemplate.ViewModel
         {
             List<SelectInfo> allselect = TemplateManager.GetBaseSelectInfos();
             TenderWayList =
-                allselect.FirstOrDefault(x => x.Type == "BasicInfomationSelect")
+                allselect.FirstOrDefault(x => x.Type == "TenderWay")
                     .OptionList.Select(x => x.Value)
                     .ToList();
             ProjectTypeList =
-                allselect.FirstOrDefault(x => x.Type == "EditTemplateSelect")
+                allselect.FirstOrDefault(x => x.Type == "ProjectType")
                     .OptionList.Select(x => x.Value)
                     .ToList();
 
@@ -437,10 +437,10 @@ namespace FileVerification.CustomTemplate.ViewModel
                 // Renaming happens only when the name changed and a package file with the old name
                 // exists. Otherwise the package is left alone and only the config below changes.
                 if (_originalTemplateInfo.Name != TemplateInfo.Name &&
-                    File.Exists(TemplateManager.CustTemplateBaseDir + _originalTemplateInfo.Name + ".ftp"))
+                    File.Exists(TemplateManager.CustTemplateBaseDir + _originalTemplateInfo.Name + ".bill"))
                 {
                     var newPath = TemplateManager.CustTemplateBaseDir + TemplateInfo.Name +
-                                  ".ftp";
+                                  ".bill";
                     // File.Move throws if the destination exists, so any package already using the
                     // new name is removed first and then replaced.
                     if (File.Exists(newPath))
@@ -448,7 +448,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                         File.Delete(newPath);
                     }
 
-                    File.Move(TemplateManager.CustTemplateBaseDir + _originalTemplateInfo.Name + ".ftp", newPath);
+                    File.Move(TemplateManager.CustTemplateBaseDir + _originalTemplateInfo.Name + ".bill", newPath);
 
                     TemplateFileInfo templateFile = new TemplateFileInfo(true);
 
@@ -458,7 +458,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     if (ZipHelper.UnZipFiles(newPath, templateFile.BaseDir, false, ""))
                     {
                         //替换附件下文件名、
-                        var fujianDocPath = templateFile.BaseDir + _originalTemplateInfo.Name + ".doc";
+                        var fujianDocPath = templateFile.BaseDir + _originalTemplateInfo.Name + ".docx";
                         var fujianDocChangeName = FileHelper.ChangeFileName(fujianDocPath, TemplateInfo.Name, false);
                         File.Move(fujianDocPath, fujianDocChangeName);
 
@@ -474,7 +474,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                         xml = xml.Replace(_originalTemplateInfo.Name, TemplateInfo.Name);
                         File.WriteAllText(sysDocXml, xml);
 
-                        var fujianConfigDocPath = templateFile.BaseDir + WordCommon.ConfigFileDir + _originalTemplateInfo.Name + ".doc";
+                        var fujianConfigDocPath = templateFile.BaseDir + WordCommon.ConfigFileDir + _originalTemplateInfo.Name + ".docx";
                         // The config copy of the document and the two attachment configs are
                         // optional. Each is touched only if it exists.
                         if (File.Exists(fujianConfigDocPath))
@@ -534,16 +534,16 @@ namespace FileVerification.CustomTemplate.ViewModel
                     // DocumentUrl. Otherwise they would still reference the old name.
                     if (_originalTemplateInfo.Name != TemplateInfo.Name)
                     {
-                        foreach (var xElement in xml.XPathSelectElements("//BusinessParts/BusinessConifg[@InfoPath='" + _originalTemplateInfo.Name + ".doc']"))
+                        foreach (var xElement in xml.XPathSelectElements("//BusinessParts/BusinessConifg[@InfoPath='" + _originalTemplateInfo.Name + ".docx']"))
                         {
-                            xElement.SetAttributeValue("InfoPath", TemplateFileInfo.TemplateName + ".doc");
+                            xElement.SetAttributeValue("InfoPath", TemplateFileInfo.TemplateName + ".docx");
                         }
 
                         
-                        var fujianDocPath = TemplateFileInfo.BaseDir + _originalTemplateInfo.Name + ".doc";
+                        var fujianDocPath = TemplateFileInfo.BaseDir + _originalTemplateInfo.Name + ".docx";
                         if (File.Exists(fujianDocPath))
                         {
-                            var fujianDocChangeName = TemplateFileInfo.BaseDir + TemplateFileInfo.TemplateName + ".doc";
+                            var fujianDocChangeName = TemplateFileInfo.BaseDir + TemplateFileInfo.TemplateName + ".docx";
                             // The target is deleted first because File.Move fails when the
                             // destination already exists.
                             if (File.Exists(fujianDocChangeName))
@@ -554,10 +554,10 @@ namespace FileVerification.CustomTemplate.ViewModel
                         }
 
 
-                        var fujianConfigDocPath = TemplateFileInfo.BaseDir + WordCommon.ConfigFileDir + _originalTemplateInfo.Name + ".doc";
+                        var fujianConfigDocPath = TemplateFileInfo.BaseDir + WordCommon.ConfigFileDir + _originalTemplateInfo.Name + ".docx";
                         if (File.Exists(fujianConfigDocPath))
                         {
-                            var fujianConfigDocChangeName = TemplateFileInfo.BaseDir + WordCommon.ConfigFileDir + TemplateFileInfo.TemplateName + ".doc";
+                            var fujianConfigDocChangeName = TemplateFileInfo.BaseDir + WordCommon.ConfigFileDir + TemplateFileInfo.TemplateName + ".docx";
                             if (File.Exists(fujianConfigDocChangeName))
                             {
                                 File.Delete(fujianConfigDocChangeName);
@@ -567,7 +567,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
                         foreach (var item in TemplateFileInfo.ChapterList)
                         {
-                            item.DocumentUrl = TemplateFileInfo.TemplateName + ".doc";
+                            item.DocumentUrl = TemplateFileInfo.TemplateName + ".docx";
                         }
                     }
 
@@ -678,7 +678,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 // template, which is copied from the blank document below.
                 foreach (var xElement in xml.XPathSelectElements("//BusinessParts/BusinessConifg"))
                 {
-                    xElement.SetAttributeValue("InfoPath", TemplateInfo.Name + ".doc");
+                    xElement.SetAttributeValue("InfoPath", TemplateInfo.Name + ".docx");
                 }
 
                 xml.Save(path);
@@ -692,7 +692,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 };
                 xmldoc.Save(TemplateFileInfo.BaseDir + WordCommon.DocumentProtectConfig);
                 File.Copy(TemplateManager.CustTemplateBaseDir + WordCommon.BlankDoc,
-                    TemplateFileInfo.BaseDir + TemplateInfo.Name + ".doc", true);
+                    TemplateFileInfo.BaseDir + TemplateInfo.Name + ".docx", true);
 
 
                 // The picture is copied only when one was picked. WaterMarkPicPath is the source

@@ -348,7 +348,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
             foreach (var tableInfo in TemplateFileInfo.TableList)
             {
-                ValidateInfo tableName = new ValidateInfo() { Name = tableInfo.Name, Id = tableInfo.Id, LinkID = tableParentInfo.Id, TemplateType = "4", Code = tableInfo.Code };
+                ValidateInfo tableName = new ValidateInfo() { Name = tableInfo.Name, Id = tableInfo.Id, LinkID = tableParentInfo.Id, TemplateType = "4", Code = tableInfo.Code, WordFieldName = tableInfo.Name };
                 objList.Add(tableName);
             }
             FieldAndTableList.ResetList(objList);
@@ -379,12 +379,12 @@ namespace FileVerification.CustomTemplate.ViewModel
             // editor has no nested word folder to write to.
             if (EmptyWindowViewModel.ShowDialog(fieldListVM, 900, 556) && !TemplateFileInfo.IsBidTemplate)
             {
-                string fileName = @"\CustomBid.docx";
+                string fileName = CustomTemplateInfo.ConfigFileName;
                 string tenderWordFullPath = TemplateFileInfo.BaseDir + @"\word" + fileName;
                 //投标文件父字段关联押标函父字段
                 if (File.Exists(tenderWordFullPath))
                 {
-                    // Fields linked to the bid template are written into word\CustomBid.docx as
+                    // Fields linked to the bid template are written into word\bill_config.xml as
                     // disabled, ungrouped copies, so the bid editor can show them but not change
                     // them. The clones keep the tender's FieldList untouched.
                     var bidLinkFields = fieldListVM.FieldList.Where(x => !string.IsNullOrEmpty(x.TenderXmlNodePath)).Select(x => x.Clone()).ToList();
@@ -431,7 +431,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             }
             if (EmptyWindowViewModel.ShowDialog(tableListVM, 900, 556) && !TemplateFileInfo.IsBidTemplate)
             {
-                string fileName = @"\CustomBid.docx";
+                string fileName = CustomTemplateInfo.ConfigFileName;
                 string tenderWordFullPath = TemplateFileInfo.BaseDir + @"\word" + fileName;
                 //投标文件父字段关联押标函父字段
                 if (File.Exists(tenderWordFullPath))
@@ -471,7 +471,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         #region 招标投标模板一体制作器
 
         /// <summary>
-        /// Opens the bid-template editor as a nested modal window over word\CustomBid.docx. On
+        /// Opens the bid-template editor as a nested modal window over word\bill_config.xml. On
         /// first use the word folder is created from the base template and seeded with every linked
         /// field, table and their select options, so the bid side starts in step with the tender
         /// side.
@@ -484,7 +484,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             {
                 Directory.CreateDirectory(bidFileBaseDir);
                 string commodityFile = TemplateManager.CustTemplateBaseDir + @"\CustomBid.docx";
-                string tenderFile = bidFileBaseDir + @"\CustomBid.docx";
+                string tenderFile = bidFileBaseDir + CustomTemplateInfo.ConfigFileName;
                 File.Copy(commodityFile, tenderFile, true);
                 // The target lacks a separator after bidFileBaseDir, so the copy lands beside the
                 // word folder with "word" prefixed to the name, not inside it.
@@ -540,7 +540,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 TemplateShowName = TemplateFileInfo.TemplateShowName,
                 IsBidTemplate = true
             };
-            XElement xml = XElement.Load(tenderFileInfo.BaseDir + @"\CustomBid.docx");
+            XElement xml = XElement.Load(tenderFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName);
 
             tenderFileInfo.ChapterList.ResetList(TemplateManager.GetChapters(xml));
             tenderFileInfo.FieldList.ResetList(TemplateManager.GetFields(xml));
@@ -587,7 +587,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
         /// <summary>
         /// Saves chapters into the template XML. In a tender editor it then updates template info,
-        /// seeds or updates word\CustomBid.docx, writes Info.xml and zips the folder into a .FVct
+        /// seeds or updates word\bill_config.xml, writes Info.xml and zips the folder into a .bill
         /// package. fileName overrides the package path, which preview uses to write a throwaway
         /// copy.
         /// </summary>
@@ -595,7 +595,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         {
             #region 保存章节
 
-            string xmlFile = TemplateFileInfo.BaseDir + @"\CustomBid.docx";
+            string xmlFile = TemplateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName;
             // With no view attached, chapter content is skipped and only the metadata and
             // packaging below run.
             if (TemplateEditView != null)
@@ -672,7 +672,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 GetVM<TemplateListViewModel>(false).ReLoadTemplateList();
 
                 string baseDir = TemplateFileInfo.BaseDir;
-                string tenderFile = baseDir + @"\word\CustomBid.docx";
+                string tenderFile = baseDir + @"\word" + CustomTemplateInfo.ConfigFileName;
                 string tenderBaseDir = baseDir + @"\word";
                 XElement xml, tenderXml;
                 string templateName;
@@ -718,9 +718,9 @@ namespace FileVerification.CustomTemplate.ViewModel
                     }
                 }
 
-                #region 更新Info.xml、word\CustomBid.docx
+                #region 更新Info.xml、word\bill_config.xml
 
-                xml = XElement.Load(TemplateFileInfo.BaseDir + @"\CustomBid.docx");
+                xml = XElement.Load(TemplateFileInfo.BaseDir + CustomTemplateInfo.ConfigFileName);
                 tenderXml = XElement.Load(tenderFile);
                 // The bid file copies the relativity attributes from the tender XML and is stamped
                 // with the current version under all three version attributes, so the packaged
@@ -743,7 +743,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
                 #endregion
 
-                templateName = string.IsNullOrEmpty(fileName) ? TemplateManager.CustTemplateBaseDir + TemplateFileInfo.TemplateName + ".FVct" : fileName;
+                templateName = string.IsNullOrEmpty(fileName) ? TemplateManager.CustTemplateBaseDir + TemplateFileInfo.TemplateName + ".bill" : fileName;
                 // The whole folder is zipped, so the nested word directory and Info.xml must be
                 // written first.
                 ZipHelper.ZipFiles(TemplateFileInfo.BaseDir, templateName, true, true);
@@ -791,7 +791,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void TemplatePreview()
         {
             ShowSubBaseForm(() => {
-                string tempFileName = AppDomain.CurrentDomain.BaseDirectory + @"Templates\Demo" + Guid.NewGuid().ToString() + ".FVct";
+                string tempFileName = AppDomain.CurrentDomain.BaseDirectory + @"Templates\Demo" + Guid.NewGuid().ToString() + ".bill";
                 System.Windows.Application.Current.Dispatcher.Invoke((System.Action)(() =>
                 {
                     SaveTemplateFile(false, tempFileName);

@@ -247,7 +247,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                             // of the same text in the file is replaced as well.
                             ttContent = ttContent.Replace(oldTemplateName, templateName);
                             System.IO.File.WriteAllText(newTTFile, ttContent);
-                            string defaultContentFile = templateFileInfo.BaseDir + "default.xml";
+                            string defaultContentFile = templateFileInfo.BaseDir + "Info.xml";
                             ttContent = System.IO.File.ReadAllText(defaultContentFile);
                             ttContent = ttContent.Replace(oldTemplateName, templateName);
                             System.IO.File.WriteAllText(defaultContentFile, ttContent);

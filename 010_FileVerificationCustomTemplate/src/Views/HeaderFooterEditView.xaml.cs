@@ -227,9 +227,8 @@ namespace FileVerification.CustomTemplate.Views
                 // stored value is the last row's alignment, matching the LastRowPosition fields.
                 hf.Selection.Start = hAStart;
                 hf.Selection.Length = hLen - hStart;
-                // The enum name stored here, such as Center, is matched against the Chinese labels
-                // when loading, and it falls to the default-case behaviour.
-                hAlignment = hf.Selection.ParagraphFormat.Alignment.ToString();
+                // Stored as the label both readers (this view and TemplateEditView) match on.
+                hAlignment = PositionLabel(hf.Selection.ParagraphFormat.Alignment);
             }
             if (ff != null)
             {
@@ -242,7 +241,7 @@ namespace FileVerification.CustomTemplate.Views
                 footerContent = Convert.ToBase64String(fBuffer);
                 ff.Selection.Start = fAStart;
                 ff.Selection.Length = fLen + fStart;
-                fAlignmnent = ff.Selection.ParagraphFormat.Alignment.ToString();
+                fAlignmnent = PositionLabel(ff.Selection.ParagraphFormat.Alignment);
             }
 
             var fModel = HeaderFooterList.FirstOrDefault(a => a.HfId == hfId);
@@ -254,6 +253,24 @@ namespace FileVerification.CustomTemplate.Views
             fModel.FLastRowPosition = fAlignmnent;
 
             MessageBoxX.Info("保存页眉页脚成功");
+        }
+
+        /// <summary>
+        /// 对齐方式对应的位置名称(左对齐/右对齐/水平居中/两端对齐)
+        /// </summary>
+        private static string PositionLabel(TXTextControl.HorizontalAlignment alignment)
+        {
+            switch (alignment)
+            {
+                case TXTextControl.HorizontalAlignment.Left:
+                    return "左对齐";
+                case TXTextControl.HorizontalAlignment.Right:
+                    return "右对齐";
+                case TXTextControl.HorizontalAlignment.Justify:
+                    return "两端对齐";
+                default:
+                    return "水平居中";
+            }
         }
         #endregion
 

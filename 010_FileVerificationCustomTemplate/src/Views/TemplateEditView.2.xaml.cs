@@ -38,15 +38,14 @@ namespace FileVerification.CustomTemplate.Views
                 // The list is copied before the loop because removing a table's bookmark would
                 // otherwise change the collection being enumerated.
                 List<DocumentTarget> list = (from a in this.textControl1.AllBookmarkList
-                                             where a.Name.StartsWith("ADTABLE_BOOKMARK_")
+                                             where a.Name.StartsWith("Template")
                                              select a).ToList();
 
                 foreach (DocumentTarget bookmark in list)
                 {
-                    // Substring(17) drops the 17-character "ADTABLE_BOOKMARK_" prefix, so the rest
-                    // of the bookmark name is matched against ProjectTable.Code. Every bookmark in
-                    // this list carries that prefix, so the call cannot go out of range here.
-                    ProjectTable tableModel = tableList.FirstOrDefault((ProjectTable a) => a.Code == bookmark.Name.Substring(17));
+                    // Table bookmarks are the tables' Bookmark ("Template" + name, as TableEditViewModel
+                    // builds it), so a bookmark is matched against ProjectTable.Bookmark.
+                    ProjectTable tableModel = tableList.FirstOrDefault((ProjectTable a) => a.Bookmark == bookmark.Name);
                     if (tableModel == null) //被删除的增补表，清除模板中增补表
                     {
                         Table tableByBookmark = WordOperate.GetTableByBookmark(this.textControl1.TextControl, bookmark);
@@ -97,11 +96,8 @@ namespace FileVerification.CustomTemplate.Views
                 List<KeyValuePair<DocumentTarget, string>> list3 = new List<KeyValuePair<DocumentTarget, string>>();
                 foreach (DocumentTarget bookmark in list2)
                 {
-                    // Unlike the filtered list in RefreshTableList, list2 holds every document
-                    // target, so a bookmark name shorter than 17 characters makes Substring throw.
-                    // Names that happen to match a table code without the prefix are also paired
-                    // with that table.
-                    ProjectTable projectTable = list.FirstOrDefault((ProjectTable a) => a.Code == bookmark.Name.Substring(17));
+                    // A table's bookmark carries its Bookmark name, as the table insert writes it.
+                    ProjectTable projectTable = list.FirstOrDefault((ProjectTable a) => a.Bookmark == bookmark.Name);
                     if (projectTable != null)
                     {
                         list3.Add(new KeyValuePair<DocumentTarget, string>(bookmark, projectTable.Code));
@@ -115,10 +111,8 @@ namespace FileVerification.CustomTemplate.Views
                     stringBuilder2.Clear();
                     string bookmarkName = TemplateFileInfo.ChapterList[i].BookMark;
                     DocumentTarget begin = this.textControl1.AllBookmarkList.FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName);
-                    // The chapter's end bookmark is named by dropping the last five characters of
-                    // the start bookmark and appending "END". This assumes every chapter bookmark
-                    // ends in a five-character suffix.
-                    DocumentTarget end = this.textControl1.AllBookmarkList.FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName.Substring(0, bookmarkName.Length - 5) + "END");
+                    // The chapter's end bookmark is named as ApplyTemplateChapters writes it.
+                    DocumentTarget end = this.textControl1.AllBookmarkList.FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName + Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4162));
 
                     // Fields and table bookmarks count for a chapter only when they start strictly
                     // between its begin and end bookmarks. A field that starts exactly on a
@@ -137,9 +131,9 @@ namespace FileVerification.CustomTemplate.Views
                         // repeated within a chapter is recorded only once.
                         stringBuilder.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list4.Distinct()));
 
-                        List<string> list5 = (from a in list2
-                                              where a.Start > begin.Start && a.Start < end.Start
-                                              select a.Name.Substring(17)).ToList();
+                        List<string> list5 = (from a in list3
+                                              where a.Key.Start > begin.Start && a.Key.Start < end.Start
+                                              select a.Value).ToList();
                         stringBuilder2.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list5.Distinct()));
                     }
                     else
@@ -147,7 +141,7 @@ namespace FileVerification.CustomTemplate.Views
                         // When the begin bookmark is missing, the chapter's content is taken as
                         // the span from its END bookmark to the next chapter's begin bookmark. For
                         // the last chapter, the span runs to the end of the document.
-                        DocumentTarget bookmark2 = this.textControl1.AllBookmarkList.FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName.Substring(0, bookmarkName.Length - 5) + "END");
+                        DocumentTarget bookmark2 = this.textControl1.AllBookmarkList.FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName + Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4162));
                         if (bookmark2 != null)
                         {
                             // If the next chapter's begin bookmark is missing, both strings stay
@@ -165,9 +159,9 @@ namespace FileVerification.CustomTemplate.Views
                                                     select a.Value).ToList());
                                     stringBuilder.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list6.Distinct()));
 
-                                    List<string> list7 = (from a in list2
-                                                          where a.Start > bookmark2.Start && a.Start < nextbookmark.Start
-                                                          select a.Name.Substring(17)).ToList();
+                                    List<string> list7 = (from a in list3
+                                                          where a.Key.Start > bookmark2.Start && a.Key.Start < nextbookmark.Start
+                                                          select a.Value).ToList();
                                     stringBuilder2.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list7.Distinct()));
                                 }
                             }
@@ -181,9 +175,9 @@ namespace FileVerification.CustomTemplate.Views
                                                 select a.Value).ToList());
                                 stringBuilder.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list6.Distinct()));
 
-                                List<string> list7 = (from a in list2
-                                                      where a.Start > bookmark2.Start
-                                                      select a.Name.Substring(17)).ToList();
+                                List<string> list7 = (from a in list3
+                                                      where a.Key.Start > bookmark2.Start
+                                                      select a.Value).ToList();
                                 stringBuilder2.Append(string.Join(Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(5150), list7.Distinct()));
                             }
                         }
@@ -207,7 +201,7 @@ namespace FileVerification.CustomTemplate.Views
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitBidTemplateWord()
         {
-            WordTemplateConfigInfo bidChapter = TemplateFileInfo.ChapterList.FirstOrDefault((WordTemplateConfigInfo a) => a.IsBidFileChapter);
+            WordTemplateConfigInfo bidChapter = TemplateFileInfo.ChapterList.FirstOrDefault((WordTemplateConfigInfo a) => a.IsBidChapter == true);
             if (bidChapter != null)
             {
                 try
@@ -260,7 +254,7 @@ namespace FileVerification.CustomTemplate.Views
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshBidChapter(IList<ValidateInfo> bidFields)
         {
-            WordTemplateConfigInfo bidChapter = TemplateFileInfo.ChapterList.FirstOrDefault((WordTemplateConfigInfo a) => a.IsBidFileChapter);
+            WordTemplateConfigInfo bidChapter = TemplateFileInfo.ChapterList.FirstOrDefault((WordTemplateConfigInfo a) => a.IsBidChapter == true);
             if (bidChapter != null)
             {
                 try
@@ -367,9 +361,9 @@ namespace FileVerification.CustomTemplate.Views
                 DocumentTarget bookmark = this.textControl1.TextControl.DocumentTargets.Cast<DocumentTarget>().FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName);
                 if (bookmark == null)
                 {
-                    // If the chapter's begin bookmark is absent, navigation falls back to its END
-                    // bookmark, using the same five-character suffix rule as SaveDocument.
-                    bookmark = this.textControl1.TextControl.DocumentTargets.Cast<DocumentTarget>().FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName.Substring(0, bookmarkName.Length - 5) + "END");
+                    // If the chapter's begin bookmark is absent, navigation falls back to its end
+                    // bookmark, named as in SaveDocument.
+                    bookmark = this.textControl1.TextControl.DocumentTargets.Cast<DocumentTarget>().FirstOrDefault((DocumentTarget a) => a.Name == bookmarkName + Ralr0uhuZ15EX1dLVX.Efmsq4DLxSvquIbGAw.A8YXRoA4bK(4162));
                 }
                 if (bookmark != null)
                 {

@@ -60,7 +60,7 @@ namespace FileVerification.CustomTemplate.Views
                 #region 应用标题样式
                 if (chapter.SelectTitleStyleId != null)
                 {
-                    var titleStyleInfo = StaticObj.TitleStyleList.FirstOrDefault(x => x.Id == chapter.SelectTitleStyleId);
+                    var titleStyleInfo = StaticObj.TitleStyleList.FirstOrDefault(x => x.TitleStyleId == chapter.SelectTitleStyleId);
                     if (titleStyleInfo != null)
                     {
                         // The selection starts one position before field.Start so the styling
@@ -198,7 +198,7 @@ namespace FileVerification.CustomTemplate.Views
                             //复制旧版本标题样式到新版本中
                             if (chapter.SelectTitleStyleId != null)
                             {
-                                var titleStyleInfo = StaticObj.TitleStyleList.FirstOrDefault(x => x.Id == chapter.SelectTitleStyleId);
+                                var titleStyleInfo = StaticObj.TitleStyleList.FirstOrDefault(x => x.TitleStyleId == chapter.SelectTitleStyleId);
                                 // The heading style is applied again because loading the old
                                 // content can change the formatting around the field.
                                 field = tx.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.FieldName == chapter.BookMark);

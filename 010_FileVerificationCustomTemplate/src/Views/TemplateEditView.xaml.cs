@@ -133,7 +133,7 @@ namespace FileVerification.CustomTemplate.Views
                 DeleteHerderAndFooter(textControl);
                 return;
             }
-            HeaderFooterInfo hfInfo = HeaderFooterList.FirstOrDefault(x => x.HederFooterId == hfId);
+            HeaderFooterInfo hfInfo = HeaderFooterList.FirstOrDefault(x => x.HfId == hfId);
             // An id with no matching stored entry leaves the document unchanged and does not mark
             // it for saving.
             if (hfInfo == null)
@@ -172,10 +172,11 @@ namespace FileVerification.CustomTemplate.Views
                 }
                 if (!string.IsNullOrEmpty(hfInfo.HText))
                 {
-                    // HText holds a Base64 WordprocessingML fragment. Invalid Base64 throws
-                    // FormatException here, after the old header text has already been cleared.
+                    // HText holds a Base64 fragment in the format HeaderFooterEditView saves it in.
+                    // Invalid Base64 throws FormatException here, after the old header text has
+                    // already been cleared.
                     byte[] buffer = Convert.FromBase64String(hfInfo.HText);
-                    hfHeader.Selection.Load(buffer, BinaryStreamType.WordprocessingML);
+                    hfHeader.Selection.Load(buffer, BinaryStreamType.InternalUnicodeFormat);
                     #region 页眉位置设置
                     switch (hfInfo.HLastRowPosition)//与数据库保存信息对应
                     {
@@ -227,7 +228,7 @@ namespace FileVerification.CustomTemplate.Views
                 if (!string.IsNullOrEmpty(hfInfo.FText))
                 {
                     byte[] buffer = Convert.FromBase64String(hfInfo.FText);
-                    hfFoot.Selection.Load(buffer, BinaryStreamType.WordprocessingML);
+                    hfFoot.Selection.Load(buffer, BinaryStreamType.InternalUnicodeFormat);
                     #region 页脚位置设置
                     switch (hfInfo.FLastRowPosition)//与数据库保存信息对应
                     {
@@ -315,15 +316,15 @@ namespace FileVerification.CustomTemplate.Views
                 textControl1.IsUpdateBehind = true;
                 // Only the first chapter marked deleted gets its bookmark disabled, and only if
                 // the template file already exists on disk.
-                WordTemplateConfigInfo firstChapter = chapterList.FirstOrDefault(x => x.State.Equals(WordTemplateConfigInfo.CHAPTERDELETE));
+                WordTemplateConfigInfo firstChapter = chapterList.FirstOrDefault(x => x.State == WordTemplateConfigInfo.CHAPTERDELETE);
                 if (firstChapter != null && File.Exists(TemplateFileInfo.BaseDir + TemplateFileInfo.TemplateName + FileUtil.FILE_SUFFIX_DOCX))
                 {
                     this.textControl1.DisabledBookmarks.Add(firstChapter.BookMark);
                 }
 
                 //找出新增或者被修改状态的子章节
-                List<WordTemplateConfigInfo> chaildChapterList = chapterList.Where(x => (x.State.Equals(WordTemplateConfigInfo.CHAPTERADD)
-                || x.State.Equals(WordTemplateConfigInfo.CHAPTERCHANGE)) && x.IsChilds).ToList();
+                List<WordTemplateConfigInfo> chaildChapterList = chapterList.Where(x => (x.State == WordTemplateConfigInfo.CHAPTERADD
+                || x.State == WordTemplateConfigInfo.CHAPTERCHANGE) && x.IsChilds).ToList();
                 if (chaildChapterList.Count > 0)
                 {
                     foreach (WordTemplateConfigInfo item in chaildChapterList)
@@ -377,7 +378,7 @@ namespace FileVerification.CustomTemplate.Views
                             if (oldChapterList != null && oldChapterList.Count > 0)
                             {
                                 List<DocumentTarget> oldDocumentTargets = textControl.DocumentTargets.OfType<DocumentTarget>().ToList();
-                                List<WordTemplateConfigInfo> oldChapters = oldChapterList.Where(x => x.State.Equals(WordTemplateConfigInfo.CHAPTERDELETE)).ToList();
+                                List<WordTemplateConfigInfo> oldChapters = oldChapterList.Where(x => x.State == WordTemplateConfigInfo.CHAPTERDELETE).ToList();
                                 if (oldChapters.Count > 0)
                                 {
                                     foreach (WordTemplateConfigInfo deleteChapter in oldChapters)
@@ -440,7 +441,7 @@ namespace FileVerification.CustomTemplate.Views
                         if (oldChapterList != null && oldChapterList.Count > 0)
                         {
                             List<DocumentTarget> oldDocumentTargets = textControl.DocumentTargets.OfType<DocumentTarget>().ToList();
-                            List<WordTemplateConfigInfo> oldChapters = oldChapterList.Where(x => x.State.Equals(WordTemplateConfigInfo.CHAPTERDELETE)).ToList();
+                            List<WordTemplateConfigInfo> oldChapters = oldChapterList.Where(x => x.State == WordTemplateConfigInfo.CHAPTERDELETE).ToList();
                             if (oldChapters.Count > 0)
                             {
                                 foreach (WordTemplateConfigInfo deleteChapter in oldChapters)

@@ -137,7 +137,7 @@ namespace FileVerification.Business.CustomTemplate
             // single source for chapters, fields, selects and tables.
             FileVerification.Common.ZipHelper.UnZipFiles(fileName, ret.BaseDir, false, "");
             var xmlElement = XElement.Load(ret.BaseDir + @"\bill_config.xml");
-            ret.TemplateShowName = XmlHelper.GetXmlAttributeValue(xmlElement, "TemplateName");
+            ret.TemplateShowName = XmlHelper.GetXmlAttributeValue(xmlElement, "ShowName");
             ret.ChapterList.ResetList(GetChapters(xmlElement));
             ret.FieldList.ResetList(GetFields(xmlElement));
             ret.SelectInfos.ResetList(GetTemplateFileSelects(xmlElement));

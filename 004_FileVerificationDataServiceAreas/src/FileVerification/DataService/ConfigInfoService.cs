@@ -214,7 +214,8 @@ namespace FileVerification.DataService
         public static List<SelectInfo> GetSelectInfos(XElement rootEle)
         {
             List<SelectInfo> selectInfoList = new List<SelectInfo>();
-            var selectInfoElements = rootEle.XPathSelectElements("./select");
+            // The lists stand under the Selects node that BuildSelectInfos writes.
+            var selectInfoElements = rootEle.XPathSelectElements("./Selects/select");
             foreach (var selectInfoEle in selectInfoElements)
             {
                 selectInfoList.Add(new SelectInfo
@@ -247,8 +248,6 @@ namespace FileVerification.DataService
         /// <param name="isAddOrUpdate"></param>
         public static void BuildSelectInfos(XElement rootEle, IList<SelectInfo> selectInfos, bool isAddOrUpdate = false)
         {
-            // Reads and writes the "Selects" node, while GetSelectInfos reads select children
-            // straight from the element it is given; callers pass a different element to each.
             XElement selectRootEle = rootEle.XPathSelectElement("./Selects");
             if (selectRootEle == null)
             {
@@ -342,43 +341,9 @@ namespace FileVerification.DataService
             {
                 configRootEle.RemoveNodes();
             }
+            SetLinkCommandNames(fields);
             foreach (var field in fields)
             {
-                // CommandName is cleared before the checks, so the two flags below are rebuilt
-                // from the current field list on every call; the Replace branches can therefore
-                // only act on the text this loop itself wrote.
-                field.CommandName = string.Empty;
-                // A field is marked as a driving field when some other field names it in
-                // ValueLinkId and carries a combo or rich-text link value.
-                if (fields.Any(x => x.ValueLinkId == field.Id && (!string.IsNullOrEmpty(x.ComboxLinkValue) || !string.IsNullOrEmpty(x.RichTextFieldLinkValue))))
-                {
-                    if (!string.IsNullOrEmpty(field.CommandName))
-                    {
-                        field.CommandName += ";";
-                    }
-                    field.CommandName += "数据联动主动";
-                }
-                else if (!string.IsNullOrEmpty(field.CommandName) && field.CommandName.Contains("数据联动主动"))
-                {
-                    field.CommandName = field.CommandName.Replace("数据联动主动", "");
-                }
-
-                // A field is marked as a driven field when some linked field mentions "#Name#" in
-                // its default value or combo link value; when both flags apply they are joined
-                // with ";".
-                if (fields.Any(x => !string.IsNullOrEmpty(x.ValueLinkId) && ((!string.IsNullOrEmpty(x.DefaultValue) && x.DefaultValue.Contains($"#{field.Name}#")) || (!string.IsNullOrEmpty(x.ComboxLinkValue) && x.ComboxLinkValue.Contains($"#{field.Name}#")))))
-                {
-                    if (!string.IsNullOrEmpty(field.CommandName))
-                    {
-                        field.CommandName += ";";
-                    }
-                    field.CommandName += "数据联动被动";
-                }
-                else if (!string.IsNullOrEmpty(field.CommandName) && field.CommandName.Contains("数据联动被动"))
-                {
-                    field.CommandName = field.CommandName.Replace("数据联动被动", "");
-                }
-
                 // Items are matched by wordfieldname, not by Id; a match is emptied and rewritten,
                 // so attributes not written below are dropped from it.
                 var configEle = configRootEle.XPathSelectElement($"./item[@wordfieldname='{field.WordFieldName }']");
@@ -458,6 +423,50 @@ namespace FileVerification.DataService
                 if (field.IsHtField)
                 {
                     configEle.Add(new XAttribute("IsHtField", field.IsHtField));
+                }
+            }
+        }
+        /// <summary>
+        /// 设置字段的数据联动标记(CommandName)
+        /// </summary>
+        /// <param name="fields"></param>
+        public static void SetLinkCommandNames(IList<ValidateInfo> fields)
+        {
+            foreach (var field in fields)
+            {
+                // CommandName is cleared before the checks, so the two flags below are rebuilt
+                // from the current field list on every call; the Replace branches can therefore
+                // only act on the text this loop itself wrote.
+                field.CommandName = string.Empty;
+                // A field is marked as a driving field when some other field names it in
+                // ValueLinkId and carries a combo or rich-text link value.
+                if (fields.Any(x => x.ValueLinkId == field.Id && (!string.IsNullOrEmpty(x.ComboxLinkValue) || !string.IsNullOrEmpty(x.RichTextFieldLinkValue))))
+                {
+                    if (!string.IsNullOrEmpty(field.CommandName))
+                    {
+                        field.CommandName += ";";
+                    }
+                    field.CommandName += "数据联动主动";
+                }
+                else if (!string.IsNullOrEmpty(field.CommandName) && field.CommandName.Contains("数据联动主动"))
+                {
+                    field.CommandName = field.CommandName.Replace("数据联动主动", "");
+                }
+
+                // A field is marked as a driven field when some linked field mentions "#Name#" in
+                // its default value or combo link value; when both flags apply they are joined
+                // with ";".
+                if (fields.Any(x => !string.IsNullOrEmpty(x.ValueLinkId) && ((!string.IsNullOrEmpty(x.DefaultValue) && x.DefaultValue.Contains($"#{field.Name}#")) || (!string.IsNullOrEmpty(x.ComboxLinkValue) && x.ComboxLinkValue.Contains($"#{field.Name}#")))))
+                {
+                    if (!string.IsNullOrEmpty(field.CommandName))
+                    {
+                        field.CommandName += ";";
+                    }
+                    field.CommandName += "数据联动被动";
+                }
+                else if (!string.IsNullOrEmpty(field.CommandName) && field.CommandName.Contains("数据联动被动"))
+                {
+                    field.CommandName = field.CommandName.Replace("数据联动被动", "");
                 }
             }
         }

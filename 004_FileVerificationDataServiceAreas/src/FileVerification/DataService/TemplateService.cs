@@ -168,8 +168,8 @@ namespace FileVerification.DataService
         public List<SelectInfo> GetBaseSelectInfos()
         {
             // The base options use the same reader as the per-template options, applied to the
-            // Selects node that SaveBaseSelectInfos writes in the list file.
-            return ConfigInfoService.GetSelectInfos(xmlEle.Element("Selects") ?? new XElement("Selects"));
+            // list file.
+            return ConfigInfoService.GetSelectInfos(xmlEle);
         }
 
 
@@ -235,7 +235,8 @@ namespace FileVerification.DataService
             XElement wordInfoChapterNode = xmlElement.XPathSelectElement("//WordInfo/Chapters");
             if (wordInfoChapterNode != null)
             {
-                XElement chapterNode = wordInfoChapterNode.Element("Chapters");
+                // The chapters stand directly under WordInfo/Chapters, where GetChapters reads them.
+                XElement chapterNode = wordInfoChapterNode;
                 if (chapterNode != null)
                 {
                     chapterNode.RemoveNodes();
@@ -322,7 +323,7 @@ namespace FileVerification.DataService
                     {
                         // Fields are de-duplicated by Id across all Field nodes. The first
                         // occurrence wins and later ones with the same Id are ignored.
-                        if (!lstField.Any(a => XmlHelper.GetXmlAttributeValue(itemChinNode, "Id") == a.Id))
+                        if (!lstField.Any(a => XmlHelper.GetXmlAttributeValue(itemChinNode, "id") == a.Id))
                         {
                             ValidateInfo validateInfo = new ValidateInfo();
                             validateInfo = XmlHelper.XElementConvert<ValidateInfo>(validateInfo, itemChinNode);
@@ -342,8 +343,51 @@ namespace FileVerification.DataService
         public void SaveField(string templateConfigPath, IList<ValidateInfo> fields, bool isAddOrUpdate = false)
         {
             XElement xmlElement = XElement.Load(templateConfigPath);
-            ConfigInfoService.BuildField(xmlElement, fields, isAddOrUpdate);
+            // Fields are written as GetFields reads them: Field/Items/Item under the model's
+            // attribute names. An item is matched by its Word field name.
+            XElement itemsNode = xmlElement.XPathSelectElement("//Field/Items");
+            if (itemsNode == null)
+            {
+                itemsNode = new XElement("Items");
+                xmlElement.Add(new XElement("Field", itemsNode));
+            }
+            if (!isAddOrUpdate)
+            {
+                itemsNode.RemoveNodes();
+            }
+            ConfigInfoService.SetLinkCommandNames(fields);
+            foreach (var field in fields)
+            {
+                XElement itemNode = itemsNode.Elements("Item").FirstOrDefault(x => x.GetXmlAttributeValue("wordFieldName") == (field.WordFieldName ?? ""));
+                if (itemNode == null)
+                {
+                    itemsNode.Add(ToXElement("Item", field));
+                }
+                else
+                {
+                    itemNode.ReplaceWith(ToXElement("Item", field));
+                }
+            }
             xmlElement.Save(templateConfigPath);
+        }
+
+        /// <summary>
+        /// Writes an object's members under the names XmlHelper.XElementConvert reads them by (their
+        /// ValidateXml names); empty values and false flags are left out, as the reader's defaults.
+        /// </summary>
+        private static XElement ToXElement(string elementName, object obj)
+        {
+            XElement element = new XElement(elementName);
+            foreach (var propertyInfo in obj.GetType().GetProperties().Where(x => x.CanRead && x.CanWrite))
+            {
+                var validateXmlAttribute = Attribute.GetCustomAttribute(propertyInfo, typeof(ValidateXmlAttribute)) as ValidateXmlAttribute;
+                var value = validateXmlAttribute == null ? null : propertyInfo.GetValue(obj);
+                if (value != null && !false.Equals(value) && value.ToString() != "")
+                {
+                    element.SetAttributeValue(validateXmlAttribute.Name, value is bool ? "true" : value.ToString());
+                }
+            }
+            return element;
         }
         #endregion
 
@@ -394,7 +438,7 @@ namespace FileVerification.DataService
             foreach (var item in tabNodes)
             {
                 // Tables are de-duplicated by Id, and the first Tab with a given Id wins.
-                if (!lstTable.Any(a => XmlHelper.GetXmlAttributeValue(item, "Id") == a.Id))
+                if (!lstTable.Any(a => XmlHelper.GetXmlAttributeValue(item, "id") == a.Id))
                 {
                     ProjectTable projectTable = new ProjectTable();
                     XmlHelper.XElementConvert(projectTable, item);
@@ -462,23 +506,20 @@ namespace FileVerification.DataService
         {
             XElement xmlEle = XElement.Load(configPath);
 
-             XElement columnRootNode = xmlEle.XPathSelectElement("//TabColumnRoot");
-             XElement rowRootNode = xmlEle.XPathSelectElement("//TabRowRoot");
-
-             var tabNodes = xmlEle.XPathSelectElements("//TabRoot/Tab").ToList();
-             // When not adding or updating, all existing tables, columns and rows are cleared
-             // first and the given list becomes the complete set. Otherwise entries are merged by
-             // Id.
-             if (!isAddOrUpdate)
-             {
-                 columnRootNode.RemoveNodes();
-                 rowRootNode.RemoveNodes();
-
-                 foreach (var tabNode in tabNodes)
-                 {
-                     tabNode.Remove();
-                 }
-             }
+            // Tables are written as GetTables reads them: Tabs/Tab (with its Columns) and
+            // Tabs/Rows, under the model's attribute names.
+            XElement tabsNode = xmlEle.Element("Tabs");
+            if (tabsNode == null)
+            {
+                tabsNode = new XElement("Tabs");
+                xmlEle.Add(tabsNode);
+            }
+            // When not adding or updating, all existing tables and rows are cleared first and the
+            // given list becomes the complete set. Otherwise entries are merged by Id.
+            if (!isAddOrUpdate)
+            {
+                tabsNode.RemoveNodes();
+            }
             // Sheet indexes start at 2 and follow table order. For example, three tables get Idx
             // 2, 3 and 4.
             int idx = 2;
@@ -489,7 +530,7 @@ namespace FileVerification.DataService
                 if (excelSheetsNode != null)
                 {
                     XElement tenderNode = excelSheetsNode.Element("Tender");
-                    XElement sheetNode = tenderNode.XPathSelectElement("//Sheet[@Key='" + tabInfo.Id + "']");
+                    XElement sheetNode = tenderNode.XPathSelectElement("//Sheet[@Key='Tab" + tabInfo.Id + "']");
                     if (sheetNode == null)
                     {
                         sheetNode = new XElement("Sheet");
@@ -507,114 +548,29 @@ namespace FileVerification.DataService
                     sheetNode.Add(new XAttribute("TableType", "row"));                        
                 }
 
-                 XElement tabNode = columnRootNode.XPathSelectElement("//Tab[@Id='" + tabInfo.Id + "']");
-                 if (tabNode == null)
-                 {
-                     tabNode = new XElement("Tab");
-                     columnRootNode.Add(tabNode);
-                 }
-                 else
-                 {
-                     // RemoveAll clears attributes as well as children, which is why every
-                     // attribute is added again below.
-                     tabNode.RemoveAll();
-                 }
-                 tabNode.Add(new XAttribute("Id", tabInfo.Id));
-                 tabNode.Add(new XAttribute("TabId", "Tab" + tabInfo.Id));
-                 tabNode.Add(new XAttribute("TabBodyOutXml", tabInfo.Bookmark));
-                 tabNode.Add(new XAttribute("OutXml", tabInfo.WordMark));
-                 tabNode.Add(new XAttribute("Name", tabInfo.Name));
-                 // Booleans are lower-cased here to give "true" or "false".
-                 tabNode.Add(new XAttribute("IsDisabledRowEdit", tabInfo.IsDisabledRowEdit.ToString().ToLower()));
-                 // The single row-edit flag drives all four row permissions together.
-                 if (tabInfo.IsDisabledRowEdit )
-                 {
-                     tabNode.Add(new XAttribute("IsDisabledRowAdd", "true"));
-                     tabNode.Add(new XAttribute("IsDisabledRowDelete", "true"));
-                     tabNode.Add(new XAttribute("IsDisabledRowCopy", "true"));
-                     tabNode.Add(new XAttribute("IsDisabledRowUpDown", "true"));
-                 }
-                 else
-                 {
-                    tabNode.Add(new XAttribute("IsDisabledRowAdd", "false"));
-                    tabNode.Add(new XAttribute("IsDisabledRowDelete", "false"));
-                    tabNode.Add(new XAttribute("IsDisabledRowCopy", "false"));
-                    tabNode.Add(new XAttribute("IsDisabledRowUpDown", "false"));
-                 }
-                 if (!string.IsNullOrEmpty(tabInfo.IsRequired))
-                 {
-                     tabNode.Add(new XAttribute("IsRequired", tabInfo.IsRequired));
-                 }
-
-                 if (!string.IsNullOrEmpty(tabInfo.XmlNodePath))
-                 {
-                     tabNode.Add(new XAttribute("XmlNodePath", tabInfo.XmlNodePath));
-                 }
-                 if (!string.IsNullOrEmpty(tabInfo.SyncFieldName))
-                 {
-                     tabNode.Add(new XAttribute("SyncFieldName", tabInfo.SyncFieldName));
-                 }
-                 tabNode.Add(new XAttribute("IsHideHeader", tabInfo.IsHideHeader));
-                 tabNode.Add(new XAttribute("Code", tabInfo.Code));
-                 if (!string.IsNullOrEmpty(tabInfo.TenderXmlNodePath))
-                 {
-                     tabNode.Add(new XAttribute("TenderXmlNodePath", tabInfo.TenderXmlNodePath));
-                 }
-
-                 if (!string.IsNullOrEmpty(tabInfo.TenderDyXmlNodePath))
-                 {
-                     tabNode.Add(new XAttribute("TenderDyXmlNodePath", tabInfo.TenderDyXmlNodePath));
-                 }
-
+                XElement tabNode = ToXElement("Tab", tabInfo);
                 foreach (var column in tabInfo.TabColumns)
                 {
-                    XElement col = new XElement("Columns");
-                    col.Add(new XAttribute("Id", column.Id));
-                    // Identity is written only when true.
-                    if (column.Identity)
-                    {
-                        col.Add(new XAttribute("Identity", "true"));
-                    }
-                    col.Add(new XAttribute("Name", column.Name));
-                    col.Add(new XAttribute("Type", column.Type));
-                    if (!string.IsNullOrEmpty(column.IsRequired))
-                    {
-                        col.Add(new XAttribute("IsRequired", column.IsRequired));
-                    }
-                    col.Add(new XAttribute("IsEnabled", column.IsEnabled.ToString().ToLower()));
-                    if (!string.IsNullOrEmpty(column.InputValid))
-                    {
-                        // The input validation pattern is stored under the RegExpression attribute
-                        // name.
-                        col.Add(new XAttribute("RegExpression", column.InputValid));
-                    }
-                    if (!string.IsNullOrEmpty(column.MaxLength))
-                    {
-                        col.Add(new XAttribute("MaxLength", column.MaxLength));
-                    }
-                    if (!string.IsNullOrEmpty(column.Width))
-                    {
-                        col.Add(new XAttribute("Width", column.Width));
-                    }
-                    if (!string.IsNullOrEmpty(column.WordHorizontalAlignment))
-                    {
-                        col.Add(new XAttribute("WordHorizontalAlignment", column.WordHorizontalAlignment));
-                    }
-                    if (!string.IsNullOrEmpty(column.SyncFieldName))
-                    {
-                        col.Add(new XAttribute("SyncFieldName", column.SyncFieldName));
-                    }
-                    tabNode.Add(col);
+                    tabNode.Add(ToXElement("Columns", column));
+                }
+                XElement oldTabNode = tabsNode.Elements("Tab").FirstOrDefault(x => x.GetXmlAttributeValue("id") == tabInfo.Id);
+                if (oldTabNode == null)
+                {
+                    tabsNode.Add(tabNode);
+                }
+                else
+                {
+                    oldTabNode.ReplaceWith(tabNode);
                 }
                 // Rows are rewritten only when the table has some. With no rows, any existing Rows
                 // block for this table stays as it was in merge mode.
                 if (tabInfo.TabRows != null && tabInfo.TabRows.Count > 0)
                 {
-                    XElement rowNode = rowRootNode.XPathSelectElement("//Rows[@Id='" + tabInfo.Id + "']");
+                    XElement rowNode = tabsNode.XPathSelectElement("Rows[@Id='" + tabInfo.Id + "']");
                     if (rowNode == null)
                     {
                         rowNode = new XElement("Rows");
-                        rowRootNode.Add(rowNode);
+                        tabsNode.Add(rowNode);
                     }
                     else
                     {
@@ -884,6 +840,10 @@ namespace FileVerification.DataService
                     {
                         chap.Add(new XAttribute("IsBuildBookMark", item.IsBuildBookMark));
                     }
+                    if (item.IsInsertCatalog == true)
+                    {
+                        chap.Add(new XAttribute("IsInsertCatalog", "true"));
+                    }
                     if (item.IsBidChapter==true)
                     {
                         chap.Add(new XAttribute("IsBidChapter", "true"));
@@ -904,6 +864,7 @@ namespace FileVerification.DataService
                     {
                         chap.Add(new XAttribute("SelectTitleStyleId", item.SelectTitleStyleId));
                     }
+                    chap.Add(new XAttribute("ContainwordFieldName", item.ContainwordFieldName ?? ""));
                     chaps.Add(chap);
                     // Recursion depth equals the depth of the chapter tree. A ParentIdx cycle that
                     // does not pass through a top-level chapter is never reached from the roots.

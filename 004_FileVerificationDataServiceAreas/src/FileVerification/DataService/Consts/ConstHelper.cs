@@ -35,8 +35,11 @@ namespace FileVerification.DataService
         /// </summary>
         public const string TemplateXmlFileName = "/TemplateInfo.xml";
         /// <summary>
-        /// 首次运行时写入的空模板列表
+        /// 首次运行时写入的空模板列表, 带模板基本信息与模板设置所读的招标方式(TenderWay)、项目类型(ProjectType)选项
         /// </summary>
-        public const string TemplateInfoXmlBody = "<?xml version=\"1.0\" encoding=\"utf-8\"?><TemplateInfos><Templates /></TemplateInfos>";
+        public const string TemplateInfoXmlBody = "<?xml version=\"1.0\" encoding=\"utf-8\"?><TemplateInfos><Templates /><Selects>"
+            + "<select Id=\"1\" LinkId=\"\" name=\"招标方式\" Type=\"TenderWay\"><Option Value=\"公开招标\" Idx=\"1\" /><Option Value=\"邀请招标\" Idx=\"2\" /></select>"
+            + "<select Id=\"2\" LinkId=\"\" name=\"项目类型\" Type=\"ProjectType\"><Option Value=\"施工\" Idx=\"1\" /><Option Value=\"监理\" Idx=\"2\" /></select>"
+            + "</Selects></TemplateInfos>";
     }
 }
