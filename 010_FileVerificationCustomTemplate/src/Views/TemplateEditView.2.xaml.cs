@@ -294,7 +294,7 @@ namespace FileVerification.CustomTemplate.Views
                                     if (bidFields != null && applicationField.Parameters.Length > 1)
                                     {
                                         string wordFieldCode = FormatHelper.GetSourceFieldCode(applicationField.Parameters[1]);
-                                        ValidateInfo validateInfo = bidFields.FirstOrDefault((ValidateInfo a) => a.SourceWordFieldCode == wordFieldCode);
+                                        ValidateInfo validateInfo = bidFields.FirstOrDefault((ValidateInfo a) => a.WordFieldName == wordFieldCode);
                                         if (validateInfo != null)
                                         {
                                             // Fields bound to a tender XML path are left as

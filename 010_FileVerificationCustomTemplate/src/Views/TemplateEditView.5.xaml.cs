@@ -28,9 +28,9 @@ namespace FileVerification.CustomTemplate.Views
         /// <param name="oldTocList">旧目录配置</param>
         private void InitData(IFormattedText toc, IList<WordTemplateConfigInfo> tocList, decimal parentIdx, int level, IFormattedText oldToc = null, IList<WordTemplateConfigInfo> oldTocList = null)
         {
-            // Children of one parent are emitted in OrderNo order; with no children the method
+            // Children of one parent are emitted in Idx order; with no children the method
             // adds nothing, which ends the recursion at the leaves.
-            WordTemplateConfigInfo[] childList = tocList.Where(a => a.ParentIdx == parentIdx).OrderBy(a => a.OrderNo).ToArray();
+            WordTemplateConfigInfo[] childList = tocList.Where(a => a.ParentIdx == parentIdx).OrderBy(a => a.Idx).ToArray();
             bool isBidTemplate = TemplateFileInfo?.IsBidTemplate == true;
             if (childList.Length > 0)
             {
@@ -76,7 +76,7 @@ namespace FileVerification.CustomTemplate.Views
 
                     if (childItem.SelectTitleStyleId != null)
                     {
-                        var titleStyle = StaticObj.TitleStyleList.FirstOrDefault(a => a.Id == childItem.SelectTitleStyleId);
+                        var titleStyle = StaticObj.TitleStyleList.FirstOrDefault(a => a.TitleStyleId == childItem.SelectTitleStyleId);
                         if (titleStyle != null)
                         {
                             // The selection starts one character before the field so the field's
@@ -161,7 +161,7 @@ namespace FileVerification.CustomTemplate.Views
                         // When the old heading had children, the body ends at the first child's
                         // bookmark instead of "_afterTitle", because the children were inserted
                         // before that marker.
-                        var oldFirstChild = oldTocList.Where(a => a.ParentIdx == childItem.Idx).OrderBy(a => a.OrderNo).FirstOrDefault();
+                        var oldFirstChild = oldTocList.Where(a => a.ParentIdx == childItem.Idx).OrderBy(a => a.Idx).FirstOrDefault();
                         if (oldFirstChild != null)
                         {
                             DocumentTarget firstChildPosition = oldDocumentTargetList.FirstOrDefault(a => a.TargetName == oldFirstChild.BookMark);
@@ -178,7 +178,7 @@ namespace FileVerification.CustomTemplate.Views
                             // The same end-point rule is applied on the new side. Here children do
                             // not exist yet during this pass, so the "_afterTitle" target is
                             // normally used.
-                            var firstChild = tocList.Where(a => a.ParentIdx == childItem.Idx).OrderBy(a => a.OrderNo).FirstOrDefault();
+                            var firstChild = tocList.Where(a => a.ParentIdx == childItem.Idx).OrderBy(a => a.Idx).FirstOrDefault();
                             if (firstChild != null)
                             {
                                 DocumentTarget firstChildPosition = toc.DocumentTargets.OfType<DocumentTarget>().FirstOrDefault(a => a.TargetName == firstChild.BookMark);
@@ -219,7 +219,7 @@ namespace FileVerification.CustomTemplate.Views
                                 tocParagraph.Format.LineSpacing = oldTocParagraph.Format.LineSpacing;
                                 if (childItem.SelectTitleStyleId != null)
                                 {
-                                    var titleStyle = StaticObj.TitleStyleList.FirstOrDefault(a => a.Id == childItem.SelectTitleStyleId);
+                                    var titleStyle = StaticObj.TitleStyleList.FirstOrDefault(a => a.TitleStyleId == childItem.SelectTitleStyleId);
                                     // The title field is looked up again by name because the
                                     // object found earlier may no longer match the document after
                                     // the load.

@@ -493,7 +493,7 @@ namespace FileVerification.CustomTemplate.Views
                 {
                     //解析出文件域的字段编码
                     string wordFieldCode = FormatHelper.GetSourceFieldCode(field.Parameters[1]);
-                    ValidateInfo validate = fieldList.FirstOrDefault(x => x.Code == wordFieldCode);
+                    ValidateInfo validate = fieldList.FirstOrDefault(x => x.WordFieldName == wordFieldCode);
                     if (validate == null)
                     {
                         // A field whose code is not in the new list is removed, and the content it
