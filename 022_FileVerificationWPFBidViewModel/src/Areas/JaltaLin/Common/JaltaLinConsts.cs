@@ -63,8 +63,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin
     public static class ViewModelConstants
     {
         public const string 联合体协议 = "联合体协议";
-        public const string TableId = "Id";
-        public const string RowId = "RowId";
+        public const string TableId = "tableId";
+        public const string RowId = "rowId";
         public const string ExcelCol_C = "C";
         public const string ExcelCol_D = "D";
         public const string ExcelCol_V = "V";
