@@ -75,11 +75,6 @@ namespace FileVerification.GtPostTool
                 var wd = new ZbPost();
                 wd.Show();
             }
-            else if (qureys.Get("Operate") == "zhongbiao")
-            {
-                var wd = new ZhongbiaoPost();
-                wd.Show();
-            }
             else
             {
                 CustMessageBox.Warning("启动时输入参数错误，未找到系统操作参数。", null);

@@ -104,7 +104,8 @@ namespace FileVerification.Business
     }
 
     /// <summary>
-    /// JSON property names of the contract and price posts (TorreTecManager); each holds its own name.
+    /// JSON property names of the contract and price posts (TorreTecManager); each holds its own name, but
+    /// JgJsonData, the key BuildHtPayload writes.
     /// </summary>
     public static class JsonKeys
     {
@@ -112,7 +113,7 @@ namespace FileVerification.Business
         public const string HtDoc = "HtDoc";
         public const string IsFinalVersion = "IsFinalVersion";
         public const string Jbxx = "Jbxx";
-        public const string JgJsonData = "JgJsonData";
+        public const string JgJsonData = "content";
         public const string JosnTemplateType = "JosnTemplateType";
         public const string Xmmc = "Xmmc";
     }

@@ -20,8 +20,8 @@ namespace FileVerification.Business.TorreTec
         private static JObject BuildHtPayload(BidderFileInfo prjFile, JObject jOpen)
         {
             // dataValue is the token inside jOpen, so every write below also changes jOpen's
-            // bodyValue.
-            var dataValue = jOpen["bodyValue"]; // GtZbInfo
+            // content.
+            var dataValue = jOpen["content"]; // GtZbInfo
 
             // 不传值的异常项存储
             List<string> bufPostPropertys = new List<string>();
@@ -45,7 +45,7 @@ namespace FileVerification.Business.TorreTec
                             // 日期类只传年月日
                             if (string.IsNullOrEmpty(prjInfo.Value))
                             {
-                                // An empty date is skipped entirely: whatever bodyValue already
+                                // An empty date is skipped entirely: whatever content already
                                 // held stays, and the field is not listed as missing.
                                 continue;
                             }
@@ -193,7 +193,7 @@ namespace FileVerification.Business.TorreTec
             // 不传的异常项
             dataValue["bizYcType"] = string.Join(Environment.NewLine, bufPostPropertys);
 
-            // The result has the shape {BizType, bodyValue:{code, bodyValue}}, with the original
+            // The result has the shape {BizType, content:{code, bodyValue}}, with the original
             // code copied from the result file.
             JObject obj = new JObject
             {
@@ -206,7 +206,7 @@ namespace FileVerification.Business.TorreTec
             tempAr["bodyValue"] = dataValue;
 
 
-            obj.Add("bodyValue", tempAr);
+            obj.Add("content", tempAr);
 
             return obj;
         }

@@ -96,7 +96,7 @@ namespace FileVerification.Business.TorreTec
         /// <summary>
         /// HTML文档目录名
         /// </summary>
-        public static string ChbDocDirName;
+        public static string ChbDocDirName = "ChbDocDirName";
 
         /// <summary>
         /// 读取Gt内容数据
@@ -127,7 +127,6 @@ namespace FileVerification.Business.TorreTec
                 FileHelper.FileCopy(Path.ChangeExtension(torreTecPicFile, ".sha256"), chbDir + "/chbLogo.sha256");
             }
             FileHelper.FileCopy(torreTecFile, chbDir + "/contentInfo.json");
-            // When ChbDocDirName is null, Path.Combine throws ArgumentNullException.
             string docFileFullPath = Path.Combine(tmpPathFull, TorreTecManager.ChbDocDirName);
             if (Directory.Exists(docFileFullPath))
             {
@@ -316,9 +315,9 @@ namespace FileVerification.Business.TorreTec
         /// <returns></returns>
         public static bool PostZbResultData(BidderFileInfo prjFile, string pdfContentPath, out string zbPostJson)
         {
-            // This expects contentInfo.json to have been copied into the bid file's temp directory
-            // beforehand. Without it, nothing is sent.
-            string gtFileFullPathTmp = prjFile.BaseDir + "temp/contentInfo.json";
+            // This expects the package's contentInfo.json to have been copied into the project's 工標
+            // folder by the import (GtZbInfoViewModel.SaveGtZbInfo). Without it, nothing is sent.
+            string gtFileFullPathTmp = prjFile.BaseDir + "工標/contentInfo.json";
             if (!File.Exists(gtFileFullPathTmp))
             {
                 throw new Exception("章文件内容不存在。");
