@@ -8,8 +8,10 @@
 #                                           projectCode or id is empty.
 #   /ExternalTableInfo/PostBidding          {Code, Msg}; "1" accepts, refused when productFlag is empty.
 #   /PullZbtzsResult.do, /PullZbtzsFile.do  {Head, Body}; "s" accepts, refused when Bjbh is empty.
-#   ?op=open                                {code, msg}; "0" accepts.
-#   /bidding/bidder/getResult               {code, msg}; "error_code.success" accepts.
+#   ?op=open                                {code, msg}; "0" accepts, refused when PARAM (the
+#                                           check result as JSON text) is missing or not an object.
+#   /bidding/bidder/getResult               {code, msg}; "error_code.success" accepts, refused when
+#                                           content (JSON text) lacks code, pdfContent or bodyValue.
 # Start: python3 stubs/GtPostServer/serve.py [PORT]   (default 8767, bound to 127.0.0.1)
 import json
 import sys
@@ -41,6 +43,21 @@ def pull_zbtzs(body):
     return {"Head": "s", "Body": ""}
 
 
+def open_result(body):
+    param = json.loads(json.loads(body).get("PARAM") or "null")
+    if not isinstance(param, dict):
+        return {"code": "1", "msg": "缺少检测结果"}
+    return {"code": "0", "msg": ""}
+
+
+def get_result(body):
+    content = json.loads(json.loads(body).get("content") or "{}")
+    missing = [k for k in ("code", "pdfContent", "bodyValue") if not content.get(k)]
+    if missing:
+        return {"code": "error_code.fail", "msg": "缺少 " + ",".join(missing)}
+    return {"code": "error_code.success", "msg": ""}
+
+
 class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length") or 0)).decode("utf-8")
@@ -54,13 +71,13 @@ class Handler(BaseHTTPRequestHandler):
             elif url.path.endswith(".do"):
                 reply = pull_zbtzs(body)
             elif url.query == "op=open":
-                reply = {"code": "0", "msg": ""}
+                reply = open_result(body)
             elif url.path.endswith("/bidding/bidder/getResult"):
-                reply = {"code": "error_code.success", "msg": ""}
+                reply = get_result(body)
             else:
                 self.send_error(404)
                 return
-        except ValueError as ex:
+        except (ValueError, AttributeError) as ex:
             reply = {"Success": False, "Code": "0", "Head": "e", "code": "1", "Msg": str(ex), "Body": str(ex), "msg": str(ex)}
         out = json.dumps(reply, ensure_ascii=False).encode("utf-8")
         self.send_response(200)
