@@ -225,31 +225,31 @@ namespace FileVerification.Fenreno
                     // Replaced on each submit, so the selection handler only shows messages from
                     // the latest run.
                     errorInfos = new List<ErrorInfo>();
-                    WriteXml(xmlInfo, doc, "尺寸");
+                    WriteXml(xmlInfo, doc, "说明");
 
-                    ExportWorksheet(doc, xmlInfo, "产品编号", "尺寸");
-                    ExportVerifiedValues(doc, xmlInfo, "实测值核实", "尺寸");
-                    ExportSheetRows(doc, xmlInfo, "实际说明", "尺寸");
-                    ExportNamedSheet(doc, xmlInfo, "尺寸数据判定", "尺寸数据判定");
+                    ExportWorksheet(doc, xmlInfo, "产品编号", "企业基本情况表");
+                    ExportVerifiedValues(doc, xmlInfo, "实测值核实", "关联方关系及其交易情况表");
+                    ExportSheetRows(doc, xmlInfo, "实际说明", "对外重要投资情况表");
+                    ExportNamedSheet(doc, xmlInfo, "尺寸数据判定", "企业资产负债表");
 
-                    AppendFullSheet(doc, xmlInfo, "规范是否齐全", "规范是否齐全");
-                    AppendSummarySheet(doc, xmlInfo, "样品编号说明", "样品说明");
-                    WriteStandardSheet2(doc, xmlInfo, "采集信息", "采集信息");
+                    AppendFullSheet(doc, xmlInfo, "规范是否齐全", "企业利润表");
+                    AppendSummarySheet(doc, xmlInfo, "样品编号说明", "职工情况表");
+                    WriteStandardSheet2(doc, xmlInfo, "采集信息", "资产负债维表_FENRENO");
 
-                    WriteExtendedSheet(doc, xmlInfo, "精确间隙检查", "精确间隙检查");
-                    WriteStandardSheet(doc, xmlInfo, "检查结论", "检查结论");
-                    WriteExtendedSheet2(doc, xmlInfo, "检查依据说明", "检查依据说明");
+                    WriteExtendedSheet(doc, xmlInfo, "精确间隙检查", "利润表维表_FENRENO");
+                    WriteStandardSheet(doc, xmlInfo, "检查结论", "02-附追加表");
+                    WriteExtendedSheet2(doc, xmlInfo, "检查依据说明", "02-附现金流量表");
 
-                    ExportSheetXml(doc, xmlInfo, "使用方检查", "使用方检查");
-                    WriteSummarySheetRows(doc, xmlInfo, "确认结论", "确认结论");
+                    ExportSheetXml(doc, xmlInfo, "使用方检查", "现金流量表维表20210308_FENRENO");
+                    WriteSummarySheetRows(doc, xmlInfo, "确认结论", "职工情况表_FENRENO");
 
                     // The same flag chooses between full export of the deformation sheets and
                     // AddXmlEntry for them.
                     if (ReportMode == 2)
                     {
-                        WriteSheetXml(doc, xmlInfo, "变形尺寸链", "变形尺寸链");
-                        WriteReportSheetRows(doc, xmlInfo, "变形数据判定", "变形数据判定");
-                        WriteExtendedSheetRows(doc, xmlInfo, "变形判定", "变形判定");
+                        WriteSheetXml(doc, xmlInfo, "变形尺寸链", "借书系统_FENRENO");
+                        WriteReportSheetRows(doc, xmlInfo, "变形数据判定", "被投资单位情况表(表05)_FENRENO");
+                        WriteExtendedSheetRows(doc, xmlInfo, "变形判定", "融资租赁情况表_FENRENO");
                     }
                     else
                     {

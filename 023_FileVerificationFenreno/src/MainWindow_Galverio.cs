@@ -85,6 +85,9 @@ namespace FileVerification.Fenreno
             ConverterUtils.templateFileType = templateFileType;
             this.defaultFileName = projectName;
             InitializeComponent();
+            // The report items read the project as MainWindow's mQdFile is made, from what the
+            // opener gives; no file name, so it is kept in its data folder and not zipped.
+            CurrentProject = EQdFileInfo.CreateProject(fileType, projectName, "");
         }
 
         private void SaveTemplate(object sender, RoutedEventArgs e)
