@@ -70,12 +70,13 @@ namespace FileVerification.Common
                 if (isFilePassword)
                 {
                     // -r is passed only when includeFolder is true. The password comes from
-                    // Entities.Constants.FilePassword, not from a parameter.
-                    strArg = $"a \"{tempZip}\" \"{filesPath}\" -p{Entities.Constants.FilePassword} {(includeFolder ? "-r" : "")}";
+                    // Entities.Constants.FilePassword, not from a parameter. The folder's contents
+                    // (<dir>\*), not the folder itself, go to the top of the archive.
+                    strArg = $"a \"{tempZip}\" \"{Path.Combine(filesPath, "*")}\" -p{Entities.Constants.FilePassword} {(includeFolder ? "-r" : "")}";
                 }
                 else
                 {
-                    strArg = $"a \"{tempZip}\" \"{filesPath}\" {(includeFolder ? "-r" : "")}";
+                    strArg = $"a \"{tempZip}\" \"{Path.Combine(filesPath, "*")}\" {(includeFolder ? "-r" : "")}";
                 }
 
                 processStartInfo.Arguments = strArg;
@@ -278,8 +279,10 @@ namespace FileVerification.Common
             var result = false;
             try
             {
+                // The target folder is quoted as the password is, so a closing backslash (a
+                // project's BaseDir) does not escape the quote.
                 string strArg =
-                    $"x \"{zipFile}\" \"-o{dstPath}\" {QuoteArgument("-p" + (string.IsNullOrEmpty(password) ? Entities.Constants.FilePassword : password))}";
+                    $"x \"{zipFile}\" {QuoteArgument("-o" + dstPath)} {QuoteArgument("-p" + (string.IsNullOrEmpty(password) ? Entities.Constants.FilePassword : password))}";
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
                 processStartInfo.FileName = z7ZPath;
                 processStartInfo.Arguments = strArg;

@@ -1018,9 +1018,9 @@ namespace FileVerification.WPF.ViewModelBase.Buss
             //复制配置文件
             foreach (string srcPath in Directory.GetFiles(unzipSource))
             {
-                // Every unpacked top-level file is copied into the per-project config folder under
-                // the application base directory. Subfolders of the archive are not copied here.
-                FileHelper.FileCopy(srcPath, AppDomain.CurrentDomain.BaseDirectory + "Config\\" + prjFileInfo.ProjectID + "\\" + System.IO.Path.GetFileName(srcPath));
+                // Every unpacked top-level file is copied into the project folder (BaseDir), where
+                // the config is read back below. Subfolders of the archive are not copied here.
+                FileHelper.FileCopy(srcPath, prjFileInfo.BaseDir + System.IO.Path.GetFileName(srcPath));
             }
             // XElementConfig is re-read only after all files are copied, so it reflects the new
             // template's Config.xml.

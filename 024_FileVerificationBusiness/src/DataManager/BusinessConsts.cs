@@ -16,7 +16,6 @@ namespace FileVerification.Business
         public const string FILE_EXTENSION = ".xml";
         public const string FILE_SRC_BACK = "FILE_SRC_BACK";
         public const string FILE_SRC_BID_WORD = "FILE_SRC_BID_WORD";
-        public const string FILE_SRC_CONFIG = "FILE_SRC_CONFIG";
         public const string FILE_SRC_TEMPLATE1 = "FILE_SRC_TEMPLATE1";
         public const string FILE_SRC_USERED_DIR = "FILE_SRC_USERED_DIR";
         public const string FILE_SRC_XML = "config.xml";
@@ -32,7 +31,7 @@ namespace FileVerification.Business
         public const string NoticeZhangKuai = "NoticeZhangKuai";
         public const string PRJENGNTTBLKEY = "PRJENGNTTBLKEY";
         public const string QYJGRYXX = "QYJGRYXX";
-        public const string XML_ATRRIBUTE_CONFIGNAME = "XML_ATRRIBUTE_CONFIGNAME";
+        public const string XML_ATRRIBUTE_CONFIGNAME = "备标投标器模板号";
         public const string XML_ATRRIBUTE_CREATESOFTVERSION = "CreateSoftVersion";
         public const string XML_ATRRIBUTE_INSUTRY = "industryName";
         public const string XML_ATRRIBUTE_ISCUSTEDIT = "IsCustEditTemplate";
@@ -42,10 +41,10 @@ namespace FileVerification.Business
         public const string XML_ATRRIBUTE_NEWINSUTRY = "XML_ATRRIBUTE_NEWINSUTRY";
         public const string XML_ATRRIBUTE_RICHVERSION = "XML_ATRRIBUTE_RICHVERSION";
         public const string XML_ATRRIBUTE_TEMPLATENAME = "XML_ATRRIBUTE_TEMPLATENAME";
-        public const string XML_ATRRIBUTE_TEMPLATETYPE = "XML_ATRRIBUTE_TEMPLATETYPE";
-        public const string XML_ATRRIBUTE_TYPE = "XML_ATRRIBUTE_TYPE";
+        public const string XML_ATRRIBUTE_TEMPLATETYPE = "模板号";
+        public const string XML_ATRRIBUTE_TYPE = "自定义模板类型";
         public const string XML_ATRRIBUTE_URL = "XML_ATRRIBUTE_URL";
-        public const string XML_ATRRIBUTE_VERSION = "XML_ATRRIBUTE_VERSION";
+        public const string XML_ATRRIBUTE_VERSION = "标准版本号";
         public const string XML_NODEPATH_BASEINFOTABLE = "XML_NODEPATH_BASEINFOTABLE";
         public const string ZBCHMCKEY = "ZBCHMCKEY";
         public const string ZZFZRYXX = "ZZFZRYXX";

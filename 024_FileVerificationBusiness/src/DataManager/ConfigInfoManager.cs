@@ -287,9 +287,9 @@ namespace FileVerification.Business.DataManager
         public static void CopyFilesFormTemplate(string projectId, string configTypeName)
         {
             string resource = AppDomain.CurrentDomain.BaseDirectory + "TemplateConifg/" + configTypeName;
-            string dest = AppDomain.CurrentDomain.BaseDirectory + "TenderLibrary/" + projectId + "/";
+            string dest = AppDomain.CurrentDomain.BaseDirectory + @"Projects\" + projectId + "\\";
             // The unpacked template folder is copied into the project's own folder under
-            // TenderLibrary, keyed by projectId.
+            // Projects (BidderFileInfo.BaseDir), keyed by projectId.
             FileHelper.CopyDirectory(resource, dest);
         }
 

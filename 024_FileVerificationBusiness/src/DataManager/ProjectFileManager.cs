@@ -691,7 +691,7 @@ namespace FileVerification.Business.DataManager
             // fields are changed.
             CheckPathInDir(templateDir, templateDir + projectInfo.TemplateFileName);
             ConfigInfoManager.PrepareFileTemplateFile(projectInfo.TemplateFileName, custTemplateFilePath, version);
-            var configEle = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + @"Business\Word\Template\" + projectInfo.TemplateFileName + Consts.FILE_SRC_CONFIG);
+            var configEle = ConfigInfoManager.GetConfigXml(projectInfo.TemplateFileName);
             decimal configV, configRichV, configMustV;
             var configVStr = XmlHelper.GetXmlAttributeValue(configEle, Consts.XML_ATRRIBUTE_VERSION);
             decimal.TryParse(XmlHelper.GetXmlAttributeValue(configEle, Consts.XML_ATRRIBUTE_VERSION), out configV);

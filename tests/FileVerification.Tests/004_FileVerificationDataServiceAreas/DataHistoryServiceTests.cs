@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using FileVerification.DataService;
 using FileVerification.Model;
@@ -10,12 +9,6 @@ namespace FileVerification.Tests.DataServiceAreas
 {
     public class DataHistoryServiceTests
     {
-        public DataHistoryServiceTests()
-        {
-            // The service keeps its store under Data\options\ beside the program.
-            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Data\options\"));
-        }
-
         private static string Entry(string value) =>
             JsonConvert.SerializeObject(new FieldHistoryInfo { ProjectName = "P", Value = value });
 

@@ -20,11 +20,11 @@ namespace FileVerification.DataService
 
         public void ReadAttachmentFileList(BidderFileInfo prjFile)
         {
-            XDocument doc = XDocument.Load($"{prjFile.BaseDir}/config/config.xml");
+            XDocument doc = XDocument.Load($"{prjFile.BaseDir}config.xml");
             // Both lists are cleared before loading, so a repeated call replaces entries rather
             // than appending duplicates.
             prjFile.AttachmentTypes.Clear();
-            foreach (XElement element in doc.XPathSelectElements("/config/attachment_files/attachment_file_type"))
+            foreach (XElement element in doc.XPathSelectElements("/*/attachment_files/attachment_file_type"))
             {
                 prjFile.AttachmentTypes.Add(new AttachmentFileInfo
                 {
@@ -34,15 +34,15 @@ namespace FileVerification.DataService
                 });
             }
 
-            XDocument doc2 = XDocument.Load($"{prjFile.BaseDir}/content/attachment_file.xml");
+            XDocument doc2 = XDocument.Load($"{prjFile.BaseDir}FileInfo.xml");
             prjFile.AttachmentFileInfoList.Clear();
-            // The element name embeds the table id, so a null id gives "file_/file_list", which
-            // matches nothing and leaves the list empty.
-            XElement ele = doc2.XPathSelectElement("/attachment_files/file_" + prjFile.AttachmentFileTableId + "/file_list");
+            // The attachment rows are the table that BaseDataWriteService.SaveDataToXml writes under
+            // the attachment table id; a null id matches nothing and leaves the list empty.
+            XElement ele = doc2.XPathSelectElement("/FileVerification/TableInfoList/TableInfo[@Id='" + prjFile.AttachmentFileTableId + "']");
             if (ele != null)
             {
                 PropertyInfo[] pros = typeof(AttachmentFileInfo).GetProperties();
-                foreach (XElement xl in ele.Elements("file_node"))
+                foreach (XElement xl in ele.Elements("TableRowInfo"))
                 {
                     AttachmentFileInfo model = new AttachmentFileInfo();
                     foreach (PropertyInfo p in pros)
@@ -50,17 +50,18 @@ namespace FileVerification.DataService
                         if (p.CanWrite)
                         {
                             // Properties marked XmlIgnore are skipped even when a matching
-                            // property_ element exists in the file.
+                            // cell exists in the file.
                             if (!p.CustomAttributes.Any(x => x.AttributeType ==  typeof(System.Xml.Serialization.XmlIgnoreAttribute )))
                             {
-                                // Each writable property is read from a child named "property_"
-                                // plus its exact name; a renamed property silently stops loading.
-                                var ele2 = xl.XPathSelectElement("./property_" + p.Name + "/item");
+                                // Each writable property is read from the cell named after it (a
+                                // null was saved as a cell without Value); a renamed property
+                                // silently stops loading.
+                                var ele2 = xl.XPathSelectElement("./TableCellInfo[@Name='" + p.Name + "'][@Value]");
                                 if (ele2 != null)
                                 {
-                                    // A missing item leaves the property at its default, while a
-                                    // present item is converted to the property's type.
-                                    p.SetValue(model, TypeExtension.ChangeType(ele2.GetXmlAttributeValue("value"), p.PropertyType));
+                                    // A missing cell leaves the property at its default, while a
+                                    // present one is converted to the property's type.
+                                    p.SetValue(model, TypeExtension.ChangeType(ele2.GetXmlAttributeValue("Value"), p.PropertyType));
                                 }
                             }
                         }

@@ -50,7 +50,7 @@ namespace FileVerification.DataService
         {
             List<ProjectNumberInfo> prjInfoLst = new List<ProjectNumberInfo>();
             validInfos = new List<ValidateInfo>();
-            IEnumerable<XElement> nodeLst = configEle.XPathSelectElements("/FileVerificationConfig/Project/ProjectInfos");
+            IEnumerable<XElement> nodeLst = configEle.XPathSelectElements("Project/ProjectInfos");
             foreach (var chinNode in nodeLst)
             {
                 // ParentId is the id of the Project element that encloses this ProjectInfos, which
@@ -96,7 +96,7 @@ namespace FileVerification.DataService
         {
             List<ProjectNumberInfo> prjInfoLst = new List<ProjectNumberInfo>();
             validInfos = new List<ValidateInfo>();
-            IEnumerable<XElement> nodeLst = prjFileInfo.XElementConfig.XPathSelectElements("/FileVerificationConfig/Project/ProjectInfos");
+            IEnumerable<XElement> nodeLst = prjFileInfo.XElementConfig.XPathSelectElements("Project/ProjectInfos");
 
             foreach (var chinNode in nodeLst)
             {
@@ -198,9 +198,8 @@ namespace FileVerification.DataService
 
             validInfos = new List<ValidateInfo>();
 
-            // The tables are read from a child of configEle, while ReloadTableDefaultData uses an
-            // absolute path, so configEle is expected to be the Project element of the same
-            // document.
+            // The tables and their defaults are children of configEle (the config root), where
+            // ReloadTableDefaultData also looks for the defaults.
             XElement nodeSpaTables = configEle.Element("ProjectTables");//专项表格
             XElement nodeTablesDefauktVal = configEle.Element("ProjectTablesDefaultValue");//专项表格的默认数据
             if (nodeSpaTables == null)
@@ -387,7 +386,7 @@ namespace FileVerification.DataService
         {
             // The table id is placed into the XPath directly, so an id containing an apostrophe
             // breaks the expression.
-            XElement nodeTablesDefauktVal = configEle.XPathSelectElement("/FileVerificationConfig/Project/ProjectTablesDefaultValue/Table[@tableId='" + table.Id + "']");//专项表格的默认数据
+            XElement nodeTablesDefauktVal = configEle.XPathSelectElement("ProjectTablesDefaultValue/Table[@tableId='" + table.Id + "']");//专项表格的默认数据
             // When the config has no defaults for this table, the current rows are left as they
             // are instead of being cleared.
             if (nodeTablesDefauktVal == null)
@@ -580,7 +579,7 @@ namespace FileVerification.DataService
             XmlDocument xDoc = new XmlDocument();
             // BaseDir is joined to the file name without a separator, so it must already end with
             // one.
-            string saveFilePath = prjFileInfo.BaseDir + "data.xml";
+            string saveFilePath = prjFileInfo.BaseDir + "FileInfo.xml";
             if (System.IO.File.Exists(saveFilePath))
             {
                 using (XmlReader xmlReader = XmlReader.Create(saveFilePath))
@@ -596,18 +595,18 @@ namespace FileVerification.DataService
             {
                 // Missing validations are allowed. They only stop the type override below.
                 ValidateInfo validItem = prjFileInfo.ValidateList.FirstOrDefault(o => o.Id == item.Id);
-                XmlNode xNode = xDoc.SelectSingleNode(string.Format("/FileVerificationConfig/Xml/BidderInfo/Item[@id='{0}' and string-length(@value)>0][year]/@value", item.Id));
+                XmlNode xNode = xDoc.SelectSingleNode(string.Format("/FileVerification/ProjectInfos/ProjectInfo[@Id='{0}' and string-length(@Value)>0]", item.Id));
                 if (xNode != null)
                 {
-                    if (xNode.Attributes["value"] != null)
+                    if (xNode.Attributes["Value"] != null)
                     {
-                        item.Value = xNode.Attributes["value"].Value;
+                        item.Value = xNode.Attributes["Value"].Value;
                     }
-                    if (!string.IsNullOrEmpty(XmlHelper.GetXmlAttributeValue(xNode, "defaultValue")))
+                    if (!string.IsNullOrEmpty(XmlHelper.GetXmlAttributeValue(xNode, "DefaultValue")))
                     {
-                        item.DefaultValue = XmlHelper.GetXmlAttributeValue(xNode, "defaultValue");
+                        item.DefaultValue = XmlHelper.GetXmlAttributeValue(xNode, "DefaultValue");
                     }
-                    string type = XmlHelper.GetXmlAttributeValue(xNode, "type");
+                    string type = XmlHelper.GetXmlAttributeValue(xNode, "Type");
                     // The saved type replaces the configured one only for fields marked dynamic.
                     // The validation entry and the field are updated together so both see the same
                     // type.
@@ -617,14 +616,14 @@ namespace FileVerification.DataService
                         item.Type = type;
                     }
 
-                    string isSync = XmlHelper.GetXmlAttributeValue(xNode, "isSync");
+                    string isSync = XmlHelper.GetXmlAttributeValue(xNode, "IsSync");
                     // An empty or absent flag keeps the value that came from the config.
                     if (!string.IsNullOrEmpty(isSync))
                     {
                         item.IsSync = Helper.ToBool(isSync);
                     }
 
-                    string isHide = XmlHelper.GetXmlAttributeValue(xNode, "isHide");
+                    string isHide = XmlHelper.GetXmlAttributeValue(xNode, "IsHide");
                     if (!string.IsNullOrEmpty(isHide))
                     {
                         item.IsHide = Helper.ToBool(isHide);
@@ -634,13 +633,13 @@ namespace FileVerification.DataService
 
             // The document-level flags change only when the root attribute is present. Otherwise
             // the values already on prjFileInfo stay.
-            if (xDoc.DocumentElement.Attributes["isAcceptConsortium"] != null)
+            if (xDoc.DocumentElement.Attributes["IsAcceptConsortium"] != null)
             {
-                prjFileInfo.IsAcceptConsortium = Helper.ToBool(XmlHelper.GetXmlAttributeValue(xDoc.DocumentElement, "isAcceptConsortium"));
+                prjFileInfo.IsAcceptConsortium = Helper.ToBool(XmlHelper.GetXmlAttributeValue(xDoc.DocumentElement, "IsAcceptConsortium"));
             }
-            if (xDoc.DocumentElement.Attributes["isNeedTbbh"] != null)
+            if (xDoc.DocumentElement.Attributes["IsNeedTbbh"] != null)
             {
-                prjFileInfo.IsNeedTbbh = Helper.ToBool(XmlHelper.GetXmlAttributeValue(xDoc.DocumentElement, "isNeedTbbh"));
+                prjFileInfo.IsNeedTbbh = Helper.ToBool(XmlHelper.GetXmlAttributeValue(xDoc.DocumentElement, "IsNeedTbbh"));
             }
         }
 
@@ -654,7 +653,7 @@ namespace FileVerification.DataService
                 return;
             }
             XmlDocument xDoc = new XmlDocument();
-            string saveFilePath = prjFileInfo.BaseDir + "data.xml";
+            string saveFilePath = prjFileInfo.BaseDir + "FileInfo.xml";
             if (System.IO.File.Exists(saveFilePath))
             {
                 using (XmlReader xmlReader = XmlReader.Create(saveFilePath))
@@ -671,31 +670,31 @@ namespace FileVerification.DataService
                 // The validation is still looked up in prjFileInfo.ValidateList, so prjInfos must
                 // use the same ids as that list.
                 ValidateInfo validItem = prjFileInfo.ValidateList.FirstOrDefault(o => o.Id == item.Id);
-                XmlNode xNode = xDoc.SelectSingleNode(string.Format("/FileVerificationConfig/Xml/BidderInfo/Item[@id='{0}' and string-length(@value)>0][year]/@value", item.Id));
+                XmlNode xNode = xDoc.SelectSingleNode(string.Format("/FileVerification/ProjectInfos/ProjectInfo[@Id='{0}' and string-length(@Value)>0]", item.Id));
                 if (xNode != null)
                 {
-                    if (xNode.Attributes["value"] != null)
+                    if (xNode.Attributes["Value"] != null)
                     {
-                        item.Value = xNode.Attributes["value"].Value;
+                        item.Value = xNode.Attributes["Value"].Value;
                     }
-                    if (!string.IsNullOrEmpty(XmlHelper.GetXmlAttributeValue(xNode, "defaultValue")))
+                    if (!string.IsNullOrEmpty(XmlHelper.GetXmlAttributeValue(xNode, "DefaultValue")))
                     {
-                        item.DefaultValue = XmlHelper.GetXmlAttributeValue(xNode, "defaultValue");
+                        item.DefaultValue = XmlHelper.GetXmlAttributeValue(xNode, "DefaultValue");
                     }
-                    string type = XmlHelper.GetXmlAttributeValue(xNode, "type");
+                    string type = XmlHelper.GetXmlAttributeValue(xNode, "Type");
                     if (!string.IsNullOrEmpty(type) && validItem != null && validItem.IsDynamicType == true)
                     {
                         validItem.Type = type;
                         item.Type = type;
                     }
 
-                    string isSync = XmlHelper.GetXmlAttributeValue(xNode, "isSync");
+                    string isSync = XmlHelper.GetXmlAttributeValue(xNode, "IsSync");
                     if (!string.IsNullOrEmpty(isSync))
                     {
                         item.IsSync = Helper.ToBool(isSync);
                     }
 
-                    string isHide = XmlHelper.GetXmlAttributeValue(xNode, "isHide");
+                    string isHide = XmlHelper.GetXmlAttributeValue(xNode, "IsHide");
                     if (!string.IsNullOrEmpty(isHide))
                     {
                         item.IsHide = Helper.ToBool(isHide);
@@ -716,35 +715,35 @@ namespace FileVerification.DataService
             {
                 return;
             }
-            string saveFilePath = prjFileInfo.BaseDir + "data.xml";
+            string saveFilePath = prjFileInfo.BaseDir + "FileInfo.xml";
             if (File.Exists(saveFilePath) == false)
             {
                 return;
             }
-            // XElement.Load throws when data.xml exists but is not well-formed XML. The
+            // XElement.Load throws when FileInfo.xml exists but is not well-formed XML. The
             // File.Exists check above only covers a missing file.
             XElement xeleXml = XElement.Load(saveFilePath);
 
-            // Only tables whose data attribute is non-empty are restored. The other tables keep
-            // what GetProjectTables built.
-            IEnumerable<XElement> listXmlTable = xeleXml.Elements("ProjectTables").Elements("Table").Where(p => p.Attribute("data") != null && string.IsNullOrEmpty(p.Attribute("data").Value) == false);
+            // The tables as BaseDataWriteService.SaveDataToXml wrote them; tables the project
+            // does not hold are skipped below.
+            IEnumerable<XElement> listXmlTable = xeleXml.Elements("TableInfoList").Elements("TableInfo");
 
             if (listXmlTable.Count() > 0)
             {
                 foreach (var xmlTable in listXmlTable)
                 {
-                    if (xmlTable.Attribute("id") != null)
+                    if (xmlTable.Attribute("Id") != null)
                     {
-                        var projectTabInfo = prjFileInfo.ProjectTableList.FirstOrDefault(a => a.Id == xmlTable.Attribute("id").Value);
+                        var projectTabInfo = prjFileInfo.ProjectTableList.FirstOrDefault(a => a.Id == xmlTable.Attribute("Id").Value);
                         if (projectTabInfo != null)
                         {
-                            if (xmlTable.Attribute("isEnabled") != null)
+                            if (xmlTable.Attribute("IsEnabled") != null)
                             {
-                                projectTabInfo.IsEnabled = xmlTable.Attribute("isEnabled").Value;
+                                projectTabInfo.IsEnabled = xmlTable.Attribute("IsEnabled").Value;
                             }
-                            if (xmlTable.Attribute("isUnion") != null)
+                            if (xmlTable.Attribute("IsUnion") != null)
                             {
-                                projectTabInfo.IsUnion = Helper.ToBool(xmlTable.Attribute("isUnion").Value);
+                                projectTabInfo.IsUnion = Helper.ToBool(xmlTable.Attribute("IsUnion").Value);
                             }
                             if (projectTabInfo.TabColumns == null)
                             {
@@ -755,7 +754,7 @@ namespace FileVerification.DataService
                                 projectTabInfo.TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>();
                             }
 
-                            IEnumerable<XElement> rows = xmlTable.Elements("Group");
+                            IEnumerable<XElement> rows = xmlTable.Elements("TableRowInfo");
                             int index = 0;
                             if (rows.Count() > 0)
                             {
@@ -764,7 +763,7 @@ namespace FileVerification.DataService
                                 projectTabInfo.TabRows.Clear();
                                 foreach (var row in rows)
                                 {
-                                    IEnumerable<XElement> cols = row.Elements("ProjectInfo");
+                                    IEnumerable<XElement> cols = row.Elements("TableCellInfo");
                                     if (cols.Count() > 0)
                                     {
                                         ProjectSpecializedRowInfo prjSpecRowInfo = null;
@@ -784,12 +783,12 @@ namespace FileVerification.DataService
                                             prjSpecRowInfo.RowId = Guid.NewGuid().ToString();
                                         }
 
-                                        if (row.Attribute("id") != null)
+                                        if (row.Attribute("Id") != null)
                                         {
                                             // The saved row id replaces the generated GUID, so row
                                             // ids stay the same across save and reload. The GUID
                                             // is used only when the group has no id.
-                                            prjSpecRowInfo.RowId = row.Attribute("id").Value;
+                                            prjSpecRowInfo.RowId = row.Attribute("Id").Value;
                                         }
 
                                         if (row.Attribute("isHideInEditView") != null)
@@ -799,10 +798,10 @@ namespace FileVerification.DataService
                                             bool.TryParse(row.Attribute("isHideInEditView").Value, out isHide);
                                             prjSpecRowInfo.IsHideInEditView = isHide;
                                         }
-                                        if (row.Attribute("disabledDeleted") != null)
+                                        if (row.Attribute("IsDiabledDeleted") != null)
                                         {
                                             bool isDis = false;
-                                            bool.TryParse(row.Attribute("disabledDeleted").Value, out isDis);
+                                            bool.TryParse(row.Attribute("IsDiabledDeleted").Value, out isDis);
                                             prjSpecRowInfo.IsDiabledDeleted = isDis;
                                         }
 
@@ -827,24 +826,24 @@ namespace FileVerification.DataService
                                         // Saved cells are ordered by the position of their column
                                         // in the config. An id that no longer exists in the config
                                         // gets index -1 and sorts first.
-                                        foreach (var col in cols.OrderBy(x => projectTabInfo.TabColumns.FindIndex(y => y.Id == x.Attribute("id").Value)))
+                                        foreach (var col in cols.OrderBy(x => projectTabInfo.TabColumns.FindIndex(y => y.Id == x.Attribute("Id").Value)))
                                         {
                                             ProjectSpecializedInfo column = null;
-                                            if (prjSpecRowInfo.TabRows.ContainsKey(col.Attribute("id").Value))
+                                            if (prjSpecRowInfo.TabRows.ContainsKey(col.Attribute("Id").Value))
                                             {
-                                                column = prjSpecRowInfo.TabRows[col.Attribute("id").Value];
+                                                column = prjSpecRowInfo.TabRows[col.Attribute("Id").Value];
                                             }
                                             else
                                             {
                                                 column = new ProjectSpecializedInfo();
                                             }
-                                            if (col.Attribute("id") != null)
+                                            if (col.Attribute("Id") != null)
                                             {
-                                                column.Id = col.Attribute("id").Value;
+                                                column.Id = col.Attribute("Id").Value;
                                             }
-                                            if (col.Attribute("type") != null)
+                                            if (col.Attribute("Type") != null)
                                             {
-                                                column.Type = col.Attribute("type").Value;
+                                                column.Type = col.Attribute("Type").Value;
                                             }
                                             else
                                             {
@@ -869,9 +868,9 @@ namespace FileVerification.DataService
                                             else
                                             {
 
-                                                if (col.Attribute("name") != null)
+                                                if (col.Attribute("Name") != null)
                                                 {
-                                                    column.Name = col.Attribute("name").Value;
+                                                    column.Name = col.Attribute("Name").Value;
                                                 }
 
 
@@ -885,45 +884,45 @@ namespace FileVerification.DataService
                                                     column.IsDefaultDataDisabled = Helper.ToBool(XmlHelper.GetXmlAttributeValue(col, "isDefaultDataDisabled"));
                                                 }
                                             }
-                                            if (col.Attribute("value") != null)
+                                            if (col.Attribute("Value") != null)
                                             {
-                                                column.Value = col.Attribute("value").Value;
+                                                column.Value = col.Attribute("Value").Value;
                                             }
-                                            if (col.Attribute("isUpdateLinkBookMarkContent") != null)
+                                            if (col.Attribute("IsUpdateLinkBookMarkContent") != null)
                                             {
                                                 // Convert.ToBoolean throws on anything but "true" or
                                                 // "false" in any letter case. The TryParse calls
                                                 // above do not throw.
-                                                column.IsUpdateLinkBookMarkContent = Convert.ToBoolean(col.Attribute("isUpdateLinkBookMarkContent").Value);
+                                                column.IsUpdateLinkBookMarkContent = Convert.ToBoolean(col.Attribute("IsUpdateLinkBookMarkContent").Value);
                                             }
-                                            if (col.Attribute("linkBookMarkName") != null)
+                                            if (col.Attribute("LinkBookMarkName") != null)
                                             {
-                                                column.LinkBookMarkName = col.Attribute("linkBookMarkName").Value;
+                                                column.LinkBookMarkName = col.Attribute("LinkBookMarkName").Value;
                                             }
-                                            if (col.Attribute("isColumnNameNumberIncrement") != null)
+                                            if (col.Attribute("IsColumnNameNumberIncrement") != null)
                                             {
-                                                column.IsColumnNameNumberIncrement = Convert.ToBoolean(col.Attribute("isColumnNameNumberIncrement").Value);
+                                                column.IsColumnNameNumberIncrement = Convert.ToBoolean(col.Attribute("IsColumnNameNumberIncrement").Value);
                                             }
-                                            if (col.Attribute("isSummaryColumn") != null)
+                                            if (col.Attribute("IsSummaryColumn") != null)
                                             {
-                                                column.IsSummaryColumn = Convert.ToBoolean(col.Attribute("isSummaryColumn").Value);
+                                                column.IsSummaryColumn = Convert.ToBoolean(col.Attribute("IsSummaryColumn").Value);
                                             }
 
                                             // A cell is added for a saved column id that is not in
                                             // the config, so those values survive the reload as
                                             // extra keys.
-                                            if (prjSpecRowInfo.TabRows.ContainsKey(col.Attribute("id").Value) == false)
+                                            if (prjSpecRowInfo.TabRows.ContainsKey(col.Attribute("Id").Value) == false)
                                             {
                                                 prjSpecRowInfo.TabRows.Add(column.Id, column);
                                             }
 
-                                            if (col.Attribute("formatValue") != null)
+                                            if (col.Attribute("FormatValue") != null)
                                             {
-                                                column.FormatValue = col.Attribute("formatValue").Value;
+                                                column.FormatValue = col.Attribute("FormatValue").Value;
                                             }
-                                            if (col.Attribute("formatCodes") != null)
+                                            if (col.Attribute("FormatCodes") != null)
                                             {
-                                                column.FormatCodes = col.Attribute("formatCodes").Value;
+                                                column.FormatCodes = col.Attribute("FormatCodes").Value;
                                             }
                                         }
                                         if (projectTabInfo.TabRows.Count - 1 < index)

@@ -106,8 +106,9 @@ namespace FileVerification.DataService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DataHistoryService()
         {
-            // Set only here, ending with a separator.
+            // Set only here, ending with a separator; the folder is made here, as LiteDB does not.
             path =Path.Combine( AppDomain.CurrentDomain.BaseDirectory, @"Data\options\");
+            Directory.CreateDirectory(path);
         }
 
     }

@@ -245,17 +245,17 @@ namespace FileVerification.DataService
         /// <param name="prjFileInfo"></param>
         public void LoadTechEvaluateInfoFormDataXml(BidderFileInfo prjFileInfo)
         {
-            // The package data file lives at a fixed relative path under the bidder's base
-            // directory. Loading throws if it is missing or malformed.
-            var filePath = prjFileInfo.BaseDir + @"\StandardPackage\Data.xml";
+            // The project data file that BaseDataWriteService.SaveDataToXml writes under the
+            // base directory. Loading throws if it is missing or malformed.
+            var filePath = prjFileInfo.BaseDir + "FileInfo.xml";
 
             XElement rootXEle = XElement.Load(filePath);
 
             //1、投标人工程评标审查文章
-            var evaluateinfos = rootXEle.XPathSelectElement("EvaluateInfos");
+            var evaluateinfos = rootXEle.XPathSelectElement("ReviewExpertDetailDatas");
             if (evaluateinfos != null)
             {
-                var techReviewInfos = evaluateinfos.Elements("SelectTechReviewInfo");
+                var techReviewInfos = evaluateinfos.Elements("TechArticles");
                 // Each list is cleared only when the file has matching entries, so an absent
                 // section keeps the values already loaded.
                 if (techReviewInfos.Count() > 0)
@@ -268,9 +268,10 @@ namespace FileVerification.DataService
                         if (!item.HasElements) { continue; }
                         var techReviewInfo = new Model.TechReviewArticles();
                         XmlHelper.XElementConvert(techReviewInfo, item);
-                        var techReviewChildInfos = item.Elements("SelectTechReviewInfo");
-                        // Children are nested SelectTechReviewInfo elements inside their parent
-                        // element, not siblings linked by ParentIdx as in the configuration.
+                        var techReviewChildInfos = item.Elements("Children").Where(x => x.HasElements);
+                        // Children are nested Children elements inside their parent element (an
+                        // empty one is a null list), not siblings linked by ParentIdx as in the
+                        // configuration.
                         if (techReviewChildInfos.Count() > 0)
                         {
                             var childInfos = new ThreadSafeObservableCollection<TechReviewArticles>();
@@ -305,7 +306,7 @@ namespace FileVerification.DataService
 
                 // Commercial articles are reloaded one level deep; nested elements are not read as
                 // children.
-                var techReviewInfosSwb = evaluateinfos.Elements("SelectTechReviewInfoSwb");
+                var techReviewInfosSwb = evaluateinfos.Elements("TechArticles_Swb");
 
                 if (techReviewInfosSwb.Count() > 0)
                 {
@@ -321,11 +322,11 @@ namespace FileVerification.DataService
             }
 
             //2、评审数据定义
-            var evaluateDefineInfos = rootXEle.XPathSelectElement("EvaluateDefineInfos");
+            var evaluateDefineInfos = rootXEle.XPathSelectElement("ReviewExpertList");
             if (evaluateDefineInfos != null)
             {
                 //评标定义中的评审条目
-                var primaryEvaluate = evaluateDefineInfos.Elements("PrimaryEvaluateInfo");
+                var primaryEvaluate = evaluateDefineInfos.Elements("ReviewExperts");
                 // As above, an empty section leaves the current list untouched instead of clearing
                 // it.
                 if (primaryEvaluate.Count() > 0)
@@ -341,7 +342,7 @@ namespace FileVerification.DataService
                 }
 
                 //商务评标定义中的评标条目
-                var primaryEvaluateSwb = evaluateDefineInfos.Elements("PrimaryEvaluateInfoSwb");
+                var primaryEvaluateSwb = evaluateDefineInfos.Elements("ReviewExperts_Swb");
 
                 if (primaryEvaluateSwb.Count() > 0)
                 {
