@@ -55,16 +55,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 
         public override void TabPage_DelButtonClick(object param)
         {
-            // The parameter is a JSON object carrying at least TableId and RowId.
+            // The parameter is a JSON object carrying at least tableId and rowId.
             var hastId = JsonHelper.Deserialize<System.Collections.Generic.Dictionary<string, string>>(param.ToString());
-            var tableId = hastId["TableId"];
+            var tableId = hastId["tableId"];
             if (tableId == FieldName.TabPelterixZyshegongtbzj)
             {
                 var tables = ProjectEditInfo.AllProjectTableList.Where(x => x.Bookmark == FieldName.TabPelterixZyshegongtbzj);
                 var t = tables.FirstOrDefault(x => x.Id == tableId);
                 // The credit code of the row being deleted is the value searched for in the other
                 // bid-section tables.
-                string currRowId = t.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]).TabRows["Tyshxydm"].Value;
+                string currRowId = t.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]).TabRows["Tyshxydm"].Value;
 
                 bool flag = true;
                 // Every other bid-section table is scanned, and the scan stops at the first field

@@ -91,10 +91,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
         /// <param name="param"></param>
         public override void TabPage_DelButtonClick(object param)
         {
-            // param must be JSON holding at least "TableId", and "RowId" when the table is
+            // param must be JSON holding at least "tableId", and "rowId" when the table is
             // RowProject, or the indexers throw.
             var hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
-            var tableId = hastId["TableId"];
+            var tableId = hastId["tableId"];
 
             // Only member rows are checked for references; rows of other tables go straight to the
             // base delete.
@@ -103,7 +103,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
                 var firstTable = ProjectEditInfo.AllProjectTableList.Where(t => t.Bookmark == ProjectInfoTableBookmarkConst.RowProject).FirstOrDefault(t => t.Id == tableId);
                 // Reads the credit code of the row being deleted, so every other RowProject table
                 // can be searched for it.
-                var ogName = firstTable.TabRows.FirstOrDefault(r => r.RowId == hastId["RowId"]).TabRows[ProjectInfoTableCodeConst.tyshxydm].Value; ;
+                var ogName = firstTable.TabRows.FirstOrDefault(r => r.RowId == hastId["rowId"]).TabRows[ProjectInfoTableCodeConst.tyshxydm].Value; ;
 
 
                 // Stays true until another table uses the same organization code, and the delete

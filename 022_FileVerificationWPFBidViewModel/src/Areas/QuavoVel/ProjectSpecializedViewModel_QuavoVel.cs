@@ -74,10 +74,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
         /// <param name="param"></param>
         public override void TabPage_DelButtonClick(object param)
         {
-            // The parameter must be JSON holding "TableId" and "RowId". A missing key throws
+            // The parameter must be JSON holding "tableId" and "rowId". A missing key throws
             // KeyNotFoundException.
             var hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
-            string tableId = hastId["TableId"];
+            string tableId = hastId["tableId"];
             if (tableId == ConstStr.APPTableBookMarkName)
             {
                 //1.先判断是联合体投标人
@@ -87,7 +87,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
 
                 // This bidder name is looked for in every other consortium table. The row must
                 // exist and have a "投标人" cell.
-                var allThiss = allTable.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]).TabRows["投标人"].Value;
+                var allThiss = allTable.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]).TabRows["投标人"].Value;
 
                 bool flag = true;
 

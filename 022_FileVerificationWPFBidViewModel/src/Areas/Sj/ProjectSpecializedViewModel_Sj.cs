@@ -59,7 +59,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj
     public override void TabPage_DelButtonClick(object param)
     {
       Dictionary<string, string> dictionary = FileVerification.Common.JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
-      string tableId = dictionary["projectTabId"];
+      string tableId = dictionary["tableId"];
       if (tableId == "xmxx")
       {
         IEnumerable<ProjectTable> source = this.ProjectEditInfo.AllProjectTableList.Where<ProjectTable>((Func<ProjectTable, bool>) (t => t.Bookmark == "xmxg"));

@@ -71,7 +71,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
         public override void TabPage_DelButtonClick(object param)
         {
             // The parameter is a serialized dictionary and must carry "tableId"; for table
-            // "TabId_3732" it must also carry "headId".
+            // "TabId_3732" it must also carry "rowId".
             var hastId = param.ToString().Deserialize<Dictionary<string, string>>();
             var tableId = hastId["tableId"];
             // A consortium member cannot be deleted while any other project table still holds its
@@ -80,8 +80,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
             {
                 var tableBookList = ProjectEditInfo.AllProjectTableList.Where(t => t.Bookmark == "projectTable");
                 var deltable = tableBookList.FirstOrDefault(t => t.Id == tableId);
-                // Reads the code of the row being deleted. If headId matches no row, this throws.
-                var qyName = deltable.TabRows.FirstOrDefault(a => a.RowId == hastId["headId"]).TabRows["TabCell_4278"].Value;
+                // Reads the code of the row being deleted. If rowId matches no row, this throws.
+                var qyName = deltable.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]).TabRows["TabCell_4278"].Value;
 
                 var canDel = true;
                 foreach (var table in tableBookList)

@@ -68,7 +68,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia
         public override void TabPage_DelButtonClick(object param)
         {
             // param is expected to be a JSON object with "tableId" and, for table "3732",
-            // "optionsId" keys.
+            // "rowId" keys.
             var hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
             var tableId = hastId["tableId"];
             //联合投标协议书制作-相关内容删除，要进行提示
@@ -81,7 +81,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia
                 var testTable = listTable.FirstOrDefault(t => t.Id == tableId);
 
                 var options = testTable.TabRows.FirstOrDefault(
-                                a => a.RowId == hastId["optionsId"]).TabRows["3284"].Value;
+                                a => a.RowId == hastId["rowId"]).TabRows["3284"].Value;
 
                 // Starts true and turns false as soon as another "3808" table holds an
                 // organization-code cell equal to the deleted row's "3284" value; the loops stop

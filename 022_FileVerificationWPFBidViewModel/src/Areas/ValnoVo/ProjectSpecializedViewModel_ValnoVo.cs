@@ -85,9 +85,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo
         public override void TabPage_DelButtonClick(object param)
         {
             var hastId = JsonHelper.Deserialize<Dictionary<string, string>>(param.ToString());
-            // The parameter must be JSON carrying "TableId" and, for table 3732, "RowId"; a
+            // The parameter must be JSON carrying "tableId" and, for table 3732, "rowId"; a
             // missing key throws.
-            var tableId = hastId["TableId"];
+            var tableId = hastId["tableId"];
             if (tableId == "3732")
             {
                 // Only the other "顺序" tables are searched for references to the bidder.
@@ -96,7 +96,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo
                 var entity = list.FirstOrDefault(t => t.Id == tableId);
                 // Throws if the row id is not found in the table, or the row lacks the credit-code
                 // cell.
-                var dm = entity.TabRows.FirstOrDefault(a => a.RowId == hastId["RowId"]).TabRows["水利项目投标信息表-2-11-A-j-row-3-column-1"].Value;
+                var dm = entity.TabRows.FirstOrDefault(a => a.RowId == hastId["rowId"]).TabRows["水利项目投标信息表-2-11-A-j-row-3-column-1"].Value;
                 var canDelete = true;
                 foreach (var item in list)
                 {

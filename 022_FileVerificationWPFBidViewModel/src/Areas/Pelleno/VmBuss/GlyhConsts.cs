@@ -65,11 +65,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
         BidderTable = 1,
     }
 
-    /// <summary>Keys of the JSON a table button hands in (the base delete reads "Id" and "RowId").</summary>
+    /// <summary>Keys of the JSON a table button hands in (UCProjectTable writes "tableId" and "rowId").</summary>
     public static class ParamKeyConst
     {
-        public const string TabId = "Id";
-        public const string rowId = "RowId";
+        public const string TabId = "tableId";
+        public const string rowId = "rowId";
     }
 }
 
