@@ -212,6 +212,10 @@ namespace FileVerification.WPF.ViewModel
                 if (value != _TemplateSelectedItem)
                 {
                     _TemplateSelectedItem = value;
+                    if (value != null)
+                    {
+                        value.IsSelected = true;
+                    }
                     this.OnPropertyChanged(x => x.TemplateSelectedItem);
                     this.OnPropertyChanged(x => x.WordEditorVisible);
                 }
@@ -356,9 +360,9 @@ namespace FileVerification.WPF.ViewModel
             vm.ProjectEditInfo.ProjectNumberList = new ThreadSafeObservableCollection<ProjectNumberInfo>(vm.ProjectEditInfo.ProjectNumberList);
         }
 
-        public void TableClick(string bookMarkName)
+        public bool TableClick(string bookMarkName)
         {
-            WordEditBuss.TableClick(CurrentProjectInfo, bookMarkName,WordEditView, _WordOperate);
+            return WordEditBuss.TableClick(CurrentProjectInfo, bookMarkName,WordEditView, _WordOperate);
         }
      
         public void LoadWordTemplateList(List<string> dynamicTemplateIds = null)

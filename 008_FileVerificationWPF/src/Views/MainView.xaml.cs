@@ -322,6 +322,18 @@ namespace FileVerification.WPF.Views
             lblTitle.Focus();
         }
 
+        /// <summary>
+        /// Opens the history entry clicked (its Value is the file path).
+        /// </summary>
+        private void miHistoryItem_Click(object sender, RoutedEventArgs e)
+        {
+            var item = (sender as FrameworkElement)?.DataContext as FileVerification.Model.KeyValueItem;
+            if (item != null)
+            {
+                ViewModelExtensions.GetVM<MainViewModel>(false).OpenHistoryFile(item.Value);
+            }
+        }
+
         private void dpMenu_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             //通过更改dockpanel的大小实现菜单隐藏以后，布局的变化

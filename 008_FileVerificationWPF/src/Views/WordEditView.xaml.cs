@@ -160,14 +160,18 @@ namespace FileVerification.WPF.Views
                             return;
                         }
 
-                        //定位
+                        //定位：表格书签打开表格编辑，其余书签定位到章节
                         try
                         {
-                            Caliburn.Micro.Action.Invoke(this.DataContext, "OnLink", null, null, null, new object[] { bookmark.TargetName });
+                            var vm = this.DataContext as WordEditViewModel;
+                            if (!vm.TableClick(bookmark.TargetName))
+                            {
+                                vm.SetSelectBookmark(bookmark.TargetName);
+                            }
                         }
                         catch (Exception ex)
                         {
-                            LogHelper.WriteLog("OnLink定位失败：" + ex.StackTrace);
+                            LogHelper.WriteLog("表格书签定位失败：" + ex.StackTrace);
                         }
                     }
                     #endregion 目次页书签定位
@@ -203,6 +207,20 @@ namespace FileVerification.WPF.Views
             else
             {
                 cd.Width = new GridLength(190);
+            }
+        }
+
+        /// <summary>
+        /// A node the user picks becomes the selected template and opens its document; a selection
+        /// the view model made itself (TemplateSelectedItem already that node) only highlights it.
+        /// </summary>
+        private void tvNav_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var vm = this.DataContext as WordEditViewModel;
+            if (vm != null && e.NewValue is WordTemplateConfigInfo item && vm.TemplateSelectedItem != item)
+            {
+                vm.TemplateSelectedItem = item;
+                vm.WordTemplateSelectedItemChanged(item.Idx);
             }
         }
 

@@ -1119,7 +1119,7 @@ namespace FileVerification.Common.Entities
     public const string WORD_CHECK_SYSMBOL = "WORD_CHECK_SYSMBOL";
     public const string WORD_DATE = "WORD_DATE";
     public const string WORD_EDIT_DT_TIP_REPLACE = "WORD_EDIT_DT_TIP_REPLACE";
-    public const string WORD_EDIT_FIELD = "WORD_EDIT_FIELD";
+    public const string WORD_EDIT_FIELD = "FieldClick";
     public const string Word_False = "False";
     public const string WORD_FIELD_SHUOMINGZI = "WORD_FIELD_SHUOMINGZI";
     public const string WORD_FIELD_WENBENZHIJIAN_KUANG = "WORD_FIELD_WENBENZHIJIAN_KUANG";
