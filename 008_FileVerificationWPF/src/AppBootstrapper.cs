@@ -152,15 +152,18 @@ namespace FileVerification.WPF
             var originalLocator = ViewLocator.LocateTypeForModelType;
             ViewLocator.LocateTypeForModelType = (modelType, displayLocation, context) =>
             {
-                // Any model type whose name contains "ViewModel" maps directly to
+                // Any model type whose name contains "ViewModel" maps first to
                 // FileVerification.WPF.Views.<prefix>View. For example, MainViewModel maps to
-                // FileVerification.WPF.Views.MainView. If that type does not exist, null is
-                // returned without trying the default locator.
-                if (modelType.Name.Contains("ViewModel"))
+                // FileVerification.WPF.Views.MainView. If that type does not exist (010's view
+                // models), the default locator is tried.
+                var type = modelType.Name.Contains("ViewModel")
+                    ? AssemblySource.FindTypeByNames(new[] { "FileVerification.WPF.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View" })
+                    : null;
+                if (type != null)
                 {
-                    return AssemblySource.FindTypeByNames(new[] { "FileVerification.WPF.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View" });
+                    return type;
                 }
-                var type = originalLocator(modelType, displayLocation, context);
+                type = originalLocator(modelType, displayLocation, context);
                 if (type == null)
                 {
                     // Fallback when the default locator finds nothing. Every "ViewModel" in the
@@ -233,8 +236,9 @@ namespace FileVerification.WPF
                 foreach (var file in assembFiles)
                 {
                     // Entries are semicolon-separated file names relative to the application base
-                    // directory. LoadFile throws if a file is missing, which aborts startup.
-                    var assembly = Assembly.LoadFile(bathPath + file);
+                    // directory. LoadFrom throws if a file is missing, which aborts startup; an
+                    // assembly the program also references is loaded once, so its types are the same.
+                    var assembly = Assembly.LoadFrom(bathPath + file);
                     list.Add(assembly);
                 }
             }
