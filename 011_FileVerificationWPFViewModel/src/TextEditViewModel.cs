@@ -168,11 +168,11 @@ namespace FileVerification.WPF.ViewModel
 					// This reads WordEditView without the null check used for vM above, so the
 					// custom-template path assumes the editor view exists.
 					List<string> allFileldIdList = GetVM<WordEditViewModel>().WordEditView.GetExistFieldCodes();
-					list2 = _checkVmBuss.GetCheckAndVerifyFileInfoInfoListWithCustEditTemplate(base.CurrentProjectInfo, out flag, isCheckBuildFile, allFileldIdList).ToList();
+					list2 = _checkVmBuss.GetCheckAndVerifyFileInfoInfoListWithCustEditTemplate(base.CurrentProjectInfo, out flag, isCheckBuildFile, allFileldIdList)?.ToList() ?? new List<CheckAndVerifyFileInfo>();
 				}
 				else
 				{
-					list2 = _checkVmBuss.GetCheckAndVerifyFileInfoInfoList(base.CurrentProjectInfo, out flag, isCheckBuildFile).ToList();
+					list2 = _checkVmBuss.GetCheckAndVerifyFileInfoInfoList(base.CurrentProjectInfo, out flag, isCheckBuildFile)?.ToList() ?? new List<CheckAndVerifyFileInfo>();
 				}
 				if (vM.WordEditView != null)
 				{

@@ -37,6 +37,18 @@ namespace FileVerification.WPF.Views
         /// <summary>
         /// GetIndex is zero-based, so the first row shows header 1.
         /// </summary>
+        /// <summary>
+        /// Locates the row's field in the document (the row's DataContext is its result).
+        /// </summary>
+        private void btnLocation_Click(object sender, RoutedEventArgs e)
+        {
+            var info = (sender as FrameworkElement)?.DataContext as FileVerification.Model.CheckAndVerifyFileInfo;
+            if (info != null)
+            {
+                (dg_CheckFile.DataContext as FileVerification.WPF.ViewModel.CheckAndVerifyFileViewModel)?.LocateTextFieldWord(info.WordFieldName);
+            }
+        }
+
         private void dg_CheckFile_LoadingRow(object sender, DataGridRowEventArgs e)
         {
             e.Row.Header = e.Row.GetIndex() + 1;

@@ -70,6 +70,9 @@ namespace FileVerification.WPF.Views
             textControl1.TextControl.TextFieldClicked += TextControl_TextFieldClicked;
             textControl1.TextControl.MouseUp += txControl_MouseUp;
             textControl1.AfterAddFileEvent = (a) => { (DataContext as WordEditViewModel).SetWordFileTemplateNode(a); };
+            // A Frame passes no DataContext on to its content: the panel shown in fmEdit takes the
+            // view model set on fmEdit.
+            fmEdit.Navigated += (a, b) => { if (fmEdit.Content is FrameworkElement panel) { panel.DataContext = fmEdit.DataContext; } };
             textControl1.LocationBookmark = (a) =>
             {
                 // Bookmark clicks are ignored while the document is being updated, so changes made
