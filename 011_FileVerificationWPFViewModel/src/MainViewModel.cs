@@ -777,9 +777,9 @@ namespace FileVerification.WPF.ViewModel
             }
 
             var ext = Path.GetExtension(filePath).ToUpper();
-            // These extensions open read-only in a preview tab. Menus are disabled and no project
-            // is loaded.
-            if (ext == ".XQTD" || ext == ".ZQTDC" || ext == ".XQXJ" || ext == ".FSXQXJ" || ext == ".FSSP" || ext == ".XQGC" || ext == ".HNSNCX" || ext == ".XQFJ" || ext == ".XQYM" || ext == ".XQYQ" || ext == ".ZCNDYH" || ext == ".FSXQFJ" || ext == ".FSXQYM" || ext == ".FSXQYQ" || ext == ".XQYX" || ext == ".GCQDC" || ext == ".DLYH" || ext == ".XQZF" || ext == ".XQAQHP" || ext == ".XQJGDA")
+            // The packages the preview has a layout for open read-only in a preview tab. Menus are
+            // disabled and no project is loaded.
+            if (OutputFilePreviewBaseViewModel.PreviewExtensions.Contains(ext))
             {
                 IsCanOperation = false;
                 ModelVersion = "";

@@ -219,6 +219,12 @@ namespace FileVerification.WPF.ViewModelBase
         }
 
         /// <summary>
+        /// The package extensions (upper case) that Init has a layout for; the main view opens these
+        /// as previews.
+        /// </summary>
+        public static readonly string[] PreviewExtensions = { ".CZB", ".CZY", ".FZB", ".AZB", ".BZB", ".UZB", ".RZB", ".QZB", ".QZY", ".YCZB", ".GDZB", ".GGSEZB", ".WSGH", ".YJCJZB", ".RTB", ".TBWJZB", ".YLJJTZ" };
+
+        /// <summary>
         /// Unpacks the package into a new temporary folder and fills the main document, data file
         /// paths and attachment list from it. The extension, compared without case, chooses the
         /// layout; an unknown extension unpacks but shows nothing.
