@@ -34,7 +34,7 @@ namespace FileVerification.WPF.Areas
         /// <param name="GridTb"></param>
         public virtual void BuildDetailEvaluateGrid(DetailEvaluateViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjInfo, FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable, Grid GridTb, string tabId = "")
         {
-            CreateDetailTable(GridTb, detailEvaElement, prjInfo, "ReviewMissionBookViewModel.AddReviewZbRow", "ReviewMissionBookViewModel.DeleteReviewZbRow", "AddChildProjectSpecialized", "DeleteProjectSpecializedSwb", detailTable);
+            CreateDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace FileVerification.WPF.Areas
         /// <param name="GridTb"></param>
         public virtual void BuildDetailEvaluateSwbGrid(DetailEvaluateViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjInfo, FileVerification.Common.ThreadSafeObservableCollection<TechReviewArticles> detailTable, Grid GridTb, string tabId = "")
         {
-            CreateDetailTable(GridTb, detailEvaElement, prjInfo, "ReviewMissionBookViewModel.AddReviewZbRow", "ReviewMissionBookViewModel.DeleteReviewZbRow", "AddChildProjectSpecialized", "DeleteProjectSpecializedSwb", detailTable);
+            CreateDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         /// <summary>

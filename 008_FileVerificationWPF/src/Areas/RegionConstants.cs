@@ -1,5 +1,6 @@
 // Constants the region grids (Areas/*) read and no part held; written from their callers.
-// Where no file fixes a value, the value is the member's own name.
+// Where no file fixes a value, the value is the member's own name. The grids' row actions are
+// the view-model methods they invoke (AddRow, DeleteRow, AddChildRow, ExcuteHandle).
 namespace FileVerification.WPF.Areas
 {
     public static class StaticConstNames
@@ -10,10 +11,10 @@ namespace FileVerification.WPF.Areas
         public const string Check = "Check";
         public const string CheckedMark = "CheckedMark";
         public const string Content = "Content";
-        public const string EvEtableTr_AddChildProject_Sl = "EvEtableTr_AddChildProject_Sl";
-        public const string EvEtableTr_AddProject_Sl = "EvEtableTr_AddProject_Sl";
-        public const string EvEtableTr_DeleteProject_Sl = "EvEtableTr_DeleteProject_Sl";
-        public const string EvEtableTr_RoutedEvent_Sl = "EvEtableTr_RoutedEvent_Sl";
+        public const string EvEtableTr_AddChildProject_Sl = "AddChildRow";
+        public const string EvEtableTr_AddProject_Sl = "AddRow";
+        public const string EvEtableTr_DeleteProject_Sl = "DeleteRow";
+        public const string EvEtableTr_RoutedEvent_Sl = "ExcuteHandle";
         public const string EvaPrimaryFzqyFalg1 = "EvaPrimaryFzqyFalg1";
         public const string EvaPrimaryFzqyFalg2 = "EvaPrimaryFzqyFalg2";
         public const string EvaPrimaryQyzzbsFalg1 = "EvaPrimaryQyzzbsFalg1";
@@ -46,10 +47,10 @@ namespace FileVerification.WPF.Areas
 
     public static class GlobalProperty
     {
-        public const string ADD_PROJECT_SPECIALIZED_CHILD = "ADD_PROJECT_SPECIALIZED_CHILD";
-        public const string ADD_PROJECT_SPECIALIZED_DETAIL = "ADD_PROJECT_SPECIALIZED_DETAIL";
-        public const string DATAGRID_HAD_ROUTED_EVENT = "DATAGRID_HAD_ROUTED_EVENT";
-        public const string DELETE_PROJECT_SPECIALIZED_DETAIL = "DELETE_PROJECT_SPECIALIZED_DETAIL";
+        public const string ADD_PROJECT_SPECIALIZED_CHILD = "AddChildRow";
+        public const string ADD_PROJECT_SPECIALIZED_DETAIL = "AddRow";
+        public const string DATAGRID_HAD_ROUTED_EVENT = "ExcuteHandle";
+        public const string DELETE_PROJECT_SPECIALIZED_DETAIL = "DeleteRow";
         public const string IDX_ATTRIBUTE_NAME = "IDX_ATTRIBUTE_NAME";
         public const string LEFT_TABLE_COMBO_BOX_STYLE = "LEFT_TABLE_COMBO_BOX_STYLE";
     }
@@ -104,10 +105,10 @@ namespace FileVerification.WPF.Areas
 
     public static class SpecializedProperty
     {
-        public const string AddChildProjectSpecialized = "AddChildProjectSpecialized";
-        public const string AddProjectSpecialized = "AddProjectSpecialized";
-        public const string DeleteProjectSpecialized = "DeleteProjectSpecialized";
-        public const string PostResult = "PostResult";
+        public const string AddChildProjectSpecialized = "AddChildRow";
+        public const string AddProjectSpecialized = "AddRow";
+        public const string DeleteProjectSpecialized = "DeleteRow";
+        public const string PostResult = "ExcuteHandle";
     }
 
     public static class PlateType
@@ -147,9 +148,9 @@ namespace FileVerification.WPF.Areas
 
     public static class PrjDetailField
     {
-        public const string PrjDetailField_A = "PrjDetailField_A";
-        public const string PrjDetailField_B = "PrjDetailField_B";
-        public const string PrjDetailField_C = "PrjDetailField_C";
+        public const string PrjDetailField_A = "AddRow";
+        public const string PrjDetailField_B = "DeleteRow";
+        public const string PrjDetailField_C = "AddChildRow";
     }
 
     public static class SjConst
@@ -231,10 +232,10 @@ namespace FileVerification.WPF.Areas
             {
                 public static class table
                 {
-                    public const string AddChildProject = "AddChildProject";
-                    public const string AddProject = "AddProject";
-                    public const string DeleteProject = "DeleteProject";
-                    public const string ReviewGridRouteEvent = "ReviewGridRouteEvent";
+                    public const string AddChildProject = "AddChildRow";
+                    public const string AddProject = "AddRow";
+                    public const string DeleteProject = "DeleteRow";
+                    public const string ReviewGridRouteEvent = "ExcuteHandle";
                 }
             }
         }

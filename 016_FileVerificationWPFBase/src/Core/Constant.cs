@@ -25,14 +25,15 @@ namespace FileVerification.WPFBase.Core
         public const string IS_ENABLE_PARENT_CONTROL_PROPERTY = "IsEnabled";
 
         /// <summary>
-        /// Names of the view-model actions the evaluation tables' buttons and keys call.
+        /// Names of the view-model actions the evaluation tables' buttons and keys call (the evaluate
+        /// view models' AddRow, DeleteRow, AddChildRow and ExcuteHandle).
         /// </summary>
-        public const string AddProjectSpecialized = "AddProjectSpecialized";
+        public const string AddProjectSpecialized = "AddRow";
 
-        public const string DeleteProjectSpecialized = "DeleteProjectSpecialized";
+        public const string DeleteProjectSpecialized = "DeleteRow";
 
-        public const string AddChildProjectSpecialized = "AddChildProjectSpecialized";
+        public const string AddChildProjectSpecialized = "AddChildRow";
 
-        public const string TabKeyDown = "TabKeyDown";
+        public const string TabKeyDown = "ExcuteHandle";
     }
 }

@@ -33,7 +33,7 @@ namespace FileVerification.WPFBase.Core
 
         public const string AddChildProjectSpecialized = Constant.AddChildProjectSpecialized;
 
-        public const string DetailEvaluateTableChanged = "DetailEvaluateTableChanged";
+        public const string DetailEvaluateTableChanged = "ExcuteHandle";
 
         public const string AttachedPropertyKeyCheckGroup = "CheckGroup";
 

@@ -31,19 +31,19 @@ namespace FileVerification.WPF.Areas.FjJl
             // model of the grid being rendered.
             ViewModel = detailVm;
             CreateDetailTable(GridTb, detailEvaElement, prjInfo,
-                FormatHelper.labelAddProjectSpecialized,
-                FormatHelper.labelDeleteProjectSpecialized,
-                FormatHelper.labelAddChildProjectSpecialized,
-                FormatHelper.labelActionUpdate,
+                TableHelper.AddProjectSpecialized,
+                TableHelper.DeleteProjectSpecialized,
+                TableHelper.AddChildProjectSpecialized,
+                TableHelper.DetailEvaluateTableChanged,
                 detailTable);
         }
 
         public override void BuildPrimaryEvaluateGrid(PrimaryEvaluateTableViewModel detailVm, XElement primaryEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable, Grid GridTb, string tabId = "")
         {
            CreateFjJlZbPrimaryTable(GridTb, primaryEvaElement, prjInfo,
-                FormatHelper.labelAddProjectSpecialized,
-                FormatHelper.labelDeleteProjectSpecialized,
-                FormatHelper.labelActionUpdate,
+                TableHelper.AddProjectSpecialized,
+                TableHelper.DeleteProjectSpecialized,
+                TableHelper.DetailEvaluateTableChanged,
                 detailTable);
         }
 
@@ -217,11 +217,11 @@ namespace FileVerification.WPF.Areas.FjJl
                             };
 
                             StackPanel buttonStackPanel = new StackPanel();
-                            Button button = TableHelper.CreateButton(AddChildProjectSpecialized, 70, AddChildProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
+                            Button button = TableHelper.CreateButton(FormatHelper.labelAddChildProjectSpecialized, 70, AddChildProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
                                  horizontalAlignment: HorizontalAlignment.Center); 
                             button.Margin = new Thickness(0, 0, 10, 0);
                             buttonStackPanel.Children.Add(button);
-                            button = TableHelper.CreateButton(DeleteProjectSpecialized, 40, DeleteProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
+                            button = TableHelper.CreateButton(FormatHelper.labelDeleteProjectSpecialized, 40, DeleteProjectSpecialized, commandParameter: ((ReviewArticles)itemRow).ShowIdx,
                                 horizontalAlignment: HorizontalAlignment.Center);
                             buttonStackPanel.Children.Add(button);
                             buttonStackPanel.Orientation = Orientation.Horizontal;
@@ -466,7 +466,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                     // placed in the action column.
                                     if (childItem.IsCanEdit)
                                     {
-                                        tableGrid.Children.Add(TableHelper.CreateButton(DeleteProjectSpecialized, currentColJ, currentColI, 1, 1, 60, DeleteProjectSpecialized,
+                                        tableGrid.Children.Add(TableHelper.CreateButton(FormatHelper.labelDeleteProjectSpecialized, currentColJ, currentColI, 1, 1, 60, DeleteProjectSpecialized,
                                             ((ReviewArticles)childItem).ShowIdx, HorizontalAlignment.Center));
                                     }
                                     else if (!string.IsNullOrEmpty(childItem.UpdateLinkID))
@@ -706,7 +706,7 @@ namespace FileVerification.WPF.Areas.FjJl
                     StackPanel buttonStackPanel = new StackPanel();
 
                     Button button = TableHelper.CreateButton(
-                        addProjectSpecialized, 40, addProjectSpecialized, commandParameter: itemRow.ShowIdx,
+                        FormatHelper.labelAddProjectSpecialized, 40, addProjectSpecialized, commandParameter: itemRow.ShowIdx,
                         horizontalAlignment: HorizontalAlignment.Center);
                     button.Margin = new Thickness(0, 0, 10, 0);
 
@@ -719,7 +719,7 @@ namespace FileVerification.WPF.Areas.FjJl
                     }
 
                     button = TableHelper.CreateButton(
-                        deleteProjectSpecialized, 40, deleteProjectSpecialized, commandParameter: itemRow.ShowIdx,
+                        FormatHelper.labelDeleteProjectSpecialized, 40, deleteProjectSpecialized, commandParameter: itemRow.ShowIdx,
                         horizontalAlignment: HorizontalAlignment.Center);
                     buttonStackPanel.Children.Add(button);
                     buttonStackPanel.Orientation = Orientation.Horizontal;

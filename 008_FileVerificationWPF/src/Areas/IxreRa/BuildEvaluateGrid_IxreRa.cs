@@ -27,10 +27,10 @@ namespace FileVerification.WPF.Areas.IxreRa
             switch (tabId)
             {
                 case "IxreRaFc":
-                    CreateIxreRaZbDetailTable(GridTb, detailEvaElement, prjInfo, "Fc_sj_add", "Fc_sj_delete", "", "Fc_sj_handler", detailTable.Where(x => x.Group == "设计阶段方案比选").ToList(), "设计阶段方案比选");
+                    CreateIxreRaZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "", "ExcuteHandle", detailTable.Where(x => x.Group == "设计阶段方案比选").ToList(), "设计阶段方案比选");
                     break;
                 case "IxreRaBz":
-                    CreateIxreRaZbDetailTable(GridTb, detailEvaElement, prjInfo, "Fc_sj_add", "Fc_sj_delete", "", "Fc_sj_handler", detailTable.Where(x => x.Group == "设计阶段编制合理性").ToList(), "设计阶段编制合理性");
+                    CreateIxreRaZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "", "ExcuteHandle", detailTable.Where(x => x.Group == "设计阶段编制合理性").ToList(), "设计阶段编制合理性");
                     break;
                 default:
                     break;
@@ -46,10 +46,10 @@ namespace FileVerification.WPF.Areas.IxreRa
             switch (tabId)
             {
                 case "IxreRaFc":
-                    CreateIxreRaZbSDetailTable(GridTb, detailEvaElement, prjInfo, "Fc_sj_add", "Fc_sj_delete", "", "Fc_sj_handler", detailTable.Where(x => x.Group == "设计阶段方案比选").ToList(), "设计阶段方案比选");
+                    CreateIxreRaZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "", "ExcuteHandle", detailTable.Where(x => x.Group == "设计阶段方案比选").ToList(), "设计阶段方案比选");
                     break;
                 case "IxreRaBz":
-                    CreateIxreRaZbSDetailTable(GridTb, detailEvaElement, prjInfo, "Fc_sj_add", "Fc_sj_delete", "", "Fc_sj_handler", detailTable.Where(x => x.Group == "设计阶段编制合理性").ToList(), "设计阶段编制合理性");
+                    CreateIxreRaZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "", "ExcuteHandle", detailTable.Where(x => x.Group == "设计阶段编制合理性").ToList(), "设计阶段编制合理性");
                     break;
                 default:
                     break;

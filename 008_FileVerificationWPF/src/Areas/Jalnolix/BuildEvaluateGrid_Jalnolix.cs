@@ -27,13 +27,13 @@ namespace FileVerification.WPF.Areas.Jalnolix
             ViewModel = detailVm;
             // Both detail entry points build the same table. The handler names are passed as
             // strings and resolved by TableHelper when it creates the buttons.
-            CreateJalnoLixDetailTable(GridTb, detailEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "AddChildProjectSpecialized", "btn_Click", detailTable);
+            CreateJalnoLixDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         public override void BuildDetailEvaluateSwbGrid(DetailEvaluateViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<TechReviewArticles> detailTable, Grid GridTb, string tabId = "")
         {
             ViewModel = detailVm;
-            CreateJalnoLixDetailTable(GridTb, detailEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "AddChildProjectSpecialized", "btn_Click", detailTable);
+            CreateJalnoLixDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         /// <summary>
@@ -55,11 +55,11 @@ namespace FileVerification.WPF.Areas.Jalnolix
             // remark drop-down is built. Otherwise the three-column layout is built.
             if (((PrimaryEvaluateTableViewModel)detailVm).CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion.SortIdxCompare("20220201", false))
             {
-                CreateJalnoLixPrimaryTableNew(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "btn_Click", detailTable);
+                CreateJalnoLixPrimaryTableNew(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
             else
             {
-                CreateJalnoLixPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "btn_Click", detailTable);
+                CreateJalnoLixPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
         }
 
@@ -69,11 +69,11 @@ namespace FileVerification.WPF.Areas.Jalnolix
             // always produce the same layout for a given project.
             if (((PrimaryEvaluateTableViewModel)detailVm).CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion.SortIdxCompare("20220201", false))
             {
-                CreateJalnoLixPrimaryTableNew(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "btn_Click", detailTable);
+                CreateJalnoLixPrimaryTableNew(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
             else
             {
-                CreateJalnoLixPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "btn_Click", detailTable);
+                CreateJalnoLixPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
         }
         /// <summary>
@@ -329,12 +329,12 @@ namespace FileVerification.WPF.Areas.Jalnolix
                         Button button;
                         if (isHaveChild)
                         {
-                            button = TableHelper.CreateButton("删除", 45, "AddChildProjectSpecialized", false, HorizontalAlignment.Left);
+                            button = TableHelper.CreateButton("删除", 45, "AddChildRow", false, HorizontalAlignment.Left);
                             button.Height = 40;
                         }
                         else
                         {
-                            button = TableHelper.CreateButton("添加", 45, "AddChildProjectSpecialized", true, HorizontalAlignment.Left);
+                            button = TableHelper.CreateButton("添加", 45, "AddChildRow", true, HorizontalAlignment.Left);
                             button.Height = 40;
                         }
                         stackPanel.Children.Add(button);

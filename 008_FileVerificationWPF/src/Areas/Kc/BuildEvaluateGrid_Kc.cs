@@ -38,15 +38,15 @@ namespace FileVerification.WPF.Areas.Kc
                     // Only articles whose ArticlePid is "KcnSqx" are passed in. The filter result
                     // is copied into a new list, so later changes to detailTable do not reach this
                     // table.
-                    CreateKcZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
+                    CreateKcZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
                 }
                 else if (version19)
                 { 
-                    CreateKcZbSDetailTable_1_9(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
+                    CreateKcZbSDetailTable_1_9(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
                 } 
                 else
                 {
-                    CreateKcZbSDetailTable(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
+                    CreateKcZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcnSqx").ToList());
                 }
             }
             else if (tabId == "KcMsDetailEvaTab")
@@ -54,15 +54,15 @@ namespace FileVerification.WPF.Areas.Kc
                 if (versionNv)
                 {
                     // Only articles whose ArticlePid is "KcMs" are passed in.
-                    CreateKcZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
+                    CreateKcZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
                 }
                 else if (version19)
                 {
-                    CreateKcZbDetailTable_1_9(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
+                    CreateKcZbDetailTable_1_9(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
                 }
                 else
                 {
-                    CreateKcZbDetailTable(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
+                    CreateKcZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(d => d.ArticlePid == "KcMs").ToList());
                 }
             }
             else if (tabId == "KcZbSwbTab")
@@ -70,15 +70,15 @@ namespace FileVerification.WPF.Areas.Kc
                 if (versionNv)
                 {
                     // This tab gets the whole detailTable with no filter by ArticlePid.
-                    CreateKcZbDetailSwbTable_NewVersion(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                    CreateKcZbDetailSwbTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
                 }
                 else if (version19)
                 {
-                    CreateKcZbDetailSwbTable_1_9(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                    CreateKcZbDetailSwbTable_1_9(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
                 }
                 else
                 {
-                    CreateKcZbDetailSwbTable(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                    CreateKcZbDetailSwbTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
                 }
             }
         }
@@ -94,16 +94,16 @@ namespace FileVerification.WPF.Areas.Kc
             // This method ignores tabId and always builds one of the Swb tables.
             if (versionNv)
             {
-                CreateKcZbDetailSwbTable_NewVersion(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                CreateKcZbDetailSwbTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
             }
             else if (version19)
             {
-                CreateKcZbDetailSwbTable_1_9(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                CreateKcZbDetailSwbTable_1_9(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
 
             }
             else
             {
-                CreateKcZbDetailSwbTable(GridTb, detailEvaElement, prjInfo, "段", "项", "编", "号", detailTable);
+                CreateKcZbDetailSwbTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
             }
         }
 

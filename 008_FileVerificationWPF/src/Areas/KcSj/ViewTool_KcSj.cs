@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Areas.KcSj
                 {
                     StackPanel stackNews = new StackPanel();
 
-                    Button btn = TableHelper.CreateButton(@"\Image\Toolbar\TestForm_Add.png", 40, "StackAddRowEnd", projectTable.Id, HorizontalAlignment.Center);
+                    Button btn = TableHelper.CreateButton(@"\Image\Toolbar\TestForm_Add.png", 40, "AddRow", projectTable.Id, HorizontalAlignment.Center);
                     btn.Margin = new Thickness(0, 0, 10, 0);
                     // nRowActualCount starts at 1 because of the header, so it equals the row
                     // count only on the last row. The add button therefore appears on the last row
@@ -121,9 +121,9 @@ namespace FileVerification.WPF.Areas.KcSj
                     Dictionary<string, string> StackRow = new Dictionary<string, string>();
                     // Unlike the specialised-test table, the delete payload keys the row by the
                     // table Id, not by the first column Id.
-                    StackRow.Add("StackIndex", projectTable.Id);
-                    StackRow.Add("StackId", projectRow.RowId);
-                    btn = TableHelper.CreateButton(@"\Image\Toolbar\TestForm_Delete.png", 40, "StackDeleteRow", JsonHelper.Serialize(StackRow), HorizontalAlignment.Center);
+                    StackRow.Add("rowIndexs", projectTable.Id);
+                    StackRow.Add("trid", projectRow.RowId);
+                    btn = TableHelper.CreateButton(@"\Image\Toolbar\TestForm_Delete.png", 40, "DeleteRow", JsonHelper.Serialize(StackRow), HorizontalAlignment.Center);
                     stackNews.Children.Add(btn);
 
                     stackNews.Orientation = System.Windows.Controls.Orientation.Horizontal;

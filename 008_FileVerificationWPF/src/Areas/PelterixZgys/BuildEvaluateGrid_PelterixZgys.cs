@@ -23,11 +23,11 @@ namespace FileVerification.WPF.Areas.PelterixZgys
             //22文件一审的一装信息汇总表
             if (prjInfo.AllProjectNumberList.Any(x => x.WordFieldName == "WJSCCS-174991" && x.Value == "一审"))
             {
-                CreateYlZgysDetailTable(detailEvaElement, prjInfo, GridTb, "addProjectSpecialized", "deleteProjectSpecialized", "AddChildProjectSpecialized", "routedEventHandler", detailTable);
+                CreateYlZgysDetailTable(detailEvaElement, prjInfo, GridTb, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
             }
             else
             {
-                CreateDetailTable(GridTb, detailEvaElement, prjInfo, "addProjectSpecialized", "deleteProjectSpecialized", "AddChildProjectSpecialized", "routedEventHandler", detailTable);
+                CreateDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
             }          
         }
 

@@ -25,13 +25,13 @@ namespace FileVerification.WPF.Areas.QuavoVel
 			// generic detail table with the same handler names.
 			if (prjInfo.AllProjectNumberList.Any(x => x.WordFieldName == "TabName" && x.Value == "检查类知识产权专家评审制Tab页"))
 			{
-				CreateYlZgysDetailTable(detailEvaElement, prjInfo, GridTb, "add_Project_Specialized_Yl", "delete_Project_Specialized_Yl",
-					"addChild_Project_Specialized_Yl", "BuildClause_Click_QuavoVel", detailTable);
+				CreateYlZgysDetailTable(detailEvaElement, prjInfo, GridTb, "AddRow", "DeleteRow",
+					"AddChildRow", "ExcuteHandle", detailTable);
 			}
 			else
 			{
-				CreateDetailTable(GridTb, detailEvaElement, prjInfo, "add_Project_Specialized_Yl", "delete_Project_Specialized_Yl",
-					"addChild_Project_Specialized_Yl", "BuildClause_Click_QuavoVel", detailTable);
+				CreateDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow",
+					"AddChildRow", "ExcuteHandle", detailTable);
 			}
 		}
 

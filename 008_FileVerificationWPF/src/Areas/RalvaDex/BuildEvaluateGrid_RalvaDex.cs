@@ -36,16 +36,16 @@ namespace FileVerification.WPF.Areas.RalvaDex
             this.ViewModel = detailVm;
             if (FormatHelper.SortIdxCompare(((BaseViewModel)detailVm).CurrentProjectInfo.UpdateVersionInfo.ConfigUpdateVersion, "3.1.0.0", true))
             {
-                CreateRalvaDexDetailTableNew(GridTb, ((BaseViewModel)detailVm).CurrentProjectInfo, detailEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "AddChildProjectSpecialized", "RoutedEventHandler", detailTable);
+                CreateRalvaDexDetailTableNew(GridTb, ((BaseViewModel)detailVm).CurrentProjectInfo, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
                 return;
             }
-            CreateRalvaDexDetailTable(GridTb, detailEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "AddChildProjectSpecialized", "RoutedEventHandler", detailTable);
+            CreateRalvaDexDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         public override void BuildDetailEvaluateSwbGrid(DetailEvaluateViewModel detailVm, XElement detailEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<TechReviewArticles> detailTable, Grid GridTb, string tabId = "")
         {
             this.ViewModel = detailVm;
-            CreateRalvaDexSwbDetailTable(GridTb, detailEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "AddChildProjectSpecialized", "RoutedEventHandler", detailTable);
+            CreateRalvaDexSwbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable);
         }
 
         public override void BuildPrimaryEvaluateGrid(PrimaryEvaluateTableViewModel detailVm, XElement primaryEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable, Grid GridTb, string tabId = "")
@@ -88,7 +88,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
                     jsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "JSBFJQXZJ_E");
                     break;
             }
-            CreateRalvaDexPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "RoutedEventHandler", detailVm.PrimaryEvaluateInfoList, softVersion, jsbFjqxInfo, jsbFjqxZjInfo);
+            CreateRalvaDexPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailVm.PrimaryEvaluateInfoList, softVersion, jsbFjqxInfo, jsbFjqxZjInfo);
         }
 
         public override void BuildPrimaryEvaluateSwbGrid(PrimaryEvaluateTableViewModel detailVm, XElement primaryEvaElement, ProjectEditInfo prjInfo, ThreadSafeObservableCollection<PrimaryEvaluateInfo> detailTable, Grid GridTb, string tabId = "")
@@ -153,7 +153,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
                 }
             }
             // No JSBFJQX values are passed, so the PSYS "1" row binds to its own FileNodeNew.
-            CreateRalvaDexPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddProjectSpecialized", "DeleteProjectSpecialized", "RoutedEventHandler", detailTable, softVersion, null, null);
+            CreateRalvaDexPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable, softVersion, null, null);
         }
 
         public void CreateRalvaDexDetailTableNew(Grid gridTb, BidderFileInfo bidderFile, XElement detailEvaElement, ProjectEditInfo prjInfo, string addProjectSpecialized = null, string deleteProjectSpecialized = null, string AddChildProjectSpecialized = null, string routedEventHandler = null, ThreadSafeObservableCollection<TechReviewArticles> detailTable = null)

@@ -354,7 +354,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                     btnCeate.Margin = new Thickness(0, 0, 10, 0);
                     stackpanel1.Children.Add(btnCeate);
 
-                    btnCeate = TableHelper.CreateButton("16600", 50, @"Bt_Add_asdbdb_rowBch_Click", table.Id);
+                    btnCeate = TableHelper.CreateButton("16600", 50, "AddRow", table.Id);
                     stackpanel1.Children.Add(btnCeate);
                     stackpanel1.Orientation = Orientation.Horizontal;
                     stackpanel1.HorizontalAlignment = HorizontalAlignment.Center;
@@ -376,9 +376,9 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                     // The delete button needs both the table and the row, so both ids are sent as
                     // one JSON object in the button parameter.
                     var dicKey = new Dictionary<string, string>();
-                    dicKey.Add("table", table.Id);
-                    dicKey.Add("row", row.RowId);
-                    btnPins = TableHelper.CreateButton("删除", 40, @"Bt_Dele_asdbdb_rowBch_Click", FileVerification.Common.JsonHelper.Serialize(dicKey));
+                    dicKey.Add("rowIndexs", table.Id);
+                    dicKey.Add("trid", row.RowId);
+                    btnPins = TableHelper.CreateButton("删除", 40, "DeleteRow", FileVerification.Common.JsonHelper.Serialize(dicKey));
                     stackpanel.Children.Add(btnPins);
 
                     stackpanel.Orientation = Orientation.Horizontal;

@@ -30,11 +30,11 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
             if (prjInfo.AllProjectNumberList.Any(
                     x => x.WordFieldName == "allCountryProject" && x.Value == "slzg"))
             {
-                CreateValnoVoDetailTable(detailEvaElement, prjInfo, GridTb, PrjDetailField.PrjDetailField_A, PrjDetailField.PrjDetailField_B, PrjDetailField.PrjDetailField_C, "RoutedEventHandler", detailTable);
+                CreateValnoVoDetailTable(detailEvaElement, prjInfo, GridTb, PrjDetailField.PrjDetailField_A, PrjDetailField.PrjDetailField_B, PrjDetailField.PrjDetailField_C, "ExcuteHandle", detailTable);
             }
             else
             {
-                CreateDetailTable(GridTb, detailEvaElement, prjInfo, PrjDetailField.PrjDetailField_A, PrjDetailField.PrjDetailField_B, PrjDetailField.PrjDetailField_C, "RoutedEventHandler", detailTable);
+                CreateDetailTable(GridTb, detailEvaElement, prjInfo, PrjDetailField.PrjDetailField_A, PrjDetailField.PrjDetailField_B, PrjDetailField.PrjDetailField_C, "ExcuteHandle", detailTable);
             }
         }
 
@@ -340,12 +340,12 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                             if (isExist)
                             {
 
-                                btn = TableHelper.CreateButton("添加子项", 180, "AddChildProjectSpecialized", false, HorizontalAlignment.Left);
+                                btn = TableHelper.CreateButton("添加子项", 180, "AddChildRow", false, HorizontalAlignment.Left);
                                 btn.Height = 40;
                             }
                             else
                             {
-                                btn = TableHelper.CreateButton("添加子项", 180, "AddChildProjectSpecialized", true, HorizontalAlignment.Left);
+                                btn = TableHelper.CreateButton("添加子项", 180, "AddChildRow", true, HorizontalAlignment.Left);
                                 btn.Height = 40;
 
                             }

@@ -37,17 +37,17 @@ namespace FileVerification.WPF.Areas.Sj
                 case "tab7":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1_1").ToList(), "TAB7_1a");
+                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1_1").ToList(), "TAB7_1a");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1_2").ToList(), "TAB7_1a");
+                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1_2").ToList(), "TAB7_1a");
                     }
                     else
                     {
                         // The oldest layout is the only one called with a null last argument. The
                         // newer layouts get the tab's "a" key instead.
-                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1").ToList(), null);
+                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1").ToList(), null);
                     }
                     break;
                 // The "_s" cases pair with their base tab but call the S builders. They use
@@ -55,17 +55,17 @@ namespace FileVerification.WPF.Areas.Sj
                 case "tab7_s":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1_1_1").ToList(), "TAB7_1a_s");
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1_1_1").ToList(), "TAB7_1a_s");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1_2_1").ToList(), "TAB7_1a_s");
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1_2_1").ToList(), "TAB7_1a_s");
                     }
                     else
                     {
                         // This SortNbr, "TAB7_1_1", is the same value the NewVersion branch of
                         // "tab7" uses. The same rows feed both tables, depending on the version.
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB7_1_1").ToList(), null);
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB7_1_1").ToList(), null);
                     }
                     break;
                 // All cases from here on still pass the 7_1 map, item and path keys. Only the
@@ -73,69 +73,69 @@ namespace FileVerification.WPF.Areas.Sj
                 case "tab10":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1").ToList(), "TAB10_1a");
+                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1").ToList(), "TAB10_1a");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1_1").ToList(), "TAB10_1a");
+                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1_1").ToList(), "TAB10_1a");
                     }
                     else
                     {
                         // The 1_12 branch and the oldest branch both filter on "TAB10_1_1". Only
                         // the builder and the last key differ between them.
-                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1_1").ToList(), null);
+                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1_1").ToList(), null);
                     }
                     break;
                 case "tab10_s":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1_2_1").ToList(), "TAB10_1a_s");
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1_2_1").ToList(), "TAB10_1a_s");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1_1_1").ToList(), "TAB10_1a_s");
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1_1_1").ToList(), "TAB10_1a_s");
                     }
                     else
                     {
                         // As with "tab10", the 1_12 branch and the oldest branch share the filter
                         // "TAB10_1_1_1".
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB10_1_1_1").ToList(), null);
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB10_1_1_1").ToList(), null);
                     }
                     break;
                 case "tab11":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1").ToList(), "TAB11_1a");
+                        CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1").ToList(), "TAB11_1a");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1_1").ToList(), "TAB11_1a");
+                        CreateSjZbDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1_1").ToList(), "TAB11_1a");
                     }
                     else
                     {
-                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1_1").ToList(), null);
+                        CreateSjZbDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1_1").ToList(), null);
                     }
                     break;
                 case "tab11_s":
                     if (isNewVersionEualte)
                     {
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1_1_1").ToList(), "TAB11_1a_s");
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1_1_1").ToList(), "TAB11_1a_s");
                     }
                     else if (isNotConError)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1_2_1").ToList(), "TAB11_1a_s");
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1_2_1").ToList(), "TAB11_1a_s");
                     }
                     else
                     {
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB11_1_1_1").ToList(), null);
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB11_1_1_1").ToList(), null);
                     }
                     break;
                 // "tab12" always uses the NewVersion builder, whatever the version flags say.
                 case "tab12":
-                    CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB12_1").ToList(), "TAB12_1a");
+                    CreateSjZbDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB12_1").ToList(), "TAB12_1a");
                     break;
                 case "tab12_s":
-                    CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "bmZbMap_7_1", "zbsEvaluateMap_7_1", "itemName_7_1", "bmZbTabPath7_1", detailTable.Where(e => e.SortNbr == "TAB12_1_2_1").ToList(), "TAB12_1a_s");
+                    CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(e => e.SortNbr == "TAB12_1_2_1").ToList(), "TAB12_1a_s");
                     break;
                     #endregion
             }

@@ -113,7 +113,7 @@ namespace FileVerification.WPF.Areas.Sj
                 if (judge || count == table.TabRows.Count)
                 {
                     StackPanel stackPanel = new StackPanel();
-                    Button btxz = TableHelper.CreateButton("新增", 40, "addRcrowRes", table.Id);
+                    Button btxz = TableHelper.CreateButton("新增", 40, "AddRow", table.Id);
                     btxz.Margin = new Thickness(0, 0, 10, 0);
                     // "新增" is shown only when rowIdx equals the row count, which is the last row
                     // because rowIdx starts at 1. With 3 rows, the third row has rowIdx 3.
@@ -123,9 +123,9 @@ namespace FileVerification.WPF.Areas.Sj
                     }
                     // The delete command receives JSON carrying the table Id and this row's RowId.
                     Dictionary<string, string> dic = new Dictionary<string, string>();
-                    dic.Add("TableId", table.Id);
-                    dic.Add("Pid", itemRow.RowId);
-                    btxz = TableHelper.CreateButton("删除", 40, "delRcrowRes", JsonHelper.Serialize(dic));
+                    dic.Add("rowIndexs", table.Id);
+                    dic.Add("trid", itemRow.RowId);
+                    btxz = TableHelper.CreateButton("删除", 40, "DeleteRow", JsonHelper.Serialize(dic));
                     stackPanel.Children.Add(btxz);
                     stackPanel.Orientation = Orientation.Horizontal;
                     stackPanel.HorizontalAlignment = HorizontalAlignment.Center;
