@@ -858,7 +858,7 @@ namespace FileVerification.WPF.ViewModel
                     TemplateSelectedItem = WordTemplateList.FirstOrDefault(x => x.BookMark == para.BookmarkName);
                     _IsUiInitialize = false;
                     break;
-                case WordFileOperate.Rename:
+                case WordFileOperate.Change:
                     //修改
                     var currentConfig = WordTemplateList.FirstOrDefault(x => x.BookMark == para.OldBookmarkName);
                     if (currentConfig != null)

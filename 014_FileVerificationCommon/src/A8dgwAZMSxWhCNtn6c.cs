@@ -1191,7 +1191,6 @@ namespace FileVerification.Common
         /// </summary>
         Extract = 5,
         Reload = 6,
-        Rename = 7,
     }
 
     public enum YesOrNo

@@ -917,7 +917,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 // Only bookmarks already in the view list can be renamed. The project config entry
                 // is matched separately by the old bookmark, so the two lists stay in step whether
                 // or not they share instances.
-                case WordFileOperate.Rename:
+                case WordFileOperate.Change:
                     var rename =
                WordTemplateList.FirstOrDefault(
                    x => x.BookMark == para.OldBookmarkName);
