@@ -76,6 +76,32 @@ namespace FileVerification.WPF.Views {
             }
         }
         
+        /// <summary>
+        /// The value the focused field had when it took focus.
+        /// </summary>
+        private string fieldValueOnFocus;
+
+        /// <summary>
+        /// A field taking focus shows its remark, default value and history (ProjectInfoFieldSelect).
+        /// </summary>
+        private void Field_GotFocus(object sender, RoutedEventArgs e) {
+            var info = (sender as FrameworkElement)?.DataContext as ProjectNumberInfo;
+            if (info != null) {
+                fieldValueOnFocus = info.Value;
+                (this.DataContext as ProjectInfoTextViewModel)?.ProjectInfoFieldSelect(info.Id);
+            }
+        }
+
+        /// <summary>
+        /// A field left with a new value sets the fields linked to it (SetComboxLinkValue).
+        /// </summary>
+        private void Field_LostFocus(object sender, RoutedEventArgs e) {
+            var info = (sender as FrameworkElement)?.DataContext as ProjectNumberInfo;
+            if (info != null && info.Value != fieldValueOnFocus) {
+                (this.DataContext as ProjectInfoTextViewModel)?.SetComboxLinkValue(info.Id, info.Value);
+            }
+        }
+
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void HistoryList_Selected(object sender, MouseButtonEventArgs e) {
             if (this.lstHistory.SelectedItem != null) {
