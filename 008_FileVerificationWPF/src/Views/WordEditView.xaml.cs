@@ -316,21 +316,50 @@ namespace FileVerification.WPF.Views
         /// <param name="dataContext"></param>
         public void ShowEditElement(FieldEditElementType elementType, object dataContext)
         {
+            // The regions' other names for the same five editors lead to the same editor.
             switch (elementType)
             {
                 case FieldEditElementType.TextBox:
+                case FieldEditElementType.Text1:
+                case FieldEditElementType.Text2:
+                case FieldEditElementType.Text3:
+                case FieldEditElementType.TextArea:
+                case FieldEditElementType.Number:
+                case FieldEditElementType.PrjNumberTextBox:
                     textControl1.ShowWordTextBox(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.TimeEditor:
                     textControl1.ShowWordTimeEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.DateEditor:
+                case FieldEditElementType.DateTime:
+                case FieldEditElementType.DateTimePicker:
+                case FieldEditElementType.YearMonthPicker:
                     textControl1.ShowWordDateEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.ComboxEditor:
+                case FieldEditElementType.ListBox:
+                case FieldEditElementType.ChoiceCol:
+                case FieldEditElementType.FieldListBox:
+                case FieldEditElementType.FieldComboBox:
+                case FieldEditElementType.SelectBox:
+                case FieldEditElementType.SelectBoxSingle:
+                case FieldEditElementType.SelectList:
+                case FieldEditElementType.YesOrNoSelect:
+                case FieldEditElementType.CallSingleSelect:
+                case FieldEditElementType.Radio:
+                case FieldEditElementType.RadioGroup:
                     textControl1.ShowWordComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.CheckComboxEditor:
+                case FieldEditElementType.CheckBox:
+                case FieldEditElementType.Checkbox:
+                case FieldEditElementType.CheckBoxList:
+                case FieldEditElementType.CheckBoxGroup:
+                case FieldEditElementType.CheckBoxField:
+                case FieldEditElementType.复选框:
+                case FieldEditElementType.SelectGroupBox:
+                case FieldEditElementType.PrjNumberCheckBox:
                     textControl1.ShowWordCheckComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
             }

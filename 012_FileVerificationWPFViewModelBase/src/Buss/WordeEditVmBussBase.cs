@@ -42,6 +42,17 @@ namespace FileVerification.WPF.ViewModelBase.Buss
         }
 
         /// <summary>
+        /// Writes the value an inline field editor chose into the open document: the field texts
+        /// are prepared again from the project and the whole document takes them.
+        /// </summary>
+        protected void ApplyEditorValue(BidderFileInfo prjFileInfo, IWordEditViewModelService wordEditView, System.Action afterFieldClick)
+        {
+            PrepareWordFieldText(prjFileInfo, null);
+            wordEditView.UpdateAllWord(prjFileInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
+            afterFieldClick?.Invoke();
+        }
+
+        /// <summary>
         ///  Word标签数据准备,带默认值
         /// </summary>
         /// <param name="prjFileInfo"></param>

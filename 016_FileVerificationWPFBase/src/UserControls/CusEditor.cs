@@ -25,8 +25,10 @@ namespace FileVerification.WPFBase.UserControls
     /// <summary>
     /// The inline field editors that CusTextControl lays over the document: a text box, a time
     /// picker, a date picker, a list and a multi-select list, each bound to its data context's
-    /// ModelValue. All start collapsed; the text control shows the one it needs. Leaving an
-    /// editor asks the text control to hide it.
+    /// Model.Value. All start collapsed; the text control shows the one it needs. A choice in the
+    /// list, or leaving any other editor, commits the value through the data context's
+    /// ModalValueChangedForComboBox / ModalValueChanged, which hand it to the region's callback
+    /// that writes it into the document; leaving an editor asks the text control to hide it.
     /// </summary>
     public class CusEditor : ElementHost
     {
@@ -45,29 +47,37 @@ namespace FileVerification.WPFBase.UserControls
         public CusEditor()
         {
             txtWordEdit = new TextBox();
-            txtWordEdit.SetBinding(TextBox.TextProperty, new Binding("ModelValue") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            txtWordEdit.SetBinding(TextBox.TextProperty, new Binding("Model.Value") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
 
             timeWordEdit = new CustTimePicker();
-            timeWordEdit.SetBinding(CustTimePicker.TimeValueProperty, new Binding("ModelValue"));
+            timeWordEdit.SetBinding(CustTimePicker.TimeValueProperty, new Binding("Model.Value") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
 
             dateTimeWordEdit = new Xceed.Wpf.Toolkit.DateTimePicker();
             dateTimeWordEdit.SetBinding(Xceed.Wpf.Toolkit.DateTimeUpDown.FormatStringProperty, new Binding("DateEditorFormatString"));
-            dateTimeWordEdit.SetBinding(Xceed.Wpf.Toolkit.DateTimeUpDown.ValueProperty, new Binding("ModelValue"));
+            dateTimeWordEdit.SetBinding(Xceed.Wpf.Toolkit.DateTimeUpDown.ValueProperty, new Binding("Model.Value") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
 
             cbWordEdit = new ComboBox();
             cbWordEdit.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("SelectInfo"));
-            cbWordEdit.SetBinding(ComboBox.TextProperty, new Binding("ModelValue"));
+            cbWordEdit.SetBinding(ComboBox.TextProperty, new Binding("Model.Value") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            cbWordEdit.SelectionChanged += (s, e) => Caliburn.Micro.Action.Invoke(cbWordEdit.DataContext, "ModalValueChangedForComboBox", null, null, null, cbWordEdit.DataContext, e, true);
 
             checkCbWordEdit = new Xceed.Wpf.Toolkit.CheckComboBox();
             checkCbWordEdit.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("CheckCmbData.Items"));
-            checkCbWordEdit.SetBinding(Xceed.Wpf.Toolkit.CheckComboBox.TextProperty, new Binding("ModelValue"));
+            checkCbWordEdit.SetBinding(Xceed.Wpf.Toolkit.CheckComboBox.TextProperty, new Binding("Model.Value") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
 
             var panel = new Grid();
             foreach (FrameworkElement editor in new FrameworkElement[] { txtWordEdit, timeWordEdit, dateTimeWordEdit, cbWordEdit, checkCbWordEdit })
             {
                 editor.Visibility = Visibility.Collapsed;
                 editor.IsEnabled = false;
-                editor.LostFocus += (s, e) => HideWordEditEvent?.Invoke();
+                editor.LostFocus += (s, e) =>
+                {
+                    if (editor != cbWordEdit && editor.IsEnabled && e.OriginalSource == editor)
+                    {
+                        Caliburn.Micro.Action.Invoke(editor.DataContext, "ModalValueChanged", null, null, null, editor.DataContext, true);
+                    }
+                    HideWordEditEvent?.Invoke();
+                };
                 panel.Children.Add(editor);
             }
 

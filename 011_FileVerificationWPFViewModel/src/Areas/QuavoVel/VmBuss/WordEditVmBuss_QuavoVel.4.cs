@@ -708,14 +708,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         else
                         {
                             #region 逻辑解耦
-                            // Multi-select fields open the option list with an empty callback, so
-                            // nothing is refreshed after a choice.
+                            // Multi-select fields open the option list; the choice is written into
+                            // the document when the editor commits.
                             var ddd = prjFileInfo.SelectList.FirstOrDefault(a => a.Columns == validate.WordFieldName);
                             wordEditView.ShowEditElement(FieldEditElementType.SelectDownRow,
-                            new WordEditorViewModel(validate, info, ddd, (x, y) =>
-                            {
-
-                            }));
+                            new WordEditorViewModel(validate, info, ddd, (x, y) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                             #endregion
                         }
                         return false;

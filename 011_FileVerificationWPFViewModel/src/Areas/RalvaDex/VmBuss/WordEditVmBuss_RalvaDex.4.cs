@@ -490,16 +490,14 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     default:
                         {
                             // Check-box fields other than the Zpss family open the inline
-                            // check-box editor, and its commit callback does nothing. Only Zpss
+                            // check-box editor, whose choice is written when it commits. Only Zpss
                             // codes are toggled directly on click.
                             if (validate.IsCheckBox == Constants.COMMON_TRUE_STRING)
                             {
                                 if (!fieldCode.Contains(Constants.SpecType_NbvMain_Zpss))
                                 {
                                     var validInfo = prjFileInfo.SelectList.FirstOrDefault(o => o.WordFieldName == code);
-                                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, validInfo, (field, fieldInfo) =>
-                                    {
-                                    }));
+                                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, validInfo, (field, fieldInfo) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                                     return false;
                                 }
                                 string content = string.Empty;
@@ -778,9 +776,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                             else
                             {
                                 var info2 = prjFileInfo.SelectList.FirstOrDefault(o => o.WordFieldName == code);
-                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, info2, (field, fieldInfo) =>
-                                {
-                                }));
+                                wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, info2, (field, fieldInfo) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                                 return false;
                             }
                         }

@@ -133,31 +133,23 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         return false;
                     case "可选文本":
                     case "下拉文本":
-                        // The dropdown, list, date and choice-column editors are shown inline with
-                        // a no-op callback. Nothing is written back here, so these paths return
-                        // false.
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
-                        {
-                        }));
+                        // The dropdown, list, date and choice-column editors are shown inline; the
+                        // value chosen is written into the document when the editor commits, so
+                        // these paths return false.
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "文件类别":
-                        wordEditView.ShowEditElement(FieldEditElementType.ListBox, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
-                        {
-                        }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ListBox, new WordEditorViewModel(validate, info, null, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "日期":
                     case "时间":
-                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, async (vd, pd) =>
-                        {
-                        }));
+                        wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "附件":
                         return false;
                     case "选择列":
                         SelectInfo sinfo = prjFileInfo.SelectList.FirstOrDefault(m => m.NameID == validate.NameID);
-                        wordEditView.ShowEditElement(FieldEditElementType.ChoiceCol, new WordEditorViewModel(validate, info, sinfo, async (vd, pd) =>
-                        {
-                        }));
+                        wordEditView.ShowEditElement(FieldEditElementType.ChoiceCol, new WordEditorViewModel(validate, info, sinfo, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "表格":
                         {
@@ -198,9 +190,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     {
                         SelectInfo celinfo = prjFileInfo.SelectList.FirstOrDefault(m => m.NameID == validate.NameID);
 
-                        wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, celinfo, async (vd, pd) =>
-                        {
-                        }));
+                        wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, celinfo, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     }
                     string content = string.Empty;
@@ -440,9 +430,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     // A rule that is not a checkbox and not one of the listed types falls back to
                     // the checkbox editor, using its select list.
                     SelectInfo sinfo = prjFileInfo.SelectList.FirstOrDefault(m => m.NameID == validate.NameID);
-                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, sinfo, async (vd, pd) =>
-                    {
-                    }));
+                    wordEditView.ShowEditElement(FieldEditElementType.CheckBox, new WordEditorViewModel(validate, info, sinfo, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                     return false;
                 }
             }
