@@ -551,8 +551,8 @@ namespace FileVerification.WPFBase.UserControls
                             stackPanel1.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                             stackPanel1.Orientation = System.Windows.Controls.Orientation.Horizontal;
                             stackPanel1.Children.Add(CreateButton("Add", 0, colIndex - 1, 1, 1, 57, tabItem.Id, horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, TabHaedBackground));
-                            // ColPicker is routed to the view model's DeleteItem with the table
-                            // id, not a row id.
+                            // ColPicker is the bulk add: the view model's TabPage_AddBulkButtonClick
+                            // takes the table id.
                             stackPanel1.Children.Add(CreateButton("ColPicker", 0, colIndex - 1, 1, 1, 57, tabItem.Id, horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, TabHaedBackground));
                             border1.Child = stackPanel1;
                             stackPanel.Children.Add(border1);
