@@ -859,14 +859,14 @@ namespace FileVerification.WPFBase.UserControls
                                     spBcs.Orientation = System.Windows.Controls.Orientation.Horizontal;
                                     // The button parameter is JSON holding tableId and rowId, and
                                     // it is passed as is to the view model.
-                                    spBcs.Children.Add(CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null));
-                                    var up = CreateButton("Up", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    spBcs.Children.Add(CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null));
+                                    var up = CreateButton("Up", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     // Up is disabled on the first shown row. Down is disabled once
                                     // rowIndex reaches TabRows.Count, and that count includes rows
                                     // hidden in edit view.
                                     up.IsEnabled = rowIndex > 1;
                                     spBcs.Children.Add(up);
-                                    var down = CreateButton("Down", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    var down = CreateButton("Down", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     down.IsEnabled = rowIndex < tabItem.TabRows.Count;
                                     spBcs.Children.Add(down);
                                     borderBcs.Child = spBcs;
@@ -876,7 +876,7 @@ namespace FileVerification.WPFBase.UserControls
                                 {
                                     Border borderBcs = CreateBorder(130, rowIndex, colIndex, 1, 1, new SolidColorBrush(Color.FromRgb(255, 255, 255)));
                                     borderBcs.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                                    borderBcs.Child = CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 60, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    borderBcs.Child = CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 60, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     stackPanel.Children.Add(borderBcs);
                                 }
 
@@ -897,11 +897,11 @@ namespace FileVerification.WPFBase.UserControls
                                     StackPanel spBcs = new StackPanel();
                                     spBcs.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                                     spBcs.Orientation = System.Windows.Controls.Orientation.Horizontal;
-                                    spBcs.Children.Add(CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null));
-                                    var up = CreateButton("Up", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    spBcs.Children.Add(CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null));
+                                    var up = CreateButton("Up", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     up.IsEnabled = rowIndex > 1;
                                     spBcs.Children.Add(up);
-                                    var down = CreateButton("Down", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    var down = CreateButton("Down", rowIndex, colIndex, 1, 1, 38, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     down.IsEnabled = rowIndex < tabItem.TabRows.Count;
                                     spBcs.Children.Add(down);
                                     borderBcs.Child = spBcs;
@@ -911,7 +911,7 @@ namespace FileVerification.WPFBase.UserControls
                                 {
                                     Border borderBcs = CreateBorder(130, rowIndex, colIndex, 1, 1, new SolidColorBrush(Color.FromRgb(255, 255, 255)));
                                     borderBcs.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                                    borderBcs.Child = CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 60, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "Id", tabItem.Id }, { "RowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
+                                    borderBcs.Child = CreateButton(StyleConstants.Delete, rowIndex, colIndex, 1, 1, 60, FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string>() { { "tableId", tabItem.Id }, { "rowId", tabRow.RowId } }), horizontalAlignment: System.Windows.HorizontalAlignment.Center, 1, 1, null);
                                     stackPanel.Children.Add(borderBcs);
                                 }
 
