@@ -81,8 +81,10 @@ namespace FileVerification.DataService.Areas.Normal
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
         {
             List<CheckAndVerifyFileInfo> cavfileInfoList = new List<CheckAndVerifyFileInfo>();
-            string bidPath = AppDomain.CurrentDomain.BaseDirectory + @"\设计文件\" + projectInfo.ProjectID + @"\难易程度(H)调整后清单文件.xml";
-            string bidPathFile = @"\清标文件.pdf";
+            // The checks run only when the ebid file the bid Normal check generated in the project
+            // folder exists.
+            string bidPath = projectInfo.BaseDir;
+            string bidPathFile = "BidderEbid.xml";
             int idx = 1;
             //check file exist
             if (System.IO.File.Exists(bidPath + bidPathFile))

@@ -412,9 +412,10 @@ namespace FileVerification.DataService.Areas.Pelterix
         /// </summary>
         private string GenerateRecontent(BidderFileInfo currentProjectInfo, string destPath, ThreadSafeObservableCollection<ValidateInfo> validInfoList, XElement xElementConfig, string templateXmlPath)
         {
-            // Overwrites any previous backup; throws if the template file is missing, which fails
-            // the whole generation.
-            File.Copy(templateXmlPath + ".xml", destPath, true);
+            // Overwrites any previous backup with the template folder's document.xml (the file the
+            // check copies and generates); throws if it is missing, which fails the whole generation.
+            Directory.CreateDirectory(Path.GetDirectoryName(destPath));
+            File.Copy(templateXmlPath + "document.xml", destPath, true);
             var ret = "";
             var xDoc = new XmlDocument();
             xDoc.Load(destPath);

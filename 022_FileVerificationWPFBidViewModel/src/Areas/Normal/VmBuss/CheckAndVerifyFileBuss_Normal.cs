@@ -37,10 +37,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 var ProjectBaseDir = CurrentProjectInfo.BaseDir;
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 string message = null;
-                // If the framework file is not generated, the caller gets null rather than an
-                // empty list, with isPass false.
+                // The ebid file the bid template put in the project folder is generated in place
+                // (GenerateFileBegin packs it). If it is not generated, the caller gets null rather
+                // than an empty list, with isPass false.
                 if (CheckAndVerifyFileManager.GetGenerateFile(ref message, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo,
-                    ProjectBaseDir + Constant.VerificationDirectory, CurrentProjectInfo.XElementConfig,
+                    ProjectBaseDir + ParserFileHelper.EbidFileName, CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null,
                     TemplateFilePath) == false)
                 {

@@ -82,12 +82,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                         generateViewModel.SavePath = System.IO.Path.GetTempPath() + Guid.NewGuid() + ".ebid";
                         var message = "";
                         GenerateFileBegin(false, ref message);
-                        // The package is looked up by extension in "team_task_files", so it only
-                        // runs when a .ebid file is present there once GenerateFileBegin returns;
-                        // when none is found the package check is skipped and isPass keeps the
-                        // value from the rule checks.
-                        var fileEbid = System.IO.Directory.GetFiles(CurrentProjectInfo.BaseDir + "team_task_files",
-                    "*.ebid").FirstOrDefault();
+                        // The package GenerateFileBegin built in "team_task_files" is copied to
+                        // SavePath before that folder is deleted, so it is checked there.
+                        var fileEbid = generateViewModel.SavePath;
 
                         if (!string.IsNullOrEmpty(fileEbid))
                         {
