@@ -163,6 +163,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
             // the project code. The generated export XML's copy is hashed and read to build genInfo.
             foreach (var zipTenderFile in ZipTenderFileListHast)
             {
+                // The mapped name starts with a separator, so the copy goes into a folder named
+                // after the project code, which is created first.
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(tempZippath + "\\" + newProjectCode + zipTenderFile.Value));
                 System.IO.File.Copy(generateFilePath + "\\" + zipTenderFile.Key, tempZippath + "\\" + newProjectCode + zipTenderFile.Value, true);
                 if (zipTenderFile.Key == EnvironmentUtil.BaseEnv.BaseEnv.TenderExportFileXml)
                 {

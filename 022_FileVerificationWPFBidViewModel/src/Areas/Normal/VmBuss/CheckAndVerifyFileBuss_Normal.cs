@@ -211,6 +211,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 var projectCode = bidderFileUploadViewModel.CurrentProjectInfo.ProjectCode;
                 foreach (var fileKey in ZipBidderFileListHast)
                 {
+                    // A name that starts with a separator goes into a folder named after the
+                    // project code, which is created first.
+                    Directory.CreateDirectory(Path.GetDirectoryName(p2 + Constant.SeparatorChar + projectCode + fileKey.Value));
                     File.Copy(dirBase + Constant.SeparatorChar + fileKey.Key, p2 + Constant.SeparatorChar + projectCode + fileKey.Value, true);
                     // Only the ebid copy is hashed and parsed. The hash is taken from the copy
                     // inside p2, and genInfo stays unchanged when no ebid file is queued.

@@ -353,7 +353,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 foreach (var item in ZipBidderFileListHast)
                 {
                     // With ProjectCode "P1", parameter.xml lands at
-                    // "供应商证明文件\程序数据\P1\程序数据\parameter.xml".
+                    // "供应商证明文件\程序数据\P1\程序数据\parameter.xml"; that folder is created first.
+                    Directory.CreateDirectory(Path.GetDirectoryName(OtherFileTempDir + "\\" + PorjectCode + item.Value));
                     File.Copy(generateVM.CurrentProjectInfo.BaseDir + item.Key, OtherFileTempDir + "\\" + PorjectCode + item.Value, true);
                     if (item.Key == "parameter.xml")
                     {
