@@ -147,8 +147,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                     {
                         var fileName = Path.GetFileName(filePath);
                         // The key is joined to dirBase at the copy step, so it must stay relative
-                        // to dirBase. The value is the bare file name.
-                        ZipBidderFileListHast.Add("BidderZipDir\\"+fileName,fileName);
+                        // to dirBase. The value is the bare file name. Set, not added, as the list
+                        // outlives one generation.
+                        ZipBidderFileListHast["BidderZipDir\\"+fileName] = fileName;
                     }
                 }
                 else
@@ -164,7 +165,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         return;
                     }
                     // The ebid file is used only when the decrypted directory is absent.
-                    ZipBidderFileListHast.Add(Constant.BidderFileName,Constant.BidderFileName);
+                    ZipBidderFileListHast[Constant.BidderFileName] = Constant.BidderFileName;
                 }
                 p1 = Constant.BidderXMLFileDir;
                 // p3 is the root that gets zipped. It is deleted and recreated so that no files
