@@ -2823,9 +2823,10 @@ namespace FileVerification.WPF.Bid.ViewModel
                 //打开的文件
                 _pf.OpenFilePath = filePath;
 
-                XElement _config = XElement.Load(_baseDir + "config.xml");
+                // The creating version and the edit mode as BaseDataWriteService.SaveDataToXml writes them.
+                XElement _config = XElement.Load(_baseDir + "FileInfo.xml");
 
-                string _strSoftVer = XmlHelper.GetXmlAttributeValue(_config, "投标器版本");
+                string _strSoftVer = XmlHelper.GetXmlAttributeValue(_config, "CreateSoftVersion");
                 if (!string.IsNullOrEmpty(_strSoftVer))
                 {
                     _pf.CreateSoftVersion = _strSoftVer;
@@ -2835,7 +2836,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 _pf.IsNormalEditType = XmlHelper.GetXmlAttributeValue(_config, "保留书签并编辑").ToBool();
                 _pf.IsEditTypeVisible = XmlHelper.GetXmlAttributeValue(_config, "是否可以切换编辑方式").ToBool();
 
-                XElement _conifgDataFromConfig = XElement.Load(_baseDir + "configData.xml");
+                XElement _conifgDataFromConfig = XElement.Load(_baseDir + "config.xml");
 
                 _pf.XElementConfig = _conifgDataFromConfig;
 
@@ -2878,9 +2879,9 @@ namespace FileVerification.WPF.Bid.ViewModel
                 decimal.TryParse(XmlHelper.GetXmlAttributeValue(_conifgDataFromConfig, "更新版本號"), out _stdDyVersion);
 
                 StaticObj.MainBuss = VmBussFactory.CreateBidderMainBuss(_pf.TemplateFileType, WindowManager, MessageBoxService);
-                // The bundled template for the file's version is unpacked, and its configData.xml
+                // The bundled template for the file's version is unpacked, and its config.xml
                 // supplies the versions to compare against.
-                XElement _configTmp = XElement.Load(Path.Combine(StaticObj.MainBuss.UnZipBidTemplateFile(_pf, _attr), "configData.xml"));
+                XElement _configTmp = XElement.Load(Path.Combine(StaticObj.MainBuss.UnZipBidTemplateFile(_pf, _attr), "config.xml"));
                 decimal _stdVersion = 0;
                 string _stdVerionStr = XmlHelper.GetXmlAttributeValue(_configTmp, "标准版本号");
                 decimal.TryParse(_stdVerionStr, out _stdVersion);

@@ -128,7 +128,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
         public virtual void UpdateDY(BidderFileInfo prjFileInfo, string oldBaseDir)
         {
             //复制文件
-            XElement oldConfigXml = XElement.Load(oldBaseDir + "\\Config\\Config.xml");
+            XElement oldConfigXml = XElement.Load(oldBaseDir + "config.xml");
             //获取投标文件的版本号
             decimal currentCreateVersion = Helper.ToDecimal(XmlHelper.GetXmlAttributeValue(oldConfigXml, "ConfigVersion"));
             //获取模板文件的版本号
@@ -507,7 +507,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 #endregion
 
                 //201907009需要在更新之前拿到数据版本，进行判断；
-                XElement configXml = XElement.Load(prjFileInfo.BaseDir + "\\Config\\Config.xml");
+                XElement configXml = ConfigInfoManager.GetConfigXml(prjFileInfo);
                 // This is the version the bid file was created with. Template entries whose
                 // AddVersion is greater than this value are treated as added after creation and
                 // are dropped below.
@@ -528,10 +528,10 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                         continue;
                     else if ((fl.EndsWith(".docx")) && File.Exists(prjFileInfo.BaseDir + fileName))
                         File.Copy(prjFileInfo.BaseDir + fileName, backUpPath + fileName, true);
-                    // Template files go to the per-project config folder, not to BaseDir. Only the
-                    // documents' bookmark content is moved into BaseDir later, through
-                    // UpdateChapters.
-                    File.Copy(System.IO.Path.Combine(unzipSource, fileName), AppDomain.CurrentDomain.BaseDirectory + "Config\\" + prjFileInfo.ProjectID + "\\" + fileName, true);
+                    // Template files replace the project's own in BaseDir (as CopyBidderTemplateFile
+                    // copies them); the old documents' bookmark content is moved back into them later,
+                    // through UpdateChapters.
+                    File.Copy(System.IO.Path.Combine(unzipSource, fileName), prjFileInfo.BaseDir + fileName, true);
                 }
                 if (Directory.Exists(System.IO.Path.Combine(unzipSource, "Signature")))
                 {
@@ -540,7 +540,7 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                     FileHelper.CopyDirectory(System.IO.Path.Combine(unzipSource, "Signature"), prjFileInfo.BaseDir + "Signature", true);
                 }
                 //word配置文件替换
-                prjFileInfo.XElementConfig = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + "Config\\" + prjFileInfo.ProjectID + "\\Config.xml");
+                prjFileInfo.XElementConfig = ConfigInfoManager.GetConfigXml(prjFileInfo);
                 //重新加载基本信息数据缓存；
                 ProjectFileManager.Instance.ReloadBaseData(prjFileInfo);
                 //重新加载word模板信息缓存

@@ -32,7 +32,9 @@ namespace FileVerification.Business.DataManager
             // changes.
             XElement data = XElement.Load(dataPath);
             XElement target = XElement.Load(targetPath);
-            var systemName = target.Attribute(FieldConst.Attribute_SystemName).Value;
+            // No writer puts this attribute on the target (FileInfo.xml as BaseDataWriteService writes it) and
+            // nothing below uses it, so a missing one reads as null.
+            var systemName = target.Attribute(FieldConst.Attribute_SystemName)?.Value;
             XElement projectTypeEle = null;
             foreach (XElement type in data.Elements(FieldConst.Entity_RecordType))
             {

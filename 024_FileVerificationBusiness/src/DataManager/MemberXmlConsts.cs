@@ -31,7 +31,8 @@ namespace FileVerification.Business
 
     /// <summary>
     /// Element, attribute and value names of the member lists in the template data XML (BidderMemberManager).
-    /// No writer in the suite fixes these values, so each value is the member's own name unless the callers show otherwise.
+    /// No writer in the suite fixes these values, so each value is the member's own name unless the callers show otherwise:
+    /// Entity_List is the list of the project data file (FileInfo.xml) the lists are added to, as BaseDataWriteService writes it.
     /// </summary>
     public static class FieldConst
     {
@@ -49,7 +50,7 @@ namespace FileVerification.Business
         public const string Entity_BidOpenMemberList = "Entity_BidOpenMemberList";
         public const string Entity_BidderMembers = "Entity_BidderMembers";
         public const string Entity_Int = "Entity_Int";
-        public const string Entity_List = "Entity_List";
+        public const string Entity_List = "TableInfoList";
         public const string Entity_MemberList = "Entity_MemberList";
         public const string Entity_Member_Element = "Entity_Member_Element";
         public const string Entity_NobidsBidMembers = "Entity_NobidsBidMembers";

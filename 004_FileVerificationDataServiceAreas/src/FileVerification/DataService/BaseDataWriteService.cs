@@ -34,11 +34,14 @@ namespace FileVerification.DataService
             rootEle.SetAttributeValue("overBulletinID", overBulletinID);
             rootEle.SetAttributeValue("industryName", prjFileInfo.IndustryName);
             rootEle.SetAttributeValue("IsCustEditTemplate", prjFileInfo.IsCustEditTemplate);
-            // These two flags exist only in bid files; a tender file never carries them.
+            // These flags exist only in bid files; a tender file never carries them. The edit mode chosen at New
+            // is read back under these names when the bid file opens (MainViewModel.OpenBidderProject).
             if (!prjFileInfo.IsZb)
             {
                 rootEle.SetAttributeValue("IsAcceptConsortium", prjFileInfo.IsAcceptConsortium ? "true" : "false");
                 rootEle.SetAttributeValue("IsNeedTbbh", prjFileInfo.IsNeedTbbh ? "true" : "false");
+                rootEle.SetAttributeValue("保留书签并编辑", prjFileInfo.IsNormalEditType ? "true" : "false");
+                rootEle.SetAttributeValue("是否可以切换编辑方式", prjFileInfo.IsEditTypeVisible ? "true" : "false");
             }
             if (!string.IsNullOrEmpty(prjFileInfo.CreateSoftVersion))
             {
