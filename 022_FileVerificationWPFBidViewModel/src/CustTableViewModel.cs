@@ -108,7 +108,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         }
 
         /// <summary>
-        /// 删除行; the parameter is JSON {"Id": table id, "RowId": row id}.
+        /// 删除行; the parameter is JSON of the table id ("Id", "TableId" or "tableId") and "RowId".
         /// </summary>
         public void Delete(string param)
         {
@@ -135,6 +135,32 @@ namespace FileVerification.WPF.Bid.ViewModel
             Move(param, 1);
         }
 
+        // ViewTool_Sj's and ViewTool_Kcsj's row buttons call the same actions by their own names.
+        public void CommandAdd(string tableId) => Add(tableId);
+        public void CommandDel(string param) => Delete(param);
+        public void CommandUp(string param) => Up(param);
+        public void CommandDwon(string param) => Down(param);
+        public void AddBid(string tableId) => Add(tableId);
+        public void DeleteBid(string param) => Delete(param);
+        public void UpBid(string param) => Up(param);
+        public void DownBid(string param) => Down(param);
+
+        /// <summary>
+        /// 确定/取消 of EmptyWindowView, when the table is opened in its own window: the caller
+        /// reloads the document on true.
+        /// </summary>
+        public void Confirm()
+        {
+            WindowDialogResult = true;
+            TryCloseAsync(true);
+        }
+
+        public void Cancel()
+        {
+            WindowDialogResult = false;
+            TryCloseAsync(false);
+        }
+
         private void Move(string param, int step)
         {
             var rows = FindRows(param, out var row);
@@ -152,7 +178,10 @@ namespace FileVerification.WPF.Bid.ViewModel
             row = null;
             var ids = JsonHelper.Deserialize<Dictionary<string, string>>(param);
             if (ids == null) return null;
-            var projectTable = PrjEditInfo.AllProjectTableList.FirstOrDefault(s => s.Id == ids["Id"]);
+            // Pelterix writes Id/RowId, Kcsj TableId/RowId, Sj tableId/rowId.
+            ids = new Dictionary<string, string>(ids, System.StringComparer.OrdinalIgnoreCase);
+            var tableId = ids.ContainsKey("Id") ? ids["Id"] : ids["TableId"];
+            var projectTable = PrjEditInfo.AllProjectTableList.FirstOrDefault(s => s.Id == tableId);
             if (projectTable?.TabRows == null) return null;
             row = projectTable.TabRows.FirstOrDefault(s => s.RowId == ids["RowId"]);
             return projectTable.TabRows;

@@ -278,7 +278,7 @@ namespace FileVerification.WPF.Bid.Views
                     // quick editor may move it, and a failure must not leave it moved.
                     textControl1.IsUpdateBehind = true;
                     textControl1.LogCurrentPosition();
-                    Caliburn.Micro.Action.Invoke(this.DataContext, "SetSelectBookmark", null, null, null, new object[] { bookmarkName, bookmarkName, allFields });
+                    Caliburn.Micro.Action.Invoke(this.DataContext, "FieldClick", null, null, null, new object[] { bookmarkName, bookmarkName, allFields });
                 }
                 catch (Exception ex)
                 {

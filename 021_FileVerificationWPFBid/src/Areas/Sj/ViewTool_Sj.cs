@@ -47,7 +47,7 @@ namespace FileVerification.WPF.Bid.Areas.Sj
 			int count = projectTable.TabRows.Count;
 			TableHelper.InitRows(1, 70.0, gridTb);
 			TableHelper.InitRows(num2 - 1 + count, gridTb);
-			string text = (from x in prjEditInfo.AllProjectNumberList.Where((ProjectNumberInfo x) => x.WordFieldName == "LC")
+			string text = (from x in prjEditInfo.AllProjectNumberList.Where((ProjectNumberInfo x) => x.WordFieldName == "BJFS")
 				select x.Value).FirstOrDefault();
 			bool flag = text != "LC";
 			List<string> list = new List<string>();

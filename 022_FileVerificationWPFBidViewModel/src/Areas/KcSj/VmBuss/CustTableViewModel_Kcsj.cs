@@ -21,7 +21,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
 
         #region 监听方法
 
-        public void ChangeBjfs(string bjfs)
+        public void SwitchTaxType(string bjfs)
         {
             var  bjType = PrjEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == WordExportName.WORD_BID_WAY);
             if (bjType != null)

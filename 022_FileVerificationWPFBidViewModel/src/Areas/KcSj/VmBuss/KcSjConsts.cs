@@ -42,7 +42,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
     /// <summary>Field codes the KcSj screens write to.</summary>
     public static class WordExportName
     {
-        public const string WORD_BID_WAY = "WORD_BID_WAY";
+        public const string WORD_BID_WAY = "TaxType";
     }
 
     /// <summary>Field types (TypeInword) the KcSj tables convert (compared by name, lower-cased).</summary>

@@ -24,7 +24,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
         /// 改变报价方式
         /// </summary>
         /// <param name="bjfs">报价方式</param>
-        public void ChangeBjfs(string bjfs)
+        public void CommandChange(string bjfs)
         {
             // The pricing method value is also stored as the BJFS project number, so the document
             // picks up the new method.
