@@ -647,8 +647,8 @@ namespace FileVerification.Common.Entities
     public const string DATEYMD = "DATEYMD";
     public const string DATEYMDHMS = "DATEYMDHMS";
     public const string DEFAULT_ATTR = "DEFAULT_ATTR";
-    public const string DEFAULT_ATTR_END = "DEFAULT_ATTR_END";
-    public const string DEFAULT_ATTR_HEAD = "DEFAULT_ATTR_HEAD";
+    public const string DEFAULT_ATTR_END = "}";
+    public const string DEFAULT_ATTR_HEAD = ",\"" + DEFAULT_ATTR + "\":";
     public const string DEFAULT_BASE_VALUE = "DEFAULT_BASE_VALUE";
     public const string DEFAULT_HOLDER2_GROUPING_KEY = "DEFAULT_HOLDER2_GROUPING_KEY";
     public const string DEFAULT_HOLDER3_GROUPING_KEY = "DEFAULT_HOLDER3_GROUPING_KEY";
@@ -702,14 +702,14 @@ namespace FileVerification.Common.Entities
     public const string FIELD_FORMAT_CHINESE_NUMVER_DATE_SECOND_NUMVER = "FIELD_FORMAT_CHINESE_NUMVER_DATE_SECOND_NUMVER";
     public const string FIELD_FORMAT_CHINESE_NUMVER_YEARMONTH = "FIELD_FORMAT_CHINESE_NUMVER_YEARMONTH";
     public const string FIELD_FORMAT_CHINESE_NUMVER_YEARMONTHNum = "FIELD_FORMAT_CHINESE_NUMVER_YEARMONTHNum";
-    public const string FIELD_FORMAT_CLOSE = "FIELD_FORMAT_CLOSE";
+    public const string FIELD_FORMAT_CLOSE = WORD_BOOKMARK_FORMAT_RIGHTBRACKET;
     public const string FIELD_FORMAT_DATE = "FIELD_FORMAT_DATE";
     public const string FIELD_FORMAT_DATE_HOUR = "FIELD_FORMAT_DATE_HOUR";
     public const string FIELD_FORMAT_DATE_HOUR_MINUTE = "FIELD_FORMAT_DATE_HOUR_MINUTE";
     public const string FIELD_FORMAT_DATE_MINUTE = "FIELD_FORMAT_DATE_MINUTE";
     public const string FIELD_FORMAT_DATE_SECOND = "FIELD_FORMAT_DATE_SECOND";
     public const string FIELD_FORMAT_FORMAT_MONEY_CHINESE = "FIELD_FORMAT_FORMAT_MONEY_CHINESE";
-    public const string FIELD_FORMAT_STR = "FIELD_FORMAT_STR";
+    public const string FIELD_FORMAT_STR = WORD_BOOKMARK_FORMAT_SPLIT;
     public const string FIELD_FORMAT_STR_PRICE_CHINESE = "FIELD_FORMAT_STR_PRICE_CHINESE";
     public const string FIELD_FORMAT_Y = "FIELD_FORMAT_Y";
     public const string FIELD_FORMAT_YM = "FIELD_FORMAT_YM";
@@ -905,7 +905,9 @@ namespace FileVerification.Common.Entities
     public const string ScheduleDescription_table = "ScheduleDescription_table";
     public const string SECTIONS_PREFIX = "SECTIONS_PREFIX";
     public const string SEL = "SEL";
-    public const string SET_CONFIG_JSON = "SET_CONFIG_JSON";
+    // BuildPayload (024) parses SET_CONFIG_JSON + DATA + DEFAULT_ATTR_HEAD + DEFAULT_ATTR + DEFAULT_ATTR_END as
+    // {"PARAM": data, "DEFAULT_ATTR": attrs}: it fills PARAM and inserts before the last property.
+    public const string SET_CONFIG_JSON = "{\"" + PARAM + "\":";
     public const string SignRszy = "SignRszy";
     public const string SjTaxType_Amount = "按金额模式";
     public const string SjTaxType_Tab = "按费用列表";
@@ -1096,8 +1098,10 @@ namespace FileVerification.Common.Entities
     public const string WORD_BIDDER_STATUS3 = "WORD_BIDDER_STATUS3";
     public const string WORD_BOOKMARK_DocEndDocTarget = "WORD_BOOKMARK_DocEndDocTarget";
     public const string WORD_BOOKMARK_DocEndDocument = "WORD_BOOKMARK_DocEndDocument";
-    public const string WORD_BOOKMARK_FORMAT_RIGHTBRACKET = "WORD_BOOKMARK_FORMAT_RIGHTBRACKET";
-    public const string WORD_BOOKMARK_FORMAT_SPLIT = "WORD_BOOKMARK_FORMAT_SPLIT";
+    public const string WORD_BOOKMARK_FORMAT_RIGHTBRACKET = ")";
+    // A formatted field code is name + FORMAT_SPLIT + format + RIGHTBRACKET (010 writes it); GetSourceFieldCode
+    // takes the name before the colon and GetWordStringFormat reads the format from FIELD_FORMAT_STR (8 chars) on.
+    public const string WORD_BOOKMARK_FORMAT_SPLIT = ":format(";
     public const string WORD_BUILD_TYPE_GET_AWORD_PTROJECT = "WORD_BUILD_TYPE_GET_AWORD_PTROJECT";
     public const string WORD_BUILD_TYPE_SALE = "WORD_BUILD_TYPE_SALE";
     public const string WORD_BUILDER_TYPE = "WORD_BUILDER_TYPE";

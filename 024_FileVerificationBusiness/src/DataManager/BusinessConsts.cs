@@ -13,7 +13,7 @@ namespace FileVerification.Business
         public const string Colu_2 = "Colu_2";
         public const string DELETENUM = "DELETENUM";
         public const string ENGNTDESKEY = "ENGNTDESKEY";
-        public const string FILE_EXTENSION = ".xml";
+        public const string FILE_EXTENSION = ".bill";
         public const string FILE_SRC_BACK = "FILE_SRC_BACK";
         public const string FILE_SRC_BID_WORD = "FILE_SRC_BID_WORD";
         public const string FILE_SRC_TEMPLATE1 = "FILE_SRC_TEMPLATE1";
