@@ -70,6 +70,9 @@ namespace FileVerification.WPF.Views
             textControl1.TextControl.TextFieldClicked += TextControl_TextFieldClicked;
             textControl1.TextControl.MouseUp += txControl_MouseUp;
             textControl1.AfterAddFileEvent = (a) => { (DataContext as WordEditViewModel).SetWordFileTemplateNode(a); };
+            // A Frame passes no DataContext on to its content: the panel shown in fmEdit takes the
+            // view model set on fmEdit.
+            fmEdit.Navigated += (a, b) => { if (fmEdit.Content is FrameworkElement panel) { panel.DataContext = fmEdit.DataContext; } };
             textControl1.LocationBookmark = (a) =>
             {
                 // Bookmark clicks are ignored while the document is being updated, so changes made
@@ -160,14 +163,18 @@ namespace FileVerification.WPF.Views
                             return;
                         }
 
-                        //定位
+                        //定位：表格书签打开表格编辑，其余书签定位到章节
                         try
                         {
-                            Caliburn.Micro.Action.Invoke(this.DataContext, "OnLink", null, null, null, new object[] { bookmark.TargetName });
+                            var vm = this.DataContext as WordEditViewModel;
+                            if (!vm.TableClick(bookmark.TargetName))
+                            {
+                                vm.SetSelectBookmark(bookmark.TargetName);
+                            }
                         }
                         catch (Exception ex)
                         {
-                            LogHelper.WriteLog("OnLink定位失败：" + ex.StackTrace);
+                            LogHelper.WriteLog("表格书签定位失败：" + ex.StackTrace);
                         }
                     }
                     #endregion 目次页书签定位
@@ -203,6 +210,20 @@ namespace FileVerification.WPF.Views
             else
             {
                 cd.Width = new GridLength(190);
+            }
+        }
+
+        /// <summary>
+        /// A node the user picks becomes the selected template and opens its document; a selection
+        /// the view model made itself (TemplateSelectedItem already that node) only highlights it.
+        /// </summary>
+        private void tvNav_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var vm = this.DataContext as WordEditViewModel;
+            if (vm != null && e.NewValue is WordTemplateConfigInfo item && vm.TemplateSelectedItem != item)
+            {
+                vm.TemplateSelectedItem = item;
+                vm.WordTemplateSelectedItemChanged(item.Idx);
             }
         }
 
@@ -295,21 +316,50 @@ namespace FileVerification.WPF.Views
         /// <param name="dataContext"></param>
         public void ShowEditElement(FieldEditElementType elementType, object dataContext)
         {
+            // The regions' other names for the same five editors lead to the same editor.
             switch (elementType)
             {
                 case FieldEditElementType.TextBox:
+                case FieldEditElementType.Text1:
+                case FieldEditElementType.Text2:
+                case FieldEditElementType.Text3:
+                case FieldEditElementType.TextArea:
+                case FieldEditElementType.Number:
+                case FieldEditElementType.PrjNumberTextBox:
                     textControl1.ShowWordTextBox(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.TimeEditor:
                     textControl1.ShowWordTimeEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.DateEditor:
+                case FieldEditElementType.DateTime:
+                case FieldEditElementType.DateTimePicker:
+                case FieldEditElementType.YearMonthPicker:
                     textControl1.ShowWordDateEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.ComboxEditor:
+                case FieldEditElementType.ListBox:
+                case FieldEditElementType.ChoiceCol:
+                case FieldEditElementType.FieldListBox:
+                case FieldEditElementType.FieldComboBox:
+                case FieldEditElementType.SelectBox:
+                case FieldEditElementType.SelectBoxSingle:
+                case FieldEditElementType.SelectList:
+                case FieldEditElementType.YesOrNoSelect:
+                case FieldEditElementType.CallSingleSelect:
+                case FieldEditElementType.Radio:
+                case FieldEditElementType.RadioGroup:
                     textControl1.ShowWordComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
                 case FieldEditElementType.CheckComboxEditor:
+                case FieldEditElementType.CheckBox:
+                case FieldEditElementType.Checkbox:
+                case FieldEditElementType.CheckBoxList:
+                case FieldEditElementType.CheckBoxGroup:
+                case FieldEditElementType.CheckBoxField:
+                case FieldEditElementType.复选框:
+                case FieldEditElementType.SelectGroupBox:
+                case FieldEditElementType.PrjNumberCheckBox:
                     textControl1.ShowWordCheckComboxEditor(dataContext, doubleWordFieldX, doubleWordFieldY);
                     break;
             }
