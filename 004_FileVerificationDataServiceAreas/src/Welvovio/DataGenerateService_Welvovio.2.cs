@@ -154,7 +154,7 @@ namespace FileVerification.DataService.Areas.Welvovio
 
                     #region 特殊要求处理
                     //电子标书工具下载地址
-                    string egbidDownLoadAddress = AppDomain.CurrentDomain.BaseDirectory + @"Config\" + currentProjectInfo.ProjectID + @"\DownLoadAddress.config";
+                    string egbidDownLoadAddress = currentProjectInfo.BaseDir + "DownLoadAddress.config";
 
                     //获取招标方式
                     var projectTypeItem = currentProjectInfo.ProjectInfoList.Where(c=>c.DictionaryID == "PT027").Select(d=>d.Value).FirstOrDefault();

@@ -73,8 +73,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     // template rule passed, so a failing bidder never triggers file generation.
                     if (!checkAndVerifyFileInfoList.Any(x => x.CheckResult == "失败"))
                     {
-                        string dicTempPath = AppDomain.CurrentDomain.BaseDirectory + "\\Config\\" + CurrentProjectInfo.ProjectID + "\\字典.xls";
-                        System.IO.File.Copy(AppDomain.CurrentDomain.BaseDirectory + "\\Config\\" + CurrentProjectInfo.ProjectID + "\\标准化命名.xls", dicTempPath, true);
+                        string dicTempPath = CurrentProjectInfo.BaseDir + "字典.xls";
+                        System.IO.File.Copy(CurrentProjectInfo.BaseDir + "标准化命名.xls", dicTempPath, true);
                         GenerateViewModel gVM = ViewModelExtensions.GetVM<GenerateViewModel>();
                         var x = gVM.SavePath;
                         // Redirects the package to a throwaway temp path so GenerateFileBegin can
