@@ -724,6 +724,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     return;
                 }
             }
+            WindowDialogResult = false;
             TryCloseAsync(false);
         }
 
@@ -994,6 +995,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 
 
 
+            WindowDialogResult = true;
             TryCloseAsync(true);
         }
         #endregion

@@ -644,6 +644,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     return;
                 }
             }
+            WindowDialogResult = false;
             TryCloseAsync(false);
         }
 
@@ -849,6 +850,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
                 if (isCurrentOpen)
                     mainVm.WordEditView.ReloadEditInfo(false);
+                WindowDialogResult = true;
                 TryCloseAsync(true);
             }));
         }

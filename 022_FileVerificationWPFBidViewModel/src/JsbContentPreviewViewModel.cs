@@ -156,6 +156,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         public void Confirm()
         {
            
+            WindowDialogResult = true;
             TryCloseAsync(true);
         }
 
@@ -164,6 +165,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// </summary>
         public void Cancel()
         {
+            WindowDialogResult = false;
             TryCloseAsync(false);
         }
 
