@@ -37,10 +37,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 var ProjectBaseDir = CurrentProjectInfo.BaseDir;
                 bool isNeedUpdateWord = CurrentProjectInfo.IsNeedUpdateWord;
                 string message = null;
-                // If the framework file is not generated, the caller gets null rather than an
-                // empty list, with isPass false.
+                // The ebid file the bid template put in the project folder is generated in place
+                // (GenerateFileBegin packs it). If it is not generated, the caller gets null rather
+                // than an empty list, with isPass false.
                 if (CheckAndVerifyFileManager.GetGenerateFile(ref message, CurrentProjectInfo.TemplateFileType, CurrentProjectInfo,
-                    ProjectBaseDir + Constant.VerificationDirectory, CurrentProjectInfo.XElementConfig,
+                    ProjectBaseDir + ParserFileHelper.EbidFileName, CurrentProjectInfo.XElementConfig,
                     CurrentProjectInfo.ValidateList, CurrentProjectInfo.TableValidateList, null, null,
                     TemplateFilePath) == false)
                 {
@@ -146,8 +147,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                     {
                         var fileName = Path.GetFileName(filePath);
                         // The key is joined to dirBase at the copy step, so it must stay relative
-                        // to dirBase. The value is the bare file name.
-                        ZipBidderFileListHast.Add("BidderZipDir\\"+fileName,fileName);
+                        // to dirBase. The value is the bare file name. Set, not added, as the list
+                        // outlives one generation.
+                        ZipBidderFileListHast["BidderZipDir\\"+fileName] = fileName;
                     }
                 }
                 else
@@ -163,7 +165,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         return;
                     }
                     // The ebid file is used only when the decrypted directory is absent.
-                    ZipBidderFileListHast.Add(Constant.BidderFileName,Constant.BidderFileName);
+                    ZipBidderFileListHast[Constant.BidderFileName] = Constant.BidderFileName;
                 }
                 p1 = Constant.BidderXMLFileDir;
                 // p3 is the root that gets zipped. It is deleted and recreated so that no files
@@ -210,6 +212,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 var projectCode = bidderFileUploadViewModel.CurrentProjectInfo.ProjectCode;
                 foreach (var fileKey in ZipBidderFileListHast)
                 {
+                    // A name that starts with a separator goes into a folder named after the
+                    // project code, which is created first.
+                    Directory.CreateDirectory(Path.GetDirectoryName(p2 + Constant.SeparatorChar + projectCode + fileKey.Value));
                     File.Copy(dirBase + Constant.SeparatorChar + fileKey.Key, p2 + Constant.SeparatorChar + projectCode + fileKey.Value, true);
                     // Only the ebid copy is hashed and parsed. The hash is taken from the copy
                     // inside p2, and genInfo stays unchanged when no ebid file is queued.
