@@ -453,9 +453,9 @@ namespace FileVerification.WPF.Areas.Kc
             TableHelper.InitColumns(1, 30, gridTb);
 
             // The button goes in header row 0 at column TabColumns.Count + 1, just after the
-            // row-button column. Its parameter is "Sourceproject;" followed by the first row's
+            // row-button column. Its parameter is "AddNewRow-" followed by the first row's
             // Group, so at least one row is required here.
-            var tempCol1 = TableHelper.CreateButton("添加", 0, projectSpecialized.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Sourceproject;" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            var tempCol1 = TableHelper.CreateButton("添加", 0, projectSpecialized.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(tempCol1);
             gridTb.EndInit();
             gridTb.UpdateLayout();

@@ -263,7 +263,7 @@ namespace FileVerification.WPF.Areas.Kc
             // The header add button sits one column past the data columns and tags its command
             // with the first row's Group, so every row is expected to share one group; an empty
             // list was already rejected at the top.
-            var tb2 = TableHelper.CreateButton(ButtonBind.Add, 0, projectTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"TechReviewArticles-{detailTable[0].Group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            var tb2 = TableHelper.CreateButton(ButtonBind.Add, 0, projectTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"AddNewRow-{detailTable[0].Group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(tb2);
             gridTb.EndInit();
             // UpdateLayout forces an immediate measure so the rebuilt grid shows at once.

@@ -261,9 +261,9 @@ namespace FileVerification.WPF.Areas.Kc
 
             #region 分级行的命令按钮 
             TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
-            // The header add button sits past the last data column. Its parameter is "ParentGroup"
-            // followed by the first row's Group, or just "ParentGroup" when the table is empty.
-            var tableBorder = TableHelper.CreateButton("添加", 0, pTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "ParentGroup" + detailTable.FirstOrDefault()?.Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            // The header add button sits past the last data column. Its parameter is "AddNewRow-"
+            // followed by the first row's Group, or just "AddNewRow-" when the table is empty.
+            var tableBorder = TableHelper.CreateButton("添加", 0, pTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable.FirstOrDefault()?.Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
 
             gridTb.Children.Add(tableBorder);
             #endregion

@@ -303,8 +303,8 @@ namespace FileVerification.WPF.Areas.KcSj
             {
                 TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
                 // This button is placed at column TabColumns.Count + 1 of row 0, and the string
-                // "header" plus the group identifies it to the handler.
-                var button = TableHelper.CreateButton("新增", 0, tempPSij.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "header" + detailTable[0].Group, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
+                // "Group-" plus the group identifies it to the handler.
+                var button = TableHelper.CreateButton("新增", 0, tempPSij.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group-" + detailTable[0].Group, HorizontalAlignment.Center, tabHaedBackground: TableHelper.TabHaedBackground);
                 gridTb.Children.Add(button);
             }
 

@@ -274,7 +274,7 @@ namespace FileVerification.WPF.Areas.KcSj
             // The header insert button takes its tag from the first article's Group, so
             // detailTable must hold at least one article. It sits at column TabColumns.Count + 1
             // of row 0.
-            var addButtonBorder = TableHelper.CreateButton("插入", 0, curPrjTab.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "VerificationSpecialized-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            var addButtonBorder = TableHelper.CreateButton("插入", 0, curPrjTab.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(addButtonBorder);
             // Closes the BeginInit above, so layout runs once for all the cells added.
             gridTb.EndInit();

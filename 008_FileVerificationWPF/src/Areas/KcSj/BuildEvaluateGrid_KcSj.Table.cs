@@ -330,7 +330,7 @@ namespace FileVerification.WPF.Areas.KcSj
             // The group button is drawn only for this one group name.
             if (group == "侧边框组")
             {
-                Border hebingBtn = TableHelper.CreateButton("增行", 0, projectTableTemp.TabColumns.Count(), 1, 1, 60, addProjectSpecialized, "gridhebing_" + group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+                Border hebingBtn = TableHelper.CreateButton("增行", 0, projectTableTemp.TabColumns.Count(), 1, 1, 60, addProjectSpecialized, "Group-" + group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
                 gridTb.Children.Add(hebingBtn);
             }
             #endregion

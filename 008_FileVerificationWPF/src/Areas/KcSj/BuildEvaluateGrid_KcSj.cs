@@ -143,13 +143,13 @@ namespace FileVerification.WPF.Areas.KcSj
         {
             if(FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "2020年集团解释", false)) ////生成26版
             {
-                CreateKcZbPrimaryTable_PSFF(GridTb, primaryEvaElement, prjInfo, "N1", "T1", "T4", detailTable, false);
+                CreateKcZbPrimaryTable_PSFF(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable, false);
             }
             else
             {
                 // Summary tables take the full detailTable with no tab filtering. tabId plays no
                 // part in them.
-                CreateKcZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "N1", "T1", "T4", detailTable);
+                CreateKcZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
         }
 
@@ -162,13 +162,13 @@ namespace FileVerification.WPF.Areas.KcSj
             {
                 // The construction summary differs from the ordinary summary only by the trailing
                 // true passed here.
-                CreateKcZbPrimaryTable_PSFF(GridTb, primaryEvaElement, prjInfo, "N1", "T1", "T4", detailTable, true);
+                CreateKcZbPrimaryTable_PSFF(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable, true);
             }
             else
             {
                 // Before the newer edition, the construction summary is built by the very same
                 // call as the ordinary summary.
-                CreateKcZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "N1", "T1", "T4", detailTable);
+                CreateKcZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
 
         }

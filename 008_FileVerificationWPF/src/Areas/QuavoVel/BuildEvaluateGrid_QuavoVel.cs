@@ -25,7 +25,8 @@ namespace FileVerification.WPF.Areas.QuavoVel
 
         // Names the tables below read and no part held, written from their callers: the bound
         // property names of the cells (the member's own name where no file fixes it), the field
-        // codes of the special primary rows, and the action of the precision button.
+        // codes of the special primary rows, and the action of the precision button (the view model's
+        // SetJsXmrTygcButton, which takes the number and the flag).
         private const string TextBox = "TextBox";
         private const string TitleTextBox = "Title";
         private const string DetailTextBox = "DetailTextBox";
@@ -41,7 +42,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
         private const string JsbjcbZgbfy = "JsbjcbZgbfy";
         private const string JsbjcbZgbfz = "JsbjcbZgbfz";
         private const string JsbFjqx = "JsbFjqx";
-        private const string AddPrecisionSpecialized = "AddPrecisionSpecialized";
+        private const string AddPrecisionSpecialized = "SetJsXmrTygcButton";
 
         #region 旧详细
         /// <summary>

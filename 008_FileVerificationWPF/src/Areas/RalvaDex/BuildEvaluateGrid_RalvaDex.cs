@@ -859,12 +859,12 @@ namespace FileVerification.WPF.Areas.RalvaDex
                     Button btnOption;
                     if (item.IsHide)
                     {
-                        btnOption = TableHelper.CreateButton("显示", 130, "PrimaryReviewBtns", item, HorizontalAlignment.Left);
+                        btnOption = TableHelper.CreateButton("显示", 130, "SetRowIsEnableButton", item, HorizontalAlignment.Left);
                         btnOption.Height = 35;
                     }
                     else
                     {
-                        btnOption = TableHelper.CreateButton("隐藏", 130, "PrimaryReviewBtns", item, HorizontalAlignment.Left);
+                        btnOption = TableHelper.CreateButton("隐藏", 130, "SetRowIsEnableButton", item, HorizontalAlignment.Left);
                         btnOption.Height = 35;
                     }
                     sp.Children.Add(btnOption);

@@ -34,15 +34,15 @@ namespace FileVerification.WPF.Areas.RalvaDex
             // The version check picks the layout. When the project's current update version
             // compares true against "1.0.0.2.0", the extended builder is used. That builder adds a
             // row-operation column and a merge over the PSFF field. Otherwise the original layout
-            // is drawn. The button texts and the "AllowSwbSetTabel" string are passed unchanged to
-            // either builder.
+            // is drawn. The row actions (the view model's AddRow, DeleteRow, ExcuteHandle) are
+            // passed unchanged to either builder.
             if (FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "1.0.0.2.0", false))
             {
-                BuildCpytPrimaryEvaluateGridNew(GridTb, primaryEvaElement, prjEditInfo, "添加", "删除", "AllowSwbSetTabel", detailTable);
+                BuildCpytPrimaryEvaluateGridNew(GridTb, primaryEvaElement, prjEditInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
             else
             {
-                BuildCpytPrimaryEvaluateGrid(GridTb, primaryEvaElement, prjEditInfo, "添加", "删除", "AllowSwbSetTabel", detailTable);
+                BuildCpytPrimaryEvaluateGrid(GridTb, primaryEvaElement, prjEditInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
         }
         /// <summary>
@@ -61,11 +61,11 @@ namespace FileVerification.WPF.Areas.RalvaDex
             // an extra footer row for the deviation-rate sentence.
             if (FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "1.0.0.2.0", false))
             {
-                BuildCpytPrimaryEvaluateSwbGridNew(GridTb, primaryEvaElement, prjEditInfo, "添加", "删除", "AllowSwbSetTabel", detailTable);
+                BuildCpytPrimaryEvaluateSwbGridNew(GridTb, primaryEvaElement, prjEditInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
             }
             else
             {
-                BuildCpytPrimaryEvaluateSwbGrid(GridTb, primaryEvaElement, prjEditInfo, "添加", "删除", "AllowSwbSetTabel", detailTable);
+                BuildCpytPrimaryEvaluateSwbGrid(GridTb, primaryEvaElement, prjEditInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
 
             }
         }

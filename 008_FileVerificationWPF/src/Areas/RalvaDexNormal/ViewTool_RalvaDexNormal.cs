@@ -364,7 +364,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                 else
                 {
                     StackPanel stackpanel = new StackPanel();
-                    var btnPins = TableHelper.CreateButton("上移", 40, @"Bt_FastUp_asdbdb_rowBch_Click", table.Id);
+                    var btnPins = TableHelper.CreateButton("上移", 40, "UpRow", FileVerification.Common.JsonHelper.Serialize(new Dictionary<string, string> { { "rowIndexs", table.Id }, { "trid", row.RowId } }));
                     btnPins.Margin = new Thickness(0, 0, 10, 0);
                     // rowIndex is 1-based over the body rows, so the 上移 button is added only on
                     // the last row.
@@ -373,11 +373,16 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                         stackpanel.Children.Add(btnPins);
                     }
 
-                    // The delete button needs both the table and the row, so both ids are sent as
-                    // one JSON object in the button parameter.
+                    // The move and delete buttons need both the table and the row, so both ids are
+                    // sent as one JSON object in the button parameter (the keys CustTableViewModel reads).
                     var dicKey = new Dictionary<string, string>();
                     dicKey.Add("rowIndexs", table.Id);
                     dicKey.Add("trid", row.RowId);
+                    // 下移 sends the same keys to OnProjectTabDown; the last row, which can't move
+                    // down, shows 上移 instead.
+                    var btnDown = TableHelper.CreateButton("下移", 40, "OnProjectTabDown", FileVerification.Common.JsonHelper.Serialize(dicKey));
+                    btnDown.Margin = new Thickness(0, 0, 10, 0);
+                    if (rowIndex < table.TabRows.Count) stackpanel.Children.Add(btnDown);
                     btnPins = TableHelper.CreateButton("删除", 40, "DeleteRow", FileVerification.Common.JsonHelper.Serialize(dicKey));
                     stackpanel.Children.Add(btnPins);
 

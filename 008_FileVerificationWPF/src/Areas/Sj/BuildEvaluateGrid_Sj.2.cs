@@ -29,9 +29,8 @@ namespace FileVerification.WPF.Areas.Sj
             // satisfies both takes the NewVersion layout, so reordering the if/else chains changes
             // which table a project gets.
             bool isNewVersion2 = FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, SjConst.NewStand_Version_1_12);
-            // Within each tab all three branches pass the same title, note text and grid names,
-            // and differ only in the builder called. Keep the text identical across branches so a
-            // version change doesn't alter what reviewers read.
+            // Within each tab all three branches pass the same row actions (the view model's
+            // AddRow, DeleteRow, AddChildRow, ExcuteHandle) and differ only in the builder called.
             switch (tabId)
             {
                 case DetailConst.SjzbTabId:
@@ -40,19 +39,19 @@ namespace FileVerification.WPF.Areas.Sj
                         // Only articles whose SheetIndex is exactly "1" reach this tab. The
                         // comparison is ordinal string equality, so " 1" or "01" are filtered out
                         // and an empty list is still passed on.
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "1").ToList(), TechReviewRecord.Zbly);
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "1").ToList(), TechReviewRecord.Zbly);
                         return;
                     }
                     else if (isNewVersion2)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "1").ToList(), TechReviewRecord.Zbly);
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "1").ToList(), TechReviewRecord.Zbly);
                         return;
                     }
                     else
                     {
                         // The pre-NewStand layout gets null instead of a record tag for sheets 1
                         // and 2.
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "1").ToList(), null);
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "1").ToList(), null);
                         return;
                     }
                 // Unlike the first case, this tab id is a literal rather than a DetailConst
@@ -62,17 +61,17 @@ namespace FileVerification.WPF.Areas.Sj
                     {
                         // Sheet "2" is paired with TechReviewRecord.Zbys, mirroring sheet "1" with
                         // Zbly.
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "2").ToList(), TechReviewRecord.Zbys);
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "2").ToList(), TechReviewRecord.Zbys);
                         return;
                     }
                     else if (isNewVersion2)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "2").ToList(), TechReviewRecord.Zbys);
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "2").ToList(), TechReviewRecord.Zbys);
                         return;
                     }
                     else
                     {
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "2").ToList(), null);
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "2").ToList(), null);
                         return;
                     }
                 case "SjzbTabId3":
@@ -81,17 +80,17 @@ namespace FileVerification.WPF.Areas.Sj
                         // Sheet "3" passes the literal "Zbqt" rather than a TechReviewRecord
                         // member. It is passed in all three layouts, including the one that gets
                         // null for the other sheets.
-                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
+                        CreateSjZbSDetailTable_NewVersion(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
                         return;
                     }
                     else if (isNewVersion2)
                     {
-                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
+                        CreateSjZbSDetailTable_1_12(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
                         return;
                     }
                     else
                     {
-                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "SjzbXGridSWb", "editSjtzkzs", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
+                        CreateSjZbSDetailTable(GridTb, detailEvaElement, prjInfo, "AddRow", "DeleteRow", "AddChildRow", "ExcuteHandle", detailTable.Where(x => x.SheetIndex == "3").ToList(), "Zbqt");
                         return;
                     }
             }
@@ -109,10 +108,10 @@ namespace FileVerification.WPF.Areas.Sj
             {
                 // The return keeps the older CreateSjZbPrimaryTable from also drawing into the
                 // same GridTb.
-                CreateSjZbPrimaryTable_NewVersion(GridTb, primaryEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "editSjtzkzs", detailTable);
+                CreateSjZbPrimaryTable_NewVersion(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
                 return;
             }
-            CreateSjZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "editSjtzkzs", detailTable);
+            CreateSjZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
         }
 
         /// <summary>
@@ -126,10 +125,10 @@ namespace FileVerification.WPF.Areas.Sj
             // or _1_12 still get the NewVersion primary layout, unlike the detailed grid.
             if (FormatHelper.SortIdxCompare(detailVm.CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, SjConst.NewStand_Version))
             {
-                CreateSjZbPrimaryTable_NewVersion(GridTb, primaryEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "editSjtzkzs", detailTable);
+                CreateSjZbPrimaryTable_NewVersion(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
                 return;
             }
-            CreateSjZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "二、详细评审意见（中型）", "注：1. 电厂热力系统及设备典型设计遵照体现的设计内容，引用规范、标准、图集、工程总结作为不符合项（项I）处理，提出的意见必须按《示例集团设计质量奖评审评价标准(土建类)》的相关规定给出相应的处理意见并列在“符合情况”、“处理意见”栏内；2.若电站工程的限定条件与拟双套（双基础）的机组限定条件在环境温度、机组出力等方面不一致时，则应进行相应标准的改进；3. 化学水处理装置也采用预制撬装方式时，其水化学指标对比中增加设计对策、系统组成对比；4.评价标准未列出的属项内容的对比项（除**（无评价内容）、***（无评价内容）的对比项），否说应视为评审不符合项。 为参评企业自行增加的对比项也不得视为评审的符合项。", "editSjtzkzs", detailTable);
+            CreateSjZbPrimaryTable(GridTb, primaryEvaElement, prjInfo, "AddRow", "DeleteRow", "ExcuteHandle", detailTable);
         }
     }
 }

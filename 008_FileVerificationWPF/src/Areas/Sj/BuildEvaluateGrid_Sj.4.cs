@@ -281,9 +281,9 @@ namespace FileVerification.WPF.Areas.Sj
                     #region 添加一行
 
                     TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
-                    // The tag "add-1-" plus the group is passed to the add handler in place of a
-                    // row wrapper.
-                    var addButton = TableHelper.CreateButton("添加", 0, tabInfo.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "add-1-" + group, HorizontalAlignment.Center, 1, 1,
+                    // The tag "Add-" plus the group (the key DetailEvaluateViewModel_Sj.AddRow reads) is
+                    // passed to the add handler in place of a row wrapper.
+                    var addButton = TableHelper.CreateButton("添加", 0, tabInfo.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Add-" + group, HorizontalAlignment.Center, 1, 1,
                         TableHelper.TabHaedBackground, null);
                     gridTb.Children.Add(addButton);
                     #endregion

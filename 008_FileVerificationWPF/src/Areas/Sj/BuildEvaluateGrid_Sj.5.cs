@@ -243,7 +243,7 @@ namespace FileVerification.WPF.Areas.Sj
                 TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
                 // This header button carries the group-specific key, so each group's table adds
                 // rows independently.
-                Border btnR = TableHelper.CreateButton("添加行",0, tableHead.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"TableEvatePz{group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground, null);
+                Border btnR = TableHelper.CreateButton("添加行",0, tableHead.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"Add-{group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground, null);
                 gridTb.Children.Add(btnR);
             }
             gridTb.EndInit();

@@ -291,9 +291,9 @@ namespace FileVerification.WPF.Areas.Sj
             WPFBase.Core.TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
             // The header button goes in column TabColumns.Count + 1, the extra column added just
             // above. It comes after the "操作" column at TabColumns.Count. The command tag is
-            // "AddAdvice" followed by group, so several grids can be told apart.
+            // "Add-" followed by group, the key DetailEvaluateViewModel_Sj.AddRow reads.
             Border bor2 = WPFBase.Core.TableHelper.CreateButton("新建", 0, tabNode.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized
-                   , "AddAdvice" + group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+                   , "Add-" + group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(bor2);
 
             gridTb.EndInit();

@@ -313,7 +313,7 @@ namespace FileVerification.WPF.Areas.Sj
                 TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
                 var btnBorder = TableHelper.CreateButton(Button_SiderModel.AddRadio,
                     0, projectTable.TabColumns.Count + 1, 1, 1, 60,
-                    addProjectSpecialized, "ProjectGroup" + group, HorizontalAlignment.Center,
+                    addProjectSpecialized, "Add-" + group, HorizontalAlignment.Center,
                     1, 1, TableHelper.TabHaedBackground);
                 gridTb.Children.Add(btnBorder);
             }
