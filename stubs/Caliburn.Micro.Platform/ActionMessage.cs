@@ -1,6 +1,7 @@
 // Stand-in for the Caliburn.Micro WPF platform part: an action that calls a method of the view model
-// (the nearest DataContext, from the element it is attached to upwards, that has the method: an element
-// in an item template reaches the view's model) when its trigger fires.
+// (the nearest DataContext, from the element it is attached to upwards, visual parent first as Caliburn
+// bubbles, that has the method: an element in an item template, or a panel shown in a Frame, reaches the
+// models around it) when its trigger fires.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +54,7 @@ namespace Caliburn.Micro
                 {
                     return context;
                 }
-                current = LogicalTreeHelper.GetParent(current) ?? (current is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(current) : null);
+                current = (current is System.Windows.Media.Visual ? System.Windows.Media.VisualTreeHelper.GetParent(current) : null) ?? LogicalTreeHelper.GetParent(current);
             }
             return source?.DataContext;
         }

@@ -35,9 +35,6 @@ namespace FileVerification.WPF.Views
         }
 
         /// <summary>
-        /// GetIndex is zero-based, so the first row shows header 1.
-        /// </summary>
-        /// <summary>
         /// Locates the row's field in the document (the row's DataContext is its result).
         /// </summary>
         private void btnLocation_Click(object sender, RoutedEventArgs e)
@@ -49,6 +46,9 @@ namespace FileVerification.WPF.Views
             }
         }
 
+        /// <summary>
+        /// GetIndex is zero-based, so the first row shows header 1.
+        /// </summary>
         private void dg_CheckFile_LoadingRow(object sender, DataGridRowEventArgs e)
         {
             e.Row.Header = e.Row.GetIndex() + 1;
