@@ -899,6 +899,21 @@ namespace FileVerification.WPF.ViewModel
                         _IsUiInitialize = false;
                     }
                     break;
+                // ResetChapter (the editor's 重置章节) reloads the chapter from the unzipped template
+                // and fills the current field and table values in again, as the bid side does.
+                case WordFileOperate.ResetChapter:
+                    var chapter = CurrentProjectInfo.WordTemplateConfigList.FirstOrDefault(x => x.BookMark == para.BookmarkName);
+                    var url = chapter == null ? null : StaticObj.MainBuss.UnZipBidTemplateFile(CurrentProjectInfo, CurrentProjectInfo.XElementConfig.GetXmlAttributeValue("Path")) + chapter.DocumentUrl;
+                    if (url != null && System.IO.File.Exists(url))
+                    {
+                        WordEditBuss.PrepareWordFieldText(CurrentProjectInfo);
+                        WordEditBuss.PrepareWordTable(CurrentProjectInfo, CurrentProjectInfo.TableValidateList.Where(x => chapter.ContainwordFieldName.Split(',').Contains(x.Code)).Select(x => x.Id).ToList());
+                        WordEditView.DynamicSwitchWord(CurrentProjectInfo.ValidateList, new Dictionary<string, string> { { para.BookmarkName, url } }, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,
+                            StaticObj.WordTextFieldEmptyValueCache, null, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict, isEstable: true);
+                        WordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache,
+                            StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict);
+                    }
+                    break;
             }
             // This runs after every operation so the editable, config and chapter bookmark lists
             // match the selected file.

@@ -1191,12 +1191,7 @@ namespace FileVerification.Common
         Add = 1,
         Change = 2,
         Delete = 3,
-        ResetChapter = 4,
-        /// <summary>
-        /// Members the callers use that this list did not hold; they take the next free values.
-        /// </summary>
-        Extract = 5,
-        Reload = 6,
+        ResetChapter = 4
     }
 
     public enum YesOrNo

@@ -962,11 +962,11 @@ namespace FileVerification.WPF.Bid.ViewModel
                         _isLoading = false;
                     }
                     break;
-                // Extract reloads one chapter from the unzipped bid template. The current field
-                // and table values are refilled into it, but only for tables whose codes are
-                // listed in the chapter's ContainwordFieldName. Nothing happens if the template
-                // file does not exist.
-                case WordFileOperate.Extract:
+                // ResetChapter (the editor's 重置章节) reloads one chapter from the unzipped bid
+                // template. The current field and table values are refilled into it, but only for
+                // tables whose codes are listed in the chapter's ContainwordFieldName. Nothing
+                // happens if the template file does not exist.
+                case WordFileOperate.ResetChapter:
                     var chapter = CurrentProjectInfo.WordTemplateConfigList.Where(x => x.BookMark == para.BookmarkName).FirstOrDefault();
                     if (chapter != null)
                     {

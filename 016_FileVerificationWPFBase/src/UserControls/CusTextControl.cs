@@ -395,7 +395,7 @@ namespace FileVerification.WPFBase.UserControls
                     try
                     {
                         baseTextControl.TextControl.BeginUndoAction("");
-                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Reload, BookmarkName = currentCtrlInfo.BookMark});
+                        AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.ResetChapter, BookmarkName = currentCtrlInfo.BookMark});
                     }
                     finally
                     {
