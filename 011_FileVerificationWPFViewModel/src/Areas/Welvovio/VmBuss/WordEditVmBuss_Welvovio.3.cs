@@ -135,11 +135,12 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     case "下拉文本":
                         // The dropdown, list, date and choice-column editors are shown inline; the
                         // value chosen is written into the document when the editor commits, so
-                        // these paths return false.
-                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, null, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
+                        // these paths return false. A dropdown or list takes the select list named
+                        // by its type, as the project-info grid (BaseModelGrid) does.
+                        wordEditView.ShowEditElement(FieldEditElementType.ComboxEditor, new WordEditorViewModel(validate, info, prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type), (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "文件类别":
-                        wordEditView.ShowEditElement(FieldEditElementType.ListBox, new WordEditorViewModel(validate, info, null, (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
+                        wordEditView.ShowEditElement(FieldEditElementType.ListBox, new WordEditorViewModel(validate, info, prjFileInfo.SelectList.FirstOrDefault(x => x.Type == validate.Type), (vd, pd) => ApplyEditorValue(prjFileInfo, wordEditView, afterFieldClick)));
                         return false;
                     case "日期":
                     case "时间":
