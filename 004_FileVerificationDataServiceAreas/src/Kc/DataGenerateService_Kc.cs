@@ -59,10 +59,10 @@ namespace FileVerification.DataService.Areas.Kc
                     // without setting errorMsg.
                     if (xmlElementRoot == null) return writeFlag;
                     //xml配置文件
-                    string tableXmlPath = xElementConfig.Attribute("武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0") == null ? "" : xElementConfig.Attribute("武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0").Value;
-                    if (xElementConfig.Attribute("武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新") != null)
+                    string tableXmlPath = ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0") == null ? "" : ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备更新项配置小股/更新文件/计划清单更新新版/1.股级计划清单XML模板文件版本号及开发者说明/1.0.0").Value;
+                    if (ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新") != null)
                     {
-                        string a = xElementConfig.Attribute("武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新").Value;
+                        string a = ConfigPathElement(xElementConfig, "武工审查/更新配置/武器装备预算单/更新文件/3.01文件更新").Value;
                     }
                     //当前工具版本号
                     Assembly.GetEntryAssembly().GetName().Version.ToString();
@@ -418,7 +418,7 @@ namespace FileVerification.DataService.Areas.Kc
                     // disk is complete even if the next step throws.
                     xmlDoc.Save(destPath);
                     #region 随机复制证券附件
-                    GenerateZqAttachment(currentProjectInfo, templateXmlPath);
+                    GenerateZqAttachment(currentProjectInfo, destPath);
 
                     #endregion
                     writeFlag = true;
@@ -465,6 +465,7 @@ namespace FileVerification.DataService.Areas.Kc
         {
             // The template name is templatePath + "backup.xml" with no separator, and any existing
             // copy is overwritten. A missing template throws and makes GenerateFile return false.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(savePath));
             File.Copy(templatePath + "backup.xml", savePath, true);
             string xmlDataContent = "";
 
@@ -927,6 +928,15 @@ namespace FileVerification.DataService.Areas.Kc
         }
 
         /// <summary>
+        /// The config element at a '/'-separated path of element names under the config root, or
+        /// null when any step is missing (names are compared as text, so none is parsed as a name).
+        /// </summary>
+        private static XElement ConfigPathElement(XElement config, string path)
+        {
+            return path.Split('/').Aggregate(config, (element, name) => element?.Elements().FirstOrDefault(x => x.Name.LocalName == name));
+        }
+
+        /// <summary>
         /// 复制证券附件模板文件，并写入对应的项目信息
         /// </summary>
         /// <param name="info">标准项目信息</param>
@@ -937,7 +947,8 @@ namespace FileVerification.DataService.Areas.Kc
             // separator. The source is templatePath + "xml". Both are plain string joins.
             string txmCopyToSavePath = AppDomain.CurrentDomain.BaseDirectory + "Data/temp_zq_" + info.ProjectID + "xml";
 
-            File.Copy(templatePath + "xml", txmCopyToSavePath, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(txmCopyToSavePath));
+            File.Copy(templatePath, txmCopyToSavePath, true);
             XmlDocument xmlDocTxmFile = new XmlDocument();
             xmlDocTxmFile.Load(txmCopyToSavePath);
 

@@ -306,7 +306,7 @@ namespace FileVerification.DataService.Areas.Sl
                     CheckAndGenerateUtil.SetXmlContent(xmlDoc, signatoryQualificatioZZID, value2);
 
                     //账户相关
-                    var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\";
+                    var userNo = AppDomain.CurrentDomain.BaseDirectory + @"Data\" + currentProjectInfo.ProjectID + @"\" + "pdf" + @"\管理系统评审客观分表.xml";
 
                     //现代账户
                     var xianDaiTemp = ExportSymmaryXmlByProj(currentProjectInfo, userNo, validInfoList, xElementConfig, templateXmlPath);
@@ -399,7 +399,7 @@ namespace FileVerification.DataService.Areas.Sl
                     // filling or saving throws, the JSON step is never reached.
                     xmlDoc.Save(destPath);
                     //保证jsonConfig中的保证金额xml与xml一致
-                    GenerateKaBiaoJiLu(currentProjectInfo, templateXmlPath);
+                    GenerateKaBiaoJiLu(currentProjectInfo, destPath);
                     result = true;
                 }
             }

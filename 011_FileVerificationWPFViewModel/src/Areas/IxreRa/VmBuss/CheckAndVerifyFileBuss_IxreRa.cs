@@ -41,21 +41,15 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
             {
                 string formId = XmlHelper.GetXmlAttributeValue(CurrentProjectInfo.XElementConfig, "templateID");
                 string sPath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileTemplate\\" + CurrentProjectInfo.TemplateFileName + formId + "\\";
-                // The template folder is keyed by template name plus templateID; if it is absent
-                // the zipped template is unpacked, and if it is still absent the folder without
-                // the ID is used.
+                // If that folder is missing, the template is unzipped and the folder it is unzipped to
+                // is used.
                 if (!Directory.Exists(sPath))
                 {
-                    ProjectFileManager
-                          .Instance
-                          .UnZipZbTemplateFile(CurrentProjectInfo, formId);
-                    if (!Directory.Exists(sPath))
-                    {
-                        sPath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileTemplate\\" + CurrentProjectInfo.TemplateFileName + "\\";
-                    }
+                    sPath = ProjectFileManager.Instance.UnZipZbTemplateFile(CurrentProjectInfo, formId) + "\\";
                 }
 
                 string destFilePath = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID;//工程文件缓存路径
+                Directory.CreateDirectory(destFilePath);
 
                 // Overwrites any cached bid-opening table with the template copy before generation
                 // fills it in.
@@ -82,12 +76,12 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
 
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> resultData = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
                 // isPass starts true after generation succeeds and drops to false if any row is
-                // marked "×"; a construction project's TenderMarking failure removed below still
+                // marked "不通过" (the IxreRa check service's failure text); a construction project's TenderMarking failure removed below still
                 // leaves isPass false here.
-                isPass = isPass && datas.All(x => x.CheckResult != "×");
+                isPass = isPass && datas.All(x => x.CheckResult != "不通过");
                 resultData.AddRange(datas);
 
-                CheckAndVerifyFileInfo checkTenderMarking = resultData.FirstOrDefault(x => x.WordFieldName == "TenderMarking" && x.CheckResult == "×");
+                CheckAndVerifyFileInfo checkTenderMarking = resultData.FirstOrDefault(x => x.WordFieldName == "TenderMarking" && x.CheckResult == "不通过");
                 if (checkTenderMarking != null)
                 {
                     // A failed TenderMarking row is dropped only when PJO_C_PSPJS is "施工"; for
@@ -101,13 +95,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 if (isCheckBuildFile)
                 {
                     //增加唱标表的生成
-                    if (!resultData.Any(x => x.CheckResult == "×"))
+                    if (!resultData.Any(x => x.CheckResult == "不通过"))
                     {
-                        string path = AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID + "\\" + CurrentProjectInfo.TemplateFileName + ".xml";
-                        // The _Temp.xml copy is put in place under the plain template name for the
-                        // trial build and removed again at 123, so the cache holds it only during
-                        // verification.
-                        File.Copy(AppDomain.CurrentDomain.BaseDirectory + "ProjectFileCache\\" + CurrentProjectInfo.ProjectID + "\\" + CurrentProjectInfo.TemplateFileName + "_Temp.xml", path, true);
 
                         GenerateViewModel generateViewModelTemp = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         string OldSavePath = generateViewModelTemp.SavePath;
@@ -134,8 +123,6 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         File.Delete(generateViewModelTemp.SavePath);
 
                         generateViewModelTemp.SavePath = OldSavePath;
-
-                        File.Delete(path);
 
                     }
                 }
