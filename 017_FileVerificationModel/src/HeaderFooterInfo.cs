@@ -112,8 +112,5 @@ namespace FileVerification.Model
                 NotifyOfPropertyChange(() => FLastRowPosition);
             }
         }
-
-        // Members the region parts use that this class did not hold.
-        public string HederFooterId { get; set; }
     }
 }

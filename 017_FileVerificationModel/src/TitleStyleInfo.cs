@@ -276,8 +276,5 @@ namespace FileVerification.Model
                 }
             }
         }
-
-        // Members the region parts use that this class did not hold.
-        public string Id { get; set; }
     }
 }

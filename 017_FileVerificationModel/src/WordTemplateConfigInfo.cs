@@ -1494,9 +1494,7 @@ namespace FileVerification.Model
         // Members the region parts use that this class did not hold.
         public string ShortName { get; set; }
         public string BaseSection { get; set; }
-        public bool IsBidFileChapter { get; set; }
         public int Pid { get; set; }
-        public string OrderNo { get; set; }
         public string State { get; set; }
         public const string CHAPTERDELETE = "Delete";
         public const string CHAPTERADD = "Add";

@@ -14,7 +14,7 @@ namespace FileVerification.DataService.Areas.IxreRa
     public class CheckAndVerifyFileService_IxreRa : ICheckAndVerifyFileService
     {
         /// <summary>
-        /// Checks the combined Word.docx for this project. If the file is missing, only two fixed
+        /// Checks the 开标唱标表.xml the check generated for this project. If the file is missing, only two fixed
         /// failure entries are returned and no field, table or attachment checks run.
         /// </summary>
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoList(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")
@@ -86,7 +86,7 @@ namespace FileVerification.DataService.Areas.IxreRa
         }
 
         /// <summary>
-        /// Checks Bid.docx under projectInfo.BaseDir. Unlike the Word check, the attachment results
+        /// Checks 投标文件信息LOG.xml under projectInfo.BaseDir. Unlike the tender check, the attachment results
         /// go into childResult, so they are numbered and do affect the gate at the end.
         /// </summary>
         public List<CheckAndVerifyFileInfo> GetCheckAndVerifyFileInfoListBid(BidderFileInfo projectInfo, ThreadSafeObservableCollection<ValidateInfo> validInfoList, string pdfPath = "")

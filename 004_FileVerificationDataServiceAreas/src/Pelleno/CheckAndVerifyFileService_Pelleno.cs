@@ -22,7 +22,7 @@ namespace FileVerification.DataService.Areas.Glyh
         {
             var result = new List<CheckAndVerifyFileInfo>();
 
-            // The tender file is looked up under Tables\<ProjectID>\ beside the running program.
+            // The tender file is looked up under Temp\FileCreator\<ProjectID>\ beside the running program.
             // The Bid variant uses BaseDir instead.
             string path = @AppDomain.CurrentDomain.BaseDirectory + @"Temp\FileCreator\" + projectInfo.ProjectID + @"\";
             string name = @"NotationTemplate.xml";

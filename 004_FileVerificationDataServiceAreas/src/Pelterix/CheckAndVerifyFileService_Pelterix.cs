@@ -30,7 +30,7 @@ namespace FileVerification.DataService.Areas.Pelterix
             //判断文件是否存在
             string sysXmlPath = @"\document.xml";
             int sum = 1;
-            // If sys.xml is missing, only two failure rows are returned, numbered "2" and "3"
+            // If document.xml is missing, only two failure rows are returned, numbered "2" and "3"
             // directly; sum is not used on this path.
             if (!System.IO.File.Exists(filepath + sysXmlPath))
             {

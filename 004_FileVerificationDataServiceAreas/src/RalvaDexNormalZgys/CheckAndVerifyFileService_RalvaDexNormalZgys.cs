@@ -28,12 +28,10 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
         {
             //返回结果列表
             List<CheckAndVerifyFileInfo> returnList = new List<CheckAndVerifyFileInfo>();
-            // The path is built by plain concatenation, so ProjectDataPath must not end with a
-            // separator.
             string projectBasePath = AppDomain.CurrentDomain.BaseDirectory + @"Temp/" + projectInfo.ProjectID + @"/";
             string settingFilePath = "施工招标文件.docx";
             int index = 1;
-            // The setting file's presence stands for "data has been saved"; without it no field
+            // The presence of the document the check generated stands for "data has been saved"; without it no field
             // checks run.
             if (File.Exists(projectBasePath + settingFilePath))
             {

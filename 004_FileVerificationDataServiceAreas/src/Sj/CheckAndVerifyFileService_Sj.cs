@@ -21,8 +21,8 @@ namespace FileVerification.DataService.Areas.Sj
         {
             List<CheckAndVerifyFileInfo> resultList = new List<CheckAndVerifyFileInfo>();
 
-            // The reference file sits under XmlFile in the application base directory and is named
-            // by project ID with TableRow.xml appended.
+            // The reference file is the file the check generated, oldProjectZips/<ProjectID>/Technicalfile.xml
+            // under the application base directory.
             string ltcTableXMLIampath = AppDomain.CurrentDomain.BaseDirectory + "oldProjectZips/" + projectInfo.ProjectID + "/Technicalfile.xml";//检查生成的投标文件
 
             int index = 1;
@@ -88,7 +88,7 @@ namespace FileVerification.DataService.Areas.Sj
 
 
             CheckAndVerifyFileInfo info = new CheckAndVerifyFileInfo();
-            // The reference file is looked up by BaseDir with TableRow.xml appended, so BaseDir is
+            // The reference file is looked up by BaseDir with the generated file name appended, so BaseDir is
             // expected to end with a path separator.
             string ltcTableXMLIampath = projectInfo.BaseDir + "BidderFileName";//检查生成的投标文件 (StaticObj.BidderFileName)
             int index = 1;
