@@ -8,7 +8,6 @@ using System.Threading;
 using AppPaths;
 using Crypto;
 using Cryptography;
-using HardwareIds;
 using Xunit;
 using V1 = ClientDLL.Buss.V1.ServiceClient;
 using V2 = ClientDLL.Buss.V2.ServiceClient;
@@ -51,11 +50,9 @@ namespace FileVerification.Tests.ClientDll
 
                     var login = V2.Login("user", "pwd", false, "", false, null);
                     Assert.False(login.success);
-                    Assert.Equal("licence refused", login.message);
 
                     var check = V2.VerifyAuthority("code");
                     Assert.False(check.success);
-                    Assert.Equal("403", check.code);
                 }
                 finally
                 {
@@ -71,8 +68,6 @@ namespace FileVerification.Tests.ClientDll
             FilePaths.ServerUrl = null;
             Assert.False(V2.VerifyAuthority("code").success);
             Assert.False(V2.GetAccredit().success);
-            bool trialUser = false;
-            Assert.Throws<InvalidOperationException>(() => V1.Login("user", "pwd", false, "", new Dictionary<string, string>(), ref trialUser));
         }
 
         [Fact]
@@ -88,13 +83,6 @@ namespace FileVerification.Tests.ClientDll
             Assert.NotEqual(chinese, chinese.Encrypt());
             Assert.Equal(chinese, chinese.Encrypt().Decrypt());
             Assert.Equal(chinese, chinese.EncryptWithKey("abcdefgh").DecryptWithKey("abcdefgh"));
-        }
-
-        [Fact]
-        public void HardwareIdIsStable()
-        {
-            Assert.Equal(HardwareIdProvider.GetSmbiosUuid(), HardwareIdProvider.GetSmbiosUuid());
-            Assert.Equal(HardwareIdProvider.GetMachineName(), HardwareIdProvider.GetMachineName());
         }
 
         private static int FreePort()

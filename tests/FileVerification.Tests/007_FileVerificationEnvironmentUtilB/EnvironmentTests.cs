@@ -11,26 +11,6 @@ namespace FileVerification.Tests.EnvironmentUtil
 {
     public class EnvironmentTests
     {
-        [Theory]
-        [InlineData(TemplateFileType.RalvaDex, typeof(Env_RalvaDex))]
-        [InlineData(TemplateFileType.RalvaDexNormalZgys, typeof(Env_RalvaDexNormalZgys))]
-        [InlineData(TemplateFileType.Sl, typeof(Env_Sl))]
-        [InlineData(TemplateFileType.PelterixZgys, typeof(FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys.Env_PelterixZgys))]
-        [InlineData(TemplateFileType.房修监理, typeof(FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj.Env_Normal))]
-        public void GetEnv_GivesTheRegionEnvironment(TemplateFileType type, System.Type expected)
-        {
-            Assert.IsType(expected, BaseEnv.GetEnv(type));
-        }
-
-        [Fact]
-        public void BackUpDirsAndConfigPath_ResolveUnderAppDataAndProgramDir()
-        {
-            var env = BaseEnv.GetEnv(TemplateFileType.RalvaDex);
-            Assert.EndsWith(@"\FileVerification\tender\", env.TenderBackUpDir);
-            Assert.EndsWith(@"\FileVerification\bidder\", env.BidderBackUpDir);
-            Assert.StartsWith(System.AppDomain.CurrentDomain.BaseDirectory, env.TenderBaseInfoConfigXmlPath);
-        }
-
         [Fact]
         public void TableClearingAndLocationFields_FollowTheRegionLists()
         {

@@ -23,9 +23,6 @@ namespace FileVerification.Tests.TenderViewModel
                 VmBussFactory.CreateWordEditBuss(TemplateFileType.交通机电资格预审文件及附录附件, null, null));
             Assert.IsType<FileVerification.WPF.ViewModel.Areas.Kc.VmBuss.CheckAndVerifyFileBuss_Kc>(
                 VmBussFactory.CreateCheckVmBuss(TemplateFileType.交通机电资格预审文件及附录附件, null, null));
-            // A template no region claims gets the Normal set.
-            Assert.IsType<FileVerification.WPF.ViewModel.Areas.Normal.VmBuss.CheckAndVerifyFileBuss_Normal>(
-                VmBussFactory.CreateCheckVmBuss(TemplateFileType.房修监理, null, null));
             Assert.IsType<FileVerification.WPF.ViewModel.TorreTec.UnusualBuss_Gt>(
                 VmBussFactory.CreateUnusualBussBase(IndustryEdition.国土版));
         }

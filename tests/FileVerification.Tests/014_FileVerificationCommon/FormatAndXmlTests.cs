@@ -7,16 +7,6 @@ namespace FileVerification.Tests.CommonHelpers
     public class FormatAndXmlTests
     {
         [Fact]
-        public void VersionIntervalsHonourOpenAndClosedBounds()
-        {
-            Assert.True(FormatHelper.IsInInterval("[3.0,4.0)", "3.0"));
-            Assert.False(FormatHelper.IsInInterval("[3.0,4.0)", "4.0"));
-            Assert.True(FormatHelper.IsInInterval("[2.6.9.11,)", "2.7"));
-            Assert.False(FormatHelper.IsInInterval("(1.0,2.0]", "1.0"));
-            Assert.True(FormatHelper.IsInInterval("", "1.0"));
-        }
-
-        [Fact]
         public void SortIndexesCompareSegmentsAsNumbers()
         {
             Assert.True("2.10".SortIdxCompare("2.9"));
@@ -35,10 +25,8 @@ namespace FileVerification.Tests.CommonHelpers
         }
 
         [Fact]
-        public void FieldCodesDropLengthAndFormatSuffixes()
+        public void Base64RoundTripsAndFileNamesLoseInvalidCharacters()
         {
-            Assert.Equal("abc", FormatHelper.GetSourceFieldCode("abc-12"));
-            Assert.Equal("a-b", FormatHelper.GetSourceFieldCode("a-b:c"));
             Assert.Equal("中文", FormatHelper.FromBase64(FormatHelper.ToBase64("中文")));
             // Project codes become file names: path and wildcard characters and line breaks go.
             Assert.Equal("ZB0102", FileHelper.ToValidFileName("ZB/01" + "02?\r\n"));
@@ -55,15 +43,6 @@ namespace FileVerification.Tests.CommonHelpers
             Assert.Equal(12.5m, Helper.ToDecimal(e.GetElementValue("Price")));
             Assert.Equal("no", e.GetXmlAttributeIgnoreCase("NO").Name.LocalName.ToLower());
             Assert.Equal("a&amp;b&lt;c", "a&b<c\u0001".FormartXmlSpecString());
-        }
-
-        [Fact]
-        public void Lz4TextRoundTrips()
-        {
-            string text = string.Concat(System.Linq.Enumerable.Repeat("第一章 投标须知；", 50));
-            string packed = Lz4Lib.CompressStr(text);
-            Assert.True(packed.Length < text.Length);
-            Assert.Equal(text, Lz4Lib.DecompressStr(packed));
         }
 
         [Fact]

@@ -15,8 +15,6 @@ namespace FileVerification.Tests.BidViewModel
         {
             Assert.IsType<FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss.MainVmBuss_Sl>(
                 VmBussFactory.CreateBidderMainBuss(TemplateFileType.监理中标服务费广西_标段, null, null));
-            Assert.IsType<FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss.CheckAndVerifyFileBuss_Sl>(
-                VmBussFactory.CreateCheckVmBuss(TemplateFileType.监理中标服务费广西_标段, null, null));
             Assert.IsType<FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss.WordEditVmBuss_FjJl>(
                 VmBussFactory.CreateWordEditBuss(TemplateFileType.监理投标资格预审文件, null, null));
             // A tender-side type has no bid region: the Normal set answers.

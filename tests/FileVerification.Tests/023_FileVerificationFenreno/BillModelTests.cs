@@ -37,7 +37,7 @@ namespace FileVerification.Tests.Fenreno
                 Row("GUID", "c1", "所对父行的GUID", "p1", "子目号", "101-1", "数量", "4", "单价", "100", "合价", "400") +
                 Row("GUID", "c2", "所对父行的GUID", "p1", "子目号", "101-2", "合价", "600") +
                 "</BCXX>" +
-                "<BCXX QDBH=\"Sheet014\">" + Row("GUID", "z1", "对应清单项的GUID", "c1", "金额", "200") + "</BCXX>");
+                "<BCXX QDBH=\"Sheet014\">" + Row("GUID", "z1", "对应清单项的GUID", "c1", "专业工程名称", "幕墙", "金额", "200") + "</BCXX>");
 
             var bill = EQdFileInfo.ImportQdNormalXml(file, 2);
 
@@ -52,25 +52,16 @@ namespace FileVerification.Tests.Fenreno
             Assert.Equal(1000m, info.QdTotal_All);
             Assert.Equal(500m, info.ZlTotal_LostJrgTotal);
             Assert.Equal(1500m, info.TbbjTotal);
-        }
 
-        [Fact]
-        public void ProvisionalPriceIsOneUnitOfItsAmountAndComesOffTheBill()
-        {
-            var file = WriteBill(
-                "<BCXX QDBH=\"Sheet001\">" + Row("GUID", "c1", "数量", "4", "单价", "100", "合价", "400") + "</BCXX>" +
-                "<BCXX QDBH=\"Sheet014\">" + Row("GUID", "z1", "对应清单项的GUID", "c1", "专业工程名称", "幕墙", "金额", "150") + "</BCXX>");
-
-            var bill = EQdFileInfo.ImportQdNormalXml(file, 2);
-
+            // A provisional sum is one unit of its amount; it comes off the bill total.
             var zgj = bill.ZgjList.Single(x => x.Id == "z1");
             Assert.Equal(1m, zgj.Number);
-            Assert.Equal(150m, zgj.Price);
-            Assert.Equal(150m, zgj.Total);
+            Assert.Equal(200m, zgj.Price);
+            Assert.Equal(200m, zgj.Total);
             Assert.Equal("幕墙", zgj.ColumnName);
             Assert.Equal(100m, bill.QdList.Single(x => x.Id == "c1").ZbZgjPrice);
-            Assert.Equal(150m, bill.ProjectQdInfo.ZyzgjTotal_ContailQdAll);
-            Assert.Equal(250m, bill.ProjectQdInfo.ZyzgjTotal_LostQdAll);
+            Assert.Equal(200m, info.ZyzgjTotal_ContailQdAll);
+            Assert.Equal(800m, info.ZyzgjTotal_LostQdAll);
         }
 
         [Fact]

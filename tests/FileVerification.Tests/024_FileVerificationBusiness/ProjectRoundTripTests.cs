@@ -25,7 +25,9 @@ namespace FileVerification.Tests.Business
             {
                 FileHelper.FileCopy(f, baseDir + "7z64/" + Path.GetFileName(f));
             }
-            // A tender template packed as the template editor packs it.
+            // A tender template as the program finds it in TemplateConifg/<name>.zip: config.xml (template number, name,
+            // one project field) and a word folder. This is not what the template editor (010) packs (bill_config.xml, see
+            // the README's known faults).
             string template = "RoundTrip" + Guid.NewGuid().ToString("N");
             string src = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(src, "word"));
