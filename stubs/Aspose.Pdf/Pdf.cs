@@ -74,7 +74,6 @@ namespace Aspose.Pdf
         public Resources Resources { get; } = new Resources();
         public Annotations.AnnotationCollection Annotations { get; } = new Annotations.AnnotationCollection();
         public Rectangle Rect { get; set; } = new Rectangle(0, 0, 595, 842);
-        public Rectangle MediaBox => Rect;
         public bool IsBlank(double fillThresholdFactor) => true;
         public void Accept(Absorber absorber) => absorber.Visit(this);
         public void Accept(Text.TextFragmentAbsorber absorber) => absorber.Visit(this);
@@ -177,19 +176,11 @@ namespace Aspose.Pdf.Optimization
     {
         public bool CompressImages { get; set; }
         public int ImageQuality { get; set; }
-        public int MaxResolution { get; set; }
-        public bool ResizeImages { get; set; }
     }
 
     public class OptimizationOptions
     {
-        public bool LinkDuplcateStreams { get; set; }
-        public bool LinkDuplicateStreams { get; set; }
         public bool RemoveUnusedObjects { get; set; }
-        public bool RemoveUnusedStreams { get; set; }
-        public bool AllowReusePageContent { get; set; }
-        public bool UnembedFonts { get; set; }
-        public bool SubsetFonts { get; set; }
         public ImageCompressionOptions ImageCompressionOptions { get; } = new ImageCompressionOptions();
         public static OptimizationOptions All() => new OptimizationOptions();
     }
@@ -208,7 +199,6 @@ namespace Aspose.Pdf.Forms
     public class Field
     {
         public string Name { get; set; }
-        public string PartialName { get; set; }
     }
 
     public class SignatureField : Field
@@ -247,11 +237,6 @@ namespace Aspose.Pdf.Devices
         public void Process(Page page, Stream output) { }
         public void Process(Page page, string outputFileName) { }
     }
-
-    public class PngDevice : JpegDevice
-    {
-        public PngDevice(Resolution resolution) : base(resolution) { }
-    }
 }
 
 namespace Aspose.Pdf.Text
@@ -271,7 +256,6 @@ namespace Aspose.Pdf.Text
     public static class FontRepository
     {
         public static Font FindFont(string fontName) => new Font { FontName = fontName };
-        public static Font OpenFont(string fontFilePath) => new Font { FontName = fontFilePath };
     }
 
     public class TextState

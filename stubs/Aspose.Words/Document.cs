@@ -17,16 +17,8 @@ namespace Aspose.Words
         public override NodeType NodeType => NodeType.Document;
         public string OriginalFileName { get; }
         public SectionCollection Sections => new SectionCollection(this);
-        public Section FirstSection => Sections.FirstOrDefault();
-        public Section LastSection => Sections.LastOrDefault();
         public int PageCount => 1;
-        public bool TrackRevisions { get; set; }
         public RevisionCollection Revisions { get; } = new RevisionCollection();
-        public void AcceptAllRevisions() { }
-        public void UpdatePageLayout() { }
-        public void UpdateFields() { }
-        public void RemoveMacros() { }
-        public void AppendDocument(Document srcDoc, ImportFormatMode importFormatMode) { foreach (var s in srcDoc.Sections.ToArray()) AppendChild(s); }
         public void Compare(Document document, string author, DateTime dateTime) { }
         public void Compare(Document document, string author, DateTime dateTime, Comparing.CompareOptions options) { }
         public void Save(string fileName) => File.WriteAllText(fileName, GetText());
@@ -56,7 +48,6 @@ namespace Aspose.Words
         public Node ParentNode { get; set; }
         public RevisionGroup Group { get; set; }
         public void Accept() => Owner?.Items.Remove(this);
-        public void Reject() => Owner?.Items.Remove(this);
     }
 
     public class RevisionCollection : System.Collections.Generic.IEnumerable<Revision>
@@ -70,8 +61,6 @@ namespace Aspose.Words
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => Items.GetEnumerator();
     }
 
-    public enum ImportFormatMode { UseDestinationStyles, KeepSourceFormatting, KeepDifferentStyles }
-
     public class DocumentBuilder
     {
         readonly Document document;
@@ -84,7 +73,7 @@ namespace Aspose.Words
         public ParagraphFormat ParagraphFormat { get; } = new ParagraphFormat();
         public Tables.CellFormat CellFormat { get; } = new Tables.CellFormat();
         public Tables.RowFormat RowFormat { get; } = new Tables.RowFormat();
-        Body CurrentBody => (document.LastSection ?? document.AppendChild(new Section(document))).Body;
+        Body CurrentBody => (document.Sections.LastOrDefault() ?? document.AppendChild(new Section(document))).Body;
         public Tables.Table StartTable() { table = CurrentBody.AppendChild(new Tables.Table(document)); row = null; return table; }
         public Tables.Cell InsertCell()
         {
@@ -106,23 +95,13 @@ namespace Aspose.Words
         }
         Paragraph CurrentParagraph => (row?.LastChild as Tables.Cell)?.LastParagraph ?? CurrentBody.LastParagraph ?? CurrentBody.AppendChild(new Paragraph(document));
         public void Write(string text) => CurrentParagraph.AppendChild(new Run(document, text));
-        public void Writeln(string text) { Write(text); InsertParagraph(); }
-        public void Writeln() => InsertParagraph();
         public Paragraph InsertParagraph() => CurrentBody.AppendChild(new Paragraph(document));
         public void InsertBreak(BreakType breakType) => Write(breakType == BreakType.LineBreak ? ControlChar.LineBreak : ControlChar.PageBreak);
-        public Drawing.Shape InsertImage(string fileName) => CurrentParagraph.AppendChild(new Drawing.Shape(document));
         public Drawing.Shape InsertImage(byte[] imageBytes) => CurrentParagraph.AppendChild(new Drawing.Shape(document));
-        public Drawing.Shape InsertImage(System.Drawing.Image image) => CurrentParagraph.AppendChild(new Drawing.Shape(document));
-        public Drawing.Shape InsertImage(Stream stream) => CurrentParagraph.AppendChild(new Drawing.Shape(document));
         public void StartBookmark(string name) { }
         public void EndBookmark(string name) { }
         public bool MoveToBookmark(string name) => false;
-        public void MoveToDocumentEnd() { }
-        public void MoveToDocumentStart() { }
-        public void MoveToHeaderFooter(HeaderFooterType type) { }
-        public void MoveToSection(int sectionIndex) { }
         public void MoveTo(Node node) { }
-        public void InsertHtml(string html) => Write(html);
     }
 }
 
@@ -137,7 +116,6 @@ namespace Aspose.Words.Drawing
         public byte[] ImageBytes { get; set; }
         public void Save(Stream stream) { if (ImageBytes != null) stream.Write(ImageBytes, 0, ImageBytes.Length); }
         public void Save(string fileName) => File.WriteAllBytes(fileName, ImageBytes ?? new byte[0]);
-        public System.Drawing.Image ToImage() => null;
     }
 
     public class Shape : Node
@@ -173,7 +151,6 @@ namespace Aspose.Words.Saving
     public class ImageSaveOptions : SaveOptions
     {
         public ImageSaveOptions(SaveFormat saveFormat) { SaveFormat = saveFormat; }
-        public int PageIndex { get; set; }
         public int PageCount { get; set; } = 1;
         public float Resolution { get; set; } = 96;
         public bool PrettyFormat { get; set; }
@@ -197,12 +174,8 @@ namespace Aspose.Words.Comparing
         public Granularity Granularity { get; set; }
         public bool IgnoreFormatting { get; set; }
         public bool IgnoreCaseChanges { get; set; }
-        public bool IgnoreComments { get; set; }
-        public bool IgnoreTables { get; set; }
         public bool IgnoreFields { get; set; }
-        public bool IgnoreFootnotes { get; set; }
         public bool IgnoreTextboxes { get; set; }
-        public bool IgnoreHeadersAndFooters { get; set; }
     }
 }
 
@@ -214,7 +187,6 @@ namespace Aspose.Words.Layout
         public Document Document { get; }
         public int GetStartPageIndex(Node node) => 1;
         public int GetEndPageIndex(Node node) => 1;
-        public int GetNumPagesSpanned(Node node) => 1;
     }
 }
 
@@ -227,7 +199,6 @@ namespace Aspose.Words.Replacing
         public System.Text.RegularExpressions.Match Match { get; set; }
         public Node MatchNode { get; set; }
         public int MatchOffset { get; set; }
-        public string Replacement { get; set; }
     }
 
     public interface IReplacingCallback
@@ -241,7 +212,6 @@ namespace Aspose.Words.Replacing
         public FindReplaceOptions(IReplacingCallback replacingCallback) { ReplacingCallback = replacingCallback; }
         public IReplacingCallback ReplacingCallback { get; set; }
         public bool MatchCase { get; set; }
-        public bool FindWholeWordsOnly { get; set; }
         public FindReplaceDirection Direction { get; set; }
     }
 

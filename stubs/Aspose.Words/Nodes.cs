@@ -17,14 +17,10 @@ namespace Aspose.Words
 
     public static class ControlChar
     {
-        public const string Cr = "\r";
         public const string LineBreak = "\v";
         public const string ParagraphBreak = "\r";
         public const string PageBreak = "\f";
-        public const string Tab = "\t";
-        public const string CrLf = "\r\n";
         public const string NonBreakingSpace = "\u00a0";
-        public const char NonBreakingSpaceChar = '\u00a0';
     }
 
     public class Font
@@ -94,7 +90,6 @@ namespace Aspose.Words
         public virtual string GetText() => "";
         public void Remove() { ParentNode?.RemoveChild(this); }
         public Node NextSibling => ParentNode == null ? null : ParentNode.ChildAfter(this);
-        public Node PreviousSibling => ParentNode == null ? null : ParentNode.ChildBefore(this);
         public virtual Node Clone(bool isCloneChildren) => (Node)MemberwiseClone();
         public override string ToString() => GetText();
         public string ToString(SaveFormat format) => GetText();
@@ -116,7 +111,6 @@ namespace Aspose.Words
     {
         internal readonly List<Node> Children = new List<Node>();
         protected CompositeNode(DocumentBase doc) : base(doc) { }
-        public Node FirstChild => Children.FirstOrDefault();
         public Node LastChild => Children.LastOrDefault();
         public bool HasChildNodes => Children.Count > 0;
         public NodeCollection ChildNodes => new NodeCollection(Children);
@@ -131,13 +125,10 @@ namespace Aspose.Words
             }
         }
         public T AppendChild<T>(T node) where T : Node { node.ParentNode?.RemoveChild(node); node.ParentNode = this; Children.Add(node); return node; }
-        public T PrependChild<T>(T node) where T : Node { node.ParentNode?.RemoveChild(node); node.ParentNode = this; Children.Insert(0, node); return node; }
         public T InsertAfter<T>(T node, Node refNode) where T : Node { node.ParentNode = this; Children.Insert(refNode == null ? 0 : Children.IndexOf(refNode) + 1, node); return node; }
         public T InsertBefore<T>(T node, Node refNode) where T : Node { node.ParentNode = this; Children.Insert(refNode == null ? Children.Count : Math.Max(0, Children.IndexOf(refNode)), node); return node; }
         public Node RemoveChild(Node node) { Children.Remove(node); node.ParentNode = null; return node; }
-        public void RemoveAllChildren() => Children.Clear();
         internal Node ChildAfter(Node n) { int i = Children.IndexOf(n); return i >= 0 && i + 1 < Children.Count ? Children[i + 1] : null; }
-        internal Node ChildBefore(Node n) { int i = Children.IndexOf(n); return i > 0 ? Children[i - 1] : null; }
         public override string GetText() => string.Concat(Children.Select(c => c.GetText()));
         public IEnumerator<Node> GetEnumerator() => Children.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Children.GetEnumerator();
@@ -171,7 +162,6 @@ namespace Aspose.Words
         public override NodeType NodeType => NodeType.Paragraph;
         public ParagraphFormat ParagraphFormat { get; } = new ParagraphFormat();
         public RunCollection Runs => new RunCollection(this);
-        public bool IsEndOfSection => ParentNode is Body && ParentNode.LastChild == this;
         public override string GetText() => base.GetText() + ControlChar.ParagraphBreak;
     }
 
@@ -208,28 +198,12 @@ namespace Aspose.Words
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public enum Orientation { Portrait, Landscape }
-
-    public class PageSetup
-    {
-        public Orientation Orientation { get; set; }
-        public double PageWidth { get; set; } = 595.3;
-        public double PageHeight { get; set; } = 841.9;
-        public double LeftMargin { get; set; } = 90;
-        public double RightMargin { get; set; } = 90;
-        public double TopMargin { get; set; } = 72;
-        public double BottomMargin { get; set; } = 72;
-    }
-
     public class Section : CompositeNode
     {
         public Section(DocumentBase doc) : base(doc) { }
         public override NodeType NodeType => NodeType.Section;
         public Body Body => Children.OfType<Body>().FirstOrDefault() ?? AppendChild(new Body(Document));
         public HeaderFooterCollection HeadersFooters => new HeaderFooterCollection(this);
-        public PageSetup PageSetup { get; } = new PageSetup();
-        public void ClearContent() => Body.RemoveAllChildren();
-        public void ClearHeadersFooters() => HeadersFooters.Clear();
     }
 
     public class SectionCollection : IEnumerable<Section>

@@ -34,8 +34,6 @@ namespace Aspose.Words.Tables
         public double Width { get; set; }
         public double TopPadding { get; set; }
         public double BottomPadding { get; set; }
-        public double LeftPadding { get; set; }
-        public double RightPadding { get; set; }
         public CellVerticalAlignment VerticalAlignment { get; set; }
         public CellMerge HorizontalMerge { get; set; }
         public CellMerge VerticalMerge { get; set; }
@@ -46,7 +44,6 @@ namespace Aspose.Words.Tables
     public class RowFormat
     {
         public bool HeadingFormat { get; set; }
-        public bool AllowBreakAcrossPages { get; set; }
         public double Height { get; set; }
         public BorderCollection Borders { get; } = new BorderCollection();
     }
@@ -59,7 +56,6 @@ namespace Aspose.Words.Tables
         public Paragraph FirstParagraph => Children.OfType<Paragraph>().FirstOrDefault() ?? AppendChild(new Paragraph(Document));
         public Paragraph LastParagraph => Children.OfType<Paragraph>().LastOrDefault();
         public IEnumerable<Paragraph> Paragraphs => Children.OfType<Paragraph>();
-        public Row ParentRow => ParentNode as Row;
         public void EnsureMinimum() { if (LastParagraph == null) AppendChild(new Paragraph(Document)); }
     }
 
@@ -69,9 +65,6 @@ namespace Aspose.Words.Tables
         public override NodeType NodeType => NodeType.Row;
         public RowFormat RowFormat { get; } = new RowFormat();
         public IList<Cell> Cells => Children.OfType<Cell>().ToList();
-        public Cell FirstCell => Cells.FirstOrDefault();
-        public Cell LastCell => Cells.LastOrDefault();
-        public Table ParentTable => ParentNode as Table;
     }
 
     public class Table : CompositeNode
@@ -81,8 +74,5 @@ namespace Aspose.Words.Tables
         public IList<Row> Rows => Children.OfType<Row>().ToList();
         public Row FirstRow => Rows.FirstOrDefault();
         public Row LastRow => Rows.LastOrDefault();
-        public void AutoFit(AutoFitBehavior behavior) { }
     }
-
-    public enum AutoFitBehavior { AutoFitToContents, AutoFitToWindow, FixedColumnWidths }
 }

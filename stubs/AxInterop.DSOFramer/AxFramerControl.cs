@@ -4,18 +4,12 @@ namespace DSOFramer
 {
     public enum dsoActivationPolicy
     {
-        dsoDefaultBehavior = 0,
-        dsoKeepUIActiveOnAppDeactive = 1,
-        dsoCompCloseOnDeactivate = 2,
-        dsoIPDeactivateOnCompChange = 4
+        dsoKeepUIActiveOnAppDeactive = 1
     }
 
     public enum dsoFrameHookPolicy
     {
-        dsoNormalBehavior = 0,
-        dsoSetOnFirstOpen = 1,
-        dsoResetNow = 2,
-        dsoSetOnFirstActivate = 3
+        dsoResetNow = 2
     }
 }
 

@@ -15,9 +15,6 @@ namespace DevExpress.Spreadsheet
         public CellValue(object value) { this.value = value; }
         public static readonly CellValue Empty = new CellValue(null);
         public bool IsEmpty => value == null || (value is string s && s.Length == 0);
-        public bool IsText => value is string;
-        public bool IsNumeric => value is double;
-        public string TextValue => value as string;
         public double NumericValue => value is double d ? d : 0d;
         public object ToObject() => value;
         public override string ToString() => value == null ? "" : Convert.ToString(value);
@@ -62,7 +59,6 @@ namespace DevExpress.Spreadsheet
         public int RowIndex => TopRowIndex;
         public int ColumnIndex => LeftColumnIndex;
         public override CellValue Value { get => value; set => this.value = value ?? CellValue.Empty; }
-        public string DisplayText => value.ToString();
         public string Formula { get; set; }
         public bool Protected { get; set; }
     }
@@ -140,10 +136,6 @@ namespace DevExpress.Spreadsheet
         public CellRange SelectedCell { get; set; }
         public CellRange Selection { get => SelectedCell; set => SelectedCell = value; }
         public bool Visible { get; set; } = true;
-        public bool IsProtected { get; private set; }
-        public void Protect(string password, object permissions) { IsProtected = true; }
-        public void Unprotect(string password) { IsProtected = false; }
-        public CellRange GetUsedRange() => new CellRange(this, 0, 0, Math.Max(0, Cells.LastRow), Math.Max(0, Cells.LastColumn));
         public CellRange Range(string reference) => new CellRange(this, 0, 0, 0, 0);
         public CellRange this[string reference] => Range(reference);
         public Cell this[int row, int column] => Cells[row, column];
@@ -168,15 +160,12 @@ namespace DevExpress.Spreadsheet
 
     public class ActiveSheetChangedEventArgs : EventArgs
     {
-        public string OldActiveSheetName { get; set; }
         public string NewActiveSheetName { get; set; }
     }
     public delegate void ActiveSheetChangedEventHandler(object sender, ActiveSheetChangedEventArgs e);
 
     public class SheetRenamingEventArgs : System.ComponentModel.CancelEventArgs
     {
-        public string OldName { get; set; }
-        public string NewName { get; set; }
     }
     public delegate void SheetRenamingEventHandler(object sender, SheetRenamingEventArgs e);
 

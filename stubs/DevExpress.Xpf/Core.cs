@@ -4,6 +4,5 @@ namespace DevExpress.Xpf.Core
     public static class ApplicationThemeHelper
     {
         public static bool UseLegacyDefaultTheme { get; set; }
-        public static string ApplicationThemeName { get; set; }
     }
 }

@@ -44,7 +44,6 @@ namespace DevExpress.Xpf.Grid
     public class TableViewHitInfo
     {
         public bool InColumnHeader { get; set; }
-        public bool InRow { get; set; }
         public int RowHandle { get; set; }
         public GridColumn Column { get; set; }
     }
@@ -60,7 +59,6 @@ namespace DevExpress.Xpf.Grid
     public class DataViewBase : Control
     {
         public GridControl Grid { get; internal set; }
-        public DataControlBase DataControl => Grid;
         public bool ShowIndicator { get; set; } = true;
         public bool AllowSorting { get; set; } = true;
         public bool AllowEditing { get; set; } = true;
@@ -70,15 +68,7 @@ namespace DevExpress.Xpf.Grid
         public bool ShowSearchPanelFindButton { get; set; }
         public GridViewNavigationStyle NavigationStyle { get; set; }
         public Style CellStyle { get; set; }
-        public int FocusedRowHandle { get; set; }
-        public GridColumn FocusedColumn { get; set; }
-        public object FocusedRow { get; set; }
-        public void CloseEditor() { }
-        public void ShowEditor() { }
-        public void PostEditor() { }
-        public void BestFitColumns() { }
         public void MoveFirstRow() { }
-        public void MoveLastRow() { }
         public void ExportToXls(string fileName) { }
         public void ExportToXls(string fileName, DevExpress.XtraPrinting.XlsExportOptions options) { }
         public void ExportToXlsx(string fileName) { }
@@ -104,8 +94,6 @@ namespace DevExpress.Xpf.Grid
         public GridColumn CurrentColumn { get; set; }
         public bool ShowLoadingPanel { get; set; }
         public void RefreshData() { }
-        public void BeginDataUpdate() { }
-        public void EndDataUpdate() { }
     }
 
     [System.Windows.Markup.ContentProperty("Columns")]
@@ -120,7 +108,6 @@ namespace DevExpress.Xpf.Grid
         public void SetCellValue(int rowHandle, string fieldName, object value) { }
         public int VisibleRowCount => 0;
         public int GetRowHandleByVisibleIndex(int visibleIndex) => visibleIndex;
-        public int GetRowVisibleIndexByHandle(int rowHandle) => rowHandle;
     }
 
     public class RowHandle
@@ -149,14 +136,12 @@ namespace DevExpress.Xpf.Grid
     public class ColumnHeaderClickEventArgs : RoutedEventArgs
     {
         public GridColumn Column { get; set; }
-        public bool Handled2 { get; set; }
     }
     public delegate void ColumnHeaderClickEventHandler(object sender, ColumnHeaderClickEventArgs e);
 
     public class FocusedRowChangedEventArgs : RoutedEventArgs
     {
         public object NewRow { get; set; }
-        public object OldRow { get; set; }
     }
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 

@@ -20,12 +20,10 @@ namespace DevExpress.Xpf.Spreadsheet
         public bool LoadDocument(string fileName, DocumentFormat format) => Document.LoadDocument(fileName, format);
         public void SaveDocument(string fileName) => Document.SaveDocument(fileName);
         public void SaveDocument(string fileName, DocumentFormat format) => Document.SaveDocument(fileName, format);
-        public void CreateNewDocument() { }
         public void SaveDocument() { }
         public void SaveDocumentAs() { }
         public event System.ComponentModel.CancelEventHandler DocumentClosing;
         public event RowsChangingEventHandler RowsRemoving;
-        public event RowsChangingEventHandler RowsInserting;
         public event SpreadsheetCellEventHandler CellValueChanged;
         public event SpreadsheetCellCancelEventHandler CellBeginEdit;
         public event EventHandler SelectionChanged;

@@ -15,7 +15,6 @@ namespace DevExpress.Xpf.Grid
         public List<TreeListNode> Nodes { get; } = new List<TreeListNode>();
         public bool HasChildren => Nodes.Count > 0;
         public void ExpandAll() { IsExpanded = true; }
-        public void CollapseAll() { IsExpanded = false; }
     }
 
     public class TreeListView : DataViewBase
@@ -28,9 +27,7 @@ namespace DevExpress.Xpf.Grid
         public TreeListNode FocusedNode { get; set; }
         public void ExpandAllNodes() { }
         public TreeListNode GetNodeByKeyValue(object keyValue) => null;
-        public void CollapseAllNodes() { }
         public TreeListNode GetNodeByRowHandle(int rowHandle) => null;
-        public TreeListNode GetNodeByContent(object content) => null;
         public new event TreeList.TreeListCellValueChangedEventHandler CellValueChanged;
         public event TreeList.TreeListShowingEditorEventHandler ShowingEditor;
         public event TreeList.TreeListNodeChangedEventHandler NodeChanged;

@@ -27,8 +27,6 @@ namespace Kyozy.MiniblinkNet
 
         public string URL { get; private set; }
 
-        public IReadOnlyList<object> NetFuncTargets => this.netFuncTargets;
-
         /// <summary>Binds the view to a control (its window).</summary>
         public bool Bind(Control control, bool isTransparent = false)
         {

@@ -7,11 +7,6 @@ namespace SqlSugar
 {
     public enum DbType
     {
-        MySql,
-        SqlServer,
-        Sqlite,
-        Oracle,
-        PostgreSQL,
         OceanBase
     }
 
@@ -86,7 +81,6 @@ namespace SqlSugar
     {
         public SqlSugarClient(ConnectionConfig config)
         {
-            CurrentConnectionConfig = config;
         }
 
         public SqlSugarClient(ConnectionConfig config, Action<SqlSugarClient> configAction) : this(config)
@@ -94,7 +88,6 @@ namespace SqlSugar
             configAction?.Invoke(this);
         }
 
-        public ConnectionConfig CurrentConnectionConfig { get; set; }
         public AopProvider Aop { get; } = new AopProvider();
         public AdoProvider Ado { get; } = new AdoProvider();
 

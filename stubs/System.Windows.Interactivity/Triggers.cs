@@ -230,7 +230,5 @@ namespace System.Windows.Interactivity
         public Type TriggerType { get; }
 
         public object[] Parameters { get; }
-
-        public TriggerBase Instantiate() => (TriggerBase)Activator.CreateInstance(this.TriggerType, this.Parameters);
     }
 }

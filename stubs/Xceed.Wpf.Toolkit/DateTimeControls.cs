@@ -7,17 +7,8 @@ namespace Xceed.Wpf.Toolkit
 {
     public enum TimeFormat
     {
-        Custom,
-        FullDateTime,
-        LongDate,
         LongTime,
-        MonthDay,
-        RFC1123,
-        ShortDate,
         ShortTime,
-        SortableDateTime,
-        UniversalSortableDateTime,
-        YearMonth,
     }
 
     /// <summary>Holds a DateTime? value and raises ValueChanged when it changes.</summary>
