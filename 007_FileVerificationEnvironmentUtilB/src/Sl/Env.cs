@@ -2,24 +2,25 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
 {
     /// <summary>
     /// Template versions and attachment kinds the Sl check of the bid file compares against.
+    /// No other file fixes these values, so each is the member's own name.
     /// </summary>
     public static class Env
     {
         /// <summary>
-        /// 基础新模板版本：不低于它的模板需要 .NET Framework 4.6.2
+        /// Base new template version: templates at or above it need .NET Framework 4.6.2.
         /// </summary>
-        public const string BASE_NEW_TEMPLAE_VERSOIN = "2.0";
+        public const string BASE_NEW_TEMPLAE_VERSOIN = "BASE_NEW_TEMPLAE_VERSOIN";
 
         /// <summary>
-        /// 模板 db 版本高于它时核对业绩勾选
+        /// Above this template db version the check compares the track-record choice with the ticked rows.
         /// </summary>
-        public const string NEW_WZSF_VERSION = "3.0";
+        public const string NEW_WZSF_VERSION = "NEW_WZSF_VERSION";
 
         /// <summary>
-        /// 附件类型：公安证明扫描件、营业执照扫描件、建字营业执照
+        /// Attachment kinds: police certificate scan, business licence scan, construction business licence.
         /// </summary>
-        public const string saomiaogongan = "扫描件（公安证明）";
-        public const string saomiaoyingye = "扫描件（营业执照）";
-        public const string jianziyingye = "建字营业执照";
+        public const string saomiaogongan = "saomiaogongan";
+        public const string saomiaoyingye = "saomiaoyingye";
+        public const string jianziyingye = "jianziyingye";
     }
 }

@@ -88,8 +88,8 @@ namespace FileVerification.Business
     }
 
     /// <summary>
-    /// Keys, reply code and JSON templates of the cost-platform posts (TorreTecManager). The first commit holds
-    /// only the names: keys and code hold their own name, each template is an empty JSON object the callers fill.
+    /// Keys, reply code and JSON templates of the cost-platform posts (TorreTecManager). No other file fixes
+    /// them: keys and code hold their own name, each template is an empty JSON object the callers fill.
     /// </summary>
     public static class ConstManager
     {

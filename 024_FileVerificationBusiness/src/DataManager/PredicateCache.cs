@@ -5,8 +5,8 @@ namespace FileVerification.Business
 {
     /// <summary>
     /// The element filters BidderMemberManager.UpdateMembersBidToXml passes to FirstOrDefault. The
-    /// first commit holds only their names: the group names and keys they compared against are not in
-    /// the files (like the hidden strings), so each filter matches no element until they are known.
+    /// group names and keys they compare against are in no file (like the hidden strings), so each
+    /// filter matches no element.
     /// </summary>
     public sealed class PredicateCache
     {

@@ -1,4 +1,5 @@
-// Moved here from 010 (src/ViewModel/ProjectReuseManager.cs), into the namespace its 010/011/022 callers import.
+// Reuse of one project's data in another: tab parameters, value formats, table and field matching, and the data
+// XML built from them. It stands in the namespace its 010/011/022 callers import.
 using FileVerification.Business;
 using FileVerification.Business.DataManager;
 using FileVerification.Business.TorreTec;

@@ -4,7 +4,7 @@ namespace FileVerification.Business.TxFileUpdate
 {
     /// <summary>
     /// Texts the region updates search for and write into the Tx documents.
-    /// The first commit holds only the names, so each value is the member's own name and a search for it finds nothing.
+    /// No other file fixes these texts, so each value is the member's own name and a search for it finds nothing.
     /// </summary>
     public static class ConstParams
     {
@@ -61,7 +61,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// File names, under the project folder, of the Tx documents the updates load and save.
-    /// The first commit holds only the names, so each value is the member's own name.
+    /// No other file fixes these names, so each value is the member's own name.
     /// </summary>
     public static class ConstPool
     {
@@ -73,7 +73,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// File names, under the project folder, of the Tx documents the updates load and save.
-    /// The first commit holds only the names, so each value is the member's own name.
+    /// No other file fixes these names, so each value is the member's own name.
     /// </summary>
     public static class ConstHelper
     {
@@ -90,7 +90,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// File name of the bid Tx document.
-    /// The first commit holds only the name, so the value is the member's own name.
+    /// No other file fixes this name, so the value is the member's own name.
     /// </summary>
     public static class FileNames
     {
@@ -99,7 +99,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// File name of the bid XML binder.
-    /// The first commit holds only the name, so the value is the member's own name.
+    /// No other file fixes this name, so the value is the member's own name.
     /// </summary>
     public static class BidFileName
     {
@@ -108,7 +108,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// Names of the fixed application fields the updates look up.
-    /// The first commit holds only the names, so each value is the member's own name and a search for it finds nothing.
+    /// No other file fixes these names, so each value is the member's own name and a search for it finds nothing.
     /// </summary>
     public static class FixBookMarkName
     {
@@ -121,7 +121,7 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// Bookmark names the updates look up.
-    /// The first commit holds only the names, so each value is the member's own name and a search for it finds nothing.
+    /// No other file fixes these names, so each value is the member's own name and a search for it finds nothing.
     /// </summary>
     public static class StaticText
     {
@@ -139,8 +139,8 @@ namespace FileVerification.Business.TxFileUpdate
     }
 
     /// <summary>
-    /// Embedded document pieces (base64) the updates insert. The first commit does not hold them, so
-    /// each is empty (a blank placeholder) and inserts nothing.
+    /// Embedded document pieces (base64) the updates insert. No file holds them, so each is empty
+    /// (a blank placeholder) and inserts nothing.
     /// </summary>
     public static class Base64Str
     {
@@ -150,8 +150,8 @@ namespace FileVerification.Business.TxFileUpdate
 
     /// <summary>
     /// Tx document numbers and what each stands for: its file name, the text it is checked for and the
-    /// text written. The first commit holds only the numbers the updates ask for, so each entry holds its
-    /// number in every field.
+    /// text written. No other file gives these, so the table holds only the numbers the updates ask for,
+    /// each with its number in every field.
     /// </summary>
     public static class TxNumberUtil
     {
@@ -180,8 +180,8 @@ namespace FileVerification.Business.TxFileUpdate.Pelterix
     {
         /// <summary>
         /// File name, under the project folder, of the bid price Tx document. Nested so that it
-        /// does not hide System.IO.Path from files that import this namespace. The first commit
-        /// holds only the name, so the value is the member's own name.
+        /// does not hide System.IO.Path from files that import this namespace. No other file fixes
+        /// the name, so the value is the member's own name.
         /// </summary>
         private static class Path
         {

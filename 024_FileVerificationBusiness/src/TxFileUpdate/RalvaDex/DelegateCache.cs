@@ -5,9 +5,9 @@ using TXTextControl;
 namespace FileVerification.Business.TxFileUpdate.RalvaDex
 {
     /// <summary>
-    /// Filters and keys TxFileUpdate_RalvaDex passes to LINQ. The first commit holds only their
-    /// names: the two written out here do what their names say; the bookmark names that
-    /// IsExcludedTarget compared against are not in the files, so it matches no bookmark.
+    /// Filters and keys TxFileUpdate_RalvaDex passes to LINQ. The two written out here do what
+    /// their names say; the bookmark names IsExcludedTarget compares against are in no file, so it
+    /// matches no bookmark.
     /// </summary>
     internal sealed class DelegateCache
     {

@@ -426,7 +426,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
         }
         wordEditVm.WordOperate.DynamicSwitchWord(currentPrjFile.BaseDir + documentUrl, currentPrjFile.ValidateList, templateDict, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict, false, false, null, false);
       }
-      // data.xml is written last, so it reflects the values, tables and Word switches applied
+      // FileInfo.xml is written last, so it reflects the values, tables and Word switches applied
       // above.
       ProjectFileManager.Instance.CreateDataXml(currentPrjFile);
     }
