@@ -25,7 +25,7 @@ namespace TXTextControl
             switch (streamType)
             {
                 case "AdobePDF": return Kind.Pdf;
-                case "MSWord": case "OpenXMLFormat": case "WordprocessingML": return Kind.Word;
+                case "MSWord": case "OpenXMLFormat": case "WordprocessingML": case "WordProcessingML": return Kind.Word;
                 case "RichTextFormat": case "HTMLFormat": case "PlainText": case "PlainAnsiText": return Kind.Text;
                 default: return Kind.Internal;
             }
