@@ -275,9 +275,7 @@ namespace BidVerificationCore.CheckItems
                         // still running. Any other value counts as finished.
                         if (taskStatus.ToString() == "1" || taskStatus.ToString() == "4")
                         {
-                            // Uses the project token rather than the token parameter. The two are
-                            // the same in the UrlCheck path.
-                            ResetTask(url, checkContent, this.Project.Token, curTaskInfo);
+                            ResetTask(url, checkContent, token, curTaskInfo);
                             result = false;
                         }
                         else if (taskStatus.ToString() == "0" || taskStatus.ToString() == "2")
@@ -301,7 +299,7 @@ namespace BidVerificationCore.CheckItems
                             {
                                 if (childTaskStatus.ToString() == "1" || childTaskStatus.ToString() == "4")
                                 {
-                                    ResetTask(url, checkContent, this.Project.Token, curTaskInfo);
+                                    ResetTask(url, checkContent, token, curTaskInfo);
                                     result = false;
                                     return result;
                                 }
