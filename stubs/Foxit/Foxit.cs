@@ -1,7 +1,13 @@
 // Stand-in for the Foxit PDF SDK for .NET (not served by the package registry): only the members this suite calls.
-// There is no PDF engine behind it: a document has no text, no bookmarks and no signatures; annotations
-// and saves change nothing. Members hold their values and do nothing more.
+// Load opens the file with PdfPig (served): pages give their text and each character's box, and bookmarks whose
+// target is a page of the document (a destination or a GoTo action) give that page. A document has no signatures;
+// annotations and saves change nothing.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.Outline;
 
 namespace foxit.common
 {
@@ -59,21 +65,16 @@ namespace foxit.pdf.objects
     {
         public enum Type
         {
-            e_InvalidType = 0,
-            e_Boolean = 1,
-            e_Number = 2,
             e_String = 3,
             e_Name = 4,
-            e_Array = 5,
-            e_Dictionary = 6,
             e_Stream = 7,
-            e_Null = 8,
             e_Reference = 9
         }
 
+        /// <summary>The stand-in holds no object: none of the types.</summary>
         public new Type GetType()
         {
-            return Type.e_Null;
+            return default;
         }
 
         public PDFObject GetDirectObject()
@@ -138,9 +139,17 @@ namespace foxit.pdf.actions
             e_TypeGoto = 1
         }
 
+        /// <summary>0-based page the action goes to, -1 for none.</summary>
+        internal readonly int PageIndex;
+
+        internal Action(int pageIndex)
+        {
+            PageIndex = pageIndex;
+        }
+
         public new Type GetType()
         {
-            return Type.e_TypeUnknown;
+            return PageIndex >= 0 ? Type.e_TypeGoto : Type.e_TypeUnknown;
         }
 
         public void Dispose()
@@ -150,9 +159,16 @@ namespace foxit.pdf.actions
 
     public class Destination : IDisposable
     {
+        private readonly int pageIndex;
+
+        internal Destination(int pageIndex)
+        {
+            this.pageIndex = pageIndex;
+        }
+
         public int GetPageIndex(PDFDoc document)
         {
-            return -1;
+            return pageIndex;
         }
 
         public void Dispose()
@@ -162,13 +178,13 @@ namespace foxit.pdf.actions
 
     public class GotoAction : Action
     {
-        public GotoAction(Action action)
+        public GotoAction(Action action) : base(action.PageIndex)
         {
         }
 
         public Destination GetDestination()
         {
-            return null;
+            return PageIndex >= 0 ? new Destination(PageIndex) : null;
         }
     }
 }
@@ -240,10 +256,10 @@ namespace foxit.pdf
     {
         public enum SaveFlags
         {
-            e_SaveFlagNormal = 0,
-            e_SaveFlagIncremental = 1,
             e_SaveFlagNoOriginal = 2
         }
+
+        private PdfDocument document;
 
         public PDFDoc(string path)
         {
@@ -252,19 +268,48 @@ namespace foxit.pdf
 
         public string Path { get; }
 
+        /// <summary>Opens the file; 0 when it opens, 1 (file error) or 2 (format error) when not.</summary>
         public int Load(byte[] password)
         {
-            return 0;
+            byte[] bytes;
+            try
+            {
+                bytes = File.ReadAllBytes(Path);
+            }
+            catch (Exception)
+            {
+                return 1;
+            }
+
+            try
+            {
+                var options = new ParsingOptions { Password = password == null ? null : Encoding.UTF8.GetString(password) };
+                document = PdfDocument.Open(bytes, options);
+                return 0;
+            }
+            catch (Exception)
+            {
+                return 2;
+            }
         }
 
+        /// <summary>The page at the 0-based index; throws when the document is not loaded or has no such page.</summary>
         public PDFPage GetPage(int index)
         {
-            return new PDFPage();
+            if (document == null)
+            {
+                throw new InvalidOperationException("The document is not loaded.");
+            }
+
+            return new PDFPage(document.GetPage(index + 1));
         }
 
+        /// <summary>The outline's root; a document that is not loaded or has no outline has a root without children.</summary>
         public Bookmark GetRootBookmark()
         {
-            return new Bookmark();
+            Bookmarks bookmarks = null;
+            document?.TryGetBookmarks(out bookmarks);
+            return new Bookmark(null, -1, bookmarks?.Roots ?? new BookmarkNode[0]);
         }
 
         public int GetSignatureCount()
@@ -294,6 +339,13 @@ namespace foxit.pdf
             e_ParsePageNormal = 0
         }
 
+        internal readonly UglyToad.PdfPig.Content.Page Page;
+
+        internal PDFPage(UglyToad.PdfPig.Content.Page page)
+        {
+            Page = page;
+        }
+
         public int StartParse(int flags, PauseCallback pause, bool is_reparse)
         {
             return 0;
@@ -314,6 +366,10 @@ namespace foxit.pdf
         public RectF char_outbox = new RectF();
     }
 
+    /// <summary>
+    /// A page's text in the order it is drawn, "\r\n" where a letter leaves the line of the one before;
+    /// character i of the text has the box of GetCharInfo(i) (an empty box for the line breaks).
+    /// </summary>
     public class TextPage : IDisposable
     {
         public enum Flags
@@ -321,23 +377,45 @@ namespace foxit.pdf
             e_ParseTextNormal = 0
         }
 
+        private readonly StringBuilder text = new StringBuilder();
+        private readonly List<TextPageCharInfo> chars = new List<TextPageCharInfo>();
+
         public TextPage(PDFPage page, int flags)
         {
+            UglyToad.PdfPig.Content.Letter previous = null;
+            foreach (var letter in page.Page.Letters)
+            {
+                if (previous != null && Math.Abs(letter.StartBaseLine.Y - previous.StartBaseLine.Y) > letter.PointSize / 2)
+                {
+                    text.Append("\r\n");
+                    chars.Add(new TextPageCharInfo());
+                    chars.Add(new TextPageCharInfo());
+                }
+
+                var box = letter.GlyphRectangle;
+                foreach (var c in letter.Value)
+                {
+                    text.Append(c);
+                    chars.Add(new TextPageCharInfo { char_outbox = new RectF((float)box.Left, (float)box.Bottom, (float)box.Right, (float)box.Top) });
+                }
+
+                previous = letter;
+            }
         }
 
         public int GetCharCount()
         {
-            return 0;
+            return text.Length;
         }
 
         public string GetChars(int start, int count)
         {
-            return string.Empty;
+            return text.ToString(start, Math.Min(count, text.Length - start));
         }
 
         public TextPageCharInfo GetCharInfo(int char_index)
         {
-            return new TextPageCharInfo();
+            return chars[char_index];
         }
 
         public void Dispose()
@@ -345,36 +423,54 @@ namespace foxit.pdf
         }
     }
 
+    /// <summary>
+    /// One outline entry: entry <c>index</c> of the entries on its level (-1 for the root), with its children.
+    /// Past the last entry of a level it is empty.
+    /// </summary>
     public class Bookmark : IDisposable
     {
+        private readonly IReadOnlyList<BookmarkNode> level;
+        private readonly int index;
+        private readonly IReadOnlyList<BookmarkNode> children;
+
+        internal Bookmark(IReadOnlyList<BookmarkNode> level, int index, IReadOnlyList<BookmarkNode> rootChildren = null)
+        {
+            this.level = level;
+            this.index = index;
+            children = rootChildren ?? Node?.Children ?? new BookmarkNode[0];
+        }
+
+        private BookmarkNode Node => index >= 0 && index < level.Count ? level[index] : null;
+
         public bool IsEmpty()
         {
-            return true;
+            return index >= 0 && Node == null;
         }
 
         public string GetTitle()
         {
-            return string.Empty;
+            return Node?.Title ?? string.Empty;
         }
 
         public bool HasChild()
         {
-            return false;
+            return children.Count > 0;
         }
 
         public Bookmark GetFirstChild()
         {
-            return null;
+            return new Bookmark(children, 0);
         }
 
         public Bookmark GetNextSibling()
         {
-            return null;
+            return index < 0 ? null : new Bookmark(level, index + 1);
         }
 
+        /// <summary>A GoTo action to the entry's page where it targets a page of the document, else an action of no known type.</summary>
         public actions.Action GetAction()
         {
-            return null;
+            return new actions.Action(Node is DocumentBookmarkNode node ? node.PageNumber - 1 : -1);
         }
 
         public void Dispose()

@@ -1,6 +1,13 @@
 // Stand-in for iTextSharp.text.pdf.parser (text extraction, missing from the served LGPL port):
-// Vector and LineSegment do their plain maths; PdfReaderContentParser hands the strategy no text.
+// Vector and LineSegment do their plain maths; PdfReaderContentParser reads the page with PdfPig (served)
+// and hands the listener each letter in the order it is drawn, with its baseline and its box's top and
+// bottom as ascent and descent lines.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using PigDocument = UglyToad.PdfPig.PdfDocument;
+using UglyToad.PdfPig.Content;
 
 namespace iTextSharp.text.pdf.parser
 {
@@ -65,14 +72,16 @@ namespace iTextSharp.text.pdf.parser
         private readonly LineSegment descentLine;
         private readonly float singleSpaceWidth;
 
-        public TextRenderInfo(string text, LineSegment baseline, LineSegment ascentLine, LineSegment descentLine, float singleSpaceWidth)
+        internal TextRenderInfo(Letter letter, float singleSpaceWidth)
         {
-            this.text = text;
-            this.baseline = baseline;
-            this.ascentLine = ascentLine;
-            this.descentLine = descentLine;
+            text = letter.Value;
+            baseline = new LineSegment(Point(letter.StartBaseLine), Point(letter.EndBaseLine));
+            ascentLine = new LineSegment(Point(letter.GlyphRectangle.TopLeft), Point(letter.GlyphRectangle.TopRight));
+            descentLine = new LineSegment(Point(letter.GlyphRectangle.BottomLeft), Point(letter.GlyphRectangle.BottomRight));
             this.singleSpaceWidth = singleSpaceWidth;
         }
+
+        private static Vector Point(UglyToad.PdfPig.Core.PdfPoint point) => new Vector((float)point.X, (float)point.Y, 1);
 
         public string GetText() => text;
 
@@ -95,12 +104,13 @@ namespace iTextSharp.text.pdf.parser
         public virtual void RenderText(TextRenderInfo renderInfo)
         {
         }
-
-        public virtual string GetResultantText() => string.Empty;
     }
 
     public class PdfReaderContentParser
     {
+        // The reader's file opened with PdfPig, once for each reader.
+        private static readonly ConditionalWeakTable<PdfReader, PigDocument> Documents = new ConditionalWeakTable<PdfReader, PigDocument>();
+
         private readonly PdfReader reader;
 
         public PdfReaderContentParser(PdfReader reader)
@@ -108,7 +118,49 @@ namespace iTextSharp.text.pdf.parser
             this.reader = reader;
         }
 
-        /// <summary>Reads no page content: the listener is handed back without any text.</summary>
-        public E ProcessContent<E>(int pageNumber, E renderListener) where E : IRenderListener => renderListener;
+        /// <summary>
+        /// Hands the listener each letter of the 1-based page; a page the document doesn't have gives none.
+        /// A letter's single space width is that of a space drawn on the page in the same font and size, else 0.
+        /// </summary>
+        public E ProcessContent<E>(int pageNumber, E renderListener) where E : IRenderListener
+        {
+            var document = Documents.GetValue(reader, Open);
+            if (pageNumber < 1 || pageNumber > document.NumberOfPages)
+            {
+                return renderListener;
+            }
+
+            var letters = document.GetPage(pageNumber).Letters;
+            var spaceWidths = new Dictionary<(string, double), float>();
+            foreach (var space in letters.Where(l => l.Value == " "))
+            {
+                spaceWidths[(space.FontName, space.PointSize)] = (float)space.Width;
+            }
+
+            foreach (var letter in letters)
+            {
+                spaceWidths.TryGetValue((letter.FontName, letter.PointSize), out var spaceWidth);
+                renderListener.RenderText(new TextRenderInfo(letter, spaceWidth));
+            }
+
+            return renderListener;
+        }
+
+        private static PigDocument Open(PdfReader reader)
+        {
+            var file = reader.SafeFile;
+            try
+            {
+                file.ReOpen();
+                file.Seek(0);
+                var bytes = new byte[file.Length];
+                file.ReadFully(bytes);
+                return PigDocument.Open(bytes);
+            }
+            finally
+            {
+                file.Close();
+            }
+        }
     }
 }

@@ -1,38 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.util;
 using System.Windows.Input;
+using FileVerification.Model;
 using FileVerification.WPFBase.KeyInput;
 using FileVerification.WPFBase.Word;
-using iTextSharp.text.pdf.parser;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Xunit;
 
 namespace FileVerification.Tests.WPFBase
 {
     public class PdfKeywordAndGestureTests
     {
-        private static TextRenderInfo Chunk(string text, float x, float y)
-        {
-            var baseline = new LineSegment(new Vector(x, y, 1), new Vector(x + 10, y, 1));
-            var ascent = new LineSegment(new Vector(x, y + 10, 1), new Vector(x + 10, y + 10, 1));
-            var descent = new LineSegment(new Vector(x, y - 2, 1), new Vector(x + 10, y - 2, 1));
-            return new TextRenderInfo(text, baseline, ascent, descent, 3);
-        }
-
         [Fact]
-        public void KeywordSpreadOverChunksIsFoundAtItsFirstChunkInReadingOrder()
+        public void MustBuildBookmarkPointsAtItsTitleTextOnTheFirstPageThatHoldsIt()
         {
-            var strategy = new LocationTextExtractionStrategyEx();
-            // Rendered out of order: the lower line and the end of the title come first.
-            strategy.RenderText(Chunk("第一章", 100, 650));
-            strategy.RenderText(Chunk("章", 120, 700));
-            strategy.RenderText(Chunk("一", 110, 700));
-            strategy.RenderText(Chunk("第", 100, 700));
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            var document = new Document(PageSize.A4);
+            var writer = PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));
+            document.Open();
+            var font = BaseFont.CreateFont("STSong-Light", "UniGB-UCS2-H", BaseFont.NOT_EMBEDDED);
+            // Page 1 holds the chapter title; on page 2 the end of "一、总则" is drawn before its start.
+            foreach (var texts in new[] { new[] { ("第一章", 100f) }, new[] { ("则", 136f), ("一、总", 100f) } })
+            {
+                document.NewPage();
+                var content = writer.DirectContent;
+                content.BeginText();
+                content.SetFontAndSize(font, 12);
+                foreach (var (text, x) in texts)
+                {
+                    content.ShowTextAligned(Element.ALIGN_LEFT, text, x, 700, 0);
+                }
+                content.EndText();
+            }
+            document.Close();
+            var chapter = new NullValueDictionary<string, object> { { "Title", "第一章" }, { "Page", "1 XYZ 0 800 0" } };
+            var configs = new List<WordTemplateConfigInfo>
+            {
+                new WordTemplateConfigInfo { Idx = 1, Name = "第一章", IsBuildBookMark = true },
+                new WordTemplateConfigInfo { Idx = 2, ParentIdx = 1, Name = "总则", IsBuildBookMark = true, IsMustBuildBookMark = true },
+            };
+            var reader = new PdfReader(path);
+            try
+            {
+                PdfOperate.SetKidBookmark(reader, 0, 0, chapter, configs, "1",
+                    new Dictionary<string, INullValueDictionary<string, object>> { { "1", chapter } }, new Dictionary<string, string>());
+            }
+            finally
+            {
+                reader.Close();
+                File.Delete(path);
+            }
 
-            strategy.SearchKeywords("第 一章");
-
-            var found = Assert.Single(strategy.TextLocationInfo);
-            Assert.Equal("100,710,1", found.TopLeft.ToString());
-
-            strategy.SearchKeywords("第二章");
-            Assert.Empty(strategy.TextLocationInfo);
+            var kid = Assert.Single((List<INullValueDictionary<string, object>>)chapter["Kids"]);
+            Assert.Equal("总则", kid["Title"]);
+            // "<page> <x>,<y> XYZ": the top-left corner of 总, the third 12-point character of the line at 700.
+            var page = kid["Page"].ToString().Split(' ', ',');
+            Assert.Equal("2", page[0]);
+            Assert.InRange(decimal.Parse(page[1]), 123m, 125m);
+            Assert.InRange(decimal.Parse(page[2]), 705m, 714m);
         }
 
         [Fact]
