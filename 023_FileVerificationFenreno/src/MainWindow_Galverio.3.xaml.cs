@@ -48,8 +48,8 @@ namespace FileVerification.Fenreno
             if (sheet.Rows[rowindex][0].Value.ToString().Replace("\n", "") != "检验项目" ||
                 sheet.Rows[rowindex][1].Value.ToString().Replace("\n", "") != "序号" ||
                 sheet.Rows[rowindex][2].Value.ToString().Replace("\n", "") != "检验方法名称" ||
-                sheet.Rows[rowindex][3].Value.ToString().Replace("\n", "") != "标准中方法章条号\n（无方法标准需填写）" ||
-                sheet.Rows[rowindex][4].Value.ToString().Replace("\n", "") != "调整后方法章条号\n（仅经合理性分析调整的需填写）" ||
+                sheet.Rows[rowindex][3].Value.ToString().Replace("\n", "") != "标准中方法章条号（无方法标准需填写）" ||
+                sheet.Rows[rowindex][4].Value.ToString().Replace("\n", "") != "调整后方法章条号（仅经合理性分析调整的需填写）" ||
                 sheet.Rows[rowindex][5].Value.ToString().Replace("\n", "") != "分析方法出具状态" ||
                 sheet.Rows[rowindex][6].Value.ToString().Replace("\n", "") != "调整理由" ||
                 sheet.Rows[rowindex][7].Value.ToString().Replace("\n", "") != "检测依据技术要求" ||
