@@ -3,7 +3,7 @@
 // check at 127.0.0.1:8080, which stubs/UrlCheckServer stands in for). The checks are polled, as they are meant to
 // be, until every bidder's items have a result or ten rounds have passed; each bidder's results are then printed.
 // Arguments: the tender package (施工电子招标正文/…ZB.xml and …ZB.pdf), then one package a bidder
-// (施工电子投标正文/…TB.xml and …TB.pdf).
+// (施工电子投标正文/…TB.xml and …TB.pdf, and the bill 工程量清单/<file>.xml, whose 投标-投标总价 Project reads).
 using System;
 using System.Linq;
 using BidVerificationCore.ProjectManage;
