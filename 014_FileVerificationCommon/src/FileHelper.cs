@@ -614,13 +614,12 @@ namespace FileVerification.Common
             string extension = Path.GetExtension(fileName);
             if (!string.IsNullOrEmpty(extension))
             {
-                // The extension is prefixed with "(*" so only tokens of that form match, e.g.
-                // "(*.pdf" from a lowercased part split on ';'.
-                var extensionLower = "(*" + extension.ToLower();
-                return extensions.Any(x => x.Split(';').Contains(extensionLower));
+                // A pattern "*.ext" of a lowercased part split on ';' takes that extension; "*.*" takes any file.
+                var extensionLower = "*" + extension.ToLower();
+                return extensions.Any(x => x.Split(';').Select(p => p.Trim()).Any(p => p == "*.*" || p == extensionLower));
             }
             else
-                return false;
+                return extensions.Any(x => x.Split(';').Any(p => p.Trim() == "*.*"));
         }
 
         /// <summary>

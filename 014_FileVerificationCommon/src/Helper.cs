@@ -2252,27 +2252,6 @@ namespace FileVerification.Common
         }
 
         /// <summary>
-        /// 文件扩展名符合打开对话框的过滤串（"说明|*.pdf;*.docx|..."，*.* 放行一切）
-        /// </summary>
-        public static bool CheckExtension(this string fileName, string filter)
-        {
-            if (string.IsNullOrEmpty(filter))
-                return true;
-            string ext = System.IO.Path.GetExtension(fileName ?? string.Empty).ToLower();
-            string[] parts = filter.Split('|');
-            for (int i = 1; i < parts.Length; i += 2)
-            {
-                foreach (string pattern in parts[i].Split(';'))
-                {
-                    string p = pattern.Trim().ToLower();
-                    if (p == "*.*" || p == "*" + ext)
-                        return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>
         /// 同一目录下换成另一个文件名
         /// </summary>
         public static string ChangeFileName(this string path, string newFileName)

@@ -269,7 +269,7 @@ namespace FileVerification.GtPostTool.UserControl
             {
                 // A chosen file whose extension doesn't fit the filter is treated like a cancelled
                 // dialog.
-                if (!dialog.FileName.CheckExtension(dialog.Filter))
+                if (!FileHelper.CheckExtension(dialog.FileName, dialog.Filter))
                 {
                     // The ref argument is always overwritten: with the chosen path on success, or
                     // with an empty string otherwise.
@@ -294,7 +294,7 @@ namespace FileVerification.GtPostTool.UserControl
             dialog.Filter = filter;
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (!dialog.FileName.CheckExtension(dialog.Filter))
+                if (!FileHelper.CheckExtension(dialog.FileName, dialog.Filter))
                 {
                     // An empty string means either cancelled or wrong extension; callers can't
                     // tell which.
