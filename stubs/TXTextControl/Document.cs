@@ -38,7 +38,6 @@ namespace TXTextControl
         public ParagraphFormat Format { get; set; } = new ParagraphFormat();
         public ListFormat ListFormat { get; set; } = new ListFormat();
         public string FormattingStyle { get; set; }
-        public bool IsTableCell { get; set; }
         public int StartLine { get; set; }
         public void Select() { }
     }
@@ -143,16 +142,11 @@ namespace TXTextControl
     {
         public int ID { get; set; }
         public int Id { get => ID; set => ID = value; }
-        public int NestedLevel { get; set; }
         public TableCellCollection Cells { get; } = new TableCellCollection();
         public TableRowCollection Rows { get; } = new TableRowCollection();
         public TableColumnCollection Columns { get; } = new TableColumnCollection();
-        public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
-        public bool CanSplit { get; set; }
-        public object Tag { get; set; }
         public void Select() { }
         public void Select(int startRow, int startColumn, int stopRow, int stopColumn) { }
-        public bool SplitTable(TableAddPosition position) => false;
         public bool MergeCells() => false;
         public bool CanMergeCells { get; set; }
         public bool CanSplitCells { get; set; }
@@ -199,8 +193,6 @@ namespace TXTextControl
         public PageSize PageSize { get; set; } = new PageSize();
         public bool Landscape { get; set; }
         public int Columns { get; set; }
-        public bool RestartPageNumbering { get; set; }
-        public int StartPageNumber { get; set; }
     }
 
     public class Line
@@ -249,7 +241,6 @@ namespace TXTextControl
         public PageNumberField(int startNumber, NumberFormat numberFormat) { StartNumber = startNumber; NumberFormat = numberFormat; }
         public int StartNumber { get; set; }
         public NumberFormat NumberFormat { get; set; }
-        public bool ShowNumberOfPages { get; set; }
     }
 
     public class PageNumberFieldCollection : FieldCollection<PageNumberField> { }
@@ -263,13 +254,11 @@ namespace TXTextControl
         public ApplicationFieldCollection ApplicationFields { get; } = new ApplicationFieldCollection();
         public TableCollection Tables { get; } = new TableCollection();
         public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
-        public int Distance { get; set; }
         public LineCollection Lines { get; } = new LineCollection();
         public PageNumberFieldCollection PageNumberFields { get; } = new PageNumberFieldCollection();
         public ImageCollection Images { get; } = new ImageCollection();
         public DocumentTargetCollection DocumentTargets { get; } = new DocumentTargetCollection();
         public void Activate() { }
-        public void Deactivate() { }
         readonly DocumentContent content = new DocumentContent();
         string text = "";
         public void Load(string data, StreamType streamType) => text = content.Load(data, streamType);
@@ -282,7 +271,6 @@ namespace TXTextControl
     {
         public FormattingStyle(string name) { Name = name; }
         public string Name { get; set; }
-        public string BaseStyle { get; set; }
         public ParagraphFormat ParagraphFormat { get; set; } = new ParagraphFormat();
     }
 
@@ -355,7 +343,6 @@ namespace TXTextControl
         public Image(System.IO.Stream stream) { }
         public string FileName { get; set; }
         public System.Drawing.Image ImageObject { get; set; }
-        public ImageSaveMode SaveMode { get; set; }
         public int HorizontalScaling { get; set; } = 100;
         public int VerticalScaling { get; set; } = 100;
         public int ExportMaxResolution { get; set; }
@@ -381,9 +368,6 @@ namespace TXTextControl
     {
         public ApplicationFieldFormat ApplicationFieldFormat { get; set; }
         public string[] ApplicationFieldTypeNames { get; set; }
-        public bool LoadImages { get; set; } = true;
-        public bool LoadHypertextLinks { get; set; } = true;
-        public System.Text.Encoding DefaultStreamEncoding { get; set; }
         public PageMargins PageMargins { get; set; }
         public PageSize PageSize { get; set; }
         public string DocumentTitle { get; set; }
@@ -393,11 +377,6 @@ namespace TXTextControl
     {
         public string Author { get; set; }
         public string DocumentTitle { get; set; }
-        public string DocumentSubject { get; set; }
-        public string Creator { get; set; }
-        public string MasterPassword { get; set; }
-        public string UserPassword { get; set; }
-        public string[] DocumentKeywords { get; set; }
         public int ImageCompressionQuality { get; set; }
         public int ImageExportFilterIndex { get; set; }
         public int ImageMaxResolution { get; set; }

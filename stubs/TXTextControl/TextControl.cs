@@ -1,6 +1,7 @@
 // Stand-in for TX Text Control (document engine, not served): TextControl (the WinForms editor). It holds the
 // loaded text in memory and its collections as plain values; no document is laid out. Loading and saving
-// go through DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text).
+// go through DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text);
+// each Load raises DocumentLoaded when it is done, as the engine does.
 using System;
 
 namespace TXTextControl
@@ -35,13 +36,13 @@ namespace TXTextControl
 
         readonly DocumentContent content = new DocumentContent();
         public void Load(string data, StreamType streamType) => Load(data, streamType, null);
-        public void Load(string data, StreamType streamType, LoadSettings settings) => Text = content.Load(data, streamType);
+        public void Load(string data, StreamType streamType, LoadSettings settings) { Text = content.Load(data, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
         public void Load(System.IO.Stream stream, StreamType streamType) => Load(stream, streamType, null);
-        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) => Text = content.Load(stream, streamType);
+        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) { Text = content.Load(stream, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
         public void Load(byte[] data, BinaryStreamType streamType) => Load(data, streamType, null);
-        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Text = content.Load(data, streamType);
+        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) { Text = content.Load(data, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
         public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
-        public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Text = data; }
+        public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Text = data; DocumentLoaded?.Invoke(this, EventArgs.Empty); }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
         public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType));
@@ -65,7 +66,6 @@ namespace TXTextControl
             string.IsNullOrEmpty(text) ? -1 : (Text ?? "").IndexOf(text, Math.Max(0, Math.Min(start, (Text ?? "").Length)), (options & FindOptions.MatchCase) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
         public void Select(int start, int length) => Selection = new Selection(start, length) { Text = Selection.Text };
         public void SelectAll() { }
-        public void ResetContents() => Text = "";
         public void Clear() => Text = "";
         public override void Refresh() { }
         public bool Undo() => false;

@@ -55,7 +55,6 @@ namespace TXTextControl
         public MiniToolbarButton ShowMiniToolbar { get; set; }
         public StatusBar StatusBar { get; set; }
         public RulerBar RulerBar { get; set; }
-        public RulerBar VerticalRulerBar { get; set; }
         public ButtonBar ButtonBar { get; set; }
         public Windows.Forms.Ribbon.Ribbon Ribbon { get; set; }
         public System.Windows.Forms.Control TableControl { get; } = new System.Windows.Forms.Control();
