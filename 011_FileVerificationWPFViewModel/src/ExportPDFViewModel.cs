@@ -164,6 +164,7 @@ namespace FileVerification.WPF.ViewModel
                 // The file is written under the application directory and named after the project
                 // ID, so each run for the same project overwrites the previous PDF.
                 string pdfFilePath = AppDomain.CurrentDomain.BaseDirectory + "ScbTemp\\" + CurrentProjectInfo.ProjectID + ".pdf";
+                Directory.CreateDirectory(Path.GetDirectoryName(pdfFilePath));
                 var view = GetVM<WordEditViewModel>(false);
                 // Word content is refreshed before conversion only when the project is marked as
                 // needing it; otherwise the existing templates are converted as they are.

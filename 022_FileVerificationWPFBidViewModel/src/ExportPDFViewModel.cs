@@ -300,6 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             // copy is deleted first, so an existing file after generation can only be the new
             // output.
             string file = AppDomain.CurrentDomain.BaseDirectory + @"project\" + CurrentProjectInfo.ProjectID + @"\ExportPdfClient\bidInvitationDocuments.pdf";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
 
             if (File.Exists(file))
             {

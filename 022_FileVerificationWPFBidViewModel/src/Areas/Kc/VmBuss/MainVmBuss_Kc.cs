@@ -73,6 +73,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
         {
             // Saving the config writes ProjectDataFile.xml under BaseDir, so BaseDir must end with
             // a separator.
+            Directory.CreateDirectory(bidderFile.BaseDir + "Project\\");
             bidderFile.XElementConfig.Save(bidderFile.BaseDir + "Project\\ProjectDataFile.xml");
 
             //重置数据是否有修改的标识
