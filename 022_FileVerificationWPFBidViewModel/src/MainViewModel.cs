@@ -772,12 +772,13 @@ namespace FileVerification.WPF.Bid.ViewModel
         {
             BidderFileInfo _prePF = ProjectFileManager.CurrentBidderFileInfo;
             // Replacing the current project here means every CurrentProjectInfo read below refers
-            // to the new, empty project, including the ProjectID used for the temp folder.
+            // to the new, empty project, including the BaseDir the package is unpacked into.
             ProjectFileManager.CurrentBidderFileInfo = new BidderFileInfo(false);
 
-            // The package is copied and unpacked under BaseDirectory\Temp\<ProjectID>\. Copying
+            // The package is copied and unpacked into the project's tender-data folder, where
+            // ProjectFileUtils.GetZbPdfFile reads it and the saved archive carries it. Copying
             // with overwrite true lets the same package be imported again.
-            string _baseDir = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + CurrentProjectInfo.ProjectID + "\\";
+            string _baseDir = CurrentProjectInfo.BaseDir + ProjectFileUtils.ZbDataDirName + "\\";
             Directory.CreateDirectory(_baseDir);
 
             try
@@ -1411,7 +1412,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 // The update is built into a fresh BidderFileInfo with its own working directory.
                 // CurrentProjectInfo stays untouched until the swap further down.
                 _newPrjFile = new BidderFileInfo(false);
-                string _baseDir = _newPrjFile.BaseDir + "\\Temp\\" ;
+                string _baseDir = _newPrjFile.BaseDir + ProjectFileUtils.ZbDataDirName + "\\";
                 Directory.CreateDirectory(_baseDir);
 
                 try
@@ -1476,7 +1477,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         {
                             _tenderXml.Load(FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss.MainVmBuss_JaltaLin.GetZbXmlFile(_baseDir));
                         }
-                        else if (_fileExt.EndsWith(Constants.FjKcFileExt))
+                        else if (_fileExt.EndsWith(Constants.FjKcTxFileExt))
                         {
                             _tenderXml.Load(FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss.MainVmBuss_Kc.GetZbXmlFile(_baseDir));
                         }

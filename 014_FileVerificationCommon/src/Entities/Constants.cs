@@ -729,11 +729,12 @@ namespace FileVerification.Common.Entities
     public const string FjJlTxFileExt2 = ".FJJLTX";
     public const string FjJlZFgysDyFileExt = "FjJlZFgysDyFileExt";
     public const string FjKcDyFileExt = ".KCTXDY";
-    public const string FjKcFileExt = ".KCTXTX";
-    public const string FjKcFileExt2 = ".KCTXTX";
+    public const string FjKcFileExt = ".FJKCDATA";
+    public const string FjKcFileExt2 = ".FJKCDATA";
     public const string FjKcSjDyFileExt = ".KCSJDY";
     public const string FjKcSjFileExt = ".KCSJTX";
     public const string FjKcSjFileExt2 = ".KCSJTX";
+    public const string FjKcTxFileExt = ".KCTXTX";
     public const string FjPelterixZgysDyFileExt = ".PELTERIXZGYSDY";
     public const string FjPelterixZgysFileExt = ".PELTERIXZGYSTX";
     public const string FjPelterixZgysFileExt2 = ".PELTERIXZGYSTX";

@@ -25,6 +25,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Common
     public class ProjectFileUtils
     {
         /// <summary>
+        /// 招标文件数据包解压目录（项目目录下）
+        /// </summary>
+        public const string ZbDataDirName = "招标文件_AutoGenerate";
+
+        /// <summary>
         /// 获取招标文件 PDF 文件绝对路径
         /// </summary>
         /// <param name="prjFile"></param>
@@ -33,9 +38,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Common
         {
             //解压 Zb.zip 文件，得到 招标的 xml 文件
             string zbFilePath = "";
-            // Path.Combine gets a single element, so it only returns BaseDir with
-            // "招标文件_AutoGenerate" appended; BaseDir must already end in a separator.
-            var zbTempDir = Path.Combine(new string[] { prjFile.BaseDir + "招标文件_AutoGenerate" });
+            // The folder of the project (so the saved archive carries it) that 新建 and 更新 unpack the
+            // tender package into. It ends in a separator, as the region readers join their
+            // subfolders to it the way those unpacking calls pass it.
+            var zbTempDir = prjFile.BaseDir + ZbDataDirName + "\\";
 
             // Each known template type has its own locator for the tender XML; any other type
             // falls back to unzipping Zb.zip in the same folder. Each case also names the type that

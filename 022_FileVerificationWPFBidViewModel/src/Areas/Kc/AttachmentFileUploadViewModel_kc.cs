@@ -326,8 +326,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         fileInfo.FileFormat = Path.GetExtension(csvFilePath).Trim('.').ToUpper();
                         fileInfo.FileName = Path.GetFileNameWithoutExtension(csvFilePath);
                         fileInfo.CanChangeFileType = false;
-                        // Only matched items are written into the document data.
-                        var billData = dataSrc.Where(t => t.IsMatch == SpecialChar.SpecialCharCheck).ToList();
+                        // The differing items (the same mark as the checks above) are handed on
+                        // as UpdateDataFromTbqd's notMathchInfos, whose bill values are taken.
+                        var billData = dataSrc.Where(t => t.IsMatch == SpecialChar.SpecialCharX).ToList();
                         //更新word/开标一览表中相关数据
                         BillFileOperator_RalvaDex.UpdateDataFromTbqd(CurrentProjectInfo, detailInfo, billData);
 
@@ -336,7 +337,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         list.Add(WordEditVmBuss_RalvaDex.GetBidPriceTable(CurrentProjectInfo));
                         list.Add(WordeEditVmBussBase.GetAttachFileTable(CurrentProjectInfo, ""));
 
-                        // Field text is prepared only when matched items were written. This
+                        // Field text is prepared only when differing items were written. This
                         // happens before the tables are pushed.
                         if (billData.Count > 0)
                         {

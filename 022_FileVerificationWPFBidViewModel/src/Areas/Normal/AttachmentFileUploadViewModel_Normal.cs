@@ -111,11 +111,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal
                 }
 
                 // The copy keeps the source file name, which is why the name-based duplicate check
-                // above matters.
+                // above matters. It lies in the attachment folder's root, so the recorded folder
+                // (relative to AttachmentDir) is empty.
                 FileHelper.FileCopy(filePath, attachmentDir + Path.GetFileName(filePath));
 
                 fileInfo.IsValueChange = true;
-                fileInfo.FilePath = ".pdf";
+                fileInfo.FilePath = "";
                 fileInfo.FileFormat = Path.GetExtension(filePath).Trim('.').ToUpper();
                 fileInfo.FileName = Path.GetFileNameWithoutExtension(filePath);
                 // Once a file is attached, the type of the row is locked.

@@ -410,19 +410,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
 
                     if (tmpCheckBillFileDataInfoList != null && tmpCheckBillFileDataInfoList.Count > 0)
                     {
-                        // Rows with IsCheckBillOfBeforeImporting set that still read "通过" stop the
-                        // import with an error naming that row, before any file is copied or data
-                        // is changed.
-                        var fail = tmpCheckBillFileDataInfoList.Where(t => t.IsCheckBillOfBeforeImporting && t.IsMatch == "通过").FirstOrDefault();
+                        // Rows with IsCheckBillOfBeforeImporting set that the bill reader marked as
+                        // differing (SpecialChar) stop the import with an error naming that row,
+                        // before any file is copied or data is changed.
+                        var fail = tmpCheckBillFileDataInfoList.Where(t => t.IsCheckBillOfBeforeImporting && t.IsMatch == SpecialChar.SpecialCharX).FirstOrDefault();
                         if (fail != null)
                         {
                             base.MessageBoxService.Error($"{fail.Name}所属标段在引入的工程量清单中不存在，请检查引入的工程量清单文件！");
                             return;
                         }
-                        // When no row reads "通过" the data is applied without showing the
+                        // When no row differs the data is applied without showing the
                         // comparison dialog; otherwise the user must accept it, and anything but
                         // true from the dialog leaves the project untouched.
-                        if (!tmpCheckBillFileDataInfoList.Any(t => t.IsMatch == "通过"))
+                        if (!tmpCheckBillFileDataInfoList.Any(t => t.IsMatch == SpecialChar.SpecialCharX))
                         {
                             updateBidPrice = true;
                         }
@@ -460,9 +460,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                         fileInfo.FileName = Path.GetFileNameWithoutExtension(bulkEnginFileFullPath);
                         fileInfo.CanChangeFileType = false;
 
-                        // Only rows marked "通过" are passed on, so an empty list still updates the
-                        // bid from detailInfo but skips the extra table and field refresh below.
-                        var checkedData = tmpCheckBillFileDataInfoList.Where(t => t.IsMatch == "通过").ToList();
+                        // Only the differing rows are passed on (their bill values are taken), so
+                        // an empty list still updates the bid from detailInfo but skips the extra
+                        // table and field refresh below.
+                        var checkedData = tmpCheckBillFileDataInfoList.Where(t => t.IsMatch == SpecialChar.SpecialCharX).ToList();
                         BillFileOperator_RalvaDex.UpdateDataFromTbqd(CurrentProjectInfo, detailInfo, checkedData);
                         var tables = new List<WordDataTable>();
                         // UpdateDataFromTbqd has run just before, so the price table is built from

@@ -154,9 +154,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         BillFileOperator_RalvaDex.GetBidderBillDataFromBillTbqd(billFileName, ref billFileDataList, out BillFileTbqdDetailInfo bbdList);
                         if (billFileDataList != null && billFileDataList.Count > 0)
                         {
-                            // IsMatch is compared as the string "False", not as a bool. Each
-                            // mismatched bill row adds its own failed row.
-                            foreach (var err in billFileDataList.Where(t => t.IsMatch == "False").ToList())
+                            // Each bill row the bill reader marked as differing (SpecialChar)
+                            // adds its own failed row.
+                            foreach (var err in billFileDataList.Where(t => t.IsMatch == SpecialChar.SpecialCharX).ToList())
                             {
                                 checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo
                                 {
