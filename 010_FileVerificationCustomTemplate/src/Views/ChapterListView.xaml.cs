@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -54,26 +55,22 @@ namespace FileVerification.CustomTemplate.Views
             //获取当前单击行
             var parent = sender as RadioButton;
 
-            // The row handle comes from the clicked radio button's row data, so the click maps to
-            // the chapter row it sits in.
-            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+            // The clicked radio button's data context is the chapter row it sits in.
+            var currentRow = parent.DataContext as ChapterInfo;
 
-            // Only visible rows are walked, so a required flag on a row under a collapsed parent
-            // is not cleared. With three visible rows and row 1 clicked while unchecked, rows 0
-            // and 2 become false and row 1 becomes true.
-            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            // With three rows and row 1 clicked while unchecked, rows 0 and 2 become false and
+            // row 1 becomes true.
+            foreach (var row in tlChapter.Items.OfType<ChapterInfo>())
             {
-                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
-
-                if (rowHandle == currentHandle)
+                if (row == currentRow)
                 {
                     //当前行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsRequired), !parent.IsChecked.GetValueOrDefault());
+                    row.SiteIsRequired = !parent.IsChecked.GetValueOrDefault();
                 }
                 else
                 {
                     //其他行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsRequired), false);
+                    row.SiteIsRequired = false;
                 }
             }
 
@@ -90,21 +87,19 @@ namespace FileVerification.CustomTemplate.Views
             //获取当前单击行
             var parent = sender as RadioButton;
 
-            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+            var currentRow = parent.DataContext as ChapterInfo;
 
-            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            foreach (var row in tlChapter.Items.OfType<ChapterInfo>())
             {
-                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
-
-                if (rowHandle == currentHandle)
+                if (row == currentRow)
                 {
                     //当前行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsOutput), !parent.IsChecked.GetValueOrDefault());
+                    row.SiteIsOutput = !parent.IsChecked.GetValueOrDefault();
                 }
                 else
                 {
                     //其他行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsOutput), false);
+                    row.SiteIsOutput = false;
                 }
             }
 
@@ -119,21 +114,19 @@ namespace FileVerification.CustomTemplate.Views
             //获取当前单击行
             var parent = sender as RadioButton;
 
-            var currentHandle = DevExpress.Xpf.Grid.RowData.GetRowData(parent).RowHandle.Value;
+            var currentRow = parent.DataContext as ChapterInfo;
 
-            for (int rowIndex = 0; rowIndex < tlChapter.VisibleRowCount; rowIndex++)
+            foreach (var row in tlChapter.Items.OfType<ChapterInfo>())
             {
-                var rowHandle = tlChapter.GetRowHandleByVisibleIndex(rowIndex);
-
-                if (rowHandle == currentHandle)
+                if (row == currentRow)
                 {
                     //当前行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsPageBreak), !parent.IsChecked.GetValueOrDefault());
+                    row.SiteIsPageBreak = !parent.IsChecked.GetValueOrDefault();
                 }
                 else
                 {
                     //其他行
-                    tlChapter.SetCellValue(rowHandle, nameof(ChapterInfo.SiteIsPageBreak), false);
+                    row.SiteIsPageBreak = false;
                 }
             }
 

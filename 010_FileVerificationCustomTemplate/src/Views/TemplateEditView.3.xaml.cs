@@ -85,11 +85,11 @@ namespace FileVerification.CustomTemplate.Views
                             case "select":
                                 vtoType = "a";
                                 OptionSelectViewModel optionSelectViewModel = ViewModelExtensions.GetVM<OptionSelectViewModel>(false);
-                                // Gets the option list of the first SelectInfo whose WordFieldName
-                                // matches, ignoring case. If nothing matches, optionInfos becomes
-                                // null and that null is passed to Init. The select-all loop below
-                                // also iterates optionInfos.
-                                optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => string.Equals(q.WordFieldName, rowInfo.WordFieldName, StringComparison.OrdinalIgnoreCase))
+                                // Gets the option list of the first SelectInfo linked to this
+                                // field (LinkId is the field's Id, as the field dialog sets it). If
+                                // nothing matches, optionInfos becomes null and that null is passed
+                                // to Init. The select-all loop below also iterates optionInfos.
+                                optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => q.LinkId == rowInfo.Id)
                                     .Select(item => item.OptionList)
                                     .FirstOrDefault();
                                 optionSelectViewModel.Init(optionInfos);
@@ -109,7 +109,7 @@ namespace FileVerification.CustomTemplate.Views
                                 {
                                     vtoType = "a";
                                     OptionSelectViewModel optionSelectViewModel2 = ViewModelExtensions.GetVM<OptionSelectViewModel>(false);
-                                    optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => string.Equals(q.WordFieldName, rowInfo.WordFieldName, StringComparison.OrdinalIgnoreCase))
+                                    optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => q.LinkId == rowInfo.Id)
                                     .Select(item => item.OptionList)
                                     .FirstOrDefault();
                                     optionSelectViewModel2.Init(optionInfos);
@@ -125,7 +125,7 @@ namespace FileVerification.CustomTemplate.Views
                                 {
                                     vtoType = "a";
                                     OptionSelectViewModel optionSelectViewModel2 = ViewModelExtensions.GetVM<OptionSelectViewModel>(false);
-                                    optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => string.Equals(q.WordFieldName, rowInfo.WordFieldName, StringComparison.OrdinalIgnoreCase))
+                                    optionInfos = vm.TemplateFileInfo.SelectInfos.ToList().Where(q => q.LinkId == rowInfo.Id)
                                     .Select(item => item.OptionList)
                                     .FirstOrDefault();
                                     optionSelectViewModel2.Init(optionInfos);

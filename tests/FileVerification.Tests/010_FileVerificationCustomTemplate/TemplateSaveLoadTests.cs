@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using FileVerification.Business;
 using FileVerification.Business.CustomTemplate;
 using FileVerification.Common;
+using FileVerification.CustomTemplate.ViewModel;
 using FileVerification.DataService;
 using FileVerification.Model;
 using Xunit;
@@ -60,6 +61,41 @@ namespace FileVerification.Tests.CustomTemplate
                 Assert.Equal("张三", loaded.TabRows.Single().TabRows["xm"].Value);
                 var headerFooter = new TemplateService().GetHeaderFooterList().Single(h => h.HfId == "h1");
                 Assert.Equal(new[] { "默认", "SA==", "水平居中" }, new[] { headerFooter.HfName, headerFooter.HText, headerFooter.HLastRowPosition });
+            }
+            finally
+            {
+                Directory.Delete(baseDir, true);
+            }
+        }
+
+        [Fact]
+        public void FieldDialogSavesASelectWhoseOptionsTheEditorFindsByTheFieldsId()
+        {
+            DataServiceIoc.InitDataService();
+            string baseDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"))).FullName;
+            string config = baseDir + @"\bill_config.xml";
+            File.Copy(System.AppDomain.CurrentDomain.BaseDirectory + "/Template/bill_config.xml", config);
+            try
+            {
+                var fields = new ThreadSafeObservableCollection<ValidateInfo>();
+                var selects = new ThreadSafeObservableCollection<SelectInfo>();
+                var dialog = new FieldEditViewModel(null, null);
+                dialog.Init(new TemplateFileInfo(false) { BaseDir = baseDir + "/", TemplateName = "模板" }, fields, selects, new Dictionary<string, string>(), null);
+                dialog.FieldInfo.Name = "招标方式";
+                dialog.FieldType = "复选框";
+                dialog.OptionValue = "公开招标|邀请招标";
+                dialog.Confirm();
+                // FieldListViewModel.Confirm(true) saves the lists the dialog filled.
+                TemplateManager.SaveField(config, fields);
+                TemplateManager.SaveSelectInfo(config, selects);
+
+                var xml = XElement.Load(config);
+                var field = Assert.Single(TemplateManager.GetFields(xml));
+                // The template editor's field insert takes a check box by its CheckBoxType and its options by LinkId == field Id.
+                Assert.Equal(new[] { "招标方式", "Select" }, new[] { field.Name, field.Type });
+                Assert.False(string.IsNullOrEmpty(field.CheckBoxType));
+                var select = TemplateManager.GetTemplateFileSelects(xml).Single(s => s.LinkId == field.Id);
+                Assert.Equal(new[] { "公开招标", "邀请招标" }, select.OptionList.Select(o => o.Value));
             }
             finally
             {
