@@ -1637,7 +1637,7 @@ namespace FileVerification.WPFBase.Word
                                 y = Helper.ToDecimal(loc[1]);
                             }
 
-                            bookmark.Add("Page", string.Format("{0} {1},{2} XYZ", idx.ToString(), x.ToString(), y.ToString()));
+                            bookmark.Add("Page", string.Format("{0} XYZ {1} {2} 0", idx.ToString(), x.ToString(), y.ToString()));
                             bookmark.Add("Action", "GoTo");
                             outlines.Add(bookmark);
                             // The key "Title_page" maps to the node Idx. SetOutlines and
@@ -1887,7 +1887,7 @@ namespace FileVerification.WPFBase.Word
                                                 }
                                             }
 
-                                            item["Page"] = pages[0] + " " + x + "," + y + " XYZ";
+                                            item["Page"] = pages[0] + " XYZ " + x + " " + y + " 0";
                                         }
                                     }
                                 }
@@ -2524,7 +2524,7 @@ namespace FileVerification.WPFBase.Word
                         goPage += catalogTotalPages;
                     }
 
-                    dict.Add("Page", string.Format("{0} {1},{2} XYZ", goPage, x, y));
+                    dict.Add("Page", string.Format("{0} XYZ {1} {2} 0", goPage, x, y));
                     dict.Add("Action", "GoTo");
                     return dict;
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.util;
 using System.Windows.Input;
 using FileVerification.Model;
@@ -56,11 +57,12 @@ namespace FileVerification.Tests.WPFBase
 
             var kid = Assert.Single((List<INullValueDictionary<string, object>>)chapter["Kids"]);
             Assert.Equal("总则", kid["Title"]);
-            // "<page> <x>,<y> XYZ": the top-left corner of 总, the third 12-point character of the line at 700.
-            var page = kid["Page"].ToString().Split(' ', ',');
-            Assert.Equal("2", page[0]);
-            Assert.InRange(decimal.Parse(page[1]), 123m, 125m);
-            Assert.InRange(decimal.Parse(page[2]), 705m, 714m);
+            // "<page> XYZ <x> <y> 0", the destination iText's outline writer reads: the top-left corner of 总,
+            // the third 12-point character of the line at 700.
+            var page = kid["Page"].ToString().Split(' ');
+            Assert.Equal(new[] { "2", "XYZ" }, page.Take(2));
+            Assert.InRange(decimal.Parse(page[2]), 123m, 125m);
+            Assert.InRange(decimal.Parse(page[3]), 705m, 714m);
         }
 
         [Fact]
