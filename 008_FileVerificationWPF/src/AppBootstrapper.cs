@@ -152,11 +152,12 @@ namespace FileVerification.WPF
             var originalLocator = ViewLocator.LocateTypeForModelType;
             ViewLocator.LocateTypeForModelType = (modelType, displayLocation, context) =>
             {
-                // Any model type whose name contains "ViewModel" maps first to
-                // FileVerification.WPF.Views.<prefix>View. For example, MainViewModel maps to
-                // FileVerification.WPF.Views.MainView. If that type does not exist (010's view
-                // models), the default locator is tried.
-                var type = modelType.Name.Contains("ViewModel")
+                // 008's own view models (namespaces FileVerification.WPF.*) whose name contains
+                // "ViewModel" map first to FileVerification.WPF.Views.<prefix>View. For example,
+                // MainViewModel maps to FileVerification.WPF.Views.MainView. Other view models
+                // (010's FileVerification.CustomTemplate.ViewModel) and those not found there go
+                // to the default locator, which finds their own part's views.
+                var type = modelType.Name.Contains("ViewModel") && (modelType.Namespace + ".").StartsWith("FileVerification.WPF.")
                     ? AssemblySource.FindTypeByNames(new[] { "FileVerification.WPF.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View" })
                     : null;
                 if (type != null)
