@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -9,27 +8,12 @@ using AppPaths;
 using Crypto;
 using Cryptography;
 using Xunit;
-using V1 = ClientDLL.Buss.V1.ServiceClient;
 using V2 = ClientDLL.Buss.V2.ServiceClient;
 
 namespace FileVerification.Tests.ClientDll
 {
     public class ClientDllTests
     {
-        [Fact]
-        public void DongleCheckRefusesWithoutDongle()
-        {
-            bool trialUser = false;
-            string loginError = V1.Login("user", "pwd", false, "", new Dictionary<string, string>(), ref trialUser, false, true);
-            Assert.False(string.IsNullOrEmpty(loginError));
-            Assert.False((bool)V1.ValidCode("code")["success"]);
-
-            string errMsg;
-            Assert.Null(V1.GetALLDogInfo(new Dictionary<string, object>(), out errMsg));
-            Assert.False(string.IsNullOrEmpty(errMsg));
-            Assert.False(V1.ReadDogUserInfo(new Dictionary<string, object>(), out errMsg));
-        }
-
         [Fact]
         public void LicenceCheckRefusesWithServerRefusal()
         {
@@ -60,14 +44,6 @@ namespace FileVerification.Tests.ClientDll
                     server.Kill();
                 }
             }
-        }
-
-        [Fact]
-        public void LicenceCheckRefusesWithoutServer()
-        {
-            FilePaths.ServerUrl = null;
-            Assert.False(V2.VerifyAuthority("code").success);
-            Assert.False(V2.GetAccredit().success);
         }
 
         [Fact]

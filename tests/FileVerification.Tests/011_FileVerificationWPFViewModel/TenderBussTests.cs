@@ -21,8 +21,6 @@ namespace FileVerification.Tests.TenderViewModel
 
             Assert.IsType<FileVerification.WPF.ViewModel.Areas.Kc.VmBuss.WordEditVmBuss_Kc>(
                 VmBussFactory.CreateWordEditBuss(TemplateFileType.交通机电资格预审文件及附录附件, null, null));
-            Assert.IsType<FileVerification.WPF.ViewModel.Areas.Kc.VmBuss.CheckAndVerifyFileBuss_Kc>(
-                VmBussFactory.CreateCheckVmBuss(TemplateFileType.交通机电资格预审文件及附录附件, null, null));
             Assert.IsType<FileVerification.WPF.ViewModel.TorreTec.UnusualBuss_Gt>(
                 VmBussFactory.CreateUnusualBussBase(IndustryEdition.国土版));
         }

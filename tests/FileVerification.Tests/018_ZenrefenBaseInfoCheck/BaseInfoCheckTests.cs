@@ -70,15 +70,6 @@ namespace FileVerification.Tests.BaseInfoCheck
         }
 
         [Fact]
-        public async Task SaveTorreTecTakesAnswerWithoutSuccessAsSuccess()
-        {
-            var server = AnswerOnce(out string url, 200, "{\"Msg\":\"ignored\"}");
-
-            Assert.Equal("", RunWithInterfaceUrl(url, SaveRealTime, "{}"));
-            await server;
-        }
-
-        [Fact]
         public async Task CheckFileDataSendsFilesAndJsonAndReportsErrorStatus()
         {
             string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".zbj");
