@@ -243,9 +243,8 @@ namespace Aspose.Pdf.Text
 {
     public class Position
     {
-        public Position(double xIndent, double yIndent) { XIndent = xIndent; YIndent = yIndent; }
+        public Position(double xIndent, double yIndent) { XIndent = xIndent; }
         public double XIndent { get; set; }
-        public double YIndent { get; set; }
     }
 
     public class Font
@@ -289,8 +288,7 @@ namespace Aspose.Pdf.Text
     public class TextFragmentAbsorber : Absorber
     {
         public TextFragmentAbsorber() { }
-        public TextFragmentAbsorber(string phrase) { Phrase = phrase; }
-        public string Phrase { get; set; }
+        public TextFragmentAbsorber(string phrase) { }
         public TextFragmentCollection TextFragments { get; } = new TextFragmentCollection();
     }
 

@@ -10,12 +10,11 @@ namespace Aspose.Words
     public class Document : DocumentBase
     {
         public Document() { AppendChild(new Section(this)).Body.EnsureMinimum(); }
-        public Document(string fileName) : this() { OriginalFileName = fileName; }
+        public Document(string fileName) : this() { }
         public Document(string fileName, Loading.LoadOptions loadOptions) : this(fileName) { }
         public Document(Stream stream) : this() { }
         public Document(Stream stream, Loading.LoadOptions loadOptions) : this() { }
         public override NodeType NodeType => NodeType.Document;
-        public string OriginalFileName { get; }
         public SectionCollection Sections => new SectionCollection(this);
         public int PageCount => 1;
         public RevisionCollection Revisions { get; } = new RevisionCollection();
@@ -30,21 +29,15 @@ namespace Aspose.Words
         public Document ExtractPages(int index, int count) => index < PageCount && count > 0 ? Clone() : new Document();
     }
 
-    public enum RevisionType { Insertion, Deletion, FormatChange, StyleDefinitionChange, Moving }
-
     public class RevisionGroup
     {
         public string Text { get; set; }
-        public string Author { get; set; }
-        public RevisionType RevisionType { get; set; }
     }
 
     public class Revision
     {
         internal RevisionCollection Owner;
-        public string Author { get; set; }
         public DateTime DateTime { get; set; }
-        public RevisionType RevisionType { get; set; }
         public Node ParentNode { get; set; }
         public RevisionGroup Group { get; set; }
         public void Accept() => Owner?.Items.Remove(this);
@@ -156,11 +149,6 @@ namespace Aspose.Words.Saving
         public bool PrettyFormat { get; set; }
         public bool UseAntiAliasing { get; set; }
     }
-
-    public class PdfSaveOptions : SaveOptions
-    {
-        public PdfSaveOptions() { SaveFormat = SaveFormat.Pdf; }
-    }
 }
 
 namespace Aspose.Words.Comparing
@@ -212,8 +200,5 @@ namespace Aspose.Words.Replacing
         public FindReplaceOptions(IReplacingCallback replacingCallback) { ReplacingCallback = replacingCallback; }
         public IReplacingCallback ReplacingCallback { get; set; }
         public bool MatchCase { get; set; }
-        public FindReplaceDirection Direction { get; set; }
     }
-
-    public enum FindReplaceDirection { Forward, Backward }
 }

@@ -46,10 +46,7 @@ namespace Aspose.Words
         public double LineSpacing { get; set; }
         public double LeftIndent { get; set; }
         public double RightIndent { get; set; }
-        public double FirstLineIndent { get; set; }
-        public double SpaceBefore { get; set; }
-        public double SpaceAfter { get; set; }
-        public void ClearFormatting() { Alignment = ParagraphAlignment.Left; LineSpacingRule = LineSpacingRule.Multiple; LineSpacing = 12; LeftIndent = RightIndent = FirstLineIndent = SpaceBefore = SpaceAfter = 0; }
+        public void ClearFormatting() { Alignment = ParagraphAlignment.Left; LineSpacingRule = LineSpacingRule.Multiple; LineSpacing = 12; LeftIndent = RightIndent = 0; }
     }
 
     public class Bookmark

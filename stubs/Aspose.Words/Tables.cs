@@ -16,13 +16,11 @@ namespace Aspose.Words.Tables
     public class Border
     {
         public System.Drawing.Color Color { get; set; }
-        public double LineWidth { get; set; }
     }
 
     public class BorderCollection
     {
         public System.Drawing.Color Color { get; set; }
-        public double LineWidth { get; set; }
         public Border Top { get; } = new Border();
         public Border Bottom { get; } = new Border();
         public Border Left { get; } = new Border();
@@ -73,6 +71,5 @@ namespace Aspose.Words.Tables
         public override NodeType NodeType => NodeType.Table;
         public IList<Row> Rows => Children.OfType<Row>().ToList();
         public Row FirstRow => Rows.FirstOrDefault();
-        public Row LastRow => Rows.LastOrDefault();
     }
 }

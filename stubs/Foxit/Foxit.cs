@@ -210,13 +210,11 @@ namespace foxit.pdf.annots
         {
         }
 
-        public uint BorderColor { get; private set; }
         public uint FillColor { get; private set; }
         public float Opacity { get; private set; }
 
         public void SetBorderColor(uint color)
         {
-            BorderColor = color;
         }
 
         public void SetFillColor(uint fill_color)
