@@ -80,6 +80,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             //获取输出文件存储路径
             string resultPdfFile = String.Empty;
             string resultPdfBasePath = CurrentProjectInfo.BaseDir + "\\投标文件\\";
+            Directory.CreateDirectory(resultPdfBasePath);
             // Each template type picks its own handler to build the output file; every branch then
             // looks up the notice by the same name pattern, so the saved file need not be the one
             // the handler returned.
