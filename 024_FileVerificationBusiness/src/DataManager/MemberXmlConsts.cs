@@ -2,16 +2,17 @@ namespace FileVerification.Business
 {
     /// <summary>
     /// Element, attribute and XPath names of the bidder member XML read by BidderMemberManager.
-    /// No writer in the suite fixes these values, so each value is the member's own name unless the callers show otherwise.
+    /// No writer in the suite fixes these values, so each value is the member's own name, except the cells of a row: they take
+    /// the names that the same file's performance and project rows are read with (Cell, its Id and Value; BidderMemberManager.2).
     /// </summary>
     public static class ProjectMemberXmlConst
     {
         public const string BidderHonorInfoPath = "BidderHonorInfoList/BidderHonorInfo";
         public const string BidderListPath = "BidderList/Bidder";
         public const string BidderQualificationListPath = "BidderQualificationList/BidderQualification";
-        public const string Code = "Code";
-        public const string Column = "Column";
-        public const string Content = "Content";
+        public const string Code = "Id";
+        public const string Column = "Cell";
+        public const string Content = "Value";
         public const string Id = "Id";
         public const string True = "true";
     }
