@@ -249,7 +249,7 @@ namespace DevExpress.Xpf.Grid
             if (grid.SelectedItem == row)
                 return;
             grid.SelectedItem = row;
-            if (row != null)
+            if (row != null && grid.IsLoaded)
                 grid.ScrollIntoView(row);
         }
 
