@@ -1,5 +1,5 @@
 // Stand-in for TX Text Control (document engine, not served): pages, paragraphs, tables, sections,
-// images and headers/footers as holders of values.
+// images and headers/footers as holders of values. Nothing is laid out: a text holder's text is one page.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -20,10 +20,11 @@ namespace TXTextControl
     public class PageCollection : IEnumerable<Page>
     {
         readonly List<Page> items = new List<Page>();
+        internal PageCollection(int textLength) { items.Add(new Page { Number = 1, Start = 1, Length = textLength }); }
         public int Count => items.Count;
-        public Page this[int index] => index >= 0 && index < items.Count ? items[index] : new Page { Number = index };
-        public Page GetItem() => this[0];
-        public Page GetItem(int textPosition) => new Page { Number = 1 };
+        public Page this[int number] => number >= 1 && number <= items.Count ? items[number - 1] : new Page { Number = number };
+        public Page GetItem() => this[1];
+        public Page GetItem(int textPosition) => this[1];
         public IEnumerator<Page> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
@@ -238,8 +239,7 @@ namespace TXTextControl
     public class PageNumberField : TextField
     {
         public PageNumberField() { }
-        public PageNumberField(int startNumber, NumberFormat numberFormat) { StartNumber = startNumber; NumberFormat = numberFormat; }
-        public int StartNumber { get; set; }
+        public PageNumberField(int startNumber, NumberFormat numberFormat) { NumberFormat = numberFormat; }
         public NumberFormat NumberFormat { get; set; }
     }
 
@@ -338,11 +338,9 @@ namespace TXTextControl
     public class Image : FrameBase
     {
         public Image() { }
-        public Image(System.Drawing.Image image) { ImageObject = image; }
         public Image(string fileName, int filterIndex) { FileName = fileName; }
         public Image(System.IO.Stream stream) { }
         public string FileName { get; set; }
-        public System.Drawing.Image ImageObject { get; set; }
         public int HorizontalScaling { get; set; } = 100;
         public int VerticalScaling { get; set; } = 100;
         public int ExportMaxResolution { get; set; }
@@ -370,13 +368,10 @@ namespace TXTextControl
         public string[] ApplicationFieldTypeNames { get; set; }
         public PageMargins PageMargins { get; set; }
         public PageSize PageSize { get; set; }
-        public string DocumentTitle { get; set; }
     }
 
     public class SaveSettings
     {
-        public string Author { get; set; }
-        public string DocumentTitle { get; set; }
         public int ImageCompressionQuality { get; set; }
         public int ImageExportFilterIndex { get; set; }
         public int ImageMaxResolution { get; set; }

@@ -1,9 +1,11 @@
 // Stand-in for TX Text Control (document engine, not served): what a text holder loaded, and how it is saved.
-// There is no layout engine. The text is read from a .docx's word/document.xml (text formats are taken as they
-// are); a document that was loaded and not changed is saved back byte for byte in its own format; a save as PDF
-// writes a PDF holding the text through the served iText port; a changed document is saved as a plain .docx
-// (Word formats) or as its text (the other formats).
+// There is no layout engine. The text and its bookmarks (w:bookmarkStart names, at their places in the text) are
+// read from a .docx's word/document.xml (text formats are taken as they are); a document that was loaded and not
+// changed is saved back byte for byte in its own format; a save as PDF writes a PDF holding the text through the
+// served iText port; a changed document is saved as a plain .docx holding the text and bookmarks (Word formats)
+// or as its text (the other formats).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -19,6 +21,9 @@ namespace TXTextControl
         byte[] loadedBytes;
         string loadedText;
         Kind loadedKind;
+
+        /// <summary>The loaded document's bookmarks: each name and its place (0-based) in the text.</summary>
+        public List<KeyValuePair<string, int>> Targets { get; } = new List<KeyValuePair<string, int>>();
 
         static Kind KindOf(string streamType)
         {
@@ -36,7 +41,8 @@ namespace TXTextControl
         {
             loadedBytes = data ?? new byte[0];
             loadedKind = KindOf(streamType.ToString());
-            return loadedText = TextOf(loadedBytes);
+            Targets.Clear();
+            return loadedText = Read(loadedBytes, Targets);
         }
 
         /// <summary>Loads a file, or, for the text formats, the string itself when it names no file.</summary>
@@ -51,17 +57,22 @@ namespace TXTextControl
             return Load(memory.ToArray(), streamType);
         }
 
-        public void Forget() => loadedBytes = null;
+        public void Forget() { loadedBytes = null; Targets.Clear(); }
 
-        public byte[] Save(string text, Enum streamType)
+        /// <summary>The document in the given format; targets are the holder's bookmarks (the loaded ones when not given).</summary>
+        public byte[] Save(string text, Enum streamType, IEnumerable<DocumentTarget> targets = null)
         {
             var kind = KindOf(streamType.ToString());
             if (kind == Kind.Pdf) return PdfOf(text);
-            if (loadedBytes != null && kind == loadedKind && text == loadedText) return loadedBytes;
-            return kind == Kind.Word ? DocxOf(text) : Encoding.UTF8.GetBytes(text ?? "");
+            var marks = targets?.Select(t => new KeyValuePair<string, int>(t.Name, t.Start - 1)).ToList() ?? Targets;
+            if (loadedBytes != null && kind == loadedKind && text == loadedText && marks.SequenceEqual(Targets)) return loadedBytes;
+            return kind == Kind.Word ? DocxOf(text, marks) : Encoding.UTF8.GetBytes(text ?? "");
         }
 
-        public static string TextOf(byte[] data)
+        public static string TextOf(byte[] data) => Read(data, null);
+
+        /// <summary>The text of a document, one line a paragraph; its bookmarks go into targets when given.</summary>
+        static string Read(byte[] data, List<KeyValuePair<string, int>> targets)
         {
             if (data.Length > 1 && data[0] == 'P' && data[1] == 'K')
             {
@@ -72,8 +83,15 @@ namespace TXTextControl
                     using (var s = entry.Open())
                     {
                         XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-                        return string.Join("\n", XDocument.Load(s).Descendants(w + "p")
-                            .Select(p => string.Concat(p.Descendants(w + "t").Select(t => t.Value))));
+                        var text = new StringBuilder();
+                        var first = true;
+                        foreach (var element in XDocument.Load(s).Descendants())
+                        {
+                            if (element.Name == w + "p") { if (!first) text.Append('\n'); first = false; }
+                            else if (element.Name == w + "t") text.Append(element.Value);
+                            else if (element.Name == w + "bookmarkStart") targets?.Add(new KeyValuePair<string, int>((string)element.Attribute(w + "name"), text.Length));
+                        }
+                        return text.ToString();
                     }
                 }
             }
@@ -83,11 +101,28 @@ namespace TXTextControl
             return Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
         }
 
-        static byte[] DocxOf(string text)
+        static byte[] DocxOf(string text, List<KeyValuePair<string, int>> targets)
         {
             XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-            var body = new XElement(w + "body", (text ?? "").Split('\n').Select(line =>
-                new XElement(w + "p", new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), line.TrimEnd('\r'))))));
+            XElement Run(string part) => part.TrimEnd('\r').Length == 0 ? null : new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), part.TrimEnd('\r')));
+            var body = new XElement(w + "body");
+            int lineStart = 0, id = 0;
+            foreach (var line in (text ?? "").Split('\n'))
+            {
+                // Each bookmark goes in at its place in its paragraph, as an empty range.
+                var paragraph = new XElement(w + "p");
+                var done = 0;
+                foreach (var target in targets.Where(t => t.Value >= lineStart && t.Value <= lineStart + line.Length).OrderBy(t => t.Value))
+                {
+                    paragraph.Add(Run(line.Substring(done, target.Value - lineStart - done)),
+                        new XElement(w + "bookmarkStart", new XAttribute(w + "id", id), new XAttribute(w + "name", target.Key ?? "")),
+                        new XElement(w + "bookmarkEnd", new XAttribute(w + "id", id++)));
+                    done = target.Value - lineStart;
+                }
+                paragraph.Add(Run(line.Substring(done)));
+                body.Add(paragraph);
+                lineStart += line.Length + 1;
+            }
             var memory = new MemoryStream();
             using (var zip = new ZipArchive(memory, ZipArchiveMode.Create, true))
             {

@@ -1,5 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): the shared face of the text holders
-// (ServerTextControl, TextControl, HeaderFooter). Members hold values only.
+// (ServerTextControl, TextControl, HeaderFooter). In the two controls the selection, fields and bookmarks
+// are parts of the text (see TextEdit in Fields.cs); a HeaderFooter's members hold values only.
 namespace TXTextControl
 {
     public interface IFormattedText

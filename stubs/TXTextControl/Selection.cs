@@ -1,5 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): Selection, InputPosition and the
-// formatting holders they hand out. Members hold values only.
+// formatting holders they hand out. A text holder's selection is a part of its text: setting its Text replaces
+// that part, and the selection then stands empty after the new text. Other members hold values only.
 namespace TXTextControl
 {
     public class Selection
@@ -8,7 +9,13 @@ namespace TXTextControl
         public Selection(int start, int length) { Start = start; Length = length; }
         public int Start { get; set; }
         public int Length { get; set; }
-        public string Text { get; set; } = "";
+        string text = "";
+        internal ITextOwner Owner;
+        public string Text
+        {
+            get => Owner == null ? text : TextEdit.Part(Owner.Text, Start, Length);
+            set { if (Owner == null) text = value; else { Start = TextEdit.Replace(Owner, Start, Length, value); Length = 0; } }
+        }
         public bool Bold { get; set; }
         public bool Italic { get; set; }
         public string FontName { get; set; }
@@ -25,7 +32,7 @@ namespace TXTextControl
         public void Save(string fileName, StreamType streamType) { System.IO.File.WriteAllText(fileName, Text ?? ""); }
         public void Save(out byte[] data, BinaryStreamType streamType) { data = System.Text.Encoding.UTF8.GetBytes(Text ?? ""); }
         public void Load(string data, StringStreamType streamType) { Text = data; }
-        public void Load(byte[] data, BinaryStreamType streamType) { Text = System.Text.Encoding.UTF8.GetString(data ?? new byte[0]); }
+        public void Load(byte[] data, BinaryStreamType streamType) { Text = DocumentContent.TextOf(data ?? new byte[0]); }
         public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Load(data, streamType);
     }
 
@@ -39,8 +46,6 @@ namespace TXTextControl
         public int HangingIndent { get; set; }
         public int Line { get; set; }
         public int LineSpacing { get; set; }
-        public int SpaceBefore { get; set; }
-        public int SpaceAfter { get; set; }
         public int AbsoluteLineSpacing { get; set; }
         public int TopDistance { get; set; }
         public int BottomDistance { get; set; }
@@ -66,7 +71,6 @@ namespace TXTextControl
         public NumberFormat NumberFormat { get; set; }
         public ListFormatCharacter FormatCharacter { get; set; }
         public int Level { get; set; }
-        public int StartNumber { get; set; }
         public char BulletCharacter { get; set; }
         public int BulletSize { get; set; }
         public char CharAfterNumber { get; set; }

@@ -1,17 +1,20 @@
 // Stand-in for TX Text Control (document engine, not served): ServerTextControl. It holds the
-// loaded text in memory and its collections as plain values; no document is laid out. Loading and saving
-// go through DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text);
-// each Load raises DocumentLoaded when it is done, as the engine does.
+// loaded text in memory, its bookmarks, and its selection and fields as parts of that text (see TextEdit); other
+// collections are plain values and no document is laid out (the text is one page). Loading and saving go through
+// DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text); each Load
+// raises DocumentLoaded when it is done, and a save into a stream replaces what the stream held, as the engine does.
 using System;
 
 namespace TXTextControl
 {
-    public class ServerTextControl : System.ComponentModel.Component, IFormattedText
+    public class ServerTextControl : System.ComponentModel.Component, ITextOwner
     {
+        public ServerTextControl() { Selection = new Selection(); TextEdit.Own(this); }
         public bool Create() => true;
         public string Text { get; set; } = "";
-        public Selection Selection { get; set; } = new Selection();
-        public InputPosition InputPosition { get; set; } = new InputPosition();
+        Selection selection;
+        public Selection Selection { get => selection; set { selection = value; value.Owner = this; } }
+        public InputPosition InputPosition { get => new InputPosition(Selection.Start + Selection.Length) { Page = 1 }; set => Select(value.TextPosition, 0); }
         public TextFieldCollection TextFields { get; } = new TextFieldCollection();
         public ApplicationFieldCollection ApplicationFields { get; } = new ApplicationFieldCollection();
         public DocumentTargetCollection DocumentTargets { get; } = new DocumentTargetCollection();
@@ -22,7 +25,7 @@ namespace TXTextControl
         public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
         public SectionCollection Sections { get; } = new SectionCollection();
         public ImageCollection Images { get; } = new ImageCollection();
-        public PageCollection GetPages() => new PageCollection();
+        public PageCollection GetPages() => new PageCollection((Text ?? "").Length);
         public LineCollection Lines { get; } = new LineCollection();
         public TextCharCollection TextChars { get; } = new TextCharCollection();
         public ParagraphStyleCollection ParagraphStyles { get; } = new ParagraphStyleCollection();
@@ -36,24 +39,26 @@ namespace TXTextControl
 
         readonly DocumentContent content = new DocumentContent();
         public void Load(string data, StreamType streamType) => Load(data, streamType, null);
-        public void Load(string data, StreamType streamType, LoadSettings settings) { Text = content.Load(data, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Load(string data, StreamType streamType, LoadSettings settings) => Loaded(content.Load(data, streamType));
         public void Load(System.IO.Stream stream, StreamType streamType) => Load(stream, streamType, null);
-        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) { Text = content.Load(stream, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Load(System.IO.Stream stream, StreamType streamType, LoadSettings settings) => Loaded(content.Load(stream, streamType));
         public void Load(byte[] data, BinaryStreamType streamType) => Load(data, streamType, null);
-        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) { Text = content.Load(data, streamType); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Loaded(content.Load(data, streamType));
         public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
-        public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Text = data; DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Loaded(data); }
+        void Loaded(string text) { TextEdit.Load(this, text, content.Targets); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
-        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType));
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets));
         public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
         public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
         {
-            var bytes = content.Save(Text, streamType);
+            var bytes = content.Save(Text, streamType, DocumentTargets);
             stream.Write(bytes, 0, bytes.Length);
+            if (stream.CanSeek) stream.SetLength(stream.Position);
         }
         public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
-        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType);
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets);
         public void Save(out string data, StringStreamType streamType) => data = Text;
         public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
 
@@ -64,8 +69,8 @@ namespace TXTextControl
         public int Find(string text) => Find(text, 0, FindOptions.None);
         public int Find(string text, int start, FindOptions options) =>
             string.IsNullOrEmpty(text) ? -1 : (Text ?? "").IndexOf(text, Math.Max(0, Math.Min(start, (Text ?? "").Length)), (options & FindOptions.MatchCase) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
-        public void Select(int start, int length) => Selection = new Selection(start, length) { Text = Selection.Text };
-        public void SelectAll() { }
+        public void Select(int start, int length) => TextEdit.Select(this, start, length);
+        public void SelectAll() => Select(0, (Text ?? "").Length);
         public void Clear() => Text = "";
         public void Refresh() { }
         public bool Undo() => false;

@@ -1,5 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): the members only the WinForms
-// TextControl has (editing state, bars, events). Members hold values only.
+// TextControl has (editing state, bars, events). FontDialog shows WinForms' font dialog for the selection;
+// other members hold values only.
 using System;
 
 namespace TXTextControl
@@ -43,8 +44,6 @@ namespace TXTextControl
         public string PageText { get; set; }
         public string SectionText { get; set; }
     }
-    public class RulerBar : System.Windows.Forms.Control { }
-    public class ButtonBar : System.Windows.Forms.Control { }
 
     public partial class TextControl
     {
@@ -54,8 +53,6 @@ namespace TXTextControl
         public bool DocumentTargetMarkers { get; set; }
         public MiniToolbarButton ShowMiniToolbar { get; set; }
         public StatusBar StatusBar { get; set; }
-        public RulerBar RulerBar { get; set; }
-        public ButtonBar ButtonBar { get; set; }
         public Windows.Forms.Ribbon.Ribbon Ribbon { get; set; }
         public System.Windows.Forms.Control TableControl { get; } = new System.Windows.Forms.Control();
         public System.Drawing.Point ScrollLocation { get; set; }
@@ -64,7 +61,26 @@ namespace TXTextControl
         public void EndUndoAction() { }
         public void ClearUndo() { }
         public void Find() { }
-        public System.Windows.Forms.DialogResult FontDialog() => System.Windows.Forms.DialogResult.Cancel;
+        /// <summary>Shows the font dialog seeded from the selection's font (sizes in twips); on OK the choice is the selection's.</summary>
+        public System.Windows.Forms.DialogResult FontDialog()
+        {
+            var style = (Selection.Bold ? System.Drawing.FontStyle.Bold : 0) | (Selection.Italic ? System.Drawing.FontStyle.Italic : 0)
+                | (Selection.Underline != FontUnderlineStyle.None ? System.Drawing.FontStyle.Underline : 0) | (Selection.Strikeout ? System.Drawing.FontStyle.Strikeout : 0);
+            using (var dialog = new System.Windows.Forms.FontDialog { ShowColor = true, Color = Selection.ForeColor,
+                Font = new System.Drawing.Font(Selection.FontName ?? Font.Name, Selection.FontSize > 0 ? Selection.FontSize / 20f : Font.SizeInPoints, style) })
+            {
+                var result = dialog.ShowDialog(this);
+                if (result != System.Windows.Forms.DialogResult.OK) return result;
+                Selection.FontName = dialog.Font.Name;
+                Selection.FontSize = (int)Math.Round(dialog.Font.SizeInPoints * 20);
+                Selection.Bold = dialog.Font.Bold;
+                Selection.Italic = dialog.Font.Italic;
+                Selection.Underline = !dialog.Font.Underline ? FontUnderlineStyle.None : Selection.Underline == FontUnderlineStyle.None ? FontUnderlineStyle.Single : Selection.Underline;
+                Selection.Strikeout = dialog.Font.Strikeout;
+                Selection.ForeColor = dialog.Color;
+                return result;
+            }
+        }
         public bool CanUndo { get; set; }
         public bool CanRedo { get; set; }
         public bool AllowDrag { get; set; }
