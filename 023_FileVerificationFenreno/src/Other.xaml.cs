@@ -241,7 +241,7 @@ namespace FileVerification.Fenreno
            
             // A parent's price is derived from its children and quantity, so it cannot be edited
             // directly.
-            if (p.Node.HasChildren && (p.Column as TreeListColumn).FieldName == "Price")
+            if (p.Node.HasChildren && p.Column.FieldName == "Price")
             {
                 p.Cancel = true;
             }
@@ -251,9 +251,9 @@ namespace FileVerification.Fenreno
             {
                 if (model.IsZb)
                 {
-                    if ((p.Column as TreeListColumn).FieldName == "ZxfwNum" ||
-                        (p.Column as TreeListColumn).FieldName == "ZxfwTotalPrice" ||
-                        (p.Column as TreeListColumn).FieldName == "ZxfwPrice")
+                    if (p.Column.FieldName == "ZxfwNum" ||
+                        p.Column.FieldName == "ZxfwTotalPrice" ||
+                        p.Column.FieldName == "ZxfwPrice")
                     {
                         p.Cancel = true;
                     }
