@@ -63,8 +63,6 @@ namespace DevExpress.Xpf.Grid
         public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
     }
 
-    public class TreeListColumn : GridColumn { }
-
     public class GridColumnHeader : Control { }
 
     public class TableViewHitInfo
