@@ -1,15 +1,18 @@
 // Stand-in for TX Text Control (document engine, not served): what a text holder loaded, and how it is saved.
-// There is no layout engine. The text and its bookmarks (w:bookmarkStart names, at their places in the text) are
-// read from a .docx's word/document.xml (text formats are taken as they are); a document that was loaded and not
-// changed is saved back byte for byte in its own format; a save as PDF writes a PDF holding the text through the
-// served iText port; a changed document is saved as a plain .docx holding the text and bookmarks (Word formats)
-// or as its text (the other formats).
+// There is no layout engine. The text, its bookmarks (w:bookmarkStart names) and its fields (Word fields, simple
+// or complex: the instruction's first word is the type name, the rest the parameters, the result is the field's
+// text) are read at their places from a .docx's word/document.xml (text formats are taken as they are); a document
+// that was loaded and not changed is saved back byte for byte in its own format; a save as PDF writes a PDF
+// holding the text through the served iText port; a changed document is saved as a plain .docx holding the text,
+// bookmarks and application fields (Word formats; each field a complex Word field whose name, ID, format and
+// Editable ride on its begin mark in a namespace Word ignores) or as its text (the other formats).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
 namespace TXTextControl
@@ -21,9 +24,16 @@ namespace TXTextControl
         byte[] loadedBytes;
         string loadedText;
         Kind loadedKind;
+        List<string> loadedFields = new List<string>();
+        static readonly XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
+        /// <summary>Where a field's name, ID, format and Editable are kept (Word ignores it, see mc:Ignorable).</summary>
+        static readonly XNamespace fieldData = "urn:stand-in:application-field";
 
         /// <summary>The loaded document's bookmarks: each name and its place (0-based) in the text.</summary>
         public List<KeyValuePair<string, int>> Targets { get; } = new List<KeyValuePair<string, int>>();
+
+        /// <summary>The loaded document's fields at their places, for the holder to take in.</summary>
+        public List<ApplicationField> Fields { get; } = new List<ApplicationField>();
 
         static Kind KindOf(string streamType)
         {
@@ -42,7 +52,10 @@ namespace TXTextControl
             loadedBytes = data ?? new byte[0];
             loadedKind = KindOf(streamType.ToString());
             Targets.Clear();
-            return loadedText = Read(loadedBytes, Targets);
+            Fields.Clear();
+            loadedText = Read(loadedBytes, Targets, Fields);
+            loadedFields = Fields.Select(Key).ToList();
+            return loadedText;
         }
 
         /// <summary>Loads a file, or, for the text formats, the string itself when it names no file.</summary>
@@ -57,22 +70,28 @@ namespace TXTextControl
             return Load(memory.ToArray(), streamType);
         }
 
-        public void Forget() { loadedBytes = null; Targets.Clear(); }
+        public void Forget() { loadedBytes = null; Targets.Clear(); Fields.Clear(); }
 
-        /// <summary>The document in the given format; targets are the holder's bookmarks (the loaded ones when not given).</summary>
-        public byte[] Save(string text, Enum streamType, IEnumerable<DocumentTarget> targets = null)
+        /// <summary>The document in the given format; targets are the holder's bookmarks (the loaded ones when not given),
+        /// fields its application fields.</summary>
+        public byte[] Save(string text, Enum streamType, IEnumerable<DocumentTarget> targets = null, IEnumerable<ApplicationField> fields = null)
         {
             var kind = KindOf(streamType.ToString());
             if (kind == Kind.Pdf) return PdfOf(text);
             var marks = targets?.Select(t => new KeyValuePair<string, int>(t.Name, t.Start - 1)).ToList() ?? Targets;
-            if (loadedBytes != null && kind == loadedKind && text == loadedText && marks.SequenceEqual(Targets)) return loadedBytes;
-            return kind == Kind.Word ? DocxOf(text, marks) : Encoding.UTF8.GetBytes(text ?? "");
+            var fieldList = fields?.ToList() ?? new List<ApplicationField>();
+            if (loadedBytes != null && kind == loadedKind && text == loadedText && marks.SequenceEqual(Targets) && fieldList.Select(Key).SequenceEqual(loadedFields)) return loadedBytes;
+            return kind == Kind.Word ? DocxOf(text, marks, fieldList) : Encoding.UTF8.GetBytes(text ?? "");
         }
+
+        /// <summary>What is saved of a field besides its text, to tell whether the loaded fields were changed.</summary>
+        static string Key(ApplicationField field) =>
+            string.Join("\u0001", field.Start, field.Length, field.TypeName, field.Name, field.ID, (int)field.Format, field.Editable, string.Join("\u0002", field.Parameters ?? new string[0]));
 
         public static string TextOf(byte[] data) => Read(data, null);
 
-        /// <summary>The text of a document, one line a paragraph; its bookmarks go into targets when given.</summary>
-        static string Read(byte[] data, List<KeyValuePair<string, int>> targets)
+        /// <summary>The text of a document, one line a paragraph; its bookmarks and fields go into targets and fields when given.</summary>
+        static string Read(byte[] data, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields = null)
         {
             if (data.Length > 1 && data[0] == 'P' && data[1] == 'K')
             {
@@ -82,15 +101,30 @@ namespace TXTextControl
                     if (entry == null) return "";
                     using (var s = entry.Open())
                     {
-                        XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
                         var text = new StringBuilder();
                         var first = true;
+                        var found = new List<ApplicationField>();
+                        // Complex fields not ended yet: each one's begin mark, instruction, and where its result starts (-1 while in the instruction).
+                        var open = new Stack<(XElement Begin, StringBuilder Instruction, int Start)>();
                         foreach (var element in XDocument.Load(s).Descendants())
                         {
+                            var fieldChar = (string)element.Attribute(w + "fldCharType");
                             if (element.Name == w + "p") { if (!first) text.Append('\n'); first = false; }
-                            else if (element.Name == w + "t") text.Append(element.Value);
+                            else if (element.Name == w + "t") { if (!open.Any(o => o.Start < 0)) text.Append(element.Value); }
                             else if (element.Name == w + "bookmarkStart") targets?.Add(new KeyValuePair<string, int>((string)element.Attribute(w + "name"), text.Length));
+                            else if (element.Name == w + "fldSimple")
+                                found.Add(FieldOf(element, (string)element.Attribute(w + "instr"), string.Concat(element.Descendants(w + "t").Select(t => t.Value)), text.Length));
+                            else if (element.Name == w + "instrText" && open.Count > 0 && open.Peek().Start < 0) open.Peek().Instruction.Append(element.Value);
+                            else if (fieldChar == "begin") open.Push((element, new StringBuilder(), -1));
+                            else if (fieldChar == "separate" && open.Count > 0) { var o = open.Pop(); open.Push((o.Begin, o.Instruction, text.Length)); }
+                            else if (fieldChar == "end" && open.Count > 0)
+                            {
+                                var o = open.Pop();
+                                var start = o.Start < 0 ? text.Length : o.Start;
+                                found.Add(FieldOf(o.Begin, o.Instruction.ToString(), text.ToString(start, text.Length - start), start));
+                            }
                         }
+                        fields?.AddRange(found.OrderBy(f => f.Start));
                         return text.ToString();
                     }
                 }
@@ -101,23 +135,53 @@ namespace TXTextControl
             return Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
         }
 
-        static byte[] DocxOf(string text, List<KeyValuePair<string, int>> targets)
+        /// <summary>A field read from a Word field: the instruction's first word is its type name, the rest (quoted or not) its parameters.</summary>
+        static ApplicationField FieldOf(XElement begin, string instruction, string result, int start)
         {
-            XNamespace w = "http://schemas.openxmlformats.org/wordprocessingml/2006/main";
-            XElement Run(string part) => part.TrimEnd('\r').Length == 0 ? null : new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), part.TrimEnd('\r')));
-            var body = new XElement(w + "body");
-            int lineStart = 0, id = 0;
-            foreach (var line in (text ?? "").Split('\n'))
+            var words = Regex.Matches(instruction ?? "", @"""((?:\\[""\\]|[^""])*)""|[^\s""]+").Cast<Match>()
+                .Select(m => m.Groups[1].Success ? Regex.Replace(m.Groups[1].Value, @"\\([""\\])", "$1") : m.Value).ToList();
+            var format = (int?)begin.Attribute(fieldData + "format");
+            return new ApplicationField(format.HasValue ? (ApplicationFieldFormat)format.Value : ApplicationFieldFormat.MSWord, words.FirstOrDefault() ?? "", result, words.Skip(1).ToArray())
             {
-                // Each bookmark goes in at its place in its paragraph, as an empty range.
+                Name = (string)begin.Attribute(fieldData + "name"), ID = (int?)begin.Attribute(fieldData + "id") ?? 0,
+                Editable = (string)begin.Attribute(fieldData + "editable") != "0", Start = start + 1
+            };
+        }
+
+        static string Quoted(string word) => "\"" + (word ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+
+        static byte[] DocxOf(string text, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields)
+        {
+            XElement Run(string part) => part.TrimEnd('\r').Length == 0 ? null : new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), part.TrimEnd('\r')));
+            XElement Mark(string type, params object[] data) => new XElement(w + "r", new XElement(w + "fldChar", new XAttribute(w + "fldCharType", type), data));
+            // What goes in at each place, in this order: ends of fields (inner ones first), bookmarks (as empty
+            // ranges), starts of fields (outer ones first), empty fields.
+            text = text ?? "";
+            var marks = new List<(int Place, int Order, int Rank, XElement[] Parts)>();
+            var id = 0;
+            foreach (var target in targets)
+                marks.Add((target.Value, 1, 0, new[] { new XElement(w + "bookmarkStart", new XAttribute(w + "id", id), new XAttribute(w + "name", target.Key ?? "")), new XElement(w + "bookmarkEnd", new XAttribute(w + "id", id++)) }));
+            foreach (var field in fields)
+            {
+                int start = Math.Max(0, Math.Min(field.Start - 1, text.Length)), end = Math.Max(start, Math.Min(start + field.Length, text.Length));
+                var type = string.IsNullOrEmpty(field.TypeName) || field.TypeName.Any(c => char.IsWhiteSpace(c) || c == '"') ? Quoted(field.TypeName) : field.TypeName;
+                var begin = new[] { Mark("begin", field.Name == null ? null : new XAttribute(fieldData + "name", field.Name), field.ID == 0 ? null : new XAttribute(fieldData + "id", field.ID),
+                        new XAttribute(fieldData + "format", (int)field.Format), field.Editable ? null : new XAttribute(fieldData + "editable", "0")),
+                    new XElement(w + "r", new XElement(w + "instrText", new XAttribute(XNamespace.Xml + "space", "preserve"), " " + string.Join(" ", new[] { type }.Concat((field.Parameters ?? new string[0]).Select(Quoted))) + " ")),
+                    Mark("separate") };
+                if (end > start) { marks.Add((start, 2, -end, begin)); marks.Add((end, 0, -start, new[] { Mark("end") })); }
+                else marks.Add((start, 3, 0, begin.Concat(new[] { Mark("end") }).ToArray()));
+            }
+            var body = new XElement(w + "body");
+            var lineStart = 0;
+            foreach (var line in text.Split('\n'))
+            {
                 var paragraph = new XElement(w + "p");
                 var done = 0;
-                foreach (var target in targets.Where(t => t.Value >= lineStart && t.Value <= lineStart + line.Length).OrderBy(t => t.Value))
+                foreach (var mark in marks.Where(m => m.Place >= lineStart && m.Place <= lineStart + line.Length).OrderBy(m => m.Place).ThenBy(m => m.Order).ThenBy(m => m.Rank))
                 {
-                    paragraph.Add(Run(line.Substring(done, target.Value - lineStart - done)),
-                        new XElement(w + "bookmarkStart", new XAttribute(w + "id", id), new XAttribute(w + "name", target.Key ?? "")),
-                        new XElement(w + "bookmarkEnd", new XAttribute(w + "id", id++)));
-                    done = target.Value - lineStart;
+                    paragraph.Add(Run(line.Substring(done, mark.Place - lineStart - done)), mark.Parts);
+                    done = mark.Place - lineStart;
                 }
                 paragraph.Add(Run(line.Substring(done)));
                 body.Add(paragraph);
@@ -131,7 +195,9 @@ namespace TXTextControl
                     + "<Override PartName=\"/word/document.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>");
                 Write(zip, "_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">"
                     + "<Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>");
-                Write(zip, "word/document.xml", new XDocument(new XElement(w + "document", new XAttribute(XNamespace.Xmlns + "w", w), body)).ToString());
+                XNamespace mc = "http://schemas.openxmlformats.org/markup-compatibility/2006";
+                Write(zip, "word/document.xml", new XDocument(new XElement(w + "document", new XAttribute(XNamespace.Xmlns + "w", w), new XAttribute(XNamespace.Xmlns + "mc", mc),
+                    new XAttribute(XNamespace.Xmlns + "f", fieldData), new XAttribute(mc + "Ignorable", "f"), body)).ToString());
             }
             return memory.ToArray();
         }

@@ -1,7 +1,7 @@
 // Stand-in for TX Text Control (document engine, not served): fields, links and bookmarks. A field or bookmark
-// in a text holder's collection is a part of its text: it is put in at the selection when added, setting its Text
-// replaces that part, removing it takes its text out unless kept, and it moves with the edits before it. Links
-// and fields outside a text holder hold values only.
+// in a text holder's collection is a part of its text: it is put in at the selection when added (or read with a
+// loaded .docx, see DocumentContent), setting its Text replaces that part, removing it takes its text out unless
+// kept, and it moves with the edits before it. Links and fields outside a text holder hold values only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -188,8 +188,8 @@ namespace TXTextControl
             owner.Selection.Length = Math.Max(0, Math.Min(length, textLength - owner.Selection.Start));
         }
 
-        /// <summary>A loaded document: its text, no fields, and its bookmarks at their places.</summary>
-        public static void Load(ITextOwner owner, string text, IEnumerable<KeyValuePair<string, int>> targets)
+        /// <summary>A loaded document: its text, its bookmarks and its application fields at their places.</summary>
+        public static void Load(ITextOwner owner, string text, IEnumerable<KeyValuePair<string, int>> targets, IEnumerable<ApplicationField> fields)
         {
             owner.Text = text;
             owner.TextFields.Items.Clear();
@@ -198,6 +198,12 @@ namespace TXTextControl
             owner.Selection = new Selection();
             foreach (var target in targets)
                 owner.DocumentTargets.Items.Add(new DocumentTarget(target.Key) { Start = target.Value + 1, Owner = owner });
+            foreach (var field in fields)
+            {
+                field.length = field.Length;
+                field.Owner = owner;
+                owner.ApplicationFields.Items.Add(field);
+            }
         }
     }
 }

@@ -46,19 +46,19 @@ namespace TXTextControl
         public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Loaded(content.Load(data, streamType));
         public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
         public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Loaded(data); }
-        void Loaded(string text) { TextEdit.Load(this, text, content.Targets); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        void Loaded(string text) { TextEdit.Load(this, text, content.Targets, content.Fields); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
-        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets));
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets, ApplicationFields));
         public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
         public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
         {
-            var bytes = content.Save(Text, streamType, DocumentTargets);
+            var bytes = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
             stream.Write(bytes, 0, bytes.Length);
             if (stream.CanSeek) stream.SetLength(stream.Position);
         }
         public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
-        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets);
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
         public void Save(out string data, StringStreamType streamType) => data = Text;
         public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
 
