@@ -619,7 +619,7 @@ namespace FileVerification.WPF.ViewModelBase
                         // document and the data file exist.
                         if (File.Exists(mainPdfPath) && File.Exists(_dataXmlPath))
                         {
-                            var doc = XElement.Load(_dataXmlPath);
+                            var doc = XDocument.Load(_dataXmlPath);
                             var fileArr = doc.XPathSelectElements("/RowData/FileList/File");
                             if (fileArr != null && fileArr.Count() > 0)
                             {
@@ -1241,7 +1241,7 @@ namespace FileVerification.WPF.ViewModelBase
 
                 if (File.Exists(mainPdfPath) && File.Exists(_dataXmlPath))
                 {
-                    var doc = XElement.Load(_dataXmlPath);
+                    var doc = XDocument.Load(_dataXmlPath);
 
                     var fileArr = doc.XPathSelectElements("/RowData/FileList/File");
                     if (fileArr != null && fileArr.Count() > 0)
