@@ -8,7 +8,7 @@ namespace FileVerification.Fenreno
     /// <summary>
     /// 项目信息
     /// </summary>
-    public partial class BaseInfo : Page
+    public partial class BaseInfo : UserControl
     {
         /// <summary>
         /// 初始化

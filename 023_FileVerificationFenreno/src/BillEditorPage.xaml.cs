@@ -17,7 +17,7 @@ namespace FileVerification.Fenreno
     /// <summary>
     /// BillEditorPage.xaml 的交互逻辑
     /// </summary>
-    public partial class BillEditorPage : Page
+    public partial class BillEditorPage : UserControl
     {
         #region Field
 

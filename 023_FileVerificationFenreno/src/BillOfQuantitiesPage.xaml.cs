@@ -20,7 +20,7 @@ namespace FileVerification.Fenreno
     /// <summary>
     /// BillOfQuantitiesPage.xaml 的交互逻辑
     /// </summary>
-    public partial class BillOfQuantitiesPage : Page
+    public partial class BillOfQuantitiesPage : UserControl
     {
         private const int QdFileType = 1;
         private const int QdChangeFileType = 2;

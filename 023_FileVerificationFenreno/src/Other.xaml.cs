@@ -17,7 +17,7 @@ namespace FileVerification.Fenreno
     /// <summary>
     /// Other.xaml 的交互逻辑
     /// </summary>
-    public partial class Other : Page
+    public partial class Other : UserControl
     {
         private EQdFileInfo _qdInfo;
         private List<GlyhqdProjectTable> _qdList;

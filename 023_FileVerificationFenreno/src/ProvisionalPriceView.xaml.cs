@@ -17,7 +17,7 @@ namespace FileVerification.Fenreno
     /// <summary>
     /// ProvisionalPriceView.xaml 的交互逻辑
     /// </summary>
-    public partial class ProvisionalPriceView : Page
+    public partial class ProvisionalPriceView : UserControl
     {
 
         private Model.EQdFileInfo fileInfo;

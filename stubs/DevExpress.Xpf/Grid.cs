@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.Xpf.Grid (not served): GridControl, its views and columns on WPF's own
 // DataGrid. The GridControl is a ContentControl holding a DataGrid (no auto columns, single
-// selection) whose columns are built from Columns: a text column on FieldName, read-only where the
+// selection) whose columns are built from Columns: a text column on FieldName (or Binding's path), read-only where the
 // column's AllowEditing/ReadOnly or the view's AllowEditing say so, or the column's CellTemplate over
 // a cell whose data context holds RowData.Row and Value (a dxe:TextEdit named PART_Editor in it
 // edits the column's field). Selection sets SelectedItem/CurrentItem and raises FocusedRowChanged; a
@@ -43,6 +43,9 @@ namespace DevExpress.Xpf.Grid
         bool visible = true;
         internal DataGridColumn Shown;
         public string FieldName { get; set; }
+        /// <summary>Where set, the row member the column shows and edits; FieldName then only names the column.</summary>
+        public BindingBase Binding { get; set; }
+        internal string Member => (Binding as Binding)?.Path?.Path ?? FieldName;
         public object Header { get; set; }
         public bool FixedWidth { get; set; }
         public DefaultBoolean AllowSorting { get; set; }
@@ -97,8 +100,8 @@ namespace DevExpress.Xpf.Grid
 
         void Export(string fileName, bool xlsx, TextExportMode mode)
         {
-            var columns = Grid.Columns.Where(c => c.Visible && !string.IsNullOrEmpty(c.FieldName)).OrderBy(c => c.VisibleIndex).ToList();
-            var rows = Grid.Rows.Select(r => columns.Select(c => GridControl.Field(r, c.FieldName)).ToArray());
+            var columns = Grid.Columns.Where(c => c.Visible && !string.IsNullOrEmpty(c.Member)).OrderBy(c => c.VisibleIndex).ToList();
+            var rows = Grid.Rows.Select(r => columns.Select(c => GridControl.Field(r, c.Member)).ToArray());
             GridExport.Write(fileName, xlsx, columns.Select(c => (c.Header ?? c.FieldName).ToString()).ToList(), rows, mode == TextExportMode.Text);
         }
 
@@ -263,7 +266,7 @@ namespace DevExpress.Xpf.Grid
             row == null || string.IsNullOrEmpty(fieldName) ? null : TypeDescriptor.GetProperties(row).Find(fieldName, false)?.GetValue(row);
 
         bool Editable(GridColumn column) =>
-            column.AllowEditing && !column.ReadOnly && !string.IsNullOrEmpty(column.FieldName) && (view == null || view.AllowEditing);
+            column.AllowEditing && !column.ReadOnly && !string.IsNullOrEmpty(column.Member) && (view == null || view.AllowEditing);
 
         void OnItemsSourceChanged(object oldSource, object newSource)
         {
@@ -301,13 +304,13 @@ namespace DevExpress.Xpf.Grid
                     ? new TemplateCellColumn(this, column) { IsReadOnly = true }
                     : (DataGridColumn)new TextCellColumn(this, column)
                     {
-                        Binding = string.IsNullOrEmpty(column.FieldName) ? null : new Binding(column.FieldName),
+                        Binding = string.IsNullOrEmpty(column.Member) ? null : new Binding(column.Member),
                         IsReadOnly = !Editable(column),
                     };
                 shown.Header = column.Header ?? column.FieldName;
                 shown.HeaderTemplate = column.HeaderTemplate;
-                shown.SortMemberPath = column.FieldName;
-                shown.CanUserSort = column.AllowSorting != DefaultBoolean.False && !string.IsNullOrEmpty(column.FieldName);
+                shown.SortMemberPath = column.Member;
+                shown.CanUserSort = column.AllowSorting != DefaultBoolean.False && !string.IsNullOrEmpty(column.Member);
                 shown.Width = column.Width.IsStar ? new DataGridLength(column.Width.Value, DataGridLengthUnitType.Star)
                     : column.Width.IsAbsolute ? new DataGridLength(column.Width.Value) : DataGridLength.Auto;
                 shown.Visibility = column.Visible ? Visibility.Visible : Visibility.Collapsed;
@@ -323,7 +326,7 @@ namespace DevExpress.Xpf.Grid
             var column = Columns.FirstOrDefault(c => c.Shown == e.Column);
             var row = e.Row.Item;
             Select(row);
-            editOldValue = Field(row, column?.FieldName);
+            editOldValue = Field(row, column?.Member);
             e.Cancel = column != null && view != null && view.CancelEditor(row, RowHandle(row), column);
         }
 
@@ -340,7 +343,7 @@ namespace DevExpress.Xpf.Grid
 
         void CellEdited(object row, GridColumn column, object oldValue)
         {
-            var value = Field(row, column.FieldName);
+            var value = Field(row, column.Member);
             if (!Equals(oldValue, value))
                 view?.RaiseCellValueChanged(row, column, value);
         }
@@ -385,9 +388,9 @@ namespace DevExpress.Xpf.Grid
         internal void JoinEditor(ContentPresenter cell, object row, GridColumn column)
         {
             cell.ApplyTemplate();
-            if (!(column.CellTemplate.FindName("PART_Editor", cell) is TextEdit editor) || string.IsNullOrEmpty(column.FieldName))
+            if (!(column.CellTemplate.FindName("PART_Editor", cell) is TextEdit editor) || string.IsNullOrEmpty(column.Member))
                 return;
-            editor.SetBinding(BaseEdit.EditValueProperty, new Binding(column.FieldName)
+            editor.SetBinding(BaseEdit.EditValueProperty, new Binding(column.Member)
             {
                 Source = row,
                 Mode = BindingMode.TwoWay,
@@ -397,7 +400,7 @@ namespace DevExpress.Xpf.Grid
             editor.Starting = () =>
             {
                 Select(row);
-                oldValue = Field(row, column.FieldName);
+                oldValue = Field(row, column.Member);
                 return !Editable(column) || (view != null && view.CancelEditor(row, RowHandle(row), column));
             };
             editor.Ended = () => CellEdited(row, column, oldValue);
@@ -438,7 +441,7 @@ namespace DevExpress.Xpf.Grid
 
         protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
         {
-            var presenter = new ContentPresenter { Content = new GridCellData(dataItem, column.FieldName), ContentTemplate = column.CellTemplate };
+            var presenter = new ContentPresenter { Content = new GridCellData(dataItem, column.Member), ContentTemplate = column.CellTemplate };
             owner.JoinEditor(presenter, dataItem, column);
             owner.PaintCell(presenter, dataItem, column);
             return presenter;

@@ -576,15 +576,16 @@ namespace FileVerification.Fenreno.Model
         }
         /// <summary>
         /// Column field names of the bill grids, compared with the FieldName of an edited column.
-        /// The name column shows SubName, and the two analysis detail columns are the labour and
-        /// material totals; Ggxh and Specifications name no column of this row.
+        /// The name column shows SubName; the seven analysis cost columns (labour, material, then
+        /// Code, Qdid, Ggxh, Specifications and SubId in the order the analysis grid shows them)
+        /// are the parts its total sums.
         /// </summary>
         public static class PropertyName
         {
             public const string Name = nameof(SubName);
-            public const string SubId = nameof(GlyhqdProjectTable.SubId);
-            public const string Code = nameof(GlyhqdProjectTable.Code);
-            public const string Qdid = nameof(GlyhqdProjectTable.Qdid);
+            public const string SubId = nameof(Profit);
+            public const string Code = nameof(JxsyfCost);
+            public const string Qdid = nameof(OtherCost);
             public const string Price = nameof(GlyhqdProjectTable.Price);
             public const string Total = nameof(GlyhqdProjectTable.Total);
             public const string SourcePath = nameof(GlyhqdProjectTable.SourcePath);
@@ -592,8 +593,8 @@ namespace FileVerification.Fenreno.Model
             public const string MaterialNumber = nameof(GlyhqdProjectTable.MaterialNumber);
             public const string Qddjfxrg = nameof(RgfTotal);
             public const string Qddjfxcl = nameof(ClfTotal);
-            public const string Ggxh = "Ggxh";
-            public const string Specifications = "Specifications";
+            public const string Ggxh = nameof(ManageCost);
+            public const string Specifications = nameof(RateCost);
         }
     }
 }

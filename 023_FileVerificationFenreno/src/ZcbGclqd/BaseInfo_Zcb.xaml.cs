@@ -9,7 +9,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
     /// <summary>
     /// BaseInfo_Zcb.xaml 的交互逻辑
     /// </summary>
-    public partial class BaseInfo_Zcb : System.Windows.Controls.Page
+    public partial class BaseInfo_Zcb : System.Windows.Controls.UserControl
     {
         private EZcbFileInfo _eQdFileInfo;
         public BaseInfo_Zcb()

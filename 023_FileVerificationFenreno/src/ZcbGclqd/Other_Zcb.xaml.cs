@@ -14,7 +14,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
     using System.Windows.Controls;
     using System.Windows.Input;
 
-    public partial class Other_Zcb : Page
+    public partial class Other_Zcb : UserControl
     {
         EZcbFileInfo zcbfileinfo;
         private List<ZcbqdProjectTable> otherList;

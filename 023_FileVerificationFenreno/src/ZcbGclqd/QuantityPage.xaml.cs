@@ -22,7 +22,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
     /// <summary>
     /// QuantityPage.xaml 的交互逻辑
     /// </summary>
-    public partial class QuantityPage : Page
+    public partial class QuantityPage : UserControl
     {
         /// <summary>
         /// 当前第一层选中行

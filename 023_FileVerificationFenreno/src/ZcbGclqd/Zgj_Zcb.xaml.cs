@@ -19,7 +19,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
     /// <summary>
     /// Zgj_Zcb.xaml 的交互逻辑
     /// </summary>
-    public partial class ProvisionalPricePage : Page
+    public partial class ProvisionalPricePage : UserControl
     {
         public ProvisionalPricePage()
         {

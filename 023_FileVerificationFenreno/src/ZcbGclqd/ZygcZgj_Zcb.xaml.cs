@@ -18,7 +18,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
     /// <summary>
     /// ProvisionalPricePage2.xaml 的交互逻辑
     /// </summary>
-    public partial class ProvisionalPricePage2 : Page
+    public partial class ProvisionalPricePage2 : UserControl
     {
         /// <summary>
         /// The file's own list, which is what gets saved. It never holds the synthetic top row,
