@@ -86,8 +86,9 @@ namespace Caliburn.Micro
             element.LayoutUpdated += updated;
         }
 
-        /// <summary>Closes a screen: through its conductor when it has one, else by closing the window
-        /// that holds its view (setting DialogResult when that window was shown as a dialog).</summary>
+        /// <summary>Closes a screen: through its conductor when it has one, else by closing its view when that
+        /// is a window (setting DialogResult when it was shown as a dialog); a view inside another window
+        /// (a tab, a content control) is left open.</summary>
         public Func<CancellationToken, Task> GetViewCloseAction(object viewModel, ICollection<object> views, bool? dialogResult)
         {
             if (viewModel is IChild child && child.Parent is IConductor conductor)
@@ -96,8 +97,7 @@ namespace Caliburn.Micro
             }
             foreach (var view in views ?? Enumerable.Empty<object>())
             {
-                var window = view as Window ?? (view is DependencyObject d ? Window.GetWindow(d) : null);
-                if (window == null)
+                if (!(view is Window window))
                 {
                     continue;
                 }

@@ -260,7 +260,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     }
                     else if (_currentTab == ChapterListViewModel)
                     {
-                        if (!ChapterListViewModel.Confirm())
+                        if (!ChapterListViewModel.Confirm(false))
                         {
                             SelectedTab = ChapterListViewModel;
                             return;

@@ -368,6 +368,8 @@ namespace FileVerification.CustomTemplate.ViewModel
             // GetVM(false) returns a shared instance, so Init must run before anything reads
             // FieldList.
             var fieldListVM = GetVM<FieldListViewModel>(false);
+            // Shown on its own, the shared instance shows its button row, which 新建's tab hides.
+            fieldListVM.ButtonRowHeight = 30;
             fieldListVM.Init(TemplateFileInfo, RefreshFieldList);
             if (!TemplateFileInfo.IsBidTemplate)
             {
@@ -424,6 +426,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void TableEdit()
         {
             var tableListVM = GetVM<TableListViewModel>(false);
+            tableListVM.ButtonRowHeight = 30;
             tableListVM.Init(TemplateFileInfo, RefreshTableList);
             if (!TemplateFileInfo.IsBidTemplate)
             {
@@ -464,6 +467,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void AttachmentEdit()
         {
             var attachFileTypeVM = GetVM<AttachFileTypeViewModel>(false);
+            attachFileTypeVM.ButtonRowHeight = 30;
             attachFileTypeVM.Init(TemplateFileInfo);
             EmptyWindowViewModel.ShowDialog(attachFileTypeVM, 900, 556);
         }

@@ -141,6 +141,8 @@ namespace FileVerification.CustomTemplate.ViewModel
             if (templeateInfo != null)
             {
                 TemplateBaseInfoViewModel createTemplateViewModel = GetVM<TemplateBaseInfoViewModel>();
+                // The shared instance may still carry 新建's hidden button row; on its own it shows it.
+                createTemplateViewModel.ButtonRowHeight = 30;
                 createTemplateViewModel.SetEditTemplateInfo(templeateInfo);
 
                 if (EmptyWindowViewModel.ShowDialog(createTemplateViewModel, 600, 465))
