@@ -744,6 +744,8 @@ namespace FileVerification.CustomTemplate.ViewModel
                 XmlDocument infoDoc = new XmlDocument();
                 infoDoc.InnerXml = string.Format(infoXml, TemplateFileInfo.TemplateName, _CurrTemplateInfo.TenderWay);
                 infoDoc.Save(TemplateFileInfo.BaseDir + @"\Info.xml");
+                // The package also carries config.xml, which a project made from it (the preview, 新建) reads.
+                TemplateManager.SaveProjectConfig(TemplateFileInfo.BaseDir, TemplateFileInfo.TemplateName, _CurrTemplateInfo.Version);
 
                 #endregion
 

@@ -2,8 +2,10 @@ using FileVerification.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using System.Xml.XPath;
 using FileVerification.Common;
 
 namespace FileVerification.Business.CustomTemplate
@@ -170,6 +172,36 @@ namespace FileVerification.Business.CustomTemplate
             templateFileInfo.AttachFileTypeList.ResetList(GetAttachFileType(xmlElement));
             return templateFileInfo;
         }
+
+        /// <summary>
+        /// Writes config.xml beside the template's bill_config.xml, in the form a project created from the package
+        /// reads (ConfigInfoManager.GetConfigXml): the template's name and version as root attributes, and its
+        /// chapters, nested as they are, as the project's documents (TemplateInfo/Templates/doc).
+        /// </summary>
+        public static void SaveProjectConfig(string templateDir, string templateName, string version)
+        {
+            var chapters = XElement.Load(templateDir + @"\bill_config.xml").XPathSelectElement("//WordInfo/Chapters");
+            new XElement("FileVerificationConfig",
+                new XAttribute(Consts.XML_ATRRIBUTE_CONFIGNAME, templateName),
+                new XAttribute(Consts.XML_ATRRIBUTE_VERSION, version ?? ""),
+                new XElement("TemplateInfo", new XAttribute("name", templateName), ProjectDocs(chapters)))
+                .Save(templateDir + @"\" + Consts.FILE_SRC_XML);
+        }
+
+        /// <summary>Chapter attributes that a project's document (WordTemplateConfigInfo.FormXElment) reads under another name.</summary>
+        private static readonly Dictionary<string, string> DocAttributeNames = new Dictionary<string, string>
+        {
+            { "Idx", "idx" }, { "ParentIdx", "parentIdx" }, { "Name", "name" }, { "BookMark", "bookmark" },
+            { "DocumentUrl", "documenturl" }, { "IsWordCanEdit", "isWordCanEdit" }, { "ContainwordFieldName", "containwordfieldName" },
+        };
+
+        /// <summary>Each Chapter under chapters as a doc (marked by its bookmark), its Chapters as the doc's Templates.</summary>
+        private static XElement ProjectDocs(XElement chapters) => new XElement("Templates",
+            chapters?.Elements("Chapter").Select(c => new XElement("doc",
+                new XAttribute("markName", (string)c.Attribute("BookMark") ?? ""),
+                c.Attributes().Select(a => new XAttribute(DocAttributeNames.TryGetValue(a.Name.LocalName, out var name) ? name : a.Name.LocalName, a.Value)),
+                ProjectDocs(c.Element("Chapters")))));
+
         public static List<TitleStyleInfo> GetTitleStyleList()
         {
             return templateService.GetTitleStyleList();
