@@ -1,7 +1,11 @@
 // Stand-in for TX Text Control (document engine, not served): pages, paragraphs, tables, sections,
-// images and headers/footers as holders of values. Nothing is laid out: a text holder's text is one page.
+// images and headers/footers. Nothing is laid out. In a text holder (ServerTextControl, TextControl) the pages are
+// its text split after each page break ('\f', a .docx's w:br of type page), the paragraphs its text split at each
+// line end, and the tables those its .docx held, whose cells are parts of the text (see TextEdit); the rest, and
+// these members of a HeaderFooter, hold values only.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TXTextControl
 {
@@ -20,11 +24,23 @@ namespace TXTextControl
     public class PageCollection : IEnumerable<Page>
     {
         readonly List<Page> items = new List<Page>();
-        internal PageCollection(int textLength) { items.Add(new Page { Number = 1, Start = 1, Length = textLength }); }
+        /// <summary>The pages of a text: each ends after its page break, the last at the end of the text.</summary>
+        internal PageCollection(string text)
+        {
+            text = text ?? "";
+            var start = 0;
+            for (var i = 0; i <= text.Length; i++)
+            {
+                if (i < text.Length && text[i] != '\f') continue;
+                var end = i < text.Length ? i + 1 : i;
+                items.Add(new Page { Number = items.Count + 1, Start = start + 1, Length = end - start });
+                start = end;
+            }
+        }
         public int Count => items.Count;
         public Page this[int number] => number >= 1 && number <= items.Count ? items[number - 1] : new Page { Number = number };
         public Page GetItem() => this[1];
-        public Page GetItem(int textPosition) => this[1];
+        public Page GetItem(int textPosition) => items.LastOrDefault(p => p.Start - 1 <= textPosition) ?? items[0];
         public IEnumerator<Page> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
@@ -40,18 +56,32 @@ namespace TXTextControl
         public ListFormat ListFormat { get; set; } = new ListFormat();
         public string FormattingStyle { get; set; }
         public int StartLine { get; set; }
-        public void Select() { }
+        internal ITextOwner Owner;
+        public void Select() { if (Owner != null) TextEdit.Select(Owner, Start - 1, Length); }
     }
 
     public class ParagraphCollection : IEnumerable<Paragraph>
     {
-        readonly List<Paragraph> items = new List<Paragraph>();
-        public int Count => items.Count;
-        public Paragraph this[int index] => items[index];
-        public Paragraph GetItem() => null;
-        public Paragraph GetItem(int textPosition) => null;
-        public IEnumerator<Paragraph> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+        internal ITextOwner Owner;
+        /// <summary>The holder's text split at each line end, numbered from 1, each with its 1-based start.</summary>
+        List<Paragraph> Items()
+        {
+            var items = new List<Paragraph>();
+            if (Owner == null) return items;
+            var start = 0;
+            foreach (var line in (Owner.Text ?? "").Split('\n'))
+            {
+                items.Add(new Paragraph { Owner = Owner, Number = items.Count + 1, Start = start + 1, Length = line.Length, Text = line });
+                start += line.Length + 1;
+            }
+            return items;
+        }
+        public int Count => Items().Count;
+        public Paragraph this[int number] => Items().ElementAtOrDefault(number - 1);
+        public Paragraph GetItem() => Owner == null ? null : GetItem(Owner.Selection.Start);
+        public Paragraph GetItem(int textPosition) { var items = Items(); return items.LastOrDefault(p => p.Start - 1 <= textPosition) ?? items.FirstOrDefault(); }
+        public IEnumerator<Paragraph> GetEnumerator() => Items().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class TableCellFormat
@@ -77,13 +107,20 @@ namespace TXTextControl
         public int Row { get; set; }
         public int Column { get; set; }
         public int Start { get; set; }
-        public int Length => Text?.Length ?? 0;
-        public string Text { get; set; } = "";
+        string text = "";
+        internal ITextOwner Owner;
+        internal int length;
+        public int Length => Owner == null ? text?.Length ?? 0 : length;
+        public string Text
+        {
+            get => Owner == null ? text : TextEdit.Part(Owner.Text, Start - 1, length);
+            set { if (Owner == null) text = value; else TextEdit.Replace(Owner, Start - 1, length, value); }
+        }
         public int Width { get; set; }
         public TableCellFormat CellFormat { get; set; } = new TableCellFormat();
         public int Position { get; set; }
         public int RowSpan { get; set; } = 1;
-        public void Select() { }
+        public void Select() { if (Owner != null) TextEdit.Select(Owner, Start - 1, length); }
     }
 
     public class TableRow
@@ -156,9 +193,12 @@ namespace TXTextControl
 
     public class TableCollection : IEnumerable<Table>
     {
-        readonly List<Table> items = new List<Table>();
+        internal readonly List<Table> items = new List<Table>();
+        internal ITextOwner Owner;
         public int Count => items.Count;
-        public Table GetItem() => null;
+        /// <summary>The (innermost) table holding the input position.</summary>
+        public Table GetItem() => Owner == null ? null
+            : items.LastOrDefault(t => t.Cells.Any(c => c.Start - 1 <= Owner.Selection.Start && Owner.Selection.Start <= c.Start - 1 + c.Length));
         public bool CanAdd => true;
         public Table this[int index] => index >= 0 && index < items.Count ? items[index] : null;
         public Table GetItem(int id) => items.Find(t => t.ID == id);

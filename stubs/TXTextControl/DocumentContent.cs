@@ -1,9 +1,10 @@
 // Stand-in for TX Text Control (document engine, not served): what a text holder loaded, and how it is saved.
 // There is no layout engine. The text, its bookmarks (w:bookmarkStart names) and its fields (Word fields, simple
 // or complex: the instruction's first word is the type name, the rest the parameters, the result is the field's
-// text) are read at their places from a .docx's word/document.xml (text formats are taken as they are); a document
-// that was loaded and not changed is saved back byte for byte in its own format; a save as PDF writes a PDF
-// holding the text through the served iText port; a changed document is saved as a plain .docx holding the text,
+// text), its page breaks ('\f') and its tables (each cell's row, column and place) are read at their places from a
+// .docx's word/document.xml (text formats are taken as they are); a document that was loaded and not changed is saved
+// back byte for byte in its own format; a save as PDF writes a PDF holding the text (a page break starts a new page)
+// through the served iText port; a changed document is saved as a plain .docx holding the text, page breaks, tables,
 // bookmarks and application fields (Word formats; each field a complex Word field whose name, ID, format and
 // Editable ride on its begin mark in a namespace Word ignores) or as its text (the other formats).
 using System;
@@ -35,6 +36,9 @@ namespace TXTextControl
         /// <summary>The loaded document's fields at their places, for the holder to take in.</summary>
         public List<ApplicationField> Fields { get; } = new List<ApplicationField>();
 
+        /// <summary>The loaded document's tables, their cells at their places, for the holder to take in.</summary>
+        public List<Table> Tables { get; } = new List<Table>();
+
         static Kind KindOf(string streamType)
         {
             switch (streamType)
@@ -53,7 +57,8 @@ namespace TXTextControl
             loadedKind = KindOf(streamType.ToString());
             Targets.Clear();
             Fields.Clear();
-            loadedText = Read(loadedBytes, Targets, Fields);
+            Tables.Clear();
+            loadedText = Read(loadedBytes, Targets, Fields, Tables);
             loadedFields = Fields.Select(Key).ToList();
             return loadedText;
         }
@@ -70,18 +75,18 @@ namespace TXTextControl
             return Load(memory.ToArray(), streamType);
         }
 
-        public void Forget() { loadedBytes = null; Targets.Clear(); Fields.Clear(); }
+        public void Forget() { loadedBytes = null; Targets.Clear(); Fields.Clear(); Tables.Clear(); }
 
         /// <summary>The document in the given format; targets are the holder's bookmarks (the loaded ones when not given),
-        /// fields its application fields.</summary>
-        public byte[] Save(string text, Enum streamType, IEnumerable<DocumentTarget> targets = null, IEnumerable<ApplicationField> fields = null)
+        /// fields its application fields, tables its tables.</summary>
+        public byte[] Save(string text, Enum streamType, IEnumerable<DocumentTarget> targets = null, IEnumerable<ApplicationField> fields = null, IEnumerable<Table> tables = null)
         {
             var kind = KindOf(streamType.ToString());
             if (kind == Kind.Pdf) return PdfOf(text);
             var marks = targets?.Select(t => new KeyValuePair<string, int>(t.Name, t.Start - 1)).ToList() ?? Targets;
             var fieldList = fields?.ToList() ?? new List<ApplicationField>();
             if (loadedBytes != null && kind == loadedKind && text == loadedText && marks.SequenceEqual(Targets) && fieldList.Select(Key).SequenceEqual(loadedFields)) return loadedBytes;
-            return kind == Kind.Word ? DocxOf(text, marks, fieldList) : Encoding.UTF8.GetBytes(text ?? "");
+            return kind == Kind.Word ? DocxOf(text, marks, fieldList, tables?.ToList() ?? new List<Table>()) : Encoding.UTF8.GetBytes(text ?? "");
         }
 
         /// <summary>What is saved of a field besides its text, to tell whether the loaded fields were changed.</summary>
@@ -90,8 +95,8 @@ namespace TXTextControl
 
         public static string TextOf(byte[] data) => Read(data, null);
 
-        /// <summary>The text of a document, one line a paragraph; its bookmarks and fields go into targets and fields when given.</summary>
-        static string Read(byte[] data, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields = null)
+        /// <summary>The text of a document, one line a paragraph; its bookmarks, fields and tables go into targets, fields and tables when given.</summary>
+        static string Read(byte[] data, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields = null, List<Table> tables = null)
         {
             if (data.Length > 1 && data[0] == 'P' && data[1] == 'K')
             {
@@ -106,11 +111,22 @@ namespace TXTextControl
                         var found = new List<ApplicationField>();
                         // Complex fields not ended yet: each one's begin mark, instruction, and where its result starts (-1 while in the instruction).
                         var open = new Stack<(XElement Begin, StringBuilder Instruction, int Start)>();
-                        foreach (var element in XDocument.Load(s).Descendants())
+                        // Where each paragraph's text starts and ends.
+                        var paragraphs = new Dictionary<XElement, (int Start, int End)>();
+                        XElement last = null;
+                        var document = XDocument.Load(s);
+                        foreach (var element in document.Descendants())
                         {
                             var fieldChar = (string)element.Attribute(w + "fldCharType");
-                            if (element.Name == w + "p") { if (!first) text.Append('\n'); first = false; }
+                            if (element.Name == w + "p")
+                            {
+                                if (last != null) paragraphs[last] = (paragraphs[last].Start, text.Length);
+                                if (!first) text.Append('\n');
+                                first = false;
+                                paragraphs[last = element] = (text.Length, text.Length);
+                            }
                             else if (element.Name == w + "t") { if (!open.Any(o => o.Start < 0)) text.Append(element.Value); }
+                            else if (element.Name == w + "br" && (string)element.Attribute(w + "type") == "page") { if (!open.Any(o => o.Start < 0)) text.Append('\f'); }
                             else if (element.Name == w + "bookmarkStart") targets?.Add(new KeyValuePair<string, int>((string)element.Attribute(w + "name"), text.Length));
                             else if (element.Name == w + "fldSimple")
                                 found.Add(FieldOf(element, (string)element.Attribute(w + "instr"), string.Concat(element.Descendants(w + "t").Select(t => t.Value)), text.Length));
@@ -125,6 +141,28 @@ namespace TXTextControl
                             }
                         }
                         fields?.AddRange(found.OrderBy(f => f.Start));
+                        if (last != null) paragraphs[last] = (paragraphs[last].Start, text.Length);
+                        // A cell runs from the start of its first paragraph to the end of its last.
+                        foreach (var tbl in tables == null ? Enumerable.Empty<XElement>() : document.Descendants(w + "tbl"))
+                        {
+                            var table = new Table { ID = tables.Count + 10 };
+                            var rows = tbl.Elements(w + "tr").ToList();
+                            for (var r = 0; r < rows.Count; r++)
+                            {
+                                table.Rows.items.Add(new TableRow { Row = r + 1 });
+                                var cells = rows[r].Elements(w + "tc").ToList();
+                                for (var c = 0; c < cells.Count; c++)
+                                {
+                                    var inCell = cells[c].Descendants(w + "p").Where(paragraphs.ContainsKey).ToList();
+                                    if (inCell.Count == 0) continue;
+                                    int start = paragraphs[inCell[0]].Start, end = paragraphs[inCell[inCell.Count - 1]].End;
+                                    table.Cells.items.Add(new TableCell { Row = r + 1, Column = c + 1, Start = start + 1, length = end - start });
+                                }
+                            }
+                            var columns = rows.Select(row => row.Elements(w + "tc").Count()).DefaultIfEmpty(0).Max();
+                            for (var c = 1; c <= columns; c++) table.Columns.items.Add(new TableColumn { Column = c });
+                            tables.Add(table);
+                        }
                         return text.ToString();
                     }
                 }
@@ -150,9 +188,14 @@ namespace TXTextControl
 
         static string Quoted(string word) => "\"" + (word ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
-        static byte[] DocxOf(string text, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields)
+        static byte[] DocxOf(string text, List<KeyValuePair<string, int>> targets, List<ApplicationField> fields, List<Table> tables)
         {
-            XElement Run(string part) => part.TrimEnd('\r').Length == 0 ? null : new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), part.TrimEnd('\r')));
+            // A part of a line: its text runs, with a page break run for each '\f'.
+            IEnumerable<XElement> Run(string part) => part.TrimEnd('\r').Split('\f').SelectMany((piece, i) => new[]
+            {
+                i == 0 ? null : new XElement(w + "r", new XElement(w + "br", new XAttribute(w + "type", "page"))),
+                piece.Length == 0 ? null : new XElement(w + "r", new XElement(w + "t", new XAttribute(XNamespace.Xml + "space", "preserve"), piece)),
+            }).Where(run => run != null);
             XElement Mark(string type, params object[] data) => new XElement(w + "r", new XElement(w + "fldChar", new XAttribute(w + "fldCharType", type), data));
             // What goes in at each place, in this order: ends of fields (inner ones first), bookmarks (as empty
             // ranges), starts of fields (outer ones first), empty fields.
@@ -172,7 +215,7 @@ namespace TXTextControl
                 if (end > start) { marks.Add((start, 2, -end, begin)); marks.Add((end, 0, -start, new[] { Mark("end") })); }
                 else marks.Add((start, 3, 0, begin.Concat(new[] { Mark("end") }).ToArray()));
             }
-            var body = new XElement(w + "body");
+            var paragraphs = new List<(int Start, XElement Paragraph)>();
             var lineStart = 0;
             foreach (var line in text.Split('\n'))
             {
@@ -184,8 +227,21 @@ namespace TXTextControl
                     done = mark.Place - lineStart;
                 }
                 paragraph.Add(Run(line.Substring(done)));
-                body.Add(paragraph);
+                paragraphs.Add((lineStart, paragraph));
                 lineStart += line.Length + 1;
+            }
+            // The paragraphs of each outermost table go into its cells (a nested table's stay paragraphs of its cell).
+            var spans = tables.Where(t => t.Cells.Count > 0).Select(t => (Table: t, Start: t.Cells.Min(c => c.Start - 1), End: t.Cells.Max(c => c.Start - 1 + c.Length))).ToList();
+            spans = spans.Where(t => !spans.Any(o => o.Table != t.Table && o.Start <= t.Start && t.End <= o.End && (o.Start < t.Start || t.End < o.End || spans.IndexOf(o) < spans.IndexOf(t)))).ToList();
+            var body = new XElement(w + "body");
+            for (var i = 0; i < paragraphs.Count;)
+            {
+                var span = spans.FirstOrDefault(t => t.Start <= paragraphs[i].Start && paragraphs[i].Start <= t.End);
+                if (span.Table == null) { body.Add(paragraphs[i++].Paragraph); continue; }
+                body.Add(new XElement(w + "tbl", new XElement(w + "tblGrid", span.Table.Columns.Select(c => new XElement(w + "gridCol"))),
+                    span.Table.Cells.GroupBy(c => c.Row).OrderBy(row => row.Key).Select(row => new XElement(w + "tr", row.OrderBy(c => c.Column).Select(c => new XElement(w + "tc",
+                        paragraphs.Where(p => c.Start - 1 <= p.Start && p.Start <= c.Start - 1 + c.Length).Select(p => p.Paragraph).DefaultIfEmpty(new XElement(w + "p"))))))));
+                while (i < paragraphs.Count && paragraphs[i].Start <= span.End) i++;
             }
             var memory = new MemoryStream();
             using (var zip = new ZipArchive(memory, ZipArchiveMode.Create, true))
@@ -221,7 +277,14 @@ namespace TXTextControl
                 ? new iTextSharp.text.Font(iTextSharp.text.pdf.BaseFont.CreateFont(simSun + ",0", iTextSharp.text.pdf.BaseFont.IDENTITY_H, true))
                 : new iTextSharp.text.Font();
             foreach (var line in (text ?? "").Split('\n'))
-                document.Add(new iTextSharp.text.Paragraph(line.TrimEnd('\r'), font));
+            {
+                var pieces = line.TrimEnd('\r').Split('\f');
+                for (var i = 0; i < pieces.Length; i++)
+                {
+                    if (i > 0) document.NewPage();
+                    document.Add(new iTextSharp.text.Paragraph(pieces[i], font));
+                }
+            }
             document.Close();
             return memory.ToArray();
         }

@@ -1,7 +1,8 @@
 // Stand-in for TX Text Control (document engine, not served): fields, links and bookmarks. A field or bookmark
 // in a text holder's collection is a part of its text: it is put in at the selection when added (or read with a
 // loaded .docx, see DocumentContent), setting its Text replaces that part, removing it takes its text out unless
-// kept, and it moves with the edits before it. Links and fields outside a text holder hold values only.
+// kept, and it moves with the edits before it; GetItem() gives the one at the input position. A table cell is such
+// a part too, but keeps what is put in at its start or end. Links and fields outside a text holder hold values only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -89,7 +90,7 @@ namespace TXTextControl
             return true;
         }
         public void Clear() => Items.Clear();
-        public T GetItem() => default(T);
+        public T GetItem() => Owner == null ? default(T) : Items.LastOrDefault(i => i is TextField f && f.Start - 1 <= Owner.Selection.Start && Owner.Selection.Start <= f.Start - 1 + f.Length);
         public T GetItem(int id) => default(T);
         public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
@@ -129,7 +130,11 @@ namespace TXTextControl
     /// <summary>Edits of a text holder's text (places are 0-based here; a field's Start is 1-based, as in the engine).</summary>
     internal static class TextEdit
     {
-        public static void Own(ITextOwner owner) => owner.TextFields.Owner = owner.ApplicationFields.Owner = owner.DocumentTargets.Owner = owner;
+        public static void Own(ITextOwner owner)
+        {
+            owner.TextFields.Owner = owner.ApplicationFields.Owner = owner.DocumentTargets.Owner = owner;
+            owner.Paragraphs.Owner = owner.Tables.Owner = owner;
+        }
 
         static IEnumerable<TextField> Fields(ITextOwner owner) =>
             owner.TextFields.Concat<TextField>(owner.ApplicationFields).Concat(owner.DocumentTargets).Distinct().ToList();
@@ -157,6 +162,15 @@ namespace TXTextControl
                 else if (s >= start + length) field.Start += value.Length - length;
                 else if (s <= start && start + length <= e && start < e) field.length += value.Length - length;
                 else if (s >= start && e <= start + length && (s > start || e > s)) Remove(owner, field, true);
+            }
+            // A cell keeps what is put in at its start or end; one inside removed text is left empty at its place.
+            foreach (var cell in owner.Tables.SelectMany(t => t.Cells))
+            {
+                int s = cell.Start - 1, e = s + cell.length;
+                int newStart = s <= start ? s : s >= start + length ? s + value.Length - length : start;
+                int newEnd = e < start ? e : e >= start + length ? e + value.Length - length : start;
+                cell.Start = newStart + 1;
+                cell.length = Math.Max(0, newEnd - newStart);
             }
             return start + value.Length;
         }
@@ -188,13 +202,16 @@ namespace TXTextControl
             owner.Selection.Length = Math.Max(0, Math.Min(length, textLength - owner.Selection.Start));
         }
 
-        /// <summary>A loaded document: its text, its bookmarks and its application fields at their places.</summary>
-        public static void Load(ITextOwner owner, string text, IEnumerable<KeyValuePair<string, int>> targets, IEnumerable<ApplicationField> fields)
+        /// <summary>A loaded document: its text, its bookmarks, its application fields and its tables at their places.</summary>
+        public static void Load(ITextOwner owner, string text, IEnumerable<KeyValuePair<string, int>> targets, IEnumerable<ApplicationField> fields, IEnumerable<Table> tables)
         {
             owner.Text = text;
             owner.TextFields.Items.Clear();
             owner.ApplicationFields.Items.Clear();
             owner.DocumentTargets.Items.Clear();
+            owner.Tables.items.Clear();
+            owner.Tables.items.AddRange(tables);
+            foreach (var cell in owner.Tables.SelectMany(t => t.Cells)) cell.Owner = owner;
             owner.Selection = new Selection();
             foreach (var target in targets)
                 owner.DocumentTargets.Items.Add(new DocumentTarget(target.Key) { Start = target.Value + 1, Owner = owner });

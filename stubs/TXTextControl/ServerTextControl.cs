@@ -1,6 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): ServerTextControl. It holds the
 // loaded text in memory, its bookmarks, and its selection and fields as parts of that text (see TextEdit); other
-// collections are plain values and no document is laid out (the text is one page). Loading and saving go through
+// collections are plain values and no document is laid out (pages end at page breaks). Loading and saving go through
 // DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text); each Load
 // raises DocumentLoaded when it is done, and a save into a stream replaces what the stream held, as the engine does.
 using System;
@@ -25,12 +25,12 @@ namespace TXTextControl
         public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
         public SectionCollection Sections { get; } = new SectionCollection();
         public ImageCollection Images { get; } = new ImageCollection();
-        public PageCollection GetPages() => new PageCollection((Text ?? "").Length);
+        public PageCollection GetPages() => new PageCollection(Text);
         public LineCollection Lines { get; } = new LineCollection();
         public TextCharCollection TextChars { get; } = new TextCharCollection();
         public ParagraphStyleCollection ParagraphStyles { get; } = new ParagraphStyleCollection();
         public event EventHandler DocumentLoaded;
-        public int Pages { get; set; } = 1;
+        public int Pages => GetPages().Count;
         public bool IsTrackChangesEnabled { get; set; }
         public string UserNames { get; set; }
         public PageMargins PageMargins { get; set; } = new PageMargins();
@@ -46,19 +46,19 @@ namespace TXTextControl
         public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Loaded(content.Load(data, streamType));
         public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
         public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Loaded(data); }
-        void Loaded(string text) { TextEdit.Load(this, text, content.Targets, content.Fields); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        void Loaded(string text) { TextEdit.Load(this, text, content.Targets, content.Fields, content.Tables); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
-        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets, ApplicationFields));
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables));
         public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
         public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
         {
-            var bytes = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
+            var bytes = content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables);
             stream.Write(bytes, 0, bytes.Length);
             if (stream.CanSeek) stream.SetLength(stream.Position);
         }
         public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
-        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables);
         public void Save(out string data, StringStreamType streamType) => data = Text;
         public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
 

@@ -1,6 +1,6 @@
 // Stand-in for TX Text Control (document engine, not served): TextControl (the WinForms editor). It holds the
 // loaded text in memory, its bookmarks, and its selection and fields as parts of that text (see TextEdit); other
-// collections are plain values and no document is laid out (the text is one page). Loading and saving go through
+// collections are plain values and no document is laid out (pages end at page breaks). Loading and saving go through
 // DocumentContent (a document loaded and not changed is saved back as it was; PDF holds the text); each Load
 // raises DocumentLoaded when it is done, and a save into a stream replaces what the stream held, as the engine does.
 using System;
@@ -11,7 +11,9 @@ namespace TXTextControl
     {
         public TextControl() { Selection = new Selection(); TextEdit.Own(this); }
         public bool Create() => true;
-        public override string Text { get; set; } = "";
+        string text = "";
+        /// <summary>The document's text; a change raises Changed.</summary>
+        public override string Text { get => text; set { if (text == (value ?? "")) return; text = value ?? ""; Changed?.Invoke(this, EventArgs.Empty); } }
         Selection selection;
         public Selection Selection { get => selection; set { selection = value; value.Owner = this; } }
         public InputPosition InputPosition { get => new InputPosition(Selection.Start + Selection.Length) { Page = 1 }; set => Select(value.TextPosition, 0); }
@@ -25,12 +27,12 @@ namespace TXTextControl
         public ParagraphCollection Paragraphs { get; } = new ParagraphCollection();
         public SectionCollection Sections { get; } = new SectionCollection();
         public ImageCollection Images { get; } = new ImageCollection();
-        public PageCollection GetPages() => new PageCollection((Text ?? "").Length);
+        public PageCollection GetPages() => new PageCollection(Text);
         public LineCollection Lines { get; } = new LineCollection();
         public TextCharCollection TextChars { get; } = new TextCharCollection();
         public ParagraphStyleCollection ParagraphStyles { get; } = new ParagraphStyleCollection();
         public event EventHandler DocumentLoaded;
-        public int Pages { get; set; } = 1;
+        public int Pages => GetPages().Count;
         public bool IsTrackChangesEnabled { get; set; }
         public string UserNames { get; set; }
         public PageMargins PageMargins { get; set; } = new PageMargins();
@@ -46,19 +48,19 @@ namespace TXTextControl
         public void Load(byte[] data, BinaryStreamType streamType, LoadSettings settings) => Loaded(content.Load(data, streamType));
         public void Load(string data, StringStreamType streamType) => Load(data, streamType, null);
         public void Load(string data, StringStreamType streamType, LoadSettings settings) { content.Forget(); Loaded(data); }
-        void Loaded(string text) { TextEdit.Load(this, text, content.Targets, content.Fields); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
+        void Loaded(string text) { TextEdit.Load(this, text, content.Targets, content.Fields, content.Tables); DocumentLoaded?.Invoke(this, EventArgs.Empty); }
 
         public void Save(string fileName, StreamType streamType) => Save(fileName, streamType, null);
-        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets, ApplicationFields));
+        public void Save(string fileName, StreamType streamType, SaveSettings settings) => System.IO.File.WriteAllBytes(fileName, content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables));
         public void Save(System.IO.Stream stream, StreamType streamType) => Save(stream, streamType, null);
         public void Save(System.IO.Stream stream, StreamType streamType, SaveSettings settings)
         {
-            var bytes = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
+            var bytes = content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables);
             stream.Write(bytes, 0, bytes.Length);
             if (stream.CanSeek) stream.SetLength(stream.Position);
         }
         public void Save(out byte[] data, BinaryStreamType streamType) => Save(out data, streamType, null);
-        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets, ApplicationFields);
+        public void Save(out byte[] data, BinaryStreamType streamType, SaveSettings settings) => data = content.Save(Text, streamType, DocumentTargets, ApplicationFields, Tables);
         public void Save(out string data, StringStreamType streamType) => data = Text;
         public void Save(out string data, StringStreamType streamType, SaveSettings settings) => data = Text;
 

@@ -1,6 +1,7 @@
 // Stand-in for TX Text Control (document engine, not served): the members only the WinForms
-// TextControl has (editing state, bars, events). FontDialog shows WinForms' font dialog for the selection;
-// other members hold values only.
+// TextControl has (editing state, bars, events). FontDialog shows WinForms' font dialog for the selection; a right
+// click raises TextContextMenuOpening with an empty menu, shown where clicked unless cancelled or left empty;
+// Changed is raised when the text changes (TextControl.cs); other members hold values only.
 using System;
 
 namespace TXTextControl
@@ -92,6 +93,15 @@ namespace TXTextControl
         public event EventHandler CharFormatChanged;
         public event EventHandler<TextContextMenuEventArgs> TextContextMenuOpening;
         public event EventHandler<TextFieldEventArgs> TextFieldClicked;
+
+        protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (e.Button != System.Windows.Forms.MouseButtons.Right) return;
+            var args = new TextContextMenuEventArgs { TextContextMenu = new System.Windows.Forms.ContextMenuStrip(), Location = e.Location };
+            TextContextMenuOpening?.Invoke(this, args);
+            if (!args.Cancel && args.TextContextMenu.Items.Count > 0) args.TextContextMenu.Show(this, e.Location);
+        }
     }
 }
 
