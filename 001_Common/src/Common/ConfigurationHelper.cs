@@ -30,9 +30,14 @@ namespace Common
             // 尝试从嵌入式资源初始化配置
             else
             {
-                // If the resource is missing, the exception leaves the static constructor and
-                // first use of this class throws TypeInitializationException.
-                InitConfiguration(".appsettings.json");
+                // If the resource is missing, the empty default configuration stays in place.
+                try
+                {
+                    InitConfiguration(".appsettings.json");
+                }
+                catch (FileNotFoundException)
+                {
+                }
             }
         }
 
