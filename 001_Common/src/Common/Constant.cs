@@ -36,7 +36,7 @@ namespace Common
         public const string CIsUnion = "是否联合体";
         public const string CLegalPerson = "法定代表人姓名";
         public const string CTenderCompany = "单位名称";
-        public const string CProjectLeader = "法定代表人姓名";
+        public const string CProjectLeader = "项目负责人姓名";
         public const string CEvaluationMethod = "评标办法详细参数";
         public const string CProjectName = "标段名称";
         public const string CProjectCode = "报建编号";
