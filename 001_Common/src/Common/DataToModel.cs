@@ -29,9 +29,17 @@ namespace Common
                 // with no matching property are skipped.
                 PropertyInfo _property = t.GetProperty(data.Name.LocalName);
                 if (_property != null && _property.CanWrite)
-                    _property.SetValue(model, Convert.ChangeType(data.Value, _property.PropertyType));
+                    _property.SetValue(model, ConvertAttributeValue(data.Value, _property.PropertyType));
             }
             return model;
+        }
+
+        private static object ConvertAttributeValue(string value, Type propertyType)
+        {
+            var underlyingType = Nullable.GetUnderlyingType(propertyType) ?? propertyType;
+            if (underlyingType.IsEnum)
+                return Enum.Parse(underlyingType, value);
+            return Convert.ChangeType(value, underlyingType);
         }
 
         /// <summary>
@@ -92,6 +100,9 @@ namespace Common
             var targetUnderlyingType = Nullable.GetUnderlyingType(targetType) ?? targetType;
             // Nullable wrappers are stripped so that int? and int are compared as int.
             var sourceUnderlyingType = Nullable.GetUnderlyingType(sourceType) ?? sourceType;
+
+            if (targetUnderlyingType == sourceUnderlyingType)
+                return true;
 
             // 枚举兼容性处理：目标是枚举时，源类型可以是字符串或整数
             if (targetUnderlyingType.IsEnum)
