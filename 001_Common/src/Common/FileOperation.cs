@@ -86,9 +86,9 @@ namespace Common
 
                 RestResponse restResponse = restClient.Execute(restRequest);
                 Console.WriteLine(restResponse.Content);
-                // When the response is not JSON, this throws and becomes a code-500 result. A null
-                // body can also yield a null result.
-                result = JsonConvert.DeserializeObject<ResultData<FileParamModel>>(restResponse.Content);
+                // When the response is not JSON, this throws and becomes a code-500 result. An empty
+                // or null body also becomes a code-500 result.
+                result = JsonConvert.DeserializeObject<ResultData<FileParamModel>>(restResponse.Content ?? "") ?? throw new Exception("响应内容为空");
             }
             catch (Exception ex)
             {
@@ -107,7 +107,16 @@ namespace Common
         {
             string apiUrl = _config["RENLAVIKConsole:FileDataApiAdress"] + "DownloadFile";
             error = "";
-            var token = GetApiToken(ref error);
+            string token;
+            try
+            {
+                token = GetApiToken(ref error);
+            }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+                return Array.Empty<byte>();
+            }
 
             if (!string.IsNullOrEmpty(error))
             {
