@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using ImageMagick;
 
@@ -64,7 +65,31 @@ namespace Common
             var maxColorDifference = new[] { rStdDev, gStdDev, bStdDev }.Max() - new[] { rStdDev, gStdDev, bStdDev }.Min();
 
             // 通道差异小于阈值判定为灰度
-            return maxColorDifference <= tolerance;
+            if (maxColorDifference > tolerance)
+            {
+                return false;
+            }
+
+            // 逐像素比较通道值，单色或各通道变化相近的彩色图像同样需要识别为彩色
+            var pixelTolerance = tolerance * (double)Quantum.Max / 255.0;
+            using (var pixels = image.GetPixels())
+            {
+                foreach (var pixel in pixels)
+                {
+                    var color = pixel.ToColor();
+                    if (color == null)
+                    {
+                        continue;
+                    }
+                    double r = color.R, g = color.G, b = color.B;
+                    if (Math.Max(Math.Abs(r - g), Math.Max(Math.Abs(g - b), Math.Abs(r - b))) > pixelTolerance)
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return true;
         }
 
         /// <summary>
