@@ -20,12 +20,12 @@ namespace Common
         }
 
         /// <summary>
-        /// Throws NullReferenceException on null, because obj.ToString() is called first. A string
+        /// Null returns DateTime.MinValue. A string
         /// that fails to parse returns DateTime.MinValue.
         /// </summary>
         public static DateTime ToDateTime(this object obj)
         {
-            if (!DateTime.TryParse(obj.ToString(), out DateTime d))
+            if (!DateTime.TryParse(obj?.ToString(), out DateTime d))
                 return default(DateTime);
 
             return d;
