@@ -77,6 +77,13 @@ public class ChineseAmountConverter
             // it is left out of the yuan total.
             yuanPart = yuanPart.Substring(0, yuanEndIndex + 1);
         }
+        else if (jiaoIndex != -1 || fenIndex != -1)
+        {
+            // Without 元, the yuan part ends before the digit that belongs to the first 角 or 分.
+            int cut = jiaoIndex == -1 ? fenIndex : (fenIndex == -1 ? jiaoIndex : Math.Min(jiaoIndex, fenIndex));
+            while (cut > 0 && !NumberMap.ContainsKey(yuanPart[cut - 1])) cut--;
+            yuanPart = yuanPart.Substring(0, Math.Max(cut - 1, 0));
+        }
         yuanPart = yuanPart.Replace("角", "").Replace("分", "");
 
         // 处理元
@@ -196,6 +203,11 @@ public class ChineseAmountConverter
             else if (UnitMap.TryGetValue(currentChar, out long unit))
             {
                 // 应用单位到当前数值
+                if (i == 0 && unit == 10)
+                {
+                    // 开头的"拾"表示"壹拾"
+                    currentValue = 1;
+                }
                 if (unit > currentUnit)
                 {
                     // 处理像"十一"中的"十"

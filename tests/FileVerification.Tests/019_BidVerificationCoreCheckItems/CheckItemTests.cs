@@ -67,6 +67,13 @@ namespace FileVerification.Tests.BidVerification
             Assert.Contains("工程量清单", fail.Message);
             Assert.Equal(2, fail.CheckDetails[0].Page);
 
+            var ten = NewProject(TenderXml("甲公司").Replace("123.45", "10").Replace("壹佰贰拾叁元肆角伍分", "拾元整"));
+            ten.BudgetAmount = 10m;
+            Assert.True(new BudgetAmountCheckItem(Params("投标报价", "投标函"), ten).Check().IsSuccess);
+            var jiao = NewProject(TenderXml("甲公司").Replace("123.45", "0.5").Replace("壹佰贰拾叁元肆角伍分", "伍角"));
+            jiao.BudgetAmount = 0.5m;
+            Assert.True(new BudgetAmountCheckItem(Params("投标报价", "投标函"), jiao).Check().IsSuccess);
+
             var missing = NewProject(TenderXml("甲公司").Replace("壹佰贰拾叁元肆角伍分", ""));
             Assert.Throws<ArgumentException>(() => new BudgetAmountCheckItem(Params("投标报价", "投标函"), missing).Check());
         }
