@@ -27,7 +27,7 @@ namespace FileVerification.GtPostTool
             this.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(this.OnUnhandledException);
             // Without administrator rights, the app relaunches itself with the "runas" verb and
             // the original arguments, then this instance exits. If the elevation prompt is
-            // refused, Process.Start throws and startup simply returns without showing any window.
+            // refused, Process.Start throws and this instance exits as well.
             if (!SystemHelper.IsAdministrator())
             {
                 var info = new ProcessStartInfo();
@@ -43,7 +43,7 @@ namespace FileVerification.GtPostTool
                 }
                 catch
                 {
-                    return;
+                    Environment.Exit(0);
                 }
                 Environment.Exit(0);//退出
             }
