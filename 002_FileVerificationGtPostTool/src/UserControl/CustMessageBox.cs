@@ -58,7 +58,7 @@ namespace FileVerification.GtPostTool.UserControl
             // is shown plain.
             if (mes.Contains("<customize/>"))
             {
-                string myString = mes;
+                string myString = mes.Replace("<customize/>", "");
                 List<Run> ldmeds = new List<Run>();
 
                 #region 格式化颜色
