@@ -164,10 +164,18 @@ namespace FileVerification.GtPostTool
                 // Each unpack goes to a new random folder under the temp path, so repeated runs do
                 // not collide with older extractions.
                 extractCacheFolder = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
-                ZipHelper.UnZipFiles(fileName, extractCacheFolder, false, "");
-                // The package must contain ZBJG.json at its root; if it is missing, the exception
-                // escapes this handler because it sits outside the try block.
-                zbjgData = JsonHelper.Deserialize<ZbjgggInfo>(File.ReadAllText(extractCacheFolder + "\\ZBJG.json"));
+                try
+                {
+                    ZipHelper.UnZipFiles(fileName, extractCacheFolder, false, "");
+                    // The package must contain ZBJG.json at its root; if it is missing or the zip
+                    // cannot be read, an error is shown and the post stops.
+                    zbjgData = JsonHelper.Deserialize<ZbjgggInfo>(File.ReadAllText(extractCacheFolder + "\\ZBJG.json"));
+                }
+                catch (Exception ex)
+                {
+                    CustMessageBox.Error("读取中标公告文件发生错误:" + ex.Message, null);
+                    return;
+                }
                 ProcessValue(new Random(DateTime.Now.Millisecond).Next(16, 30));
             }
             var tableheaders = GenerateExcel();
@@ -306,8 +314,16 @@ namespace FileVerification.GtPostTool
             if (zbjgData == null)
             {
                 extractCacheFolder = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
-                ZipHelper.UnZipFiles(fileName, extractCacheFolder, false, "");
-                zbjgData = JsonHelper.Deserialize<ZbjgggInfo>(File.ReadAllText(extractCacheFolder + "\\ZBJG.json"));
+                try
+                {
+                    ZipHelper.UnZipFiles(fileName, extractCacheFolder, false, "");
+                    zbjgData = JsonHelper.Deserialize<ZbjgggInfo>(File.ReadAllText(extractCacheFolder + "\\ZBJG.json"));
+                }
+                catch (Exception ex)
+                {
+                    CustMessageBox.Error("读取中标公告文件发生错误:" + ex.Message, null);
+                    return;
+                }
             }
             ZbjgggDetailView view = new ZbjgggDetailView();
             view.Init(extractCacheFolder, zbjgData);
