@@ -205,7 +205,7 @@ namespace FileVerification.DataService
                                 if (!string.IsNullOrEmpty(ti.FixLength))
                                 {
                                     var length = Convert.ToInt32(ti.FixLength);
-                                    if (length != (colInfo.Value ?? "").Length)
+                                    if (length != (colInfo?.Value ?? "").Length)
                                     {
                                         errList.Add(GetErrorData(tableInfo.Name + Bin2018080613140601.OO955Q5E9GWPI870XI9T("1C") + ti.Name, "", "", Bin2018080613140601.OO955Q5E9GWPI870XI9T("1E") + Convert.ToInt32(ti.FixLength).ToString() + Bin2018080613140601.OO955Q5E9GWPI870XI9T("N"), Bin2018080613140601.OO955Q5E9GWPI870XI9T("5")));
                                     }
@@ -415,7 +415,7 @@ namespace FileVerification.DataService
                     if (node == null)
                     {
                         //路径不存在
-                        node = doc.CreateElement(tableInfo.Name);
+                        node = XmlHelper.MakeXPath(doc, null, xmlPath);
                     }
 
                     if (!existXpath.Contains(xmlPath))
@@ -463,11 +463,11 @@ namespace FileVerification.DataService
                                         string xmlColNodePath = columnValid.XmlNodePath;
                                         if (!string.IsNullOrEmpty(xmlColNodePath))
                                         {
-                                            var col = tabRow.TabRows[columnInfo.Id];
+                                            var col = tabRow.TabRows.ContainsKey(columnInfo.Id) ? tabRow.TabRows[columnInfo.Id] : null;
                                             var column_node = doc.CreateElement(xmlColNodePath);
                                             if (columnValid.TypeInword == Bin2018080613140601.OO955Q5E9GWPI870XI9T("45"))
                                             {
-                                                bool isChecked = col.Value != null && !string.IsNullOrEmpty(col.Value) && col.Value.ToLower() == Bin2018080613140601.OO955Q5E9GWPI870XI9T("1");
+                                                bool isChecked = col?.Value != null && !string.IsNullOrEmpty(col.Value) && col.Value.ToLower() == Bin2018080613140601.OO955Q5E9GWPI870XI9T("1");
                                                 XmlHelper.WriteNodeValue(column_node, isChecked ? Bin2018080613140601.OO955Q5E9GWPI870XI9T("47") : Bin2018080613140601.OO955Q5E9GWPI870XI9T("49"));
                                             }
                                             else//如果是或 或里面子关联标签没显示 那么父标签标识和子标签的标识相同，会被不显示的标签覆盖
@@ -480,7 +480,7 @@ namespace FileVerification.DataService
                                                 {
                                                     XmlHelper.WriteNodeValue(column_node, idx.ToString());
                                                 }
-                                                else if (col.Value != null && !string.IsNullOrEmpty(col.Value))
+                                                else if (col?.Value != null && !string.IsNullOrEmpty(col.Value))
                                                 {
                                                     DateTime dt;
                                                     if (columnValid.Type == Bin2018080613140601.OO955Q5E9GWPI870XI9T("9") && DateTime.TryParse(col.Value, out dt))
