@@ -201,6 +201,7 @@ namespace FileVerification.DataService
                         {
                             var childtechReviewArticlesInfo = new TechReviewArticles();
                             XmlHelper.XElementConvert(childtechReviewArticlesInfo, swbEvaluateChild);
+                            childCollection.Add(childtechReviewArticlesInfo);
                         }
 
                         techReviewArticlesInfo.Children = childCollection;
