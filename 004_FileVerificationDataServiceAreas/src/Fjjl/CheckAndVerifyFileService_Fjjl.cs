@@ -109,7 +109,7 @@ namespace FileVerification.DataService.Areas.Fjjl
             // in the date region.
             openSceneBidTime = projectInfo.ProjectInfoList.Where(p => p.Name == "开标时间").FirstOrDefault().Value.ToDecimal();
             noticeSceneBidTime = projectInfo.ProjectInfoList.Where(p => p.Name == "公告发布时间").FirstOrDefault().Value.ToDecimal();
-            if (openSceneBidTime > noticeSceneBidTime)
+            if (openSceneBidTime < noticeSceneBidTime)
             {
                 checkAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData("开标时间", "", "", Constant.TenderOpeningTimeError, Constant.UnQualified));
             }
@@ -245,9 +245,9 @@ namespace FileVerification.DataService.Areas.Fjjl
             #region 检查条件选项
 
             ProjectNumberInfo conditionInfo = projectInfo.ProjectInfoList.FirstOrDefault(p => p.Name == "是否设置条件");
-            // The rule applies only when the entry exists and is exactly "否". Then at least one of
+            // The rule applies only when the entry exists and is exactly "是". Then at least one of
             // the six condition entries must be "是". If none of them exist, the rule also fails.
-            if (conditionInfo != null && conditionInfo.Value == "否")
+            if (conditionInfo != null && conditionInfo.Value == "是")
             {
                 var optionInfos = projectInfo.ProjectInfoList.Where(p => p.Name == "条件一" || p.Name == "条件二" || p.Name == "条件三" || p.Name == "条件四" || p.Name == "条件五" || p.Name == "条件六");
                 bool isSelected = false;
