@@ -214,6 +214,7 @@ namespace FileVerification.DataService.Areas.Fjjl
                     }
                     catch (Exception e)
                     {
+                        throw;
 
 
                     }
