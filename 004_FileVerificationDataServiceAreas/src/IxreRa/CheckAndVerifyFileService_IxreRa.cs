@@ -135,7 +135,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                 // are never counted as a match. Every row in a duplicate group is
                                 // reported, so two equal rows give two entries.
                                 if (itemRowRepeat.TabRows.ContainsKey("8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c")
-                                     && dbItem.TabRows.Where(a => a.TabRows["8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c"].Value != null
+                                     && dbItem.TabRows.Where(a => a.TabRows.ContainsKey("8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c") && a.TabRows["8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c"].Value != null
                                 && (a.TabRows["8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c"].Value ?? "").Trim() == (itemRowRepeat.TabRows["8f19c95c4e2f715094d8cd1575439cb69f770639cafe49e294f75e8c"].Value ?? "").Trim()).Count() > 1
                                     )
                                 {
@@ -165,7 +165,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                 var dbItemMain = projectInfo.ProjectTableList.FirstOrDefault(t => t.Code == "WEB000007");
                 // This checks only the first WEB000007 table. It fails unless some row has a 是否联合体
                 // cell whose value is "true", compared case-insensitively.
-                if (dbItemMain != null && !dbItemMain.TabRows.Any(a => a.TabRows.Any(y => y.Value.Name == "是否联合体" && (y.Value.Value ?? "").ToLower() == "true")))
+                if (dbItemMain != null && (dbItemMain.TabRows == null || !dbItemMain.TabRows.Any(a => a.TabRows.Any(y => y.Value.Name == "是否联合体" && (y.Value.Value ?? "").ToLower() == "true"))))
                 {
                     childResult.Add(CheckAndGenerateUtil.GetErrorData($"{dbItemMain.Name}", dbItemMain.Code, "", "请选择有效的联合体选项。", "不通过"));//不通过
                 }
