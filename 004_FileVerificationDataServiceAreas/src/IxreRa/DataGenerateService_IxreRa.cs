@@ -278,7 +278,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                                     XmlHelper.WriteAttribute(xdoc, LIgetTB_XZ, columnNode, XmlDataNodeAttributeName.code);
 
                                                     //修改保存节点问题
-                                                    XmlHelper.WriteAttribute(xdoc, columnInfo.Value.Name, columnNode, tabvalid.AttributeNameInXml);
+                                                    XmlHelper.WriteAttribute(xdoc, columnInfo.Value?.Name ?? string.Empty, columnNode, tabvalid.AttributeNameInXml);
 
                                                     RootNode.AppendChild(columnNode);
                                                     currentColumn = currentColumn + 1;
@@ -378,13 +378,12 @@ namespace FileVerification.DataService.Areas.IxreRa
                         scopeNode.InnerXml = string.Empty;
                         if (modeNode.InnerXml == "")
                         {
-                            // InnerXml parses the text as markup. Values containing < or & either
-                            // throw or become elements.
-                            scopeNode.InnerXml = "" + scopeInfo.Value + "";
+                            // InnerXml parses the text as markup, so the value is escaped first.
+                            scopeNode.InnerXml = "" + System.Security.SecurityElement.Escape(scopeInfo.Value) + "";
                         }
                         else
                         {
-                            scopeNode.InnerXml = "" + Environment.NewLine + "" + scopeInfo.Value + "";
+                            scopeNode.InnerXml = "" + Environment.NewLine + "" + System.Security.SecurityElement.Escape(scopeInfo.Value) + "";
                         }
                     }
 
@@ -400,13 +399,13 @@ namespace FileVerification.DataService.Areas.IxreRa
                             string noteValue = currentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == "")?.Value;
                             // noteInfo is not null-checked. If no field matches, this line throws
                             // and fails the generation.
-                            noteNode.InnerXml = noteInfo.DefaultValue + Environment.NewLine + "" + noteValue;
+                            noteNode.InnerXml = noteInfo.DefaultValue + Environment.NewLine + "" + System.Security.SecurityElement.Escape(noteValue);
                         }
                         else
                         {
                             ProjectNumberInfo noteInfo = currentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == "");
                             string noteValue = currentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == "")?.Value;
-                            noteNode.InnerXml = noteInfo.DefaultValue + Environment.NewLine + "" + noteValue;
+                            noteNode.InnerXml = noteInfo.DefaultValue + Environment.NewLine + "" + System.Security.SecurityElement.Escape(noteValue);
                         }
                     }
 
@@ -1050,7 +1049,7 @@ namespace FileVerification.DataService.Areas.IxreRa
                                                 string LIgetTB_XZ = CheckAndGenerateUtil.GetColumnCode(tabvalid.Code, currentColumn);
 
                                                 XmlHelper.WriteAttribute(xdoc, LIgetTB_XZ, columnNode, XmlDataNodeAttributeName.code);
-                                                XmlHelper.WriteAttribute(xdoc, columnInfo.Value.Name, columnNode, tabvalid.AttributeNameInXml);
+                                                XmlHelper.WriteAttribute(xdoc, columnInfo.Value?.Name ?? string.Empty, columnNode, tabvalid.AttributeNameInXml);
 
                                                 RootNode.AppendChild(columnNode);
                                                 currentColumn = currentColumn + 1;
