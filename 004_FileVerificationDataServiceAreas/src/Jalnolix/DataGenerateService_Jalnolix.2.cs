@@ -169,7 +169,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
 
                             if (tableXmlNode == null)
                             {
-                                tableXmlNode = xmlDocument.CreateElement(tableInfo.Name);
+                                tableXmlNode = FileVerification.Common.XmlHelper.MakeXPath(xmlDocument, null, listPath);
                             }
 
                             // Each distinct list path is cleared only the first time it is met.
@@ -263,7 +263,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                                                     FileVerification.Common.XmlHelper.WriteAttribute(xmlDocument, columnNameSequnce.ToString(), xmlNode, ConstVariateHelper.XmlNodeColum);
                                                     string columnCode = CheckAndGenerateUtil.GetColumnCode(theTableValidate.Code, columnNameSequnce);
                                                     FileVerification.Common.XmlHelper.WriteAttribute(xmlDocument, columnCode, xmlNode, ConstVariateHelper.XmlNodeColumCode);
-                                                    FileVerification.Common.XmlHelper.WriteAttribute(xmlDocument, keyValue.Value.Name, xmlNode, theTableValidate.AttributeNameInXml);
+                                                    FileVerification.Common.XmlHelper.WriteAttribute(xmlDocument, keyValue.Value?.Name ?? string.Empty, xmlNode, theTableValidate.AttributeNameInXml);
 
                                                     tableRowNode.AppendChild(xmlNode);
                                                     // The column number advances only for columns that
