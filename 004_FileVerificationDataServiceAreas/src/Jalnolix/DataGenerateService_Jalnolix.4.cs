@@ -334,7 +334,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                                             // The column's key name goes into the attribute named
                                             // by the table rule, which ties the element back to
                                             // its field.
-                                            XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, validTable.AttributeNameInXml);
+                                            XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value != null ? columnInfo.Value.Name : columnInfo.Key, columnNode, validTable.AttributeNameInXml);
                                             rowNode.AppendChild(columnNode);
                                             Row++;
                                         }
@@ -386,7 +386,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                 }
 
                 //修改班组专业信息，增加班组
-                var subexpert = xmlDoc.SelectSingleNode("八_主要班组配置和人员_标段5/SubExpertsTable");
+                var subexpert = xmlDoc.SelectSingleNode("Data/八_主要班组配置和人员_标段5/SubExpertsTable | 八_主要班组配置和人员_标段5/SubExpertsTable");
                 // The crew table is rebuilt from scratch as a single row. Every value is read by
                 // name from the project fields.
                 if (subexpert != null)
