@@ -35,7 +35,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
             // bdName is placed between single quotes in the XPath, so a section name containing an
             // apostrophe breaks the expression. When several 投标文件 elements match, only the first
             // in document order is used.
-            XmlNode node = Doc.SelectSingleNode("// 投标文件[@名称='" + bdName + "'和@电子段段落范围]");
+            XmlNode node = Doc.SelectSingleNode("// 投标文件[@名称='" + bdName + "' and @电子段段落范围]");
             if (node != null)
             {
                 XmlDocument xmlDoc = new XmlDocument();
