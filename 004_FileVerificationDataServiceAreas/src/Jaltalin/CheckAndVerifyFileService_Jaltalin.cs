@@ -36,7 +36,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 
             int i = 1;
             //检验目标文件是否存在
-            if (File.Exists(DBPath+TargetPath))
+            if (File.Exists(DBPath + TargetPath))
             {
                 var projectStrList = new List<CheckAndVerifyFileInfo>();
                 CheckAndGenerateUtil.CheckProjectInfoList(projectInfo.ProjectInfoList, validInfoList, ref projectStrList);
@@ -76,11 +76,11 @@ namespace FileVerification.DataService.Areas.Jaltalin
                 }
 
                 //返回检查结果：判断返回结果，为空，则为通过的结果
-                if (!projectStrList.Any(x => x.CheckResult == "未通过"))
+                if (!projectStrList.Any(x => x.CheckResult == "未通过") && !returnCheckAndVerifyFileInfoList.Any(x => x.CheckResult == "未通过"))
                 {
-                    // Only failures in projectStrList are counted here. The supplement row above
-                    // is already in the returned list, so a project can get both that failure and
-                    // this overall pass row.
+                    // Failures in projectStrList and the supplement row already in the returned
+                    // list are both counted here, so the overall pass row is added only when
+                    // neither failed.
                     returnCheckAndVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.EndVerifyByFile.ToString(), "", CheckAndVerifyFileType.EndVerifyByFile.ToString(), "", "全部通过"));
                 }
 
@@ -235,7 +235,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
             if (item2 != null)
             {
                 //施工特征表应至少有一家投标单位
-                if (!item2.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "公司名称" && (y.Value.Value ?? "").ToLower() == "/")))
+                if (item2.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "公司名称" && (y.Value.Value ?? "").ToLower() == "/")))
                 {
                     returnCheckAndVerifyFileInfoList.Add(GetErrorData(item2.Name, item2.Code, "", "施工特征表至少要有一家投标单位信息", "未通过"));
                 }
