@@ -121,7 +121,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
                             var techArticlesNode = currentProjectInfo.TechArticlesList.Where(r => r.FieldText == "技术标评审包件名称").Select(r => r.PfbzName).FirstOrDefault();
                             // Leading CR and LF characters are stripped so the text starts on its
                             // first real line. Inner line breaks are kept.
-                            XmlHelper.WriteNodeValue(techFileNode, techArticlesNode.TrimStart(Environment.NewLine.ToCharArray()));
+                            XmlHelper.WriteNodeValue(techFileNode, (techArticlesNode ?? "").TrimStart(Environment.NewLine.ToCharArray()));
                         }
                         else
                         {
@@ -208,8 +208,8 @@ namespace FileVerification.DataService.Areas.Jaltalin
                         // pk runs 1, 2, 3… across the articles in list order. rn comes from
                         // GetJGCode for the same index.
                         int count = 1;
-                        var validInfoTable = validTableList.FirstOrDefault(r => r.Id == techReviewTable.Id);
-                        if (currentProjectInfo.TechArticlesList != null)
+                        var validInfoTable = validTableList?.FirstOrDefault(r => r.Id == techReviewTable.Id);
+                        if (currentProjectInfo.TechArticlesList != null && validInfoTable != null && techReviewFileNode != null)
                         {
                             foreach (var table in currentProjectInfo.TechArticlesList)
                             {
