@@ -168,6 +168,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 					}
 					catch (Exception)
 					{
+						throw;
 					}
 					CheckAndGenerateUtil.GenerateProjectTables(xmlDoc, xElementConfig, validInfoList, validTableList, currentProjectInfo);
 					// Picks the record layout. When this returns true, one personnel record is
@@ -543,7 +544,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 								}
 							}
 						}
-						if (currentProjectInfo.ProjectInfoList.Any((ProjectNumberInfo m) => m.Name == "IsAcceptConsortium"))
+						if (!currentProjectInfo.IsAcceptConsortium && currentProjectInfo.ProjectInfoList.Any((ProjectNumberInfo m) => m.Name == "IsAcceptConsortium"))
 						{
 							foreach (XmlElement item6 in xmlDoc.SelectNodes("/root/LHTDXSXY"))
 							{
