@@ -60,7 +60,7 @@ namespace FileVerification.DataService.Areas.Kc
                     // name of exactly 160 passes.
                     if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
-                        checkratelist.Add(CheckAndGenerateUtil.GetErrorData("附件信息", "", "文件路径超长", "有附件文件为空", Resources.CONST_CN_Res["Text_Error"]));
+                        checkratelist.Add(CheckAndGenerateUtil.GetErrorData("附件信息", "", "", "文件路径超长", Resources.CONST_CN_Res["Text_Error"]));
                     }
                 }
 
@@ -166,7 +166,7 @@ namespace FileVerification.DataService.Areas.Kc
                 // Only the first BSpecialized table is checked for the confirmation. If no such
                 // table exists, the check is skipped.
                 ProjectTable itemErrorNumber_Control = projectInfo.ProjectTableList.FirstOrDefault(x => x.Code == "BSpecialized");
-                if (itemErrorNumber_Control != null)
+                if (itemErrorNumber_Control != null && itemErrorNumber_Control.TabRows != null)
                 {
                     // The confirmation counts as given when any row has a T7P1T0R0 cell whose
                     // value is "true" in any letter case. A null value counts as not confirmed.
