@@ -170,6 +170,7 @@ namespace FileVerification.DataService.Areas.Kc
                         if (nodeTable == null)
                         {
                             nodeTable = xmlDoc.CreateElement(project.Name);
+                            xmlElementRoot.AppendChild(nodeTable);
                         }
                         // The first time a target is seen in this call, the template content under
                         // it is wiped. Later ProjectTables mapped to the same target append after
@@ -262,7 +263,7 @@ namespace FileVerification.DataService.Areas.Kc
                                         string columnIndexOr = CheckAndGenerateUtil.GetColumnCode(tableValid.Code, columnIndex);
                                         XmlHelper.WriteAttribute(xmlDoc, columnIndexOr, columnNode, "ColIndex");
 
-                                        XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, tableValid.AttributeNameInXml);
+                                        XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value?.Name ?? string.Empty, columnNode, tableValid.AttributeNameInXml);
                                         nodeTableRow.AppendChild(columnNode);
                                         columnIndex++;
                                     }
