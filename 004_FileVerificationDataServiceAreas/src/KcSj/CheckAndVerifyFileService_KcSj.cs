@@ -164,7 +164,7 @@ namespace FileVerification.DataService.Areas.KcSj
                 {
                     // A row qualifies when any of its cells named qualification_certificate holds
                     // "是"; a null value counts as empty.
-                    if (!projectTableThree.TabRows.Any(a => a.TabRows.Any(b => b.Value.Name == "qualification_certificate" && (b.Value.Value ?? "").ToLower() == "是")))
+                    if (projectTableThree.TabRows == null || !projectTableThree.TabRows.Any(a => a.TabRows.Any(b => b.Value.Name == "qualification_certificate" && (b.Value.Value ?? "").ToLower() == "是")))
                     {
                         tmpVerifyList.Add(CheckAndGenerateUtil.GetErrorData(projectTableThree.Name, projectTableThree.Code, "", "投标信息表中必须存在填写内容为“是”的行，请核实投标文件是否最新版"));
                     }
