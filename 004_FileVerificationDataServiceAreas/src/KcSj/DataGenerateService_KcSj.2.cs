@@ -144,7 +144,7 @@ namespace FileVerification.DataService.Areas.KcSj
                         string nodeParent = xTable.Attribute("XpathParent").Value;
                         var parentNode = srcXmlDocument.SelectSingleNode(nodeParent);
                         if (parentNode == null)
-                            parentNode = srcXmlDocument.CreateElement(table.Name);
+                            parentNode = srcXmlDocument.DocumentElement.AppendChild(srcXmlDocument.CreateElement(table.Name));
                         // Each parent path is emptied only the first time it is seen, so tables
                         // sharing one XpathParent add their rows to the same node instead of
                         // wiping each other's rows.
@@ -234,7 +234,7 @@ namespace FileVerification.DataService.Areas.KcSj
                                         // The column's display name goes into the attribute named
                                         // by the table's AttributeNameInXml, so different tables
                                         // can use different attribute names.
-                                        XmlHelper.WriteAttribute(srcXmlDocument, columnInfo.Value.Name, newColumnNode, tableValidate.AttributeNameInXml);
+                                        XmlHelper.WriteAttribute(srcXmlDocument, columnInfo.Value?.Name ?? string.Empty, newColumnNode, tableValidate.AttributeNameInXml);
                                         rowNode.AppendChild(newColumnNode);
                                         column++;
                                     }
@@ -284,7 +284,7 @@ namespace FileVerification.DataService.Areas.KcSj
                         XmlHelper.WriteAttribute(srcXmlDocument, "260001", newColumnNode, "列序号");
                         XmlHelper.WriteAttribute(srcXmlDocument, "260001A", newColumnNode, "列标识");
                         XmlHelper.WriteAttribute(srcXmlDocument, "主键", newColumnNode, "属性名称");
-                        var moneyFree = item.SelectSingleNode("费用不高于");
+                        var moneyFree = item.SelectSingleNode("../费用不高于");
                         if (moneyFree != null && moneyFree.InnerText== "正偏离/满足")
                         {
                             XmlHelper.WriteNodeValue(newColumnNode, "0.2");
@@ -302,7 +302,7 @@ namespace FileVerification.DataService.Areas.KcSj
                         XmlHelper.WriteAttribute(srcXmlDocument, "260004", newColumnNode, "列序号");
                         XmlHelper.WriteAttribute(srcXmlDocument, "260004A", newColumnNode, "列标识");
                         XmlHelper.WriteAttribute(srcXmlDocument, "主键", newColumnNode, "属性名称");
-                        var moneyFree = item.SelectSingleNode("费用不高于");
+                        var moneyFree = item;
                         if (moneyFree != null && moneyFree.InnerText == "正偏离/满足")
                         {
                             XmlHelper.WriteNodeValue(newColumnNode, "0.2");
