@@ -35,9 +35,9 @@ namespace FileVerification.DataService.Areas.KcSj
 				XmlDocument xmlDocument2 = new XmlDocument();
 				xmlDocument2.AppendChild(xmlDocument2.CreateXmlDeclaration("1.0", "UTF-8", ""));
 				// Everything below runs on a second document whose root is a deep copy of the
-				// basic node, not on the loaded template. The absolute XPaths below therefore
+				// template's root element, not on the loaded template. The absolute XPaths below therefore
 				// match only when that copied node is the std element.
-				XmlNode node = xmlDocument2.ImportNode(xmlNode, true);
+				XmlNode node = xmlDocument2.ImportNode(xmlDocument.DocumentElement, true);
 				// All attributes are removed from the imported root so none of the template's root
 				// attributes reach the output.
 				node.Attributes.RemoveAll();
@@ -596,9 +596,9 @@ namespace FileVerification.DataService.Areas.KcSj
 											XmlHelper.WriteAttribute(xmlDocument2, columnIndex.ToString(), columnNode, "xuhao");
 											string columnCode = CheckAndGenerateUtil.GetColumnCode(tableValidate.Code, columnIndex);
 											// The column code from GetColumnCode is stored in the
-											// "maxsize" attribute, built from the table code and
+											// "code" attribute, built from the table code and
 											// the column index.
-											XmlHelper.WriteAttribute(xmlDocument2, columnCode, columnNode, "maxsize");
+											XmlHelper.WriteAttribute(xmlDocument2, columnCode, columnNode, "code");
 											// The attribute name itself is taken from the
 											// TableValidate entry, so it varies by table.
 											XmlHelper.WriteAttribute(xmlDocument2, columnInfo.Value.Name, columnNode, tableValidate.AttributeNameInXml);
