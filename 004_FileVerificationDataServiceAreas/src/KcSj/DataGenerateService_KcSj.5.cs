@@ -169,6 +169,7 @@ namespace FileVerification.DataService.Areas.KcSj
                         if (tableParentNode == null)
                         {
                             tableParentNode = destDocument.CreateElement(tableInfo.Name);
+                            destDocument.DocumentElement.AppendChild(tableParentNode);
                         }
                         // The template's sample rows are cleared the first time a parent is seen.
                         // Later tables under the same parent append after the existing rows.
@@ -437,9 +438,8 @@ namespace FileVerification.DataService.Areas.KcSj
                     valuestr = currentProjectInfo.ProjectInfoList.Where(t => t.Name == "联系人QQ").Select(t => t.Value).FirstOrDefault();
                     if (!string.IsNullOrEmpty(valuestr))
                     {
-                        // This value is run through DateTime.Parse. A value that is not a date
-                        // throws and fails the export.
-                        XmlHelper.WriteNodeValue(itemNode, DateTime.Parse(valuestr).ToString(FileVerification.Model.Enumeration.ExportDataFormat.LongDateWithoutDash));
+                        // The QQ number is written as it is.
+                        XmlHelper.WriteNodeValue(itemNode, valuestr);
                     }
                     xmlNode1.AppendChild(itemNode);
                     y++;
