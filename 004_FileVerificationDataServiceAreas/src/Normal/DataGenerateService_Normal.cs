@@ -256,7 +256,7 @@ namespace FileVerification.DataService.Areas.Normal
                                         string code = CheckAndGenerateUtil.GetColumnCode(specialitValidateInfo.Code, i);
                                         XmlHelper.WriteAttribute(xmldoc, code, reNode, "key");
 
-                                        XmlHelper.WriteAttribute(xmldoc, re.Value.Name, reNode, "name");
+                                        XmlHelper.WriteAttribute(xmldoc, re.Value == null ? "" : re.Value.Name, reNode, "name");
                                         XmlHelper.WriteAttribute(xmldoc, string.IsNullOrEmpty(validinfo.SyncFieldName) ? "" : validinfo.SyncFieldName.Split(',')[0], reNode, "sync");
 
                                         specialityNode.AppendChild(reNode);
@@ -573,7 +573,7 @@ namespace FileVerification.DataService.Areas.Normal
                                         string code = CheckAndGenerateUtil.GetColumnCode(specialitValidateInfo.Code, i);
                                         XmlHelper.WriteAttribute(xmldoc, code, reNode, "key");
 
-                                        XmlHelper.WriteAttribute(xmldoc, re.Value.Name, reNode, "name");
+                                        XmlHelper.WriteAttribute(xmldoc, re.Value == null ? "" : re.Value.Name, reNode, "name");
                                         XmlHelper.WriteAttribute(xmldoc, string.IsNullOrEmpty(validinfo.SyncFieldName) ? "" : validinfo.SyncFieldName.Split(',')[0], reNode, "sync");
 
                                         specialityNode.AppendChild(reNode);
