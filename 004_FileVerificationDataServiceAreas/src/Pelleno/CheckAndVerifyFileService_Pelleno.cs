@@ -62,7 +62,7 @@ namespace FileVerification.DataService.Areas.Glyh
                     // whose length from Helper.GetTextLength is over 160.
                     if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
-                        result.Add(CheckAndGenerateUtil.GetErrorData("标书文件", "", "错误表名称超出160字符", "错误表无名称文件", "检查未通过"));
+                        result.Add(CheckAndGenerateUtil.GetErrorData("标书文件", "", "", "错误表名称超出160字符", "检查未通过"));
                     }
                 }
 
@@ -148,7 +148,7 @@ namespace FileVerification.DataService.Areas.Glyh
                             // entries and three add three. Rows whose 错误内容 value is null never
                             // match anything.
                             if (itemRowRepeat.TabRows.ContainsKey("错误内容") &&
-                                item.TabRows.Where(a => (a.TabRows["错误内容"].Value != null ?
+                                item.TabRows.Where(a => (a.TabRows.ContainsKey("错误内容") && a.TabRows["错误内容"].Value != null ?
                                 (a.TabRows["错误内容"].Value ?? "").Trim() ==
                                 (itemRowRepeat.TabRows["错误内容"].Value ?? "").Trim() : false)).Count() > 1)
                             {
@@ -176,7 +176,7 @@ namespace FileVerification.DataService.Areas.Glyh
                     // Only the first 投标检查 table is checked. It passes if any cell in any row is
                     // named 错误处理方式 and holds 雷同文件. A null value is read as empty, so it never
                     // matches.
-                    if (!table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "错误处理方式" && (y.Value.Value ?? "").ToLower() == "雷同文件")))
+                    if (table.TabRows == null || !table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "错误处理方式" && (y.Value.Value ?? "").ToLower() == "雷同文件")))
                     {
                         resultRow.Add(CheckAndGenerateUtil.GetErrorData(table.Name, table.Code, "", "没有设置[->投标检查->错误处理方式]必填,错误表合并雷同文件文件夹(子文件夹也要全部合并)", "检查未通过"));
                     }
@@ -224,7 +224,7 @@ namespace FileVerification.DataService.Areas.Glyh
                     }
                     if (projectInfo.AttachmentFileInfoList.Any(x => Helper.GetTextLength(x.FileName) > 160))
                     {
-                        resultRow.Add(CheckAndGenerateUtil.GetErrorData("标书文件", "", "错误表名称超出160字符", "错误表无名称文件", "检查未通过"));
+                        resultRow.Add(CheckAndGenerateUtil.GetErrorData("标书文件", "", "", "错误表名称超出160字符", "检查未通过"));
                     }
 
                     //有 工作底稿 一定要在附件表中存在才能通过
