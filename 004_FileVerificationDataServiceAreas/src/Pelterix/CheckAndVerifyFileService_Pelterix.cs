@@ -45,13 +45,6 @@ namespace FileVerification.DataService.Areas.Pelterix
                 //进行工程表格XML校验3
                 CheckAndGenerateUtil.CheckProjectTableList(projectInfo, projectInfo.ProjectTableList, validInfoList, ref wProjectInfoList);
 
-                // The summary row takes number 1 only when no detail row has failed, so the detail
-                // rows start at 1 when there is a failure and at 2 otherwise.
-                if (!wProjectInfoList.Any(x => x.CheckResult == "不通过"))
-                {
-                    configFileInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.工程表格.ToString(), ""
-                        , (sum++).ToString(), "", "对比详细结果"));
-                }
                 //特殊情况：电子招标文件特殊处理
                 if (projectInfo.ProjectInfoList.Any(x => x.WordFieldName == "F-FORM-3-001" && x.Value == "电子招标文件"))
                 {
@@ -83,18 +76,32 @@ namespace FileVerification.DataService.Areas.Pelterix
                 {
                     // If the 招标人 column is absent, the indexer gets a null key, and a dictionary
                     // indexer throws on a null key. A null TabRows on an SE-0008 table also throws
-                    // here. A row is added whenever any row has a non-empty value.
-                    if (projectInfo.ProjectTableList.Where(x => x.Code == "SE-0008").Any(x => x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "招标人")?.Id].Value))))
+                    // here. A row is added whenever any row has an empty value.
+                    if (projectInfo.ProjectTableList.Where(x => x.Code == "SE-0008").Any(x => x.TabRows.Any(r => string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "招标人")?.Id].Value))))
                     {
                         wProjectInfoList.Add(CheckAndGenerateUtil.GetErrorData("招标人", "", ""
                             , "招标人不存在！", "不通过"));
                     }
-                    // Same pattern as the 招标人 check, keyed on the 招标人单位 column.
-                    if (projectInfo.ProjectTableList.Where(x => x.Code == "SE-0008").Any(x => x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "招标人单位")?.Id].Value))))
+                    // Same pattern as the 招标人 check, keyed on the 招标人单位 column; an absent
+                    // column counts as an empty value.
+                    if (projectInfo.ProjectTableList.Where(x => x.Code == "SE-0008").Any(x => x.TabRows.Any(r =>
+                    {
+                        var unitId = x.TabColumns.FirstOrDefault(col => col.Name == "招标人单位")?.Id;
+                        return unitId == null || !r.TabRows.ContainsKey(unitId) || string.IsNullOrEmpty(r.TabRows[unitId].Value);
+                    })))
                     {
                         wProjectInfoList.Add(CheckAndGenerateUtil.GetErrorData("招标人单位", "", ""
                             , "招标人单位不存在！", "不通过"));
                     }
+                }
+                // The summary row takes number 1 only when no detail row and no attachment check
+                // has failed, so the detail rows start at 1 when there is a failure and at 2 otherwise.
+                bool attachmentFailed = projectInfo.AttachmentFileInfoList != null
+                    && projectInfo.AttachmentFileInfoList.Any(x => string.IsNullOrWhiteSpace(x.FileName) || Helper.GetTextLength(x.FileName) > 160);
+                if (!attachmentFailed && !wProjectInfoList.Any(x => x.CheckResult == "不通过"))
+                {
+                    configFileInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.工程表格.ToString(), ""
+                        , (sum++).ToString(), "", "对比详细结果"));
                 }
                 // The details are renumbered in order after the optional summary row, keeping
                 // their order of addition: info checks, table checks, then the special cases.
@@ -204,11 +211,11 @@ namespace FileVerification.DataService.Areas.Pelterix
                 }
                 // Only the first SE-0008 table is checked for 项目编码. The test is that some cell
                 // whose column name is 项目编码 has the value "true", case-insensitive. Null TabRows
-                // would throw here.
+                // counts as no match.
                 var projectTableInZZA = projectInfo.ProjectTableList.FirstOrDefault(x => x.Code == "SE-0008");
                 if (projectTableInZZA != null)
                 {
-                    if (!projectTableInZZA.TabRows.Any(x =>
+                    if (projectTableInZZA.TabRows == null || !projectTableInZZA.TabRows.Any(x =>
                     x.TabRows.Any(y => y.Value.Name == "项目编码" && (y.Value.Value ?? "").ToLower() == "true")
                     ))
                     {
