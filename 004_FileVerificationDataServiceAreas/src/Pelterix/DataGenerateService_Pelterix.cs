@@ -163,10 +163,9 @@ namespace FileVerification.DataService.Areas.Pelterix
                             continue;
                         var xmlRowParentPath = tableElement.Attribute("msxmlNodePath").Value;
                         XmlNode rowParentNode = doc.SelectSingleNode(xmlRowParentPath);
-                        // A parent that is not in the document is created detached and never
-                        // attached, so rows appended to it do not reach the saved file.
+                        // A parent that is not in the document is created under the root element.
                         if (rowParentNode == null)
-                            rowParentNode = doc.CreateElement(tableInfo.Name);
+                            rowParentNode = doc.DocumentElement.AppendChild(doc.CreateElement(tableInfo.Name));
                         if (!hasModified.Contains(xmlRowParentPath))
                         {
                             rowParentNode.InnerXml = "";
@@ -256,7 +255,7 @@ namespace FileVerification.DataService.Areas.Pelterix
                                         // Assumes every cell has a non-null value object; a null
                                         // cell value would throw here even though the branches
                                         // above tolerate it.
-                                        XmlHelper.WriteAttribute(doc, columnInfo.Value.Name, node, tableValidate.AttributeNameInXml);
+                                        XmlHelper.WriteAttribute(doc, columnInfo.Value?.Name ?? string.Empty, node, tableValidate.AttributeNameInXml);
                                         specializedNode.AppendChild(node);
                                         currentIndex++;
                                     }
@@ -429,9 +428,11 @@ namespace FileVerification.DataService.Areas.Pelterix
                 // Attributes are stripped from the copied data node so only element content is
                 // carried into the recontent.
                 node1.Attributes.RemoveAll();
-                // The imported data node becomes the document root, so the root/data paths below
-                // match only if the imported element is itself named root.
-                clearDoc.AppendChild(node1);
+                // The imported data node is placed under a new root element, so the root/data
+                // paths below match it.
+                var clearRoot = clearDoc.CreateElement("root");
+                clearRoot.AppendChild(node1);
+                clearDoc.AppendChild(clearRoot);
 
                 foreach (var baseInfo in currentProjectInfo.ProjectInfoList)
                 {
@@ -542,6 +543,7 @@ namespace FileVerification.DataService.Areas.Pelterix
                 }
 
                 // The saved backup holds only the filled data section, not the full template.
+                clearDoc.ReplaceChild(node1, clearRoot);
                 clearDoc.Save(destPath);
                 ret = clearDoc.InnerXml;
             }
