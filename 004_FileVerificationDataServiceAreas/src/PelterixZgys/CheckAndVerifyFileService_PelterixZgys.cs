@@ -55,11 +55,11 @@ namespace FileVerification.DataService.Areas.PelterixZgys
                 {
                     // Each row is indexed by the id of the column named 工程价. A row with any
                     // non-empty value there adds the error row.
-                    if (projectInfo.ProjectTableList.Where(x => x.Code == "TABLE_PRIVATE_BUDGET").Any(x => x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "工程价")?.Id].Value))))
+                    if (projectInfo.ProjectTableList.Where(x => x.Code == "TABLE_PRIVATE_BUDGET").Any(x => x.TabColumns.Any(col => col.Name == "工程价") && x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "工程价")?.Id].Value))))
                     {
                         checkCavflist.Add(CheckAndGenerateUtil.GetErrorData("采用工程报价方式时，预算价是否等于零？", "", "", "不通过", "不通过"));
                     }
-                    if (projectInfo.ProjectTableList.Where(x => x.Code == "TABLE_CONTRACT_PRICE").Any(x => x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "工程价")?.Id].Value))))
+                    if (projectInfo.ProjectTableList.Where(x => x.Code == "TABLE_CONTRACT_PRICE").Any(x => x.TabColumns.Any(col => col.Name == "工程价") && x.TabRows.Any(r => !string.IsNullOrEmpty(r.TabRows[x.TabColumns.FirstOrDefault(col => col.Name == "工程价")?.Id].Value))))
                     {
                         checkCavflist.Add(CheckAndGenerateUtil.GetErrorData("采用工程报价方式时，风险包干价是否等于零？", "", "", "不通过", "不通过"));
                     }
@@ -229,9 +229,9 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             ProjectTable table = projectInfo.ProjectTableList.FirstOrDefault(x => bidderNames.Contains(x.Name));
             if (table != null)
             {
-                // The rule fires when no cell named 金额 in this table holds exactly "0" after
-                // lowercasing. A missing 金额 column therefore also adds the error row.
-                if (!table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "金额" && (y.Value.Value ?? "").ToLower() == "0")))
+                // The rule fires when any cell named 金额 in this table holds exactly "0" after
+                // lowercasing. A missing 金额 column adds no error row.
+                if (table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "金额" && (y.Value.Value ?? "").ToLower() == "0")))
                 {
                     dataList.Add(GetErrorData(table.Name, table.Code, "", "报价汇总表的金额不能为0", "不通过"));
                 }
@@ -332,6 +332,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             {
                 foreach (ProjectNumberInfo info in deposit)
                 {
+                    cbbzj = false;
                     foreach (ProjectNumberInfo d in proportion)
                     {
                         if (d.Value == info.Value)
@@ -352,6 +353,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             {
                 foreach (ProjectNumberInfo info in fee)
                 {
+                    fwfwf = false;
                     foreach (ProjectNumberInfo d in proportion)
                     {
                         if (d.Value == info.Value)
@@ -371,6 +373,7 @@ namespace FileVerification.DataService.Areas.PelterixZgys
             {
                 foreach (ProjectNumberInfo info in cost)
                 {
+                    zdsf = false;
                     foreach (ProjectNumberInfo d in proportion)
                     {
                         if (d.Value == info.Value)
