@@ -57,12 +57,14 @@ namespace FileVerification.DataService.Areas.QuavoVel
                 }
 
                 // 开标时间小于4天
-                var startTime = Helper.ToDateTime(projectInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "QXKSRQ-" + SysConstant.StartTime).Value);
-                var endTime = Helper.ToDateTime(projectInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "QXKSRQ-" + SysConstant.EndTime).Value);
+                var startField = projectInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "QXKSRQ-" + SysConstant.StartTime);
+                var endField = projectInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "QXKSRQ-" + SysConstant.EndTime);
+                var startTime = startField != null ? Helper.ToDateTime(startField.Value) : DateTime.MinValue;
+                var endTime = endField != null ? Helper.ToDateTime(endField.Value) : DateTime.MinValue;
                 // The period check compares calendar dates only, so times of day are ignored. A
                 // start of the 1st with an end of the 4th fails, because 1 + 4 = 5 is after 4,
                 // while an end of the 5th passes.
-                if (startTime.Date.AddDays(4) > endTime.Date)
+                if (startField != null && endField != null && startTime.Date.AddDays(4) > endTime.Date)
                 {
                     fileInfoList1.Add(CheckAndGenerateUtil.GetErrorData("时间", "QXKSRQ-" + SysConstant.EndTime, "", "开标时间低于4天", SysConstant.WRONG));
                 }
@@ -81,7 +83,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                 var projectInfoTender = projectInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "TBFYTBSFLX");
                 // This reports an error only when all three tables are empty and the tender
                 // sub-package option is set. Filling any one of the tables is enough to clear it.
-                if (projectTableList.TabRows.Count == 0 && projectTableList1.TabRows.Count == 0 && projectTableList2.TabRows.Count == 0 && projectInfoTender.Value == SysConstant.OptionalTrue)
+                if ((projectTableList?.TabRows?.Count ?? 0) == 0 && (projectTableList1?.TabRows?.Count ?? 0) == 0 && (projectTableList2?.TabRows?.Count ?? 0) == 0 && projectInfoTender?.Value == SysConstant.OptionalTrue)
                 {
                     fileInfoList1.Add(CheckAndGenerateUtil.GetErrorData("采购设备表、合成表、替代、改良一览表中", "TBFYTBSFLX", "", "投标人选择投标分标段类型，采购设备表或合成表或替代、改良一览表中至少一个填写了", SysConstant.WRONG));
                 }
@@ -176,7 +178,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                 var projectTableList = projectInfo.ProjectTableList.Where(p => p.Code == "").ToList();
                 // Only a visible sub-package field whose value is the optional-true value turns on
                 // the stricter row rules below.
-                var tendererIsSubPackage = projectInfo.ProjectInfoList.Any(p => p.Name == "TBFYTBSFLX" && !p.IsHide && p.Value == SysConstant.OptionalTrue);
+                var tendererIsSubPackage = projectInfo.ProjectInfoList.Any(p => p.WordFieldName == "TBFYTBSFLX" && !p.IsHide && p.Value == SysConstant.OptionalTrue);
                 foreach (var item in projectTableList)
                 {
                     if (item.TabRows==null || item.TabRows.Count == 0)
