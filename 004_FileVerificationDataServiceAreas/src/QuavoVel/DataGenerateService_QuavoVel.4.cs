@@ -194,7 +194,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                         XmlNode tempNode = doc.SelectSingleNode(xmlNodePath);
                         if (tempNode == null)
                         {
-                            tempNode = doc.CreateElement(tableInfo.Name);
+                            tempNode = rootNode.AppendChild(doc.CreateElement(tableInfo.Name));
                         }
 
                         // A node path is cleared only the first time it is met. Later tables
@@ -310,7 +310,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                                         XmlHelper.WriteAttribute(doc, nodeLcCode, hgLcNode, ConfigInfo.CodeInXml);
 
                                         //列名xml中指定的名称
-                                        XmlHelper.WriteAttribute(doc, columnInfo.Value.Name, hgLcNode, table.AttributeNameInXml);
+                                        XmlHelper.WriteAttribute(doc, columnInfo.Value != null ? columnInfo.Value.Name : columnInfo.Key, hgLcNode, table.AttributeNameInXml);
 
                                         hgNode.AppendChild(hgLcNode);
                                         i++;
