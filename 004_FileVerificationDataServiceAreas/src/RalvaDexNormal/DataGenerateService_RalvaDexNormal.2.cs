@@ -266,7 +266,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                                         // changes the codes of the columns that follow.
                                         string bajCode = CheckAndGenerateUtil.GetColumnCode(tableValidate.Code, colIndex);
                                         XmlHelper.WriteAttribute(xmlDoc, bajCode, columnElement, "DataCode");
-                                        XmlHelper.WriteAttribute(xmlDoc, kv.Value.Name, columnElement, tableValidate.AttributeNameInXml);
+                                        XmlHelper.WriteAttribute(xmlDoc, kv.Value?.Name ?? string.Empty, columnElement, tableValidate.AttributeNameInXml);
                                         rowElement.AppendChild(columnElement);
                                         colIndex++;
                                     }
