@@ -182,7 +182,10 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                                                 XmlHelper.WriteAttribute(doc, indexOfXmlRow.ToString(), nodeForColumn, "index");
                                                 var sortCodeForColumn = CheckAndGenerateUtil.GetColumnCode(tabValidateInfo.Code, indexOfXmlRow);
                                                 XmlHelper.WriteAttribute(doc, sortCodeForColumn, nodeForColumn, "sjbh");
-                                                XmlHelper.WriteAttribute(doc, columnInfo.Value.Name, nodeForColumn, tabValidateInfo.AttributeNameInXml); //也需要写
+                                                if (columnInfo.Value != null)
+                                                {
+                                                    XmlHelper.WriteAttribute(doc, columnInfo.Value.Name, nodeForColumn, tabValidateInfo.AttributeNameInXml); //也需要写
+                                                }
                                                 node.AppendChild(nodeForColumn);
                                                 indexOfXmlRow++;
                                             }
