@@ -165,7 +165,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                     var parentXPath = configNode.Attribute(IApiFactory.Api.Get(2288))?.Value;
                     var parentNode = xml.SelectSingleNode(parentXPath);
                     if (parentNode == null)
-                        parentNode = xml.CreateElement(tableInfo.Name);
+                        parentNode = xml.DocumentElement.AppendChild(xml.CreateElement(tableInfo.Name));
 
                     // A parent node is cleared only the first time its XPath is seen. Later table
                     // entries that share the same XPath append their rows after the earlier ones
@@ -267,10 +267,9 @@ namespace FileVerification.DataService.Areas.RalvaDexNormal
                                     XmlHelper.WriteAttribute(xml, cxh.ToString(), node, IApiFactory.Api.Get(2480));
                                     string columnKey = CheckAndGenerateUtil.GetColumnCode(tableValidate.Code, cxh);
                                     XmlHelper.WriteAttribute(xml, columnKey, node, IApiFactory.Api.Get(2492));
-                                    // columnInfo.Value is dereferenced here even though the
-                                    // earlier branches allowed it to be null, so every column that
-                                    // reaches this line needs a non-null Value.
-                                    XmlHelper.WriteAttribute(xml, columnInfo.Value.Name, node, tableValidate.AttributeNameInXml);
+                                    // The earlier branches allow columnInfo.Value to be null; such
+                                    // a column gets an empty name attribute.
+                                    XmlHelper.WriteAttribute(xml, columnInfo.Value?.Name ?? "", node, tableValidate.AttributeNameInXml);
                                     rowNode.AppendChild(node);
                                     cxh++;
                                 }
