@@ -342,10 +342,8 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
             bool checkCodeMatched = false;
             bool bidderInfoMatched = false;
             bool principalInfoMatched = false;
-            // Any entry whose name contains "投标人" is taken as a credit code source. Since Name is
-            // built as "table.field//value.", this also matches entries whose table name contains
-            // that word, so codes can match against themselves.
-            List<ProjectNumberInfo> creditCodeList = numberInfoList.Where(a => a.Name.Contains("统一社会信用代码") || a.Name.Contains("投标人统一社会信用代码") || a.Name.Contains("投标人")).ToList();
+            // Any entry whose name contains "统一社会信用代码" is taken as a credit code source.
+            List<ProjectNumberInfo> creditCodeList = numberInfoList.Where(a => a.Name.Contains("统一社会信用代码") || a.Name.Contains("投标人统一社会信用代码")).ToList();
             // Names were built as "table.field//value." in AddCheckAndVerifyInfo, so Contains here
             // can match text in the value as well as the field name.
             List<ProjectNumberInfo> checkCodeList = numberInfoList.Where(a => a.Name.Contains("校核码")).ToList();
