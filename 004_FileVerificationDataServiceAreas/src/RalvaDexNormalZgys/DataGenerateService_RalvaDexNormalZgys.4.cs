@@ -263,10 +263,10 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
 
                     //复审结果
                     var reviewResult = currentProjectInfo.ProjectInfoList.Where(x => x.Id == "reviewResult").Select(x => x.Val).FirstOrDefault();
-                    // SelectNodes gives a live XmlNodeList. The elements appended below are named
-                    // reviewResult and sit under matching nodes, so they can also match
-                    // "//reviewResult".
-                    var reviewResultNodes = file_xmlDoc.SelectNodes("//reviewResult");
+                    // SelectNodes gives a live XmlNodeList, so it is copied to a list first. The
+                    // elements appended below are named reviewResult and sit under matching nodes,
+                    // so they can also match "//reviewResult".
+                    var reviewResultNodes = file_xmlDoc.SelectNodes("//reviewResult").Cast<XmlNode>().ToList();
                     foreach (XmlNode reviewResultNode in reviewResultNodes)
                     {
                         // When a val child exists, only its value is overwritten. Otherwise a
@@ -292,7 +292,7 @@ namespace FileVerification.DataService.Areas.RalvaDexNormalZgys
                     }
 
                     //澄清数据
-                    var secondReviewResultNodes = file_xmlDoc.SelectNodes("//secondReviewResult");
+                    var secondReviewResultNodes = file_xmlDoc.SelectNodes("//secondReviewResult").Cast<XmlNode>().ToList();
                     // Clarification data reuses reviewResult, not a separate entry. It follows the
                     // same rule: update val if it is present, otherwise append a child.
                     foreach (XmlNode secondReviewResultNode in secondReviewResultNodes)
