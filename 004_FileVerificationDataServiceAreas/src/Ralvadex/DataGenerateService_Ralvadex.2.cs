@@ -83,7 +83,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                             rootXmlElment.SetAttribute("ProjectBMGuid", projectGuid);
                         }
                     }
-                    rootXmlElment.SetAttribute("ToolsVersion", CompanyName);
+                    rootXmlElment.SetAttribute("ToolsVersion", toolsVersion);
                     rootXmlElment.SetAttribute("CPUID", XmlHelper.FormartXmlSpecString(HardwareHelper.GetCpu()));
                     rootXmlElment.SetAttribute("MAC", XmlHelper.FormartXmlSpecString(HardwareHelper.GetNetworkCard()));
                     rootXmlElment.SetAttribute("DISKID", XmlHelper.FormartXmlSpecString(HardwareHelper.GetDisk()));
@@ -282,10 +282,8 @@ namespace FileVerification.DataService.Areas.Ralvadex
                                         XmlHelper.WriteAttribute(xmlDoc, columnOrder.ToString(), colNode, "Order");
                                         columnValueStr = CheckAndGenerateUtil.GetColumnCode(tab.Code, columnOrder);
                                         XmlHelper.WriteAttribute(xmlDoc, columnValueStr, colNode, "Code");
-                                        // columnInfo.Value is dereferenced here even in the
-                                        // branches that allowed it to be null. A null cell value
-                                        // throws at this line.
-                                        XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, colNode, tab.AttributeNameInXml);
+                                        // A null cell value writes an empty name attribute.
+                                        XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value == null ? string.Empty : columnInfo.Value.Name, colNode, tab.AttributeNameInXml);
                                         rowNode.AppendChild(colNode);
                                         columnOrder++;
                                     }
