@@ -312,7 +312,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                                     XmlHelper.WriteAttribute(doc, colIndex.ToString(), xmlNode, "序号");
                                     var bh = CheckAndGenerateUtil.GetColumnCode(tableInfo.Code, colIndex);
                                     XmlHelper.WriteAttribute(doc, bh, xmlNode, "编号");
-                                    XmlHelper.WriteAttribute(doc, colInfo.Value.Name, xmlNode, tableInfo.AttributeNameInXml);
+                                    XmlHelper.WriteAttribute(doc, colInfo.Value != null ? colInfo.Value.Name : string.Empty, xmlNode, tableInfo.AttributeNameInXml);
                                     tableRowNode.AppendChild(xmlNode);
                                     colIndex++;
                                 }
@@ -395,9 +395,8 @@ namespace FileVerification.DataService.Areas.Ralvadex
                     string dateValue = currentProjectInfo.ProjectInfoList.Where(p => p.Name == string.Format("项目名称{0}", SortIndex)).Select(p => p.Value).FirstOrDefault();
                     if (!string.IsNullOrEmpty(dateValue))
                     {
-                        // DateTime.Parse throws on text it cannot read. That aborts the whole file
-                        // and returns false.
-                        XmlHelper.WriteNodeValue(xmlNode, DateTime.Parse(dateValue).ToString("yyyy-MM-dd"));
+                        // The project name is written as entered.
+                        XmlHelper.WriteNodeValue(xmlNode, dateValue);
                     }
                     tableRowNode.AppendChild(xmlNode);
 
@@ -589,11 +588,15 @@ namespace FileVerification.DataService.Areas.Ralvadex
 
                 #region 投标承诺
                 // Every existing ORIndex under SkillTechnicalPts gets two appended children: the
-                // commitment text and a checked-box mark. These nodes are not cleared first, so
-                // each run appends another pair.
+                // commitment text and a checked-box mark. A pair left by an earlier run is
+                // removed first, so each node holds one pair.
                 var tbcn = doc.SelectNodes("/投标文件/ProjectInformation/SkillTechnicalPts/ORIndex");
                 foreach (XmlNode childNode in tbcn)
                 {
+                    foreach (XmlNode oldNode in childNode.SelectNodes("ORIndex[@编号='tbcnnr' or @编号='tbcnbs']").Cast<XmlNode>().ToList())
+                    {
+                        childNode.RemoveChild(oldNode);
+                    }
                     string tbcnValue = currentProjectInfo.ProjectInfoList.Where(p => p.Name == "投标承诺").Select(p => p.Value).FirstOrDefault();
                     XmlElement tbcnNode = doc.CreateElement("ORIndex");
                     XmlHelper.WriteAttribute(doc, "B2", tbcnNode, "序号");
