@@ -31,6 +31,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
             {
                 baseInfo.GMT_CREATE = DateTime.Now;
                 baseInfo.State = 1;
+                evaluateService.ProjectNumberInfos.Add(baseInfo);
             }
             else
             {
@@ -59,8 +60,8 @@ namespace FileVerification.DataService.Areas.Ralvadex
                              where t.Attribute("Id") != null && t.Attribute("Id").Value == tableInfo.Id
                              select t;
 
-                // Fetched once before the loop, so when several blocks match and none was stored,
-                // each pass adds a record with the same Id.
+                // Fetched once before the loop; when none was stored, the first pass adds a record
+                // that later passes update.
                 var tableValidate = evaluateService.TableValidates.FirstOrDefault(t => t.Id == tableInfo.Id);
 
                 // TableNumber counts the matching blocks from 1, so the first block gets 1 and the
@@ -77,7 +78,7 @@ namespace FileVerification.DataService.Areas.Ralvadex
                     //表信息存表
                     if (tableValidate == null)
                     {
-                        evaluateService.TableValidates.Add(new TableValidate
+                        evaluateService.TableValidates.Add(tableValidate = new TableValidate
                         {
                             Id = tableInfo.Id,
                             State = 1,
