@@ -159,7 +159,7 @@ namespace FileVerification.DataService.Areas.Sj
                 }
 
                 // This takes only the first failure-warning table, while the loop above visits all
-                // of them. TabRows is read without a null check here.
+                // of them. A missing row list is treated like an empty one here.
                 var subTable = projectInfo.ProjectTableList.FirstOrDefault(x => x.Code == "failure-warning");
                 //子公司情况
                 if (subTable != null)
@@ -167,7 +167,7 @@ namespace FileVerification.DataService.Areas.Sj
 
                     // Passes when any cell in any row is named tableSecondName and holds yes in
                     // any letter case; an empty table or a null value never passes.
-                    if (!subTable.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "tableSecondName" && (y.Value.Value ?? "").ToLower() == "yes")))
+                    if (subTable.TabRows == null || !subTable.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "tableSecondName" && (y.Value.Value ?? "").ToLower() == "yes")))
                     {
                         checkResultList.Add(CheckAndGenerateUtil.GetErrorData(subTable.Name, subTable.Code, "", $"供应商是否有子公司参与本项目投标", "否"));
 
