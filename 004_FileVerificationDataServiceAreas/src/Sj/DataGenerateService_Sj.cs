@@ -225,10 +225,13 @@ namespace FileVerification.DataService.Areas.Sj
                                         XmlHelper.WriteAttribute(xmlDoc, rowindex.ToString(), columnNode, "lh");
                                         string columnCode = CheckAndGenerateUtil.GetColumnCode(validTable.Code, rowindex);
                                         XmlHelper.WriteAttribute(xmlDoc, columnCode, columnNode, "id");
-                                        // This reads columnInfo.Value.Name even when the
-                                        // value-writing branches above skipped a null Value, so a
-                                        // column reached here needs a non-null Value.
-                                        XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, validTable.AttributeNameInXml);
+                                        // The name attribute is written from columnInfo.Value.Name
+                                        // only when Value is non-null; a null Value leaves it
+                                        // unwritten.
+                                        if (columnInfo.Value != null)
+                                        {
+                                            XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, validTable.AttributeNameInXml);
+                                        }
                                         dataRowNode.AppendChild(columnNode);
                                         rowindex++;
                                     }
@@ -885,7 +888,10 @@ namespace FileVerification.DataService.Areas.Sj
 
                                 XmlHelper.WriteAttribute(xmlDoc, rowindex.ToString(), columnNode, "lh");
                                 XmlHelper.WriteAttribute(xmlDoc, CheckAndGenerateUtil.GetColumnCode(validTable.Code, rowindex), columnNode, "id");
-                                XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, validTable.AttributeNameInXml);
+                                if (columnInfo.Value != null)
+                                {
+                                    XmlHelper.WriteAttribute(xmlDoc, columnInfo.Value.Name, columnNode, validTable.AttributeNameInXml);
+                                }
                                 dataRowNode.AppendChild(columnNode);
                                 rowindex++;
                             }
