@@ -136,7 +136,7 @@ namespace FileVerification.DataService.Areas.Sl
                                     // whose value is null are left out. Each row in a matching
                                     // group adds its own finding, so two equal rows give two
                                     // findings.
-                                    if (item.TabRows.Where(a => a.TabRows["盐雾"].Value != null && (a.TabRows["盐雾"].Value ?? "").Trim() == (itemRowRepeat.TabRows["盐雾"].Value ?? "").Trim()).Count() > 1)
+                                    if (item.TabRows.Where(a => a.TabRows.ContainsKey("盐雾") && a.TabRows["盐雾"].Value != null && (a.TabRows["盐雾"].Value ?? "").Trim() == (itemRowRepeat.TabRows["盐雾"].Value ?? "").Trim()).Count() > 1)
                                     {
                                         checkResultList_1.Add(CheckAndGenerateUtil.GetErrorData(item.Bookmark + ":" + item.Name, "", "", itemRowRepeat.TabRows["盐雾"].Name + "有重复值。", "错误"));
                                     }
@@ -169,7 +169,7 @@ namespace FileVerification.DataService.Areas.Sl
                 {
                     // At least one row must have the design-drawing cell with the value "true" in
                     // any letter case. A null value is treated as empty and fails.
-                    if (!table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "核心材料—设计图号规格" && (y.Value.Value ?? "").ToLower() == "true")))
+                    if (table.TabRows == null || !table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "核心材料—设计图号规格" && (y.Value.Value ?? "").ToLower() == "true")))
                     {
                         checkResultList_1.Add(CheckAndGenerateUtil.GetErrorData(table.Name, table.Code, "", "请检查【核心材料-设计规格规范（设计图号）】", "错误"));
                     }
