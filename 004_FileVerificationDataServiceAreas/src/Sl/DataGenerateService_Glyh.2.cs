@@ -34,10 +34,10 @@ namespace FileVerification.DataService.Areas.Sl
             var projname = bidderFileInfo.ProjectInfoList.Where(a => a.Key == "ProjName2")
                 .Select(a => a.Value).FirstOrDefault();
             // Only the first projSymmary whose projName attribute matches the ProjName2 value is
-            // used. The value goes into the XPath predicate exactly as it is stored, with no
-            // quoting added here. If nothing matches, nothing is built or saved and the method
+            // used. The value is written into the XPath predicate between single quotes.
+            // If nothing matches, nothing is built or saved and the method
             // returns an empty string.
-            var xnod = doc.SelectSingleNode("//Document/projSymmary[@projName=" + projname + "]");
+            var xnod = doc.SelectSingleNode("//Document/projSymmary[@projName='" + projname + "']");
             if (xnod != null)
             {
                 var symmaryImportDoc = new XmlDocument();
