@@ -147,7 +147,7 @@ namespace FileVerification.DataService.Areas.Sl
                             var innerXmlNode = xmlDoc.SelectSingleNode(innerNodePath);
                             if (innerXmlNode == null)
                             {
-                                innerXmlNode = xmlDoc.CreateElement(item.Name);
+                                innerXmlNode = xmlDocumentElement.AppendChild(xmlDoc.CreateElement(item.Name));
                             }
                             // A table node is emptied only the first time its path is seen in this
                             // run. Later config entries that map to the same path append their
