@@ -59,7 +59,7 @@ namespace FileVerification.DataService.Areas.Sl
                 root.SetAttribute("NetworkCard", XmlHelper.FormartXmlSpecString(HardwareHelper.GetNetworkCard()));
                 root.SetAttribute("Disk", XmlHelper.FormartXmlSpecString(HardwareHelper.GetDisk()));
                 // The export time is stamped on every run, so two runs produce different files.
-                root.SetAttribute("ExportDateTime", DateTime.Now.ToString("yyyy-MM-dd hh:mm"));
+                root.SetAttribute("ExportDateTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm"));
                 // When the bidder does not accept a consortium, the initiator field is forced to
                 // "0". An existing entry is overwritten, or a new one is added using the id from
                 // the validation entry with code "0205". If no such entry exists, reading valid.Id
@@ -131,7 +131,7 @@ namespace FileVerification.DataService.Areas.Sl
                                     }
                                     else
                                     {
-                                        writeValue = Convert.ToDateTime(infoItem.Value).ToString("yyyy-MM-dd hh:mm");
+                                        writeValue = Convert.ToDateTime(infoItem.Value).ToString("yyyy-MM-dd HH:mm");
                                     }
                                 }
                                 else
@@ -251,12 +251,12 @@ namespace FileVerification.DataService.Areas.Sl
                                                         }
                                                         else
                                                         {
-                                                            XmlHelper.WriteNodeValue(columnNode, dt.ToString("yyyy-MM-dd hh:mm:ss"));
+                                                            XmlHelper.WriteNodeValue(columnNode, dt.ToString("yyyy-MM-dd HH:mm:ss"));
                                                         }
                                                     }
                                                     else if (columnTypes.Type == "datewithtime" && DateTime.TryParse(columnitem.Value.Value, out dt))
                                                     {
-                                                        XmlHelper.WriteNodeValue(columnNode, dt.ToString("yyyy-MM-dd hh:mm"));
+                                                        XmlHelper.WriteNodeValue(columnNode, dt.ToString("yyyy-MM-dd HH:mm"));
                                                     }
                                                     else
                                                     {
