@@ -297,7 +297,7 @@ namespace FileVerification.DataService.Areas.Sl
                                                     //获取列编号
                                                     string stri = CheckAndGenerateUtil.GetColumnCode(validTableInfo.Code, i);
                                                     XmlHelper.WriteAttribute(doc, stri, node1, "Code");
-                                                    XmlHelper.WriteAttribute(doc, spectable.Value.Name, node1, validTableInfo.AttributeNameInXml);
+                                                    XmlHelper.WriteAttribute(doc, spectable.Value?.Name ?? string.Empty, node1, validTableInfo.AttributeNameInXml);
 
 
                                                     nodeTableTr.AppendChild(node1);
@@ -582,7 +582,7 @@ namespace FileVerification.DataService.Areas.Sl
                         extraNode2.InnerXml = string.Empty;
                         if (submitType == "SUBMIT_TYPE_D")
                         {
-                            XmlHelper.WriteNodeValue(extraNode2, "EXTRA_VALUE_1");
+                            XmlHelper.WriteNodeValue(extraNode2, "EXTRA_VALUE_2");
                         }
                     }
                     XmlNode extraNode3 = doc.SelectSingleNode("//DOCUMENT/EXTRANODE3");
