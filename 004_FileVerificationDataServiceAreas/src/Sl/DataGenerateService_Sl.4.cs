@@ -90,15 +90,15 @@ namespace FileVerification.DataService.Areas.Sl
                     ValidateInfo valid = validInfoList.FirstOrDefault(t => t.Name == "投标人类型");
                     var tmpTimeList = currentProjectInfo.ProjectInfoList.Where(t => t.Name == "投标人类型");
                     var time = tmpTimeList.FirstOrDefault();
-                    if (time == null)
+                    if (time == null && valid != null)
                     {
-                        // If the list has no entry with this name, valid is null here and the
-                        // NullReferenceException ends the whole generation.
+                        // Only added when the config has an entry with this name, since the main
+                        // loop matches entries to config items by Id.
                         info.Id = valid.Id;
                         info.Value = "";
                         currentProjectInfo.ProjectInfoList.Add(info);
                     }
-                    else
+                    else if (time != null)
                     {
                         time.Value = "";
                     }
@@ -291,9 +291,9 @@ namespace FileVerification.DataService.Areas.Sl
                                 XmlHelper.WriteAttribute(xmlDocRes, columnOrder.ToString(), textElement, "orderNum");
                                 var cId = CheckAndGenerateUtil.GetColumnCode(validTable.Code, columnOrder);
                                 XmlHelper.WriteAttribute(xmlDocRes, cId, textElement, "UUID");
-                                // columnItem.Value is dereferenced here even on the paths that
-                                // allowed it to be null above.
-                                XmlHelper.WriteAttribute(xmlDocRes, columnItem.Value.Name, textElement, validTable.AttributeNameInXml);
+                                // The name attribute is written only when a stored value entry exists.
+                                if (columnItem.Value != null)
+                                    XmlHelper.WriteAttribute(xmlDocRes, columnItem.Value.Name, textElement, validTable.AttributeNameInXml);
 
                                 textRepeat.AppendChild(textElement);
                                 columnOrder++;
