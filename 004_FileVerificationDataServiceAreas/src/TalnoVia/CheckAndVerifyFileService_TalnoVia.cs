@@ -58,10 +58,9 @@ namespace FileVerification.DataService.Areas.TalnoVia
                 {
                     if (!isCreditCode)
                     {
-                        // This error goes straight into the output list rather than into
-                        // errorDataList. It does not stop the "passed" row below from being added.
-                        // It appears before it, with an empty index.
-                        list.Add(
+                        // This error is collected in errorDataList, so it stops the "passed" row
+                        // below from being added and receives a sequential index.
+                        errorDataList.Add(
                             CheckAndGenerateUtil.GetErrorData(ConstHelper.attachmentName, "", "", "【变更公告】不能为空", ConstHelper.checkNotPass));
                     }
                 }
@@ -232,7 +231,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
             var table = projectInfo.ProjectTableList.FirstOrDefault(x => bidderNames.Contains(x.Name));
             if (table != null)
             {
-                if (!table.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == ConstHelper.联系人及电话 && (y.Value.Value ?? "").ToLower() == "true")))
+                if (!table.TabRows.Any(x => x.TabRows.Any(y => y.Value != null && y.Value.Name == ConstHelper.联系人及电话 && (y.Value.Value ?? "").ToLower() == "true")))
                 {
                     errorInfoList.Add(CreateCheckAndVerifyFileInfo(table.Name, table.Code, "", "【主要合同经验】至少填写一个项目"));
                 }
