@@ -247,7 +247,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
 
             // This guard covers JSNR and XJSJJSZBZB only. The scale entries take the ZJZDZCJSGMZB
             // list of the first element.
-            if (pjsjcxxModel.JSNR != null && pjsjcxxModel.JSNR.XJSJJSZBZB != null)
+            if (pjsjcxxModel.JSNR != null && pjsjcxxModel.JSNR.XJSJJSZBZB != null && pjsjcxxModel.JSNR.XJSJJSZBZB.Any())
             {
                 listPnInfo = projectFieldValue.ListProjectNumberInfo.Where(x => x.WordFieldName == "JSSJ_JSGMBM_JSGM_FENPEI_JIANGU" && x.Value == "建设规模");
                 if (listPnInfo != null)
@@ -276,7 +276,7 @@ namespace FileVerification.DataService.Areas.TalnoVia
                         x.JSFZJTZBLGYInfo = itemInfo;
 
                         itemInfo.R1C6 = dictCheckItemInfo["TZ_JSTZTZL_CWZZBZQK_JSSLZZ_R1C6"];
-                        itemInfo.R1C7 = dictCheckItemInfo["TZ_JSTZTZL_CWZZBZQK_JSSLZZ_R1C7"];
+                        itemInfo.R1C7 = dictCheckItemInfo.ContainsKey("TZ_JSTZTZL_CWZZBZQK_JSSLZZ_R1C7") ? dictCheckItemInfo["TZ_JSTZTZL_CWZZBZQK_JSSLZZ_R1C7"] : null;
                     });
                 }
             }
