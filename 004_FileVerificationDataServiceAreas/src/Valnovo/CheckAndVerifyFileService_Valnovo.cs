@@ -328,7 +328,7 @@ namespace FileVerification.DataService.Areas.Valnovo
                     isFind2 = false;
                     foreach (var item2 in yslist)
                     {
-                        if (item2.Value == item.Value)
+                        if (!object.ReferenceEquals(item2, item) && item2.Value == item.Value)
                         {
                             isFind2 = true;
                             break;
