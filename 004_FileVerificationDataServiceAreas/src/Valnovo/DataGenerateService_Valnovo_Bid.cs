@@ -146,9 +146,8 @@ namespace FileVerification.DataService.Areas.Valnovo
                                     if (info.Type == "date")
                                     {
                                         // Convert.ToDateTime parses with the current culture. If
-                                        // it throws, the inner catch ends the whole field loop, so
-                                        // fields after the bad one are not written, but generation
-                                        // continues.
+                                        // it throws, the exception reaches the outer catch, so the
+                                        // method returns false and nothing is saved.
                                         XmlHelper.WriteNodeValue(xpathNode, Convert.ToDateTime(item.Value).ToString("yyyy-MM-dd"));
                                     }
                                     else
@@ -166,6 +165,7 @@ namespace FileVerification.DataService.Areas.Valnovo
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
 
