@@ -177,7 +177,7 @@ namespace FileVerification.DataService.Areas.Welvovio
                                 // itself, so nRepeat > 1 means another row has the same trimmed
                                 // code. Each row of a duplicated pair adds its own entry, so two
                                 // rows sharing one code give two entries.
-                                int nRepeat = chkTab.TabRows.Where(a => a.TabRows["standSectionCode"].Value!=null && ((a.TabRows["standSectionCode"].Value ?? "").Trim() == (itemRowRepeat.TabRows["standSectionCode"].Value ?? "").Trim())).Count();
+                                int nRepeat = chkTab.TabRows.Where(a => a.TabRows.ContainsKey("standSectionCode") && a.TabRows["standSectionCode"].Value!=null && ((a.TabRows["standSectionCode"].Value ?? "").Trim() == (itemRowRepeat.TabRows["standSectionCode"].Value ?? "").Trim())).Count();
                                 if (nRepeat > 1)
                                 {
                                     ChkVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData($"{chkTab.Bookmark},{chkTab.Name}", "", "", itemRowRepeat.TabRows["standSectionCode"].Name + "重复错误；请确保标段编号不重复！", EnumAnnotation.EnumDescription(CheckAndVerifyFileResult.Correct)));
@@ -201,11 +201,11 @@ namespace FileVerification.DataService.Areas.Welvovio
                     }
                 }
                 // Only the first table with this code is tested. It passes if any cell named 标段编号
-                // has the value "true", compared case-insensitively.
+                // has a value that is not blank.
                 ProjectTable bdpackageNo = projectInfo.ProjectTableList.FirstOrDefault(x => x.Code == "standSectionList");
                 if (bdpackageNo != null)
                 {
-                    if (!bdpackageNo.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "标段编号" && (y.Value.Value ?? "").ToLower() == "true")))
+                    if (!bdpackageNo.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "标段编号" && !String.IsNullOrWhiteSpace(y.Value.Value))))
                     {
                         ChkVerifyFileInfoList.Add(CheckAndGenerateUtil.GetErrorData(bdpackageNo.Name, bdpackageNo.Code, "", "标段编号必须填写；", EnumAnnotation.EnumDescription(CheckAndVerifyFileResult.Correct)));
                     }
