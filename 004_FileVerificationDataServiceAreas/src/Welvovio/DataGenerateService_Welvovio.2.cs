@@ -273,7 +273,7 @@ namespace FileVerification.DataService.Areas.Welvovio
                     {
                         // This maps each division row's BJBH to its BMDC. Keys are compared
                         // against "SpecialtyCode#SpecialtyName" built from the page nodes below.
-                        List<Pair<string, string>> SpecializedList = currentProjectInfo.ProjectTableList.FirstOrDefault(c => c.TableName == "专业划分").TabRows.Select(c => new Pair<string, string> { Key = c.BJBH, Value = c.BMDC }).ToList();
+                        List<Pair<string, string>> SpecializedList = currentProjectInfo.ProjectTableList.FirstOrDefault(c => c.TableName == "专业划分")?.TabRows.Select(c => new Pair<string, string> { Key = c.BJBH, Value = c.BMDC }).ToList() ?? new List<Pair<string, string>>();
                         // This is true whenever any PT035 entry exists, whatever its value.
                         // Without one, every check page gets "No" instead of a lookup.
                         var jsbhIsDseb = currentProjectInfo.ProjectInfoList.Any(c => c.DictionaryID == "PT035");
