@@ -113,7 +113,7 @@ namespace FileVerification.DataService.Areas.Welvovio
 
                 // The first table whose name contains any one of the three titles is used. Later
                 // matches are ignored.
-                var projectTable = currentProjectInfo.ProjectTableList.FirstOrDefault(t => t.Name.Contains("子目清单及费率清单") || t.Name.Contains(" 工程量清单报价对比表") || t.Name.Contains("单位工程分部分项工程和单价措施项目清单与计价表"));
+                var projectTable = currentProjectInfo.ProjectTableList.FirstOrDefault(t => t.Name.Contains("子目清单及费率清单") || t.Name.Contains("工程量清单报价对比表") || t.Name.Contains("单位工程分部分项工程和单价措施项目清单与计价表"));
 
 
                 if (projectTable != null && projectTable.TabRows != null && projectTable.TabRows.Count > 0)
