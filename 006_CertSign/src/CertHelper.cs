@@ -135,9 +135,9 @@ namespace CertSign
                     return dic;
                 }
 
-                // This seals the random value with the certificate just read from the device, so
-                // only the holder of that device's private key can open "encryptPwd".
-                retEncryPwd = oEngine.SEH_Envelope(1, retRandomPwd, retCert);
+                // This seals the random value with the certificate passed in by the caller, so
+                // only the holder of that certificate's private key can open "encryptPwd".
+                retEncryPwd = oEngine.SEH_Envelope(1, retRandomPwd, zbrCertificate);
                 if (oEngine.ErrorCode != 0)
                 {
                     errMsg = GetErrCode(oEngine.ErrorCode);
@@ -173,6 +173,15 @@ namespace CertSign
             string tmpVal = "";
             int viewErrorCode;
             viewErrorCode = errcode;
+            // The device reports the codes shown in the messages below; map them onto the labels.
+            if (errcode >= -2113667072 && errcode <= -2113667018)
+            {
+                viewErrorCode = unchecked((int)(0x80000000)) + 0x4300 + (errcode + 2113667072);
+            }
+            else if (errcode >= -2113666824 && errcode <= -2113666818)
+            {
+                viewErrorCode = unchecked((int)(0x80000000)) + 0x44d8 + (errcode + 2113666824);
+            }
             switch (viewErrorCode)
             {
                 // 0x80000000 does not fit in int, so unchecked is needed to get int.MinValue

@@ -6,8 +6,9 @@ namespace SAFEENGINECOMLib
 {
     public class SafeEngineCtlClass
     {
-        // 0x80000000 + 0x4302: the device holding the private key cannot be read.
-        private const int NoDevice = unchecked((int)0x80000000) + 0x4302;
+        // -2113667070, the code CertHelper's messages name: the device holding the private key
+        // cannot be read.
+        private const int NoDevice = -2113667070;
 
         public int ErrorCode { get; private set; }
 
