@@ -159,6 +159,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
                                 if (valueList.Count >= 3)
                                 {
                                     var info2 = "";
+                                    while (valueList.Count < 4) valueList.Add("");
                                     if (isQyzz)
                                     {
                                         // Looks up the level ID for the row. It finds select lists
@@ -370,6 +371,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
                                 if (valueList.Count >= 3)
                                 {
                                     var info2 = "";
+                                    while (valueList.Count < 7) valueList.Add("");
                                     if (isQyzz)
                                     {
                                         // The cells are tried in the order 2, 3, 4, 5, 1, and the
@@ -388,7 +390,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
                                             // The select list is chosen by the name held in the
                                             // eighth cell, and the fourth cell is matched against
                                             // its options.
-                                            djLevelId = prjFile.SelectList.Where(s => s.Name == valueList[7]).Select(x => x.OptionList.Where(y => y.Value == valueList[3]).Select(z => z.LevelId).FirstOrDefault()).FirstOrDefault(s => !string.IsNullOrEmpty(s));
+                                            djLevelId = prjFile.SelectList.Where(s => valueList.Count > 7 && s.Name == valueList[7]).Select(x => x.OptionList.Where(y => y.Value == valueList[3]).Select(z => z.LevelId).FirstOrDefault()).FirstOrDefault(s => !string.IsNullOrEmpty(s));
                                         }
                                         else if (!string.IsNullOrEmpty(valueList[4]))
                                         {
@@ -512,6 +514,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.PelterixZgys
                                 if (valueList.Count >= 3)
                                 {
                                     var info2 = "";
+                                    while (valueList.Count < 4) valueList.Add("");
                                     if (isQyzz)
                                     {
                                         // Same level lookup as the survey builder: the first cell
