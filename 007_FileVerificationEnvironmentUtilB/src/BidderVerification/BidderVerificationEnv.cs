@@ -92,9 +92,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa
                                     }
                                 }
                                 // Rows with fewer than three values are skipped; the qualification
-                                // branch still indexes up to column 6, so those rows need at least
-                                // seven values.
-                                if (valueList.Count >= 3)
+                                // branch indexes up to column 6, so its rows with fewer than
+                                // seven values are skipped too.
+                                if (valueList.Count >= (isQyzz ? 7 : 3))
                                 {
                                     string content = "";
                                     if (isQyzz)
@@ -144,9 +144,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.IxreRa
                                             // When column 3 is empty, the first "造价工程师" is removed
                                             // from column 1 and the bracket text is left with
                                             // nothing after "包含".
-                                            if (string.IsNullOrEmpty(valueList[3]))
+                                            if (valueList.Count <= 3 || string.IsNullOrEmpty(valueList[3]))
                                             {
-                                                content = string.Format("需提供{0}{1}执业资格证书（注册造价工程师包含{2}）复印件。", valueList[0], Helper.ReplaceFirst(valueList[1], "造价工程师",""), string.IsNullOrEmpty(valueList[3]) ? "" : valueList[3].Replace("临时执业证", ""));
+                                                content = string.Format("需提供{0}{1}执业资格证书（注册造价工程师包含{2}）复印件。", valueList[0], Helper.ReplaceFirst(valueList[1], "造价工程师",""), valueList.Count <= 3 || string.IsNullOrEmpty(valueList[3]) ? "" : valueList[3].Replace("临时执业证", ""));
                                             }
                                             else {
                                                 content = string.Format("需提供{0}{1}执业资格证书{2}复印件。", valueList[0], valueList[1], string.IsNullOrEmpty(valueList[3]) ? "" : valueList[3].Replace("临时执业证", ""));
