@@ -200,9 +200,13 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex
             }
 
             List<string> fieldValue = new List<string>();
-            // FirstOrDefault returns null when no table has this code, and .TabRows then throws.
+            // FirstOrDefault returns null when no table has this code, and "" is then returned.
             // The prjTables argument is not used here.
-            var tableData = prjFile.ProjectTableList.FirstOrDefault(x => x.Code == tableCode).TabRows;
+            var tableData = prjFile.ProjectTableList.FirstOrDefault(x => x.Code == tableCode)?.TabRows;
+            if (tableData == null)
+            {
+                return "";
+            }
 
             foreach (var tabRows in tableData)
             {
