@@ -330,8 +330,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv
         {
             // The prefix and the main code are used only when both are non-empty. Their order
             // matters: the prefix goes in front of the code with no separator.
-            var projCodeBefore = tenderXml.SelectSingleNode("Sheet1/Table1/Row1/投标人基本情况表/Column1/工程编号前缀(为方便填报输入(如xxxx/xxxx/TB)工程资料交易中心有)")?.InnerText;
-            var projCode = tenderXml.SelectSingleNode("Sheet1/Table1/Row1/投标人基本情况表/Column1/工程编号或工程融资纸质表(文件)编号(填招标文件上写的工程编号,下面两个框能填则填根据资料交易中心表格输入编号如:RT/RT/TB/2015552,仅第一行框能填不用填很难判断自身编号是哪个则填招标文件写的编号)")?.InnerText;
+            var column1 = tenderXml.SelectSingleNode("Sheet1/Table1/Row1/投标人基本情况表/Column1");
+            var projCodeBefore = column1?.ChildNodes.Cast<XmlNode>().FirstOrDefault(x => x.Name == "工程编号前缀(为方便填报输入(如xxxx/xxxx/TB)工程资料交易中心有)")?.InnerText;
+            var projCode = column1?.ChildNodes.Cast<XmlNode>().FirstOrDefault(x => x.Name == "工程编号或工程融资纸质表(文件)编号(填招标文件上写的工程编号,下面两个框能填则填根据资料交易中心表格输入编号如:RT/RT/TB/2015552,仅第一行框能填不用填很难判断自身编号是哪个则填招标文件写的编号)")?.InnerText;
             if (!string.IsNullOrEmpty(projCodeBefore) && !string.IsNullOrEmpty(projCode))
             {
                 return projCodeBefore + projCode;
