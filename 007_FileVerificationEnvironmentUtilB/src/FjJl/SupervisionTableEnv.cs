@@ -327,9 +327,12 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl
                                     }
                                 }
                                 // Only the second data cell of each row is used. A row with fewer
-                                // than two non-serial cells makes this index throw.
-                                var result = valueList[1];
-                                content += result + "；";
+                                // than two non-serial cells is skipped.
+                                if (valueList.Count >= 2)
+                                {
+                                    var result = valueList[1];
+                                    content += result + "；";
+                                }
                             }
                         }
                     }
