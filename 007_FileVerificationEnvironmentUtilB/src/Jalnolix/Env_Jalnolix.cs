@@ -151,13 +151,13 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Jalnolix
             result = result.TrimEnd("；");
             if (!string.IsNullOrEmpty(result))
             {
-                if (isQyzz)
+                if (!isQyzz)
                 {
                     result = "次项目已选择的项目负责人（或下属类似名称）在投标文件中" + result + "等资质资料的证书编号与行业主管部门核验情况不符，或未跟踪项目负责人在其他项目的在建情况，建议提交有关不良行为行政处理办法的专家讨论，提出处理意见。";
                 }
                 else
                 {
-                    result = "该企业的“" + result;
+                    result = "该企业的“" + result + "”";
                 }
             }
 
