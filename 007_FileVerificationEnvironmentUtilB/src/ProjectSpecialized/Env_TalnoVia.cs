@@ -157,7 +157,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia
                 else
                 {
                     // The project-manager result is prefixed with the "资质：" heading run.
-                    zzContent = "<w:p w:rsidR=\"003C76A0\" w:rsidRDefault=\"00422EB5\"><w:pPr><w:pStyle w:val=\"1\"/><w:spacing w:after=\"0\"/><w:ind w:first-line=\"0\" w:first-line-chars=\"0\"/><w:textAlignment w:val=\"center\"/><w:rPr><w:rFonts w:ascii=\"仿宋_GB2312\" w:fareast=\"仿宋_GB2312\"/><w:kern w:val=\"0\"/></w:rPr></w:pPr><w:r w:rsidRPr=\"00950455\"><w:rPr><w:rFonts w:ascii=\"仿宋_GB2312\"/><w:kern w:val=\"0\"/></w:rPr><w:t>资质：</w:t></w:r>" + zzContent;
+                    zzContent = "<w:p w:rsidR=\"003C76A0\" w:rsidRDefault=\"00422EB5\"><w:pPr><w:pStyle w:val=\"1\"/><w:spacing w:after=\"0\"/><w:ind w:first-line=\"0\" w:first-line-chars=\"0\"/><w:textAlignment w:val=\"center\"/><w:rPr><w:rFonts w:ascii=\"仿宋_GB2312\" w:fareast=\"仿宋_GB2312\"/><w:kern w:val=\"0\"/></w:rPr></w:pPr><w:r w:rsidRPr=\"00950455\"><w:rPr><w:rFonts w:ascii=\"仿宋_GB2312\"/><w:kern w:val=\"0\"/></w:rPr><w:t>资质：</w:t></w:r></w:p>" + zzContent;
                 }
             }
 
