@@ -199,6 +199,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix
                                 {
 
                                     var txt = "";
+                                    while (obj.valueList.Count < 4) obj.valueList.Add("");
                                     if (isQyzz)
                                     {
                                         #region 企业资质
@@ -483,6 +484,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Pelterix
                                 if (obj.valueList.Count >= 3)
                                 {
                                     var txt = "";
+                                    while (obj.valueList.Count < 8) obj.valueList.Add("");
                                     if (isQyzz)
                                     {
                                         #region 企业资质
