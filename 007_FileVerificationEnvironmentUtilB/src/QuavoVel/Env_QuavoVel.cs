@@ -169,7 +169,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel
                                         // fixed name, so both forms give the same sentence.
                                         if (valueList[2]=="建设部" || valueList[2] == "住房和城乡建设部")
                                         {
-                                            str = string.Format("{0}于{1}取得建设部{2}资质，", valueList[0], valueList[1], valueList[2]);
+                                            str = string.Format("{0}于{1}取得建设部资质，", valueList[0], valueList[1]);
                                         }
                                         else
                                         {
@@ -248,8 +248,10 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel
                         }
                     }
                     content = content.TrimEnd(Environment.NewLine);
+                    content += Environment.NewLine;
                 }
             }
+            content = content.TrimEnd(Environment.NewLine);
             return content;
         }
 
@@ -289,7 +291,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.QuavoVel
             List<string> filepaths = new List<string>();
             if (Directory.Exists(dirPath))
             {
-                filepaths.AddRange(Directory.EnumerateFiles(dirPath, "*.jpg|*.png|*.bmp|*.jpeg|*.gif", SearchOption.AllDirectories).ToList());
+                filepaths.AddRange(Directory.EnumerateFiles(dirPath, "*.*", SearchOption.AllDirectories).Where(x => new[] { ".jpg", ".png", ".bmp", ".jpeg", ".gif" }.Contains(Path.GetExtension(x).ToLowerInvariant())).ToList());
             }
             foreach (var rowInfo in rowInfos)
             {
