@@ -124,9 +124,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sj
                                     }
                                 }
 
-                                // Rows with fewer than three values are skipped entirely and add
-                                // no separator.
-                                if (valueList.Count >= 3)
+                                // Rows with too few values for the positions read below are
+                                // skipped entirely and add no separator.
+                                if (valueList.Count >= 3 && (isQyzz ? valueList.Count >= 7 : (valueList.Count >= 4 || valueList[0] != FileVerification.Common.FileVerificationResource._pjjsdw)))
                                 {
                                     var valueStr = "";
 
