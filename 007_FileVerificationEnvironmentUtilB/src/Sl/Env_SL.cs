@@ -246,6 +246,10 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                                 // This takes the second non-deleted value of each row. The rows
                                 // are joined with "<br>" and the trailing one is trimmed after
                                 // each table.
+                                if (valueList.Count < 2)
+                                {
+                                    continue;
+                                }
                                 string lineRes = valueList[1];
 
                                 res += lineRes + "<br>";
@@ -309,7 +313,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
             {
                 // This reads the row's project ID before anything else, because it names the row
                 // in the missing-file error and selects the table budget below.
-                var prjId = prjRowInfo.TabRows.FirstOrDefault(x => x.Value.Name == SysConst.DbFiledConfig.ProjectIDControlName).Value.Value;
+                var prjId = prjRowInfo.TabRows.FirstOrDefault(x => x.Value.Name == SysConst.DbFiledConfig.ProjectIDControlName).Value?.Value;
                 var nameField = prjRowInfo.TabRows.FirstOrDefault(x => x.Value.Name == SysConst.FormConfigItem.LableControlName).Value;
                 var contentField = prjRowInfo.TabRows.FirstOrDefault(x => x.Value.Name == SysConst.FormConfigItem.DataControlName).Value;
                 // Rows without both a label field and a data field cannot be split, so they are
@@ -353,7 +357,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                 // Only project IDs listed in keyValues reserve room for table images. Their value
                 // is a comma-separated list of name fragments matched against the found .bmp
                 // paths.
-                if (keyValues.ContainsKey(prjId))
+                if (prjId != null && keyValues.ContainsKey(prjId))
                 {
                     string[] tableNames = keyValues[prjId].Split(',');
                     // Each matching image counts as its file name plus "\n", plus 4. For example,
