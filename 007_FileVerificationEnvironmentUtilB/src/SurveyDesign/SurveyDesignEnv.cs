@@ -171,6 +171,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj
                                     }
                                     else
                                     {
+                                        if (value.valueList.Count == 3) value.valueList.Add("");
                                         if (string.IsNullOrEmpty(value.valueList[3]))
                                         {
                                             if (value.valueList[0].StartsWith("——"))
@@ -280,6 +281,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj
                                     if (isQyzz)
                                     {
                                         var djLevelId = "";
+                                        while (value.valueList.Count < 8) value.valueList.Add("");
 
                                         // Only the first non-empty column decides the lookup. The
                                         // order is 2, 3, 4, 5 and then 1, and later columns are
@@ -324,6 +326,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.KcSj
                                         // and leave column 0 out.
                                         if (value.valueList[0] == "注册建造师")
                                         {
+                                            if (value.valueList.Count == 3) value.valueList.Add("");
                                             if (string.IsNullOrEmpty(value.valueList[3]))
                                             {
                                                 valuetips = $"{value.valueList[0]}——{value.valueList[1].ReplaceFirst("——", "")}{(string.IsNullOrEmpty(value.valueList[3]) ? "" : value.valueList[3].Replace("资信等级", "专业类别"))}";
