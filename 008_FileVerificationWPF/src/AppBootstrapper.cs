@@ -253,7 +253,7 @@ namespace FileVerification.WPF
         {
             // Without administrator rights the executable relaunches itself through the "runas"
             // verb and this process exits. If the elevation prompt is refused, Process.Start
-            // throws and OnStartup returns without opening any window.
+            // throws and the application shuts down without opening any window.
             if (!SystemHelper.IsAdministrator())
             {
                 ProcessStartInfo pStart = new ProcessStartInfo();
@@ -274,6 +274,7 @@ namespace FileVerification.WPF
                 }
                 catch
                 {
+                    Application.Current.Shutdown();
                     return;
                 }
                 Environment.Exit(0);
