@@ -97,10 +97,11 @@ namespace FileVerification.WPF.Areas
             var borderMain = new Border();
             borderMain.VerticalAlignment = VerticalAlignment.Top;
             // AddGrid returns null when no table definition matches the element's pid; the grid is
-            // then left cleared and EndInit is not called.
+            // then left cleared and initialization is ended.
             Grid grid = AddGrid(gridTb.DataContext, detailEvaElement, prjInfo, AddProjectSpecialized, DeleteProjectSpecialized, AddChildProjectSpecialized, routedEventHandler, detailTable);
             if (grid == null)
             {
+                gridTb.EndInit();
                 return;
             }
             borderMain.Child = grid;
@@ -278,7 +279,7 @@ namespace FileVerification.WPF.Areas
                                 {
                                     maxLength = Convert.ToInt32(validateInfo.MaxLength);
                                 }
-                                inputValid = validateInfo.InputValid;
+                                inputValid = validateInfo != null ? validateInfo.InputValid : null;
 
                                 //标识列
                                 if (itemColumn.Identity)
@@ -424,11 +425,11 @@ namespace FileVerification.WPF.Areas
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
-            // Returning here leaves the grid cleared and still inside BeginInit with no matching
-            // EndInit.
+            // Returning here leaves the grid cleared, with initialization ended.
             ProjectTable detailProjectTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("pid").Value);
             if (detailProjectTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
