@@ -77,6 +77,7 @@ namespace FileVerification.WPF.Areas.FjJl
                 DeleteProjectSpecialized, AddChildProjectSpecialized, routedEventHandler, detailTable);
             if (containerGrid == null)
             {
+                gridTb.EndInit();
                 return;
             }
             border.Child = containerGrid;
@@ -331,7 +332,7 @@ namespace FileVerification.WPF.Areas.FjJl
                                         {
                                             columnWidth = Convert.ToInt32(validateInfo.MaxLength);
                                         }
-                                        inputValid = validateInfo.InputValid;
+                                        inputValid = validateInfo?.InputValid;
                                         if (itemColumn.Identity)
                                         {
                                             Border bo2 = TableHelper.CreateTextBox(childItem, "ShowIdx", currentColJ, currentColI, 
@@ -567,6 +568,7 @@ namespace FileVerification.WPF.Areas.FjJl
             var prjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == elem.Attribute("id").Value);
             if (prjTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
             Grid tableGrid = new Grid();
