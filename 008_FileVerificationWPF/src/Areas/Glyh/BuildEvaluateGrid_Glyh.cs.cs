@@ -93,7 +93,10 @@ namespace FileVerification.WPF.Areas.Glyh
             // table definition it selects supplies the columns and their order.
             var currentProjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("pid").Value);
             if (currentProjTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             // Row 0 is the header. Data rows start at grid row 1, which is why both counters begin
             // at 1.
@@ -367,7 +370,10 @@ namespace FileVerification.WPF.Areas.Glyh
             border.VerticalAlignment = VerticalAlignment.Top;
             var currentProjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("pid").Value);
             if (currentProjTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             Grid grid = new Grid();
             int rowIndex = 1;
             //总行数
@@ -595,7 +601,10 @@ namespace FileVerification.WPF.Areas.Glyh
             border.VerticalAlignment = VerticalAlignment.Top;
             var currentProjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("pid").Value);
             if (currentProjTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             Grid grid = new Grid();
             int rowIndex = 1;
             //总行数
