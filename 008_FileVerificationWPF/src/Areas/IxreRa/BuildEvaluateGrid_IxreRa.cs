@@ -71,9 +71,10 @@ namespace FileVerification.WPF.Areas.IxreRa
             gridTb.ColumnDefinitions.Clear();
 
             var PrjTableInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == XmlHelper.GetXmlAttributeValue(detailEvaElement, "Pid"));
-            // Returning here leaves BeginInit without a matching EndInit.
+            // EndInit is called before returning, so BeginInit is always matched.
             if (PrjTableInfo == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -337,9 +338,10 @@ namespace FileVerification.WPF.Areas.IxreRa
             gridTb.ColumnDefinitions.Clear();
 
             var PrjTableInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == XmlHelper.GetXmlAttributeValue(detailEvaElement, "Pid"));
-            // Returning here leaves BeginInit without a matching EndInit.
+            // EndInit is called before returning, so BeginInit is always matched.
             if (PrjTableInfo == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -434,11 +436,9 @@ namespace FileVerification.WPF.Areas.IxreRa
                             if (string.IsNullOrEmpty(validModel.Type) || validModel.Type == "String" || validModel.Type == "DataTimer")
                             {
                                 int colspan;
-                                // The column key is taken by position from the dictionary's
-                                // insertion order, not from itemColumn.Name, so the order of
-                                // entries in dict must match the order of TabColumns for the
-                                // switch to pick the right span.
-                                string columnKey = dict.Keys.ToArray()[cEleIndex];
+                                // The column key is taken from itemColumn.Name, so the switch
+                                // picks the span by the column's name.
+                                string columnKey = itemColumn.Name;
                                 switch (columnKey)
                                 {
                                     case "BtnIndex":
