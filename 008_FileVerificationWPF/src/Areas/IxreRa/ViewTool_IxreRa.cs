@@ -28,6 +28,8 @@ namespace FileVerification.WPF.Areas.IxreRa
             // BeginInit and EndInit group the clearing and rebuilding of the grid into one
             // initialization.
             gridTb.BeginInit();
+            try
+            {
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
@@ -190,7 +192,11 @@ namespace FileVerification.WPF.Areas.IxreRa
                 gridTb.Children.Add(border);
                 mRow++;
             }
-            gridTb.EndInit();
+            }
+            finally
+            {
+                gridTb.EndInit();
+            }
             // UpdateLayout makes the grid measure and arrange the new cells right away.
             gridTb.UpdateLayout();
         }
