@@ -98,6 +98,8 @@ namespace FileVerification.WPF.Areas.Jalnolix
             // once per added child. Clearing children, rows and columns first lets this method run
             // again on the same Grid without stacking old cells.
             gridTb.BeginInit();
+            try
+            {
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
@@ -402,7 +404,11 @@ namespace FileVerification.WPF.Areas.Jalnolix
 
             // UpdateLayout forces a measure pass right away, so sizes are available to code that
             // runs right after the build.
-            gridTb.EndInit();
+            }
+            finally
+            {
+                gridTb.EndInit();
+            }
             gridTb.UpdateLayout();
         }
 
@@ -437,7 +443,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
             // returns with the grid left cleared.
             var config = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("Pid").Value);
 
-            if (config == null) return;
+            if (config == null) { gridTb.EndInit(); return; }
 
             Grid _subgrid = new Grid();
 
@@ -660,7 +666,7 @@ namespace FileVerification.WPF.Areas.Jalnolix
             border.VerticalAlignment = VerticalAlignment.Top;
             var config = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("Pid").Value);
 
-            if (config == null) return;
+            if (config == null) { gridTb.EndInit(); return; }
 
             Grid _subgrid = new Grid();
 
