@@ -73,6 +73,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
             Grid gd = CreateDetailTable(detailEvaElement, prjinfo, gridTb.DataContext, addProjectSpecialized, deleteProjectSpecialized, AddChildProjectSpecialized, routedEventHandler, detailTable);
             if (gd == null)
             {
+                gridTb.EndInit();
                 return;
             }
             brod.Child = gd;
@@ -471,7 +472,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                         maxLength = Convert.ToInt32(vdInfo.MaxLength);
                                     }
 
-                                    maxInputValid = vdInfo.InputValid;
+                                    maxInputValid = vdInfo?.InputValid;
                                     if (itemColumn.Identity)
                                     {
                                         Border fieldTx = TableHelper.CreateTextBox(childItem, "index",
@@ -481,13 +482,17 @@ namespace FileVerification.WPF.Areas.JaltaLin
                                     }
                                     else
                                     {
-                                        if (string.IsNullOrEmpty(vdInfo.Type) || vdInfo.Type == "文本")
+                                        if (string.IsNullOrEmpty(vdInfo?.Type) || vdInfo?.Type == "文本")
                                         {
                                             // Columns with a command name get a text box bound to
                                             // that command. Its border is set by hand because this
                                             // overload returns the box itself, not a bordered
                                             // cell.
-                                            if (!string.IsNullOrEmpty(vdInfo.CommandName))
+                                            if (!maxLengthDict.ContainsKey(itemColumn.Name))
+                                            {
+                                                newTableDesiger.Children.Add(TableHelper.CreateTextBlock("", cRow, cCol, 1, 1, HorizontalAlignment.Center, 1, 1, null));
+                                            }
+                                            else if (!string.IsNullOrEmpty(vdInfo?.CommandName))
                                             {
                                                 FieldTextBox fieldTextBox = TableHelper.CreateTextBox(childItem,
                                                 maxLengthDict[itemColumn.Name], maxLength, maxInputValid, vdInfo.CommandName, childItem.ShowIdx,dataContext,itemRow.IsCanEdit, Convert.ToDouble(itemColumn.Width.ToDecimal()));
@@ -566,7 +571,11 @@ namespace FileVerification.WPF.Areas.JaltaLin
 
 
 
-                                        if (!childItem.IsCanEdit)
+                                        if (!childItem.IsCanEdit && !maxLengthDict.ContainsKey(itemColumn.Name))
+                                        {
+                                            newTableDesiger.Children.Add(TableHelper.CreateTextBlock("", cRow, cCol, 1, 1, HorizontalAlignment.Center, 1, 1, null));
+                                        }
+                                        else if (!childItem.IsCanEdit)
                                         {
                                             newTableDesiger.Children.Add(TableHelper.CreateTextBox(childItem, maxLengthDict[itemColumn.Name],
                                             cRow, cCol, maxLength, maxInputValid, 1, 1, 1, 1, itemRow.IsCanEdit, null, Convert.ToInt32(itemColumn.Width.ToInt()), horizontalAlignment: HorizontalAlignment.Left));
@@ -1004,6 +1013,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
 
             if (newTableDesiger == null)
             {
+                gridTb.EndInit();
                 return;
             }
             brod.Child = newTableDesiger;
@@ -1289,6 +1299,7 @@ namespace FileVerification.WPF.Areas.JaltaLin
 
             if (newTableDesiger == null)
             {
+                gridTb.EndInit();
                 return;
             }
             brod.Child = newTableDesiger;
