@@ -58,6 +58,7 @@ namespace FileVerification.WPF.Areas.Kc {
             // With no matching table the method returns with the grid already cleared, so the
             // previous contents are gone.
             if (curTable == null) {
+                gridTb.EndInit();
                 return;
             }
 
@@ -264,6 +265,7 @@ namespace FileVerification.WPF.Areas.Kc {
                 return itemPrjTable.Id == detailEvaElement.Attribute("Id").Value;
             });
             if (curTable == null) {
+                gridTb.EndInit();
                 return;
             }
 
