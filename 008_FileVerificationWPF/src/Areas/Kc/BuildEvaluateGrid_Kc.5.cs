@@ -44,7 +44,7 @@ namespace FileVerification.WPF.Areas.Kc
             var prjTable = prjInfo.AllProjectTableList.FirstOrDefault(x => x.Id == detailEvaElement.Attribute("ProjectTableId").UnSafeValue());
             // The header and every row are driven by the project table's columns, so nothing is
             // drawn without a matching table.
-            if (prjTable == null) return;
+            if (prjTable == null) { gridTb.EndInit(); return; }
             //专业索引
             int ySpecializedIndex = 1;
             //审查条文索引
@@ -106,9 +106,9 @@ namespace FileVerification.WPF.Areas.Kc
             }
             if (detailTable != null)
             {
-                // The extra 100-pixel header column appears only if at least one article has check
-                // options.
-                if (detailTable.Any(x => x.CheckOption.Any()))
+                // The extra 100-pixel header column appears whenever there are rows, since each row
+                // puts its operation cell there, or if at least one article has check options.
+                if (detailTable.Count > 0 || detailTable.Any(x => x.CheckOption.Any()))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
                     var checkBlock = TableHelper.CreateTextBlock("", 0, ySpecializedIndex - 1, 1, 1, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
@@ -130,22 +130,22 @@ namespace FileVerification.WPF.Areas.Kc
                 if (xFileIndex <= detailTable.Count)
                 {
                     //判断上一行的前5列是否和当前列相等              
-                    if ((detailTable.Any(x => x.Name == itemRow.Name && x.Count == itemRow.Count && x.Statistics == itemRow.Statistics && x.NotApplicable == itemRow.NotApplicable && x.NotAccepted == itemRow.NotAccepted)))
+                    if ((detailTable.Skip(xFileIndex - 2).Take(Math.Min(1, xFileIndex - 1)).Any(x => x.Name == itemRow.Name && x.Count == itemRow.Count && x.Statistics == itemRow.Statistics && x.NotApplicable == itemRow.NotApplicable && x.NotAccepted == itemRow.NotAccepted)))
                     {
                         count = -1;
                     }
                     else
                     {
-                        count = (detailTable.Count(x => x.Name == itemRow.Name && x.Count == itemRow.Count && x.Statistics == itemRow.Statistics && x.NotApplicable == itemRow.NotApplicable && x.NotAccepted == itemRow.NotAccepted)) + 1;
+                        count = (detailTable.Skip(xFileIndex).TakeWhile(x => x.Name == itemRow.Name && x.Count == itemRow.Count && x.Statistics == itemRow.Statistics && x.NotApplicable == itemRow.NotApplicable && x.NotAccepted == itemRow.NotAccepted).Count()) + 1;
                     }
                     //判断上一行的前5列和后6列是否相等
-                    if (detailTable.Any(x => x.OptimizeFile == itemRow.OptimizeFile && x.Optimize == itemRow.Optimize && x.OptimizeContent == itemRow.OptimizeContent && x.FileNode == itemRow.FileNode && x.NodeContent == itemRow.NodeContent))
+                    if (detailTable.Skip(xFileIndex - 2).Take(Math.Min(1, xFileIndex - 1)).Any(x => x.OptimizeFile == itemRow.OptimizeFile && x.Optimize == itemRow.Optimize && x.OptimizeContent == itemRow.OptimizeContent && x.FileNode == itemRow.FileNode && x.NodeContent == itemRow.NodeContent))
                     {
                         width = -1;
                     }
                     else
                     {
-                        width = (detailTable.Count(x => x.OptimizeFile == itemRow.OptimizeFile && x.Optimize == itemRow.Optimize && x.OptimizeContent == itemRow.OptimizeContent && x.FileNode == itemRow.FileNode && x.NodeContent == itemRow.NodeContent)) + 1;
+                        width = (detailTable.Skip(xFileIndex).TakeWhile(x => x.OptimizeFile == itemRow.OptimizeFile && x.Optimize == itemRow.Optimize && x.OptimizeContent == itemRow.OptimizeContent && x.FileNode == itemRow.FileNode && x.NodeContent == itemRow.NodeContent).Count()) + 1;
                     }
 
                 }
