@@ -32,7 +32,10 @@ namespace FileVerification.WPF.Areas.Kc
             // must be the same instance that is held in AllProjectTableList, not an equal copy.
             var prj = prjInfo.AllProjectTableList.FirstOrDefault(o => o.DetailEva.Equals(detailEvaElement));
             if (prj == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int CompetencyColumn1 = 1, currentRow = 1;
             int totalrow = detailTable.Count;
@@ -88,8 +91,8 @@ namespace FileVerification.WPF.Areas.Kc
             if (detailTable != null)
             {
                 // The extra button column and its blank header only exist when some item has
-                // Identity set. Rows still place their button cell at CompetencyColumn either way.
-                if (detailTable.Any(x => x.Identity))
+                // Identity set or is editable. Rows still place their button cell at CompetencyColumn either way.
+                if (detailTable.Any(x => x.Identity || x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
                     var borderHeader = TableHelper.CreateTextBlock("", 0, CompetencyColumn1 - 1, 1, 1,
@@ -109,25 +112,26 @@ namespace FileVerification.WPF.Areas.Kc
                 // pass. The spans are therefore recomputed for each row from the whole table.
                 if (currentRow <= detailTable.Count)
                 {
-                    // A span is only positive when every item has the same Worksheet value. For
-                    // example, 3 items all marked "WorkBook" give TotalColumn1 = 4, so the first
-                    // cell spans 4 rows. Any mixed value gives -1, and the Competency1 > 0 checks
-                    // below then skip that cell entirely.
+                    // A span only covers several rows when every item has the same Worksheet
+                    // value. For example, 3 items all marked "WorkBook" give TotalColumn1 = 3 on
+                    // the first row, so the first cell spans all 3 rows, and -1 on later rows,
+                    // which the Competency1 > 0 checks below then skip. Any mixed value gives a
+                    // span of 1 on every row.
                     if (detailTable.Any(o => o.Worksheet != "WorkBook"))
                     {
-                        TotalColumn1 = -1;
+                        TotalColumn1 = 1;
                     }
                     else
                     {
-                        TotalColumn1 = detailTable.Count(w => w.Worksheet == "WorkBook") + 1;
+                        TotalColumn1 = currentRow == 1 ? detailTable.Count(w => w.Worksheet == "WorkBook") : -1;
                     }
                     if (detailTable.Any(o => o.Worksheet != "Sheet"))
                     {
-                        Competency = -1;
+                        Competency = 1;
                     }
                     else
                     {
-                        Competency = detailTable.Count(w => w.Worksheet == "Sheet") + 1;
+                        Competency = currentRow == 1 ? detailTable.Count(w => w.Worksheet == "Sheet") : -1;
                     }
                 }
                 foreach (var itemColumn in prj.TabColumns)
@@ -137,9 +141,9 @@ namespace FileVerification.WPF.Areas.Kc
                     if (itemColumn.Identity)
                     {
 
-                        // The running number is only drawn when the span is positive, so with
-                        // mixed Worksheet values the identity column stays empty and TotalColumn
-                        // does not advance.
+                        // The running number is only drawn when the span is positive, so rows
+                        // covered by a merged first cell leave the identity column empty and
+                        // TotalColumn does not advance.
                         if (Competency > 0)
                         {
                             gridTb.Children.Add(TableHelper.CreateTextBlock(TotalColumn.ToString(), currentRow, CompetencyColumn, 0.5, 0.5,
