@@ -34,10 +34,10 @@ namespace FileVerification.WPF.Areas.KcSj
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
 
-            // Without the KcSjSzgcTable definition the grid is left cleared and BeginInit is never
-            // matched by EndInit.
+            // Without the KcSjSzgcTable definition the grid is left cleared, and EndInit still
+            // closes the init block.
             var curProjectTb = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Id == "KcSjSzgcTable");
-            if (curProjectTb == null) return;
+            if (curProjectTb == null) { gridTb.EndInit(); return; }
             // Row 0 is the header, so item rows start at 1.
             int currentRowIndex = 1;
             int currentColumnIndex = 1;
@@ -157,7 +157,7 @@ namespace FileVerification.WPF.Areas.KcSj
                         }
                     }
                     //必须是原始信息时，才创建列
-                    else if (string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == "原始信息")
+                    else if (validateInfo == null || string.IsNullOrEmpty(validateInfo.Type) || validateInfo.Type == "原始信息")
                     {
                         int controlIsCreate = cellTxtColSpan;
                         // Columns are matched to arrColumn keys by position, not by name, so
@@ -196,7 +196,7 @@ namespace FileVerification.WPF.Areas.KcSj
                             else
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow
-                                    , arrColumn[itemColumn.Name], currentRowIndex, currentColumnIndex
+                                    , arrColumn[curkey], currentRowIndex, currentColumnIndex
                                             , cellXML1ItemIndex
                                             , cellTxtControlbinding
                                             , 0.5
@@ -214,7 +214,7 @@ namespace FileVerification.WPF.Areas.KcSj
                             if (controlIsCreate > 0)
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow
-                                    , arrColumn[itemColumn.Name], currentRowIndex, currentColumnIndex
+                                    , arrColumn[curkey], currentRowIndex, currentColumnIndex
                                         , cellXML1ItemIndex
                                         , cellTxtControlbinding
                                         , 0.5
@@ -229,7 +229,7 @@ namespace FileVerification.WPF.Areas.KcSj
                         else if (controlIsCreate > 0)
                         {
                             gridTb.Children.Add(TableHelper.CreateTextBox(itemRow
-                                    , arrColumn[itemColumn.Name], currentRowIndex, currentColumnIndex
+                                    , arrColumn[curkey], currentRowIndex, currentColumnIndex
                                         , cellXML1ItemIndex
                                         , cellTxtControlbinding
                                         , 0.5
