@@ -38,6 +38,7 @@ namespace FileVerification.WPF.Areas.KcSj
             var table = prjInfo.AllProjectTableList.FirstOrDefault(e => e.Name == "常规人员工程措施费");
             if (table == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int row = 1;
@@ -134,13 +135,13 @@ namespace FileVerification.WPF.Areas.KcSj
                         // 2, 3 give 3 for the first line and 1 for the last.
                         rowSpan = detailTable.Count(e => e.OrderNumber > itemRow.OrderNumber) + 1;
                     }
-                    if (detailTable.Any(e => e.Name == itemRow.Name && e.PSYS == itemRow.PSYS))
+                    if (detailTable.Take(lor).Any(e => e.Name == itemRow.Name && e.PSYS == itemRow.PSYS))
                     {
                         colSpan = -1;
                     }
                     else
                     {
-                        colSpan = detailTable.Count(e => e.Name == itemRow.Name && e.PSYS == itemRow.PSYS) + 1;
+                        colSpan = detailTable.Skip(lor + 1).Count(e => e.Name == itemRow.Name && e.PSYS == itemRow.PSYS) + 1;
                     }
                 }
                 foreach (var itemColumn in table.TabColumns)
@@ -223,7 +224,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                     }
                                     else
                                     {
-                                        gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, dic[itemColumn.Name], col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, itemRow.IsCanEdit, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width)), horizontalAlignment: HorizontalAlignment.Left));
+                                        gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, itemColumn.Name, col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, itemRow.IsCanEdit, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width)), horizontalAlignment: HorizontalAlignment.Left));
                                     }
                                     break;
                                 default:
@@ -234,14 +235,14 @@ namespace FileVerification.WPF.Areas.KcSj
                                         {
                                             if (rowspan > 0)
                                             {
-                                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, dic[itemColumn.Name], col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, true, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width))));
+                                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, itemColumn.Name, col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, true, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width))));
                                             }
                                         }
                                         else
                                         {
                                             if (rowspan > 0)
                                             {
-                                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, dic[itemColumn.Name], col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, true, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width)), horizontalAlignment: colKey == "Q" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
+                                                gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, itemColumn.Name, col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, true, width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width)), horizontalAlignment: colKey == "Q" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
                                             }
                                         }
 
@@ -252,7 +253,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                         {
                                             // Locked lines still allow editing for the two listed
                                             // groups, except for column F, which stays read-only.
-                                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, dic[itemColumn.Name], col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, (itemRow.Group == "常规人员工程措施费" || itemRow.Group == "劳务地方150补贴") && colKey != "F", width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width))));
+                                            gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, itemColumn.Name, col, row, gridRow, gridCol, 0.5, 0.5, rowspan, 1, (itemRow.Group == "常规人员工程措施费" || itemRow.Group == "劳务地方150补贴") && colKey != "F", width: Convert.ToDouble(GeneralHelper.ToDecimal(itemColumn.Width))));
                                         }
                                     }
                                     break;
