@@ -42,6 +42,7 @@ namespace FileVerification.WPF.Areas.KcSj
             ProjectTable tableItem = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Id == primaryEvaElement.Attribute("inforId").Value);
             if (tableItem == null)
             {
+                gridTb.EndInit();
                 return;
             }
             Grid grid_Project = new Grid();
@@ -114,20 +115,20 @@ namespace FileVerification.WPF.Areas.KcSj
                 int lower = 1;
                 if (y <= primaryEvaTable.Count)
                 {
-                    // If any row has no Upper value, rowspan becomes -1, and no cell is added for
-                    // the "勘测外部条件" column. Otherwise it counts the rows plus one. For example, 3
-                    // rows that all have Upper give 4.
+                    // If any row has no Upper value, each row gets its own cell for the "勘测外部条件"
+                    // column. Otherwise the first row gets one cell spanning all data rows and later
+                    // rows add none. For example, 3 rows that all have Upper give a span of 3.
                     if (primaryEvaTable.Any(n => n.Upper == null))
                     {
-                        rowspan = -1;
+                        rowspan = 1;
                     }
                     else
                     {
-                        rowspan = primaryEvaTable.Count(n => n.Upper != null) + 1;
+                        rowspan = y == 1 ? primaryEvaTable.Count : -1;
                     }
 
-                    // Works the same way as rowspan, but with Lower, and drives the "市政道路接入口（m）"
-                    // column.
+                    // Uses Lower: -1 if any row has no Lower value, otherwise the rows plus one,
+                    // and drives the "市政道路接入口（m）" column.
                     if (primaryEvaTable.Any(n => n.Lower == null))
                     {
                         lower = -1;
@@ -164,14 +165,12 @@ namespace FileVerification.WPF.Areas.KcSj
                         if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == FileVerification.Common.Entities.Constants.DateTimeFieldType)
                         {
                             int span = 1;
-                            // Finds the span rule by position. The entry at index col in ld_Dic is
-                            // compared, so ld_Dic must list its keys in the same order as
-                            // TabColumns. A table with more columns than entries throws here.
-                            if (ld_Dic.ToArray()[col].Key == "勘测外部条件")
+                            // Finds the span rule by the column's name.
+                            if (itemColumn.Name == "勘测外部条件")
                             {
                                 span = rowspan;
                             }
-                            else if (ld_Dic.ToArray()[col].Key == "市政道路接入口（m）")
+                            else if (itemColumn.Name == "市政道路接入口（m）")
                             {
                                 span = lower;
                             }
@@ -289,6 +288,7 @@ namespace FileVerification.WPF.Areas.KcSj
             ProjectTable tableItem = isSwb? prjInfo.AllProjectTableList.FirstOrDefault(p => p.Name == "community"): prjInfo.AllProjectTableList.FirstOrDefault(p => p.Id == primaryEvaElement.Attribute("inforId").Value);
             if (tableItem == null)
             {
+                gridTb.EndInit();
                 return;
             }
             Grid grid_Project = new Grid();
@@ -337,8 +337,7 @@ namespace FileVerification.WPF.Areas.KcSj
             }
 
             int columnNum_Jscb = 1;
-            // Entry order must follow the TabColumns order, because the span rule is looked up by
-            // position.
+            // Maps each column name to the key passed to CreateTextBox.
             Dictionary<string, string> ld_Dic = new Dictionary<string, string>();
 
             ld_Dic.Add("材料情况", "L22");
@@ -380,16 +379,16 @@ namespace FileVerification.WPF.Areas.KcSj
                     {
                         lower = primaryEvaTable.Count(n => n.Lower != null) + 1;
                     }
-                    // The solar or environmental column spans Swb rows. If any row has no Swb
-                    // value, the result is -1 and no cell is added. For example, 2 rows that both
-                    // have Swb give a span of 3.
+                    // If any row has no Swb value, each row gets its own cell in the solar or
+                    // environmental column. Otherwise the first row gets one cell spanning all data
+                    // rows. For example, 2 rows that both have Swb give a span of 2.
                     if (primaryEvaTable.Any(n => n.Swb == null))
                     {
-                        swb = -1;
+                        swb = 1;
                     }
                     else
                     {
-                        swb = primaryEvaTable.Count(n => n.Swb != null) + 1;
+                        swb = y == 1 ? primaryEvaTable.Count : -1;
                     }
                 }
 
@@ -415,16 +414,15 @@ namespace FileVerification.WPF.Areas.KcSj
                         if (string.IsNullOrEmpty(itemValidateInfo.Type) || itemValidateInfo.Type == FileVerification.Common.Entities.Constants.DateTimeFieldType)
                         {
                             int span = 1;
-                            // Compares the entry at position col in ld_Dic, so ld_Dic and
-                            // TabColumns must line up one to one.
-                            if (ld_Dic.ToArray()[col].Key == "勘测外部条件")
+                            // Finds the span rule by the column's name.
+                            if (itemColumn.Name == "勘测外部条件")
                             {
                                 span = rowspan;
-                            }else if (ld_Dic.ToArray()[col].Key == "社区活动中心太阳能光伏发电(kw)" || ld_Dic.ToArray()[col].Key == "环境保护")
+                            }else if (itemColumn.Name == "社区活动中心太阳能光伏发电(kw)" || itemColumn.Name == "环境保护")
                             {
                                 span = swb;
                             }
-                            else if (ld_Dic.ToArray()[col].Key == "市政道路接入口（m）")
+                            else if (itemColumn.Name == "市政道路接入口（m）")
                             {
                                 span = lower;
                             }
