@@ -46,6 +46,7 @@ namespace FileVerification.WPF.Areas.KcSj
             var tempPSij = prjInfo.AllProjectTableList.FirstOrDefault(it => it.Id == pId);
             if (tempPSij == null)
             {
+                gridTb.EndInit();
                 return;
             }
             // col is 1-based while headers are built, so col - 1 is the grid column.
@@ -176,9 +177,8 @@ namespace FileVerification.WPF.Areas.KcSj
                         else if (string.IsNullOrEmpty(ValidData.Type) || ValidData.Type == "nonNull")
                         {
                             int colspan = flag;
-                            // The column key is taken by position from colValuePaths using the
-                            // running col index.
-                            var key = colValuePaths.Keys.ToArray()[col];
+                            // The column key is the key of the current colValuePaths entry.
+                            var key = col_item.Key;
                             switch (key)
                             {
                                 case "Psys":
@@ -211,7 +211,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                     break;
                             }
 
-                            if (colValuePaths.Keys.ToArray()[col] == "FileNodeNew")
+                            if (key == "FileNodeNew")
                             {
                                 if (dictData.Count > 0)
                                 {
@@ -233,7 +233,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                         Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Left));
                                 }
                             }
-                            else if (!itemRow.IsCanEdit && colValuePaths.Keys.ToArray()[col] != "Zrrchr" && colValuePaths.Keys.ToArray()[col] != "MinCount" && colValuePaths.Keys.ToArray()[col] != "MaxCount")
+                            else if (!itemRow.IsCanEdit && key != "Zrrchr" && key != "MinCount" && key != "MaxCount")
                             {
                                 // A zero or negative span means the cell falls inside a merged
                                 // block, so no control is added.
@@ -244,7 +244,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                         null, Convert.ToDouble(itemColumn.Width.ToDecimal()), true, HorizontalAlignment.Center));
                                 }
                             }
-                            else if (colValuePaths.Keys.ToArray()[col] == "Ysjb" && colspan > 0)
+                            else if (key == "Ysjb" && colspan > 0)
                             {
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, colValuePaths[itemColumn.Name], rowTemp,
                                     col, colIdentity, group, 0.5, 0.5, colspan, 1, true, null,
@@ -256,7 +256,7 @@ namespace FileVerification.WPF.Areas.KcSj
                                 // centred.
                                 gridTb.Children.Add(TableHelper.CreateTextBox(itemRow, colValuePaths[itemColumn.Name], rowTemp,
                                     col, colIdentity, group, 0.5, 0.5, colspan, 1, true, null,
-                                    Convert.ToDouble(itemColumn.Width.ToDecimal()), true, colValuePaths.Keys.ToArray()[col] == "Zrrchr" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
+                                    Convert.ToDouble(itemColumn.Width.ToDecimal()), true, key == "Zrrchr" ? HorizontalAlignment.Left : HorizontalAlignment.Center));
                             }
                         }
                         else
