@@ -42,7 +42,7 @@ namespace FileVerification.WPF.Areas.KcSj
             
             //找到当前pid对应的要转换成的表的结构 如果不存在 直接返回
             var curPrjTab = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == pId);
-            if (curPrjTab == null) return;
+            if (curPrjTab == null) { gridTb.EndInit(); return; }
 
             // Row 0 is the header, so data rows start at 1; header cells use curCol - 1, so the
             // first header cell lands in column 0.
@@ -172,9 +172,8 @@ namespace FileVerification.WPF.Areas.KcSj
                         {
                             //是否为文本框
                             int columnRowSpan = groupSpan;//读取合并单元格个数
-                            // The name is taken by position in colBinding using curCol, which
-                            // counts only the columns matched so far.
-                            string curCol_Name = colBinding.Keys.ToArray()[curCol];//获取当前列的名称
+                            // The name is the colBinding key of the column being built.
+                            string curCol_Name = col.Key;//获取当前列的名称
                             if (curCol_Name == "GroupNo" || curCol_Name == "SpaceNo" || curCol_Name == "Formula" || curCol_Name == "Classification")
                             {
                                 columnRowSpan = 1;
