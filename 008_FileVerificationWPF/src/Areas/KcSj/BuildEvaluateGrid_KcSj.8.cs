@@ -320,18 +320,17 @@ namespace FileVerification.WPF.Areas.KcSj
                 ValidateInfo validateInfo = prjEditInfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
 
                 iWdith = Convert.ToInt32((validateInfo == null || validateInfo.Width.IsNull()) ? 200 : validateInfo.Width);
-                nColActualCount = iWdith / 400;
+                sResult = iWdith / 400;
                 if (iWdith % 400 > 0)
                 {
-                    nColActualCount++;
+                    sResult++;
                 }
-                TableHelper.InitColumns(nColActualCount, Convert.ToDouble(iWdith), gridTb);
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, nColActualCount - 1, nColActualCount, 1, HorizontalAlignment.Center, 1, 1, Brushes.Moccasin));
+                TableHelper.InitColumns(sResult, Convert.ToDouble(iWdith), gridTb);
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, nColActualCount - 1, sResult, 1, HorizontalAlignment.Center, 1, 1, Brushes.Moccasin));
 
-                // Header placement depends on this counter after the span count is assigned. Each
-                // header's column index therefore comes from its own span plus one, not from a
-                // running total.
-                nColActualCount++;
+                // Header placement uses this running counter. Each header starts where the
+                // previous header's span ended.
+                nColActualCount += sResult;
             }
             // Only these two table types get an extra 130-pixel action column, holding the add and
             // delete buttons.
@@ -347,7 +346,7 @@ namespace FileVerification.WPF.Areas.KcSj
                 bool isEdit = projectRow.TabRows["Editable"].Value == "False" ? false : true;
 
                 nColActualCount = 0;
-                nRowActualCount = 0;
+                nRowActualCount = rowAry.IndexOf(projectRow) + 1;
                 sResult = 0;
                 strMaxLength = string.Empty;
                 strInputValid = string.Empty;
@@ -355,22 +354,20 @@ namespace FileVerification.WPF.Areas.KcSj
                 foreach (ProjectSpecializedInfo itemColumn in columnAry)
                 {
                     ValidateInfo validateInfo = prjEditInfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
-                    // Every column must have a ValidateInfo here, because it is dereferenced
-                    // before the null check on the line below.
-                    strInputValid = validateInfo.InputValid;
+                    // A column without a ValidateInfo keeps empty length and input rules.
+                    strInputValid = validateInfo?.InputValid ?? string.Empty;
 
-                    strMaxLength = validateInfo.MaxLength;
+                    strMaxLength = validateInfo?.MaxLength ?? string.Empty;
 
                     iWdith = Convert.ToInt32((validateInfo == null || validateInfo.Width.IsNull()) ? 200 : validateInfo.Width);
 
                     ProjectSpecializedInfo projectColumn = projectRow.TabRows[itemColumn.Id];
 
-                    nColActualCount = iWdith / 400;
+                    sResult = iWdith / 400;
                     if (iWdith % 400 > 0)
                     {
-                        nColActualCount++;
+                        sResult++;
                     }
-                    sResult = nColActualCount;
                     if (sResult > 0)
                     {
                         // The software configuration item id column always passes true; other
@@ -379,9 +376,8 @@ namespace FileVerification.WPF.Areas.KcSj
                         gridTb.Children.Add(TableHelper.CreateTextBox(projectColumn, 0.5, 0.5, nRowActualCount, nColActualCount, strMaxLength, strInputValid, sResult, 1, isLock));
                     }
 
-                    // Inside the inner loop this counter advances per column and is passed as a
-                    // position argument to CreateTextBox.
-                    nRowActualCount++;
+                    // Inside the inner loop the column counter advances by each column's span.
+                    nColActualCount += sResult;
                 }
 
                 if (applicType == "Excl_03" || applicType == "Excl_01")
@@ -395,8 +391,7 @@ namespace FileVerification.WPF.Areas.KcSj
                     Button btn = TableHelper.CreateButton(@"\Image\Toolbar\TestForm_Add.png", 40, "StackAddRowEnd", projectRow.RowId, HorizontalAlignment.Center);
                     btn.Margin = new Thickness(0, 0, 10, 0);
                     // The add button appears only where the counter equals the row count. The
-                    // counter here equals the column count after the loop, so the condition
-                    // compares against columns.
+                    // counter here is the row's grid row, so only the last row gets it.
                     if (nRowActualCount == rowAry.Count)
                     {
                         stackNews.Children.Add(btn);
@@ -415,9 +410,8 @@ namespace FileVerification.WPF.Areas.KcSj
 
                     Grid.SetRow(borderAdd, nRowActualCount);
                     Grid.SetRowSpan(borderAdd, 1);
-                    // The action cell is placed one column past the last span count computed in
-                    // the loop.
-                    Grid.SetColumn(borderAdd, nColActualCount + 1);
+                    // The action cell is placed in the action column, after the data columns.
+                    Grid.SetColumn(borderAdd, nColActualCount);
                     Grid.SetColumnSpan(borderAdd, 1);
                     gridTb.Children.Add(borderAdd);
                 }
@@ -474,7 +468,7 @@ namespace FileVerification.WPF.Areas.KcSj
                 {
                     TableHelper.InitColumns(1, Convert.ToDouble(iWdith), gridTb);
                 }
-                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, (int)nColActualCount - 1, (int)nColActualCount, 1, HorizontalAlignment.Center, 1, 1, Brushes.Moccasin));
+                gridTb.Children.Add(TableHelper.CreateTextBlock(itemColumn.Name, 0, (int)nColActualCount - (boo ? 0 : 1), 1, 1, HorizontalAlignment.Center, 1, 1, Brushes.Moccasin));
 
                 nColActualCount++;
 
