@@ -48,6 +48,7 @@ namespace FileVerification.WPF.Areas.KcSj
             // already cleared.
             if (projectTableTemp == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -145,8 +146,8 @@ namespace FileVerification.WPF.Areas.KcSj
                 {
                     // Span values: a positive number is the row span of the cell drawn for this
                     // item, and -1 means no cell is drawn because a merged cell from another row
-                    // covers it. Any item named "-" anywhere in the list stops every Name cell.
-                    if (detailTable.Any(p=> p.Name == "-"))
+                    // covers it. An item named "-" draws no Name cell.
+                    if (itemRow.Name == "-")
                     { 
                         st1 = -1; 
                     }
@@ -155,10 +156,9 @@ namespace FileVerification.WPF.Areas.KcSj
                         st1 = detailTable.Count(p=>p.Pid == "-" && p.Id == itemRow.Id)+1;
                     }
 
-                    // An item that other items point to through Pid gets no index or span-2 cells
-                    // of its own; a leaf item spans one more than its children, which here is
-                    // always 1.
-                    if (detailTable.Any(p => p.Pid == itemRow.Id))
+                    // An item whose Pid points to another item gets no index or span-2 cells
+                    // of its own; a parent item spans one more than its children.
+                    if (detailTable.Any(p => p.Id == itemRow.Pid))
                     {
                         st2 = -1;
                     }
@@ -167,9 +167,9 @@ namespace FileVerification.WPF.Areas.KcSj
                         st2 = detailTable.Count(p=>p.Pid == itemRow.Id)+1;
                     }
 
-                    // Damage, Vol and Unit merge over siblings sharing the same Pid; while any
-                    // sibling is not last, these cells are skipped for this item.
-                    if (detailTable.Any(p => p.Pid == itemRow.Pid && !p.isLast))
+                    // Damage, Vol and Unit merge over siblings sharing the same Pid; an item
+                    // not marked last skips these cells.
+                    if (!itemRow.isLast)
                     {
                         st3 = -1;
                     }
