@@ -262,10 +262,9 @@ namespace FileVerification.WPF.Areas.Pelterix
                                             binding.Mode = BindingMode.TwoWay;
 
                                             currRectText.SetBinding(TextBox.TextProperty, binding);
-                                            // info comes from FirstOrDefault, and info.Id is read
-                                            // without a check, so a FieldCode with no matching
-                                            // project item throws.
-                                            var ValidRegex = prjInfo.ValidateList.Where(x => x.Id == info.Id).Select(x => x.InputValid).FirstOrDefault();
+                                            // info comes from FirstOrDefault, so a FieldCode with
+                                            // no matching project item gets no validation rule.
+                                            var ValidRegex = prjInfo.ValidateList.Where(x => info != null && x.Id == info.Id).Select(x => x.InputValid).FirstOrDefault();
                                             if (ValidRegex != null)
                                             {
                                                 currRectText.ValidRegex = ValidRegex;
@@ -825,11 +824,12 @@ namespace FileVerification.WPF.Areas.Pelterix
 
             Border bidProjectBorder = new Border();
             bidProjectBorder.VerticalAlignment = VerticalAlignment.Top;
-            // A missing Id attribute throws here. If no table matches, the method returns after
-            // gridTb was cleared and BeginInit called, and EndInit is never reached.
+            // A missing Id attribute throws here. If no table matches, the method ends the
+            // initialization and returns with gridTb left cleared.
             var tableInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("Id").Value);
             if (tableInfo == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
