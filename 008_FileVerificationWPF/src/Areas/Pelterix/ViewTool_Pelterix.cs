@@ -44,11 +44,12 @@ namespace FileVerification.WPF.Areas.Pelterix
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
 
-            // When the project has no table with this name, the grid is left cleared and without
-            // EndInit, so nothing is shown.
+            // When the project has no table with this name, the grid is left cleared, so nothing
+            // is shown.
             var projectTable = tables.FirstOrDefault(p => p.Name == TableName.Pelterix_Table_cgyj);
             if (projectTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int rowIdx = 1;
@@ -176,6 +177,7 @@ namespace FileVerification.WPF.Areas.Pelterix
             var projectTable = tables.FirstOrDefault(p => p.Name == TableName.Pelterix_Table_cgyj);
             if (projectTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int rowIdx = 1;
