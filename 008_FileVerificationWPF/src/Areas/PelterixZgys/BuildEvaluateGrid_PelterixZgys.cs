@@ -148,7 +148,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                     int spanNumber = 1;
                     int spanNumber2 = 1;
                     //序号列的合并单元格的确定，详情条件判断
-                    if (curRowIdx <= detailTable.Count)
+                    if (itemRow != null)
                     {
                         // Rows that share a Title are merged into one cell in the merged columns.
                         // The row with the lowest Idx in the group gets a span equal to the group
@@ -286,7 +286,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                                                 item.Title = fieldTextBox.Text;
                                                             }
                                                         }
-                                                        else if (rowEditData.CurrentCellName == "WJSCCS-219092")
+                                                        else if (rowEditData.CurrentCellName == "JCJSYQ-203767")
                                                         {
                                                             //标准值
                                                             foreach (var item in rowEditData.AllRowData.Where(x => x.Title == rowEditData.CurrentRowData.Title && x.TotalMinScore == rowEditData.CurrentCellValue.ToSafeString() && x.Idx != rowEditData.CurrentRowData.Idx))
@@ -310,6 +310,7 @@ namespace FileVerification.WPF.Areas.PelterixZgys
                                                                 item.FileNodeNew = fieldTextBox.Text;
                                                             }
                                                         }
+                                                        rowEditData.CurrentCellValue = fieldTextBox.Text;
                                                     }
                                                 }
                                             };
@@ -396,6 +397,10 @@ namespace FileVerification.WPF.Areas.PelterixZgys
 
                                 foreach (var itemColumn in table.TabColumns)
                                 {
+                                    if (!IdentityDic.ContainsKey(itemColumn.Name))
+                                    {
+                                        continue;
+                                    }
                                     var validateInfo = prjinfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
                                  
                                     // maxLength is set only when the column defines it. Otherwise
