@@ -190,27 +190,29 @@ namespace FileVerification.WPF.Areas.QuavoVel
         )
         {
             var zbjsbjcb = prjInfo.AllProjectNumberList.Where(x => x.WordFieldName == "zbjsbjcb").Select(x => x.Value).FirstOrDefault();
+            ProjectNumberInfo zbjsbFjqxInfo = null;
+            ProjectNumberInfo zbjsbFjqxZjInfo = null;
             switch (zbjsbjcb)
             {
                 case PlateType.JpBbjgb1:
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqz");
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZj");
+                    zbjsbFjqxInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqz");
+                    zbjsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZj");
                     break;
                 case PlateType.Gtfab:
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxGt");
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjGt");
+                    zbjsbFjqxInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxGt");
+                    zbjsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjGt");
                     break;
                 case PlateType.Gtfabygeghj:
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxGtye");
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjGt");
+                    zbjsbFjqxInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxGtye");
+                    zbjsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjGt");
                     break;
                 case PlateType.Fzbts:
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxFz");
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjFz");
+                    zbjsbFjqxInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxFz");
+                    zbjsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjFz");
                     break;
                 case PlateType.Fzbtsygdp:
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxFzZg");
-                    prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjFzZg");
+                    zbjsbFjqxInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxFzZg");
+                    zbjsbFjqxZjInfo = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "zbjsbFjqxZjFzZg");
                     break;
             }
             this.CreateQuavoVelZbPrimaryTable(
@@ -222,8 +224,8 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 TableHelper.DetailEvaluateTableChanged,
                 detailTable,
                 zbjsbjcb,
-                null,
-                null
+                zbjsbFjqxInfo,
+                zbjsbFjqxZjInfo
             );
         }
         #endregion
@@ -249,7 +251,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             gridTb.ColumnDefinitions.Clear();
             //初始化表格名称
             var item = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("tableId").Value);
-            if (item == null) { return; }
+            if (item == null) { gridTb.EndInit(); return; }
             int num = 1;
             int col = 1;
             var count = detailTable.Count;
@@ -506,7 +508,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             gridTb.ColumnDefinitions.Clear();
             //初始化表格名称
             var item = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("tableId").Value);
-            if (item == null) { return; }
+            if (item == null) { gridTb.EndInit(); return; }
             int num = 1;
             int col = 1;
             var count = detailTable.Count;
@@ -756,7 +758,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
             rootBorder.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             //初始化表格名称
             var item = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("tableId").Value);
-            if (item == null) { return; }
+            if (item == null) { gridTb.EndInit(); return; }
 
             // isJpshldjf chooses between the paired field names below (Fz vs zj variants) for the
             // precision settings.
