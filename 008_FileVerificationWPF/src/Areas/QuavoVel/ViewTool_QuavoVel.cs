@@ -34,7 +34,10 @@ namespace FileVerification.WPF.Areas.QuavoVel
             // columns already cleared.
             var tb0 = tables.FirstOrDefault(p => p.Name == "Table0");
             if (tb0 == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int rowIidx = 1;
             int rowStart = 1;
@@ -85,19 +88,19 @@ namespace FileVerification.WPF.Areas.QuavoVel
                 var cxhCol = 1;
                 if (rowStart <= primaryEvaTable.Count)
                 {
-                    // A later row with the same inspection item gets -1, so it adds no serial
+                    // A row whose previous row has the same inspection item gets -1, so it adds no serial
                     // number or item cell and the first row's merged cell covers it. Two null item
                     // values count as equal.
-                    if (primaryEvaTable.Any(x => x.TabRows["检查项目"]?.Value == itemRow.TabRows["检查项目"]?.Value && primaryEvaTable.IndexOf(x) < primaryEvaTable.IndexOf(itemRow)))
+                    if (primaryEvaTable.Any(x => x.TabRows["检查项目"]?.Value == itemRow.TabRows["检查项目"]?.Value && primaryEvaTable.IndexOf(x) == primaryEvaTable.IndexOf(itemRow) - 1))
                     {
                         cxhCol = -1;
                     }
                     else
                     {
-                        // The first row of a group spans itself plus every later row with the same
+                        // The first row of a group spans itself plus every directly following row with the same
                         // item. For example, three rows with item "A" give 3 on the first row and
                         // -1 on the other two.
-                        cxhCol = primaryEvaTable.Count(x => x.TabRows["检查项目"]?.Value == itemRow.TabRows["检查项目"]?.Value && primaryEvaTable.IndexOf(x) > primaryEvaTable.IndexOf(itemRow)) + 1;
+                        cxhCol = primaryEvaTable.Skip(primaryEvaTable.IndexOf(itemRow) + 1).TakeWhile(x => x.TabRows["检查项目"]?.Value == itemRow.TabRows["检查项目"]?.Value).Count() + 1;
                     }
 
                 }
