@@ -171,6 +171,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
             ProjectTable prjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("Pid").Value);
             if (prjTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -267,6 +268,12 @@ namespace FileVerification.WPF.Areas.RalvaDex
                     // first of these two will take the ContentCombox column when no column is
                     // named Score or Percent.
                     ProjectSpecializedInfo itemColumn = prjTable.TabColumns.FirstOrDefault(x => x.Name == columnPair.Key || ((columnPair.Key == "Score" || columnPair.Key == "Percent") && x.Id == "ContentCombox"));
+                    if (itemColumn == null)
+                    {
+                        gridTb.Children.Add(TableHelper.CreateTextBlock("", row, column, 0.5, 0.5, horizontalAlignment: HorizontalAlignment.Center));
+                        column++;
+                        continue;
+                    }
                     ValidateInfo v1 = prjInfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
                     if (itemColumn.Identity)
                     {
@@ -429,6 +436,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
             ProjectTable prjTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("Pid").Value);
             if (prjTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -645,6 +653,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
             ProjectTable prjPrimary = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("Pid").Value);
             if (prjPrimary == null)
             {
+                gridTb.EndInit();
                 return;
             }
             var isJpshldjf = pbbf == "界牌省";
@@ -810,7 +819,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
                             // brush goes into the foreground parameter of the local CreateTextBox.
                             gridTbNew.Children.Add(CreateTextBox(item, colums[column1.Name], row, column, maxLength, inputValid, 0.5, 0.5, span, 1, false, new SolidColorBrush(Colors.LightGray), null, Convert.ToDouble(Helper.ToDecimal(column1.Width)), true, HorizontalAlignment.Center));
                         }
-                        else if (item.PSYS == "1" && columnKey == "制作要求")
+                        else if (item.PSYS == "1" && columnKey == "制作要求" && jsbFjqxInfo != null)
                         {
                             // In the PSYS "1" row, 制作要求 edits the edition-specific JSBFJQX
                             // number's Content instead of the row.
