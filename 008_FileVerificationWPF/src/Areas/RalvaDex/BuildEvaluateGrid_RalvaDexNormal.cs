@@ -110,6 +110,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
 
                 if (cetablelist == null)
                 {
+                    GridTb.EndInit();
                     return;
                 }
                 //内容表格
@@ -343,6 +344,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
 
                 if (cetablelist == null)
                 {
+                    GridTb.EndInit();
                     return;
                 }
                 //内容表格
@@ -619,6 +621,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
 
                 if (cetablelist == null)
                 {
+                    GridTb.EndInit();
                     return;
                 }
                 //内容表格
@@ -971,6 +974,7 @@ namespace FileVerification.WPF.Areas.RalvaDex
 
                 if (cetablelist == null)
                 {
+                    GridTb.EndInit();
                     return;
                 }
                 //内容表格
