@@ -86,19 +86,20 @@ namespace FileVerification.WPF.Areas.RalvaDex
                 int columnIndex = 0;
                 string textValue = string.Empty;//不确定就为空
 
-                // Spans are worked out by unit value. The first entry for a unit spans itself plus
-                // every later entry with the same unit, and later entries get -1 so no cell is
-                // drawn. For units A, A, B the spans are 2, -1, 1.
+                // Spans are worked out by unit value. The first entry of a run of one unit spans
+                // itself plus the directly following entries with the same unit, and those entries
+                // get -1 so no cell is drawn. For units A, A, B the spans are 2, -1, 1.
                 int orderNumberRowSpan = 1;//先确定序号的列表位置
                 if (startRowIndex <= primaryEvaTable.Count)
                 {
-                    if (primaryEvaTable.Any(x => x.TabRows["Bsdw"]?.Value == itemRow.TabRows["Bsdw"]?.Value && primaryEvaTable.IndexOf(x) < primaryEvaTable.IndexOf(itemRow)))
+                    int itemIndex = primaryEvaTable.IndexOf(itemRow);
+                    if (itemIndex > 0 && primaryEvaTable.ElementAt(itemIndex - 1).TabRows["Bsdw"]?.Value == itemRow.TabRows["Bsdw"]?.Value)
                     {
                         orderNumberRowSpan = -1; //跳过已合并的行
                     }
                     else
                     {
-                        orderNumberRowSpan = primaryEvaTable.Count(x => x.TabRows["Bsdw"]?.Value == itemRow.TabRows["Bsdw"]?.Value && primaryEvaTable.IndexOf(x) > primaryEvaTable.IndexOf(itemRow)) + 1;
+                        orderNumberRowSpan = primaryEvaTable.Skip(itemIndex + 1).TakeWhile(x => x.TabRows["Bsdw"]?.Value == itemRow.TabRows["Bsdw"]?.Value).Count() + 1;
                     }
                 }
                 foreach (var column in columnDic)
