@@ -49,7 +49,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
                 return;
             }
             // BeginInit and EndInit bracket the rebuild so the grid is not re-laid-out after every
-            // child is added. An early return after this point leaves the EndInit call unmatched.
+            // child is added. An early return after this point must call EndInit first.
             gridTb.BeginInit();
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
@@ -63,7 +63,10 @@ namespace FileVerification.WPF.Areas.RalvaDexNormalZgys
             // If no table definition matches the element's Pid, the method returns with the grid
             // already cleared, so the screen is left empty.
             if (table == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             Grid tabTableGrid = new Grid();
             int idx = 1;
             int iRow = 1;
