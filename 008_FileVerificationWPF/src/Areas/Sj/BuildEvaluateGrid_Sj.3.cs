@@ -41,6 +41,7 @@ namespace FileVerification.WPF.Areas.Sj
             ProjectTable tbMain = prjInfo.AllProjectTableList.FirstOrDefault(x => x.Group == group);//这里获取主表数据
             if (tbMain == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int iColCount = 1;
@@ -159,7 +160,7 @@ namespace FileVerification.WPF.Areas.Sj
                     }
                     else
                     {
-                            if (string.IsNullOrEmpty(verValidate.Type) || verValidate.Type == uYEu271dlGSe4kvsVj.yUp3eKFR4ukptlrqS2.vB1ni2UUj9(1958))
+                            if (string.IsNullOrEmpty(verValidate?.Type) || verValidate.Type == uYEu271dlGSe4kvsVj.yUp3eKFR4ukptlrqS2.vB1ni2UUj9(1958))
                             {
                             int rowSpn = colspn;
                             // The binding key is picked by the column's position, not by its name.
@@ -309,6 +310,7 @@ namespace FileVerification.WPF.Areas.Sj
             ProjectTable tbMain = prjInfo.AllProjectTableList.FirstOrDefault(x => x.Group == group);//这里获取主表数据
             if (tbMain == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int iColCount = 1;
@@ -410,7 +412,7 @@ namespace FileVerification.WPF.Areas.Sj
                     }
                     else
                     {
-                        if (string.IsNullOrEmpty(verValidate.Type) || verValidate.Type == uYEu271dlGSe4kvsVj.yUp3eKFR4ukptlrqS2.vB1ni2UUj9(1958))
+                        if (string.IsNullOrEmpty(verValidate?.Type) || verValidate.Type == uYEu271dlGSe4kvsVj.yUp3eKFR4ukptlrqS2.vB1ni2UUj9(1958))
                         {
                             int rowSpn = colspn;
                             // The binding key is chosen by column position.
