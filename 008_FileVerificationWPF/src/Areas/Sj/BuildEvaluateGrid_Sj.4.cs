@@ -39,7 +39,10 @@ namespace FileVerification.WPF.Areas.Sj
             var tabInfo = prjInfo.AllProjectTableList.FirstOrDefault(q => q.Id == "Id35");
 
             if (tabInfo == null)
+            {
+                gridTb.EndInit();
                 return; //没有表格
+            }
             // Header cells use columnCount - 1 because the count starts at 1. Data rows reset it
             // to 0.
             int columnCount = 1;
@@ -111,12 +114,13 @@ namespace FileVerification.WPF.Areas.Sj
 
                 columnCount = 0;
 
-                int rowSpan = 1, row2Span = 1;
+                int rowSpan = -1, row2Span = -1;
 
-                // The spans are recomputed for every row. A span of -1 means a row with Id "add"
-                // or "total" exists, and that cell is then not drawn. Otherwise the span covers
-                // all other rows plus one, e.g. 4 rows with none marked "total" give rowSpan 5.
-                if (rowCount <= detailTable.Count)
+                // The spans are computed on the first row only; later rows keep -1 and draw
+                // neither cell. A span of -1 means a row with Id "add" or "total" exists, and
+                // that cell is then not drawn. Otherwise the span covers all rows, e.g. 4 rows
+                // with none marked "total" give rowSpan 4.
+                if (rowCount == 1)
                 {
                     if (detailTable.Any(q => q.Id != null && q.Id == "add"))
                     {
@@ -124,7 +128,7 @@ namespace FileVerification.WPF.Areas.Sj
                     }
                     else
                     {
-                        row2Span = detailTable.Count(q => q.Id == null || q.Id != "add") + 1;
+                        row2Span = detailTable.Count(q => q.Id == null || q.Id != "add");
                     }
                     if (detailTable.Any(q => q.Id != null && q.Id == "total"))
                     {
@@ -132,7 +136,7 @@ namespace FileVerification.WPF.Areas.Sj
                     }
                     else
                     {
-                        rowSpan = detailTable.Count(q => q.Id == null || q.Id != "total") + 1;
+                        rowSpan = detailTable.Count(q => q.Id == null || q.Id != "total");
                     }
                 }
 
