@@ -36,6 +36,7 @@ namespace FileVerification.WPF.Areas.Sj
             ProjectTable tableHead = prjInfo.AllProjectTableList.FirstOrDefault(P => P.CanShow == "是");
             if (tableHead == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int currentcolumn = 1;
