@@ -37,7 +37,7 @@ namespace FileVerification.WPF.Areas.Sj
 
             #region 清空容器内所有元素
             // BeginInit is paired with EndInit at the end. The early return when no table
-            // definition matches skips EndInit and leaves gridTb cleared and still inside
+            // definition matches also calls EndInit, leaving gridTb cleared but not inside
             // initialization.
             gridTb.BeginInit();
             gridTb.Children.Clear();
@@ -53,6 +53,7 @@ namespace FileVerification.WPF.Areas.Sj
             ProjectTable primaryEvaInfo = prjInfo.AllProjectTableList.FirstOrDefault(c => c.CodeTableName == primaryEvaElement.Name.ToString());
             if (primaryEvaInfo == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
@@ -151,9 +152,9 @@ namespace FileVerification.WPF.Areas.Sj
                         colSpan = primaryEvaTable.Count(c => c.verifyNa != "" && c.verifyNa != null) + 1;
                     }
 
-                    // The condition tests z3Ra but the count uses z1Ra. The result is applied to
+                    // The condition and the count both use z1Ra. The result is applied to
                     // the z1Ra column.
-                    if (primaryEvaTable.Any(c => c.z3Ra == "" || c.z3Ra == null))
+                    if (primaryEvaTable.Any(c => c.z1Ra == "" || c.z1Ra == null))
                     {
                         rowSpan1 = -1;
                     }
@@ -289,7 +290,7 @@ namespace FileVerification.WPF.Areas.Sj
 
             #region 清空容器内所有元素
             // Same BeginInit/EndInit pairing as the original variant. An early return on a missing
-            // table definition leaves the container cleared and not ended.
+            // table definition leaves the container cleared but ended.
             gridTb.BeginInit();
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
@@ -302,6 +303,7 @@ namespace FileVerification.WPF.Areas.Sj
             ProjectTable primaryEvaInfo = prjInfo.AllProjectTableList.FirstOrDefault(c => c.CodeTableName == primaryEvaElement.Name.ToString());
             if (primaryEvaInfo == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
