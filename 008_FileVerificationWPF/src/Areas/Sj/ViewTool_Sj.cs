@@ -48,6 +48,7 @@ namespace FileVerification.WPF.Areas.Sj
             var table = tables.FirstOrDefault(p => p.Code == "构件区域");
             if (table == null)
             {
+                gridTb.EndInit();
                 return;
             }
             // Row 0 is the header and data starts at row 1. colIdx starts at 1 and header cells
