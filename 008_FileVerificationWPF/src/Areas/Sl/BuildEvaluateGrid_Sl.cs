@@ -169,12 +169,15 @@ namespace FileVerification.WPF.Areas.Sl
             gridTb.Children.Clear();
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
-            // If no table with this name is configured, the method returns before EndInit. The
-            // grid is then left cleared, with its init bracket still open.
+            // If no table with this name is configured, the method calls EndInit and returns. The
+            // grid is then left cleared.
             var currentDetailTable =
                 prjInfo.AllProjectTableList.FirstOrDefault(p => p.Name == StaticConstNames.fcdwzbpgName);
             if (currentDetailTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             int row = 1;
             //创建表头
             int col = 1;
@@ -489,7 +492,10 @@ namespace FileVerification.WPF.Areas.Sl
             // is read directly.
             var currentDetailTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("tabId").Value && p.Name == "考核评议表" + (isPjz ? StaticConstNames.evaluationNo : ""));
             if (currentDetailTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             int row = 1;
             //创建表头
             int col = 1;
@@ -711,7 +717,10 @@ namespace FileVerification.WPF.Areas.Sl
             // The table is matched only by the parent id taken from the "tabId" attribute.
             var currentDetailTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("tabId").Value);
             if (currentDetailTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             //内容Grid
             Grid grid = new Grid();
             int col = 1;
@@ -1063,7 +1072,10 @@ namespace FileVerification.WPF.Areas.Sl
             BorderSet.VerticalAlignment = VerticalAlignment.Top;
             var currentDetailTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("tabId").Value);
             if (currentDetailTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             //内容Grid
             Grid grid = new Grid();
             int col = 1;
@@ -1282,7 +1294,10 @@ namespace FileVerification.WPF.Areas.Sl
             rootBorder.VerticalAlignment = VerticalAlignment.Top;
             var currentDetailTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute("tabId").Value);
             if (currentDetailTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             // The grading family pbbf picks the project-number field codes that the checkbox rows
             // read. Any value other than "工科" or "理科", null included, falls through to the last
@@ -1661,10 +1676,10 @@ namespace FileVerification.WPF.Areas.Sl
 
                     var sfjsxmfzrtygf = prjInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == sfjsxmfzrtygfCode);
                     Button newAdd;
-                    // The project number must exist, because its Value is read without a null
-                    // check. When the value is not flag 1, the button passes true, and otherwise
+                    // A missing project number counts as a value that is not flag 1.
+                    // When the value is not flag 1, the button passes true, and otherwise
                     // it passes false, so each click toggles the state.
-                    if (sfjsxmfzrtygf.Value != StaticConstNames.EvaPrimaryFzqyFalg1)
+                    if (sfjsxmfzrtygf?.Value != StaticConstNames.EvaPrimaryFzqyFalg1)
                     {
                         newAdd = TableHelper.CreateButton(StaticUIValue.SzZbQx, 70, StaticUIValue.SzZbQhYb,
                             new object[] { sfjsxmfzrtygf, true }, HorizontalAlignment.Left);
