@@ -66,17 +66,17 @@ namespace FileVerification.WPF.Areas.Sl
         var rowSpan = 1;
         if (row <= primaryEvaTable.Count)
         {
-          // A row whose E7 value already appeared earlier gets span -1, so its 序号 and 手续 cells are
+          // A row whose E7 value matches the row just before it gets span -1, so its 序号 and 手续 cells are
           // skipped and covered by the first row's merged cells. Matching compares values with ==,
           // so two rows with null E7 count as the same procedure.
-          if (primaryEvaTable.Any(x => x.TabRows["E7"]?.Value == itemRow.TabRows["E7"]?.Value && primaryEvaTable.IndexOf(x) < primaryEvaTable.IndexOf(itemRow)))
+          if (row > 1 && primaryEvaTable.ElementAt(row - 2).TabRows["E7"]?.Value == itemRow.TabRows["E7"]?.Value)
             rowSpan = -1;
           else
           {
-            // The first row of a procedure spans itself plus every later row with the same E7
-            // value, e.g. three rows sharing E7 give span 3. Later rows need not be adjacent, so a
-            // gap would let the merged cell cover unrelated rows.
-            rowSpan = primaryEvaTable.Count(x => x.TabRows["E7"]?.Value == itemRow.TabRows["E7"]?.Value && primaryEvaTable.IndexOf(x) > primaryEvaTable.IndexOf(itemRow)) + 1;
+            // The first row of a procedure spans itself plus every directly following row with the same E7
+            // value, e.g. three adjacent rows sharing E7 give span 3. A row with a different value ends
+            // the merged cell.
+            rowSpan = primaryEvaTable.Skip(row).TakeWhile(x => x.TabRows["E7"]?.Value == itemRow.TabRows["E7"]?.Value).Count() + 1;
           }
         }
         foreach (var kv in headerText)
