@@ -393,16 +393,16 @@ namespace FileVerification.WPF.Areas.ValnoVo
                                         {
                                             nShowLength = Convert.ToInt32(validateAllInfo1.MaxLength);
                                         }
-                                        validateInfo = validateAllInfo1.InputValid;
+                                        validateInfo = validateAllInfo1?.InputValid;
                                         if (itemColumn.Identity)
                                         {
                                             var bordIndex = TableHelper.CreateTextBox(childItem, "zc", nRowLength, i, nShowLength, validateInfo, 1, 1, 1, 1,
                                                 false, null, 0, true, HorizontalAlignment.Left);
                                             grid.Children.Add(bordIndex);
                                         }
-                                        else if (string.IsNullOrEmpty(validateAllInfo1.Type) || validateAllInfo1.Type == "文本框")
+                                        else if (validateAllInfo1 == null || string.IsNullOrEmpty(validateAllInfo1.Type) || validateAllInfo1.Type == "文本框")
                                         {
-                                            if (!string.IsNullOrEmpty(validateAllInfo1.CommandName))
+                                            if (!string.IsNullOrEmpty(validateAllInfo1?.CommandName))
                                             {
                                                 // Columns with a CommandName get a text box bound to
                                                 // that command and wrapped in a bordered cell placed
