@@ -176,9 +176,9 @@ namespace FileVerification.WPF.Areas.Welvovio
                             if (!info.Value.Contains(content))
                             {
                                 var text = info.Value;
-                                // A separator is added only when the value holds no full-width
-                                // comma yet.
-                                if (!text.Contains("，"))
+                                // A separator is added unless the value already ends with a
+                                // full-width comma.
+                                if (!text.EndsWith("，"))
                                 {
                                     text = text + "，";
                                 }
@@ -241,7 +241,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute(GlobalProperty.IDX_ATTRIBUTE_NAME).Value);
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             Grid tableGrid = new Grid();
 
@@ -627,7 +630,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == primaryEvaElement.Attribute(GlobalProperty.IDX_ATTRIBUTE_NAME).Value);
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             Grid tableGrid = new Grid();
 
@@ -938,7 +944,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == "t0234pgsp");
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int columnsIndex = 1;
             int rowsCount = 1;
@@ -1126,7 +1135,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == "t0234pgsp");
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int columnsIndex = 1;
             int rowsCount = 1;
@@ -1511,7 +1523,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == "t3neelsk");
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int columnsIndex = 1;
             int rowsCount = 1;
@@ -1797,7 +1812,10 @@ namespace FileVerification.WPF.Areas.Welvovio
             var tableConfigInfo = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Pid == "t0305pzy");
 
             if (tableConfigInfo == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int columnsIndex = 1;
             int rowsCount = 1;
