@@ -38,7 +38,10 @@ namespace FileVerification.WPF.Views {
             e2.RoutedEvent = UIElement.MouseWheelEvent;
             e2.Source = sender;
             var p = (sender as ScrollViewer);
-            p.RaiseEvent(e2);
+            var parent = p.Parent as UIElement;
+            if (parent != null) {
+                parent.RaiseEvent(e2);
+            }
         }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
