@@ -414,7 +414,7 @@ namespace FileVerification.WPF.Views
                 {
                     var validateInfo = prjFile.ValidateList.FirstOrDefault(x => x.Id == prjInfo.Id);
                     //将标题字段认为是超链接字段
-                    bool isHyperLink = prjFile.ValidateList.Any(x => x.IsHtField || prjFile.ValidateList.Any(y => y.WordFieldName == x.WordFieldName && y.IsHtField && y.Id != x.Id));
+                    bool isHyperLink = validateInfo != null && (validateInfo.IsHtField || prjFile.ValidateList.Any(y => y.WordFieldName == validateInfo.WordFieldName && y.IsHtField && y.Id != validateInfo.Id));
                     //是否可编辑，存在值或同步时不可编辑
                     if (prjInfo.IsSync || isHyperLink || !string.IsNullOrWhiteSpace(prjInfo.DefaultValue) && validateInfo != null
                         && validateInfo.IsCheckBox != Constants.YESORNO_YES
@@ -515,7 +515,7 @@ namespace FileVerification.WPF.Views
                     {
                         var validateInfo = prjFile.ValidateList.FirstOrDefault(x => x.Id == prjInfo.Id);
                         //将标题字段认为是超链接字段
-                        bool isHyperLink = prjFile.ValidateList.Any(x => x.IsHtField || prjFile.ValidateList.Any(y => y.WordFieldName == x.WordFieldName && y.IsHtField && y.Id != x.Id));
+                        bool isHyperLink = validateInfo != null && (validateInfo.IsHtField || prjFile.ValidateList.Any(y => y.WordFieldName == validateInfo.WordFieldName && y.IsHtField && y.Id != validateInfo.Id));
                         //是否可编辑，存在值或同步时不可编辑
                         if (prjInfo.IsSync || isHyperLink || !string.IsNullOrWhiteSpace(prjInfo.DefaultValue) && validateInfo != null
                             && validateInfo.IsCheckBox != Constants.YESORNO_YES
@@ -674,9 +674,9 @@ namespace FileVerification.WPF.Views
                 // editor-only formatting. The caret is logged first because this step moves the
                 // selection.
                 WordOperate.DoRemoveSpecialStype(textControl1.TextControl);
-                // FileMode.Open needs the file to exist already. SaveCurrentWord has already
-                // checked that it is not held by another process.
-                using (FileStream fs = new FileStream(textControl1.OpenFileName, FileMode.Open, FileAccess.ReadWrite))
+                // FileMode.Truncate needs the file to exist already and empties it before writing.
+                // SaveCurrentWord has already checked that it is not held by another process.
+                using (FileStream fs = new FileStream(textControl1.OpenFileName, FileMode.Truncate, FileAccess.ReadWrite))
                 {
                     textControl1.TextControl.Save(fs, StreamType.WordprocessingML);
                     textControl1.IsContentChanged = false;
@@ -851,7 +851,12 @@ namespace FileVerification.WPF.Views
             this.textControl1.TextControl.BeginUndoAction("set_content");
             if (!WordOperate.UpdateTable(this.textControl1.TextControl, tables))
             {
-                // On this throw the undo group is never closed and the update flags stay set.
+                // Before this throw the undo group is closed and the update flags are reset.
+                this.textControl1.TextControl.EndUndoAction();
+                this.textControl1.TextControl.ClearUndo();
+                this.textControl1.IsUpdateBehind = false;
+                this.isUpdateBookmark = false;
+                textControl1.RestoreTrackChangesEnabled();
                 throw new Exception("更新表格失败，请检查表格数据");
             }
 
@@ -932,6 +937,12 @@ namespace FileVerification.WPF.Views
 
                 if (isHaveWordTables && !WordOperate.UpdateTable(this.textControl1.TextControl, wordDataTables))
                 {
+                    textControl1.RestorePosition();
+                    textControl1.RestoreTrackChangesEnabled();
+                    this.textControl1.TextControl.EndUndoAction();
+                    this.textControl1.TextControl.ClearUndo();
+                    this.textControl1.IsUpdateBehind = false;
+                    this.isUpdateBookmark = false;
                     throw new Exception("更新表格失败，请检查表格数据");
                 }
 
@@ -2001,9 +2012,8 @@ namespace FileVerification.WPF.Views
             var changes = this.textControl1.TextControl.TrackedChanges.Cast<TrackedChange>().ToList();
 
             List<string> chineseStrs = new List<string>();
-            // Sections start at 1, and the loop stops before Count, so the last section is never
-            // checked.
-            for (int sectionIndex = 1; sectionIndex < this.textControl1.TextControl.Sections.Count; sectionIndex++)
+            // Sections start at 1, and the loop runs up to Count, so every section is checked.
+            for (int sectionIndex = 1; sectionIndex <= this.textControl1.TextControl.Sections.Count; sectionIndex++)
             {
                 var section = this.textControl1.TextControl.Sections[sectionIndex];
                 int sectionStart = section.Start;
@@ -2019,7 +2029,7 @@ namespace FileVerification.WPF.Views
                     {
                         if (!string.IsNullOrWhiteSpace(paragraph.Text))
                         {
-                            var changesInParagraph = changes.Where(x => x.Start <= paragraph.Start && x.Length >= 1 && x.ChangeKind == ChangeKind.DeletedText);
+                            var changesInParagraph = changes.Where(x => x.Start <= paragraph.Start && x.Start + x.Length >= paragraph.Start && x.Length >= 1 && x.ChangeKind == ChangeKind.DeletedText);
                             int paragraphStart = paragraph.Start, paragraphLength = paragraph.Length;
                             paragraph.Select();
                             var paragraphTextControl = this.textControl1.TextControl;
