@@ -78,7 +78,7 @@ namespace FileVerification.Business.TorreTec
             // bdbh is the plain concatenation of the two numbers, with no separator.
             sendInfoJson["bdbh"] = zbjgggInfo.Bjbh + zbjgggInfo.Bdh;
             // This pattern uses "hh", a 12-hour clock with no AM/PM marker.
-            sendInfoJson["postime"] = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+            sendInfoJson["postime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             sendInfoJson["PackageType"] = zbjgggInfo.TemplateType; // 标段分类
             sendInfoJson["postInfo"] = postZbInfo;
             // templateattach is filled even when GclqdFile is empty, but the request below is sent
