@@ -34,9 +34,9 @@ namespace FileVerification.WPF.Areas.Kc
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
             // The table layout comes from the "description" entry. Without it the grid is left
-            // cleared but empty, and BeginInit is never matched by EndInit on this path.
+            // cleared but empty, and EndInit still closes the init block.
             var projectSpecialized = prjInfo.AllProjectTableList.FirstOrDefault(x => x.Id.Equals("description"));
-            if (projectSpecialized == null) return;
+            if (projectSpecialized == null) { gridTb.EndInit(); return; }
             int inRow = 1;
             var gridRow = 1;
             int max = detailTable.Count;
@@ -275,7 +275,7 @@ namespace FileVerification.WPF.Areas.Kc
             gridTb.RowDefinitions.Clear();
             gridTb.ColumnDefinitions.Clear();
             var projectSpecialized = prjInfo.AllProjectTableList.FirstOrDefault(x => x.Id.Equals("description"));
-            if (projectSpecialized == null) return;
+            if (projectSpecialized == null) { gridTb.EndInit(); return; }
             int inRow = 1;
             var gridRow = 1;
             int max = detailTable.Count;
