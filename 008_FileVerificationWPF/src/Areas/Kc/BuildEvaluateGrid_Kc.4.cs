@@ -38,9 +38,12 @@ namespace FileVerification.WPF.Areas.Kc
             var projectTable = prjInfo.AllProjectTableList.FirstOrDefault(c =>
             c.Id == "TechReviewArticles" || (c.TabSourceTable == "TechReviewArticles" && c.TabType == 2));
             // This return comes after the grid was cleared and BeginInit was called, so the grid
-            // is left empty and EndInit is never reached.
+            // is left empty and EndInit is called first.
             if (projectTable == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
             // Header cells sit in row 0, so data rows start at 1; header columns are placed at
             // beginColumn - 1, starting from column 0.
             int beginColumn = 1;
