@@ -53,7 +53,10 @@ namespace FileVerification.WPF.Areas.Kc
             // grid is left cleared and empty.
             ProjectTable table = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Id == detailEvaElement.Attribute(BuildEvaluateBuss.xmlAttrTableId).Value);
             if (table == null)
+            {
+                gridTb.EndInit();
                 return;
+            }
 
             int nColumns = 1;
             int nRows = 1;
