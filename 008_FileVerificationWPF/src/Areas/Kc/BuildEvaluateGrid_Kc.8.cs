@@ -43,9 +43,10 @@ namespace FileVerification.WPF.Areas.Kc
             // Throws if detailEvaElement has no "Id" attribute. The table definition is matched by
             // that Id.
             ProjectTable pTable = prjInfo.AllProjectTableList.FirstOrDefault(table => table.Id == detailEvaElement.Attribute("Id").Value);
-            // Returning here skips EndInit after BeginInit, and the grid has already been cleared.
+            // Returning here calls EndInit first, and the grid has already been cleared.
             if (pTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
             int colIndex = 1;
