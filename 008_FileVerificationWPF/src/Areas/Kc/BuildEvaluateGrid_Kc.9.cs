@@ -60,6 +60,7 @@ namespace FileVerification.WPF.Areas.Kc
             // grid stays cleared and nothing is drawn.
             if (projectTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
             Grid grid = new Grid();
@@ -402,6 +403,7 @@ namespace FileVerification.WPF.Areas.Kc
             // grid stays cleared and nothing is drawn.
             if (projectTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
