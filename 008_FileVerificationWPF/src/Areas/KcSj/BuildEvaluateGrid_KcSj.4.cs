@@ -56,6 +56,7 @@ namespace FileVerification.WPF.Areas.KcSj
             ProjectTable proTable = prjInfo.AllProjectTableList.FirstOrDefault(p => p.Id == pId);
             if (proTable == null)
             {
+                gridTb.EndInit();
                 return;
             }
 
