@@ -62,6 +62,7 @@ namespace FileVerification.WPF.Areas.QuavoVel
 			var itemProject = prjinfo.AllProjectTableList.FirstOrDefault(p => p.Pid == detailEvaElement.Attribute("pId").Value);
 			if (itemProject == null)
 			{
+				gridTb.EndInit();
 				return;
 			}
 
