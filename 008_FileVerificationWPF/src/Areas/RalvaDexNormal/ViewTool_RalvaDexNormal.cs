@@ -31,6 +31,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
             // Without a "pscx" table nothing is drawn, and the grid stays cleared.
             if (table == null)
             {
+                gridTb.EndInit();
                 return;
             }
             //生成一个表格|表格下面显示行按钮|删除按钮
