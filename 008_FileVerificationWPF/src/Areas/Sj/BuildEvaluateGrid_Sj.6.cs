@@ -49,6 +49,7 @@ namespace FileVerification.WPF.Areas.Sj
             if (tabNode == null)
             {
                 // Without the table definition, the grid stays cleared and empty.
+                gridTb.EndInit();
                 return;
             }
             int paraRow = 1;   //列标题行
