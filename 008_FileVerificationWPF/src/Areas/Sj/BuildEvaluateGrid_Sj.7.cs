@@ -43,9 +43,9 @@ namespace FileVerification.WPF.Areas.Sj
 
             var projectTable = prjInfo.AllProjectTableList.FirstOrDefault(t => t.Id == "SjTable_1_12");
 
-            // Without the SjTable_1_12 definition the grid is left cleared but still inside
-            // BeginInit.
-            if (projectTable == null) return;
+            // Without the SjTable_1_12 definition the grid is left cleared, with its init block
+            // closed.
+            if (projectTable == null) { gridTb.EndInit(); return; }
 
             var colCount = 1; //构建的列
             var rowCount = 1;//构建的行
