@@ -319,7 +319,7 @@ namespace FileVerification.DataService.Areas.QuavoVel
                                             // Code with the 1-based column index.
                                             var columnCode = CheckAndGenerateUtil.GetColumnCode(rowValidate.Code, columnIndex);
                                             XmlHelper.WriteAttribute(xmlDocument, columnCode, columnNode, ValidateMarkConst.PosCode);
-                                            XmlHelper.WriteAttribute(xmlDocument, columnInfo.Value.Name, columnNode, rowValidate.AttributeNameInXml);
+                                            XmlHelper.WriteAttribute(xmlDocument, columnInfo.Value?.Name ?? string.Empty, columnNode, rowValidate.AttributeNameInXml);
                                             rowNode.AppendChild(columnNode);
                                             columnIndex++;
                                         }
