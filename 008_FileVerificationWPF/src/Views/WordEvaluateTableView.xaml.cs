@@ -108,7 +108,7 @@ namespace FileVerification.WPF.Views
             
             if (IsLoaded && IsVisible)
             {
-                if (message == "ReBuildPrimaryEvaluateInterface" && !PrimaryEvaluateTableViewModel.IsSwb)
+                if (message == "ReBuildPrimaryEvaluateInterface" && PrimaryEvaluateTableViewModel != null && !PrimaryEvaluateTableViewModel.IsSwb)
                 {
 
                     BuildEvaluateBussView.BuildPrimaryEvaluateGrid(PrimaryEvaluateTableViewModel, m_EvaluateListItem, PrimaryEvaluateTableViewModel.ProjectEditInfo, PrimaryEvaluateTableViewModel.PrimaryEvaluateInfoList, gridTb, TabId);
@@ -116,11 +116,11 @@ namespace FileVerification.WPF.Views
                 {
                     BuildEvaluateBussView.BuildPrimaryEvaluateSwbGrid(PrimaryEvaluateTableViewModel, m_EvaluateListItem, PrimaryEvaluateTableViewModel.ProjectEditInfo, PrimaryEvaluateTableViewModel.PrimaryEvaluateInfoList, gridTb, TabId);
                 }
-                else if (message == "ReBuildDetailEvaluateInterface" && !DetailEvaluateViewModel.IsSwb)
+                else if (message == "ReBuildDetailEvaluateInterface" && DetailEvaluateViewModel != null && !DetailEvaluateViewModel.IsSwb)
                 {
                     BuildEvaluateBussView.BuildDetailEvaluateGrid(DetailEvaluateViewModel, m_EvaluateListItem, DetailEvaluateViewModel.ProjectEditInfo, DetailEvaluateViewModel.TechArticlesList, gridTb, TabId);
                 }
-                else if (message == "ReBuildDetailSWBEvaluateInterface" && DetailEvaluateViewModel.IsSwb)
+                else if (message == "ReBuildDetailSWBEvaluateInterface" && DetailEvaluateViewModel != null && DetailEvaluateViewModel.IsSwb)
                 {
                     BuildEvaluateBussView.BuildDetailEvaluateSwbGrid(DetailEvaluateViewModel, m_EvaluateListItem, DetailEvaluateViewModel.ProjectEditInfo, DetailEvaluateViewModel.TechArticlesList, gridTb, DetailEvaluateViewModel.TabId);
                 }
