@@ -20,11 +20,12 @@ namespace FileVerification.WPF.Views
         }
 
         /// <summary>
-        /// Re-raises the wheel as a bubbling MouseWheel event from the ScrollViewer so handlers
-        /// above it get the scroll.
+        /// Re-raises the wheel as a MouseWheel event on the ScrollViewer and marks the original
+        /// handled, so the view scrolls once.
         /// </summary>
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             var arg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             arg.RoutedEvent = UIElement.MouseWheelEvent;
             arg.Source = sender;
