@@ -224,7 +224,8 @@ namespace FileVerification.CustomTemplate
             {
                 if (modelType.Name.Contains("ViewModel"))
                 {
-                    return AssemblySource.FindTypeByNames(new[] { "FileVerification.CustomTemplate.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View" });
+                    var viewType = AssemblySource.FindTypeByNames(new[] { "FileVerification.CustomTemplate.Views." + modelType.Name.Substring(0, modelType.Name.IndexOf("ViewModel")) + "View" });
+                    return viewType ?? originalLocator(modelType, displayLocation, context);
                 }
                 return originalLocator(modelType, displayLocation, context);
             };
