@@ -249,8 +249,8 @@ namespace FileVerification.CustomTemplate.ViewModel
                 decimal _idx;
                 // When children already exist, the highest child number becomes the start number,
                 // so the new child is numbered after it. When there are none, a child level is
-                // appended instead. A whole number gets ".01" and a decimal gets ".1", so 3 gives
-                // 3.01 and 3.01 gives 3.01.1. The result then goes through GetUnDuplicatedId.
+                // appended instead. A whole number gets ".01" and a decimal gets a "1" digit, so 3
+                // gives 3.01 and 3.01 gives 3.011. The result then goes through GetUnDuplicatedId.
                 if (ChapterList.Any(x => x.ParentIdx == idx))
                 {
                     _idx = ChapterList.Where(x => x.ParentIdx == idx).Select(x => x.Idx).OrderByDescending(x => x)
@@ -263,7 +263,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     // concatenation would not behave as shown.
                     if (idx.ToString().Contains("."))
                     {
-                        _idx = Helper.ToDecimal(idx + ".1");
+                        _idx = Helper.ToDecimal(idx + "1");
                     }
                     else
                     {
@@ -289,11 +289,12 @@ namespace FileVerification.CustomTemplate.ViewModel
                 var chapter = ChapterList.FirstOrDefault(x => x.Idx == idx);
                 if (chapter != null)
                 {
-                    // Only direct children are removed. The ToArray snapshot is needed because
-                    // removing items while enumerating the live collection would throw.
+                    // Children and all their descendants are removed. The ToArray snapshot is needed
+                    // because removing items while enumerating the live collection would throw.
                     foreach (var item in ChapterList.Where(x => x.ParentIdx == chapter.Idx).ToArray())
                     {
                         ChapterList.Remove(item);
+                        RemoveChildChapters(item.Idx);
                     }
 
                     ChapterList.Remove(chapter);
@@ -425,8 +426,8 @@ namespace FileVerification.CustomTemplate.ViewModel
         {
             // Helper.GetDecimalNextNu is unshown, so the step size is not known here. If both the
             // next number and the one after it are taken, a deeper level is appended to the start
-            // number (".1" when it already has a decimal point, ".01" when it is whole) and the
-            // search repeats from there.
+            // number (a "1" digit when it already has a decimal point, ".01" when it is whole) and
+            // the search repeats from there.
             var nextIdx = Helper.GetDecimalNextNu(idx, 1);
             if (ChapterList.Any(x => x.Idx == nextIdx))
             {
@@ -435,7 +436,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 {
                     if (idx.ToString().Contains('.'))
                     {
-                        return GetUnDuplicatedId(Helper.ToDecimal(idx + ".1"));
+                        return GetUnDuplicatedId(Helper.ToDecimal(idx + "1"));
                     }
 
                     return GetUnDuplicatedId(Helper.ToDecimal(idx + ".01"));
@@ -445,6 +446,15 @@ namespace FileVerification.CustomTemplate.ViewModel
             }
 
             return nextIdx;
+        }
+
+        private void RemoveChildChapters(decimal parentIdx)
+        {
+            foreach (var item in ChapterList.Where(x => x.ParentIdx == parentIdx).ToArray())
+            {
+                ChapterList.Remove(item);
+                RemoveChildChapters(item.Idx);
+            }
         }
     }
 }
