@@ -48,7 +48,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 {@"英语日期(YY-MM-DD)", "en-US,yy-MM-dd"},
                 {@"英语日期(DD-MM-YY)", "en-US,dd-MM-yy"},
                 {@"英语日期(DD-MM-YYYY)", "en-US,dd-MM-yyyy"},
-                {@"英语长日期(DD MMM DD, YYYY)", "en-US,MMMM dd yyyy"},
+                {@"英语长日期(DD MMM DD, YYYY)", "en-US,MMMM dd, yyyy"},
                 {@"英语长日期(DD MMM YYYY)", "en-US,dd MMMM yyyy"},
                 {@"中文长日期(YYYY年MM月DD日)", "zh-CN,yyyy年M月d日"},
                 {@"中文长日期(YYYY年MM月DD日dddd)", "zh-CN,yyyy年M月d日dddd"},
