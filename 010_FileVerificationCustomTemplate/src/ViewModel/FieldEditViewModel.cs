@@ -657,6 +657,10 @@ namespace FileVerification.CustomTemplate.ViewModel
         /// </summary>
         ValidateInfo _editInfo;
         string _currentId = null;
+        /// <summary>
+        /// Documents of removed Word rows, deleted from disk only when Confirm saves the field.
+        /// </summary>
+        List<string> _deletedDocumentPaths = new List<string>();
 
         public FieldEditViewModel(Caliburn.Micro.IWindowManager windowManager, IMessageBoxService messageBoxService) : base(windowManager, messageBoxService)
         {
@@ -676,6 +680,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         public void Init(TemplateFileInfo templateFileInfo, ThreadSafeObservableCollection<ValidateInfo> fieldList, ThreadSafeObservableCollection<SelectInfo> selectList, Dictionary<string, string> selectValueChangeDic, string currentId, ValidateInfo editInfo = null, bool isCreateAgain = false)
         {
             _currentId = currentId;
+            _deletedDocumentPaths.Clear();
             IsCreateAgain = isCreateAgain;
             _templateFileInfo = templateFileInfo;
             // Bid templates hide the bid-link row. The flag starts off and is read back from the
@@ -753,8 +758,13 @@ namespace FileVerification.CustomTemplate.ViewModel
                         IsTextDefaultValue = true;
                         //获取保留多少小数
                         int indexOf = editInfo.InputValid.IndexOf("00“");
-                        string dotText = editInfo.InputValid.Substring((indexOf + 3), (editInfo.InputValid.Length - indexOf - 3));
-                        DotNumber = Helper.ToInt(dotText.Substring(0, dotText.IndexOf("”")));
+                        if (indexOf >= 0)
+                        {
+                            string dotText = editInfo.InputValid.Substring((indexOf + 3), (editInfo.InputValid.Length - indexOf - 3));
+                            DotNumber = Helper.ToInt(dotText.Substring(0, dotText.IndexOf("”")));
+                        }
+                        else
+                            DotNumber = Helper.ToInt(editInfo.InputValid.Replace("填写数字内容小数点后需要保留", "").Replace("位小数", ""));
                         DefaultValueHeight = 30;
                         break;
                     case "Boolean":
@@ -1099,6 +1109,12 @@ namespace FileVerification.CustomTemplate.ViewModel
                     _editInfo.RichTextFieldLinkValue = FieldInfo.RichTextFieldLinkValue;
                 }
                 #endregion
+                foreach (var deletedPath in _deletedDocumentPaths)
+                {
+                    if (File.Exists(deletedPath))
+                        File.Delete(deletedPath);
+                }
+                _deletedDocumentPaths.Clear();
                 #region 处理界面
                 if (!IsCreateAgain)
                     TryCloseAsync(true);
@@ -1197,8 +1213,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             if (linkValue != null)
             {
                 var fullPath = _templateFileInfo.BaseDir + linkValue.DocumentUrl;
-                if (File.Exists(fullPath))
-                    File.Delete(fullPath);
+                _deletedDocumentPaths.Add(fullPath);
                 RichTextFieldLinkValueList.Remove(linkValue);
             }
         }
