@@ -101,7 +101,7 @@ namespace FileVerification.Business.ProjectReuse
                             // same code picks the current table at the same position. This keeps
                             // duplicate tables paired in order, not all mapped to the first one.
                             int idxTemp = tablesTemp.Where(x => x.Code == tableTemp.Code).ToList().IndexOf(tableTemp); ;
-                            table = currentTables.ElementAt(idxTemp);
+                            table = currentTables.ElementAtOrDefault(idxTemp);
                         }
                         else
                         {
@@ -119,7 +119,7 @@ namespace FileVerification.Business.ProjectReuse
                             // The same positional pairing as above, for a match found through the
                             // dictionary's reverse direction.
                             int idxTemp = tablesTemp.Where(x => x.Code == tableTemp.Code).ToList().IndexOf(tableTemp); ;
-                            table = currentTables.ElementAt(idxTemp);
+                            table = currentTables.ElementAtOrDefault(idxTemp);
                         }
                         else
                         {
@@ -548,6 +548,10 @@ namespace FileVerification.Business.ProjectReuse
                         property.SetValue(projNo, val);
                         continue;
                     }
+                    else if (property.PropertyType == typeof(decimal?))
+                    {
+                        continue;
+                    }
 
                     property.SetValue(projNo, attr.Value);
                 }
@@ -596,7 +600,7 @@ namespace FileVerification.Business.ProjectReuse
             else if (!string.IsNullOrEmpty(type)
                 && selectInfos != null
                 && selectInfos.Any(x => x.Type == type)
-                && projectInfo.Type != null && !selectInfos.First(x => x.Type == projectInfo.Type).OptionList.Any(x => x.Value == projectInfo.Value))
+                && !selectInfos.First(x => x.Type == type).OptionList.Any(x => x.Value == projectInfo.Value))
             {
                 projectInfo.Value = "";
                 return;
