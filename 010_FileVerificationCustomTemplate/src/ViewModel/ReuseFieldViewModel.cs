@@ -280,7 +280,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 var viSel = ProjectNumberInfo.Where(x => !string.IsNullOrEmpty(x.ValueLinkId));//方案绑定
                 if (viSel.Count() != 0)
                 {
-                    if (viSel.Any(x => x.IsSelected != ProjectNumberInfo.FirstOrDefault(y => y.Id == x.ValueLinkId).IsSelected))//方案与绑定的方案选中状态不一致
+                    if (viSel.Any(x => x.IsSelected != (ProjectNumberInfo.FirstOrDefault(y => y.Id == x.ValueLinkId)?.IsSelected ?? false)))//方案与绑定的方案选中状态不一致
                     {
                         string errorMessage = "方案:";
                         foreach (var item in viSel)
