@@ -440,6 +440,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             ColumnInfo = new ProjectSpecializedInfo();
             if (editInfo != null)
             {
+                OptionValue = "";
                 switch (editInfo.Type)
                 {
                     case "DateTime":
@@ -467,14 +468,15 @@ namespace FileVerification.CustomTemplate.ViewModel
 
                     // A stored "Decimal" column is shown as the "Int" field type with decimal
                     // places, because Confirm saves "Int" with a nonzero DotNumber as "Decimal".
-                    // InputValid must contain "(-" and a later ")". Reading starts three
+                    // InputValid must contain "(-" and a later ")". Reading starts two
                     // characters past where "(-" begins and stops at the next ")".
+                    // The number read is the text just after "(-".
                     case "Decimal":
                         {
                             FieldType = "Int";
                             IsTextDefaultValue = true;
                             int index = editInfo.InputValid.IndexOf("(-");
-                            string value = editInfo.InputValid.Substring(index + 3, editInfo.InputValid.Length - index - 3);
+                            string value = editInfo.InputValid.Substring(index + 2, editInfo.InputValid.Length - index - 2);
                             DotNumber = Helper.ToInt(value.Substring(0, value.IndexOf(")")));
                             break;
                         }
@@ -521,6 +523,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                 IsRequired = editInfo.IsRequired == "1" ? "是" : "否";
                 IsEnabled = editInfo.IsEnabled ? "是" : "否";
                 ColumnInfo.Id = editInfo.Id;
+                ColumnInfo.Identity = editInfo.Identity;
                 ColumnInfo.WordShowIdx = editInfo.WordShowIdx;
                 ColumnInfo.Name = editInfo.Name;
                 ColumnInfo.SyncFieldName = editInfo.SyncFieldName;
@@ -559,7 +562,6 @@ namespace FileVerification.CustomTemplate.ViewModel
                 ColumnInfo.Type = editInfo.Type;
                 ColumnInfo.InputValid = editInfo.InputValid;
                 ColumnInfo.Width = editInfo.Width;
-                OptionValue = "";
             }
             else
             {
