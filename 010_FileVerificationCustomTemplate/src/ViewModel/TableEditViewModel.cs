@@ -64,6 +64,7 @@ namespace FileVerification.CustomTemplate.ViewModel
             this._TableList = tableList;
             this._editTable = editTable;
             this._SelectList = selectList;
+            this._removedSelects.Clear();
             // Maps each select type to its option values for the column editors. ToDictionary
             // throws if two entries share a Type.
             Selects = _SelectList.ToDictionary(x => x.Type, y => y.OptionList.Select(o => o.Value).ToList());
@@ -122,6 +123,7 @@ namespace FileVerification.CustomTemplate.ViewModel
 
         private TemplateFileInfo templateFileInfo;
         private ThreadSafeObservableCollection<SelectInfo> _SelectList;
+        private List<SelectInfo> _removedSelects = new List<SelectInfo>();
         private ProjectTable _editTable;
         private ThreadSafeObservableCollection<ProjectTable> _TableList;
 
@@ -259,11 +261,11 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (MessageBoxService.YesNoEx("确定删除" + columnInfo.Name + "列吗？") == MsgBoxResult.Yes)
                 {
                     TableInfo.TabColumns.Remove(columnInfo);
-                    // Also drops the option list linked to the removed column.
+                    // The option list linked to the removed column is dropped on confirm.
                     var select = _SelectList.FirstOrDefault(x => x.LinkId == columnInfo.Id);
                     if (select != null)
                     {
-                        _SelectList.Remove(select);
+                        _removedSelects.Add(select);
                     }
                     if (TableInfo.TabRows.Count > 0)
                     {
@@ -369,6 +371,11 @@ namespace FileVerification.CustomTemplate.ViewModel
                 _editTable.IsDisabledRowEdit = TableInfo.IsDisabledRowEdit;
                 _editTable.IsRequired = TableInfo.IsRequired;
             }
+            foreach (var removedSelect in _removedSelects)
+            {
+                _SelectList.Remove(removedSelect);
+            }
+            _removedSelects.Clear();
             // Closing with true tells the caller the table was added or updated.
             TryCloseAsync(true);
 
