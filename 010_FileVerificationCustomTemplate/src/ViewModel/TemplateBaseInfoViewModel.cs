@@ -520,7 +520,7 @@ namespace FileVerification.CustomTemplate.ViewModel
                     var path = TemplateFileInfo.BaseDir + WordCommon.CustomTemplateConfigName;
           
                     XElement xml = XElement.Load(path);
-                    xml.SetAttributeValue("Version", TemplateInfo.Version);
+                    var oldVerion = Helper.ToDecimal(XmlHelper.GetXmlAttributeValue(xml, "Version"));
                     xml.SetAttributeValue("Name", TemplateInfo.Name);
                     xml.SetAttributeValue("ShowName", TemplateInfo.ShowName);
                     xml.SetAttributeValue("TenderWay", TemplateInfo.TenderWay);
@@ -571,7 +571,6 @@ namespace FileVerification.CustomTemplate.ViewModel
                         }
                     }
 
-                    var oldVerion = Helper.ToDecimal(XmlHelper.GetXmlAttributeValue(xml, "Version"));
                     xml.SetAttributeValue("Version", TemplateInfo.Version);
                     if (oldVerion != Helper.ToDecimal(TemplateInfo.Version))
                     {
@@ -644,13 +643,12 @@ namespace FileVerification.CustomTemplate.ViewModel
                 var path = TemplateFileInfo.BaseDir + WordCommon.CustomTemplateConfigName;
 
                 XElement xml = XElement.Load(path);
-                xml.SetAttributeValue("Version", TemplateInfo.Version);
+                decimal oldVerion = Helper.ToDecimal(XmlHelper.GetXmlAttributeValue(xml, "Version"));
                 xml.SetAttributeValue("Name", TemplateInfo.Name);
                 xml.SetAttributeValue("ShowName", TemplateInfo.ShowName);
                 xml.SetAttributeValue("TenderWay", TemplateInfo.TenderWay);
                 xml.SetAttributeValue("ProjectType", TemplateInfo.ProjectType);
                 xml.SetAttributeValue("Remark", TemplateInfo.Remark);
-                decimal oldVerion = Helper.ToDecimal(XmlHelper.GetXmlAttributeValue(xml, "Version"));
                 xml.SetAttributeValue("Version", TemplateInfo.Version);
                 xml.SetAttributeValue("WaterMark", TemplateFileInfo.WaterMark);
                 if (oldVerion != Helper.ToDecimal(TemplateInfo.Version))
