@@ -737,12 +737,12 @@ namespace FileVerification.CustomTemplate.ViewModel
                 tenderXml.SetAttributeValue("BidTemplateVersion", _CurrTemplateInfo.Version);
                 tenderXml.SetAttributeValue("TenderTemplateVersion", _CurrTemplateInfo.Version);
                 tenderXml.Save(tenderFile);
-                // Info.xml is overwritten on every save. TemplateName and TenderWay are formatted
-                // in without escaping, so quotes or angle brackets in them would break the XML.
+                // Info.xml is overwritten on every save. TemplateName and TenderWay are escaped
+                // before they are formatted into the attributes.
                 string infoXml = @"<?xml version=""1.0"" encoding=""utf-8""?> 
 <CustomSettings Name = ""{0}""  Level = ""2"" TenderBidType=""{1}""></CustomSettings >";
                 XmlDocument infoDoc = new XmlDocument();
-                infoDoc.InnerXml = string.Format(infoXml, TemplateFileInfo.TemplateName, _CurrTemplateInfo.TenderWay);
+                infoDoc.InnerXml = string.Format(infoXml, System.Security.SecurityElement.Escape(TemplateFileInfo.TemplateName), System.Security.SecurityElement.Escape(Convert.ToString(_CurrTemplateInfo.TenderWay)));
                 infoDoc.Save(TemplateFileInfo.BaseDir + @"\Info.xml");
                 // The package also carries config.xml, which a project made from it (the preview, 新建) reads.
                 TemplateManager.SaveProjectConfig(TemplateFileInfo.BaseDir, TemplateFileInfo.TemplateName, _CurrTemplateInfo.Version);
