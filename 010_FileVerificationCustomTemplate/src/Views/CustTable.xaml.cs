@@ -295,9 +295,8 @@ namespace FileVerification.CustomTemplate.Views
                     var cell = rowInfo.TabRows.Where(x => x.Key == columnId).Select(x => x.Value).FirstOrDefault();
                     if (cell != null)
                     {
-                        // e.Value is assumed non-null; a cleared cell that yields null throws
-                        // here.
-                        cell.Value = e.Value.ToString();
+                        // A cleared cell that yields null is stored as an empty string.
+                        cell.Value = Convert.ToString(e.Value);
                     }
                 }
             }
