@@ -73,9 +73,9 @@ namespace FileVerification.CustomTemplate.Views
                 ProjectTable table = vm.TemplateFileInfo.TableList.FirstOrDefault(q => q.Bookmark == tableBankMarkDic[e.Table.ID]);
                 if (table != null)
                 {
-                    if (!vm.ContainWordFieldNames.Contains(table.Code))
+                    if (vm.ContainWordFieldNames.Contains(table.Code))
                     {
-                        vm.ContainWordFieldNames.Add(table.Code);
+                        vm.ContainWordFieldNames.Remove(table.Code);
                     }
 
                     tableBankMarkDic.Remove(e.Table.ID);
