@@ -206,7 +206,7 @@ namespace FileVerification.CustomTemplate.Views
                                     // unchecked glyph. The option text is then typed right after
                                     // the field in the normal window text colour.
                                     textControl1.TextControl.Selection.Text = Constants.WORD_UNCHECK;
-                                    textControl1.TextControl.InputPosition = new InputPosition(appendField.Start + appendField.Length);
+                                    textControl1.TextControl.InputPosition = new InputPosition(appendField.Start + appendField.Length - 1);
                                     textControl1.TextControl.Selection.Text = info.Value;
                                     textControl1.TextControl.Selection.ForeColor = System.Drawing.SystemColors.WindowText;
                                 }
@@ -243,8 +243,8 @@ namespace FileVerification.CustomTemplate.Views
                             {
                                 textControl1.TextControl.Selection.FontName = "Segoe UI Symbol";
                                 textControl1.TextControl.Selection.Text = Constants.WORD_UNCHECK;
-                                // Here the cursor goes to Start + Length - 1, not Start + Length
-                                // as in the select-all loop. The colour is also set before the
+                                // Here the cursor goes to Start + Length - 1, as in the
+                                // select-all loop. The colour is also set before the
                                 // text rather than after it.
                                 textControl1.TextControl.InputPosition = new InputPosition(appendField.Start + appendField.Length - 1);
                                 textControl1.TextControl.Selection.ForeColor = System.Drawing.SystemColors.WindowText;
