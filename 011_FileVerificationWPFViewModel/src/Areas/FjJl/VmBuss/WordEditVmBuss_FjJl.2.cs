@@ -458,9 +458,10 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                                         }
                                         CommandInfoChanged(prjFileInfo, code.WordFieldName, allFieldCodeValuesIsCheckDict);
                                     }
-                                    // This uses allFieldCodeValues[1], so a one-element "Multiple"
-                                    // code reaching this line would throw an index error.
-                                    LinkValueChanged(prjFileInfo, allFieldCodeValues[0], allFieldCodeValues[1], allFieldCodeValuesIsCheckDict);
+                                    // This uses allFieldCodeValues[1], so it runs only for codes
+                                    // that carry an option segment.
+                                    if (allFieldCodeValues.Length > 1)
+                                        LinkValueChanged(prjFileInfo, allFieldCodeValues[0], allFieldCodeValues[1], allFieldCodeValuesIsCheckDict);
                                     // When SFCB is switched on, the dependent text fields are
                                     // reset to their empty placeholders and the TTTCxs table rows
                                     // are cleared.
