@@ -76,6 +76,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                     //获取复选框的可选项
                     var selectInfo = prjFileInfo.SelectList.Where(x => x.Name.Contains(validateInfo.CheckBoxType)).FirstOrDefault();
                     Dictionary<string, string> checkBoxList = new Dictionary<string, string>();
+                    if (selectInfo != null)
                     foreach (var option in selectInfo.OptionList)
                     {
                         var wordValName_Option = validateInfo.WordFieldName + "_" + option.Value;
@@ -123,7 +124,7 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                 // The configured default overwrites whatever value was just added for this field.
                 if (validateInfo.IsInitValueByDefaultValue)
                 {
-                    StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, existingVal) => { return validateInfo.DefaultValue; });
+                    StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, existingVal) => { return validateInfo.DefaultValue; });
                 }
             }
 
