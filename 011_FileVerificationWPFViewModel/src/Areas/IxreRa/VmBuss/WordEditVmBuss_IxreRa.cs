@@ -118,7 +118,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         {
                             // A default value overrides whatever value was just cached for the
                             // field.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                         }
                     }
                 }
@@ -242,12 +242,13 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         tb = GetIxreRaZbsDateilsTable(prjFileInfo, Constants.BID_FILE_STATUS_TECH_DETAIL1, Constants.BID_FILE_STATUS_TECH_DETAIL1);
                         if (tb == null)
                         {
-                            // The detail cases add the table directly and then leave tb set. The
-                            // check after the switch adds it a second time.
+                            // The detail cases add the table directly and then clear tb, so the
+                            // check after the switch does not add it again.
                             break;
                         }
                         tb.IsHideTable = LimitVisibleTable(item, prjFileInfo.ProjectInfoList);
                         StaticObj.WordTableCache.Add(tb);
+                        tb = null;
                         break;
                     case Constants.BID_FILE_STATUS_TECH_SWH:
                         tb = GetIxreRaZbsDateilsSwbTable(prjFileInfo, Constants.BID_FILE_STATUS_TECH_DETAIL2, Constants.BID_FILE_STATUS_TECH_DETAIL1);
@@ -257,6 +258,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         }
                         tb.IsHideTable = LimitVisibleTable(item, prjFileInfo.ProjectInfoList);
                         StaticObj.WordTableCache.Add(tb);
+                        tb = null;
                         break;
                     case Constants.BID_FILE_STATUS_CONTROL_META_DETAIL:
                         tb = GetIxreRaZbsDateilsTable(prjFileInfo, Constants.BID_FILE_STATUS_CONTROL_DETAIL1, Constants.BID_FILE_STATUS_CONTROL_DETAIL1);
@@ -266,6 +268,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         }
                         tb.IsHideTable = LimitVisibleTable(item, prjFileInfo.ProjectInfoList);
                         StaticObj.WordTableCache.Add(tb);
+                        tb = null;
                         break;
                     case Constants.BID_FILE_STATUS_CONTROL_SWB:
                         tb = GetIxreRaZbsDateilsSwbTable(prjFileInfo, Constants.BID_FILE_STATUS_CONTROL_DETAIL2, Constants.BID_FILE_STATUS_CONTROL_DETAIL1);
@@ -275,6 +278,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         }
                         tb.IsHideTable = LimitVisibleTable(item, prjFileInfo.ProjectInfoList);
                         StaticObj.WordTableCache.Add(tb);
+                        tb = null;
                         break;
                     case Constants.BID_FILE_STATUS_FWFW:
                     case Constants.BID_FILE_STATUS_FWFW2:
@@ -283,7 +287,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         tb = null;
                         break;
                     default:
-                        tb = WordeEditVmBussBase.GetNormalTable(item, prjFileInfo);
+                        // Generic tables are built in PrepareWordTable, so they are skipped here.
+                        tb = null;
                         break;
                 }
 
