@@ -222,9 +222,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                 var info = new TechReviewArticles();
                 var list = TechArticlesList.Where(x => x.Group==group).ToList();
                 // New Idx is one more than the group's highest Idx. For example, with Idx values
-                // 1, 2 and 4, the new Idx is 5. Max throws if the group has no rows yet, so the
-                // lastGroup == null branch below is only reached after that exception.
-                info.Idx = list.Select(x=>FileVerification.Common.Helper.ToInt(x.Idx) + 1).Max().ToString();
+                // 1, 2 and 4, the new Idx is 5. If the group has no rows yet, the new Idx is 1 and
+                // the lastGroup == null branch below appends the row.
+                info.Idx = list.Select(x=>FileVerification.Common.Helper.ToInt(x.Idx) + 1).DefaultIfEmpty(1).Max().ToString();
                 info.TitleNum = "";
                 info.Group = group;
                 info.Name = "";
@@ -266,6 +266,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                 // least one value.
                 info.Idx = list.Select(x => FileVerification.Common.Helper.ToInt(x.Idx) + 1).Max().ToString();
                 info.TitleNum = currentInfo.TitleNum;
+                info.Group = currentInfo.Group;
                 info.Title = currentInfo.Title;
                 info.Name = "";
                 info.IsCanEdit = true;
