@@ -30,10 +30,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                 // as 310 and beats "3-9" as 39. Throws if any child Idx is not numeric after that
                 // strip.
                 PrimaryEvaluateInfo maxInfo = info.Children.OrderByDescending(o => int.Parse(o.Idx.Replace("-", ""))).First();
-                // ShowIdx is split on '.', not '-', and part [1] must parse as an int, so a
-                // ShowIdx with no dot or a non-numeric part throws here. For ShowIdx "3.4" the new
+                // ShowIdx is split on '.' or '-', and part [1] must parse as an int, so a
+                // ShowIdx with neither separator or a non-numeric part throws here. For ShowIdx "3.4" the new
                 // index is "3-5".
-                showIdx = maxInfo.ShowIdx.Split('.')[0] + "-" + (int.Parse(maxInfo.ShowIdx.Split('.')[1]) + 1).ToString();
+                showIdx = maxInfo.ShowIdx.Split('.', '-')[0] + "-" + (int.Parse(maxInfo.ShowIdx.Split('.', '-')[1]) + 1).ToString();
                 parentIdx = showIdx;
             }
             else
@@ -260,10 +260,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                     }
                     else
                     {
-                        if (file.FileType == AttachmentType.其他附件)
+                        if (file.FileType == AttachmentType.其他附件 && !FileInfoList.Any(f => f.FileType == AttachmentType.其他附件 && !string.IsNullOrWhiteSpace(f.FileName)))
                         {
-                            // Clears the supplement flag when any one "other" attachment is
-                            // removed, even if more of them remain.
+                            // Clears the supplement flag when the last uploaded "other" attachment
+                            // is removed.
                             CurrentProjectInfo.IsSupplementTender = false; ;
                         }
                         var wordEditVM = this.GetVM<WordEditViewModel>(false);
@@ -342,7 +342,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                     return;
                 }
                 //N1生成默认名称
-                var curDir = CurrentProjectInfo.AttachmentDir + "\\投投资/"; 
+                var curDir = CurrentProjectInfo.AttachmentDir + "\\投标文件资料/"; 
                 // The bill data file is always saved under the same fixed name, so each import
                 // overwrites the previous copy.
                 string savePath = curDir + FileNewName;
@@ -352,7 +352,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
                 }
                 FileHelper.FileCopy(fileName, savePath);
                 file.IsValueChange = true;
-                // FilePath is set to a different folder from curDir, the folder the file was
+                // FilePath names the same folder as curDir, the folder the file was
                 // copied to.
                 file.FilePath = "\\投标文件资料/";
                 file.FileFormat = System.IO.Path.GetExtension(savePath).Trim('.').ToUpper();
