@@ -113,8 +113,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix
             var recordEles = el?.Elements("Record");
             // The method value is appended to the FromTable names below. For example, a value of
             // "1" selects "PrimaryEvaluate1" and "TechEvaluateSwb1".
-            var pbbf =
-                ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.Id == pbbfId).Value;
+            var pbbf = liveUpdate
+                ? base.CurrentProjectInfo.ProjectInfoList?.FirstOrDefault(x => x.Id == pbbfId)?.Value
+                : ProjectEditInfo?.AllProjectNumberList?.FirstOrDefault(x => x.Id == pbbfId)?.Value;
+            if (pbbf == null)
+            {
+                return;
+            }
 
             // Without a RecordSet in the configuration, nothing is reloaded and the lists are left
             // as they are.
