@@ -248,7 +248,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                             // project file. A configuration bid file is rejected.
                             case ".doc":
                                 configFilePath = savePath + @"\word\Data\ZhuanYongConfig.xml";
-                                isExistsConfig =
+                                isExistsConfig = File.Exists(configFilePath) &&
                                     XmlHelper.GetXmlAttributeValue(XDocument.Load(configFilePath).Root, "Bidder") ==
                                     TemplateFileType.当前项目.ToString();
                                 dataExportFilePath = savePath + @"\Data\ZhuanYongDataExport.xml";
@@ -264,6 +264,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         if (!isExistsConfig)
                         {
                             errorMsg = "上传的标书文件是配置标书，\r\n不允许上传配置标书！";
+                            FileHelper.DeleteFileByDirectory(new DirectoryInfo(savePath));
                             return false;
                         }
 
