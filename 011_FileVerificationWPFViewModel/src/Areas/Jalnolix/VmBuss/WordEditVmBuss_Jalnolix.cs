@@ -126,7 +126,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 {
                     // When IsInitValueByDefaultValue is set, DefaultValue replaces the computed
                     // text even if the item already has a value.
-                    StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                    StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                 }
             }
 
@@ -200,7 +200,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         WordDataTable dataTable_1 = GetDetailEvaluateTable_Jalnolix(prjFileInfo, item.Name);
                         if (dataTable_1 != null)
                         {
-                            var oldDt = StaticObj.WordTableCache.FirstOrDefault(x => x != null && x.TableName == "初步评审因素表");
+                            var oldDt = StaticObj.WordTableCache.FirstOrDefault(x => x != null && x.TableName == item.Name);
                             if (oldDt != null)
                                 StaticObj.WordTableCache.Remove(oldDt);
                             StaticObj.WordTableCache.Add(dataTable_1);
@@ -247,7 +247,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                     WordDataTable dataTable = GetDetailEvaluateTable_Jalnolix(prjFileInfo, tb.Name);
                     if (dataTable != null)
                     {
-                        var oldDt = StaticObj.WordTableCache.FirstOrDefault(x => x != null && x.TableName == "初步评审因素表");
+                        var oldDt = StaticObj.WordTableCache.FirstOrDefault(x => x != null && x.TableName == tb.Name);
                         if (oldDt != null)
                             StaticObj.WordTableCache.Remove(oldDt);
                         StaticObj.WordTableCache.Add(dataTable);
