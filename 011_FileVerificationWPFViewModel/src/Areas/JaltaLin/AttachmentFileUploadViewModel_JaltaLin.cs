@@ -172,8 +172,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
                         item.Idx = idint.ToString();
                         idint++;
                     }
-                    // The supplementary-tender flag is cleared whenever a 补招标书 row is removed.
-                    if (file.FileType == AttachmentType.补招标书)
+                    // The supplementary-tender flag is cleared when no 补招标书 row with a file remains.
+                    if (file.FileType == AttachmentType.补招标书 && !FileInfoList.Any(f => f.FileType == AttachmentType.补招标书 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         CurrentProjectInfo.IsSupplementTender = false;
                     }
