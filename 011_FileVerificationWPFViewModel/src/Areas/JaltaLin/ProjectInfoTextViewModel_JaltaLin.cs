@@ -54,9 +54,9 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
                             if (aqwfkPrjInfo != null)
                             {
                                 // When the "x" field itself changed, the base field is recomputed
-                                // from its own stored value rather than from the "x" value. A base
-                                // of 900 becomes "1000.00".
-                                aqwfkPrjInfo.Value = ((Helper.ToDecimal(aqwfkPrjInfo.Value)) / 0.9m).ToString("f2");
+                                // from the "x" value. An "x" value of 900 gives a base of
+                                // "1000.00".
+                                aqwfkPrjInfo.Value = ((Helper.ToDecimal(prjInfo.Value)) / 0.9m).ToString("f2");
                             }
                         }
                         else
@@ -83,7 +83,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
                         var aqwfkPrjInfo = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("x".ToCharArray()));
                         if (aqwfkPrjInfo != null)
                         {
-                            aqwfkPrjInfo.Value = ((Helper.ToDecimal(aqwfkPrjInfo.Value)) / 0.9m).ToString("f2");
+                            aqwfkPrjInfo.Value = ((Helper.ToDecimal(prjInfo.Value)) / 0.9m).ToString("f2");
                         }
                     }
                     else
@@ -103,10 +103,10 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin
             {
                 return;
             }
-            // If no entry matches the id, prjNumInfo is null and reading its Value throws.
+            // If no entry matches the id, prjNumInfo is null and nothing is changed.
             var prjNumInfo = ProjectEditInfo.AllProjectNumberList.Where(x => x.Id == id.ToString()).FirstOrDefault();
             var jsnlInfo = ProjectEditInfo.TechArticlesList.FirstOrDefault(x => x.Name == "技术标（120分）");
-            if (jsnlInfo != null)
+            if (jsnlInfo != null && prjNumInfo != null)
             {
                 // Value "1" adds the scoring item and sets the parent's per-item range to 1–1. Any
                 // other value removes that item and widens the range to 1–2. The total range stays
