@@ -283,6 +283,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                     // not overwritten. The original value is restored after the temp file is
                     // deleted.
                     vm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                    try
+                    {
                     var genInfo = "";
                     // isShowMsg is false, so no message boxes appear during this check run.
                     GenerateFileBegin(false, ref genInfo);
@@ -302,8 +304,12 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                         isPass = false;
                     }
 
-                    File.Delete(vm.SavePath);
-                    vm.SavePath = savePath;
+                    }
+                    finally
+                    {
+                        File.Delete(vm.SavePath);
+                        vm.SavePath = savePath;
+                    }
                 }
 
                 CurrentProjectInfo.IsNeedUpdateWord = isNeedUpdateWord;
