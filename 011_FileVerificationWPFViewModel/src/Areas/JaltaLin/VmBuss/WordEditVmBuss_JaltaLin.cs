@@ -122,7 +122,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                     // 初始化的时候是否用默认值
                     if (validateInfo.IsInitValueByDefaultValue)
                     {
-                        StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                        var defaultKey = string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName;
+                        StaticObj.WordTextFieldValueCache.AddOrUpdate(defaultKey, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                     }
                 }
             }
@@ -330,6 +331,10 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                 switch (validate.Type)
                 {
                     case "text":
+                        if (info == null)
+                        {
+                            return false;
+                        }
                         var textEditor = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
 
                         textEditor.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
