@@ -246,9 +246,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc
                     {
                         if (removeFile.FileType == AttachmentType.附件)
                         {
-                            // Cleared when any attachment row is removed, even if other attachment
-                            // rows remain.
-                            CurrentProjectInfo.IsSupplementTender = false;
+                            // Cleared only when no attachment row with an imported file remains.
+                            CurrentProjectInfo.IsSupplementTender = FileInfoList.Any(f => f.FileType == AttachmentType.附件 && !string.IsNullOrWhiteSpace(f.FileName));
                         }
                         var vm = GetVM<WordEditViewModel>();
                         var wordTables = new List<WordDataTable>();
