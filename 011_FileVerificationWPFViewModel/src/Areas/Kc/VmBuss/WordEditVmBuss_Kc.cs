@@ -134,10 +134,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                             string id = validate.Name;
                             var valueInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "NRMS_KCSHCJGFB E.10");
                             var info = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == key);
-                            // The stored list is read split on ',' but written back joined with
-                            // '、', so after one click later reads see a single item unless the
-                            // separator matches.
-                            List<string> values = valueInfo.Value == "" ? new List<string>() : valueInfo.Value.Split(',').ToList();
+                            // The stored list is read split on ',' or '、' and written back joined
+                            // with '、', so later reads see each item.
+                            List<string> values = valueInfo.Value == "" ? new List<string>() : valueInfo.Value.Split(',', '、').ToList();
 
                             if (info.Value == null) info.Value = Constants.WORD_UNCHECK;
                             // Clicking a checked box removes its name from the list and clicking
@@ -702,9 +701,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
             }
             else
             {
-                // Only the part before the first '_' is used to find the table rule, tried by
-                // WordMark, then BookMark, then Name.
-                bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split(new[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
+                // When no table rule matches the full name, only the part before the first '_'
+                // is used to find the table rule, tried by WordMark, then BookMark, then Name.
+                if (!prjFileInfo.TableValidateList.Any(t => t.WordMark == bookMarkName || t.BookMark == bookMarkName || t.Name == bookMarkName))
+                    bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split(new[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
                 var tableValidate = prjFileInfo.TableValidateList.FirstOrDefault(t => t.WordMark == bookMarkName);
                 if (tableValidate == null)
                     tableValidate = prjFileInfo.TableValidateList.FirstOrDefault(t => t.BookMark == bookMarkName);
@@ -828,15 +828,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         else if (validateInfo.Type.ToLower() == "datetime" && !string.IsNullOrEmpty(info.Value) &&
                                  DateTime.TryParse(info.Value, out var datetime))
                         {
-                            // hh is the 12-hour clock with no AM/PM mark, so 14:30 shows as
-                            // 02时30分.
-                            tqsxValue = datetime.ToString("yyyy年MM月dd日 hh时mm分");
+                            // HH is the 24-hour clock, so 14:30 shows as 14时30分.
+                            tqsxValue = datetime.ToString("yyyy年MM月dd日 HH时mm分");
                         }
                         else if (validateInfo.Type.ToLower() == "month" && !string.IsNullOrEmpty(info.Value) &&
                                  DateTime.TryParse(info.Value, out var month))
                         {
-                            // Month fields show month and day, e.g. 2024-03-05 becomes 03月05日.
-                            tqsxValue = month.ToString("MM月dd日");
+                            // Month fields show year and month, e.g. 2024-03-05 becomes 2024年03月.
+                            tqsxValue = month.ToString("yyyy年MM月");
                         }
 
                         if (string.IsNullOrEmpty(validateInfo.WordFieldName))
@@ -878,10 +877,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
             var s = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.WordFieldName == "NRMS_KCSHCJGFB E.10");
             if (s != null && !string.IsNullOrEmpty(s.Value))
             {
-                // The E.10 value is matched by substring, so a shorter option code inside a longer
-                // one also counts as present; e.g. the first check is true whenever any of the
-                // longer Rbzzzb codes is stored.
-                bool tqsx_hd = s.Value.Contains("KC_C21_17_33_CheckBox_Rbzzzb");
+                // The E.10 value is matched by substring; for the first check the longer Rbzzzb
+                // codes are taken out first so they do not count as the shorter one.
+                bool tqsx_hd = s.Value.Replace("KC_C21_17_33_CheckBox_Rbzzzbjfbd", "").Replace("KC_C21_17_33_CheckBox_Rbzzzbdmfbd", "").Replace("KC_C21_17_33_CheckBox_Rbzzzbmbbd", "").Contains("KC_C21_17_33_CheckBox_Rbzzzb");
                 content = tqsx_hd ? Constants.WORD_CHECK : Constants.WORD_UNCHECK;
                 StaticObj.WordTextFieldValueCache.AddOrUpdate(
                                                         "KC_C21_17_33_CheckBox_Rbzzzb",
