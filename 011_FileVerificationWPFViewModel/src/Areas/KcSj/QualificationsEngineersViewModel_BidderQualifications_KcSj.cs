@@ -433,6 +433,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
                 row.Remove("资质等级");
                 // "专业" was already added from QyTypeInfo, so this Add throws unless it was removed
                 // first.
+                row.Remove("专业");
                 row.Add("专业", KczyInfo);
                 row.Add("资质等级", ZyInfo);
 
@@ -528,7 +529,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
 
             if (IndustryInfo != null)
             {
-                row.Add("行业", IndustryInfo.Value);
+                row["行业"] = IndustryInfo.Value;
             }
 
             if (QyLevelInfo != null)
@@ -544,13 +545,13 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
 
             if (SpecialitiesInfo != null)
             {
-                // Add throws if "专业" is already a key, which happens when QyTypeInfo.Value is "专业"
+                // Overwrites "专业" if it is already a key, which happens when QyTypeInfo.Value is "专业"
                 // (added as a key on the line with QyTypeInfo.Value).
-                row.Add("专业", SpecialitiesInfo.Value);
+                row["专业"] = SpecialitiesInfo.Value;
             }
             else
             {
-                row.Add("专业", ZyInfo);
+                row["专业"] = ZyInfo;
             }
 
             if (projectTable.TabRows != null && projectTable.TabRows.Count > 0)
