@@ -136,9 +136,9 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         {
                             // Compatible means the linked value is empty, or one side's comma or
                             // bar separated list contains the other; for example "a|b" against "a"
-                            // passes and "c" against "a|b" is refused. && binds tighter than ||,
-                            // so an empty linked value always leads to the warning.
-                            if (string.IsNullOrEmpty(linkInfo.Value) || !linkInfo.Value.Split(',', '|').Contains(validate.LinkValue) && !validate.LinkValue.Split(',', '|').Contains(linkInfo.Value))
+                            // passes and "c" against "a|b" is refused. An empty linked value
+                            // never leads to the warning.
+                            if (!string.IsNullOrEmpty(linkInfo.Value) && !linkInfo.Value.Split(',', '|').Contains(validate.LinkValue) && !validate.LinkValue.Split(',', '|').Contains(linkInfo.Value))
                             {
                                 // Builds the warning text from the non-empty LinkValue parts
                                 // joined with " 、 ", for example "a,,b" shows as "a 、 b".
@@ -383,7 +383,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                                     // ranges in the document.
                                     if (fieldCode.Split('-')[0] == "isBidDocument")
                                     {
-                                        if (key.Split('-')[0] == "isBidDocument-X1" || key.Split('-')[0] == "isBidDocument-X2")
+                                        if (key.Trim() == "isBidDocument-X1" || key.Trim() == "isBidDocument-X2")
                                         {
                                             dic.AddOrUpdate(key.Trim(), Constants.WORD_UNCHECK);
                                             StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), Constants.WORD_UNCHECK, (oldKey, oldValue) => oldKey);
