@@ -25,14 +25,9 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 WordDataTable table = FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase.GetAttachFileTable(prjFileInfo, "");
                 FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(table);
 
-                foreach (ProjectTable projectTable in prjFileInfo.ProjectTableList)
-                {
-                    WordDataTable normalTable = FileVerification.WPF.ViewModelBase.Buss.WordeEditVmBussBase.GetNormalTable(projectTable, prjFileInfo);
-                    if (normalTable == null)
-                        continue;
-                    normalTable.IsHideTable = this.LimitVisibleTable(projectTable, prjFileInfo.ProjectInfoList);
-                    FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(normalTable);
-                }
+                // Every project table is cached once here: a Pid with a special branch goes through
+                // its own builder and any other table through GetNormalTable.
+                this.PrepareKcSjTables(prjFileInfo);
 
                 var bimYyxqdTable1 = GetBIMYyxqdTable(prjFileInfo);
                 if (bimYyxqdTable1 != null)
@@ -46,17 +41,12 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     }
                     FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTableCache.Add(bimYyxqdTable1);
                 }
-
-                // Runs after the normal tables are cached, so every project table is visited a
-                // second time here; a table whose Pid has no special branch goes through
-                // GetNormalTable again and is added once more.
-                this.PrepareKcSjTables(prjFileInfo);
             }
             else
             {
                 // The partial refresh only looks at visible project tables, while
                 // PrepareKcSjTables below filters by tableIds alone and ignores visibility.
-                foreach (ProjectTable projectTable in prjFileInfo.ProjectTableList.Where(t => t.IsVisible))
+                foreach (ProjectTable projectTable in prjFileInfo.ProjectTableList.Where(t => t.IsVisible && !tableIds.Contains(t.Id)))
                 {
                     // The table under this bookmark is not built through GetNormalTable; it is
                     // taken from GetBIMYyxqdTable and swapped in for the cached entry in the same
