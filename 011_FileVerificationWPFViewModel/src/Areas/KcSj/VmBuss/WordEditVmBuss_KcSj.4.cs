@@ -57,6 +57,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         if (validateInfo.Type == "单选框" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var selectinfo = prjFileInfo.SelectList.Where(x => x.Code == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selectinfo != null)
                             foreach (var item in selectinfo.OptionList)
                             {
                                 var key = $"{validateInfo.WordFieldName}|{item.Value}";
@@ -102,7 +103,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         // above, including a formatted date.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => validateInfo.DefaultValue);
+                            var defaultKey = string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName;
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(defaultKey, validateInfo.DefaultValue, (x, y) => validateInfo.DefaultValue);
                         }
                     }
                 }
