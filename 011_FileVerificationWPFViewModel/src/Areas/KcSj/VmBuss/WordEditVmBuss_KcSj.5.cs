@@ -90,12 +90,12 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     // i counts items from 1 and never exceeds Count inside the loop.
                     if (i <= PrimaryEvaluateInfoList.Count)
                     {
-                        MergeRowCount = PrimaryEvaluateInfoList.Any(n => n.TitleNum == item.TitleNum) ? -1 :
-                            (PrimaryEvaluateInfoList.Count(n => n.TitleNum == item.TitleNum) + 1);
-                        psysRowCount = PrimaryEvaluateInfoList.Any(n => n.PSYS == item.PSYS) ? -1 :
-                            (PrimaryEvaluateInfoList.Count(n => n.PSYS == item.PSYS) + 1);
-                        pshgRowCount = PrimaryEvaluateInfoList.Any(n => n.PSFF == item.PSFF) ? -1 :
-                            (PrimaryEvaluateInfoList.Count(n => n.PSFF == item.PSFF) + 1);
+                        MergeRowCount = PrimaryEvaluateInfoList.Take(i - 1).Any(n => n.TitleNum == item.TitleNum) ? -1 :
+                            (PrimaryEvaluateInfoList.Skip(i).Count(n => n.TitleNum == item.TitleNum) + 1);
+                        psysRowCount = PrimaryEvaluateInfoList.Take(i - 1).Any(n => n.PSYS == item.PSYS) ? -1 :
+                            (PrimaryEvaluateInfoList.Skip(i).Count(n => n.PSYS == item.PSYS) + 1);
+                        pshgRowCount = PrimaryEvaluateInfoList.Take(i - 1).Any(n => n.PSFF == item.PSFF) ? -1 :
+                            (PrimaryEvaluateInfoList.Skip(i).Count(n => n.PSFF == item.PSFF) + 1);
                     }
 
                     var Dic = new Dictionary<string, string>();
@@ -225,10 +225,10 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     {
                         // The merge count for the group column drives the Group cell. The PSYS
                         // count is shared by PSYS and both of its score limits.
-                        MergeRowCount = TechArticlesListSwb.Any(n => n.Group == item.Group) ? -1 :
-                            (TechArticlesListSwb.Count(n => n.Group == item.Group) + 1);
-                        psysRowCount = TechArticlesListSwb.Any(n => n.PSYS == item.PSYS) ? -1 :
-                            (TechArticlesListSwb.Count(n => n.PSYS == item.PSYS) + 1);
+                        MergeRowCount = TechArticlesListSwb.Take(i - 1).Any(n => n.Group == item.Group) ? -1 :
+                            (TechArticlesListSwb.Skip(i).Count(n => n.Group == item.Group) + 1);
+                        psysRowCount = TechArticlesListSwb.Take(i - 1).Any(n => n.PSYS == item.PSYS) ? -1 :
+                            (TechArticlesListSwb.Skip(i).Count(n => n.PSYS == item.PSYS) + 1);
                     }
 
                     var Dic = new Dictionary<string, string>();
