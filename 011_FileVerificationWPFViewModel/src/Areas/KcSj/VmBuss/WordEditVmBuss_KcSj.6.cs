@@ -54,8 +54,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell = new Cell();
                 cell.RowIndex = rowindex;
                 cell.ColIndex = colindex;
-                // The header cell shows the dictionary key, not the text stored as its value.
-                cell.OriginalValue = item.Key;
+                // The header cell shows the caption stored as the dictionary value.
+                cell.OriginalValue = item.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
@@ -174,7 +174,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell = new Cell();
                 cell.RowIndex = rowindex;
                 cell.ColIndex = colindex;
-                cell.OriginalValue = item.Key;
+                cell.OriginalValue = item.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
@@ -288,7 +288,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                 cell = new Cell();
                 cell.RowIndex = rowindex;
                 cell.ColIndex = colindex;
-                cell.OriginalValue = item.Key;
+                cell.OriginalValue = item.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = colswidth[colindex - 1];
