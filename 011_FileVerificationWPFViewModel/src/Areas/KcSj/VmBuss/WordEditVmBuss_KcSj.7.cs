@@ -253,7 +253,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                                     {
                                         djLevelId = prjFileInfo.SelectList.Where(v => v.tabId == "projectsegment").Select(v => v.List.Where(h => h.Id == valueList[2]).Select(h => h.Code).FirstOrDefault())?.Where(v => !string.IsNullOrEmpty(v))?.FirstOrDefault();
                                     }
-                                    else if (!string.IsNullOrEmpty(valueList[3]))
+                                    else if (!string.IsNullOrEmpty(valueList.ElementAtOrDefault(3)))
                                     {
                                         // With more than eight values, position 7 is looked up in
                                         // "huoshenLevelCode" in place of position 3. Position 3
@@ -270,12 +270,12 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                                                             h.Id == valueList[3]).Select(h => h.Code).FirstOrDefault()).Where(v => !string.IsNullOrEmpty(v))?.FirstOrDefault();
                                         }
                                     }
-                                    else if (!string.IsNullOrEmpty(valueList[4]))
+                                    else if (!string.IsNullOrEmpty(valueList.ElementAtOrDefault(4)))
                                     {
                                         djLevelId = prjFileInfo.SelectList.Where(v => v.tabId == "retainingTypeCode").Select(v => v.List.Where(h =>
                                                             h.Id == valueList[4]).Select(h => h.Code).FirstOrDefault()).Where(v => !string.IsNullOrEmpty(v))?.FirstOrDefault();
                                     }
-                                    else if (!string.IsNullOrEmpty(valueList[5]))
+                                    else if (!string.IsNullOrEmpty(valueList.ElementAtOrDefault(5)))
                                     {
                                         djLevelId = prjFileInfo.SelectList.Where(v => v.tabId == "tunnelTypeCode").Select(v => v.List.Where(h =>
                                                             h.Id == valueList[5]).Select(h => h.Code).FirstOrDefault()).Where(v => !string.IsNullOrEmpty(v))?.FirstOrDefault();
@@ -295,11 +295,11 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                                          valueList[0],
                                          valueList[1],
                                          valueList[2],
-                                         valueList[7],
-                                         valueList[3],
-                                         valueList[4],
-                                         valueList[5],
-                                         valueList[6],
+                                         valueList.ElementAtOrDefault(7),
+                                         valueList.ElementAtOrDefault(3),
+                                         valueList.ElementAtOrDefault(4),
+                                         valueList.ElementAtOrDefault(5),
+                                         valueList.ElementAtOrDefault(6),
                                         existsDjLevel ? "" : "（级）");
 
                                     StringBd += bdStr + Environment.NewLine;
