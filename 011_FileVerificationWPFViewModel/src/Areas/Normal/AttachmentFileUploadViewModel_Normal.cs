@@ -197,9 +197,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal
 
                     if (row.FileType == AttachmentType.其他补疏资料)
                     {
-                        // The supplement flag is cleared when any supplementary row is deleted,
-                        // even if another supplementary row remains.
-                        CurrentProjectInfo.IsSupplementTender = false;
+                        // The supplement flag stays set only while another supplementary row
+                        // still has a file attached.
+                        CurrentProjectInfo.IsSupplementTender = FileInfoList.Any(x => x.FileType == AttachmentType.其他补疏资料 && !string.IsNullOrWhiteSpace(x.FileName));
                     }
 
                     // 删除完成后，刷新word  投标文件 word 缺失清单表格
