@@ -406,7 +406,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                         bool visible = false;
                         // An unparsable visible value leaves the result false.
                         Boolean.TryParse(node.Attributes["visible"].Value, out visible);
-                        item.IsHide = visible;
+                        item.IsHide = !visible;
                     }
                 }
             }
