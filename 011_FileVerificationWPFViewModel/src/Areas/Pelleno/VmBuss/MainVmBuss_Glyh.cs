@@ -239,7 +239,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                             // Word files are accepted only when the embedded config's TenderNumber
                             // attribute equals the 招标函 template type; any other Word file fails
                             // the check and is reported as unsupported.
-                            isValidFile = XmlHelper.GetXmlAttributeValue(XDocument.Load(oldConfigPath).Root, "TenderNumber") == TemplateFileType.招标函.ToString();
+                            isValidFile = File.Exists(oldConfigPath) && XmlHelper.GetXmlAttributeValue(XDocument.Load(oldConfigPath).Root, "TenderNumber") == TemplateFileType.招标函.ToString();
                             hmgrReusePath = unZipTempPath + "\\组卷复用\\项目复用.ProjReuse";
                         }
                         else if (ext == ".projreuse")
