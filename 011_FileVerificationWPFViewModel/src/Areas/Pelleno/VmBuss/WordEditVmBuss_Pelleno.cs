@@ -682,7 +682,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                 }
 
                                 //联动显示：由于改变任何一个值都可以触发标签的隐藏/显示，所以之前写的改变字符的隐藏显示的情况已经包含在此隐藏/显示方法中，只需要执行此方法即可
-                                LinkValueChanged(prjFileInfo, values[0], values[1], dictionary);
+                                LinkValueChanged(prjFileInfo, values[0], info.Value, dictionary);
                                 wordEditView.UpdateWordFieldText(prjFileInfo, dictionary);
                                 return true;
                             }
