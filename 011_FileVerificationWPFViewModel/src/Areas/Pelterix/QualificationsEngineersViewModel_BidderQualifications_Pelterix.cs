@@ -269,6 +269,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ChangedType2()
         {
+            if (QyTypeInfo == null)
+            {
+                return;
+            }
             SpecialitiesVisibility = Visibility.Visible;
             var selectInfo = CurrentProjectInfo.SelectList.FirstOrDefault(a => a.Id == QyTypeInfo.LevelId);
 
