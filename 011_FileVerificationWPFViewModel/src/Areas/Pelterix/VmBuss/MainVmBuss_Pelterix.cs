@@ -166,7 +166,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                             isTenderData = XmlHelper.GetXmlAttributeValue(XDocument.Load(xmlPath).Root, "FormType") == TemplateFileType.pelterix.ToString();
                             folderPath2 = savePath + "\\CompanyFiles";
                         }
-                        else if (fileExtName == ".xml") { isTenderData = true; folderPath = Directory.GetFiles(savePath + "\\Company").Where(x => x.ToLower().EndsWith(".Fixed")).FirstOrDefault(); }//工程资质部导出的XML
+                        else if (fileExtName == ".xml") { isTenderData = true; folderPath = Directory.GetFiles(savePath + "\\Company").Where(x => x.ToLower().EndsWith(".fixed")).FirstOrDefault(); }//工程资质部导出的XML
                         if (!isTenderData)
                         {
                             errorMsg = "请导入正确的数据文件！";
@@ -443,7 +443,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 {
                     // The four flags passed to GetZzContent select which part of the table content
                     // the summary is built from.
-                    var value = Env_Pelterix.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "T_new_54", true, true, false, false);
+                    var value = Env_Pelterix.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "T_new_53", true, true, false, false);
                     prjNumInfo.Value = value;
                 }
                 editPrjInfoIds.Add(Constants.FieldYJBQ_YJYLB_GC);
