@@ -269,9 +269,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
             else
             {
                 //动态Word表格会使用书签名作为表格名称，使用下划线标记，导致在匹配的时候会有BUG，因此在使用时需要把下划线后面的内容删除掉
-                bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split(new[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
-
                 string bm = bookMarkName;
+
+                bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split(new[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
                 switch (bm)
                 {
                     case "安排_投标函格式":
@@ -388,7 +388,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 WordTablesViewModel vvvmm = ViewModelExtensions.GetNewVM<WordTablesViewModel>();
                 ProjectEditInfo fileInfoEditt = prjFileInfo.GetEditInfo(true);
 
-                switch (bookMarkName)
+                switch (bm)
                 {
                     case "金华评审专家姓名表格_1":
                     case "金华评审专家签名表格_1":
