@@ -19,9 +19,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 	{
 		/// <summary>
 		/// Empties the rows of the two project-management response tables when their e-mail setting
-		/// does not hold the expected value, and returns true if any table was emptied. It assumes
-		/// each e-mail entry is present, since the FirstOrDefault result is read without a null
-		/// check.
+		/// does not hold the expected value, and returns true if any table was emptied. A missing
+		/// e-mail entry counts as not holding the expected value.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool LimitVisibleTable(ProjectTable tb, ThreadSafeObservableCollection<ProjectNumberInfo> projectInfoList)
@@ -33,7 +32,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 			if (tb.Id == TaskFileName.项目基本信息_投标书附录.A_工程名称_项目管理_投标响应1)
 			{
 				var email8 = projectInfoList.FirstOrDefault(p => p.Id == Projectdata.投标邮箱8);
-                if (email8.Value != XMNumber.ZalnoRiojt43875bd9c15a24b6ea73c0a624cd7d2c)
+                if (email8?.Value != XMNumber.ZalnoRiojt43875bd9c15a24b6ea73c0a624cd7d2c)
 				{
 					// Rows are cleared in place rather than replaced when a collection exists, so
 					// anything bound to the existing collection sees the rows disappear.
@@ -47,7 +46,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 			if (tb.Id == TaskFileName.项目基本信息_投标书附录.A_工程名称_项目管理_投标响应2)
 			{
 				var email2 = projectInfoList.FirstOrDefault(p => p.Id == Projectdata.投标邮箱2);
-                if (email2.Value != XMNumber.ZalnoRiojt43875bd9c15a24b6ea73c0a624cd7d2c)
+                if (email2?.Value != XMNumber.ZalnoRiojt43875bd9c15a24b6ea73c0a624cd7d2c)
 				{
 					if (tb.TabRows == null)
 						tb.TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>();
