@@ -172,6 +172,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 if (valueList.Count >= 3)
                                 {
                                     string newRowstr = "";
+                                    while (valueList.Count < 7) valueList.Add("");
                                     var djLevelId = "";
                                     if (!string.IsNullOrEmpty(valueList[2]))
                                     {
