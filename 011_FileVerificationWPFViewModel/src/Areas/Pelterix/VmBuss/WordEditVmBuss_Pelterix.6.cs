@@ -80,7 +80,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     var num4 = 1;
                     if (inde <= primaryEvaluateList.Count())
                     {
-                        if (primaryEvaluateList.Any((x) =>
+                        if (primaryEvaluateList.Take(inde - 1).Any((x) =>
                         {
                             return x.TitleNum == itemRow.TitleNum;
                         }))
@@ -95,7 +95,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 return x.TitleNum == itemRow.TitleNum;
                             });
                         }
-                        if (primaryEvaluateList.Any((x) =>
+                        if (primaryEvaluateList.Take(inde - 1).Any((x) =>
                         {
                             return x.Content == itemRow.Content;
                         }))
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                                 return x.Content == itemRow.Content;
                             });
                         }
-                        if (primaryEvaluateList.Any((x) =>
+                        if (primaryEvaluateList.Take(inde - 1).Any((x) =>
                         {
                             return x.PSFF == itemRow.PSFF;
                         }))
@@ -124,7 +124,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                             });
                         }
 
-                        if (primaryEvaluateList.Any((x) =>
+                        if (primaryEvaluateList.Take(inde - 1).Any((x) =>
                         {
                             return x.PSYS == itemRow.PSYS;
                         }))
@@ -242,6 +242,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     // rowIndex only moves forward once a row's cells are built, so every cell in a
                     // row shares one index.
                     rowIndex++;
+                    inde++;
 
                 }
             }
@@ -342,7 +343,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     // cell to leave out. Example: recordCount -1 gives a RowSpan of -2, which is
                     // skipped.
                     var recordCount = 0;
-                    if (primaryEvaTable.Any((x) =>
+                    if (primaryEvaTable.TakeWhile((y) => !ReferenceEquals(y, itemRow)).Any((x) =>
                     {
 
                         return x.TabRows["TitleNum"].Value == itemRow.TabRows["TitleNum"].Value;
