@@ -270,7 +270,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                     checkboxValue = WORD_UNCHECK;
                 }
                 wordValues.AddOrUpdate(field, checkboxValue);
-                WordCheckBoxValueCache.AddOrUpdate(field, linkValue, (x, y) => y = checkboxValue);
+                WordCheckBoxValueCache.AddOrUpdate(field, checkboxValue, (x, y) => y = checkboxValue);
             }
             #endregion
             // Linked values are reported before the view is redrawn, and the text cache is updated
