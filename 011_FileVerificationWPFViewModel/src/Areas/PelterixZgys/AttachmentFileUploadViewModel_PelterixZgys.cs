@@ -40,7 +40,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
             bool isDelete = true;
             if (fileInfo != null)
             {
-                string filter = fileInfo.FileType.ToString() + "Excel文件(xlsx,xls)|*.xlsx;*.xls";
+                string filter = fileInfo.FileType.ToString() + "PDF文件(pdf)|*.pdf|Excel文件(xlsx,xls)|*.xlsx;*.xls";
                 string fileName = MessageBoxService.ShowOpenFileDialog(filter);
                 if (fileName.Length == 0)
                 {
@@ -144,9 +144,10 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
                         item.Idx = num.ToString();
                         num++;
                     }
-                    // Deleting any 其他附件 row clears IsSupplementTender, even if other rows of that
-                    // type remain.
-                    if (file.FileType == AttachmentType.其他附件)
+                    // Deleting a 其他附件 row clears IsSupplementTender only when no other uploaded
+                    // row of that type remains.
+                    if (file.FileType == AttachmentType.其他附件
+                        && !FileInfoList.Any(f => f.FileType == AttachmentType.其他附件 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         CurrentProjectInfo.IsSupplementTender = false;
                     }
