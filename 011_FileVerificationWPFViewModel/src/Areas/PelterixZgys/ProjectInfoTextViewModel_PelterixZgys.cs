@@ -79,12 +79,12 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
 						// updates its "Rate" partner, so either side of the pair can be edited.
 						if (prjInfo.WordFieldName.EndsWith("Rate"))
 						{
-							var value = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("Rate".ToCharArray()));
+							var value = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "Rate".Length));
 							if (value != null)
 							{
-								// The base value is divided by 0.9 and shown as a percent, e.g.
+								// The rate value is divided by 0.9 and shown as a percent, e.g.
 								// 0.45 / 0.9 = 0.5, shown as 50%.
-								value.Value = (Helper.ToDecimal(value.Value) / 0.9M).ToString("P");
+								value.Value = (Helper.ToDecimal(prjInfo.Value) / 0.9M).ToString("P");
 							}
 						}
 						else
@@ -107,10 +107,10 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
 				{
 					if (prjInfo.WordFieldName.EndsWith("Rate"))
 					{
-						var value = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("Rate".ToCharArray()));
+						var value = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "Rate".Length));
 						if (value != null)
 						{
-							value.Value = (Helper.ToDecimal(value.Value) / 0.9M).ToString("P");
+							value.Value = (Helper.ToDecimal(prjInfo.Value) / 0.9M).ToString("P");
 						}
 					}
 					else
