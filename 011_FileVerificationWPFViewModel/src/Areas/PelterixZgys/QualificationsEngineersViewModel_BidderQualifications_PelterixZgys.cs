@@ -288,10 +288,14 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
         }
 
         /// <summary>
-        /// Unlike QyType1, this has no guard on QyTypeInfo and dereferences it directly.
+        /// Like QyType1, this does nothing while no type is chosen.
         /// </summary>
         void QyType3()
         {
+            if (QyTypeInfo == null)
+            {
+                return;
+            }
             SpecialitiesVisibility = Visibility.Visible;
             SelectInfo currentSelectInfo = CurrentProjectInfo.SelectList.FirstOrDefault(a => a.Id == QyTypeInfo.LevelId);
             if (currentSelectInfo != null)
