@@ -78,8 +78,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 ThreadSafeObservableCollection<CheckAndVerifyFileInfo> ChcekAndVerifyFileList = new ThreadSafeObservableCollection<CheckAndVerifyFileInfo>();
 
                 isPass = true;
-                // The date rules below add failed rows without clearing isPass, so the later
-                // package build checks the rows themselves through notPassFile.
+                // The date rules below add failed rows; isPass is updated from the rows once
+                // they have all run.
                 isPass &= CheckAndVerifyFileInfoList.All(x => x.CheckResult != "不通过");
                 ChcekAndVerifyFileList.AddRange(CheckAndVerifyFileInfoList);
 
@@ -166,11 +166,11 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 // skips that rule instead of failing it.
                 if (d4.HasValue && d2.HasValue)
                 {
-                    // The receive end date must fall at least 4 days after the review end date.
-                    // Example: review end of the 1st with receive end of the 4th fails, while the
+                    // The review end date must fall at least 4 days after the receive end date.
+                    // Example: receive end of the 1st with review end of the 4th fails, while the
                     // 5th passes. Only the lower bound is checked, even though the message gives a
                     // 4 to 30 day range.
-                    if (d2.Value < d4.Value.AddDays(4) )
+                    if (d4.Value < d2.Value.AddDays(4) )
                     {
                         ChcekAndVerifyFileList.Add(new CheckAndVerifyFileInfo()
                         {
@@ -239,6 +239,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 }
 
 
+                isPass &= ChcekAndVerifyFileList.All(x => x.CheckResult != "不通过");
                 //生成标书
                 if (isCheckBuildFile)
                 {
