@@ -112,7 +112,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                     // so the default wins over the stored value.
                     if (validateInfo.IsInitValueByDefaultValue)
                     {
-                        StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                        StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                     }
                 }
             }
@@ -567,7 +567,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                     checkboxValue = Constants.WORD_UNCHECK;
                                 }
                                 Helper.AddOrUpdate(keyValues, item, checkboxValue);
-                                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, value, (x, y) => { return y = checkboxValue; });
+                                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => { return y = checkboxValue; });
                             }
                             LinkValueChanged(prjFileInfo, i.WordFieldName, value, keyValues);
                             wordEditView.UpdateWordFieldText(prjFileInfo, keyValues);
