@@ -122,7 +122,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys
 
                 // The 其他单位 option is added into the shared configured list itself, not a copy; the
                 // Any test keeps repeated Init calls from adding it more than once.
-                if (!selectInfo.OptionList.Any(x => x.Value == "其他单位"))
+                if (selectInfo != null && !selectInfo.OptionList.Any(x => x.Value == "其他单位"))
                 {
                     selectInfo.OptionList.Add(new OptionInfo() { Idx = 4, Value = "其他单位" });
                 }
