@@ -317,9 +317,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
                 }
                 else
                 {
-                    // This live branch clears CHQSMC in ProjectEditInfo, not in the current
-                    // project info that the "1" branch wrote to.
-                    var prjInfo = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "CHQSMC");
+                    // This live branch clears CHQSMC in the current project info, the same
+                    // place the "1" branch wrote to.
+                    var prjInfo = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == "CHQSMC");
                     if (prjInfo != null)
                     {
                         prjInfo.Value = "";
