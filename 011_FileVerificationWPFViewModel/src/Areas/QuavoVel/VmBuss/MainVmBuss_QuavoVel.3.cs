@@ -84,7 +84,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                     // extension ends in "-1", for example "abc-1.xml". If none
                                     // matches, parserFileName stays null and the parser branch
                                     // further down is skipped.
-                                    parserFileName = Directory.GetFiles(tempOutputPath + "\\ZbJsonList\\").Where(p => Path.GetFileNameWithoutExtension(p).EndsWith("-1")).FirstOrDefault();//获取zip中自动化解析产物
+                                    parserFileName = Directory.Exists(tempOutputPath + "\\ZbJsonList\\") ? Directory.GetFiles(tempOutputPath + "\\ZbJsonList\\").Where(p => Path.GetFileNameWithoutExtension(p).EndsWith("-1")).FirstOrDefault() : null;//获取zip中自动化解析产物
                                     break;
                                 }
                             case ".zip2":
