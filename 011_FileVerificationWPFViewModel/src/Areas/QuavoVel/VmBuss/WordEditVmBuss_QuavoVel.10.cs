@@ -86,9 +86,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 else
                 {
                     string wordValue = string.IsNullOrWhiteSpace(i.Value) ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(i.WordFieldName) : i.Value;
-                    // The predicate compares each item's field name with its own map lookup, so
-                    // the match does not depend on the item being edited.
-                    var exInfo = prjInfoTextVm.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == x.WordFieldName.GetValueOrDefault(Env_QuavoVel.ProjectNumberParentAndChildFieldMaps));
+                    // The predicate looks up the edited field in the parent/child map and matches
+                    // the linked field it names.
+                    var exInfo = prjInfoTextVm.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == i.WordFieldName.GetValueOrDefault(Env_QuavoVel.ProjectNumberParentAndChildFieldMaps));
                     if (exInfo != null)
                     {
                         Helper.AddOrUpdate(dicandClayer, fieldRangeText, wordValue);
@@ -245,7 +245,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 //i.Value是控件选中值，wordValue是控件填入值
                 string wordValue = string.IsNullOrWhiteSpace(i.Value) ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(i.WordFieldName) : i.Value;
                 Helper.AddOrUpdate(dicandClayer, fieldRangeText, wordValue);
-                var exInfo = prjInfoTextVm.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == x.WordFieldName.GetValueOrDefault(Env_QuavoVel.ProjectNumberParentAndChildFieldMaps));
+                var exInfo = prjInfoTextVm.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == i.WordFieldName.GetValueOrDefault(Env_QuavoVel.ProjectNumberParentAndChildFieldMaps));
                 if (exInfo != null)
                 {
                     Helper.AddOrUpdate(dicandClayer, exInfo.WordFieldName, exInfo.Value);
