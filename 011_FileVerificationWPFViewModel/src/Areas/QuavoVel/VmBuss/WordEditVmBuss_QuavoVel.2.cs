@@ -32,7 +32,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 			{
 				text = Common.Helper.TrimAll(text);
 			}
-			WordTextFieldValueCache.TryAdd("#payedu", text);
+			WordTextFieldValueCache.AddOrUpdate("#payedu", text, (string v1, string v2) => text);
 			IEnumerable<ProjectNumberInfo> enumerable;
 			if (ids != null)
 			{
@@ -128,7 +128,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 				// A default marked as the initial value replaces whatever was entered.
 				if (validateInfo.IsInitValueByDefaultValue)
 				{
-					WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (string v1, string v2) => validateInfo.DefaultValue);
+					WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (string v1, string v2) => validateInfo.DefaultValue);
 				}
 			}
 			string content = Env_QuavoVel.GetZzContent(prjFileInfo, prjFileInfo.ProjectTableList, "6", true);
