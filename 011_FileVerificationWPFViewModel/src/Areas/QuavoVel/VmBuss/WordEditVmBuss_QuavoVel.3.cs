@@ -203,7 +203,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             {
 
                 // 评标办法前附表
-                if (tb.Name == "评判" || tb.Name == "技术评分")
+                if (tb.Name == "评标办法前附表")
                 {
                     var table = GetDetailJsbEvaluateTable_QuavoVel(prjFileInfo);
                     if (table != null)
