@@ -443,7 +443,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                 var content = string.Empty;
                                 // The code is split into "name-option" on '-'. For example, "x-1"
                                 // gives values[0]="x" and values[1]="1". A code without '-' has
-                                // length 1, and values[1] at line 492 then throws.
+                                // length 1 and is handled as a single box.
                                 var values = fieldCode.Split('-');
 
                                 #region prepare filed value data
@@ -612,7 +612,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                 }
                                 // Linked fields are updated last, so they see the value already
                                 // changed above.
-                                LinkValueChanged(prjFileInfo, values[0], values[1], tempDict1);
+                                LinkValueChanged(prjFileInfo, values[0], values.Length > 1 ? values[1] : info.Value, tempDict1);
                                 if (validate.WordFieldName == "bid_bh")
                                 {
                                     // The batch gets the BidderValue of the first entry whose
