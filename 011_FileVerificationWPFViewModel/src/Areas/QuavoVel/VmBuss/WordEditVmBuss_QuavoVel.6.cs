@@ -199,11 +199,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         break;
                                     case "是否为强制项":
-                                        if (!istrue)
+                                        if (istrue)
                                         {
                                             // The "是否为强制项" key is removed whenever istrue is
-                                            // false, so this branch is reached only in forced-item
-                                            // mode, where the cell is left blank.
+                                            // false, so this case is reached only in forced-item
+                                            // mode, where the score text is written.
                                             cell.OriginalValue = titleItemLv3.MaxAndMinScore + "（强制项）";
                                         }
                                         else {
