@@ -54,8 +54,17 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
             cell = new Cell();
             cell.RowIndex = rowIndex;
             cell.ColIndex = colIndex;
-            cell.ColSpan = 1;
             cell.OriginalValue = "投标人名称";
+            cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
+            cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
+            cell.Style.Width = move[colIndex - 1];
+            row.Cells.Add(cell);
+
+            colIndex = 3;
+            cell = new Cell();
+            cell.RowIndex = rowIndex;
+            cell.ColIndex = colIndex;
+            cell.OriginalValue = "投标保证金(元)";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             cell.Style.Width = move[colIndex - 1];
@@ -84,6 +93,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                 foreach (var itemRow in primaryEvaTable)
                 {
                     colIndex = 1;
+                    row = new Row();
                     // All cells built from itemRow use this row index, including the start of any
                     // merge.
                     int start = rowIndex;//开始的行序
