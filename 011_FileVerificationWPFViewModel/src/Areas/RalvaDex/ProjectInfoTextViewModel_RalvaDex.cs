@@ -126,7 +126,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex
                         // and sets it to base * 0.9.
                         if (prjInfo.WordFieldName.EndsWith("_yxnx"))//有效年限
                         {
-                            var extCostInfo = this.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("_yxnx".ToCharArray()));
+                            var extCostInfo = this.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "_yxnx".Length));
 
                             if (extCostInfo != null)
                                 extCostInfo.Value =
@@ -155,7 +155,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex
                     {
                         var extCostInfo =
                             ProjectEditInfo.AllProjectNumberList.FirstOrDefault(
-                                x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("_yxnx".ToCharArray()));
+                                x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "_yxnx".Length));
                         if (extCostInfo != null)
                             extCostInfo.Value =
                                 ((prjInfo.Value.ToDecimal()/0.9M).ToString("f2"));
@@ -182,7 +182,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex
         public void PbbfChange(string pbbfId, bool liveUpdate = false)
         {
             var tabProInfos = CurrentProjectInfo.XElementConfig.Element("TabProInfos")?.Elements("TabProInfo");
-            var edt_sfbfx = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.Id == pbbfId).Value;
+            var edt_sfbfx = ProjectEditInfo?.AllProjectNumberList.FirstOrDefault(x => x.Id == pbbfId)?.Value;
             if (tabProInfos != null)
             {
                 if (liveUpdate)
