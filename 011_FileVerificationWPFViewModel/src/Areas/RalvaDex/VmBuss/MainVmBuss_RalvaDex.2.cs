@@ -28,7 +28,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
 
             if (item != null)
             {
-                file.IsSupplementTender = item.Value == "[否]";
+                file.IsSupplementTender = item.Value == Constants.WORD_YES;
             }
 
             #endregion 是否补充标
