@@ -144,7 +144,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                 ProjectReuseManager.ProjectInfoCmpt(sourcePrjInfos, allValidInfo, validDoc);
                                 ProjectReuseManager.ProjectTableFieldCmpt(sourceTables, validDoc, true);
                             }
-                            else if(!string.IsNullOrEmpty(tableValidateFilePath))
+                            else if(!string.IsNullOrEmpty(tableValidateFilePath) && File.Exists(tableValidateFilePath))
                             {
                                 ProjectInfoManager.GetAllModel(tableValidateFilePath, sourcePrjInfos);
 
