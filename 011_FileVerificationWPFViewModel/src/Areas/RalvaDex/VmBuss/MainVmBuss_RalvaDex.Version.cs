@@ -180,7 +180,10 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         if (tempProjectNumberInfo1 != null)
                         {
                             var tempProjectNumberInfo2 = tempProjectNumberInfo1.TabRows.FirstOrDefault(t => t.Key == "投标人地址");
-                            tempProjectNumberInfo2.Value.Value = "财力资料*";
+                            if (tempProjectNumberInfo2.Value != null)
+                            {
+                                tempProjectNumberInfo2.Value.Value = "财力资料*";
+                            }
                         }
                     }
                 }
@@ -236,8 +239,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         if (proSPNumberInfo != null)
                         {
                             var ss = proSPNumberInfo.TabRows.FirstOrDefault(t => t.Value.Key == "财力资料和完工工程履历*");
-                            ss.Value.Value = "财力资料*";
-                            isUpdate = true;
+                            if (ss.Value != null)
+                            {
+                                ss.Value.Value = "财力资料*";
+                                isUpdate = true;
+                            }
                         }
                     }
                 }
