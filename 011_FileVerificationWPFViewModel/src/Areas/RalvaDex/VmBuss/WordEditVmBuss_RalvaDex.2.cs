@@ -160,7 +160,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                             //关联带出值
                             if (info_validate.IsInitValueByDefaultValue)
                             {
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(info_validate.WordFieldName, info_validate.DefaultValue, (key, value2) =>
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(info_validate.WordFieldName) ? (info_validate.Code ?? info.Name) : info_validate.WordFieldName, info_validate.DefaultValue, (key, value2) =>
                                 {
                                     return info_validate.DefaultValue;
                                 });
