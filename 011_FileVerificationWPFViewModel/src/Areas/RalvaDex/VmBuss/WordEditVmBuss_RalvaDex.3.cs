@@ -210,6 +210,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         var doc = GetMainSumTable(prjFileInfo);
                         if (doc != null)
                         {
+                            var oldtb = StaticObj.WordTableCache.FirstOrDefault(p => p.Name == Define.汇总列表名称);
+                            if (oldtb != null)
+                            {
+                                StaticObj.WordTableCache.Remove(oldtb);
+                            }
                             StaticObj.WordTableCache.Add(doc);
                         }
                         continue;
