@@ -160,7 +160,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         if (dialogResult == true)
                         {
                             var content = Env_RalvaDex.GetContent(prjFileInfo.ProjectTableList, Constants.SpecType_FR_DaiBi_Tb_Sign);
-                            prjFileInfo.ProjectInfoList.FirstOrDefault(o => o.WordFieldName == Constants.ProjectCodeDefault).Value = content;   //【自动更新项目编号】
+                            var projectCodeEntry = prjFileInfo.ProjectInfoList.FirstOrDefault(o => o.WordFieldName == Constants.ProjectCodeDefault);
+                            if (projectCodeEntry != null)
+                            {
+                                projectCodeEntry.Value = content;   //【自动更新项目编号】
+                            }
 
                             PrepareWordFieldText(prjFileInfo, null);
                             wordPath = prjFileInfo.BaseDir + currentDocUrl;
@@ -529,12 +533,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                         // uncheck value.
                                         fieldValues.AddOrUpdate(fieldRangeText.Trim(), info.Value == Constants.CHECK_BOX_CHECK_VALUE ?
                                             Constants.WORD_CHECK : Constants.WORD_UNCHECK);
-                                        // The update delegate returns the old value, so a range
-                                        // already in the cache keeps its cached glyph. Only a
-                                        // first-time entry takes the new one, while fieldValues
-                                        // above always carries the new glyph to the document.
+                                        // The cache takes the same new glyph that fieldValues
+                                        // above carries to the document, whether or not the range
+                                        // is already cached.
                                         StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == Constants.CHECK_BOX_CHECK_VALUE ?
-                                            Constants.WORD_CHECK : Constants.WORD_UNCHECK, (k, v) => v);
+                                            Constants.WORD_CHECK : Constants.WORD_UNCHECK, (k, v) => info.Value == Constants.CHECK_BOX_CHECK_VALUE ?
+                                            Constants.WORD_CHECK : Constants.WORD_UNCHECK);
                                         isCheckChange = true;
                                     }
                                     else if (values[1] == Constants.CHECK_BOX_UNCHECK_VALUE)
@@ -550,7 +554,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                         // value is the uncheck value. That is why the glyph test
                                         // is inverted compared with the checked branch.
                                         fieldValues.AddOrUpdate(fieldRangeText.Trim(), info.Value == Constants.CHECK_BOX_UNCHECK_VALUE ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == Constants.CHECK_BOX_UNCHECK_VALUE ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (k, v) => v);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(), info.Value == Constants.CHECK_BOX_UNCHECK_VALUE ? Constants.WORD_CHECK : Constants.WORD_UNCHECK, (k, v) => info.Value == Constants.CHECK_BOX_UNCHECK_VALUE ? Constants.WORD_CHECK : Constants.WORD_UNCHECK);
                                         isCheckChange = true;
                                     }
                                 }
@@ -600,7 +604,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                             // equals the bare name.
                                             content = fieldRange.Split(new char[] { '-' })[1] == info.Value ? Constants.WORD_CHECK : Constants.WORD_UNCHECK;
                                             fieldValues.AddOrUpdate(fieldRange, content);
-                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRange, content, (k, v) => v);
+                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRange, content, (k, v) => content);
                                         }
                                         // When this field stops being checked, the dependent list
                                         // check boxes are forced to unchecked. Both the pending
@@ -624,7 +628,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                             if (fieldRange == Constants.SpecType_NbvMain_TableAll_Listxx3)
                                             {
                                                 var content_pjbhg = Env_RalvaDex.GetContent(prjFileInfo.ProjectTableList, Constants.SpecType_FR_DaiBi_Tb_Sign);
-                                                prjFileInfo.ProjectInfoList.FirstOrDefault(o => o.WordFieldName == Constants.ProjectCodeDefault).Value = content_pjbhg;   //【自动更新项目编号】
+                                                var projectCodeEntry = prjFileInfo.ProjectInfoList.FirstOrDefault(o => o.WordFieldName == Constants.ProjectCodeDefault);
+                                                if (projectCodeEntry != null)
+                                                {
+                                                    projectCodeEntry.Value = content_pjbhg;   //【自动更新项目编号】
+                                                }
                                                 fieldValues.AddOrUpdate(Constants.SpecType_FR_DaiBi_Tb_Sign, Constants.SpecType_NbvMain_TableAll_Title);
                                                 var projectTable = prjFileInfo.ProjectTableList.FirstOrDefault(os => os.Name == Constants.SpecType_NbvMain_TableAll);
                                                 // Only a table that exists and has rows is cleared
@@ -656,7 +664,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                                 // Linked fields react to the name and option of the clicked code.
                                 // Their changes are added to fieldValues, so they are written in
                                 // the same document update at the end.
-                                LinkValueChanged(prjFileInfo, values[0], values[1], fieldValues);
+                                LinkValueChanged(prjFileInfo, values[0], values.Length > 1 ? values[1] : Constants.CHECK_BOX_CHECK_VALUE, fieldValues);
                                 // For these fields, the two RZFW boxes are set from the respondent
                                 // content that is chosen by the value of the Z51 field. That
                                 // content is compared with the TB9 and TB09 constants. Anything
