@@ -249,7 +249,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 else
                     checkboxValue = Constants.WORD_UNCHECK;
                 dic.AddOrUpdate(checkBoxText, checkboxValue);
-                StaticObj.WordCheckBoxValueCache.AddOrUpdate(checkBoxText, linkValue, (x, y) => y = checkboxValue);
+                StaticObj.WordCheckBoxValueCache.AddOrUpdate(checkBoxText, checkboxValue, (x, y) => y = checkboxValue);
             }
             // LinkValueChanged gets the dictionary after the checkbox states are added, so
             // anything it adds is written in the same update call below.
