@@ -637,7 +637,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
             }
 
             //中标价招标限价上限扣分说明修改
-            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "5.69", false))
+            if (FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "5.69", false) &&
+                FormatHelper.SortIdxCompare("5.70",prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false))
             {
                 var zbjKeyScoreInfo =
                     prjFileInfo.PrimaryEvaluateInfoList.FirstOrDefault(x => x.TitleNum == "5.1.商务因素扣分及废标项");
