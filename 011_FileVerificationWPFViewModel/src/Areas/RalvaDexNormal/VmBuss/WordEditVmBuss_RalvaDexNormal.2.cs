@@ -245,6 +245,10 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 {
                     case "text":
                         {
+                            if (info == null)
+                            {
+                                return false;
+                            }
                             WordTextEditViewModel vmInfoEdit = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             vmInfoEdit.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             if (WindowManager.ShowDialog(vmInfoEdit) == true)
@@ -539,7 +543,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                                 if (item == Constants.WORD_FILED_TBJ_GSFZRSFYRZ)
                                                 {
                                                     var projectNumber = Env_RalvaDexNormal.GetContent(prjFileInfo.ProjectTableList, "投标函");
-                                                    prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == "项目编号").Value = projectNumber;
+                                                    var numberInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.Name == "项目编号");
+                                                    if (numberInfo != null)
+                                                    {
+                                                        numberInfo.Value = projectNumber;
+                                                    }
                                                     Helper.AddOrUpdate(upddateValues, "投标函", Constants.WORD_FILED_BID);
 
                                                     var table = prjFileInfo.ProjectTableList.FirstOrDefault(x => x.TableName == "关键岗位履历表" && x.TabRows.Count > 0);
