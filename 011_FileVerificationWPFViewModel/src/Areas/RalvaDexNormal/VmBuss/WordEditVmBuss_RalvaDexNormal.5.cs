@@ -151,7 +151,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             // A matching row with the same pair of values sets -1. Further down
                             // that becomes RowSpan -2, and the judge cell is then skipped as
                             // already covered by a merge.
-                            if (tab.TabRows.Any(x => x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_PSYS].Value == currentPsys && x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_IDX].Value == currentIdx))
+                            if (tab.TabRows.TakeWhile(x => !ReferenceEquals(x, rowInfo)).Any(x => x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_PSYS].Value == currentPsys && x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_IDX].Value == currentIdx))
                             {
                                 //跳过剩余行
                                 currentRowIdx = -1;
@@ -170,7 +170,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             // different pair of keys. Their values are compared as plain strings,
                             // not as numbers.
                             string currentIdx = rowInfo.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_ZWDWZY_IDX].Value;
-                            if (tab.TabRows.Any(x => x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_ZWZYGWZC].Value == currentPsys && x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_ZWDWZY_IDX].Value == currentIdx))
+                            if (tab.TabRows.TakeWhile(x => !ReferenceEquals(x, rowInfo)).Any(x => x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_ZWZYGWZC].Value == currentPsys && x.TabRows[ConstConfig.PS_PJFS_CURRENT_ZWDW_ZWDWZY_IDX].Value == currentIdx))
                             {
                                 //跳过剩余行
                                 currentRowIdx = -1;
@@ -199,8 +199,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             c = new Cell();
                             c.RowIndex = ri;
                             c.ColIndex = ci;
-                            // This indexer throws if the cell Id was not among the header columns.
-                            c.Style.Width = cellWidthDic[cellInfo.Id];
+                            // A cell whose Id was not among the header columns keeps its default width.
+                            if (cellWidthDic.ContainsKey(cellInfo.Id))
+                            {
+                                c.Style.Width = cellWidthDic[cellInfo.Id];
+                            }
 
                             if (tabHeader.Name == ConstConfig.PS_PJFS_PINGWEIINFO)
                             {
@@ -261,7 +264,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                             {
                                 c.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                             }
-                            else
+                            else if (cellWordHorizontalAlignment.ContainsKey(tabHeader.Id))
                             {
                                 string currentAlignment = cellWordHorizontalAlignment[tabHeader.Id];
                                 // Only the lowercase values left, center and right are recognised.
