@@ -152,7 +152,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     checkboxValue = Constants.WORD_UNCHECK;
                 }
                 Helper.AddOrUpdate(dic, item, checkboxValue);
-                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, directionEditVal, (x, y) => y = checkboxValue);
+                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
             }
             // Linked fields are resolved before the single document write. Any entries this call
             // adds to dic are written together with the checkboxes.
