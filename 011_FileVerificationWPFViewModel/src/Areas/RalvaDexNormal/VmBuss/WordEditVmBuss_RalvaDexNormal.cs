@@ -85,6 +85,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                 if (validateInfo.Type == "2" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                 {
                     var cb = prjFileInfo.SelectList.Where(x => x.Code == validateInfo.CheckBoxType).FirstOrDefault();
+                    if (cb != null)
                     foreach (var opt in cb.OptionList)
                     {
                         string cbKey = (validateInfo.WordFieldName) + "=" + opt.Value;
@@ -128,11 +129,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                     StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                 }
                 // When the validation entry asks for its default value, it overwrites whatever
-                // value was stored under its Word field name earlier in this loop. This differs
+                // value was stored under its cache key earlier in this loop. This differs
                 // from the TryAdd calls, which keep the first value written.
                 if (validateInfo.IsInitValueByDefaultValue)
                 {
-                    StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue,
+                    StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue,
                                (oldKey, oldValue) => validateInfo.DefaultValue);
                 }
             }
@@ -161,9 +162,10 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
 
             #region 偏差表
             var content_pjbhg= Env_RalvaDexNormal.GetContent(prjFileInfo.ProjectTableList, "PCBHGXX");
-            // The computed deviation text is written back into the project data as well as into
-            // the Word field cache, so both hold the same string.
-            prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.Code == "PCBHGXX").Value = content_pjbhg;
+            // The computed deviation text is written back into the project data, when the item
+            // exists, as well as into the Word field cache, so both hold the same string.
+            var pcbhgxxInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.Code == "PCBHGXX");
+            if (pcbhgxxInfo != null) pcbhgxxInfo.Value = content_pjbhg;
             StaticObj.WordTextFieldValueCache.AddOrUpdate("PCBHGXX", content_pjbhg,
                            (oldKey, oldValue) => content_pjbhg);
             var pjyq = prjFileInfo.ProjectInfoList.Where(x => x.Code == "PJYQ").Select(x => x.Value).FirstOrDefault();
