@@ -72,13 +72,13 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
                         if (prjInfo.WordFieldName.EndsWith("_rate"))
                         {
                             // Editing a "_rate" field writes back to its base field, found by
-                            // stripping the "_rate" suffix. The base becomes its current value
-                            // divided by 0.9, so a base read as 0.45 becomes 0.5 and is formatted
+                            // stripping the "_rate" suffix. The base becomes the edited rate
+                            // divided by 0.9, so a rate of 0.45 gives a base of 0.5, formatted
                             // as a percentage.
                             var ttRate = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "_rate".Length));
                             if (ttRate != null)
                             {
-                                ttRate.Value = (ttRate.Value.ToDecimal() / 0.9m).ToString("P");
+                                ttRate.Value = (prjInfo.Value.ToDecimal() / 0.9m).ToString("P");
                             }
                         }
                         else
@@ -104,7 +104,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys
                         var ttRate = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - "_rate".Length));
                         if (ttRate != null)
                         {
-                            ttRate.Value = (ttRate.Value.ToDecimal() / 0.9m).ToString("P");
+                            ttRate.Value = (prjInfo.Value.ToDecimal() / 0.9m).ToString("P");
                         }
                     }
                     else
