@@ -122,7 +122,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     }
                     // Runs after the TryAdd above, so IsInitValueByDefaultValue forces
                     // DefaultValue over the project value.
-                    if (validateInfo.IsInitValueByDefaultValue) StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (s1, s2) => { return validateInfo.DefaultValue; });
+                    if (validateInfo.IsInitValueByDefaultValue) StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (s1, s2) => { return validateInfo.DefaultValue; });
                 }
             }
 
@@ -576,9 +576,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             foreach (string cmd in validate.CommandName.Split('|')) Caliburn.Micro.Action.Invoke(prjInfoTextVm, cmd, null, null, null, new object[] { info.Id, true });
                             CommandInfoChanged(prjFileInfo, validate.WordFieldName, allvalue);
                         }
-                        // values[1] is safe here because this branch is only reached when
-                        // fieldCode contains "-".
-                        LinkValueChanged(prjFileInfo, values[0], values[1], allvalue);
+                        // Linked fields react to the stored value after the toggle above.
+                        LinkValueChanged(prjFileInfo, values[0], info.Value, allvalue);
                         // Unchecking this field empties the dependent table's rows and rebuilds
                         // that one table. PrepareWordTable clears the table cache first, so
                         // afterwards the cache holds only that table.
