@@ -246,9 +246,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj
         /// <param name="file"></param>
         public override void Preview(AttachmentFileInfo file)
         {
-            // The path is built before the null check, so a null file fails here rather than
-            // reaching the warning branch.
-            string path = this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
+            // The path is built before the null check; a null file yields a null path and
+            // reaches the warning branch.
+            string path = file == null ? null : this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
             if (file != null&&file.FileName != null&&File.Exists(path))
             {
                 // Files that are neither PDF nor bill-of-quantities pass the existence check but
