@@ -164,8 +164,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj
         {
             // Both comparisons must hold: the version is at least Lw11.0.2 and below Lw11.0.4. In
             // that range a row copied from one with an empty TitleNum keeps an empty TitleNum.
-            var isLyBasedOnJ4 = FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "Lw11.0.4", false) &&
-                                     FormatHelper.SortIdxCompare("Lw11.0.2", CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, false);//量业11.0.2<=CurrentUpdateVersion<11.0.4 正文编写说明要求弄复制按钮
+            var isLyBasedOnJ4 = FormatHelper.SortIdxCompare(CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "Lw11.0.2", true) &&
+                                     FormatHelper.SortIdxCompare("Lw11.0.4", CurrentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, false);//量业11.0.2<=CurrentUpdateVersion<11.0.4 正文编写说明要求弄复制按钮
             // From Lw11.0.5 on, rows carry a PSYS column. A copied row inherits PSYS and its score
             // bounds only under that version, and DeleteRow keys its last-row check on the same
             // version.
