@@ -166,7 +166,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                     // user entered.
                     if (validateInfo.IsInitValueByDefaultValue)
                     {
-                        StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, new Func<string, string, string>((x, y) => y = validateInfo.DefaultValue));
+                        StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, new Func<string, string, string>((x, y) => y = validateInfo.DefaultValue));
                     }
 
                 }
@@ -1133,9 +1133,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 foreach (var validateInfoLink in validateInfoLinks)
                 {
                     var linkInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.Id == validateInfoLink.Id);
-                    // linkInfo is read before its null check, so every linked validate must have a
-                    // project info. An empty "sjqkGrzxpjwd" leaves its dependents editable.
-                    if (linkInfo.WordFieldName == "sjqkGrzxpjwd" && string.IsNullOrEmpty(linkInfo.Value))
+                    // A linked validate with no project info is skipped by both checks. An empty
+                    // "sjqkGrzxpjwd" leaves its dependents editable.
+                    if (linkInfo != null && linkInfo.WordFieldName == "sjqkGrzxpjwd" && string.IsNullOrEmpty(linkInfo.Value))
                     {
                         return true;
                     }
