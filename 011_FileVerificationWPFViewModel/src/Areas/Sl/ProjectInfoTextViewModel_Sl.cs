@@ -156,7 +156,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl
                                 // 3.00 gives 2.70, and 2.70 divided by 0.9 gives back 3.00. Both
                                 // results are rounded to two decimals, so a round trip can drift
                                 // by 0.01.
-                                item.Value = (item.Value.ToDecimal() / 0.9m).ToString("0.00");
+                                item.Value = (prjInfo.Value.ToDecimal() / 0.9m).ToString("0.00");
                             }
                         }
                         else
@@ -165,8 +165,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl
                             if (item != null)
                             {
                                 // The scaled value is computed from the edited item's own value
-                                // here. The divide branch above reads the target's old value
-                                // instead.
+                                // here, as in the divide branch above.
                                 item.Value = (prjInfo.Value.ToDecimal() * 0.9m).ToString("0.00");
                             }
                         }
@@ -184,7 +183,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl
                         var item = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd("1".ToCharArray()));
                         if (item != null)
                         {
-                            item.Value = (item.Value.ToDecimal() / 0.9m).ToString("0.00");
+                            item.Value = (prjInfo.Value.ToDecimal() / 0.9m).ToString("0.00");
                         }
                     }
                     else
