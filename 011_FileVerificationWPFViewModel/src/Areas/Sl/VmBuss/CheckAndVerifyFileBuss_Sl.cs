@@ -154,7 +154,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     });
                 }
 
-                if (qualificationStartDate != null && qualificationEndDate != null && qualificationStartDate.Value <= qualificationEndDate.Value)
+                if (qualificationStartDate != null && acceptanceDate != null && qualificationStartDate.Value <= acceptanceDate.Value)
                 {
                     CheckAndVerifyFileInfoInfoList.Add(new CheckAndVerifyFileInfo
                     {
