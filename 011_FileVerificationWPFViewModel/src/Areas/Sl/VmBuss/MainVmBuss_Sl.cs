@@ -831,7 +831,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     // A technical list with five or more entries is kept, and objtest entries are
                     // loaded only when it was cleared. A list below five is rebuilt from the
                     // config.
-                    if (prjFileInfo.TechArticlesList.Count < 5)
+                    var reloadTechArticles = prjFileInfo.TechArticlesList.Count < 5;
+                    if (reloadTechArticles)
                     {
                         prjFileInfo.TechArticlesList.Clear();
                     }
@@ -856,7 +857,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         }
                         else if (t == "objtest")
                         {
-                            if (prjFileInfo.TechArticlesList.Count < 5)
+                            if (reloadTechArticles)
                             {
                                 EvaluateInfoManager.LoadTechEvaluateInfo(prjFileInfo, XmlHelper.GetXmlAttributeValue(xEle, Define.TitleNum));
                             }
