@@ -53,9 +53,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         jsbPrimarytableList.Add(table);
                         continue;
                     }
-                    // This check runs before the per-role branch with the same bookmark, so that
-                    // later branch is never reached in this loop.
-                    if (table.Bookmark == jsbEvaBookMark)
+                    // This check runs before the per-role branch with the same bookmark; for the
+                    // "封装" role it lets the table through so it is built like any other table.
+                    if (table.Bookmark == jsbEvaBookMark && roleName != "封装")
                     {
                         jsbEvaltableList.Add(table);
                         continue;
