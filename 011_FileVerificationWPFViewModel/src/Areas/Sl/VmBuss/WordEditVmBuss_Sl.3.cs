@@ -219,6 +219,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 {
                     case Am.Type.String:
                         {
+                            if (info == null)
+                            {
+                                return false;
+                            }
                             var wordTextEditViewModel = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             wordTextEditViewModel.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             bool? dialogResult = base.WindowManager.ShowDialog(wordTextEditViewModel, null, null);
@@ -348,11 +352,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                 if (!isProcessed || fieldRange != fieldCode)
                                 {
                                     // This is the bare field range without an option suffix. It
-                                    // receives the option text itself, not a check mark.
+                                    // receives the stored option text itself, not a check mark.
                                     if (fieldRange == fieldCode.Split('-')[0])
                                     {
-                                        dictText.AddOrUpdate(fieldRange, values[1]);
-                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRange, values[1], (id, oldText) => values[1]);
+                                        dictText.AddOrUpdate(fieldRange, info.Value);
+                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRange, info.Value, (id, oldText) => info.Value);
                                     }
                                     else if (fieldRange.Split('-')[0] == values[0])
                                     {
@@ -379,12 +383,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                             || fieldRange == Am.Table.六张附表4)
                                         {
                                             dictText.AddOrUpdate(fieldRange, Constants.WORD_UNCHECK);
-                                            // The update delegate returns oldText, so this only
-                                            // adds an unchecked entry when the range is not cached
-                                            // yet. An existing cached state is left unchanged,
-                                            // while dictText still pushes unchecked to the
-                                            // document.
-                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRange, Constants.WORD_UNCHECK, (id, oldText) => oldText);
+                                            // The cache is set to unchecked as well, as dictText
+                                            // pushes unchecked to the document.
+                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRange, Constants.WORD_UNCHECK, (id, oldText) => Constants.WORD_UNCHECK);
                                         }
                                         else if (fieldRange == Am.Table.六张附表6
                                        || fieldRange == Am.Table.六张附表7
