@@ -66,8 +66,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 {
                     // Columns works as a per-group buffer. Only values are overwritten and no keys
                     // are removed, so the six keys and their column order stay fixed.
-                    Columns["数据来源"] = group.Key.Title;
+                    Columns["数据来源"] = Convert.ToString(group.Key.FileType);
                     Row rowWorkLoad = null;
+                    List<Row> groupRows = new List<Row>();
                     int groupRowIndex = 0;
 
                     // All rows of the group are added to the table before any cells are made.
@@ -77,6 +78,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     {
                         row = new Row();
                         if (groupRowIndex++ == 0) rowWorkLoad = row;
+                        groupRows.Add(row);
                         worddt.Rows.Add(row);
                     }
                     i = 1;
@@ -109,7 +111,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             // This uses the same span rule as 序号, so both merged cells cover
                             // exactly the group's rows.
                             cell.RowSpan = group.Count() - 1;
-                            cell.OriginalValue = info.Value + "-" + group.Select(u => u.Title).FirstOrDefault() + "(";
+                            cell.OriginalValue = info.Value + "-" + group.Select(u => u.Title).FirstOrDefault();
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             rowWorkLoad.Cells.Add(cell);
@@ -119,6 +121,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                             // Each per-item column restarts at the group's first row, so cell k of
                             // every column gets the same RowIndex as item k.
                             int rowIndex3 = rowIndex;
+                            int itemPos = 0;
                             foreach (var item in group.ToList())
                             {
                                 cell = new Cell();
@@ -158,7 +161,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                                 cell.ColIndex = i;
                                 cell.Style.Width = cellwidth[i - 1];
                                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
-                                row.Cells.Add(cell);
+                                groupRows[itemPos++].Cells.Add(cell);
                             }
                             // Each column is a single column across all of the group's rows, so i
                             // advances once per column, not once per item.
@@ -376,9 +379,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                     int l = 0, m = 0;
                     if (j <= data.Count())
                     {
-                        // l becomes -1 when any item names this item's TitleNum under 前提.
-                        // Otherwise the count below is 0, so l is 1.
-                        if (data.Any(u => u.ApeList.Any(p => p.Key == "前提" && p.Value == item.TitleNum)))
+                        // l becomes -1 when this item names another item's TitleNum under 前提.
+                        // Otherwise l is 1 plus the number of items naming this item under 前提.
+                        if (item.ApeList.Any(p => p.Key == "前提" && data.Any(u => u.TitleNum == p.Value)))
                         {
                             l = -1;
                         }
@@ -386,9 +389,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         {
                             l = data.Count(u => u.ApeList.Any(p => p.Key == "前提" && p.Value == item.TitleNum)) + 1;
                         }
-                        // The same rule applies to m with 后续. m is -1 when referenced and
-                        // otherwise 1.
-                        if (data.Any(u => u.ApeList.Any(p => p.Key == "后续" && p.Value == item.TitleNum)))
+                        // The same rule applies to m with 后续. m is -1 when this item references
+                        // another and otherwise 1 plus the number of items referencing it.
+                        if (item.ApeList.Any(p => p.Key == "后续" && data.Any(u => u.TitleNum == p.Value)))
                         {
                             m = -1;
                         }
