@@ -59,9 +59,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell = new Cell();
                 cell.RowIndex = currentRowIndex;
                 cell.ColIndex = j;
-                // The header shows the field keys, such as TitleNum, not the Chinese captions
-                // stored in the dictionary values.
-                cell.OriginalValue = rowdata.Key;
+                // The header shows the Chinese captions stored in the dictionary values.
+                cell.OriginalValue = rowdata.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthList[j - 1];
@@ -263,7 +262,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                 cell = new Cell();
                 cell.RowIndex = currentRowIndex;
                 cell.ColIndex = j;
-                cell.OriginalValue = rowdata.Key;
+                cell.OriginalValue = rowdata.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widthList[j - 1];
