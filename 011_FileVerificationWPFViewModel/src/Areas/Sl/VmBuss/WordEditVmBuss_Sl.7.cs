@@ -99,13 +99,12 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         colIndex = 1;
                         var currentRowIndex = rowIndex;//当前行
                         var rowSpan2 = 1;//备注标题的行合并数
-                        // This depends only on the whole table, not on itemRow, so every content
-                        // row gets the same value.
-                        if (primaryEvaTable.TabRows.Any(r =>
-                            r.OriginalValue == "备注"))
+                        // This depends on the current itemRow, so only the remark row takes the
+                        // first branch.
+                        if (itemRow.OriginalValue == "备注")
                         {
                             // -1 makes the RowSpan below equal -2, which drops the quality and
-                            // qualification cells from every row.
+                            // qualification cells from this row.
                             rowSpan2 = -1;//需求补正表 备注标题 单元格
                         }
                         else
