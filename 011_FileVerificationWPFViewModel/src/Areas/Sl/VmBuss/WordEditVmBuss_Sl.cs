@@ -144,7 +144,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         {
                             // AddOrUpdate lets the default value replace the text stored just
                             // above.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, value) =>
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, value) =>
                             {
                                 return validateInfo.DefaultValue;
                             });
