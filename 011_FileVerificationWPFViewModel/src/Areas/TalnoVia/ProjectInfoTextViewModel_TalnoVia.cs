@@ -79,10 +79,9 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
                         // project list, while the other branch works on the edit copy.
                         if (prjInfo.WordFieldName.EndsWith(StringHelper.GetString(27280)))
                         {
-                            // TrimEnd takes a character set, not a suffix, so it strips every
-                            // trailing character found in that set, including any that belong to
-                            // the base name itself.
-                            var yszaq = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd(StringHelper.GetString(27280).ToCharArray()));
+                            // Only the suffix's length is cut from the end, so characters that
+                            // belong to the base name itself are kept.
+                            var yszaq = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - StringHelper.GetString(27280).Length));
                             if (yszaq != null)
                             {
                                 // Dividing by 0.9 recovers the base field from its suffixed
@@ -115,7 +114,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
                 {
                     if (prjInfo.WordFieldName.EndsWith(StringHelper.GetString(27280)))
                     {
-                        var yszaq = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.TrimEnd(StringHelper.GetString(27280).ToCharArray()));
+                        var yszaq = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == prjInfo.WordFieldName.Substring(0, prjInfo.WordFieldName.Length - StringHelper.GetString(27280).Length));
                         if (yszaq != null)
                         {
                             yszaq.Value = (prjInfo.Value.ToDecimal() / 0.9m).ToString(StringHelper.GetString(28566));
@@ -239,9 +238,9 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
                 }
                 else
                 {
-                    // In the live branch this lookup still reads the edit copy's list, not
-                    // CurrentProjectInfo, so the cleared field belongs to the edit copy.
-                    ProjectNumberInfo Checkedzgshbfz = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == StringHelper.GetString(41250));
+                    // In the live branch this lookup reads CurrentProjectInfo, so the cleared
+                    // field belongs to the current project.
+                    ProjectNumberInfo Checkedzgshbfz = base.CurrentProjectInfo.ProjectInfoList.FirstOrDefault(x => x.WordFieldName == StringHelper.GetString(41250));
                     if (Checkedzgshbfz != null)
                     {
                         Checkedzgshbfz.Value = "";
