@@ -233,7 +233,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                     // For Word files the template kind comes from the FileType
                                     // attribute in the packaged config.xml. Any other value leaves
                                     // both flags false and the file is rejected.
-                                    string value = XDocument.Load(tConfigFilePath).Root.GetXmlAttributeValue("FileType");
+                                    string value = File.Exists(tConfigFilePath) ? XDocument.Load(tConfigFilePath).Root.GetXmlAttributeValue("FileType") : string.Empty;
                                     isZbFile = value == TemplateFileType.FlspzbFile.ToString();
                                     isTbFile = value == TemplateFileType.FlspFile.ToString();
                                     aTableValidatePath = tPath + @"\validate.xml";
