@@ -122,7 +122,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     // entered value.
                     if (validateInfo.IsInitValueByDefaultValue)
                     {
-                        StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                        var defaultKey = string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName;
+                        StaticObj.WordTextFieldValueCache.AddOrUpdate(defaultKey, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                     }
                 }
             }
