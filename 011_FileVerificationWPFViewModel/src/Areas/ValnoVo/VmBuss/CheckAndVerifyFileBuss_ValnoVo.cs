@@ -293,6 +293,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                         WordFieldName = "_zsx_BaoXianQiEnd"
                     });
                 }
+                isPass &= thObCollection.All(x => x.CheckResult != "不通过");
                 if (isCheckBuildFile)
                 {
 
@@ -307,6 +308,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tempBuildFile = vm.SavePath;
                         vm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + @"\验证文件生成商务文件.zip";
+                        Directory.CreateDirectory(Path.GetDirectoryName(vm.SavePath));
                         string generateFileContent = "";
                         GenerateFileBegin(false, ref generateFileContent);
                         var checkEbidFile = new Ciac.EbidFile.CheckEbidFile();
