@@ -74,7 +74,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     {
                         var selectData = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
 
-                        // If no select list matches CheckBoxType, selectData is null here.
+                        // If no select list matches CheckBoxType, no option values are cached.
+                        if (selectData != null)
                         foreach (var item in selectData.OptionList)
                         {
                             var key = validateInfo.WordFieldName + "-" + item.Value;
