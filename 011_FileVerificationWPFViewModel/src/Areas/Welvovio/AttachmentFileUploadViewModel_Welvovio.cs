@@ -187,9 +187,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio
                         i++;
                     }
 
-                    // Deleting any single addendum clears the supplement flag, even if other
-                    // addendum rows remain.
-                    if (x.FileType == AttachmentType.补遗文件)
+                    // Deleting an addendum clears the supplement flag only when no other
+                    // uploaded addendum rows remain.
+                    if (x.FileType == AttachmentType.补遗文件 && !this.FileInfoList.Any(f => f.FileType == AttachmentType.补遗文件 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         this.CurrentProjectInfo.IsSupplementTender = false;
                     }
