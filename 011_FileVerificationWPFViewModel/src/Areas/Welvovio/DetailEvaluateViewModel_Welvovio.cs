@@ -33,7 +33,14 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio
             // loaded.
             if (this.GetView() != null)
             {
-                EventAggregator.PublishOnUIThreadAsync(new SubTablePublishEvent() { UpdateSubControlType = SubTableSourceType.评标办法 });
+                if (!IsSwb)
+                {
+                    EventAggregator.PublishOnUIThreadAsync(new SubTablePublishEvent() { UpdateSubControlType = SubTableSourceType.评标办法 });
+                }
+                else
+                {
+                    EventAggregator.PublishOnUIThreadAsync(new SubTableSwbPublishEvent() { UpdateSubControlType = SubTableSourceType.评标办法 });
+                }
             }
 
             //为了再次检验的时候新数据进来之后的列表编辑状态在正确的状态，同时不要响应之前的旧编辑状态，所以重置编辑状态
