@@ -258,9 +258,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio
         {
             var config = CurrentProjectInfo.XElementConfig.Element("ProjectInfoList");
             var ItemElements = config?.Elements("Item");
-            // This reads the choice from the working copy even in live mode. It throws if pbbfId
-            // is not in the list.
-            string pbbfValue = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(x => x.Id == pbbfId).Value;
+            // This reads the choice from the open project in live mode and from the working copy
+            // otherwise. It throws if pbbfId is not in the list.
+            string pbbfValue = (liveUpdate == true ? (IEnumerable<ProjectNumberInfo>)CurrentProjectInfo.ProjectInfoList : ProjectEditInfo.AllProjectNumberList).FirstOrDefault(x => x.Id == pbbfId).Value;
             if (ItemElements != null)
             {
                 if (liveUpdate == true)
