@@ -112,9 +112,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         });
                     }
                 }
-                // This fails when the bid-collection start is on or before the period end read
-                // from "施工天数". Equal times also fail because the comparison is inclusive.
-                if (receivesealStartTime != null && endTime != null && receivesealStartTime.Value <= endTime.Value)
+                // This fails when the bid-collection start is later than the period end read
+                // from "施工天数". Equal times pass.
+                if (receivesealStartTime != null && endTime != null && receivesealStartTime.Value > endTime.Value)
                 {//领取标书时间是否在开标开始时间之前
                     checkAndVerifyValidateResultNew.Add(new CheckAndVerifyFileInfo
                     {
@@ -126,10 +126,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         WordFieldName = "领取标书" + "_开始时间"
                     });
                 }
-                // This fails when the purchase start is on or before the bid-collection start, so
-                // the purchase must begin strictly later. The check is skipped if either field is
-                // blank or missing.
-                if (buysealStartTime != null && receivesealStartTime != null && buysealStartTime.Value <= receivesealStartTime.Value)
+                // This fails when the purchase start is later than the bid-collection start, as
+                // the message says. The check is skipped if either field is blank or missing.
+                if (buysealStartTime != null && receivesealStartTime != null && buysealStartTime.Value > receivesealStartTime.Value)
                 {//领取标书时间是否在购买资格预审文件开始时间之前
                     checkAndVerifyValidateResultNew.Add(new CheckAndVerifyFileInfo
                     {
@@ -256,6 +255,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         // GenerateFileBegin writes to whatever SavePath holds. The user's chosen
                         // path is restored below.
                         generateVm.SavePath = Path.GetTempPath() + System.Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
 
                         var errorMsg = "";
                         // Passing false keeps GenerateFileBegin from showing any message box. Its
@@ -274,9 +275,13 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         }
                         // The temp package and the ttfjzbwj.xml copy are removed whether or not
                         // verification passed.
-                        File.Delete(generateVm.SavePath);
-                        generateVm.SavePath = saveOldPath;
-                        File.Delete(saveTempEbidFileP1Path);
+                        }
+                        finally
+                        {
+                            File.Delete(generateVm.SavePath);
+                            generateVm.SavePath = saveOldPath;
+                            File.Delete(saveTempEbidFileP1Path);
+                        }
                     }
                 }
                 //恢复是否更新word值
