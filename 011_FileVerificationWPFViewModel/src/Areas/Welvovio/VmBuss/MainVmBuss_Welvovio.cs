@@ -304,7 +304,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         if (fileExt == ".zip")
                         {
                             filepath = tempDir + @"\others\bid_empty.trj2";
-                            isZhongBiao = (XmlHelper.GetXmlAttributeValue(XDocument.Load(filepath).Root, "TemplateFileType") == TemplateFileType.中标版.ToString());
+                            isZhongBiao = File.Exists(filepath) && (XmlHelper.GetXmlAttributeValue(XDocument.Load(filepath).Root, "TemplateFileType") == TemplateFileType.中标版.ToString());
                             xinanPath = tempDir + @"\others\TemplateConfig.xml";
                         }
                         else if (fileExt == ".trj2")
