@@ -197,7 +197,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     string content = string.Empty;
                     // The code has the form "field-option". values[0] is the field name and
                     // values[1] is the option text, such as "真" or "假". When the code has no '-',
-                    // values[1] does not exist, and the LinkValueChanged call below needs it.
+                    // values[1] does not exist, and the LinkValueChanged call below passes the
+                    // entry value instead.
                     var values = fieldCode.Split(new char[] { '-' });
 
                     bool exchangeCheck = false;
@@ -305,7 +306,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
 
                     // Dependent fields are collected into the same dictionary, so everything goes
                     // to Word in one write at the end.
-                    LinkValueChanged(prjFileInfo, values[0], values[1], dicwordContent);
+                    LinkValueChanged(prjFileInfo, values[0], values.Length > 1 ? values[1] : info.Value, dicwordContent);
 
                     List<string> updateTableWConfigIds = new List<string>();
 
