@@ -156,7 +156,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
             if (tb.Id == "jgmws_4_1_i1_3_6_3")
             {
                 var checkedRign = projectInfoList.FirstOrDefault(row => row.FieldId == "jgmws_4_1_i1_5");
-                if (checkedRign.Value != "1")
+                if (checkedRign?.Value != "1")
                 {
                     tb.TabRows.Clear();
                     ret = true;
