@@ -69,7 +69,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 cell = new Cell();
                 cell.RowIndex = rowSeq;
                 cell.ColIndex = cellIdx;
-                cell.OriginalValue = queryKeyValuePair.Key;
+                cell.OriginalValue = queryKeyValuePair.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[cellIdx - 1];
@@ -98,7 +98,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     if (index <= tableDataSource.Count())
                     {
                         //表格合并项数计算
-                        if (tableDataSource.Any(s => s.Name == item.Name))
+                        if (tableDataSource.Take(index - 1).Any(s => s.Name == item.Name))
                         {
                             DirectoryspanNo = -1;
                         }
@@ -244,7 +244,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 cell = new Cell();
                 cell.RowIndex = rowSeq;
                 cell.ColIndex = cellIdx;
-                cell.OriginalValue = queryKeyValuePair.Key;
+                cell.OriginalValue = queryKeyValuePair.Value;
                 cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                 cell.Style.Width = widths[cellIdx - 1];
@@ -278,7 +278,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                     if (index <= tableDataSource.Count())
                     {
                         //用于合并单元格
-                        if (tableDataSource.Any(s => s.OrderNo == item.OrderNo && s.OrderNo != "-1" && s.OrderNo != "0" && s.IsSavePrj==true))
+                        if (tableDataSource.Take(index - 1).Any(s => s.OrderNo == item.OrderNo && s.OrderNo != "-1" && s.OrderNo != "0" && s.IsSavePrj==true))
                         {
                             Directoryspan = -1;
                         }
@@ -288,7 +288,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         }
 
 
-                        if (tableDataSource.Any(s => s.BusinessCode == item.BusinessCode && s.IsSavePrj == true))
+                        if (tableDataSource.Take(index - 1).Any(s => s.BusinessCode == item.BusinessCode && s.IsSavePrj == true))
                         {
                             resIndex = -1;
                         }
