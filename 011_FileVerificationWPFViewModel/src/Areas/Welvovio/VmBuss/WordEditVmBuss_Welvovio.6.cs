@@ -41,8 +41,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 wordCell = new Cell();
                 wordCell.RowIndex = j;
                 wordCell.ColIndex = i;
-                // Header cells carry the code key, not the display title.
-                wordCell.OriginalValue = item.Key;
+                // Header cells carry the display title, not the code key.
+                wordCell.OriginalValue = item.Value;
                 wordCell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                 wordCell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
 
@@ -102,9 +102,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         }
                         else if (subitem.Key == "FILENAME" && item.FieldCode == "ZGFZR")
                         {
-                            // Only a project code of exactly "0" selects the ZGFZRQM entry; every
-                            // other code, including a missing one, selects JZGSZGFZRQM.
-                            if (!string.IsNullOrEmpty(projectcode) && projectcode == "0")
+                            // Only a project type of exactly "0" selects the ZGFZRQM entry; every
+                            // other type, including a missing one, selects JZGSZGFZRQM.
+                            if (!string.IsNullOrEmpty(projecttype) && projecttype == "0")
                             {
                                 // Concatenating with "" turns a missing entry (null from
                                 // FirstOrDefault) into an empty cell value.
@@ -214,6 +214,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
             {
                 foreach (var item in tablerow)
                 {
+                    topCells.Clear();
                     wordrow = new Row();
                     var colIndex = 1;
                     //第一行(表头左侧) 
