@@ -643,9 +643,9 @@ namespace FileVerification.WPF.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BtnConfirm_Click()
         {
-            // Checks run in dialog order: name, then category, then level. Only the first missing
-            // choice is reported, and the dialog stays open. The specialty choice is not checked
-            // here.
+            // Checks run in dialog order: name, then category, then specialty, then level. Only the
+            // first missing choice is reported, and the dialog stays open. The specialty choice is
+            // checked only for the four categories that store one.
             if (this.QualificationsInfo == null)
             {
                 this.MessageBoxService.Warning("请选择资质名称");
@@ -654,6 +654,11 @@ namespace FileVerification.WPF.ViewModel
             if (this.QyTypeInfo == null)
             {
                 this.MessageBoxService.Warning("请选择资质类别");
+                return;
+            }
+            if (this.QySpecInfo == null && new[] { "企业", "房建市政", "公路", "水利" }.Contains(this.QyTypeInfo.Value))
+            {
+                this.MessageBoxService.Warning("请选择资质专业类别");
                 return;
             }
             if (this.QyLevelInfo == null)
@@ -770,10 +775,9 @@ namespace FileVerification.WPF.ViewModel
         public void ChangeQyType(object obj)
         {
             var QyTypeCb = obj as ComboBox;
-            if (QyTypeCb != null)
+            if (QyTypeCb != null && QyTypeCb.SelectedValue != null)
             {
-                // SelectedValue is converted without a null check, so this handler expects a
-                // selection to be present whenever it is called.
+                // The handler does nothing when no selection is present.
                 switch (QyTypeCb.SelectedValue.ToString())
                 {
                     // Each of the four named categories loads its specialty list from a fixed
