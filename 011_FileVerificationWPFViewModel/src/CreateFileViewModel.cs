@@ -188,9 +188,9 @@ namespace FileVerification.WPF.ViewModel
                 if (_isTender)
                 {
                     SelectedProjectIndustry = selectProjectIndustry;
-                    // Assumes the first industry has at least one sub-category in two-level mode;
-                    // an empty Childs list throws here.
-                    config = selectProjectIndustry.Childs[0].ProjectConfigs;
+                    // Uses the first sub-category's templates in two-level mode; an empty Childs
+                    // list yields no templates.
+                    config = selectProjectIndustry.Childs.FirstOrDefault()?.ProjectConfigs ?? Enumerable.Empty<ProjectConfig>();
                     ChildIndustrys.ResetList(selectProjectIndustry.Childs);
                     SelectedChildIndustry = ChildIndustrys.FirstOrDefault();
                 }
@@ -218,7 +218,7 @@ namespace FileVerification.WPF.ViewModel
                     string moduleIntroduction = SelectProject.ModuleIntroduction;
 
                     if (!string.IsNullOrEmpty(moduleIntroduction))
-                    { ModuleIntroduction = string.Format(moduleIntroduction, _vesion).Replace("\r\n", "<br />"); }
+                    { ModuleIntroduction = (SelectProject.IsCusTemplate ? moduleIntroduction : string.Format(moduleIntroduction, _vesion)).Replace("\r\n", "<br />"); }
                 }
                 _isFirst = false;
             }
@@ -471,7 +471,7 @@ namespace FileVerification.WPF.ViewModel
                 string moduleIntroduction = SelectProject.ModuleIntroduction;
 
                 if (!string.IsNullOrEmpty(moduleIntroduction))
-                { ModuleIntroduction = string.Format(moduleIntroduction, _vesion).Replace("\r\n", "<br />"); }
+                { ModuleIntroduction = (SelectProject.IsCusTemplate ? moduleIntroduction : string.Format(moduleIntroduction, _vesion)).Replace("\r\n", "<br />"); }
             }
         }
 
@@ -481,7 +481,7 @@ namespace FileVerification.WPF.ViewModel
             // Builds a save-dialog filter for the standard data-file extension; for old-tool
             // templates the cloud extension inside that filter is swapped for the older extension.
             string filter = string.Format("（*{0}）|*{0}", Constants.ZbDataFileExt);
-            if (SelectProject.IsOldTool)
+            if (SelectProject != null && SelectProject.IsOldTool)
             {
                 filter = filter.Replace(Constants.CloudFileExt, Constants.ZbxDataFileExt);
             }
