@@ -201,10 +201,11 @@ namespace FileVerification.WPF.ViewModel
         {
             ProjectEditInfo = projectEditInfo;
             IsSwb = isSwb;
-            // The evaluation and the reset both use TechArticlesList, even when isSwb is true.
-            EvaluateInfoManager.DetailEvaluateSpecial(ProjectEditInfo.AllProjectNumberList, ProjectEditInfo.TechArticlesList);
+            // The evaluation and the reset both use the list chosen by isSwb.
+            var sourceList = isSwb ? ProjectEditInfo.TechArticlesListSwb : ProjectEditInfo.TechArticlesList;
+            EvaluateInfoManager.DetailEvaluateSpecial(ProjectEditInfo.AllProjectNumberList, sourceList);
 
-            TechArticlesList.ResetList(ProjectEditInfo.TechArticlesList);
+            TechArticlesList.ResetList(sourceList);
 
             if (TechArticlesList != null)
                 foreach (var item in TechArticlesList)
