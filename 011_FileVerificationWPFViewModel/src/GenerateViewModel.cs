@@ -213,7 +213,7 @@ namespace FileVerification.WPF.ViewModel
                         saveFileDialog1.Filter = "青岛文件(*.doc)|*.doc";
                         if (!string.IsNullOrEmpty(codeID))
                         {
-                            saveFileDialog1.FileName = codeID + ".docx";
+                            saveFileDialog1.FileName = codeID + ".doc";
                         }
 
                     }
@@ -369,7 +369,7 @@ namespace FileVerification.WPF.ViewModel
                         saveFileDialog1.Filter = "模板(*.doc)|*.doc";
                         if (!string.IsNullOrEmpty(codeID))
                         {
-                            saveFileDialog1.FileName = codeID + ".docx";
+                            saveFileDialog1.FileName = codeID + ".doc";
                         }
 
                     }
