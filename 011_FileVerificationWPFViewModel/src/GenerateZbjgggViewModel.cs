@@ -101,8 +101,8 @@ namespace FileVerification.WPF.ViewModel
 
         public void SelectZbFile()
         {
-            // Both filters accept only *.zip; the label alone changes with the mode.
-            string fileType = this.IsDzb ? "设保zip文件|*.zip" : "中介Zip文件|*.zip";
+            // Both filters accept the same patterns; the label alone changes with the mode.
+            string fileType = this.IsDzb ? "设保zip文件|*.zip;*.gt;*.gcxx;*.dyx;*.zzaq;*.ext4;*.qt;*.ext6;*.zgeit" : "中介Zip文件|*.zip;*.gt;*.gcxx;*.dyx;*.zzaq;*.ext4;*.qt;*.ext6;*.zgeit";
             string file = MessageBoxService.ShowOpenFileDialog(fileType);
             if (!(string.IsNullOrEmpty(file)))
             {
@@ -112,7 +112,7 @@ namespace FileVerification.WPF.ViewModel
 
         public void SelectTbFile()
         {
-            string file = MessageBoxService.ShowOpenFileDialog("投保zip文件|*.zip");
+            string file = MessageBoxService.ShowOpenFileDialog("投保zip文件|*.zip;*.gt;*.gcxx;*.dyx;*.zzaq;*.ext4;*.qt;*.ext6;*.zgeit");
             if (!(string.IsNullOrEmpty(file)))
             {
                 TbFilePath = file;
@@ -138,6 +138,10 @@ namespace FileVerification.WPF.ViewModel
 
                 // 解压压缩包
                 tempPath = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + Guid.NewGuid().ToString();
+                _sbmxbXmlPath = "";
+                _blmlXmlPath = "";
+                _tbYzjlXmlPath = null;
+                _yzjlXmlPath = null;
                 string BaseFolderPath = tempPath + "\\设保文件";
                 if (!ZipHelper.UnZipFiles(ZbFilePath, BaseFolderPath, false, ""))
                 {
@@ -168,8 +172,8 @@ namespace FileVerification.WPF.ViewModel
                         if(string.IsNullOrEmpty(_sbmxbXmlPath))
                             _sbmxbXmlPath = Directory.EnumerateFiles(BaseFolderPath + @"\现场保险合同数据打包文件数据\基本DMS文件数据", "缴费情况.xml").FirstOrDefault();
                         // Only ".GT" also locates a verification record in the guarantee package.
-                        // Every other type leaves _yzjlXmlPath at whatever an earlier Confirm set,
-                        // since the fields are not reset between calls.
+                        // Every other type leaves _yzjlXmlPath empty, since the fields are reset
+                        // at the start of each call.
                         _yzjlXmlPath = Directory.EnumerateFiles(BaseFolderPath + @"\验证记录DMS文件数据", "首期缴纳凭证表.xml").FirstOrDefault();
                         if (string.IsNullOrEmpty(_yzjlXmlPath))
                             _yzjlXmlPath = Directory.EnumerateFiles(BaseFolderPath + @"\验证记录DMS文件数据", "缴费情况.xml").FirstOrDefault();
@@ -216,7 +220,7 @@ namespace FileVerification.WPF.ViewModel
                         }
                         break;
                     // Unrecognised extensions locate nothing here; the check below then reports a
-                    // missing table, except when a previous Confirm left a path in the field.
+                    // missing table.
                     default:
                         break;
                 }
@@ -244,8 +248,7 @@ namespace FileVerification.WPF.ViewModel
                             if (string.IsNullOrEmpty(_blmlXmlPath))
                                 _blmlXmlPath = Directory.EnumerateFiles(tbFolderPath + @"\现场保险合同数据打包文件数据\投保DMS文件数据", "缴费情况.xml").FirstOrDefault();
                             // Only ".GT" and ".EXT6" locate a policy-side verification record. For
-                            // other types the field keeps any earlier value and is passed on
-                            // unchanged.
+                            // other types the field stays empty.
                             _tbYzjlXmlPath = Directory.EnumerateFiles(tbFolderPath + @"\验证记录DMS文件数据", "保费分期缴纳凭证表.xml").FirstOrDefault();
                             if (string.IsNullOrEmpty(_tbYzjlXmlPath))
                                 _tbYzjlXmlPath = Directory.EnumerateFiles(tbFolderPath + @"\验证记录DMS文件数据", "缴费情况.xml").FirstOrDefault();
