@@ -125,12 +125,12 @@ namespace FileVerification.WPF.ViewModel
             if (templateId != null && templateId.Length > 4) ZbjgggInfo.TemplateType = templateId.Substring(0, 4);
             ZbjgggInfo.TemplateName = _zbDataXmlDoc.Root.Name.ToSafeString();
 
-            // An element's Value joins the text of all its descendants, so child Items make it
-            // non-empty and skip the fallback below. The fallback runs only when the node is
-            // missing or its text is empty.
+            // An element's Value joins the text of all its descendants without a separator. The
+            // fallback below runs when the node is missing, its text is empty, or it holds more
+            // than one Item.
             string zbr = _tbDataXmlDoc.XPathSelectElement("/Company/ZBBHZBCBSSCLRXZDJKYRY")?.Value;
             // 兼容多种中标人节点的写法，有的单位令其用唯一的节点存放中标人或中标人们，有的单位则为下属的每个中标人元素生成单个的中标人节点（离散）
-            if (string.IsNullOrEmpty(zbr))
+            if (string.IsNullOrEmpty(zbr) || _tbDataXmlDoc.XPathSelectElements("/Company/ZBBHZBCBSSCLRXZDJKYRY/Item").Count() > 1)
             {
                 var zbrNode = _tbDataXmlDoc.XPathSelectElement("/Company/ZBBHZBCBSSCLRXZDJKYRY");
                 if (zbrNode != null)
