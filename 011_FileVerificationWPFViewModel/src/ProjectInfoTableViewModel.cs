@@ -241,6 +241,10 @@ namespace FileVerification.WPF.ViewModel
                     {
                         this.SelectedTab = item;
                     }
+                    else
+                    {
+                        this.SelectedTab = TabMiniItems.FirstOrDefault();
+                    }
                 }
                 else
                 {
