@@ -543,12 +543,13 @@ namespace FileVerification.WPF.ViewModel
                         continue;
                     }
                     JObject linkValues = JObject.Parse(linkInfo.ComboxLinkValue);
-                    if (!linkValues.ContainsKey(value) && !string.IsNullOrEmpty(value))
-                        value = Constants.LINKVALUE_UNCHECK;
+                    var linkKey = value;
+                    if (!linkValues.ContainsKey(linkKey) && !string.IsNullOrEmpty(linkKey))
+                        linkKey = Constants.LINKVALUE_UNCHECK;
 
-                    if (linkValues.ContainsKey(value))
+                    if (linkValues.ContainsKey(linkKey))
                     {
-                        linkInfo.LinkDefaultValue = linkValues[value].ToString();
+                        linkInfo.LinkDefaultValue = linkValues[linkKey].ToString();
                         linkInfo.Value = linkInfo.LinkDefaultValue;
                         var isMerge = ProjectEditInfo.SetProjectNumberInfoIncludeProjectNumber(this, linkInfo, ProjectEditInfo.ValidateList, true);
                         linkInfo.DefaultValue = linkInfo.Value;
