@@ -537,14 +537,14 @@ namespace FileVerification.WPF.ViewModel
                 // field caches and UpdateAllWord below still run in either case.
                 if (ProjectEditInfo.NeedReloadWordCatalogIds.Count > 0)
                 {
-                    // Loops once per distinct document path. The inner scan covers the whole
-                    // config list, though, so the same bookmark set is rebuilt and applied once
-                    // per document.
+                    // Loops once per distinct document path. Each document gets only the
+                    // bookmarks of its own configs, and documents with nothing to replace are
+                    // skipped.
                     foreach (var docPath in CurrentProjectInfo.WordTemplateConfigList.GroupBy(x => x.DocumentUrl).Select(x => x.Key).ToList())
                     {
                         List<decimal> updateItems = new List<decimal>();
                         Dictionary<string, string> dicBookmarkText = new Dictionary<string, string>();
-                        foreach (var item in CurrentProjectInfo.WordTemplateConfigList.Where(x => !string.IsNullOrEmpty(x.TemplateLinkId) || !string.IsNullOrEmpty(x.TemplateLinkId2) || !string.IsNullOrEmpty(x.TemplateLinkId3)))
+                        foreach (var item in CurrentProjectInfo.WordTemplateConfigList.Where(x => x.DocumentUrl == docPath && (!string.IsNullOrEmpty(x.TemplateLinkId) || !string.IsNullOrEmpty(x.TemplateLinkId2) || !string.IsNullOrEmpty(x.TemplateLinkId3))))
                         {
                             // Only the first link id that needs a reload is used for each item.
                             // The most specific template URL wins: Url3, then Url2, then the base
@@ -584,7 +584,7 @@ namespace FileVerification.WPF.ViewModel
                         }
 
                         //还有可能Word中包含编辑表格数据的信息，且与编辑数据联动，联动也是需要重新替换的
-                        foreach (var tableConfigInfo in CurrentProjectInfo.WordTemplateConfigList.Where(x => !string.IsNullOrEmpty(x.ContainEditTables)).ToList())
+                        foreach (var tableConfigInfo in CurrentProjectInfo.WordTemplateConfigList.Where(x => x.DocumentUrl == docPath && !string.IsNullOrEmpty(x.ContainEditTables)).ToList())
                         {
                             List<decimal> parentIndex = new List<decimal>();
                             // A config with embedded edit tables is refreshed when any of its
@@ -601,6 +601,10 @@ namespace FileVerification.WPF.ViewModel
                                     }
                                 }
                             }
+                        }
+                        if (dicBookmarkText.Count == 0)
+                        {
+                            continue;
                         }
                         if (isWordLoaded)
                         {
