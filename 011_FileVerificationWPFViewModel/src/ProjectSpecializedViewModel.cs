@@ -244,6 +244,8 @@ namespace FileVerification.WPF.ViewModel
             var txtContent = win.TextContent;
             // Rows are only cleared when the table already has rows and the user answers yes;
             // answering no appends the pasted rows after the existing ones.
+            if (projectTab.TabRows == null)
+                projectTab.TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>();
             if (projectTab.TabRows.Count() != 0 && MessageBoxService.YesNo(@"当前表格已填写数据，是否覆盖？"))
             {
                 projectTab.TabRows.Clear();
@@ -297,6 +299,7 @@ namespace FileVerification.WPF.ViewModel
 
                     projectTab.TabRows.Add(projectRowInfo);
             }
+            CurrentProjectInfo.IsNeedUpdateWord = true;
             
             RefreshTable();
         }
