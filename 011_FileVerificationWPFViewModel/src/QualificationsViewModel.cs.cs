@@ -421,6 +421,8 @@ namespace FileVerification.WPF.ViewModel
                         // through their setters, so TypeInfo and LevelInfo become the entry path.
                         this.TypeInfoComboxVisibility = Visibility.Collapsed;
                         this.LevelInfoComboxVisibility = Visibility.Collapsed;
+                        this.QyTypeInfo = null;
+                        this.QyLevelInfo = null;
                     }
                 }
                 else
@@ -486,8 +488,8 @@ namespace FileVerification.WPF.ViewModel
             // and all other columns are created with no value set.
             row.Add("资质", QualificationsInfo.Value);
             row.Add("营业执照使用的资质名称", QualificationsInfo.Value);
-            // The branch depends on QyTypeInfo, not on which control is visible. A type left
-            // selected from an earlier pick is used even after switching to free text.
+            // The branch depends on QyTypeInfo, not on which control is visible. Switching to
+            // free text clears any type and level picked earlier.
             if (QyTypeInfo != null)
             {
                 row.Add("资质类别", QyTypeInfo.Value);
