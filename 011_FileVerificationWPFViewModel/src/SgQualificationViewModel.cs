@@ -482,9 +482,9 @@ namespace FileVerification.WPF.ViewModel
                 return;
             }
             // The order level is not checked, because some branches skip it. The type level is
-            // required, though, so a qualification whose branch goes straight to SpecialWork can
-            // never be confirmed here.
-            if (QyTypeInfo == null)
+            // required only while it is shown, since a qualification whose branch goes straight
+            // to SpecialWork has no type level.
+            if (QyTypeInfo == null && QyTypeVisibility == Visibility.Visible)
             {
                 this.MessageBoxService.Warning("您还没有选择工程类型！");
                 return;
