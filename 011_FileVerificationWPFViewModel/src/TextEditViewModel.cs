@@ -209,13 +209,14 @@ namespace FileVerification.WPF.ViewModel
 				// rank keep their index order.
 				CheckAndVerifyFileInfoInfoList.ResetList(global::System.Linq.Enumerable.OrderByDescending(list, (CheckAndVerifyFileInfo a) => CheckListSort(a)));
 				// Generation is only allowed when every check passed. If an exception is thrown
-				// anywhere above, this line is skipped and both the list and the flag keep their
-				// previous values.
+				// anywhere above, this line is skipped, the list keeps its previous values and the
+				// flag is cleared in the catch below.
 				GetVM<GenerateTenderFileViewModel>().IsCanGenrateFile = flag;
 			}
 			catch (global::System.Exception ex)
 			{
 				LogHelper.WriteLog("检查校验文件发生异常" + ex);
+				GetVM<GenerateTenderFileViewModel>().IsCanGenrateFile = false;
 			}
 		}
 
