@@ -76,7 +76,7 @@ namespace FileVerification.WPF.ViewModel.TorreTec
                     {
                         // The XPath is built from each config table's mark name. Tables with no
                         // match in the project file are skipped.
-                        var findEl = xDocument.XPathSelectElement(".//table."+ XmlHelper.GetXmlAttributeValue(el,WordXmlPrjItemAttrName.MarkName)+"]");
+                        var findEl = xDocument.XPathSelectElement(".//table[@" + WordXmlPrjItemAttrName.MarkName + "='" + XmlHelper.GetXmlAttributeValue(el,WordXmlPrjItemAttrName.MarkName)+"']");
                         if (findEl!=null)
                         {
                             findEl.SetAttributeValue(WordXmlPrjItemAttrName.TableDataType, XmlHelper.GetXmlAttributeValue(el, WordXmlPrjItemAttrName.TableDataType));
