@@ -179,14 +179,14 @@ namespace FileVerification.WPF.ViewModel
                         var bookMarkContent = StaticObj.WordRichTextFieldBookmarkCache.Where(x => WordTemplateList.Any(y => y.DocumentUrl == doc && !string.IsNullOrEmpty(y.ContainwordFieldName) && y.ContainwordFieldName.Contains(x.Key))).ToDictionary(p => p.Key, p => p.Value);
                         _WordOperate.DynamicSwitchWord(fullDoc, CurrentProjectInfo.ValidateList, bookMarkContent, null, null, null, null, null, null);
                         // The rich-text cache is shared by every parallel iteration and is cleared
-                        // once it has been consumed here.
-                        StaticObj.WordRichTextFieldBookmarkCache.Clear();
+                        // once all documents have been processed.
                     }
                     // Text, checkbox, empty-value, table, disabled-field and sync caches are all
                     // filled by the two Prepare calls above, so those calls must run before this
                     // loop.
                     _WordOperate.UpdateAllWord(fullDoc, CurrentProjectInfo.ValidateList, StaticObj.WordTextFieldValueCache, StaticObj.WordCheckBoxValueCache, StaticObj.WordTextFieldEmptyValueCache, StaticObj.WordTableCache, StaticObj.DiabledWordFields, StaticObj.SyncCanEditWordFieldDict, true);
                 });
+                StaticObj.WordRichTextFieldBookmarkCache.Clear();
             }
             // The open document is reloaded only after the files on disk have been rewritten, so
             // the editor shows the new values.
@@ -763,7 +763,7 @@ namespace FileVerification.WPF.ViewModel
                         if (currentItem == null)
                         {
                             currentItem = TemplateSelectedItem;
-                            if (para.ParentBookmark.StartsWith(currentItem.BookMark))
+                            if (!string.IsNullOrEmpty(para.ParentBookmark) && para.ParentBookmark.StartsWith(currentItem.BookMark))
                             {
                                 // The numeric suffix of the parent bookmark selects a child. For
                                 // example, the suffix "2_Start" becomes "20" → 20, and the last
