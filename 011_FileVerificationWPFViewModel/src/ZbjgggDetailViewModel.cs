@@ -301,12 +301,12 @@ namespace FileVerification.WPF.ViewModel
             ZbjgggInfo.Zbr = zbDataXdoc.XPathSelectElement(@"//ProjectInfo/EnterpriseInfo[@Type='3']/Name")?.Value;
             ZbjgggInfo.Zbdl = zbDataXdoc.XPathSelectElement("//RemindVerifyInfo/TendererInfo/EnterpriseInfo/Name")?.Value;
             string templateType = XmlHelper.GetXmlAttributeValue(zbDataXdoc.Root, "MasterVersion");
-            // Only bid mode records TemplateType, as the first four characters of MasterVersion
-            // (for example "4.2."), and only when it is longer than four characters. In tender
+            // Only bid mode records TemplateType, as the first three characters of MasterVersion
+            // (for example "4.2"), and only when it is longer than four characters. In tender
             // mode it stays unset, so the later TemplateType checks are all false.
             if (!IsZb && templateType != null && templateType.Length > 4)
             {
-                ZbjgggInfo.TemplateType = templateType.Substring(0, 4);
+                ZbjgggInfo.TemplateType = templateType.Substring(0, 3);
             }
             ZbjgggInfo.TemplateName = zbDataXdoc.Root.Name.ToSafeString();
             // The type is electronic only when the root element name is in DzZbTemplateNames and
@@ -498,8 +498,8 @@ namespace FileVerification.WPF.ViewModel
                         foreach (var element in periodsCount1)
                         {
                             count1 += Helper.ToDecimal(element.Value);
-                            count += count1;
                         }
+                        count += count1;
                         ZbjgggInfo.Zgj = count.ToString("#,##0.00");
                         ZbjgggInfo.Zygczgj = count1.ToString("#,##0.00");
                     }
@@ -927,6 +927,7 @@ namespace FileVerification.WPF.ViewModel
                 else
                 {
                     this.MessageBoxService.Error("生成失败：" + errorMsg);
+                    return "";
                 }
                 return pdfFilePath;
             }
