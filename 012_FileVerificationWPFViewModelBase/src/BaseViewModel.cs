@@ -129,9 +129,9 @@ namespace FileVerification.WPF.ViewModelBase
                     {
                         if (p.PropertyType.GetGenericTypeDefinition() == typeof(Nullable<>))
                         {
-                            // A null value for a nullable property makes Convert.ChangeType return
-                            // null, which clears it.
-                            p.SetValue(t, Convert.ChangeType(attributeValue, Nullable.GetUnderlyingType(p.PropertyType)), null);
+                            // A null value for a nullable property is written as null, which
+                            // clears it.
+                            p.SetValue(t, attributeValue == null ? null : Convert.ChangeType(attributeValue, Nullable.GetUnderlyingType(p.PropertyType)), null);
                         }
                     }
                     else
