@@ -429,8 +429,8 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 XElement currentFileEle = prjFileInfo.XElementConfig.XPathSelectElement("//WordTemplates //WordTemplate[@Idx='" + XmlHelper.GetXmlAttributeValue(ele, "Idx") + "']");
                 if (currentFileEle != null)//在当前配置中 说明原先的这条数据不是导入的；
                 {
-                    // As in UpgradeOldArchives, the new element must already carry IsPriceInfo.
-                    currentFileEle.Attribute("IsPriceInfo").Value = XmlHelper.GetXmlAttributeValue(ele, "IsPriceInfo");
+                    // As in UpgradeOldArchives, IsPriceInfo is set on the new element, and added when missing.
+                    currentFileEle.SetAttributeValue("IsPriceInfo", XmlHelper.GetXmlAttributeValue(ele, "IsPriceInfo"));
                 }
             }
 
@@ -865,12 +865,12 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 #region 报价点赋值
                 foreach (XElement ele in configXml.XPathSelectElements("Config/WordTemplates/WordTemplate[@IsPriceInfo = 'True']"))
                 {
-                    // The lookup matches Idx only, not BookMark. The new element must already have
-                    // an IsPriceInfo attribute, because .Value is set on it directly.
+                    // The lookup matches Idx only, not BookMark. The IsPriceInfo attribute is set
+                    // on the new element, and added when missing.
                     XElement currentFileEle = prjFileInfo.XElementConfig.XPathSelectElement("//WordTemplates //WordTemplate[@Idx='" + XmlHelper.GetXmlAttributeValue(ele, "Idx") + "']");
                     if (currentFileEle != null)//在当前配置中 说明原先的这条数据不是导入的；
                     {
-                        currentFileEle.Attribute("IsPriceInfo").Value = XmlHelper.GetXmlAttributeValue(ele, "IsPriceInfo");
+                        currentFileEle.SetAttributeValue("IsPriceInfo", XmlHelper.GetXmlAttributeValue(ele, "IsPriceInfo"));
                     }
                 }
 
