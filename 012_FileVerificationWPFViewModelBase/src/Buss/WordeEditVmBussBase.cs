@@ -162,11 +162,11 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                 }
                 else if (validateInfo.Type.ToLower() == "datetime" && !string.IsNullOrEmpty(v) && DateTime.TryParse(v, out DateTime d1))
                 {
-                    v = d1.ToString("yyyy年MM月dd日 hh时mm分ss秒");
+                    v = d1.ToString("yyyy年MM月dd日 HH时mm分ss秒");
                 }
                 else if (validateInfo.Type.ToLower() == "time" && !string.IsNullOrEmpty(v) && DateTime.TryParse(v, out DateTime d2))
                 {
-                    v = d2.ToString("hh时mm分ss秒");
+                    v = d2.ToString("HH时mm分ss秒");
                 }
                 // The text key falls back from WordFieldName to Code and then to the project info
                 // Name. Checkbox keys always use WordFieldName.
@@ -496,11 +496,11 @@ namespace FileVerification.WPF.ViewModelBase.Buss
                             }
                             else if (validate.Type.ToLower() == "datetime" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out var d1))
                             {
-                                c.OriginalValue = d1.ToString("yyyy年MM月dd日 hh时mm分ss秒");
+                                c.OriginalValue = d1.ToString("yyyy年MM月dd日 HH时mm分ss秒");
                             }
                             else if (validate.Type.ToLower() == "time" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out var d2))
                             {
-                                c.OriginalValue = d2.ToString("hh时mm分ss秒");
+                                c.OriginalValue = d2.ToString("HH时mm分ss秒");
                             }
                             else
                                 c.OriginalValue = cellInfo.Value;
