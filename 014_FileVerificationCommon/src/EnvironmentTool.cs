@@ -190,7 +190,7 @@ namespace FileVerification.Common
             }
 
             var currentUser = Registry.CurrentUser;
-            RegistryKey registryKey = currentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION" + appName);
+            RegistryKey registryKey = currentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION\" + appName);
             if (registryKey != null)
             {
                 registryKey.Close();
@@ -253,22 +253,19 @@ namespace FileVerification.Common
                         p.StandardOutput.ReadLine();
                         p.StandardOutput.ReadLine();
                         p.StandardInput.AutoFlush = true;
+                        var errTask = p.StandardError.ReadToEndAsync();
+                        string outText = p.StandardOutput.ReadToEnd();
+                        string errText = errTask.Result;
                         p.WaitForExit();
                         if (p.ExitCode != 0)
                         {
                             var enc = p.StandardError.CurrentEncoding;
-                            using (var sr = new StreamReader(p.StandardError.BaseStream, p.StandardError.CurrentEncoding))
-                            {
-                                output = sr.ReadToEnd();
-                            }
+                            output = errText;
                         }
                         else
                         {
                             var enc = p.StandardOutput.CurrentEncoding;
-                            using (var sr = new StreamReader(p.StandardOutput.BaseStream, p.StandardOutput.CurrentEncoding))
-                            {
-                                output = sr.ReadToEnd();
-                            }
+                            output = outText;
                         }
                     }
                     else
@@ -286,13 +283,15 @@ namespace FileVerification.Common
                         si.Arguments = strInput;
                         p.StartInfo = si;
                         p.OutputDataReceived += (sender, e) => outputSb.AppendLine(e.Data);
+                        p.ErrorDataReceived += (sender, e) => outputErrSb.AppendLine(e.Data);
                         p.Start();
                         p.BeginOutputReadLine();
+                        p.BeginErrorReadLine();
                         p.WaitForExit();
 
                         if (p.ExitCode != 0)
                         {
-                            output = p.StandardError.ReadToEnd();
+                            output = outputErrSb.ToString();
                         }
                         else
                         {
