@@ -31,7 +31,7 @@ namespace FileVerification.Common
             string psw = AesTool.FmtPassword(password);
             string psw_md5 = MD5Encrypt(MD5Encrypt(psw));
             string srcMd5 = GetMD5(srcFile);
-            using (FileStream src = new FileStream(srcFile, FileMode.Open))
+            using (FileStream src = new FileStream(srcFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (FileStream dst = new FileStream(dstFile, FileMode.Create))
                 {
