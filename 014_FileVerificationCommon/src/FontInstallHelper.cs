@@ -49,6 +49,10 @@ namespace FileVerification.Common
                         int i = AddFontResource(sFontPath);
                         int j = WriteProfileString("fonts", fontName, sFontPath);
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 return true;
             }
