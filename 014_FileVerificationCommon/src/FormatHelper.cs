@@ -365,9 +365,9 @@ namespace FileVerification.Common
             // The search is case-insensitive, and a null verText throws.
             string _tem = verText.ToLower();
             decimal _Ver = 0;
-            int _SInd = _tem.IndexOf("fe-table") + 4; int _EInd = _tem.LastIndexOf("-");
+            int _SInd = _tem.IndexOf("fe-table"); int _EInd = _tem.LastIndexOf("-");
             if (_SInd > -1 && _EInd > -1)
-                _Ver = Helper.ToDecimal(_tem.Substring(_SInd, _EInd - _SInd));
+                _Ver = Helper.ToDecimal(_tem.Substring(_SInd + "fe-table".Length, _EInd - _SInd - "fe-table".Length));
             // If the text contains no '-', the result is "0".
             return _Ver.ToString();
         }
