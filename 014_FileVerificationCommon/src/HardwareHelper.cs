@@ -350,7 +350,7 @@ namespace FileVerification.Common
                         //成功返回
                         if (i > 0)
                             addr += ":";
-                        addr = string.Format("{0:02X}-{1:02X}-{2:02X}-{3:02X}-{4:02X}-{5:02X}",
+                        addr = string.Format("{0:X2}-{1:X2}-{2:X2}-{3:X2}-{4:X2}-{5:X2}",
                             adapter.adapt.adapter_address[0],
                             adapter.adapt.adapter_address[1],
                             adapter.adapt.adapter_address[2],
