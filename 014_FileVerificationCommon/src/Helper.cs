@@ -550,7 +550,7 @@ namespace FileVerification.Common
             // A missing file returns an empty string instead of throwing, so callers cannot tell a
             // missing file apart from a hash value by exception.
             if (!File.Exists(fileName)) return ""; //fileName 没有找到
-            Stream inputStream = new FileStream(fileName, FileMode.Open);
+            Stream inputStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             try
             {
                 // The finally block closes the stream even when hashing throws.
@@ -1177,9 +1177,9 @@ namespace FileVerification.Common
                 if (endIndex >= 0)
                 {
                     orgString = input.Substring(index, endIndex - index + 1);
-                    // The hex text is the part between the third character of the match and the
+                    // The hex text is the part from the third character of the match up to the
                     // ";".
-                    if (short.TryParse(orgString.Substring(3, endIndex - index - 3), System.Globalization.NumberStyles.AllowHexSpecifier, null, out iBit))
+                    if (short.TryParse(orgString.Substring(2, endIndex - index - 2), System.Globalization.NumberStyles.AllowHexSpecifier, null, out iBit))
                     {
                         if ((0 <= iBit && iBit <= 8) || (11 <= iBit && iBit <= 12) || (14 <= iBit && iBit <= 32))
                         {
@@ -1467,15 +1467,15 @@ namespace FileVerification.Common
                 {
                     using (var ms = new MemoryStream())
                     {
-                        // The save uses tFormat, not the JPEG codec that was found.
-                        b.Save(ms, tFormat);
-                        var img = Image.FromStream(ms);
+                        // The save uses the JPEG codec that was found, with the quality in ep.
+                        b.Save(ms, jpegIc, ep);
+                        var img = Image.FromStream(new MemoryStream(ms.ToArray()));
                         ms.Close();
                         if (GetImageMemorySize(img) > size)
                         {
-                            // If the result is still over size, it goes through the default
-                            // overload again.
-                            return CompressImage(img, null);
+                            // If the result is still over size, it goes through again at a
+                            // lower quality.
+                            return flag > 5 ? CompressImage(img, null, flag - 5, size) : img;
                         }
                         return img;
                     }
