@@ -49,22 +49,26 @@ namespace FileVerification.Common
             //设置超时时间
             request.Timeout = 1000000;
             //控制请求流 
-            Stream requestStream = request.GetRequestStream();
-            // The body is encoded as UTF-8, and the reply is read back as UTF-8 below.
-            byte[] buffer = Encoding.UTF8.GetBytes(data);
-            requestStream.Write(buffer, 0, buffer.Length);
+            using (Stream requestStream = request.GetRequestStream())
+            {
+                // The body is encoded as UTF-8, and the reply is read back as UTF-8 below.
+                byte[] buffer = Encoding.UTF8.GetBytes(data);
+                requestStream.Write(buffer, 0, buffer.Length);
+            }
 
             //Web响应  
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream responseStream = response.GetResponseStream();
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream responseStream = response.GetResponseStream())
             //响应到内容  
-            StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8);
-            // Reads the whole reply into memory as one string.
-            string result = streamReader.ReadToEnd();
+            using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
+            {
+                // Reads the whole reply into memory as one string.
+                string result = streamReader.ReadToEnd();
 
-            streamReader.Close();
-            responseStream.Close();
-            return result;
+                streamReader.Close();
+                responseStream.Close();
+                return result;
+            }
         }
 
         /// <summary>
@@ -87,20 +91,24 @@ namespace FileVerification.Common
             //设置超时时间
             request.Timeout = timeout;
             //控制请求流 
-            Stream requestStream = request.GetRequestStream();
-            byte[] buffer = Encoding.UTF8.GetBytes(data);
-            requestStream.Write(buffer, 0, buffer.Length);
+            using (Stream requestStream = request.GetRequestStream())
+            {
+                byte[] buffer = Encoding.UTF8.GetBytes(data);
+                requestStream.Write(buffer, 0, buffer.Length);
+            }
 
             //Web响应  
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream responseStream = response.GetResponseStream();
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream responseStream = response.GetResponseStream())
             //响应到内容  
-            StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8);
-            string result = streamReader.ReadToEnd();
+            using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
+            {
+                string result = streamReader.ReadToEnd();
 
-            streamReader.Close();
-            responseStream.Close();
-            return result;
+                streamReader.Close();
+                responseStream.Close();
+                return result;
+            }
         }
 
         /// <summary>
