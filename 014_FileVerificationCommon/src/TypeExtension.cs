@@ -114,13 +114,13 @@ namespace FileVerification.Common
             {
                 const BindingFlags bindfalgs = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
                 Type type = instance.GetType();
-                var method = type.GetMethod(methodName, bindfalgs);
+                var method = FindMethod(type, methodName, bindfalgs, parameter?.Length ?? 0);
                 // Unlike the property and field helpers, this walks the whole base chain until a
                 // declaring type is found.
                 while (method == null && type.BaseType != null)
                 {
                     type = type.BaseType;
-                    method = type.GetMethod(methodName, bindfalgs);
+                    method = FindMethod(type, methodName, bindfalgs, parameter?.Length ?? 0);
                 }
                 if (method != null)
                 {
@@ -155,9 +155,10 @@ namespace FileVerification.Common
                                 // Each argument is converted to the parameter type in place, so
                                 // the caller's array is modified; a failed conversion or a null
                                 // argument becomes the default value or null.
-                                value = method.GetParameters()[i].ParameterType.Name.ToLower() == "object"
+                                value = method.GetParameters()[i].ParameterType.Name.ToLower() == "object" ||
+                                        method.GetParameters()[i].ParameterType.IsInstanceOfType(parameter[i])
                                     ? parameter[i]
-                                    : Convert.ChangeType(parameter[i], method.GetParameters()[i].ParameterType);
+                                    : ChangeType(parameter[i], method.GetParameters()[i].ParameterType);
                             }
                             catch (Exception)
                             {
@@ -189,6 +190,13 @@ namespace FileVerification.Common
                     Debug.Assert(false, "反射调用" + methodName + "方法不存在");
                 }
             }
+        }
+        private static MethodInfo FindMethod(Type type, string methodName, BindingFlags flags, int argCount)
+        {
+            return type.GetMethods(flags)
+                .Where(m => m.Name == methodName)
+                .OrderBy(m => Math.Abs(m.GetParameters().Length - argCount))
+                .FirstOrDefault();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object ChangeType(object obj, Type conversionType)
