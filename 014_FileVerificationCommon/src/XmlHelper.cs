@@ -53,7 +53,7 @@ namespace FileVerification.Common
                 }
                 else
                 {
-                    parent = doc.CreateElement(name);
+                    cxml = parent = doc.CreateElement(name);
                 }
                 // For a single segment at document level the found or created node is returned
                 // directly without recursing.
@@ -72,9 +72,9 @@ namespace FileVerification.Common
                     cxml = parent.AppendChild(doc.CreateElement(name));
                 }
             }
-            // For a root-level call this recurses with cxml, which is null when the root element
-            // did not already exist, so the remaining segments are never created; "a/b/c" under a
-            // parent instead creates any missing a, b and c in turn.
+            // For a root-level call this recurses with the found or created root element, so the
+            // remaining segments are created beneath it; "a/b/c" under a parent likewise creates
+            // any missing a, b and c in turn.
             string xp = string.Join("/", paths.Skip(1).ToArray());
             return MakeXPath(doc, cxml, xp);
         }
@@ -117,6 +117,13 @@ namespace FileVerification.Common
             // The target node is created along the path when missing; a null result skips the
             // write.
             XmlNode xmlNode = MakeXPath(xml, parentNode, nodeName);
+            if (parentNode == null && xmlNode != null && xml.DocumentElement == null)
+            {
+                XmlNode root = xmlNode;
+                while (root.ParentNode != null)
+                    root = root.ParentNode;
+                xml.AppendChild(root);
+            }
 
             if (xmlNode != null)
             {

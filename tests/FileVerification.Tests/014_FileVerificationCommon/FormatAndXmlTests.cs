@@ -46,6 +46,31 @@ namespace FileVerification.Tests.CommonHelpers
         }
 
         [Fact]
+        public void NodesWrittenIntoAnEmptyDocumentHangUnderItsRoot()
+        {
+            // The data services build output documents path by path through MakeXPath.
+            var doc = new System.Xml.XmlDocument();
+            XmlHelper.WriteNode(doc, "v", null, "Root/A/B");
+            Assert.Equal("<Root><A><B>v</B></A></Root>", doc.OuterXml);
+        }
+
+        [Fact]
+        public void CommandsByNameReachTheOverloadThatTakesTheirArguments()
+        {
+            // Linked fields call their commands by name with the field's Id and value.
+            var target = new CommandTarget();
+            target.CallMethod("Apply", "id1", "是");
+            Assert.Equal("id1=是", target.Last);
+        }
+
+        private class CommandTarget
+        {
+            public string Last;
+            public void Apply(string id) { Last = id; }
+            public void Apply(string id, string value) { Last = id + "=" + value; }
+        }
+
+        [Fact]
         public void MoneyZeroAndOverflowTakeTheirOwnTexts()
         {
             // The digit and unit texts of MoneyToCNY are scrambled in the sources, so only the
