@@ -155,7 +155,7 @@ public class PdfHighlighter
             var lines = pageText.Split('\n').ToList();
             if (lines.Count > 1)
             {
-                lines.Remove(lines[lines.Count - 1]);
+                lines.RemoveAt(lines.Count - 1);
             }
             pageText = string.Join("\n", lines);
             #region 获取每个字符的位置信息
@@ -366,6 +366,12 @@ public class PdfHighlighter
         {
             var charInfo = textPage.GetCharInfo(i);
             rects.Add(charInfo.char_outbox);
+        }
+
+        if (rects.Count == 0)
+        {
+            foundLocations.Add(new CheckDetailDto { Page = pageIndex, Text = word });
+            return;
         }
 
         var lineRects = MergeAdjacentRects(rects);
