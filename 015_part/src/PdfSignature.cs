@@ -21,7 +21,7 @@ public class PdfSignature
             var signature = pdfDocument.GetSignature(i);
             signature.StartVerify(IntPtr.Zero, null);
             var state = signature.GetState();
-            if (state != (uint)Signature.States.e_StateVerifyNoChange)
+            if ((state & (uint)Signature.States.e_StateVerifyNoChange) == 0)
             {
                 message += "投标文件签章已失效（投标文件内容与签章内容不一致）\r\n";
             }
@@ -36,7 +36,8 @@ public class PdfSignature
                 signatureTimeStr = "";
             }
 
-            PDFObject pobj = ((foxit.pdf.interform.Field)signature).GetDict().GetElement("V").GetDirectObject().GetDict().GetElement("Name");
+            PDFObject vobj = ((foxit.pdf.interform.Field)signature).GetDict().GetElement("V");
+            PDFObject pobj = vobj == null ? null : vobj.GetDirectObject().GetDict().GetElement("Name");
             string name = "";
             if (pobj != null)
             {
@@ -105,6 +106,10 @@ public class PdfSignature
             {
                 result.TenderContent += $"签章人：{compareName}，签章时间：{matchedSign.Item3}";
             }
+        }
+        if (messageList1.Count > 0)
+        {
+            message += $"{checkName}{string.Join("、", messageList1)}未找到签章\r\n";
         }
         if (messageList.Count > 0)
         {
