@@ -11,6 +11,11 @@ namespace Xceed.Wpf.Toolkit
         ShortTime,
     }
 
+    public enum DateTimeFormat
+    {
+        Custom,
+    }
+
     /// <summary>Holds a DateTime? value and raises ValueChanged when it changes.</summary>
     public class DateTimeUpDown : Control
     {
@@ -20,6 +25,9 @@ namespace Xceed.Wpf.Toolkit
 
         public static readonly DependencyProperty FormatStringProperty = DependencyProperty.Register(
             nameof(FormatString), typeof(string), typeof(DateTimeUpDown), new FrameworkPropertyMetadata(null));
+
+        public static readonly DependencyProperty FormatProperty = DependencyProperty.Register(
+            nameof(Format), typeof(DateTimeFormat), typeof(DateTimeUpDown), new FrameworkPropertyMetadata(DateTimeFormat.Custom));
 
         public static readonly DependencyProperty ShowButtonSpinnerProperty = DependencyProperty.Register(
             nameof(ShowButtonSpinner), typeof(bool), typeof(DateTimeUpDown), new FrameworkPropertyMetadata(true));
@@ -43,6 +51,12 @@ namespace Xceed.Wpf.Toolkit
         {
             get { return (string)this.GetValue(FormatStringProperty); }
             set { this.SetValue(FormatStringProperty, value); }
+        }
+
+        public DateTimeFormat Format
+        {
+            get { return (DateTimeFormat)this.GetValue(FormatProperty); }
+            set { this.SetValue(FormatProperty, value); }
         }
 
         public bool ShowButtonSpinner

@@ -601,6 +601,7 @@ namespace FileVerification.WPFBase.Core
             {
                 var textbox = new Xceed.Wpf.Toolkit.DateTimePicker();
                 textbox.AutoCloseCalendar = true;
+                textbox.Format = Xceed.Wpf.Toolkit.DateTimeFormat.Custom;
                 // Date-only mode: the time picker is hidden and the calendar closes after a pick.
                 // Width is 100.
                 if (datetimeType == Constant.DATE_TYPE_DATE)
