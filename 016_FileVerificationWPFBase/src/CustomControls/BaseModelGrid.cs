@@ -293,7 +293,10 @@ namespace FileVerification.WPFBase.CustomControls
                     SelectInfo selectInfo = ProjectEditInfo.SelectList.Where(v => v.Type == validate.CheckBoxType).FirstOrDefault();
                     // For the option group, CheckBoxValueMember decides the stored form. Any
                     // member other than "Idx" makes the group return something other than indexes.
-                    this.Children.Add(CreateCheckBox(this, selectInfo.OptionList, validate.CheckBoxValueMember != "Idx", baseInfo, "Value", row, 1, 0, 0, validate.CommandName, 1, 1, ProjectEditInfo.IsDisabledEdit == false));
+                    if (selectInfo != null)
+                    {
+                        this.Children.Add(CreateCheckBox(this, selectInfo.OptionList, validate.CheckBoxValueMember != "Idx", baseInfo, "Value", row, 1, 0, 0, validate.CommandName, 1, 1, ProjectEditInfo.IsDisabledEdit == false));
+                    }
                 }
                 else if (validate.Type == Constants.CheckBoxMultFieldType && !string.IsNullOrEmpty(validate.CheckBoxType))
                 {
@@ -763,11 +766,11 @@ namespace FileVerification.WPFBase.CustomControls
                         }
                         else if (validateInfo.MaxValue != null && validateInfo.MaxValue > 0)
                         {
-                            // Blank text skips the maximum check. Non-blank text is parsed with
-                            // Convert.ToDecimal, so with a maximum of 100, "100" passes and
-                            // "100.5" is flagged.
+                            // Blank text skips the maximum check. Non-blank text is parsed as a
+                            // decimal, so with a maximum of 100, "100" passes and "100.5" is
+                            // flagged. Text that is not a number is flagged too.
                             if (tbBox.Text.Trim().Length > 0
-                               && (Convert.ToDecimal(tbBox.Text) > validateInfo.MaxValue))
+                               && (!decimal.TryParse(tbBox.Text, out decimal inputValue) || inputValue > validateInfo.MaxValue))
                             {
                                 model.SetErrorMessage(bindingPath, validateInfo.Name + "只能小于等于" + validateInfo.MaxValue.ToString());
                                 model.ValidRaisePropertyChangedPublic(() => model.Value);
@@ -1864,7 +1867,8 @@ namespace FileVerification.WPFBase.CustomControls
                 grid.ViewModel.CallMethod("InputEnter", model.Id);
             }));
             // The "no" button is not bound. It is checked once at build time when the value is
-            // false, or when the property is missing, and left unchecked when the value is null.
+            // false, or when the property is missing, and left unchecked when the value is null
+            // or not a boolean word.
             PropertyInfo noProPerty = (bindingSource as ProjectNumberInfo).GetType().GetProperty(bindingPath);
             if (noProPerty != null)
             {
@@ -1874,7 +1878,7 @@ namespace FileVerification.WPFBase.CustomControls
                 {
                     rdoNo.IsChecked = false;
                 }
-                else if (!Convert.ToBoolean(noProPerty.GetValue(bindingSource, null)))
+                else if (bool.TryParse(Convert.ToString(noValue), out bool isYes) && !isYes)
                 {
                     rdoNo.IsChecked = true;
                 }
