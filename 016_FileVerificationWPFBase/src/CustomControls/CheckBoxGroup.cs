@@ -75,13 +75,13 @@ namespace FileVerification.WPFBase.CustomControls
             {
                 #region 根据依赖属性变化 改变数据选中项 异常情况返回
                 //逻辑控制中发生改变则不改变
-                if (!checkBoxGroup._notChangeByCode && checkBoxGroup.CheckValue != null)
+                if (!checkBoxGroup._notChangeByCode)
                 {
                     //代码中标识依赖属性改变
                     checkBoxGroup._changeByCode = true;
                     //判断用于 避免属性值切换次数过多 影响性能
                     //先选中到CheckValue选中集合,再把CheckValue有的选中,其余不选
-                    List<string> values = checkBoxGroup.CheckValue.Split(',').ToList();
+                    List<string> values = string.IsNullOrEmpty(checkBoxGroup.CheckValue) ? new List<string>() : checkBoxGroup.CheckValue.Split(',').ToList();
                     foreach (var item in checkBoxGroup._lstCheckBox)
                     {
                         // Maps the box's text back to its stored token, Idx or Value depending on
