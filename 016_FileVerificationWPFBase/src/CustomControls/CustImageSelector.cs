@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using HandyControl.Controls;
@@ -37,6 +38,16 @@ namespace FileVerification.WPFBase.CustomControls
         /// 削除ファイル用
         /// </summary>
         private string strImageUnselectedPath;
+
+        /// <summary>
+        /// アンロード時のDataContextローカル値
+        /// </summary>
+        private object unloadedDataContext = DependencyProperty.UnsetValue;
+
+        /// <summary>
+        /// アンロード済みフラグ
+        /// </summary>
+        private bool isUnloaded;
 
         #region Public Properties
 
@@ -120,8 +131,38 @@ namespace FileVerification.WPFBase.CustomControls
                 }
                 list.Clear();
 
+                unloadedDataContext = ReadLocalValue(DataContextProperty);
+                isUnloaded = true;
                 DataContext = null;
                 SetValue(PreviewBrushPropertyKey, null);
+            };
+
+            Loaded += (a, b) =>
+            {
+                if (!isUnloaded)
+                {
+                    return;
+                }
+                isUnloaded = false;
+
+                if (unloadedDataContext == DependencyProperty.UnsetValue)
+                {
+                    ClearValue(DataContextProperty);
+                }
+                else if (unloadedDataContext is BindingExpressionBase expression)
+                {
+                    SetBinding(DataContextProperty, expression.ParentBindingBase);
+                }
+                else
+                {
+                    SetValue(DataContextProperty, unloadedDataContext);
+                }
+                unloadedDataContext = DependencyProperty.UnsetValue;
+
+                if (HasValue && Uri != null)
+                {
+                    SetPreviewBrush(Uri.LocalPath);
+                }
             };
         }
 
