@@ -22,7 +22,7 @@ namespace FileVerification.WPFBase.CustomControls
 			{
 				if (this.Value.HasValue)
 				{
-					TimeValue = this.Value.Value.ToString("yyyy-MM-dd HH:mm"); ;
+					TimeValue = this.Value.Value.ToString("HH:mm"); ;
 				}
 			}
 		}
