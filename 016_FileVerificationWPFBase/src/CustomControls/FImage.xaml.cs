@@ -151,8 +151,8 @@ namespace FileVerification.WPFBase.CustomControls
             {
                 //将传入的相对路径转成统一的路径格式
                 relativePath = relativePath.Replace("~", "/")
-                                           .Replace("\\", "")
-                                           .Replace("//", "");
+                                           .Replace("\\", "/")
+                                           .Replace("//", "/");
 
                 //获取传入的相对路径中，是否是以 / 开始，是的话，就排除掉最开始的斜杠，
                 relativePath = relativePath.StartsWith("/") ? relativePath.Substring(1, relativePath.Length - 1) : relativePath;
