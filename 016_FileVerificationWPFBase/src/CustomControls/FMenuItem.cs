@@ -10,7 +10,7 @@ namespace FileVerification.WPFBase.CustomControls
 	/// </summary>
 	public class FMenuItem : MenuItem
 	{
-		public static readonly DependencyProperty DisabledIconProperty = DependencyProperty.Register("DisabledIcon", typeof(ImageSource), typeof(FImage));
+		public static readonly DependencyProperty DisabledIconProperty = DependencyProperty.Register("DisabledIcon", typeof(ImageSource), typeof(FMenuItem));
 		public ImageSource DisabledIcon
 		{
 			get { return (ImageSource)GetValue(DisabledIconProperty); }
