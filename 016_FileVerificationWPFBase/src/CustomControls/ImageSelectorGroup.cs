@@ -4,6 +4,7 @@ namespace FileVerification.WPFBase.CustomControls
     using FileVerification.Common;
     using FileVerification.WPFBase.UserControls;
     using System;
+    using System.Collections.Generic;
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.IO;
@@ -185,7 +186,7 @@ namespace FileVerification.WPFBase.CustomControls
                             {
                                 System.IO.Directory.CreateDirectory(directoryName);
                             }
-                            using (FileStream stream = new FileStream(str, FileMode.Open))
+                            using (FileStream stream = new FileStream(str, FileMode.Open, FileAccess.Read))
                             {
                                 stream.Position = 0L;
                                 using (Bitmap img = new Bitmap(stream))
@@ -266,21 +267,9 @@ namespace FileVerification.WPFBase.CustomControls
                         }
                         if (!(string.IsNullOrEmpty(path) || string.IsNullOrEmpty(tag.ImageUris)))
                         {
-                            // The leading "|" form is tried first so that the separator goes with
-                            // the entry. Replace removes every match, including a match inside a
-                            // longer entry that ends with the same text.
-                            if (tag.ImageUris.Contains("|" + path))
-                            {
-                                tag.ImageUris = tag.ImageUris.Replace("|" + path, "");
-                            }
-                            else if (tag.ImageUris.Contains(path + "|"))
-                            {
-                                tag.ImageUris = tag.ImageUris.Replace(path + "|", "");
-                            }
-                            else if (tag.ImageUris == path)
-                            {
-                                tag.ImageUris = "";
-                            }
+                            // Only the entry that equals the path is removed, together with its
+                            // separator.
+                            tag.ImageUris = ReplaceEntry(tag.ImageUris, path, null);
                             select.ToolTip = null;
                         }
                         if (tag.AfterImageOperateEvent != null)
@@ -361,7 +350,7 @@ namespace FileVerification.WPFBase.CustomControls
                             {
                                 System.IO.Directory.CreateDirectory(directoryName);
                             }
-                            using (FileStream stream = new FileStream(sourceFileName, FileMode.Open))
+                            using (FileStream stream = new FileStream(sourceFileName, FileMode.Open, FileAccess.Read))
                             {
                                 stream.Position = 0L;
                                 using (Bitmap img = new Bitmap(stream))
@@ -386,10 +375,9 @@ namespace FileVerification.WPFBase.CustomControls
                         {
                             if (tag.ImageUris.Contains(fileName))
                             {
-                                // Text replace across the whole list: the old relative name is
-                                // swapped for the new path, including every other entry that
-                                // contains it.
-                                tag.ImageUris = tag.ImageUris.Replace(fileName, path);
+                                // The entry that equals the old relative name is swapped for the
+                                // new path; other entries stay.
+                                tag.ImageUris = ReplaceEntry(tag.ImageUris, fileName, path);
                             }
                             select.ToolTip = destFile;
                         }
@@ -442,6 +430,25 @@ namespace FileVerification.WPFBase.CustomControls
         private static void OnImageUrisChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
         {
             SetControl(a as ImageSelectorGroup);
+        }
+
+        private static string ReplaceEntry(string uris, string oldEntry, string newEntry)
+        {
+            List<string> entries = new List<string>(uris.Split(new char[] { '|' }));
+            int index = entries.IndexOf(oldEntry);
+            if (index < 0)
+            {
+                return uris;
+            }
+            if (newEntry == null)
+            {
+                entries.RemoveAt(index);
+            }
+            else
+            {
+                entries[index] = newEntry;
+            }
+            return string.Join("|", entries);
         }
 
         /// <summary>
