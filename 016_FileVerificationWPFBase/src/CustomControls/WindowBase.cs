@@ -415,9 +415,9 @@ namespace FileVerification.WPFBase.CustomControls
             var l = SystemHelper.DeviceToLogicalUnits(new Rect(0, 0, 0, workingArea.Height));
             MaxHeight = l.Height + 10;
 
-            // The working area is in device pixels. Example: a 1920 wide area gives 1970, and a
+            // The working area width is converted to logical units. Example: a 1920 wide area gives 1970, and a
             // loaded width of 2000 is cut to 1930.
-            var width = workingArea.Width + 50;
+            var width = SystemHelper.DeviceToLogicalUnits(new Rect(0, 0, workingArea.Width, 0)).Width + 50;
             if (_loadedWidth > width)
             {
                 Width = width - 40;
