@@ -45,7 +45,7 @@ namespace FileVerification.WPFBase
 
 
         public static readonly DependencyProperty IsUseEventArgsProperty = DependencyProperty.RegisterAttached(
-            nameof(IsUseEventArgs), typeof(bool), typeof(ExecuteCommandAction), new FrameworkPropertyMetadata(null));
+            nameof(IsUseEventArgs), typeof(bool), typeof(ExecuteCommandAction), new FrameworkPropertyMetadata(false));
 
 
         public static readonly DependencyProperty CommandProperty = DependencyProperty.RegisterAttached(
