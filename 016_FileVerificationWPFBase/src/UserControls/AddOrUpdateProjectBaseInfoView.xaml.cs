@@ -264,7 +264,7 @@ namespace FileVerification.WPFBase.UserControls
            
             if (baseInfoConfig == null)
             {
-                this._baseInfoConfigData = baseInfoConfig;
+                this._baseInfoConfigData = baseInfoConfig ?? this._baseInfoConfigData;
                 return;
             }
 
