@@ -78,8 +78,10 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                         var tmpSavePath = generateViewModel.SavePath;
                         // SavePath is pointed at a unique temp file so the trial build never
                         // overwrites the user's chosen output. The saved value is put back after
-                        // the check, but only if no exception is thrown before then.
+                        // the check, also when it throws.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
                         var genInfo = "";
                         // Passing false keeps the trial build silent; if packing fails it only
                         // logs, and the missing or partial file then shows up as a parse error
@@ -97,7 +99,11 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl.VmBuss
                         }
 
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = tmpSavePath;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = tmpSavePath;
+                        }
                     }
                 }
                 // Generating and checking the files may change IsNeedUpdateWord, so the value

@@ -102,9 +102,11 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         string OldSavePath = generateViewModelTemp.SavePath;
 
                         // A throwaway temp path replaces SavePath so the trial build never
-                        // overwrites the user's chosen output; the old value is restored at 121,
-                        // but an exception in between leaves the temp path in place.
+                        // overwrites the user's chosen output; the old value is restored in the
+                        // finally block, also when the check throws.
                         generateViewModelTemp.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
                         string genData = "";
                         // Runs the same packaging as a real build, with isShowMsg false so no
                         // message boxes appear during the check; genData is discarded.
@@ -122,7 +124,11 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         }
                         File.Delete(generateViewModelTemp.SavePath);
 
-                        generateViewModelTemp.SavePath = OldSavePath;
+                        }
+                        finally
+                        {
+                            generateViewModelTemp.SavePath = OldSavePath;
+                        }
 
                     }
                 }

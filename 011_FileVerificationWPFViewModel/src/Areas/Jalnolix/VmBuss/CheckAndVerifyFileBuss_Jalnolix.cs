@@ -234,9 +234,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         var oldPath = viewmodel.SavePath;
                         // The shared GenerateViewModel is pointed at a throwaway temp path so
                         // GenerateFileBegin packs there instead of the user's chosen file; oldPath
-                        // is restored afterwards. If GenerateFileBegin or FileVerify throws, the
-                        // outer catch runs and SavePath is left on the temp path.
+                        // is restored afterwards, also when GenerateFileBegin or FileVerify
+                        // throws.
                         viewmodel.SavePath = Path.GetTempPath() + Guid.NewGuid() + ".xclx";
+                        try
+                        {
                         var tempInfo = "";
                         // GenerateFileBegin needs the 投标拟参考.XCLX generated above, otherwise it
                         // returns early without building the temp package.
@@ -259,7 +261,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                         // The temp package is removed only on this path; the unpack folder given to
                         // Initialize is not deleted here.
                         File.Delete(viewmodel.SavePath);
-                        viewmodel.SavePath = oldPath;
+                        }
+                        finally
+                        {
+                            viewmodel.SavePath = oldPath;
+                        }
                     }
                 }
                 #endregion

@@ -92,6 +92,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         // package never lands on the user's chosen path. The original path is
                         // restored at the end of this block.
                         vm.SavePath = Path.GetTempPath() + Guid.NewGuid() + ".zip";
+                        try
+                        {
                         string genInfos1 = "";
                         // The trial build runs with messages off, so a missing full package or a
                         // zip failure shows no dialog here. Any problem surfaces only through the
@@ -113,7 +115,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         // The trial zip is removed before SavePath is restored, because afterwards
                         // SavePath names the real output.
                         File.Delete(vm.SavePath);
-                        vm.SavePath = _SavePathOld;
+                        }
+                        finally
+                        {
+                            vm.SavePath = _SavePathOld;
+                        }
                     }
                 }
 

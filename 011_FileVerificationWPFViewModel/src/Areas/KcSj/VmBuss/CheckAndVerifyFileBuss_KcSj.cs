@@ -170,6 +170,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         // GenerateFileBegin writes to SavePath, so it is pointed at a unique temp
                         // zip for this check. The user's path is restored below.
                         genVm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
+                        try
+                        {
                         var info = "";
                         // False keeps the packaging silent during a check, so it shows no error or
                         // success dialogs.
@@ -189,7 +191,11 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                         // Remove the temp package and put the user's save path back before the
                         // location pass below.
                         File.Delete(genVm.SavePath);
-                        genVm.SavePath = tempPath;
+                        }
+                        finally
+                        {
+                            genVm.SavePath = tempPath;
+                        }
                         File.Delete(tempSaveFilePath);
                     }
                 }

@@ -111,6 +111,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                         // after the check.
                         var saveFilePathSave = generateviewmodel.SavePath;
                         generateviewmodel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
+                        try
+                        {
                         var GenInfo = "";
                         // Passing false suppresses the message boxes of GenerateFileBegin during
                         // this silent test pack.
@@ -128,7 +130,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                             isPass = false;
                         }
                         File.Delete(generateviewmodel.SavePath);
-                        generateviewmodel.SavePath = saveFilePathSave;
+                        }
+                        finally
+                        {
+                            generateviewmodel.SavePath = saveFilePathSave;
+                        }
                         File.Delete(Target);
                     }
                 }

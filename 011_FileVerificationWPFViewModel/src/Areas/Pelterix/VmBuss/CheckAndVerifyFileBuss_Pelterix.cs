@@ -147,9 +147,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         var generateViewModel = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var oldPath = generateViewModel.SavePath;
                         // SavePath is pointed at a unique temp file so GenerateFileBegin writes
-                        // there instead of the user's chosen path; it is restored below. An
-                        // exception between here and the restore leaves the temp path in place.
+                        // there instead of the user's chosen path; it is restored below, also
+                        // when the check throws.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid() + ".ebid";
+                        try
+                        {
                         string info = "";
                         this.GenerateFileBegin(false, ref info);
                         CheckEbidFile checkEbidFile = new CheckEbidFile();
@@ -164,7 +166,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                         }
 
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = oldPath;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = oldPath;
+                        }
                     }
                 }
 

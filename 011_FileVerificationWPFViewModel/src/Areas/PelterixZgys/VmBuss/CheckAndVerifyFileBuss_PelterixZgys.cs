@@ -253,6 +253,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                         // GenerateFileBegin reads SavePath from the shared view model, so it is
                         // swapped for a temp path first and set back once verification finishes.
                         bidViewModel.SavePath = Path.GetTempPath() + System.Guid.NewGuid().ToString() + @".zip";
+                        try
+                        {
                         string genInfo = "";
                         GenerateFileBegin(false, ref genInfo);
                         CheckEbidFile ebidFileDrive = new CheckEbidFile();
@@ -270,7 +272,11 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                             isPass = false;
                         }
                         File.Delete(bidViewModel.SavePath);
-                        bidViewModel.SavePath = genfilePath;
+                        }
+                        finally
+                        {
+                            bidViewModel.SavePath = genfilePath;
+                        }
                     }
                 }
                 //是否需要更新标签属性给各个模板

@@ -367,6 +367,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         // The output is sent to a unique temporary PDF so the user's chosen save
                         // path is not touched. The chosen path is restored after verification.
                         gvm.SavePath = Path.GetTempPath() + Guid.NewGuid() + ".pdf";
+                        try
+                        {
                         string resultstr = "";
                         // isShowMsg is false, so the trial build shows no message boxes. Its
                         // summary text in resultstr is not used.
@@ -387,7 +389,11 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         // The temporary package is deleted whether or not verification reported
                         // errors.
                         File.Delete(gvm.SavePath);
-                        gvm.SavePath = tmpFilepath;
+                        }
+                        finally
+                        {
+                            gvm.SavePath = tmpFilepath;
+                        }
                     }
                 }
                 #endregion

@@ -370,10 +370,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                         var oldSavePath = generateModel.SavePath;
                         // SavePath on the shared GenerateViewModel is swapped to a unique temp .zb
                         // path so GenerateFileBegin writes there instead of the user's chosen
-                        // path, and it is restored below. If GenerateFileBegin or FileVerify
-                        // throws, the outer catch returns without restoring it, and the temp .zb
-                        // and Tender.ebid files are left behind.
+                        // path, and it is restored below, also when GenerateFileBegin or
+                        // FileVerify throws. The temp .zb and Tender.ebid files are then left
+                        // behind.
                         generateModel.SavePath = Path.GetTempPath() + Guid.NewGuid() + @".zb";
+                        try
+                        {
                         var genInfo = "";
                         // isShowMsg is false so building the check archive shows no message boxes;
                         // genInfo is filled but not used here.
@@ -393,7 +395,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                             isPass = false;
                         }
                         File.Delete(generateModel.SavePath);
-                        generateModel.SavePath = oldSavePath;
+                        }
+                        finally
+                        {
+                            generateModel.SavePath = oldSavePath;
+                        }
                     }
                 }
                 #endregion

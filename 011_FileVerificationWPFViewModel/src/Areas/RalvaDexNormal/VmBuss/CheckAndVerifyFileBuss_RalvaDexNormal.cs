@@ -252,6 +252,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // GenerateFileBegin writes the probe archive there and not to the user's
                         // chosen file.
                         vm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
+                        try
+                        {
                         var info = "";
                         // Passing false keeps GenerateFileBegin from showing message boxes during
                         // the self-check. The fingerprint it writes into info is not used here.
@@ -272,7 +274,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // probe build goes to the catch below, and the temporary save path stays
                         // set on the shared view model.
                         File.Delete(vm.SavePath);
-                        vm.SavePath = SavePathBk;
+                        }
+                        finally
+                        {
+                            vm.SavePath = SavePathBk;
+                        }
                     }
                 }
                 #endregion 文件验签

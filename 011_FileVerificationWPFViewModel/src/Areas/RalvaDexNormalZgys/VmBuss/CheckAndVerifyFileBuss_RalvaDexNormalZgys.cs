@@ -266,6 +266,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         // writes there and not to the user's chosen path. The original path is
                         // restored after verification.
                         generateVM.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
                         var genInfo = "";
                         // Passing false keeps message boxes quiet. Build errors then surface only
                         // through the verifier's ErrMsg.
@@ -280,7 +282,11 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             isPass = false;
                         }
                         File.Delete(generateVM.SavePath);
-                        generateVM.SavePath = orginSavePath;
+                        }
+                        finally
+                        {
+                            generateVM.SavePath = orginSavePath;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = isNeedUpdateWord;

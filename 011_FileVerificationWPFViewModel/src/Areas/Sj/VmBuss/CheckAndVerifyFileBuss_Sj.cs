@@ -196,6 +196,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         // overwrite the user's output. The original path is put back after
                         // verification.
                         dvm.SavePath = Path.GetTempPath() + System.Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
                         var msg1 = "";
                         // Passing false suppresses message boxes. genInfo gathered here is
                         // discarded.
@@ -211,7 +213,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                             isPass = false;
                         }
                         File.Delete(dvm.SavePath);
-                        dvm.SavePath = oldpath;
+                        }
+                        finally
+                        {
+                            dvm.SavePath = oldpath;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = currentProNum;

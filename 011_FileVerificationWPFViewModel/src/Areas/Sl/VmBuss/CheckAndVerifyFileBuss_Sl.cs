@@ -426,10 +426,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 
                         var generateViewModelSavePath = generateViewModel.SavePath;
                         // The shared generate view model's save path is swapped for a throwaway
-                        // temp file. The caller's path is put back once the check finishes. If
-                        // anything between here and the restore throws, the temp path stays set on
-                        // the shared instance.
+                        // temp file. The caller's path is put back once the check finishes, also
+                        // when it throws.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".bid";
+                        try
+                        {
 
                         var temptGenInfo = "";
                         // This call runs with messages suppressed. The info text it produces is
@@ -454,7 +455,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         // The temp archive and the copied archive-extension file are removed on
                         // success. An exception in between leaves them on disk.
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = generateViewModelSavePath;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = generateViewModelSavePath;
+                        }
                     }
                 }
  

@@ -270,6 +270,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                         // never overwrites the user's chosen output. The saved value is put back
                         // after the temporary zip is deleted.
                         vm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
+                        try
+                        {
 
                         //生成文件
                         string genInfo = string.Empty;
@@ -289,7 +291,11 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                             isPass = false;
                         }
                         File.Delete(vm.SavePath);
-                        vm.SavePath = WinSavePath;
+                        }
+                        finally
+                        {
+                            vm.SavePath = WinSavePath;
+                        }
                     }
                 }
 

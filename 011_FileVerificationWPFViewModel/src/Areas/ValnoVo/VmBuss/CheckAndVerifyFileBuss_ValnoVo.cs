@@ -308,6 +308,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                         var vm = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tempBuildFile = vm.SavePath;
                         vm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + @"\验证文件生成商务文件.zip";
+                        try
+                        {
                         Directory.CreateDirectory(Path.GetDirectoryName(vm.SavePath));
                         string generateFileContent = "";
                         GenerateFileBegin(false, ref generateFileContent);
@@ -321,7 +323,11 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                             isPass = false;
                         }
                         File.Delete(vm.SavePath);
-                        vm.SavePath = tempBuildFile;
+                        }
+                        finally
+                        {
+                            vm.SavePath = tempBuildFile;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = isNeedUpdateWord;//还原状态

@@ -111,9 +111,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         var oldSAvepath = vmGenerateViewModel.SavePath;
                         // The shared GenerateViewModel has its SavePath pointed at a throwaway
                         // .ebid in the temp folder so the trial build never writes over the user's
-                        // chosen output. The old path is put back at line 119, but only if no
-                        // exception is thrown before then.
+                        // chosen output. The old path is put back in the finally block, also when
+                        // the check throws.
                         vmGenerateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
                         var wordDest = "";
                         GenerateFileBegin(false, ref wordDest);
 
@@ -134,7 +136,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         // GenerateFileBegin can return early without writing this file;
                         // File.Delete does not throw for a missing file.
                         File.Delete(vmGenerateViewModel.SavePath);
-                        vmGenerateViewModel.SavePath = oldSAvepath;
+                        }
+                        finally
+                        {
+                            vmGenerateViewModel.SavePath = oldSAvepath;
+                        }
                     }
                     #endregion
                 }

@@ -112,6 +112,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         // The real save path is swapped for a unique temp zip so the trial package
                         // never overwrites the user's chosen file. It is restored after deletion.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip";
+                        try
+                        {
                         string generateInfo2 = "";
                         // No message box is shown. Anything written to generateInfo2 is discarded.
                         this.GenerateFileBegin(false, ref generateInfo2);
@@ -135,7 +137,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         // If an exception is thrown before this point, SavePath stays set to the
                         // temp path.
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = savePath;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = savePath;
+                        }
                     }
 
                 }

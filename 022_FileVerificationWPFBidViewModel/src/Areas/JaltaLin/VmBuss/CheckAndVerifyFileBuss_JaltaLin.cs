@@ -214,6 +214,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                         // after the check. The temp name keeps the ".ebid" extension because
                         // GenerateFileBegin reuses the extension of the save path.
                         currentSavePath.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + "Checkfile.ebid";
+                        try
+                        {
                         string ss = "";
                         // Passing false suppresses all dialogs. If generation aborts early, no
                         // file is written, and the check below runs against a missing file. The
@@ -231,7 +233,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                             isPass = false;
                         }
                         File.Delete(currentSavePath.SavePath);
-                        currentSavePath.SavePath = savePath;
+                        }
+                        finally
+                        {
+                            currentSavePath.SavePath = savePath;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = _isNeedUpdateWordLocal;

@@ -114,6 +114,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         // .ZBID so the verification rebuild never overwrites the user's real
                         // output; it is restored after the comparison.
                         generateVm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ZBID";
+                        try
+                        {
                         string genInfo = "";
                         // Called with isShowMsg false so the rebuild shows no dialogs; any failure
                         // inside it is only logged, and the temp package may then not exist.
@@ -141,7 +143,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                         // Runs whether or not a security-check package was found, so the temp
                         // package never outlives this check.
                         File.Delete(generateVm.SavePath);
-                        generateVm.SavePath = path;
+                        }
+                        finally
+                        {
+                            generateVm.SavePath = path;
+                        }
 
                         File.Delete(DistEvaBidBookPath);
                     }

@@ -83,6 +83,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             // pointed at a unique temp file for this trial build and restored
                             // afterwards; a failure before line 92 leaves the temp path in place.
                             dd.SavePath = Path.GetTempPath() + System.Guid.NewGuid().ToString() + ".ebid";
+                            try
+                            {
                             string err = string.Empty;
                             // The trial build runs with isShowMsg false, so a missing
                             // BidderFile.Bidder or a zip failure gives no message here and only
@@ -107,7 +109,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 
                             }                          
                             File.Delete(dd.SavePath);
-                            dd.SavePath = SavePath;
+                            }
+                            finally
+                            {
+                                dd.SavePath = SavePath;
+                            }
                         }
                     }
                     // IsNeedUpdateWord is read before generation and written back here, so

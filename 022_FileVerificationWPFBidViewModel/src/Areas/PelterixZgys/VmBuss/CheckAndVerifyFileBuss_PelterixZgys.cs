@@ -175,6 +175,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         var generateVM = ViewModelExtensions.GetVM<GenerateViewModel>(false);
                         var tempOldSavePath = generateVM.SavePath;
                         generateVM.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";//投标的ebid文件路径
+                        try
+                        {
 
                         var genInfo = "";
 
@@ -201,7 +203,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         // The temporary package is deleted and the user's save path restored only
                         // after verification has read the file.
                         File.Delete(generateVM.SavePath);
-                        generateVM.SavePath = tempOldSavePath;
+                        }
+                        finally
+                        {
+                            generateVM.SavePath = tempOldSavePath;
+                        }
 
 
                         #endregion

@@ -150,6 +150,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // trial build does not overwrite the user's chosen path. The old path is
                         // restored afterwards.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + @"\生成的电子标书.zip";
+                        try
+                        {
                         string error_message = "";
                         // Called with isShowMsg false so no dialogs appear during checking. The
                         // generated info text is not used here.
@@ -178,7 +180,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // This removes the trial archive and restores the user's save path, so the
                         // normal generate step is unaffected.
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = old_path;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = old_path;
+                        }
                     }
                 }
                 // This puts back the flag saved before generation.

@@ -201,6 +201,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         // build below never overwrites the user's chosen output. Line 199 restores
                         // the saved path afterwards.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + "_test.ebid";
+                        try
+                        {
                         string genInfo1 = "";
                         GenerateFileBegin(false, ref genInfo1);
 
@@ -217,7 +219,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                             isPass = false;
                         }
                         File.Delete(generateViewModel.SavePath);
-                        generateViewModel.SavePath = temp;
+                        }
+                        finally
+                        {
+                            generateViewModel.SavePath = temp;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = tempIsNeedUpdateWord;

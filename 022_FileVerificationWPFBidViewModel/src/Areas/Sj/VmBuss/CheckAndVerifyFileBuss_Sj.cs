@@ -98,6 +98,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         // The trial archive goes to a throwaway temp path so the user's chosen
                         // save path is left untouched; it is restored afterwards.
                         genVm.SavePath = Path.GetTempPath() + Guid.NewGuid() + @".ebid";
+                        try
+                        {
                         string genInfo = "";
                         // Messages are off, so any failure inside shows nothing here; problems
                         // only surface as a missing upload zip or as errors from CheckEbidFile.
@@ -120,7 +122,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                             }
                         }
                         File.Delete(genVm.SavePath);
-                        genVm.SavePath = oldsavepath;
+                        }
+                        finally
+                        {
+                            genVm.SavePath = oldsavepath;
+                        }
 
                     }
                 }

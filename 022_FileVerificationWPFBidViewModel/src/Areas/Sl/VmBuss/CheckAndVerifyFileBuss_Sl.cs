@@ -467,6 +467,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // throwaway .ebid file in the temp folder for the trial build. The user's
                         // path is kept in editPartFile and restored after the checks.
                         viewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebid";
+                        try
+                        {
 
                         string genInfo = "";
 
@@ -570,7 +572,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // save path is restored. None of this runs if an exception jumps to the
                         // outer catch.
                         File.Delete(viewModel.SavePath);
-                        viewModel.SavePath = editPartFile;
+                        }
+                        finally
+                        {
+                            viewModel.SavePath = editPartFile;
+                        }
                         File.Delete(EbidFilePath);
                     }
                 }

@@ -204,6 +204,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // SavePath is swapped to a unique temp .ebsp, so the trial build never
                         // overwrites the user's chosen output. The original is restored below.
                         GenerateVm.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".ebsp";
+                        try
+                        {
                         string genInfo = "";
                         GenerateFileBegin(false, ref genInfo);
                         var checkEbidFile = new CheckEbidFile();
@@ -216,7 +218,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         }
                         // The trial archive is removed, so only the user's real output remains.
                         File.Delete(GenerateVm.SavePath);
-                        GenerateVm.SavePath = saveParh;
+                        }
+                        finally
+                        {
+                            GenerateVm.SavePath = saveParh;
+                        }
                     }
                 }
                 CurrentProjectInfo.IsNeedUpdateWord = isNeedUpdateWord;
