@@ -852,7 +852,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
                             // A configured default always overwrites the value just added.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                         }
                     }
                 }

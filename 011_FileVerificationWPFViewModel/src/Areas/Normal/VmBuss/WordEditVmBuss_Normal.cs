@@ -128,11 +128,11 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                         }
 
-                        // The default value replaces whatever value was cached above, keyed by
-                        // WordFieldName only, so this assumes WordFieldName is set.
+                        // The default value replaces whatever value was cached above, under the
+                        // same key.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue,
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue,
                                                                 (x, y) => { return y = validateInfo.DefaultValue; });
                         }
 

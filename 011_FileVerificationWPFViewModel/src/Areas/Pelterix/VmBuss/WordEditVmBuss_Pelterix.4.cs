@@ -142,11 +142,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
 						StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, realValue);
 					}
 					// A default value overrides whatever was just added, because AddOrUpdate
-					// replaces it. This assumes WordFieldName is set, since the value is keyed by
-					// it.
+					// replaces it under the same key.
 					if (validateInfo.IsInitValueByDefaultValue)
 					{
-						StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
+						StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
 					}
 				}
 			}

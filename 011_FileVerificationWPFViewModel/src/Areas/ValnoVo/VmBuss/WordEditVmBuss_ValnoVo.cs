@@ -121,7 +121,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     {
                         // Runs after the TryAdd above, so the default value replaces whatever
                         // value was just cached for this field.
-                        StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                        StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                     }
                 }
             }

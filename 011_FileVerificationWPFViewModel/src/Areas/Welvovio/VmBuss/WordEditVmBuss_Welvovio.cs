@@ -145,7 +145,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         {
                             // Runs after TryAdd and overwrites it, so the default replaces
                             // whatever was entered.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) =>
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) =>
                             {
                                 return validateInfo.DefaultValue;
                             });

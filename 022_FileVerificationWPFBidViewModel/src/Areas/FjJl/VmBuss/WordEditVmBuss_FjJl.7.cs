@@ -122,11 +122,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                         }
 
-                        // A default value replaces whatever was entered. It is keyed by
-                        // WordFieldName only, even when the value above was keyed by Code.
+                        // A default value replaces whatever was entered, under the same key as
+                        // the value above.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => { return validateInfo.DefaultValue; });
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => { return validateInfo.DefaultValue; });
                         }
 
                     }

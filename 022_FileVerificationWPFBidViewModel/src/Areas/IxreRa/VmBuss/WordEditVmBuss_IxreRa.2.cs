@@ -115,8 +115,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
                             // A configured default is written even when a value was entered, and
-                            // it replaces what was stored just above under WordFieldName.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (k, v) => validateInfo.DefaultValue);
+                            // it replaces what was stored just above under the same key.
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (k, v) => validateInfo.DefaultValue);
                         }
                     }
                 }

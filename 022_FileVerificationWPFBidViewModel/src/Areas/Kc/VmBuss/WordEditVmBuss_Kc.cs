@@ -106,7 +106,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                             //是否用默认值作为替换值
                             if (validateInfo.IsInitValueByDefaultValue)
                             {
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue,
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue,
                                     (x, y) => y = validateInfo.DefaultValue);
                             }
                         }

@@ -122,11 +122,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         }
 
                         // The default value overrides whatever was cached above, using AddOrUpdate
-                        // rather than TryAdd. It is keyed by WordFieldName even when that name is
-                        // empty.
+                        // rather than TryAdd, under the same key.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                         }
                     }
                 }

@@ -112,11 +112,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, wValue);//by bookmark
                         }
                         // A default value wins over the entered value because AddOrUpdate replaces
-                        // the entry added just above. It is stored under WordFieldName even when
-                        // that name is empty.
+                        // the entry added just above, under the same key.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                         }
                     }
                 }

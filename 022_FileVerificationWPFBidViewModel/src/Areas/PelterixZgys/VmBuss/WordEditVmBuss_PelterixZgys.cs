@@ -111,10 +111,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                         }
                         // This runs after the TryAdd, so the default value replaces whatever was
-                        // entered. Its key is WordFieldName even when that is empty.
+                        // entered. Its key is the one the value was stored under.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
                         }
                     }
                 }

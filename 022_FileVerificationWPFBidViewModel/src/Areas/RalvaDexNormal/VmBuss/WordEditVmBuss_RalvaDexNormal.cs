@@ -106,9 +106,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
                             // The default value replaces whatever was formatted above, because it
-                            // uses AddOrUpdate rather than TryAdd. The key is WordFieldName even
-                            // when the value above was stored under Code or Name.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
+                            // uses AddOrUpdate rather than TryAdd. The key is the one the value above
+                            // was stored under.
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (x, y) => y = validateInfo.DefaultValue);
                         }
 
                     }

@@ -124,9 +124,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         // A default value replaces whatever was added above, even a real value.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            // This uses WordFieldName, which may be null even though the earlier
-                            // branch allowed for that; ConcurrentDictionary throws on a null key.
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
+                            // It uses the same key as the earlier branch, Code or Name when
+                            // WordFieldName is empty.
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
                         }
                     }
                 }

@@ -127,7 +127,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         // for the field, including user input.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName, validateInfo.DefaultValue, (k, v) =>
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (k, v) =>
                             {
                                 return validateInfo.DefaultValue;
                             });
