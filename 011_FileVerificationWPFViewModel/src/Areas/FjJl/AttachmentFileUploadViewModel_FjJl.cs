@@ -148,9 +148,9 @@ namespace FileVerification.WPF.ViewModel.Areas.FjJl
                         item.Idx = tmpIdx.ToString();
                         tmpIdx++;
                     }
-                    // Deleting an authorization letter clears the supplement flag that importing
-                    // one set; this holds even if another letter row remains.
-                    if (fileInfo.FileType == AttachmentType.单位授权书)
+                    // Deleting the last uploaded authorization letter clears the supplement flag
+                    // that importing one set.
+                    if (fileInfo.FileType == AttachmentType.单位授权书 && !this.FileInfoList.Any(f => f.FileType == AttachmentType.单位授权书 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         CurrentProjectInfo.IsSupplementTender = false;
                     }

@@ -187,8 +187,8 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj
                         j++;
                     }
 
-                    // The flag is cleared even if another KCZMSJ row remains in the list.
-                    if (file.FileType == AttachmentType.KCZMSJ)
+                    // The flag is cleared only when no other uploaded KCZMSJ row remains.
+                    if (file.FileType == AttachmentType.KCZMSJ && !FileInfoList.Any(f => f.FileType == AttachmentType.KCZMSJ && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         CurrentProjectInfo.IsSupplementTender = false;
                     }

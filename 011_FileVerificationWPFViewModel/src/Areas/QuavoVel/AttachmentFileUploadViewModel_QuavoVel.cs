@@ -333,9 +333,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel
                     else
                     {
                         #region 同时在Word中增加附录的列表
-                        // Removing a System attachment undoes the supplementary-tender flag set
-                        // during import.
-                        if (deleteFile.FileType == AttachmentType.System)
+                        // Removing the last uploaded System attachment undoes the
+                        // supplementary-tender flag set during import.
+                        if (deleteFile.FileType == AttachmentType.System && !FileInfoList.Any(f => f.FileType == AttachmentType.System && !string.IsNullOrWhiteSpace(f.FileName)))
                         {
                             CurrentProjectInfo.IsSupplementTender = false;
 

@@ -271,7 +271,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex
                     }
                     else
                     {
-                        if (attachFileInfo.FileType == AttachmentType.投标函附录)
+                        if (attachFileInfo.FileType == AttachmentType.投标函附录 && !FileInfoList.Any(f => f.FileType == AttachmentType.投标函附录 && !string.IsNullOrWhiteSpace(f.FileName)))
                         {
                             CurrentProjectInfo.IsSupplementTender = false;
                         }

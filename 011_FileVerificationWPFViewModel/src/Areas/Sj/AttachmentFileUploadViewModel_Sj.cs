@@ -225,7 +225,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj
                         index++;
                     }
 
-                    if (file.FileType == AttachmentType.投标书)
+                    if (file.FileType == AttachmentType.投标书 && !this.FileInfoList.Any(f => f.FileType == AttachmentType.投标书 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         CurrentProjectInfo.IsSupplementTender = false;
                     }                  

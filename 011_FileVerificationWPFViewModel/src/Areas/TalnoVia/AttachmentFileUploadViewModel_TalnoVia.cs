@@ -137,9 +137,9 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia
                         item.Idx = i.ToString();
                         i++;
                     }
-                    // Deleting any tender-document row clears IsSupplementTender, even if another
-                    // tender-document row is left.
-                    if (file.FileType == AttachmentType.投标文件)
+                    // Deleting a tender-document row clears IsSupplementTender only when no other
+                    // uploaded tender-document row is left.
+                    if (file.FileType == AttachmentType.投标文件 && !this.FileInfoList.Any(f => f.FileType == AttachmentType.投标文件 && !string.IsNullOrWhiteSpace(f.FileName)))
                     {
                         this.CurrentProjectInfo.IsSupplementTender = false;
                     }
