@@ -410,9 +410,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                                         //时间类型
                                         else if (var.Type.ToLower() == "time" && !string.IsNullOrEmpty(tabCol.Value) && DateTime.TryParse(tabCol.Value, out dt))
                                         {
-                                            // Times use the "hh" pattern, giving the hour on a
-                                            // 12-hour clock with no morning or afternoon marker.
-                                            cell.OriginalValue = dt.ToString("hh时mm分");
+                                            // Times use the 24-hour clock, so 14:30 shows as
+                                            // 14时30分.
+                                            cell.OriginalValue = dt.ToString("HH时mm分");
                                         }
                                         if (!string.IsNullOrEmpty(var.ColSpan))
                                         {
