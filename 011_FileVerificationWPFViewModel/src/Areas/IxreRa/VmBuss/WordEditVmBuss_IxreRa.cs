@@ -683,10 +683,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                                                 checkboxValue = Constants.WORD_UNCHECK;
                                             }
                                             d.AddOrUpdate(item, checkboxValue);
-                                            // The cache stores the selected value, but the update
-                                            // lambda stores the check mark. The result therefore
-                                            // depends on whether the key already existed.
-                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, selectedValue, (x, y) => y = checkboxValue);
+                                            // The cache takes the check or uncheck mark, whether or not the key is new.
+                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
                                         }
 
                                         LinkValueChanged(prjFileInfo, i.WordFieldName, selectedValue, d);

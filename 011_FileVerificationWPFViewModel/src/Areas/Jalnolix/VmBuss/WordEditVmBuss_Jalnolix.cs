@@ -555,7 +555,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                             else
                                                 checkboxValue = Constants.WORD_UNCHECK;
                                             dic.AddOrUpdate(item, checkboxValue);
-                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkValue, (x, y) => y = checkboxValue);
+                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
                                         }
                                         LinkValueChanged(prjFileInfo, i.WordFieldName, checkValue, dic);
                                         wordEditView.UpdateWordFieldText(prjFileInfo, dic);

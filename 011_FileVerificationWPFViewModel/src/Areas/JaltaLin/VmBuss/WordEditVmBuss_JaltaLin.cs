@@ -503,7 +503,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                             checkboxValue = CommonConstants.WORD_UNCHECK;
                                         }
                                         valueDict.AddOrUpdate(oRangeText, checkboxValue);
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(oRangeText, checkValue, (x, y) => y = checkboxValue);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(oRangeText, checkboxValue, (x, y) => y = checkboxValue);
                                     }
                                     this.LinkValueChanged(prjFileInfo, i.WordFieldName, checkValue, valueDict);
                                     wordEditView.UpdateWordFieldText(prjFileInfo, valueDict);

@@ -190,9 +190,8 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                     else
                         checkboxValue = WB.WORD_UNCHECK;
                     Helper.AddOrUpdate(dicandClayer, item, checkboxValue);
-                    // A new key is added with the raw link value, while an existing key is set to
-                    // the check or uncheck mark.
-                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, linkValue, (x, y) => y = checkboxValue);
+                    // The cache takes the check or uncheck mark, whether or not the key is new.
+                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
                 }
                 // Runs before the Word write so any linked fields it adds to dicandClayer go out
                 // in the same update.

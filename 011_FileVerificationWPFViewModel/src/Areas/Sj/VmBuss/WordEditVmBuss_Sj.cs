@@ -842,9 +842,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                                             checkboxValue = Constants.WORD_UNCHECK;
                                         }
                                         keyValuePairs.AddOrUpdate(item, checkboxValue);
-                                        // On insert the cache gets the raw value, not the mark.
-                                        // Only updates store the check mark.
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, value, (x, y) => y = checkboxValue);
+                                        // The cache takes the check or uncheck mark, whether or not the key is new.
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
                                     }
 
                                     // Fields linked to this one are updated in the same batch.

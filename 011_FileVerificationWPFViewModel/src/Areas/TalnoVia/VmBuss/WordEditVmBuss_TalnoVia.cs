@@ -744,7 +744,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                                     checkboxValue = Constants.WORD_UNCHECK;
                                                 }
                                                 Helper.AddOrUpdate(map, item, checkboxValue);
-                                                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkedValue, (x, y) => y = checkboxValue);
+                                                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
                                             }
 
                                             LinkValueChanged(prjFileInfo, i.WordFieldName, checkedValue, map);

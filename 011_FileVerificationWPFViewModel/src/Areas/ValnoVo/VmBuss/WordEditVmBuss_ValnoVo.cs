@@ -503,10 +503,8 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                                                     // unchecked.
                                                     var checkboxValue = rangeText.Split(new char[] { '-' })[1] == info.Value ? FileVerification.Common.Entities.Constants.WORD_CHECK : FileVerification.Common.Entities.Constants.WORD_UNCHECK;
                                                     dict.AddOrUpdate(rangeText, checkboxValue);
-                                                    // The add path stores selectValue and the update
-                                                    // path stores the check mark, so the cached entry
-                                                    // depends on whether the key already existed.
-                                                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(rangeText, selectValue, (x, y) => y = checkboxValue);
+                                                    // The cache takes the check or uncheck mark, whether or not the key is new.
+                                                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(rangeText, checkboxValue, (x, y) => y = checkboxValue);
                                                 }
 
                                                 //联动子项选中项

@@ -610,7 +610,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                                             checkboxValue = Constants.WORD_UNCHECK;
                                         }
                                         d.AddOrUpdate(checkboxField, checkboxValue);
-                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(checkboxField, val, (x, y) => y = checkboxValue);
+                                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(checkboxField, checkboxValue, (x, y) => y = checkboxValue);
                                     }
                                     LinkValueChanged(prjFileInfo, i.WordFieldName, val, d);
                                     wordEditView.UpdateWordFieldText(prjFileInfo, d);

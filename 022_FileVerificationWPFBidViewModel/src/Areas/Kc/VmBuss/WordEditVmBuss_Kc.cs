@@ -614,7 +614,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                               ? Constants.WORD_CHECK
                                               : Constants.WORD_UNCHECK;
                                           Helper.AddOrUpdate(dicTempContent, vv, checkboxValue);
-                                          StaticObj.WordCheckBoxValueCache.AddOrUpdate(vv, value, (x, y) => y = checkboxValue);
+                                          StaticObj.WordCheckBoxValueCache.AddOrUpdate(vv, checkboxValue, (x, y) => y = checkboxValue);
                                       }
 
                                       LinkValueChanged(prjFileInfo, i.WordFieldName, value, dicTempContent);

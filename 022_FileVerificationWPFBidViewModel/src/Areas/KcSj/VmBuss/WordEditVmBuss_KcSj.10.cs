@@ -108,7 +108,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         resultField.AddOrUpdate(fieldRangeID, checkboxValue);
                         // On update the cached entry becomes the check mark computed above, since
                         // the assignment inside the lambda yields checkboxValue.
-                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeID, value, (x, y) => y = checkboxValue);
+                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeID, checkboxValue, (x, y) => y = checkboxValue);
                     }
                     // Linked fields are added to the same resultField, so one UpdateWordFieldText
                     // call writes the field and everything it affects.
@@ -213,7 +213,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         }
 
                         tableInfo.AddOrUpdate(fieldRangeID, checkboxValue);
-                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeID, wordValue, (x, y) => y = checkboxValue);
+                        StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeID, checkboxValue, (x, y) => y = checkboxValue);
                     }
                 }
 

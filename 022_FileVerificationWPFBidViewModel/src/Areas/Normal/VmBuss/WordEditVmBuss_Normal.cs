@@ -432,10 +432,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                                     }
 
                                     Helper.AddOrUpdate(dict, f, checkboxValue);
-                                    // On insert the cache stores the raw value. On update it
-                                    // stores the check mark, so the two paths leave different
-                                    // things in the cache.
-                                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(f, value, (x, y) => y = checkboxValue);
+                                    // The cache takes the check or uncheck mark, whether or not the key is new.
+                                    StaticObj.WordCheckBoxValueCache.AddOrUpdate(f, checkboxValue, (x, y) => y = checkboxValue);
                                 }
 
                                 LinkValueChanged(prjFileInfo, i.WordFieldName, value, dict);

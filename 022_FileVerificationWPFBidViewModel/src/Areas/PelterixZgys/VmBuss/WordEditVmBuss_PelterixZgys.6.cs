@@ -129,10 +129,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     checkboxValue = Constants.WORD_UNCHECK;
                 }
                 t.AddOrUpdate(kj, checkboxValue);
-                // On insert the cache stores the raw project value, but on update it stores the
-                // check mark, so the cached value for a range depends on whether it was cached
-                // before.
-                StaticObj.WordCheckBoxValueCache.AddOrUpdate(kj, wordValue, (x, y) => y = checkboxValue);
+                // The cache takes the check or uncheck mark, whether or not the key is new.
+                StaticObj.WordCheckBoxValueCache.AddOrUpdate(kj, checkboxValue, (x, y) => y = checkboxValue);
             }
             // Linked fields are refreshed from the raw value before the document is written, and
             // their entries go into the same batch t.

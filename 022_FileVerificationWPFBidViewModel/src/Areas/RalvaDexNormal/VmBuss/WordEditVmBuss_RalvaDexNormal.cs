@@ -581,7 +581,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                             // value.
                                             var checkboxValue = k.Split('-')[1] == info.Value ? Constants.WORD_CHECK : Constants.WORD_UNCHECK;
                                             dicValue.AddOrUpdate(k, checkboxValue);
-                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(k, value, (x, y) => y = checkboxValue);
+                                            StaticObj.WordCheckBoxValueCache.AddOrUpdate(k, checkboxValue, (x, y) => y = checkboxValue);
                                         }
                                         this.LinkValueChanged(prjFileInfo, i.WordFieldName, value, dicValue);
                                         wordEditView.UpdateWordFieldText(prjFileInfo, dicValue);

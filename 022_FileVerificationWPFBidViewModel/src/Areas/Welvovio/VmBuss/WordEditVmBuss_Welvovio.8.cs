@@ -68,10 +68,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     checkboxValue = Constants.WORD_UNCHECK;
                 }
                 item_invalid_fields.AddOrUpdate(item, checkboxValue);
-                // The cache stores the raw field value when the key is new and the tick or untick
-                // marker when it already exists, so a box's first entry holds the value rather
-                // than its state.
-                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, infoValue, (x, y) => y = checkboxValue);
+                // The cache takes the check or uncheck mark, whether or not the key is new.
+                StaticObj.WordCheckBoxValueCache.AddOrUpdate(item, checkboxValue, (x, y) => y = checkboxValue);
             }
 
             mqm.LinkValueChanged(prjFileInfo, info.WordFieldName, infoValue, item_invalid_fields);
