@@ -73,7 +73,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                         if (validateInfo.Type == "select" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var select = prjFileInfo.SelectList.Where(x => x.Type == validateInfo.CheckBoxType).FirstOrDefault();
-                            // This throws if no select list matches CheckBoxType.
+                            // With no select list matching CheckBoxType, no option is cached.
+                            if (select != null)
                             foreach (var opt in select.OptionList)
                             {
                                 var field = validateInfo.WordFieldName + "-" + opt.Value;

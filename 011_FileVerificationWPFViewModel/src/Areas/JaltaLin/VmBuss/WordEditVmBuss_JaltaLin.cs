@@ -76,6 +76,7 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                     if (validateInfo.Type == "select" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                     {
                         var selectInfo = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                        if (selectInfo != null)
                         foreach (var selectOption in selectInfo.OptionList)
                         {
                             var wordField = validateInfo.WordFieldName + "-" + selectOption.Value;

@@ -806,8 +806,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                         {
                             var optionInfos = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
 
-                            // optionInfos is dereferenced without a null check, so a word field
-                            // needs a matching select list.
+                            // With no select list matching CheckBoxType, no option is cached.
+                            if (optionInfos != null)
                             foreach (OptionInfo option in optionInfos.OptionList)
                             {
                                 string id = validateInfo.WordFieldName + "-" + option.Value;

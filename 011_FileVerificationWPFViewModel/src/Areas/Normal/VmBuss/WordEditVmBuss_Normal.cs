@@ -70,10 +70,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                         //多选
                         if (validateInfo.Type == FileVerification.Common.Entities.Constants.TYPE_CHECK && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // The option list comes from the SelectList entry whose Type matches
-                            // CheckBoxType; if no entry matches, checkboxs is null and the loop
-                            // below throws.
+                            // With no select list matching CheckBoxType, no option is cached.
                             var checkboxs = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (checkboxs != null)
                             foreach (OptionInfo optionInfo in checkboxs.OptionList)
                             {
                                 // One key per option, in the same field-name, connector, value

@@ -73,9 +73,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     // unchecked, so each box in the document has a definite state.
                     if (validateInfo.Type == Constants.VALIDATE_TYPE.PROJECTINFO && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                     {
-                        // The select list for this CheckBoxType must exist. OptionList is read
-                        // without a null check.
+                        // With no select list matching CheckBoxType, no option is cached.
                         var selectInfo = prjFileInfo.SelectList.Where(x => x.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                        if (selectInfo != null)
                         foreach (var item in selectInfo.OptionList)
                         {
                             var key = $"{validateInfo.WordFieldName}-{item.Value}";

@@ -69,6 +69,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                     // Idx 1 and 3.
                     if (validateInfo.Type == "checkbox" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                     {
+                        if (selInfo != null)
                         foreach (OptionInfo opt in selInfo.OptionList)
                         {
                             string key = validateInfo.WordFieldName + "-" + opt.Value;

@@ -83,6 +83,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
 					// This assumes a select list named by CheckBoxType exists. OptionList is read
 					// from it directly.
 					SelectInfo selectInfo = prjFileInfo.SelectList.Where((SelectInfo x) => x.Name == validateInfo.CheckBoxType).FirstOrDefault();
+					if (selectInfo != null)
 					foreach (OptionInfo option in selectInfo.OptionList)
 					{
 						string wordFieldKey = validateInfo.WordFieldName + "_" + option.Value;

@@ -72,8 +72,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                     if (validateInfo.Type == Constants.PrjInfoType_SelectRadio && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                     {
                         var selectInfo = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
-                        // selectInfo comes from FirstOrDefault and is dereferenced straight away,
-                        // so a SelectList entry for this CheckBoxType must exist.
+                        // With no select list matching CheckBoxType, no option is cached.
+                        if (selectInfo != null)
                         foreach (var option in selectInfo.OptionList)
                         {
                             var key = validateInfo.WordFieldName + "-" + option.Value;

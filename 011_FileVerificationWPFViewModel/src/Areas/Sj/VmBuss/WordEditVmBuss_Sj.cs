@@ -110,6 +110,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                         // below reads group.OptionList directly.
                         var group = prjFileInfo.SelectList.Where(x => x.Type == validateInfo.CheckBoxType).FirstOrDefault();
 
+                        if (group != null)
                         foreach (var serckbox in group.OptionList)
                         {
                             string key = validateInfo.WordFieldName + "-" + serckbox.Value;

@@ -90,6 +90,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
                         if (validateInfo.Type == "CheckBox" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var selectInfo = prjFileInfo.SelectList.Where(o => o.Id == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selectInfo != null)
                             foreach (var opition in selectInfo.OptionList)
                             {
                                 string key = validateInfo.WordFieldName + "-" + opition.Value;

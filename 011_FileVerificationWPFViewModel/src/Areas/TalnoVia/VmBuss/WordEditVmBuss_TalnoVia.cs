@@ -68,6 +68,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                     if (validateInfo.Type == "selectCheckbox" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                     {
                         SelectInfo selectInfo = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                        if (selectInfo != null)
                         foreach (OptionInfo option in selectInfo.OptionList)
                         {
                             string fieldRange = validateInfo.WordFieldName + "-" + option.Value;

@@ -88,10 +88,10 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                         }
                         if (validateInfo.Type == FileVerificationConstants.UI_TYPE_CHECKBOX && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // Assumes a SelectList entry exists for WordSelectInfoCode;
-                            // FirstOrDefault returning null makes the OptionList access throw.
+                            // With no select list for WordSelectInfoCode, no option is cached.
                             var defaultSelectedVal = prjFileInfo.SelectList.Where(c => c.Code == validateInfo.WordSelectInfoCode).FirstOrDefault();
                             var kvList = new Dictionary<string, string>();
+                            if (defaultSelectedVal != null)
                             foreach (var item in defaultSelectedVal.OptionList)
                             {
                                 var key = validateInfo.WordFieldName + FileVerificationConstants.BAR_WITH_SPACE + item.Value;

@@ -68,11 +68,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         }
                         if (validateInfo.Type == "multiple" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // This looks up the first select list with the same type. Its
-                            // OptionList is read without a null check, so a matching select list
-                            // must exist.
+                            // With no select list matching CheckBoxType, no option is cached.
                             SelectInfo seleteInfo = prjFileInfo.SelectList.Where(q => q.Type == validateInfo.Type).FirstOrDefault();
                             Dictionary<string, string> dic = new Dictionary<string, string>();
+                            if (seleteInfo != null)
                             foreach (OptionInfo option in seleteInfo.OptionList)
                             {
                                 var key = validateInfo.WordFieldName + "_" + option.Value;

@@ -60,6 +60,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             {
                                 var selectInfo = prjFileInfo.SelectList.Where(t => t.Type == validateInfo.CheckBoxType).FirstOrDefault();
                                 var dic = new Dictionary<string, string>();
+                                if (selectInfo != null)
                                 foreach (var optionInfo in selectInfo.OptionList)
                                 {
                                     // Checkbox keys take the form "<WordFieldName>.<option

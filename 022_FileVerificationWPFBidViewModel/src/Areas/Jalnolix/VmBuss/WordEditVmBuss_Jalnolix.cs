@@ -84,6 +84,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                             // This relies on a SelectList entry whose Type equals CheckBoxType.
                             // Its OptionList gives every option that can be ticked.
                             var sInfo = prjFileInfo.SelectList.Where(x => x.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (sInfo != null)
                             foreach (var item in sInfo.OptionList)
                             {
                                 string key = validateInfo.WordFieldName + "-" + item.Value;

@@ -70,6 +70,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
           {
             var selectInfo = prjFileInfo.SelectList.Where(p => p.ProjectInfoId == info.Id).FirstOrDefault();
 
+            if (selectInfo != null)
             foreach (var option in selectInfo.OptionList)
             {
               string myKey = validateInfo.WordFieldName + "_" + option.Value;

@@ -77,6 +77,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             // its Idx, as chosen by CheckBoxValueMember) appears in the
                             // comma-separated info.Value. For example, "1,3" ticks the options
                             // whose Idx is 1 and 3.
+                            if (infoSelect != null)
                             foreach (var option in infoSelect.OptionList)
                             {
                                 string key = validateInfo.WordFieldName + ".checkbox." + option.Value;

@@ -73,11 +73,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             StaticObj.WordCheckBoxValueCache.TryAdd(validateInfo.WordFieldName + "-" + info.Value, info.Value);
                         }
 
-                        // This branch assumes SelectList has an entry for CheckBoxType. If it has
-                        // none, selectInfo is null and the loop throws.
+                        // With no select list matching CheckBoxType, no option is cached.
                         if (validateInfo.Type == "CHECKBOXLIST" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var selectInfo = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selectInfo != null)
                             foreach (var option in selectInfo.OptionList)
                             {
                                 var key = validateInfo.WordFieldName + "-" + option.Value;

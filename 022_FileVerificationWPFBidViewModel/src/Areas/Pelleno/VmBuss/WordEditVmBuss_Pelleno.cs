@@ -72,8 +72,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                         if (validateInfo.Type == "select" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var selectInfo = prjFileInfo.SelectList.Where(s => s.Type == validateInfo.CheckBoxType).FirstOrDefault();
-                            // This assumes a SelectList entry exists for CheckBoxType.
-                            // FirstOrDefault returns null when none matches.
+                            // With no select list matching CheckBoxType, no option is cached.
+                            if (selectInfo != null)
                             foreach (var o in selectInfo.OptionList)
                             {
                                 var fieldN = validateInfo.WordFieldName + "-" + o.Value;

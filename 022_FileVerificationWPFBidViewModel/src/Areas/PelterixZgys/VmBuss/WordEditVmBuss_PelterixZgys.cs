@@ -64,9 +64,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                         {
                             if (!string.IsNullOrEmpty(validateInfo.CheckBoxType))
                             {
-                                // FirstOrDefault may return null when no select list matches
-                                // CheckBoxType; the loop below then reads OptionList from null.
+                                // With no select list matching CheckBoxType, no option is cached.
                                 var dataSource = prjFileInfo.SelectList.Where(c => c.ValidateType == validateInfo.CheckBoxType).FirstOrDefault();
+                                if (dataSource != null)
                                 foreach (var val in dataSource.OptionList)
                                 {
                                     var checkedKey = validateInfo.WordFieldName + "_" + val.Value;

@@ -78,6 +78,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             // Each option gets its own field "name_optionValue". Only options
                             // picked in info.Value are added, and an option that is not picked
                             // just has no key.
+                            if (selectInfo != null)
                             foreach (OptionInfo option in selectInfo.OptionList)
                             {
                                 //打印扩展：

@@ -67,6 +67,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         if (validateInfo.Type == "select" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var selectInfo = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selectInfo != null)
                             foreach (var o in selectInfo.OptionList)
                             {
                                 var wordFieldName = validateInfo.WordFieldName + Constants.FIELD_TABLECELL_HEADERFLAG + o.Value;

@@ -75,9 +75,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         if (validateInfo.Type == "checkbox"
                             && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // Assumes a select list exists with this CheckBoxType. If none
-                            // matches, selInfo is null and OptionList throws.
+                            // With no select list matching CheckBoxType, no option is cached.
                             var selInfo = prjFileInfo.SelectList.Where(it => it.SelectId == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selInfo != null)
                             foreach (var item in selInfo.OptionList)
                             {
                                 var key = validateInfo.WordFieldName + "#" + item.Value;

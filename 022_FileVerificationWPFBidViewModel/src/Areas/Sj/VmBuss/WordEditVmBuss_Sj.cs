@@ -60,6 +60,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                     //　处理多项
                     var selectInfo= prjFileInfo.SelectList.Where((m)=>m.CheckBoxType==vldInfo.CheckBoxType).FirstOrDefault();
 
+                    if (selectInfo != null)
                     foreach (var pair in selectInfo.OptionList)
                     {
                         var fKey = vldInfo.WordFieldName + "_" + pair.Value;

@@ -70,9 +70,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 
                         if (validateInfo.Type == "RadioBox" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // FirstOrDefault can return null here, and OptionList is read without
-                            // a check, so a CheckBoxType with no matching SelectInfo throws.
+                            // With no select list matching CheckBoxType, no option is cached.
                             SelectInfo selectInfo = prjFileInfo.SelectList.Where(x => x.Idx == validateInfo.CheckBoxType).FirstOrDefault();
+                            if (selectInfo != null)
                             foreach (OptionInfo opt in selectInfo.OptionList)
                             {
                                 string _key = validateInfo.WordFieldName + "_" + opt.Value;

@@ -73,10 +73,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         }
                         if (validateInfo.Type == "check" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
-                            // No null check is made on the select list lookup; a CheckBoxType with
-                            // no matching select entry throws when its options are read.
+                            // With no select list matching CheckBoxType, no option is cached.
                             var selectInfo = prjFileInfo.SelectList.Where(x => x.Code == validateInfo.CheckBoxType).FirstOrDefault();
                             //处理多选框的值的情况
+                            if (selectInfo != null)
                             foreach (var item in selectInfo.OptionList)
                             {
                                 var key = validateInfo.WordFieldName + "|" + item.Value;

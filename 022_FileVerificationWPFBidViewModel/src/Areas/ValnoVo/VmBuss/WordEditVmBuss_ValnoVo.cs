@@ -67,8 +67,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         if (validateInfo.Type == "复选框" && !String.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             var sl = prjFileInfo.SelectList.Where(s => s.Name == validateInfo.CheckBoxType).FirstOrDefault();
-                            // FirstOrDefault can return null here if no select list matches
-                            // CheckBoxType, and the loop then throws.
+                            // With no select list matching CheckBoxType, no option is cached.
+                            if (sl != null)
                             foreach (var item in sl.OptionList)
                             {
                                 string key = validateInfo.WordFieldName + "_" + item.Value;

@@ -72,6 +72,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     {
                         SelectInfo vm = prjFileInfo.SelectList.Where(a => { return a.Name == validateInfo.CheckBoxType; }).FirstOrDefault();
                         Dictionary<string, string> keyValues = new Dictionary<string, string>();
+                        if (vm != null)
                         foreach (OptionInfo option in vm.OptionList)
                         {
                             string wordFieldName = $"{validateInfo.WordFieldName}@{option.Value}";
