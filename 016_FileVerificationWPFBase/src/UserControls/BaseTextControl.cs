@@ -579,12 +579,13 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     case ".doc":
                     case ".docx":
-                        // FileMode.Open requires the file to exist already and does not truncate
-                        // it. Both .doc and .docx are written in the binary MSWord stream type,
-                        // whatever the extension.
+                        // FileMode.Open requires the file to exist already; the stream is cleared
+                        // before writing. .doc is written as binary MSWord and .docx as
+                        // WordprocessingML.
                         using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite))
                         {
-                            TextControl.Save(stream, StreamType.MSWord);
+                            stream.SetLength(0);
+                            TextControl.Save(stream, extensionName == ".docx" ? StreamType.WordprocessingML : StreamType.MSWord);
                             stream.Close();
                         }
                         break;
@@ -600,6 +601,7 @@ namespace FileVerification.WPFBase.UserControls
                     case ".txc":
                         using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite))
                         {
+                            stream.SetLength(0);
                             TextControl.Save(stream, StreamType.InternalUnicodeFormat);
                             stream.Close();
                         }
@@ -1222,10 +1224,10 @@ namespace FileVerification.WPFBase.UserControls
                 // Pasted content is routed through Aspose.Words only when the clipboard holds text
                 // plus a format named "rich text format". Everything else uses the control's own
                 // Paste.
-                isIncludeEmbeddedOjb = formats.Any(x => x == "rich text format");
+                isIncludeEmbeddedOjb = formats.Any(x => string.Equals(x, System.Windows.Forms.DataFormats.Rtf, StringComparison.OrdinalIgnoreCase));
                 if (isIncludeEmbeddedOjb)
                 {
-                    docContent = iData.GetData("rich text format").ToString();
+                    docContent = iData.GetData(System.Windows.Forms.DataFormats.Rtf).ToString();
                 }
             }
             //记录文本开始位置
