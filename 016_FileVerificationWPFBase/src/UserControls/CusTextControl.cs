@@ -341,7 +341,7 @@ namespace FileVerification.WPFBase.UserControls
                             }
                             // The host receives the same GUID as both the new and the old bookmark
                             // name for a delete.
-                            AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Delete, BookmarkName = guid, OldBookmarkName = guid, FileName = Name });
+                            AfterAddFileEvent?.Invoke(new WordFilePara() { Operate = WordFileOperate.Delete, BookmarkName = guid, OldBookmarkName = guid, FileName = fileName });
 
                             RestoreTrackChangesEnabled();
                         }
