@@ -490,7 +490,7 @@ namespace FileVerification.WPFBase.UserControls
                         e.TextContextMenu.Items.Add(acceptSelectedMenu);
                     }
                 }
-                else
+                else if (isCanAcceptChange)
                 {
                     var trackedChange = baseTextControl.TextControl.TrackedChanges.GetItem();
                     if (trackedChange != null)
