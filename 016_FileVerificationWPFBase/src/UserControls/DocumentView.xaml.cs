@@ -160,11 +160,10 @@ namespace FileVerification.WPFBase.UserControls
             {
                 try
                 {
-                    // Save only when a document is open. Monitor locks are re-entrant, so the
-                    // nested lock in SaveDocument_Executed does not block, and since it logs its
-                    // own failures, Close still runs after a failed save.
+                    // Save only when a document is open. A failed save throws to the catch
+                    // below, so Close is skipped and the document stays open.
                     if (axFramerControl1.DocumentFullName != null)
-                        SaveDocument_Executed(null, null);
+                        axFramerControl1.Save();
                     if (isClosed)
                     {
                         axFramerControl1.Close();
