@@ -60,7 +60,7 @@ namespace FileVerification.WPFBase.UserControls
         public Uri Uri
         {
             get => (Uri)GetValue(UriProperty);
-            set => SetValue(UriProperty, value);
+            set => SetValue(UriPropertyKey, value);
         }
 
         public static readonly DependencyPropertyKey PreviewBrushPropertyKey =
@@ -261,10 +261,14 @@ namespace FileVerification.WPFBase.UserControls
                 DeleteImagePath = Uri.LocalPath;
             }
             this.SetValue(PreviewBrushPropertyKey, null);
+            ivImg.Source = null;
             this.SetValue(UriPropertyKey, null);
             this.SetValue(HasValuePropertyKey, false);
             this.SetCurrentValue(ToolTipProperty, null);
             txtName.Text = "";
+            btnAdd.Visibility = Visibility.Visible;
+            btnReplace.Visibility = Visibility.Collapsed;
+            btnDel.Visibility = Visibility.Collapsed;
             this.RaiseEvent(new RoutedEventArgs(ImageUnselectedEvent, this));
         }
         #endregion
