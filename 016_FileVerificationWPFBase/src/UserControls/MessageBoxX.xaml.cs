@@ -52,7 +52,7 @@ namespace FileVerification.WPFBase.UserControls
                     // The colour is whatever sits between "[[start]]" and "[[color]]", for example
                     // "Red" or "#FF0000". ColorConverter throws if it cannot read that string.
                     Color color = (Color)ColorConverter.ConvertFromString(temp.Substring(0, temp.IndexOf("[[color]]")));
-                    int start = temp.IndexOf("[[color]]") + 1;
+                    int start = temp.IndexOf("[[color]]") + "[[color]]".Length;
                     temp = temp.Substring(start, temp.IndexOf("[[end]]") - start);
 
                     Run highLight = new Run(temp);
