@@ -53,9 +53,8 @@ namespace FileVerification.WPFBase.UserControls
                     // The part between "#" and "]|]" is given to ColorConverter, so it must be a
                     // string it accepts, or the constructor throws.
                     Color tmpColor = (Color)ColorConverter.ConvertFromString(tmpCurClrStr.Substring(0, tmpCurClrStr.IndexOf("]|]")));
-                    // The text starts at the character after the first "]" of "]]]". Any further
-                    // brackets become part of the shown text.
-                    int tmpTipStart = tmpCurClrStr.IndexOf("]]]") + 1;
+                    // The text starts at the character after the "]]]" marker.
+                    int tmpTipStart = tmpCurClrStr.IndexOf("]]]") + "]]]".Length;
 
                     tmpCurClrStr = tmpCurClrStr.Substring(tmpTipStart, tmpCurClrStr.IndexOf("@!@") - tmpTipStart);
                     Run tmpTip = new Run(tmpCurClrStr) { Foreground = new SolidColorBrush(tmpColor) };
