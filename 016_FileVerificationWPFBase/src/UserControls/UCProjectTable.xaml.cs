@@ -460,6 +460,7 @@ namespace FileVerification.WPFBase.UserControls
             // are divided among more columns than are shown.
             int actualWidthColumnCount = tabItem.TabColumns.Count(x => !x.IsHideInEditView && !x.IsHide);
             var allColumns = tabItem.TabColumns.OrderBy(x => x.Idx.ToInt()).ToList();
+            var shownColumns = new List<ProjectSpecializedInfo>();
             foreach (var item in allColumns)
             {
                 if (item.IsHideInEditView || item.IsHide)
@@ -483,7 +484,7 @@ namespace FileVerification.WPFBase.UserControls
                         }
                     }
                 }
-
+                shownColumns.Add(item);
                 if (string.IsNullOrEmpty(item.Width))
                 {
                     // An identity column without a width gets 30. Other columns get 0, which makes
@@ -651,13 +652,13 @@ namespace FileVerification.WPFBase.UserControls
                         string inputValid = string.Empty;
                         foreach (ProjectSpecializedInfo itemColumn in allColumns)
                         {
-                            // A cell is drawn only when the row holds this column and the column
-                            // has a validation entry. Otherwise colIndex does not advance, so the
-                            // later cells of that row move one column to the left.
-                            if (tabRow.TabRows.ContainsKey(itemColumn.Id) && !itemColumn.IsHideInEditView && !itemColumn.IsHide)
+                            // Each column shown in the header takes one cell position. A cell is
+                            // drawn only when the row holds this column and the column has a
+                            // validation entry; otherwise that position stays empty.
+                            if (shownColumns.Contains(itemColumn))
                             {
                                 var validate = projectEditInfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
-                                if (validate != null)
+                                if (validate != null && tabRow.TabRows.ContainsKey(itemColumn.Id))
                                 {
                                     ProjectSpecializedInfo? value = tabRow.TabRows[itemColumn.Id];
                                     if (validate != null && !string.IsNullOrEmpty(validate.MaxLength))
@@ -817,6 +818,7 @@ namespace FileVerification.WPFBase.UserControls
                                                 selectInfo = projectEditInfo.SelectList.Where(v => v.Type == type).FirstOrDefault();
                                             }
 
+                                            if (selectInfo != null)
                                             foreach (OptionInfo item in selectInfo.OptionList)
                                             {
                                                 itemList.Add(item.Value);
@@ -836,8 +838,8 @@ namespace FileVerification.WPFBase.UserControls
                                     }
                                     maxLength = 0;
                                     inputValid = null;
-                                    colIndex += 1;
                                 }
+                                colIndex += 1;
 
                             }
                         }
@@ -1198,11 +1200,12 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     if (itemColumn.IsSummaryColumn)//小计
                     {
-                        projectSpecializedInfo = rowData.TabRows[itemColumn.Id];
+                        if (rowData.TabRows.ContainsKey(itemColumn.Id))
+                            projectSpecializedInfo = rowData.TabRows[itemColumn.Id];
                     }
                     else
                     {
-                        if (itemColumn.Type == "decimal" || itemColumn.Type == "number")
+                        if ((itemColumn.Type == "decimal" || itemColumn.Type == "number") && rowData.TabRows.ContainsKey(itemColumn.Id))
                         {
                             double.TryParse(rowData.TabRows[itemColumn.Id].Value, out double colValue);
                             total += colValue;
