@@ -98,6 +98,7 @@ namespace FileVerification.WPFBase.Word
                     }
                     else
                     {
+                        temptext = Helper.TrimAll(LocationResult[index].Text);
                         textInfo.AppendText(LocationResult[index]);
                     }
 
