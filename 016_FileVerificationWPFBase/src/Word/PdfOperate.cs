@@ -188,12 +188,15 @@ namespace FileVerification.WPFBase.Word
                 #endregion
 
 
-                // Last stage: writes destFileName. Its bool result is ignored, so a failure here
-                // is only logged and the caller still returns normally.
-                AddWaterMarkToPdf(projectFileInfo.WordTemplateConfigList, bookmarks, pageNo,
+                // Last stage: writes destFileName. A false result means stamping failed, so the
+                // export stops and the input file is kept.
+                if (!AddWaterMarkToPdf(projectFileInfo.WordTemplateConfigList, bookmarks, pageNo,
                     insertCatalogTotalPages, indexPdfTmp, destFileName,
                     insertCatalogConfigNo, markText, notWatermarkPageNos, sImage,
-                    isWritePageNumber);
+                    isWritePageNumber))
+                {
+                    throw new Exception("添加页码页脚出错");
+                }
                 //删除目录文档
                 if (File.Exists(indexPdfTmp))
                 {
@@ -1626,15 +1629,18 @@ namespace FileVerification.WPFBase.Word
                             decimal x = 0;
                             decimal y = 0;
                             var strategy = new LocationTextExtractionStrategyEx();
-                            new PdfReaderContentParser(pdfReader).ProcessContent(idx, strategy);
-                            // The outline points at the title text where the search finds it.
-                            // Otherwise it points at the top-left corner (0,0) of the page.
-                            strategy.SearchKeywords(keys[1]);
-                            if (strategy.TextLocationInfo.Count > 0)
+                            if (idx > 0)
                             {
-                                var loc = strategy.TextLocationInfo[0].TopLeft.ToString().Split(',');
-                                x = Helper.ToDecimal(loc[0]);
-                                y = Helper.ToDecimal(loc[1]);
+                                new PdfReaderContentParser(pdfReader).ProcessContent(idx, strategy);
+                                // The outline points at the title text where the search finds it.
+                                // Otherwise it points at the top-left corner (0,0) of the page.
+                                strategy.SearchKeywords(keys[1]);
+                                if (strategy.TextLocationInfo.Count > 0)
+                                {
+                                    var loc = strategy.TextLocationInfo[0].TopLeft.ToString().Split(',');
+                                    x = Helper.ToDecimal(loc[0]);
+                                    y = Helper.ToDecimal(loc[1]);
+                                }
                             }
 
                             bookmark.Add("Page", string.Format("{0} XYZ {1} {2} 0", idx.ToString(), x.ToString(), y.ToString()));
@@ -1809,7 +1815,7 @@ namespace FileVerification.WPFBase.Word
                             hasYPDF = true;
                         }
 
-                        foreach (var att in attachmentFileList)
+                        foreach (var att in attachmentFileList.GroupBy(x => x.FullFilePath).Select(x => x.First()))
                         {
                             if (!string.IsNullOrEmpty(att.FullFilePath))
                             {
@@ -1848,10 +1854,10 @@ namespace FileVerification.WPFBase.Word
                                         // forward by the attachment length minus the one page it
                                         // replaces. Bookmarks mapped to the attachment point at
                                         // its first inserted page.
-                                        if (foundPage >= j || att.BookmarkName == title &&
+                                        if (foundPage >= j || attachmentFileList.Any(a => a.FullFilePath == att.FullFilePath && a.BookmarkName == title) &&
                                             Helper.ToInt(att.Idx) >= j)
                                         {
-                                            if (att.BookmarkName == title)
+                                            if (attachmentFileList.Any(a => a.FullFilePath == att.FullFilePath && a.BookmarkName == title))
                                             {
                                                 pages[0] = currentPage.ToString(); //yPDF 插入点的索引
                                             }
@@ -2072,12 +2078,12 @@ namespace FileVerification.WPFBase.Word
 
                     var pageNum = "";
                     var pageNo = Helper.ToInt(item.Value) + mainDocTotalPages;
-                    // The start page shows a fixed label instead of a number. Pages after it are
+                    // The start page shows 1. Pages after it are
                     // numbered from 2. Example: start 5, bookmark on 7 prints 3. Pages before the
                     // start print nothing.
                     if (pageNo == insertCatalogConfigNo)
                     {
-                        pageNum = "石油";
+                        pageNum = "1";
                     }
                     else if (pageNo > insertCatalogConfigNo)
                     {
