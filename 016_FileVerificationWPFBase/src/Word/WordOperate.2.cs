@@ -184,9 +184,9 @@ namespace FileVerification.WPFBase.Word
 												insertNewLine = false;
 											}
 										}
-										else
+										else if (existTable != null)
 										{
-											// existTable is read here without a null check.
+											// Without an existing table, the default insert point is kept.
 											TableCell lastCell = existTable.Cells[existTable.Rows.Count, existTable.Columns.Count];
 											insertPosition = lastCell.Start + lastCell.Length;
 										}
