@@ -69,7 +69,7 @@ namespace FileVerification.WPFBase.Word
 
             if (!string.IsNullOrEmpty(cell.OriginalValue) && (cell.OriginalValue.Contains(Constants.WORD_CHECK) || cell.OriginalValue.Contains(Constants.WORD_UNCHECK)))//填充、打印时候不修改复选框字体
             {
-                cell.OriginalValue = cell.OriginalValue.Replace(Constants.WORD_CHECK, "Wingdings 2").Replace(Constants.WORD_UNCHECK, "Wingdings 2");
+                // The check-box glyphs keep the font they were written in.
             }
             else if (textControl1.Selection.FontName != "宋体")
             {
@@ -189,7 +189,7 @@ namespace FileVerification.WPFBase.Word
                 {
                     if (cell.Style != null && null != cell.Style.Width && cell.Style.Width > 0)
                     {
-                        double sumWidth = fullFormRows.Sum(c => c.Style.Width).Value;
+                        double sumWidth = fullFormRows.Sum(c => c.Style?.Width).Value;
                         // The width is this column's share of the summed style widths. For
                         // example, style widths 1, 1 and 2 with a maximum of 481.6 give 481.6 * 2
                         // / 4 = 240.8, minus 0.01 = 240.79. The 0.01 keeps rounded widths from
@@ -343,7 +343,7 @@ namespace FileVerification.WPFBase.Word
                             {
                                 builder.CellFormat.Borders.Color = Color.White;
                                 var firstCell = allCellList.FirstOrDefault(x => x.ColIndex == j);
-                                if (!(null != firstCell && null != firstCell.Style.HasBorder && firstCell.Style.HasBorder == false) && cell.RowIndex > 1)
+                                if (!(null != firstCell && null != firstCell.Style?.HasBorder && firstCell.Style.HasBorder == false) && cell.RowIndex > 1)
                                 {
                                     builder.CellFormat.Borders.Top.Color = Color.Black;
                                 }
