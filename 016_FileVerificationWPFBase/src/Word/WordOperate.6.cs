@@ -374,11 +374,12 @@ namespace FileVerification.WPFBase.Word
                 return false;
             }
             // Fields and tables count as content even when there is no text. Here the page end is
-            // inclusive, and on these early returns the input position is not put back.
+            // inclusive, and on these early returns the input position is put back as well.
             foreach (TextField textField in formattedText.TextFields)
             {
                 if (textField.Start >= start && textField.Start <= end)
                 {
+                    SetInputPosition(formattedText, oldInputPositionIndex);
                     return false;
                 }
             }
@@ -386,6 +387,7 @@ namespace FileVerification.WPFBase.Word
             {
                 if (applicationField.Start >= start && applicationField.Start <= end)
                 {
+                    SetInputPosition(formattedText, oldInputPositionIndex);
                     return false;
                 }
             }
@@ -396,6 +398,7 @@ namespace FileVerification.WPFBase.Word
                     int tableStart = table.Cells.GetItem(1, 1).Start;
                     if (tableStart >= start && tableStart <= end)
                     {
+                        SetInputPosition(formattedText, oldInputPositionIndex);
                         return false;
                     }
                 }
@@ -527,8 +530,8 @@ namespace FileVerification.WPFBase.Word
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DoRemoveSpecialStype(string fileName)
         {
-            // hasMessyCodeSty is never set to true, so this method never saves the file back to
-            // disk.
+            // hasMessyCodeSty is set when a garbled style is found, and only then is the file
+            // saved back to disk.
             bool hasMessyCodeSty = false;
             using (ServerTextControl textControl = new ServerTextControl())
             {
@@ -540,6 +543,7 @@ namespace FileVerification.WPFBase.Word
                     textControl.Load(file, StreamType.MSWord);
                     file.Close();
                 }
+                hasMessyCodeSty = textControl.ParagraphStyles.OfType<FormattingStyle>().Any(x => Common.Helper.IsMessyCode(x.Name));
                 DoRemoveSpecialStype(textControl);
                 if (hasMessyCodeSty)
                 {
