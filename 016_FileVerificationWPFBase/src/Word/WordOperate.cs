@@ -298,8 +298,11 @@ namespace FileVerification.WPFBase.Word
 								// at 160 gives a selection of 58 characters, so the marker and the
 								// break before it stay in place.
 								SetSelection(serverTextControl2, sourceBookmarkBegin.Start, sourceApplicationIfStatementBegin.Start - sourceBookmarkBegin.Start - 2, false);
+								int sourceNumber = GetCurrentSection(serverTextControl2).Number;
 								SectionCollection sections2 = serverTextControl2.Sections;
 								serverTextControl2.Selection.Save(out byte[] data2, BinaryStreamType.WordprocessingML);
+								SetSelection(serverTextControl2, sourceApplicationIfStatementBegin.Start - 2, 0, false);
+								int sourceLastNumber = GetCurrentSection(serverTextControl2).Number;
 								serverTextControl2.Paragraphs.GetItem(sourceApplicationIfStatementBegin.Start - 2);
 								SetSelection(serverTextControl, targetBookmarkBegin.Start, targetApplicationIfStatementBegin.Start - targetBookmarkBegin.Start - 2, false);
 								// Special objects are removed from the old target range first. The
@@ -317,12 +320,12 @@ namespace FileVerification.WPFBase.Word
 								// Loading a selection can bring in sections without their margins,
 								// so each copied section's margins are applied to the matching
 								// target section. Sections that do not exist are skipped.
-								for (int i = 1; i <= sections2.Count; i++)
+								for (int i = 1; i <= sourceLastNumber - sourceNumber + 1; i++)
 								{
 									Section section = sections3.FirstOrDefault((Section x) => x.Number == number + i - 1);
 									if (section != null)
 									{
-										PageMargins pageMargins = sections2[i].Format.PageMargins;
+										PageMargins pageMargins = sections2[sourceNumber + i - 1].Format.PageMargins;
 										PageMargins pageMargins2 = new PageMargins(pageMargins.Left, pageMargins.Top, pageMargins.Right, pageMargins.Bottom);
 										section.Format.PageMargins = pageMargins2;
 									}
