@@ -805,12 +805,11 @@ namespace FileVerification.Model
                                         _newSplitStr = _newSplitStr.Replace(subStr, XAgpeP1H9bSvSTFYD6.GdT1JheOpi8imanVOW.qeyiZpYrCY(1590));
                                     }
                                     string[] _remainStr = _newSplitStr.Split(new string[] { XAgpeP1H9bSvSTFYD6.GdT1JheOpi8imanVOW.qeyiZpYrCY(1590) }, StringSplitOptions.None);
-                                    // Note that projectInfo, not item, is both checked and written
-                                    // here. Each other field's template therefore fills
-                                    // projectInfo's value.
-                                    if (!string.IsNullOrEmpty(projectInfo.Value))
+                                    // Each other linked field is checked and refilled from its
+                                    // own template.
+                                    if (!string.IsNullOrEmpty(item.Value))
                                     {
-                                        if (!_remainStr.All(x => projectInfo.Value.Contains(x)))
+                                        if (!_remainStr.All(x => item.Value.Contains(x)))
                                             continue;
                                     }
                                     foreach (var replaceName in stringInBraquetNames)
@@ -828,15 +827,15 @@ namespace FileVerification.Model
 
                                     if (IsChange)
                                     {
-                                        projectInfo.Value = _defaultValue;
-                                        projectInfo.DefaultValue = projectInfo.Value;
+                                        item.Value = _defaultValue;
+                                        item.DefaultValue = item.Value;
                                         var items = ValidateList
-                                            .Where(x => x.Id == projectInfo.Id && !string.IsNullOrEmpty(x.CommandName))
+                                            .Where(x => x.Id == item.Id && !string.IsNullOrEmpty(x.CommandName))
                                                 .Select(x => x.CommandName).FirstOrDefault();
                                         if (!string.IsNullOrEmpty(items))
                                             foreach (string commandName in items.Split('|'))
                                                 viewModel.CallMethod(commandName,
-                                                    new object[] {(object) projectInfo.Id, (object) projectInfo.Value});
+                                                    new object[] {(object) item.Id, (object) item.Value});
                                     }
                                 }
                             }
