@@ -100,7 +100,7 @@ namespace FileVerification.Model
                             configModel.ToolVersion = XmlHelper.GetXmlAttributeValue(iProjConfig, "ToolVersion").ToDecimal();
                             //新增系统环境1.3
                             configModel.IndustryName = XmlHelper.GetXmlAttributeValue(iProjConfig, "IndustryName");
-                            configModel.IsCustEditTemplate = XmlHelper.GetXmlAttributeValue(iProjConfig, "IsCustomTemplate").ToBool();
+                            configModel.IsCustEditTemplate = XmlHelper.GetXmlAttributeValue(iProjConfig, "IsCustEditTemplate").ToBool();
 
                             industryModel.ProjectConfigs.Add(configModel);
                         }
