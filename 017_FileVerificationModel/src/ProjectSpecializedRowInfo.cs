@@ -50,7 +50,7 @@ namespace FileVerification.Model
             set { if (Equals(_tabRows, value)) return;
                 _tabRows = value;
                 OnPropertyChanged(new PropertyChangedEventArgs("TabRows"));
-                // Only a dictionary given through this setter gets the change handler attached.
+                // A dictionary given through this setter gets the change handler attached.
                 if (value != null) _tabRows.CollectionChanged += TabRows_CollectionChanged;
             }
         }
@@ -58,6 +58,7 @@ namespace FileVerification.Model
        public ProjectSpecializedRowInfo()
        {
               _tabRows = new ObservableDictionary<string, ProjectSpecializedInfo>();
+              _tabRows.CollectionChanged += TabRows_CollectionChanged;
         
         }
 
