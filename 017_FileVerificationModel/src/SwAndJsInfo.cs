@@ -286,12 +286,13 @@ namespace FileVerification.Model
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                // The argument is an ordinal comparison against the stored field, not against what
-                // the getter returns.
-                if (string.Equals(displayName, value, StringComparison.Ordinal))
+                // The argument is an ordinal comparison against the value stored in NameInfo.
+                if (string.Equals(NameInfo?.Value, value, StringComparison.Ordinal))
                     return;
 
                 displayName = value;
+                if (NameInfo != null)
+                    NameInfo.Value = value;
                 OnPropertyChanged(ArgsDisplayName);
                 OnPropertyChanged(ArgsNameInfo);
             }
