@@ -121,10 +121,10 @@ namespace FileVerification.Model
         {
             isNeedValid = true;
             errorMessages = new Dictionary<string, string>();
-            // Keys are taken from the public properties of ProjectNumberInfo, not from this
-            // instance's own type. Every later set or get by name only acts on these keys, and a
-            // name outside this set is silently ignored.
-            Type type = typeof(ProjectNumberInfo);
+            // Keys are taken from the public properties of this instance's runtime type. Every
+            // later set or get by name only acts on these keys, and a name outside this set is
+            // silently ignored.
+            Type type = this.GetType();
             PropertyInfo[] propertys = type.GetProperties();
             foreach (var p in propertys)
             {
