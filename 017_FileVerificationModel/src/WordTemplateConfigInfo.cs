@@ -1038,7 +1038,7 @@ namespace FileVerification.Model
             }
             else model.IsNeedWrite = false;
             // No else branch, so a missing "documenturl" leaves DocumentUrl null. ToXElement then
-            // omits the attribute because XAttribute drops null content.
+            // omits the attribute.
             if (item.Attribute("documenturl") != null)
             {
                 model.DocumentUrl = item.Attribute("documenturl").Value;
@@ -1265,8 +1265,7 @@ namespace FileVerification.Model
             {
                 model.TemplateBookmark3 = item.Attribute("templatebookmark3").Value;
             }
-            // The table id is read here, but ToXElement has no matching write, so a round trip
-            // through this class drops it.
+            // The table id is read here and written back by ToXElement when not empty.
             if (item.Attribute("templateTableId") != null)
             {
                 model.TemplateTableId = item.Attribute("templateTableId").Value;
@@ -1316,10 +1315,12 @@ namespace FileVerification.Model
             // culture too, so both ends must run under the same one.
             root.Add(new XAttribute("idx", Idx.ToString()));
             root.Add(new XAttribute("parentIdx", ParentIdx.ToString()));
-            // A null Name, BookMark or DocumentUrl does not throw. XAttribute with null content is
-            // skipped by XElement.Add, so the attribute is simply absent.
-            root.Add(new XAttribute("name", Name));
-            root.Add(new XAttribute("bookmark", BookMark));
+            // A null Name, BookMark or DocumentUrl is not written, so the attribute is simply
+            // absent.
+            if (Name != null)
+                root.Add(new XAttribute("name", Name));
+            if (BookMark != null)
+                root.Add(new XAttribute("bookmark", BookMark));
             // Nullable flags compare with == true, so null and false are both omitted and both
             // read back as false.
             if (IsBuildBookMark == true)
@@ -1330,9 +1331,9 @@ namespace FileVerification.Model
                 root.Add(new XAttribute("IsInsertCatalog", "true"));
             if (IsNeedWrite == true)
                 root.Add(new XAttribute("IsNeedWrite", "true"));
-            // Always added, but skipped when DocumentUrl is null because XAttribute with null
-            // content is not added.
-            root.Add(new XAttribute("documenturl", DocumentUrl));
+            // Added unless DocumentUrl is null.
+            if (DocumentUrl != null)
+                root.Add(new XAttribute("documenturl", DocumentUrl));
             if (IsWordCanEdit == true)
                 root.Add(new XAttribute("isWordCanEdit", "true"));
             if (IsImportFileDisabled == true)
@@ -1399,6 +1400,8 @@ namespace FileVerification.Model
                 root.Add(new XAttribute("templateurl3", TemplateUrl3));
             if (!string.IsNullOrEmpty(TemplateBookmark3))
                 root.Add(new XAttribute("templatebookmark3", TemplateBookmark3));
+            if (!string.IsNullOrEmpty(TemplateTableId))
+                root.Add(new XAttribute("templateTableId", TemplateTableId));
             if (IsCusAddFile == true)
                 root.Add(new XAttribute("IsCusAddFile", "true"));
             if (IsBidChapter == true)
