@@ -1029,9 +1029,9 @@ namespace FileVerification.Model
             // Labels here follow the wording of the award notice, so that each value can be
             // matched against the notice's own fields.
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("项目名称", Zbfs);
-            dic.Add("招标人", Xmmc);
-            dic.Add("招标代理机构", Zbr);
+            dic.Add("项目名称", Xmmc);
+            dic.Add("招标人", Zbr);
+            dic.Add("招标代理机构", Zbdl);
             dic.Add("中标人", Zhongbr);
             // zbj only receives the parse result. The parse is used here purely as a check that
             // the price is numeric.
