@@ -26,7 +26,7 @@ namespace Zenrefen.BaseInfoCheck
                 {
                     // The same file is opened by RetryLocal; a failed retry inserts into it only
                     // if the Id is not already stored, so a replayed record is never duplicated.
-                    using (LiteDatabase db = new LiteDatabase("Filename=" + AppDomain.CurrentDomain.BaseDirectory + "check.db"))
+                    using (LiteDatabase db = new LiteDatabase("Filename=" + AppDomain.CurrentDomain.BaseDirectory + "check.db;Connection=shared"))
                     {
                         var col = db.GetCollection<BidCheckData>("bidcheck", BsonAutoId.ObjectId);
                         var users = col.FindAll();
@@ -249,7 +249,7 @@ namespace Zenrefen.BaseInfoCheck
         /// </summary>
         private static void RetryLocal(BidCheckData e)
         {
-            using (LiteDatabase db = new LiteDatabase("Filename=" + AppDomain.CurrentDomain.BaseDirectory + "check.db"))
+            using (LiteDatabase db = new LiteDatabase("Filename=" + AppDomain.CurrentDomain.BaseDirectory + "check.db;Connection=shared"))
             {
                 var col = db.GetCollection<BidCheckData>("bidcheck", BsonAutoId.ObjectId);
                 if (!col.Exists(x => x.Id == e.Id))
