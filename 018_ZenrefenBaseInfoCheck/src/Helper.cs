@@ -20,19 +20,25 @@ namespace Zenrefen.BaseInfoCheck
 
         public static string PostData(string url, string data)
         {
-            HttpClient client = new HttpClient(new HttpClientHandler { AutomaticDecompression = System.Net.DecompressionMethods.GZip });
-            // The long timeout lets real-time gateway posts block their caller for that long.
-            client.Timeout = TimeSpan.FromMinutes(100);
-            client.MaxResponseContentBufferSize = 25600000;
-            client.DefaultRequestHeaders.Add("ServiceName", "InterfaceService");
-            client.CancelPendingRequests();
-            // Headers are cleared right after adding, so ServiceName is never sent.
-            client.DefaultRequestHeaders.Clear();
-            HttpContent newContent = new StringContent(data);
-            newContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-            HttpResponseMessage responseSaveData = client.PostAsync(url, newContent).Result;
-            // Returns the body regardless of status code; the caller must parse it.
-            return responseSaveData.Content.ReadAsStringAsync().Result;
+            using (HttpClient client = new HttpClient(new HttpClientHandler { AutomaticDecompression = System.Net.DecompressionMethods.GZip }))
+            {
+                // The long timeout lets real-time gateway posts block their caller for that long.
+                client.Timeout = TimeSpan.FromMinutes(100);
+                client.MaxResponseContentBufferSize = 25600000;
+                client.DefaultRequestHeaders.Add("ServiceName", "InterfaceService");
+                client.CancelPendingRequests();
+                // Headers are cleared right after adding, so ServiceName is never sent.
+                client.DefaultRequestHeaders.Clear();
+                using (HttpContent newContent = new StringContent(data))
+                {
+                    newContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+                    using (HttpResponseMessage responseSaveData = client.PostAsync(url, newContent).Result)
+                    {
+                        // Returns the body regardless of status code; the caller must parse it.
+                        return responseSaveData.Content.ReadAsStringAsync().Result;
+                    }
+                }
+            }
         }
 
     }
