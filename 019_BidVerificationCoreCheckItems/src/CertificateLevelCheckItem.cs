@@ -36,8 +36,12 @@ namespace BidVerificationCore.CheckItems
             if (Constant.CCertificateLevel.IndexOf(certificateLevel) < Constant.CCertificateLevel.IndexOf(cel))
             {
                 var responseInfo = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, certificateLevel, pageNums);
-                // Throws if no tender PDF reader is set, because of the null-forgiving access.
-                responseInfo!.Accordance = certificateLevel;
+                // Without a tender PDF reader the check is reported as abnormal.
+                if (responseInfo == null)
+                {
+                    return GetResponseInfo("", "异常", false);
+                }
+                responseInfo.Accordance = certificateLevel;
                 return responseInfo;
             }
             return GetResponseInfo("", "通过", true);
