@@ -44,8 +44,8 @@ namespace BidVerificationCore.CheckItems
                 expression = expression.Replace("（项目名称）", " ").Replace("报建编号", " ").Replace("标段号", " ");
             }
             var result = Project.TenderMainTextPdfOperate?.CompareText(expression, pageNums);
-            // Throws when there is no tender PDF reader, because the result is used without a null
-            // check.
+            // Returns an empty response when there is no tender PDF reader.
+            if (result == null) return new ResponseInfoDto();
             if (result!.IsSuccess)
             {
                 result.CheckDetails = new List<CheckDetailDto>() { new CheckDetailDto() { Page = pageNums.FirstOrDefault(), Text = "招标文件与投标文件内容一致" } };
