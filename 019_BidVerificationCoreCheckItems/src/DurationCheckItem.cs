@@ -27,6 +27,7 @@ namespace BidVerificationCore.CheckItems
             // The final true argument differs from the labour-ratio check, which passes false for
             // the same comparison.
             var resp = Project.TenderMainTextPdfOperate?.NumberCompareHighlightText(CheckItemParamsDto.Pattern, BidContent, pages, true);
+            if (resp == null) return new ResponseInfoDto();
             resp.TenderContent = "投标文件中工期：" + TenderContent + "。\r\n";
             resp.BidContent = "招标文件计划工期要求：" + BidContent + "天";
             SetResponseDetails(resp, BidContent, false);
