@@ -23,7 +23,7 @@ namespace BidVerificationCore.CheckItems
             {
                 // If BidContent is empty, the default success result is kept and no PDF comparison
                 // happens.
-                resp = Project.TenderMainTextPdfOperate?.NumberCompareHighlightText(CheckItemParamsDto.Pattern, BidContent, pages, false);
+                resp = Project.TenderMainTextPdfOperate?.NumberCompareHighlightText(CheckItemParamsDto.Pattern, BidContent, pages, false) ?? resp;
             }
             if (!resp.IsSuccess)
             {
