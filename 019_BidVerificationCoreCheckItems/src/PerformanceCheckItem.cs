@@ -55,8 +55,8 @@ namespace BidVerificationCore.CheckItems
                             LogHelper.WriteLog(failMsg ?? "");
                         }
                         // This replaces the response built above, including the PartialPass set on
-                        // failure. If TenderMainTextPdfOperate is null, the next line throws.
-                        responseInfo = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, CheckItemParamsDto.Pattern, checkItemPageNumbers);
+                        // failure. If TenderMainTextPdfOperate is null, the response built above is kept.
+                        responseInfo = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, CheckItemParamsDto.Pattern, checkItemPageNumbers) ?? responseInfo;
                         // The status is forced to PartialPass whether or not the lookup succeeded.
                         responseInfo.Status = CheckStatus.PartialPass;
                         responseInfo.TenderContent = tenderContent ?? "";
