@@ -53,7 +53,11 @@ namespace BidVerificationCore.CheckItems
                 {
                     // 轮询等待回调
                     var responseInfos = UrlCheck();
-                    if (responseInfos != null)
+                    if (responseInfos != null && responseInfos.Count == 0)
+                    {
+                        responseInfo = GetResponseInfo("", "检查中...", false, null, CheckStatus.Checking);
+                    }
+                    else if (responseInfos != null)
                     {
                         responseInfo = new ResponseInfoDto
                         {
@@ -89,11 +93,11 @@ namespace BidVerificationCore.CheckItems
                 // 创建待办任务
                 foreach (var item in parameters)
                 {
-                    // The whole parameters list is sent on every loop pass, so one task is created
-                    // per parameter, each carrying all of them. CreateTaskFinished becomes true
+                    // One task is created per parameter, each carrying only that parameter.
+                    // CreateTaskFinished becomes true
                     // only if at least one creation succeeds; otherwise creation is retried on the
                     // next call.
-                    if (CreateTask(WebUrl, Project.Token, parameters, CheckItemParamsDto.CheckContent, out var t))
+                    if (CreateTask(WebUrl, Project.Token, new List<(string, string, string, string, List<EnterprisePerformance>)> { item }, CheckItemParamsDto.CheckContent, out var t))
                     {
                         TaskInfos.Add((t, true, GetResponseInfo("", "检查中...", false, null, CheckStatus.Checking)));
                         CreateTaskFinished = true;
