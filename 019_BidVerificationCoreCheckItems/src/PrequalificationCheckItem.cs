@@ -51,9 +51,9 @@ namespace BidVerificationCore.CheckItems
                 string projectLeader = Project.GetTenderDataByColumn(Common.Utils.TranslateCode("CT0102002401", Project.ProjType));
                 string leaderId = Project.GetTenderDataByColumn(Common.Utils.TranslateCode("CT0102002414", Project.ProjType));
                 var data = SwbDataUtils.GetPrqualification(Project.ProjectInfo.ProjectCode, Project.ProjectInfo.ProjectChildCode, Project.ProjectInfo.BidId, Project.TenderCompany[0]).AsEnumerable();
-                // Fewer than two prequalification rows are reported the same as no
+                // No prequalification rows are reported the same as no
                 // prequalification.
-                if (data.Count() < 2)
+                if (data.Count() < 1)
                 {
                     tenderContent = (Project.ProjectInfo.IsBatchProject ? Project.ProjectInfo.ProjectCode + Project.ProjectInfo.ProjectChildCode : "") + "本项目不采用资格预审。";
                 }
