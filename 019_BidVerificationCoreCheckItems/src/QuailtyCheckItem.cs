@@ -23,7 +23,7 @@ namespace BidVerificationCore.CheckItems
         /// <returns></returns>
         public override ResponseInfoDto Check()
         {
-            // The page list must be non-empty, because the detail page below reads index 0.
+            // The detail page below reads index 0 only when its page list is non-empty.
             List<int> pageNumbers = GetPageNumbersForCategory(CheckItemParamsDto.CategoryRange, Project.BidMainTextBookmark);
 
             var result = GetResponseInfo("", "通过");
@@ -44,7 +44,7 @@ namespace BidVerificationCore.CheckItems
 
 
             pageNumbers = GetPageNumbersForCategory("质量保证体系及措施");
-            result.CheckDetails = new List<CheckDetailDto>() {
+            result.CheckDetails = pageNumbers.Count == 0 ? new List<CheckDetailDto>() : new List<CheckDetailDto>() {
                 new CheckDetailDto() {
                     // Points at the second page of the category when there is one, otherwise the
                     // first.
