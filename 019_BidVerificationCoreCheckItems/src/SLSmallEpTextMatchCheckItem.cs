@@ -45,7 +45,7 @@ namespace BidVerificationCore.CheckItems
             // Item1 throws.
             var tender = Project.GetTenderInfos(Project.TenderMainBody, Project.ProjType).FirstOrDefault(c => c.Item5);
             // The search is limited to the pages of the configured category range.
-            var smallResult = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, new List<string>() { tender.Item1 }, pageNumbers: pageNumbers);
+            var smallResult = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, new List<string>() { tender.Item1 }, pageNumbers: pageNumbers) ?? new ResponseInfoDto();
             if (!smallResult.IsSuccess)
             {
                 smallResult.Message = tender.Item1 + "为中小企业, 在投标正文中未找到中小企业声明函;";
