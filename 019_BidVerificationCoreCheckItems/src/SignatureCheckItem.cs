@@ -31,6 +31,8 @@ namespace BidVerificationCore.CheckItems
                 signTime = signTime.Substring(0, signTime.IndexOf('T'));
             var comapnyNames = Project.GetTenderInfos(Project.TenderMainBody,Project.ProjType);
             var returnItem = Project.TenderMainTextPdfOperate?.CheckSignature(comapnies.ToList(), signTime, CheckItemParamsDto.CheckItemName);
+            if (returnItem == null)
+                return new ResponseInfoDto();
             // The label decides which field is listed: Item1 for companies, Item3 for legal
             // representatives, and otherwise the first signer value.
             if (CheckItemParamsDto.CheckItemName == "投标单位")
