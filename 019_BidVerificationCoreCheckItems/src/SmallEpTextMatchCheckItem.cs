@@ -58,12 +58,12 @@ namespace BidVerificationCore.CheckItems
             {
                 // Only the first missing company is highlighted, but the message lists all of
                 // them.
-                returnItem = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, notIn.First(), pageNumbers);
+                returnItem = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, notIn.First(), pageNumbers) ?? GetResponseInfo("", "", false);
                 returnItem.Message= string.Join(",",notIn) + "为中小企业，在投标正文中未找到中小企业声明函。";
             }
             else
             {
-                returnItem = Project.TenderMainTextPdfOperate?.HighlightText("中小企业声明函","中小企业声明函", pageNumbers);
+                returnItem = Project.TenderMainTextPdfOperate?.HighlightText("中小企业声明函","中小企业声明函", pageNumbers) ?? returnItem;
             }
             var bidContent = Project.GetBidDataByItem(Common.Utils.TranslateCode("CZ01020029", Project.ProjType));
             returnItem.BidContent = $"招标文件投标人须知的其他要求:{bidContent}";
