@@ -53,7 +53,7 @@ namespace BidVerificationCore.CheckItems
 
                     // Each pass overwrites returnItem, so only the last highlighted row's result
                     // is kept.
-                    returnItem = Project.TenderMainTextPdfOperate?.HighlightText(fuzyText, i.ToString(), pageNumbers);
+                    returnItem = Project.TenderMainTextPdfOperate?.HighlightText(fuzyText, i.ToString(), pageNumbers) ?? returnItem;
                 }
                 returnItem.Message = $"{(Project.ProjectInfo.IsBatchProject ? Project.ProjectInfo.ProjectCode + Project.ProjectInfo.ProjectChildCode : "")}投标XML文件中拟分包单位数量超出招标文件规定上限;\r\n";
                 #endregion
