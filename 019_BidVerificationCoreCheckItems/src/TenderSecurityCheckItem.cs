@@ -100,7 +100,7 @@ namespace BidVerificationCore.CheckItems
 
                 // An empty expiry date skips this comparison, since its absence is already
                 // reported above; a non-empty value that is not a date makes DateTime.Parse throw.
-                if (!string.IsNullOrEmpty(dictContent["保函有效截止期"].ToStringEx()) && DateTime.Parse(dictContent["保函有效截止期"]) < DateTime.Parse(BidEndTime))
+                if (!string.IsNullOrEmpty(dictContent["保函有效截止期"].ToStringEx()) && DateTime.TryParse(BidEndTime, out DateTime bidEndDate) && DateTime.Parse(dictContent["保函有效截止期"]) < bidEndDate)
                 {
                     errMsg += $"投标保函信息中有效截止期为{dictContent["保函有效截止期"]}，早于招标文件中投标有效截止日期{BidEndTime};\r\n";
                 }
