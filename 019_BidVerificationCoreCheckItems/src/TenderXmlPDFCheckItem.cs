@@ -52,8 +52,8 @@ namespace BidVerificationCore.CheckItems
                 // highlighted. Both values must be non-null for Contains to work.
                 if (!bidContent.Contains(tenderContent))
                 {
-                    // If no PDF operator is loaded, result becomes null, and the next line throws.
-                    result = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, tenderContent, categoryPageNumbers);
+                    // If no PDF operator is loaded, a plain failure result is used instead.
+                    result = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, tenderContent, categoryPageNumbers) ?? GetResponseInfo("", "不通过", false);
                     result.Accordance = bidContent;
                 }
                 // The level check only runs if the specialty step left a successful result. A
@@ -64,7 +64,7 @@ namespace BidVerificationCore.CheckItems
                     // listed tender level. An empty bid level skips the check.
                     if (!string.IsNullOrEmpty(bidZzzzdj) && Common.Constant.CCertificateLevel.IndexOf(bidZzzzdj) < Common.Constant.CCertificateLevel.IndexOf(tenderZzzzdj))
                     {
-                        result = Project.TenderMainTextPdfOperate?.HighlightText(@"(?<=注册建造师执业资格等级\s*)[^（\s]+", tenderZzzzdj, categoryPageNumbers);
+                        result = Project.TenderMainTextPdfOperate?.HighlightText(@"(?<=注册建造师执业资格等级\s*)[^（\s]+", tenderZzzzdj, categoryPageNumbers) ?? GetResponseInfo("", "不通过", false);
                         result.Accordance = bidZzzzdj;
                         return result;
                     }
