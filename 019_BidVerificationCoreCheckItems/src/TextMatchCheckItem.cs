@@ -44,7 +44,11 @@ namespace BidVerificationCore.CheckItems
             var titlePR = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, bidContent, categoryPageNumbers);
             var technicalPR = Project.TenderMainTextPdfOperate?.HighlightText("项目组织管理机构", "项目组织管理机构", targetRange);
             // The title result takes its details from the management-organisation highlight. A
-            // missing PDF operator makes either result null, which throws here.
+            // missing PDF operator makes either result null, and then an empty result is returned.
+            if (titlePR == null || technicalPR == null)
+            {
+                return new ResponseInfoDto();
+            }
             titlePR.CheckDetails = technicalPR.CheckDetails;
             this.SetResponseDetails(titlePR, bidContent, false);
             return titlePR ?? new ResponseInfoDto();
