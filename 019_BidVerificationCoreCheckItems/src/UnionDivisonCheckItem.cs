@@ -36,7 +36,8 @@ namespace BidVerificationCore.CheckItems
             var result = Project.GetTenderDatasByColumn(Utils.TranslateCode(CheckItemParamsDto.CheckContent, Project.ProjType))?.Select(c => c.Value).ToList() ?? new List<string>();
             var functionResult = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, result, MatchMode.Common, scope);
 
-            SetResponseDetails(functionResult!, functionResult!.Message, true);
+            if (functionResult != null)
+                SetResponseDetails(functionResult, functionResult.Message, true);
             return functionResult ?? new ResponseInfoDto();
         }
     }
