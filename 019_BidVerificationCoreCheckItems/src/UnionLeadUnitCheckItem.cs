@@ -36,6 +36,10 @@ namespace BidVerificationCore.CheckItems
             // null.
             var validResult = Project.GetTenderInfos(Project.TenderMainBody, Project.ProjType).Where(c => c.IsLeadingUnit == true).FirstOrDefault();
             var result = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, new List<string> { validResult.TendererName}, MatchMode.ExactMatch, scope);
+            if (result == null)
+            {
+                return new ResponseInfoDto();
+            }
             // The text is rebuilt here, replacing any content set by the highlight call; empty
             // name and code stand in when no lead unit was found.
             result.TenderContent = $"牵头投标单位:{(validResult != default ? validResult.TendererName : "")}（统一社会信用代码：{(validResult != default ? validResult.CreditCode : "")}）\r\n";
