@@ -32,7 +32,7 @@ namespace BidVerificationCore.CheckItems
             }
             List<int>? scope = GetPageNumbersForCategory(CheckItemParamsDto!.CategoryRange);
             var result = Project.GetTenderDatasByColumn(Utils.TranslateCode(CheckItemParamsDto.CheckContent, Project.ProjType))?.Select(c => c.Value).ToList() ?? new List<string>();
-            var functionResult = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, result, MatchMode.ExactMatch, scope);
+            var functionResult = Project.TenderMainTextPdfOperate?.ContainTextHighlight(CheckItemParamsDto.Pattern, result, MatchMode.ExactMatch, scope) ?? new ResponseInfoDto();
 
             var validResult = Project.GetTenderInfos(Project.TenderMainBody, Project.ProjType);
             // Members are joined with commas on one line, each as name plus credit code, e.g.
