@@ -463,7 +463,7 @@ namespace BidVerificationCore.CheckItems
             {
                 // When a screenshot path exists, the message is wrapped in an HTML link to it.
                 // Otherwise the plain message is used.
-                result += (!string.IsNullOrEmpty(urlCallBackDetail.PagePicPath) ? $"<a href=\"{urlCallBackDetail.PagePicPath}\" style=\"font-family: 宋体; font-size: 12px;\">{urlCallBackDetail.Message}</a>" : urlCallBackDetail.Message ?? "");
+                result += (!string.IsNullOrEmpty(urlCallBackDetail.PagePicPath) ? $"<a href=\"{WebUtility.HtmlEncode(urlCallBackDetail.PagePicPath)}\" style=\"font-family: 宋体; font-size: 12px;\">{WebUtility.HtmlEncode(urlCallBackDetail.Message ?? "")}</a>" : urlCallBackDetail.Message ?? "");
             }
 
             return result;
