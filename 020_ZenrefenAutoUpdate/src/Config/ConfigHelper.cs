@@ -142,7 +142,7 @@ namespace Zenrefen.AutoUpdate.Config
                         collection.Add(new UpdateFileInfo { Name = XmlHelper.GetAttributeValue(x, "Name"), Url = XmlHelper.GetAttributeValue(x, "Url"), Hash = XmlHelper.GetAttributeValue(x, "Hash"), IsOnlyCompareVersion = XmlHelper.GetAttributeValue<bool>(x, "IsOnlyCompareVersion"), IsSQLFile = false, LastVersion = XmlHelper.GetAttributeValue(x, "LastVersion"), LocalPath = AppDomain.CurrentDomain.BaseDirectory, Size = XmlHelper.GetAttributeValue(x, "Size"), NeedRestart = XmlHelper.GetAttributeValue<bool>(x, "NeedRestart"), IsSilence = flag });
                     }
                 }
-                foreach (XElement x2 in doc.Elements("SQL").Elements())
+                foreach (XElement x2 in doc.Element("AppUpdater").Elements("SQL").Elements())
                 {
                     collection.Add(new UpdateFileInfo { Name = XmlHelper.GetAttributeValue(x2, "Name"), Url = XmlHelper.GetAttributeValue(x2, "Url"), Hash = XmlHelper.GetAttributeValue(x2, "Hash"), IsOnlyCompareVersion = XmlHelper.GetAttributeValue<bool>(x2, "IsOnlyCompareVersion"), IsSQLFile = true, LocalPath = AppDomain.CurrentDomain.BaseDirectory, Size = XmlHelper.GetAttributeValue(x2, "Size") });
                 }
@@ -164,7 +164,7 @@ namespace Zenrefen.AutoUpdate.Config
                 {
                     collection.Add(new UpdateFileInfo { Name = XmlHelper.GetAttributeValue(x, "Name"), Url = XmlHelper.GetAttributeValue(x, "Url"), Hash = XmlHelper.GetAttributeValue(x, "Hash"), IsOnlyCompareVersion = XmlHelper.GetAttributeValue<bool>(x, "IsOnlyCompareVersion"), IsSQLFile = false, LastVersion = XmlHelper.GetAttributeValue(x, "LastVersion"), LocalPath = AppDomain.CurrentDomain.BaseDirectory, Size = XmlHelper.GetAttributeValue(x, "Size"), NeedRestart = XmlHelper.GetAttributeValue<bool>(x, "NeedRestart") });
                 }
-                foreach (XElement x2 in doc.Elements("SQL").Elements())
+                foreach (XElement x2 in doc.Element("AppUpdater").Elements("SQL").Elements())
                 {
                     collection.Add(new UpdateFileInfo { Name = XmlHelper.GetAttributeValue(x2, "Name"), Url = XmlHelper.GetAttributeValue(x2, "Url"), Hash = XmlHelper.GetAttributeValue(x2, "Hash"), IsOnlyCompareVersion = XmlHelper.GetAttributeValue<bool>(x2, "IsOnlyCompareVersion"), IsSQLFile = true, LocalPath = AppDomain.CurrentDomain.BaseDirectory, Size = XmlHelper.GetAttributeValue(x2, "Size") });
                 }
