@@ -52,7 +52,10 @@ namespace Zenrefen.AutoUpdate.Config
                     File.Delete(desta);
                 }
 
-                File.Copy(sour, desta);
+                if (!fileInfo.IsNewFile)
+                {
+                    File.Copy(sour, desta);
+                }
             }
             else
             {
