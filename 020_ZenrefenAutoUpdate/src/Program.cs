@@ -60,6 +60,8 @@ namespace Zenrefen.AutoUpdate
                                 process.Kill();
                                 process.WaitForExit();
                             }
+                            try
+                            {
                             foreach (UpdateFileInfo info in source)
                             {
                                 WebDownload download = new WebDownload();
@@ -76,9 +78,13 @@ namespace Zenrefen.AutoUpdate
                                 {
                                     Directory.CreateDirectory(directoryName);
                                 }
-                                download.DownloadFile(new Uri(info.Url), address);
+                                DownloadToFile(download, info.Url, address);
                             }
-                            StartMainApp(moduleName, appArgs);
+                            }
+                            finally
+                            {
+                                StartMainApp(moduleName, appArgs);
+                            }
                         }
                     }
                     else if (result)
@@ -91,6 +97,8 @@ namespace Zenrefen.AutoUpdate
                                 process2.Kill();
                                 process2.WaitForExit();
                             }
+                            try
+                            {
                             foreach (UpdateFileInfo info2 in list2)
                             {
                                 WebDownload download2 = new WebDownload();
@@ -107,9 +115,13 @@ namespace Zenrefen.AutoUpdate
                                 {
                                     Directory.CreateDirectory(str6);
                                 }
-                                download2.DownloadFile(new Uri(info2.Url), str5);
+                                DownloadToFile(download2, info2.Url, str5);
                             }
-                            StartMainApp(moduleName, appArgs);
+                            }
+                            finally
+                            {
+                                StartMainApp(moduleName, appArgs);
+                            }
                         }
                     }
                     else
@@ -138,6 +150,23 @@ namespace Zenrefen.AutoUpdate
             string root = Path.GetFullPath(string.IsNullOrEmpty(ConfigHelper._baseDirectory) ? "." : ConfigHelper._baseDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string path = Path.GetFullPath(Path.Combine(root, name));
             return path.StartsWith(root, StringComparison.OrdinalIgnoreCase) ? path : null;
+        }
+
+        private static void DownloadToFile(WebDownload download, string url, string address)
+        {
+            string temp = address + ".tmp";
+            try
+            {
+                download.DownloadFile(new Uri(url), temp);
+                File.Copy(temp, address, true);
+            }
+            finally
+            {
+                if (File.Exists(temp))
+                {
+                    File.Delete(temp);
+                }
+            }
         }
 
         private static void StartMainApp(string appName, string args)
