@@ -193,6 +193,8 @@ namespace Zenrefen.WinForm.AutoUpdate
             {
                 LogHelper.WriteLog("主线程完成下载异常", ex);
                 DownLoadExptionHandle(_downFileName);
+                ThreadPool.QueueUserWorkItem(ProcDownload);
+                return;
             }
             if (_downloadFileList.Count > 0) return;
             BeginUpdate();
@@ -261,6 +263,7 @@ namespace Zenrefen.WinForm.AutoUpdate
                     catch (Exception ee)
                     {
                         MessageBox.Show(ee.StackTrace, "温馨提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxTopMost);
+                        throw;
                     }
                 }
                 catch (Exception ex)
