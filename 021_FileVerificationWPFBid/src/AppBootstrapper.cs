@@ -310,6 +310,7 @@ namespace FileVerification.WPF.Bid
                 }
                 catch
                 {
+                    Application.Current.Shutdown();
                     return;
                 }
                 Environment.Exit(0);
