@@ -420,7 +420,7 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                         {
                             var modal1 = listOrderby.TabRows[i];
                             var modal2 = listOrderby.TabRows[i + 1];
-                            if ((int.Parse(modal1.TabRows[id].Value) < int.Parse(modal2.TabRows[id].Value))
+                            if (IsLessInt(modal1.TabRows[id].Value, modal2.TabRows[id].Value)
                                         && modal1.TabRows[properties].Value == modal2.TabRows[properties].Value)
                             {
                                 rowSpan += 1;
@@ -438,7 +438,7 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                     // A row that continues the run started above is covered by that earlier cell,
                     // so it reports -1 instead of its own span.
                     var modal1 = listOrderby.TabRows[index - 1];
-                    if ((int.Parse(modal1.TabRows[id].Value) < int.Parse(Row.TabRows[id].Value))
+                    if (IsLessInt(modal1.TabRows[id].Value, Row.TabRows[id].Value)
                         && modal1.TabRows[properties].Value == Row.TabRows[properties].Value)
                     {
                         return -1;
@@ -451,7 +451,7 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                             {
                                 var itemRow1 = listOrderby.TabRows[i];
                                 var itemRow2 = listOrderby.TabRows[i + 1];
-                                if ((int.Parse(itemRow1.TabRows[id].Value) < int.Parse(itemRow2.TabRows[id].Value))
+                                if (IsLessInt(itemRow1.TabRows[id].Value, itemRow2.TabRows[id].Value)
                                         && itemRow1.TabRows[properties].Value == itemRow2.TabRows[properties].Value)
                                 {
                                     rowSpan += 1;
@@ -466,6 +466,14 @@ namespace FileVerification.WPF.Bid.Areas.IxreRa
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// 两个值均为整数且前者小于后者时返回true
+        /// </summary>
+        private static bool IsLessInt(string first, string second)
+        {
+            return int.TryParse(first, out int a) && int.TryParse(second, out int b) && a < b;
         }
 
         /// <summary>
