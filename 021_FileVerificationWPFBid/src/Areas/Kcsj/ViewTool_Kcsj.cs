@@ -40,7 +40,11 @@ namespace FileVerification.WPF.Bid.Areas.Kcsj
             gridTb.ColumnDefinitions.Clear();
 
             var item = tables.FirstOrDefault(p => p.Name == "试验检测费用表");
-            if (item == null) return;
+            if (item == null)
+            {
+                gridTb.EndInit();
+                return;
+            }
 
             var curRow = 1;
             var curColumn = 1;
