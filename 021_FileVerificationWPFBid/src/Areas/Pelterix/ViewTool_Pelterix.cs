@@ -121,9 +121,9 @@ namespace FileVerification.WPF.Bid.Areas.Pelterix
                 {
                     var itemColumn = column;
 
-                    // Only columns named in `mgrVisions` get a data cell, and only those advance
-                    // `cols`. The header loop above draws every column, so the data cells line up
-                    // with the headers only when every column name is in this list.
+                    // Only columns named in `mgrVisions` get a data cell. Other columns still
+                    // advance `cols` and are left blank, so the data cells line up with the
+                    // headers drawn above for every column.
                     if (mgrVisions.Contains(itemColumn.Name))
                     {
                         var tabInputCols = prjEditInfo.ValidateList.FirstOrDefault(a => a.Id == itemColumn.Id);
@@ -502,6 +502,10 @@ namespace FileVerification.WPF.Bid.Areas.Pelterix
                         // placed.
                         cols++;
                     }
+                    else
+                    {
+                        cols++;
+                    }
                 }
 
                 //操作区域
@@ -545,8 +549,8 @@ namespace FileVerification.WPF.Bid.Areas.Pelterix
                 border1.Child = sp2;
                 Grid.SetRow(border1, rows);
                 Grid.SetRowSpan(border1, 1);
-                // After the cell loop, `cols` equals the number of cells drawn, so the action cell
-                // sits in the next column.
+                // After the cell loop, `cols` equals the number of header columns, so the action
+                // cell sits in the next column.
                 Grid.SetColumn(border1, cols);
                 Grid.SetColumnSpan(border1, 1);
                 gridTb.Children.Add(border1);
