@@ -754,7 +754,7 @@ namespace FileVerification.WPF.Bid.Views
                                         if (!string.IsNullOrEmpty(content2LastText) && !string.IsNullOrWhiteSpace(nextContentFirstText))
                                         {
                                             string imgJoin = content2LastText + nextContentFirstText;
-                                            if (imgJoin.EndsWith(".jpg") && imgPath.Contains(imgJoin))
+                                            if (imgJoin.EndsWith(".jpg") && imgPath.Contains(System.IO.Path.Combine(filePath_, imgJoin)))
                                             {
                                                 //被截断的图片名称合并到前一段
                                                 content2 = content2 + nextContentFirstText;
@@ -1015,7 +1015,7 @@ namespace FileVerification.WPF.Bid.Views
                                     if (!string.IsNullOrEmpty(content2LastText) && !string.IsNullOrWhiteSpace(nextContentFirstText))
                                     {
                                         string imgJoin = content2LastText + nextContentFirstText;
-                                        if (imgJoin.EndsWith(".jpg") && imgPath.Contains(imgJoin))
+                                        if (imgJoin.EndsWith(".jpg") && imgPath.Contains(System.IO.Path.Combine(filePath_, imgJoin)))
                                         {
                                             //被截断的图片名称合并到前一段
                                             content2 = content2 + nextContentFirstText;
@@ -1281,10 +1281,10 @@ namespace FileVerification.WPF.Bid.Views
 
                     delayTask.RunDelay(() =>
                     {
-                        //搜索到下一节时索引位置指向开始标签
-                        pointerplace = txtContent.Document.ContentStart;
                         Dispatcher.Invoke(() =>
                         {
+                            //搜索到下一节时索引位置指向开始标签
+                            pointerplace = txtContent.Document.ContentStart;
                             SearchText(keyWord, count);
                         });
                     });
