@@ -1001,9 +1001,9 @@ namespace FileVerification.WPF.Bid.Views
             {
                 lastSearchTextPointer = null;
             }
-            // The keyword is treated as a regular expression when counting matches, while the
+            // The keyword is escaped and matched literally when counting matches, while the
             // search itself uses plain IndexOf.
-            var matchCount = Regex.Matches(this.txtContent.Text, searchKeyWord).Count;
+            var matchCount = Regex.Matches(this.txtContent.Text, Regex.Escape(searchKeyWord)).Count;
             SearchVoice(searchKeyWord, matchCount);
         }
 
@@ -1047,6 +1047,8 @@ namespace FileVerification.WPF.Bid.Views
                 {
                     // When nothing more is found after the last position, the search wraps to the
                     // start and runs once more.
+                    if (lastSearchTextPointer.CompareTo(this.txtContent.Document.ContentStart) == 0)
+                        return;
                     lastSearchTextPointer = this.txtContent.Document.ContentStart;
                     SearchVoice(searchKeyWord, matchCount);
                     return;
