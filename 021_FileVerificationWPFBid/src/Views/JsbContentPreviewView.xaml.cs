@@ -416,8 +416,8 @@ namespace FileVerification.WPF.Bid.Views
         TextPointer record = null;
         private void FindAndHighlight(string toFind, int flag)
         {
-            // Recursion stops here unless a match exists somewhere, so the wrap-around below
-            // always finds one and calls itself at most once more.
+            // Recursion stops here unless a match exists somewhere; the wrap-around below
+            // calls itself at most once more.
             if (!string.IsNullOrEmpty(txtContent.Text) && txtContent.Text.Contains(toFind))
             {
                 bool isHighlight = false;
@@ -426,6 +426,7 @@ namespace FileVerification.WPF.Bid.Views
                 {
                     record = txtContent.CaretPosition;
                 }
+                TextPointer searchStart = record;
 
                 //查找
                 for (TextPointer position = record; position.CompareTo(txtContent.Document.ContentEnd) <= 0; position = position.GetNextContextPosition(LogicalDirection.Forward))
@@ -454,8 +455,8 @@ namespace FileVerification.WPF.Bid.Views
                 }
 
                 // Nothing matched from the last position to the end, so the search wraps to the
-                // document start and tries again.
-                if (isHighlight == false)
+                // document start and tries again, unless it already began there.
+                if (isHighlight == false && searchStart.CompareTo(this.txtContent.Document.ContentStart) != 0)
                 {
                     record = this.txtContent.Document.ContentStart;
                     FindAndHighlight(toFind, flag);
