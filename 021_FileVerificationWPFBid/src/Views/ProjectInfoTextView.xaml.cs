@@ -162,9 +162,9 @@ namespace FileVerification.WPF.Bid.Views
             {
                 if (string.IsNullOrEmpty(SelectFieldId))
                 {
-                    // FirstOrDefault returns null when every required field has a value, so .Id
-                    // throws in that case.
-                    SelectFieldId = list.FirstOrDefault(x => string.IsNullOrEmpty(x.Value)).Id;
+                    // FirstOrDefault returns null when every required field has a value, so the
+                    // first required field is used in that case.
+                    SelectFieldId = (list.FirstOrDefault(x => string.IsNullOrEmpty(x.Value)) ?? list[0]).Id;
                 }
                 else
                 {
@@ -178,7 +178,7 @@ namespace FileVerification.WPF.Bid.Views
                     }
                     else
                     {
-                        SelectFieldId = list.FirstOrDefault(x => string.IsNullOrEmpty(x.Value)).Id;
+                        SelectFieldId = (list.FirstOrDefault(x => string.IsNullOrEmpty(x.Value)) ?? list[0]).Id;
                     }
                 }
 
