@@ -141,9 +141,9 @@ namespace FileVerification.WPF.Bid.Views
             StackPanel tabPanel = TabInfoEdit.Template.FindName("HeaderPanel", TabInfoEdit) as StackPanel;
             if (tabPanel != null)
             {
-                // The header panel stacks against the strip: horizontal when tabs dock left,
-                // vertical otherwise.
-                tabPanel.Orientation = TabInfoEdit.TabStripPlacement == Dock.Left ? Orientation.Horizontal : Orientation.Vertical;
+                // The header panel stacks along the strip: vertical when tabs dock left,
+                // horizontal otherwise.
+                tabPanel.Orientation = TabInfoEdit.TabStripPlacement == Dock.Left ? Orientation.Vertical : Orientation.Horizontal;
             }
             ScrollViewer svTab = TabInfoEdit.Template.FindName("PART_ScrollContent", TabInfoEdit) as ScrollViewer;
             if (svTab != null)
