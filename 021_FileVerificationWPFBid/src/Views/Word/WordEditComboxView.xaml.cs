@@ -261,7 +261,7 @@ namespace FileVerification.WPF.Bid.Views.Word
         //修改编辑控件,编辑控件可能是单行文本也有可能是下拉框
         private void ChangeBoxControl(ComboBox cb, string value)
         {
-            string typeName = cb.SelectedItem.ToString();
+            string typeName = cb.SelectedItem != null ? cb.SelectedItem.ToString() : "";
             switch (typeName)
             {
                 case "实际":
@@ -376,7 +376,6 @@ namespace FileVerification.WPF.Bid.Views.Word
                 vm.UpdateWordFieldText(projectNumber.WordFieldName, projectNumber.Value);
             }
 
-            fieldCode = "常件域-工-开工日期";
             // The validate entry is matched on the part of the field code before the first '-'.
             // Its project entry receives the raw value, which may be empty.
             var validate = mainViewModel.CurrentProjectInfo.ValidateList.FirstOrDefault(v => (v.WordFieldName == fieldCode.Split('-')[0]));
