@@ -546,7 +546,7 @@ namespace FileVerification.WPF.Bid.Views
                         FileHelper.FileCopy(textControl1.OpenFileName, backFileName);
                         try
                         {
-                            using (System.IO.FileStream sw = new System.IO.FileStream(textControl1.OpenFileName, FileMode.Open, FileAccess.ReadWrite))
+                            using (System.IO.FileStream sw = new System.IO.FileStream(textControl1.OpenFileName, FileMode.Create, FileAccess.ReadWrite))
                             {
                                 textControl1.TextControl.Save(sw, TXTextControl.StreamType.WordprocessingML);
                                 // The changed flag is cleared only after a successful write.
@@ -1739,8 +1739,8 @@ namespace FileVerification.WPF.Bid.Views
             // Tracked changes are captured once up front. A paragraph after a tracked format
             // change is exempt because its font was changed on purpose.
             var docChanges = textControl1.TextControl.TrackedChanges.Cast<TXTextControl.TrackedChange>().ToList();
-            // The loop starts at index 1 and stops before Sections.Count.
-            for (int sectionIdx = 1; sectionIdx < textControl1.TextControl.Sections.Count; sectionIdx++)
+            // The loop starts at index 1 and stops at Sections.Count.
+            for (int sectionIdx = 1; sectionIdx <= textControl1.TextControl.Sections.Count; sectionIdx++)
             {
                 var item = textControl1.TextControl.Sections[sectionIdx];
                 var sectionStart = item.Start;
