@@ -77,7 +77,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 								FileHelper.DeleteFile(path);
 							}
 						}
-						if (Path.GetExtension(filePath).ToLower() == ".json" && !FileHelper.IsPdfFile(filePath))
+						if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
 						{
 							base.MessageBoxService.Warning("Pdf文件类型无效");
 							return;
@@ -145,7 +145,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 
 		public override void Preview(AttachmentFileInfo file)
 		{
-			if (file != null && file.FileName != null && file.FileFormat.ToUpper() == ".PDF")
+			if (file != null && file.FileName != null && file.FileFormat != null && file.FileFormat.Trim('.').ToUpper() == "PDF")
 			{
 				string text = base.CurrentProjectInfo.AttachmentDir + file.RelativePath;
 				if (File.Exists(text))
