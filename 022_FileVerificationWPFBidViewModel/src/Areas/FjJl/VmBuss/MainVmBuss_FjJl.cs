@@ -79,8 +79,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
       if (File.Exists(prjJsonFilePath))
       {
         string BidTotalCalculateStr = System.Xml.XPath.Extensions.XPathSelectElement(XElement.Load(prjJsonFilePath), "//BidTotalCalculate")?.Value;
-        // Enum.Parse throws when the element is missing or holds an unknown name.
-        bidderFile.BidTotalCalculate = (BidTotalCalculateMethod)Enum.Parse(typeof(BidTotalCalculateMethod), BidTotalCalculateStr);
+        // A missing element keeps the info-table value; Enum.Parse throws when it holds an unknown name.
+        if (!string.IsNullOrEmpty(BidTotalCalculateStr))
+          bidderFile.BidTotalCalculate = (BidTotalCalculateMethod)Enum.Parse(typeof(BidTotalCalculateMethod), BidTotalCalculateStr);
       }
 
       foreach (var table in bidderFile.ProjectTableList)
