@@ -299,6 +299,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         index = 0;
                     }
                 }
+                if (index == 1)
+                {
+                    dbTable.Rows.Add(row);
+                    rowIndex = rowIndex + 1;
+                }
                 // Each measured-value summary table found in the input becomes a section appended
                 // to every generated table: a bold title row, a header row, then data rows or
                 // blank rows.
