@@ -133,6 +133,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         count = 0;
                     }
                 }
+                if (count == 1)
+                {
+                    wordDataTable.Rows.Add(row);
+                    rowIndex++;
+                }
             }
 
             //表格
