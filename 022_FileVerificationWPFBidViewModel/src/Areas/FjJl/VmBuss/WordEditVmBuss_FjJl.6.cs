@@ -151,12 +151,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
             cell = new Cell();
             cell.RowIndex = rowIndex;
             cell.ColIndex = cellIndex;
-            // The span counts every column of the project table, not only the columns shown in the
-            // header.
-            cell.ColSpan = projectTable.TabColumns.Count - 2;
+            // The span counts only the columns shown in the header.
+            cell.ColSpan = wordTable.CellCount - 2;
             cell.OriginalValue = "综合合计";
             row.Cells.Add(cell);
-            // The value cell starts right after the merged label. With 6 table columns the label
+            // The value cell starts right after the merged label. With 6 shown columns the label
             // spans 4, so the value goes in column 1 + 1 + 4 = 6.
             cellIndex = cellIndex + 1 + cell.ColSpan;
 
@@ -177,7 +176,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
             cell = new Cell();
             cell.RowIndex = rowIndex;
             cell.ColIndex = cellIndex;
-            cell.ColSpan = projectTable.TabColumns.Count - 2;
+            cell.ColSpan = wordTable.CellCount - 2;
 
             cell.OriginalValue = "分部分项工程和其他项目可组价合计";
             row.Cells.Add(cell);
@@ -215,7 +214,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
             cell = new Cell();
             cell.RowIndex = rowIndex;
             cell.ColIndex = cellIndex;
-            cell.ColSpan = projectTable.TabColumns.Count - 2;
+            cell.ColSpan = wordTable.CellCount - 2;
 
             cell.OriginalValue = "投标报价合计";
             row.Cells.Add(cell);
