@@ -307,12 +307,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                                         {
                                             if (checkBoxOp && fieldRangeTxt == fieldCode) continue;
 
-                                            // values[1] is written to the bare name range even
-                                            // when the click only cleared the value.
+                                            // The stored value is written to the bare name range,
+                                            // so a cleared value leaves it empty.
                                             if (fieldRangeTxt == fieldCode.Split('-')[0])
                                             {
-                                                keyValues.AddOrUpdate(fieldRangeTxt, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeTxt, values[1], (key, value) => values[1]);
+                                                string storedValue = info.Value;
+                                                keyValues.AddOrUpdate(fieldRangeTxt, storedValue);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRangeTxt, storedValue, (key, value) => storedValue);
                                             }
                                             else if (fieldRangeTxt.Split('-')[0] == values[0])
                                             {
