@@ -90,10 +90,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa
                 else if (ProjectTabList[0].Bookmark == "x_title_sgdw" && ProjectTabList[0].Code != "2001030112")
                 {
                     ParentChildTableSelectViewModel viewModel = GetNewVM<ParentChildTableSelectViewModel>(true);
-                    // Unlike the other two bookmarks, this one passes false even from the bulk
-                    // button, and no RefreshTable follows the dialog.
-                    viewModel.Init(ProjectEditInfo, param.ToString(), false, "x_shjlqk", "183b018b-5e8b-4fe8-8b72-c3f53116e7f5", "x_title_sgdw");
+                    // Like the other two bookmarks, this one passes true from the bulk button, and
+                    // RefreshTable follows the dialog.
+                    viewModel.Init(ProjectEditInfo, param.ToString(), true, "x_shjlqk", "183b018b-5e8b-4fe8-8b72-c3f53116e7f5", "x_title_sgdw");
                     WindowManager.ShowDialog(viewModel);
+                    RefreshTable();
                 }
                 else
                 {
