@@ -401,7 +401,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     tableIds.AddRange(new string[] { "YZD_6", "YZD_7", "YZD_8" });
                 }
 
-                if (foubd.Value == "DOCUMEN")
+                if (foubd != null && foubd.Value == "DOCUMEN")
                 {
                     tableIds.Add("YZD_2");
                     var attTable = currentPrjFile.ProjectTableList.FirstOrDefault(x => x.Bookmark == "开标一览表（封闭式）__风草");
@@ -412,7 +412,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         ProjectInfoManager.SetTableFormatValue(attTable, currentPrjFile.ProjectInfoList, currentPrjFile.ValidateList);
                     }
                 }
-                else if (foubd.Value == "ATTACHMENT")
+                else if (foubd != null && foubd.Value == "ATTACHMENT")
                 {
                     tableIds.Add("YZD_1");
                     var attTable = currentPrjFile.ProjectTableList.FirstOrDefault(x => x.Bookmark == "开标一览表（封闭式）__2.3");
