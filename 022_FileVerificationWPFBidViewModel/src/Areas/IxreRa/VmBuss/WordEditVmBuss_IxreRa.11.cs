@@ -508,9 +508,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
             // The sequence number continues after the item rows. For 5 items the totals row is
-            // numbered 6. This throws if TabRows is null, even though the empty branch above
-            // tolerates null.
-            cell.OriginalValue = (tb.TabRows.Count() + 1).ToString();
+            // numbered 6. A null TabRows counts as zero items, as in the empty branch above.
+            cell.OriginalValue = ((tb.TabRows == null ? 0 : tb.TabRows.Count()) + 1).ToString();
             row.Cells.Add(cell);
             cell = new Cell();
             cell.RowIndex = rowIndex;
