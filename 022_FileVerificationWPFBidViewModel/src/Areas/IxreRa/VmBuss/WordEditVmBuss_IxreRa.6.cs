@@ -84,7 +84,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     if (markName == "1新号件是否包含")
                     {
                         var tempPair = item.TabRows.FirstOrDefault(m => m.Key == "sfqywtsqjtsft");
-                        if (tempPair.Value.Value != "1")
+                        if (tempPair.Value?.Value != "1")
                         {
                             continue;
                         }
@@ -94,7 +94,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     if (markName == "2药安通件是否包含")
                     {
                         var tempPair = item.TabRows.FirstOrDefault(m => m.Key == "sfywtysftyat");
-                        if (tempPair.Value.Value == "1")
+                        if (tempPair.Value?.Value == "1")
                         {
                             continue;
                         }
@@ -354,7 +354,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         {
                             colIndex = 1;
                             row = new Row();
-                            foreach (var column in project.TabRows.OrderBy(m => tabCols.FirstOrDefault(p => m.Key == p.Name).Index))
+                            foreach (var column in project.TabRows.OrderBy(m => tabCols.FirstOrDefault(p => m.Key == p.Name)?.Index))
                             {
                                 // Keys that are not columns of this product table produce no cell.
                                 if (tabCols.Any(m => m.Name == column.Key))
