@@ -180,7 +180,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             // is therefore at least 2, so the flag is set.
             bool lookconut = newTablebasicsmallTarlist.Count(c => !string.IsNullOrEmpty(c.Pid)) > 1;
             //数据处理
-            var tempTablebasicsmallTarlistarrs = newTablebasicsmallTarlist.Where(c => string.IsNullOrEmpty(c.Pid));
+            var tempTablebasicsmallTarlistarrs = newTablebasicsmallTarlist.Where(c => string.IsNullOrEmpty(c.Pid) || c.TabColumns != null);
 
             foreach (var item in tempTablebasicsmallTarlistarrs)
             {
@@ -194,7 +194,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
 
                 if (string.IsNullOrEmpty(item.Pid))
                 {
-                    if (lookconut)
+                    if (lookconut && item.TabRows.Count > 0)
                     {
                         // Investor heading row: a fixed prefix, then the name taken from the first
                         // row of this main table, then a suffix. It has no border, so it reads as
@@ -235,6 +235,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                             var tempinfo = splists.FirstOrDefault(c => c.Name== v);
                             for (int index = 0; index <= 1; index++)
                             {
+                                if (index == 1 && tempinfo == null) break;
                                 cell = new Cell();
                                 cell.RowIndex = rowIndex;
                                 cell.ColIndex = colIndex;
@@ -276,7 +277,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         rowIndex++;
                     }
                     // Once the grid is written, this investor is finished and the loop moves to
-                    // the next main table.
+                    // the next table.
                     continue;
                 }
 
