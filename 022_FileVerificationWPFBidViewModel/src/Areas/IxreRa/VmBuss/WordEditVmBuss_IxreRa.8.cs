@@ -252,9 +252,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                                 {
                                     cell.ColSpan = 3;
                                     indexCol = indexCol + cell.ColSpan;
-                                    // The label cell shows the field key itself, not a display
-                                    // name.
-                                    cell.OriginalValue = name;
+                                    // The label cell shows the column's display name, or the
+                                    // field key when the column is not found.
+                                    cell.OriginalValue = tableItem.TabColumns.FirstOrDefault(k => k.Id == name)?.Name ?? name;
                                 }
                                 else
                                 {
