@@ -282,10 +282,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                         if (column.Value.Name ==
                             TMVdXtQUptdlDBnOwt.h21SvihjFU1X0jSjte.U7g81HHksh(28382))
                         {
-                            // The cell is skipped before colIndex is advanced, so the next cell in
-                            // this row takes this column number.
+                            // The cell is skipped, but colIndex still moves past the column
+                            // covered by the merged cell above.
                             if (rowSpan == -1)
                             {
+                                colIndex++;
                                 continue;
                             }
                             else
