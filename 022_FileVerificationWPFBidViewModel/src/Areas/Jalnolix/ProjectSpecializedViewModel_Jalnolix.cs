@@ -185,9 +185,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix
                                 v.TabRows["Cell2"].Value = ownerName;
                             }
                         }
-                        // Clearing the old value marks the rename as handled; the row is then
-                        // picked up again on the next switch, since its value differs from null.
-                        item.TabRows["Celln"].OldValue = null;
+                        // Setting the old value to the new one marks the rename as handled; the
+                        // row is not picked up again on the next switch.
+                        item.TabRows["Celln"].OldValue = ownerName;
                     }
                 }
             }
