@@ -29,7 +29,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                     {
                         return false;
                     }
-                    XElement itemTable = root.XPathSelectElement("资金及时间要求("
+                    XElement itemTable = root.XPathSelectElement("(资金及时间要求"
                                         + "/td[@textNodeName='第一年(投资静态/动态)']"
                                         + "/following-sibling::td[1][@textNodeName='招标范围']"
                                         + "/following-sibling::td[@textNodeName='']"
