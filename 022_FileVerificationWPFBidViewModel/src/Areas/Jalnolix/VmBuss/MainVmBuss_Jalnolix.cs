@@ -419,12 +419,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
             }
             var consortiumPrjInfo = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == "是否联合投标");
             //判断是否联合体投标
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (consortiumPrjInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
                 consortiumPrjInfo.IsHide = true;
                 consortiumPrjInfo.Value = "";
             }
-            else
+            else if (consortiumPrjInfo != null)
             {
                 consortiumPrjInfo.IsHide = false;
                 if (currentPrjFile.ProjectTableList.Any(x => x.Code == "联合投标" && x.TabRows != null && x.TabRows.Count > 1))
