@@ -989,6 +989,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
             var wordDataTableList = new List<WordDataTable>();
             var zssphmBidTable = inputTableList.FirstOrDefault(t => t.Name == "f_srqin");
             var newBidItemList = new List<ProjectTable>();
+            if (zssphmBidTable == null)
+            {
+                return wordDataTableList;
+            }
 
             // With no rows, one empty table is still produced, so the bookmark receives a blank
             // block.
