@@ -182,9 +182,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin {
                             }
                         }
 
-                        // Clearing OldValue marks the change as propagated, so the same rename is
-                        // not applied again on the next tab switch.
-                        lhyxyRow.TabRows[ViewModelConstants.ExcelCol_C].OldValue = null;
+                        // Setting OldValue to the new value marks the change as propagated, so the
+                        // same rename is not applied again on the next tab switch.
+                        lhyxyRow.TabRows[ViewModelConstants.ExcelCol_C].OldValue = newTyshxydmValue;
                     }
                 }
             }
