@@ -173,11 +173,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
 
             string curMarkName = markName;
             string curBookMarkName = markName;
-            //列数固定为10列
+            //列数固定为7列
             WordDataTable tab = new WordDataTable();
             tab.MarkName = curMarkName;
             tab.TableName = curMarkName;
-            tab.CellCount = 10;
+            tab.CellCount = 7;
 
             Row r = new Row();
             tab.Rows.Add(r);
