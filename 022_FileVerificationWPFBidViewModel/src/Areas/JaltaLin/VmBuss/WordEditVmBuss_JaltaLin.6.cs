@@ -376,7 +376,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 List<Cell> cols = new List<Cell>();
                 // Header cells follow SortIdx order, and data cells are later kept only when their
                 // SortIdx appears here, so both stay column-aligned.
-                var tabCols = table1.TabColumns.OrderBy(p => p.SortIdx).ToList();
+                var tabCols = table1.TabColumns?.OrderBy(p => p.SortIdx).ToList() ?? new List<ProjectSpecializedInfo>();
                 foreach (var column in tabCols)//遍历主表列
                 {
                     var validate = bidderFile.ValidateList.FirstOrDefault(p => p.Name == column.Name);
