@@ -164,9 +164,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
                             }
                         }
 
-                        // Clearing OldValue marks the change as handled, so the row is not
-                        // propagated again on the next switch unless Value differs from null.
-                        item.TabRows["714"].OldValue = null;
+                        // Setting OldValue to the current value marks the change as handled, so the row is not
+                        // propagated again on the next switch unless Value changes again.
+                        item.TabRows["714"].OldValue = newTyshxydmValue;
                     }
                 }
             }
