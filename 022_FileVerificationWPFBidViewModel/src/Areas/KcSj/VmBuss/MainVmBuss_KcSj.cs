@@ -406,12 +406,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             //设置显示联合体或者个人
             ProjectNumberInfo memberNumberInfo =
                 currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == PrjInfoNameConst.isPersonalBPerson);
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (memberNumberInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
                 memberNumberInfo.IsHide = true;
                 memberNumberInfo.Value = "";
             }
-            else
+            else if (memberNumberInfo != null)
             {
                 memberNumberInfo.IsHide = false;
                 if (currentPrjFile.ProjectTableList.Any(x => x.Code == TableCodeConst.TableCode_002010 && x.TabRows != null && x.TabRows.Count > 1))
