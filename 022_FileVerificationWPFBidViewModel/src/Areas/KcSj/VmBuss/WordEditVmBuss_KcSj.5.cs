@@ -312,6 +312,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         foreach (var col in colGroup.Value)
                         {
                             var currentColInfo = colInfo.FirstOrDefault(item => item.ColName == col);
+                            if (currentColInfo == null)
+                            {
+                                continue;
+                            }
                             // Each label produces two cells: the label spanning 3 columns, then
                             // the value, whose span comes from the validation entry.
                             for (int index = 0; index < 2; index++)
