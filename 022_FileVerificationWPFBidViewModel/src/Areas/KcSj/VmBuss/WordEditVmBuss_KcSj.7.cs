@@ -137,10 +137,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             }
                             else
                             {
-                                // The lookup is by the validation Id, not the column Id, so the
-                                // alignment map is only hit when the two Ids match; otherwise it
-                                // throws KeyNotFoundException.
-                                string str = dictionary2[info3.Id];
+                                // The lookup is by the column Id, so each cell takes the alignment
+                                // configured for its column.
+                                string str = dictionary2[cellInfo.Id];
                                 if (str == "left")
                                 {
                                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
@@ -332,7 +331,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                 }
                                 else
                                 {
-                                    string str = dictionary2[info3.Id];
+                                    string str = dictionary2[cellInfo.Id];
                                     if (str == "left")
                                     {
                                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
