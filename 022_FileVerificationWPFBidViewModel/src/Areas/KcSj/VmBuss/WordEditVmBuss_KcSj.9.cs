@@ -455,9 +455,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 }
                 else
                 {
-                    // For a new table with a single value, a command name other than
-                    // GetCompanyManagerInfo adds no entry at all.
-                    if (string.IsNullOrEmpty(info.CommandName))
+                    // For a new table with a single value, a rule whose command list does not
+                    // start with GetCompanyManagerInfo gets one plain entry.
+                    if (string.IsNullOrEmpty(info.CommandName) || info.CommandName.Split('|')[0] != "GetCompanyManagerInfo")
                     {
                         var input = new InputValidate()
                         {
@@ -532,9 +532,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             // markers. Each pattern selects which of the two blocks below runs.
             Regex jianlin = new Regex("^投标人拟任职务：(\\w)+、(\\w)+、(\\w)+、(\\w)+、(\\w)+等5人");
             Regex execl = new Regex("^投标人拟任职务：§项目§经理、§技术§负责人、§（[^§]*）负责人、§（[^§]*§）负责人、（[^()]*）岗位§管理人员§等5人");
-            // Both conditions must hold: the text must show five posts each written as
-            // "name（detail）" and must also match the simpler jianlin form.
-            if (new Regex("^投标人拟任职务：(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）等5人").IsMatch(context) && jianlin.IsMatch(context))
+            // Either form selects this block: the text shows five posts each written as
+            // "name（detail）", or it matches the simpler jianlin form.
+            if (new Regex("^投标人拟任职务：(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）等5人").IsMatch(context) || jianlin.IsMatch(context))
             {
                 // Values are taken from the fill-value cache. A key may be stored either bare or
                 // with the "#1" row suffix, so both forms are tried.
@@ -598,7 +598,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
             }
             // The template variant: the text must match the §-marked form, and people are read row
             // by row from the stored rule entries.
-            if (new Regex("^投标人拟任职务：(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）等5人").IsMatch(context) && execl.IsMatch(context))
+            if (!new Regex("^投标人拟任职务：(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）、(\\w)+（(\\w)+）等5人").IsMatch(context) && execl.IsMatch(context))
             {
                 var fillValue = GetFillValueVm.Value.OfType<KeyValuePair<string, string>>().ToList();
                 var post = new List<KeyValuePair<ProjectNumberInfo, ProjectNumberInfo>>();
@@ -908,8 +908,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                     {
                         Microsoft.Office.Interop.Word.Range range = MyDocument.Bookmarks.get_Item(item.WordFieldName + "#1").Range;
                         Microsoft.Office.Interop.Word.InlineShapes inlineShapes = range.InlineShapes;
-                        // Inserts without an existence check; a missing png makes AddPicture
-                        // throw.
+                        // A member whose png is missing is skipped, so the others are still
+                        // inserted.
+                        if (!File.Exists(Path.Combine(cachePath, item.Value + ".png")))
+                        {
+                            continue;
+                        }
                         Microsoft.Office.Interop.Word.InlineShape shape = inlineShapes.AddPicture(
                               Path.Combine(cachePath, item.Value + ".png"),
                              Missing.Value,
@@ -924,6 +928,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                         Helper.AddOrUpdate(prjInfoTextVm.WordEditView.DocPath, info.WordFieldName, value);
                     }
                 }
+                Helper.AddOrUpdate(prjInfoTextVm.WordEditView.DocPath, info.WordFieldName, value);
             }
         }
 
@@ -944,8 +949,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 Microsoft.Office.Interop.Word.Document MyDocument = WordHelper7.OpenDocument(prjInfoTextVm.WordEditView.DocPath);
                 int count = 0;
                 var pictureInfo = validate.SelectInfos.Where(x => x.Type == info.Type).ToArray();
-                // Starts at row m. The inner loop goes over every picture on each pass, and an
-                // empty value advances i, which shortens the outer loop.
+                // Starts at row m. The inner loop goes over every picture once, and the outer
+                // loop stops after that single pass.
                 for (int i = m; i < pictureInfo.Length; i++)
                 {
                     foreach (var item in pictureInfo)
@@ -988,6 +993,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             continue;
                         }
                     }
+                    break;
                 }
                 // count is never incremented here, so this warning only fires when there are no
                 // pictures at all.
@@ -1309,13 +1315,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
         /// </summary>
         public override void GetSelectedValue(ValidateInfo v, ProjectNumberInfo i, Func<SelectInfo, bool> predicate, string text)
         {
-            // Finds the option whose field name equals the picked value. selectValue.CommandName
-            // throws when nothing matches.
+            // Finds the option whose field name equals the picked value. selectValue is null
+            // when nothing matches.
             SelectInfo selectValue = v.SelectInfos.Where(selectHelper.GetSelect(v.Type)).FirstOrDefault((SelectInfo x) => x.WordFieldName == i.Value);
             wordEditView.UpdateWordFieldText(prjInfoTextVm.PrjFileInfo, FieldRangeTextName, selectValue?.Text);
             FileVerification.WPF.ViewModelBase.Common.StaticObj.WordTextFieldValueCache.AddOrUpdate(FieldRangeTextName, selectValue?.Text, (string existingKey, string curValue) => selectValue?.Text);
             ControlOfViewShow(i.WordFieldName, TabItemVm.Value);
-            if (!string.IsNullOrEmpty(selectValue.CommandName))
+            if (!string.IsNullOrEmpty(selectValue?.CommandName))
             {
                 selectValue.CommandName.Split('|').ToList().ForEach(delegate (string x)
                 {
