@@ -125,10 +125,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                         else if (ext == ".bin")
                         {
                             // A .bin archive must hold a folder named after the current template
-                            // with a file ending in "bt.bin"; if none exists FirstOrDefault yields
+                            // with a file ending in "bt.bin"; if either is missing binTemplateFile is
                             // null, File.Exists(null) is false, and the import is refused as a
                             // template mismatch.
-                            binTemplateFile = Directory.GetFiles(sourceDir + @"\" + currentFileInfo.TemplateFileName + @"\").Where(c => c.ToLower().EndsWith("bt.bin")).FirstOrDefault();
+                            string binTemplateDir = sourceDir + @"\" + currentFileInfo.TemplateFileName + @"\";
+                            binTemplateFile = Directory.Exists(binTemplateDir) ? Directory.GetFiles(binTemplateDir).Where(c => c.ToLower().EndsWith("bt.bin")).FirstOrDefault() : null;
                             if (!File.Exists(binTemplateFile))
                             {
                                 errorMsg = "当前工程文件的模板版本与" + currentFileInfo.TemplateFileName + "不一致，不能导入!";
