@@ -71,19 +71,19 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
                         this.MessageBoxService.Warning("文件已损坏,请修复后重新上传！");
                         return;
                     }
-                    // The row's previous file is deleted only when the row already holds one. An
-                    // empty FileName marks a row added by AddRow that has never been uploaded.
-                    if (!string.IsNullOrWhiteSpace(item.FileName))
-                    {
-                        var oldFile = this.CurrentProjectInfo.AttachmentDir + item.RelativePath;
-                        if (File.Exists(oldFile)) { FileHelper.DeleteFile(oldFile); }
-                    }
                     // The PDF content check runs only for a ".pdf" extension. Other types are
                     // copied with no content check.
                     if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
                     {
                         this.MessageBoxService.Warning("无效的pdf文件！");
                         return;
+                    }
+                    // The row's previous file is deleted only when the row already holds one. An
+                    // empty FileName marks a row added by AddRow that has never been uploaded.
+                    if (!string.IsNullOrWhiteSpace(item.FileName))
+                    {
+                        var oldFile = this.CurrentProjectInfo.AttachmentDir + item.RelativePath;
+                        if (File.Exists(oldFile)) { FileHelper.DeleteFile(oldFile); }
                     }
                     // The copy keeps the source file name inside the upload folder. The
                     // duplicate-name check above stops a second row from overwriting it.
@@ -140,15 +140,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
 
         public override void Preview(AttachmentFileInfo file)
         {
-            // The path is built before the null check, so a null file throws here instead of
-            // reaching the "not found" warning.
-            var filePath = this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
+            // A null file yields a null path, so it reaches the "not found" warning.
+            var filePath = file == null ? null : this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
             if ((file != null) && (file.FileName != null) && File.Exists(filePath))
             {
-                // FileFormat is stored without its dot (for example "PDF"), so this comparison
-                // with ".PDF" does not match stored rows. Files of other types show a preview only
+                // FileFormat is stored without its dot (for example "PDF"), so any dot is trimmed
+                // before comparing. Files of other types show a preview only
                 // when they are Excel bills.
-                if (file.FileFormat.ToUpper() == ".PDF")
+                if (file.FileFormat.Trim('.').ToUpper() == "PDF")
                 {
                     var vm = this.GetNewVM<PDFPreviewViewModel>(false);
                     vm.SetPdfPath("附件文件", filePath);
@@ -318,9 +317,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
                 }
                 var wordEditTabVm = GetVM<WordEditViewModel>(false);
                 var dict = new Dictionary<string, string>();
-                // This dereferences projectFieldInfo even when the lookup above returned null, so
-                // a project without a BID_QUOTE field throws here.
-                Helper.AddOrUpdate(dict, projectFieldInfo.WordFieldName, projectFieldInfo.Value);
+                // The field is added only when the project has a BID_QUOTE field.
+                if (projectFieldInfo != null)
+                {
+                    Helper.AddOrUpdate(dict, projectFieldInfo.WordFieldName, projectFieldInfo.Value);
+                }
                 wordEditTabVm.WordEditView.UpdateWordFieldText(this.CurrentProjectInfo, dict);
                 wordEditTabVm.WordEditView.ReloadEditInfo();
                 var wordDataTableList = new List<WordDataTable>();
