@@ -155,9 +155,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno
                                 item.TabRows["biddername"].Value = tyshxydmValue;
                             }                            
                         }
-                        // Clearing OldValue marks the rename as carried over, so a later save does
+                        // Setting OldValue to the current value marks the rename as carried over, so a later save does
                         // not repeat it.
-                        a.TabRows["tenderername"].OldValue = null;
+                        a.TabRows["tenderername"].OldValue = tyshxydmValue;
                     }
                 }
             }
