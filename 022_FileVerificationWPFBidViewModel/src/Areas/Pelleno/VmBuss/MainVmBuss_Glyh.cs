@@ -106,18 +106,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                         {
                             //新文件 对应的标书配置文件
                             oldPrjFile = dirPath + "projectInfoConfig.xml";
-                            // The config file is loaded without an existence check, so a package
-                            // lacking projectInfoConfig.xml throws here.
-                            var configVersion = XmlHelper.GetXmlAttributeValue(XDocument.Load(oldPrjFile).Root, "Version");
+                            // A package lacking projectInfoConfig.xml gets no version and is
+                            // treated as missing data.
+                            var configVersion = File.Exists(oldPrjFile) ? XmlHelper.GetXmlAttributeValue(XDocument.Load(oldPrjFile).Root, "Version") : null;
                             existedothers = configVersion == "bid_config" || configVersion == "bid_config" || configVersion == TemplateFileType.BidConfig.ToString();
                             newPrjFile = dirPath + "bidFiledata.xml";
                         }
                         else if (extendName == ".xml")
                         {
                             //是否存在串通投标数据包(签名数据文件)
-                            oldPrjSigFile = Directory.GetFiles(dirPath + @"othersignfiles").FirstOrDefault(x => x.ToLower().EndsWith(".tbs"));
+                            oldPrjSigFile = Directory.Exists(dirPath + @"othersignfiles") ? Directory.GetFiles(dirPath + @"othersignfiles").FirstOrDefault(x => x.ToLower().EndsWith(".tbs")) : null;
                             //存在签名，说明源文件是存在对应的次数文件，可以进行比对
-                            var sigData = XDocument.Load(oldPrjSigFile).Element("SignData");
+                            var sigData = string.IsNullOrEmpty(oldPrjSigFile) ? null : XDocument.Load(oldPrjSigFile).Element("SignData");
                             // Reuse is allowed only when the signature Mark contains bid_fwtx.
                             existedothers = sigData != null && XmlHelper.GetXmlAttributeValue(sigData, "Mark").Contains("bid_fwtx");
                         }
