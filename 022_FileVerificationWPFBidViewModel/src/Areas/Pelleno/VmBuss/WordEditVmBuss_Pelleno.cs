@@ -875,6 +875,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
             // The input list must contain a table named "tbr". FirstOrDefault returns null
             // otherwise.
             var bidderTable = inputTableList.FirstOrDefault(t => t.Name == "tbr");
+            if (bidderTable == null)
+            {
+                return result;
+            }
             List<ProjectTable> bidTableList = new List<ProjectTable>();
             if (bidderTable.TabRows == null || bidderTable.TabRows.Count == 0)
             {
@@ -1473,7 +1477,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                     cell.ColSpan = 1;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     rowInfo.Cells.Add(cell);
-                    dataTable.Rows.Add(rowInfo);
                     rowIndex++;
                     //Row 11
                     colIndex = 1;
