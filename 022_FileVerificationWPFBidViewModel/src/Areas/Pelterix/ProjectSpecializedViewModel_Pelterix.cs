@@ -190,9 +190,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
                             }
                         }
 
-                        // Clearing OldValue marks the change as propagated, so the next save does
+                        // Setting OldValue to the new code marks the change as propagated, so the next save does
                         // not copy it again.
-                        tabRow.TabRows["Tyshxydm"].OldValue = null;
+                        tabRow.TabRows["Tyshxydm"].OldValue = newTyshxydmValue;
                     }
 
                 }
