@@ -819,12 +819,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             }
 
             ProjectNumberInfo xtGongKuanModel = currentPrjFile.ProjectInfoList.FirstOrDefault(a => a.Name == "是否接受联合体投标");
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (xtGongKuanModel != null && !currentPrjFile.IsAcceptConsortium)
             {
                 xtGongKuanModel.IsHide = true;
                 xtGongKuanModel.Value = "";
             }
-            else
+            else if (xtGongKuanModel != null)
             {
                 xtGongKuanModel.IsHide = false;
                 // The consortium answer is 是 only when the 07 A/B table has more than one row;
@@ -916,12 +916,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 var currentVm = ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>();
                 currentVm.UpdateAllWord(true, null, null);
             }
-            // This calls the same method as the block above, with a 1.18 threshold. With a
-            // must-update version below 1.17 both blocks match, and the upgrade and Word rebuild
-            // run twice.
+            // This applies the 1.18 upgrade with a 1.18 threshold. With a must-update version
+            // below 1.17 both blocks match, and both upgrades run in order.
             if (prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion == "1.13" && prjFileInfo.UpdateVersionInfo.CurrentMustUpdateVersion < 1.18m)
             {
-                TxFileUpdate_Pelterix.UpdateBidTx_1_4_1_18_0(prjFileInfo);
+                TxFileUpdate_Pelterix.UpdateBidTx_1_4_1_18(prjFileInfo);
                 var currentVm = ViewModelBase.ViewModelExtensions.GetVM<WordEditViewModel>();
                 currentVm.UpdateAllWord(true, null, null);
             }
