@@ -243,14 +243,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                                 ? Constants.WORD_CHECK
                                                 : Constants.WORD_UNCHECK);
                                         // When the key is already cached, the update lambda stores
-                                        // the opposite mark to the one written into resultDict.
+                                        // the same mark as the one written into resultDict.
                                         StaticObj.WordCheckBoxValueCache.AddOrUpdate(fieldRangeText.Trim(),
                                             info.Value == Constants.TRUE
                                                 ? Constants.WORD_CHECK
                                                 : Constants.WORD_UNCHECK, (a, b) =>
                                                     info.Value == Constants.TRUE
-                                                        ? Constants.WORD_UNCHECK
-                                                        : Constants.WORD_CHECK);
+                                                        ? Constants.WORD_CHECK
+                                                        : Constants.WORD_UNCHECK);
                                         isSetCheckBoxChecked = true;
                                     }
                                     else if (values[1] == Constants.FALSE)
@@ -265,8 +265,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                                 ? Constants.WORD_CHECK
                                                 : Constants.WORD_UNCHECK, (a, b) =>
                                                     info.Value == Constants.FALSE
-                                                        ? Constants.WORD_UNCHECK
-                                                        : Constants.WORD_CHECK);
+                                                        ? Constants.WORD_CHECK
+                                                        : Constants.WORD_UNCHECK);
                                         isSetCheckBoxChecked = true;
                                     }
                                 }
