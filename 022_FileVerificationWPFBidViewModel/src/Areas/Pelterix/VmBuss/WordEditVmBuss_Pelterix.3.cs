@@ -95,7 +95,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                             if (valItem.TypeInword == TypeInWordEnum.CheckBox.ToString())
                             {
                                 // A null value, or any value other than these two, is shown as No.
-                                if (cellInfo.Value != null && (cellInfo.Value.ToLower() == TrueOrFalse.True.ToString() || cellInfo.Value == CommonConst.Yes))
+                                if (cellInfo.Value != null && (cellInfo.Value.ToLower() == TrueOrFalse.True.ToString().ToLower() || cellInfo.Value == CommonConst.Yes))
                                 {
                                     cell.OriginalValue = YesOrNo.是.ToString();
                                 }
