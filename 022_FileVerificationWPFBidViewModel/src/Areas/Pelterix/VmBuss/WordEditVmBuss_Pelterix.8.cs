@@ -127,7 +127,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
             {
                 var checkboxValue = range.Split('-')[1] == info.Value ? Constants.WORD_CHECK : Constants.WORD_UNCHECK;
                 checkboxFieldValues.AddOrUpdate(range, checkboxValue);
-                StaticObj.WordCheckBoxValueCache.AddOrUpdate(range, VALUE, (x, y) => checkboxValue);
+                StaticObj.WordCheckBoxValueCache.AddOrUpdate(range, checkboxValue, (x, y) => checkboxValue);
             }
 
             // Linked values are added to the checkbox dictionary first, so the single document
