@@ -242,9 +242,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
 
                         }
 
-                        // Clearing OldValue makes the next save see a difference again while Value
-                        // is not null, so those rows are picked up again on the next switch.
-                        rowdata.TabRows[ProjectInfoTableCodeConst.tyshxydm].OldValue = null;//重置为Null
+                        // Setting OldValue to the current Value means the next save sees no
+                        // difference, so those rows are not picked up again on the next switch.
+                        rowdata.TabRows[ProjectInfoTableCodeConst.tyshxydm].OldValue = tyshxydmValue;//重置为当前值
 
                     }
 
