@@ -91,10 +91,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                 {
                     foreach (var tabRow in projectTable.TabRows)
                     {
-                        // Cover rows are compared only when a 项目编号 cell still holds the
-                        // placeholder underscores; rows where that cell has other content are not
-                        // checked at all.
-                        if (tabRow.TabRows.Values.Any(x => x.Name == "项目编号" && x.Value == ("_______")))
+                        // Cover rows are compared only when a 项目编号 cell holds content other
+                        // than the placeholder underscores; rows where that cell still holds the
+                        // placeholder are not checked at all.
+                        if (tabRow.TabRows.Values.Any(x => x.Name == "项目编号" && x.Value != ("_______")))
                         {
                             var targetCell = tabRow.TabRows.Values.FirstOrDefault(x => x.Name == "项目编号");
                             if (targetCell!=null)
