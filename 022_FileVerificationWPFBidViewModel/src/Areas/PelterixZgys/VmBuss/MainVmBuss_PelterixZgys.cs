@@ -314,12 +314,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             ProjectNumberInfo info2 = currentPrjFile.ProjectInfoList.FirstOrDefault(x => x.Name == "ConType");
             // If the tender does not accept consortiums, ConType is hidden and blanked. This keeps
             // a stale consortium value from reaching the saved data.
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (info2 != null && !currentPrjFile.IsAcceptConsortium)
             {
                 info2.IsHide = true;
                 info2.Value = "";
             }
-            else
+            else if (info2 != null)
             {
                 info2.IsHide = false;
                 // ConType depends on the TYPE3_SD_2 table. With two or more rows, for example 2,
