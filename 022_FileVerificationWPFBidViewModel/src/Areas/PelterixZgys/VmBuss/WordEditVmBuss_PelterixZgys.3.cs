@@ -164,7 +164,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                             // An empty value falls back to the cached empty-field placeholder so
                             // the document field is not left blank.
                             var wordValue = string.IsNullOrEmpty(info?.Value)
-                                ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(info.WordFieldName)
+                                ? StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(info?.WordFieldName ?? validate.WordFieldName)
                                 : info.Value;
                             wordEditView.UpdateWordFieldText(prjFileInfo, fieldRangeText, wordValue);
                             // The cache is keyed by the clicked range text, so later full
