@@ -278,7 +278,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
             cell = new Cell();
             cell.RowIndex = 1;
             cell.ColIndex = num5;
-            cell.ColSpan = 3;
+            cell.ColSpan = 4;
             cell.OriginalValue = "施工机械";
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
