@@ -246,14 +246,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
             }
 
             // This item is always appended, even when prjFile is null. Its Content is the bid
-            // company name passed in, not an amount.
+            // document's uppercase total, or "" when the document has none.
             list.Add(
                 new CheckBillFileDataInfo
                 {
                     Name = "投标总报价大写",
                     CheckBillRelationName = "ALLMONEYDX",
                     IsCheckBillOfBeforeImporting = true,
-                    Content = bidCompanyName,
+                    Content = (prjFile != null && prjFile.ProjectInfoList != null && prjFile.ProjectInfoList.Any(p => p.IsTouBiaoZongBaoJiaDaXie)) ? prjFile.ProjectInfoList.First(p => p.IsTouBiaoZongBaoJiaDaXie).Value : "",
                     ContentInFxzb = "",
                     IsMatch = "false",
                     ForeGroundColor = "#FF000000"
