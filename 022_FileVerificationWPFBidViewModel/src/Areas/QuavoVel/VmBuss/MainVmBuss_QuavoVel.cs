@@ -348,11 +348,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                     // part is replaced, so any custom suffix is kept. Example: old
                                     // "A01", cell "A01-1-1-1", new "B02" gives "B02-1-1-1".
                                     // Otherwise the cell is rebuilt as "B02-1-1-1".
-                                    if (prjNumModel != null && prjNumModel.Value != colModel.Value + "-1-1-1")
+                                    if (prjNumModel != null && colModel.Value != prjNumModel.Value + "-1-1-1")
                                     {
                                         if (!string.IsNullOrEmpty(str) && !string.IsNullOrEmpty(colModel.Value) && colModel.Value.Contains(str))
                                         {
-                                            colModel.Value = colModel.Value.Replace(str, prjNumModel.Value);
+                                            int idx = colModel.Value.IndexOf(str, StringComparison.Ordinal);
+                                            colModel.Value = colModel.Value.Remove(idx, str.Length).Insert(idx, prjNumModel.Value);
                                         }
                                         else
                                         {
