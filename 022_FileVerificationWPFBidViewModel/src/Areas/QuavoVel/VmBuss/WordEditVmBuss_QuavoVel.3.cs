@@ -154,8 +154,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 //文本框
                 if (validate.Type == "1")
                 {
-                    // The text editor changes info.Value; info must be found here, or its tooltip
-                    // read throws.
+                    // The text editor changes info.Value; without info the click is ignored.
+                    if (info == null)
+                    {
+                        return false;
+                    }
+
                     var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
 
                     vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
@@ -274,6 +278,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     string content = string.Empty;
                     var value = false;
                     var wordCacheDict = new Dictionary<string, string>();
+                    var rowText = values.Length > 1 ? values[1] : string.Empty;
 
                     //内页改变样式
                     if (values[0] == validate.WordFieldName)
@@ -322,6 +327,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             else
                             {
                                 info.Value = "";
+                                rowText = StaticObj.WordTextFieldEmptyValueCache.GetValueOrDefault(info.WordFieldName);
                             }
                         }
 
@@ -333,13 +339,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             if (!(value && fi == fieldCode))
                             {
                                 // The bare code (text before the dash) is the field that shows the
-                                // chosen row text, so it gets values[1] as plain text, not a check
+                                // chosen row text, so it gets that text as plain text, not a check
                                 // mark.
                                 if (fi == fieldCode.Split(new char[] { '-' })[0])
                                 {
-                                    wordCacheDict.AddOrUpdate(fi, values[1]);
+                                    wordCacheDict.AddOrUpdate(fi, rowText);
 
-                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(fi, values[1], (oldvalue, newvalue) => values[1]);
+                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(fi, rowText, (oldvalue, newvalue) => rowText);
                                 }
                                 else if (fi.Split(new char[] { '-' })[0] == values[0])
                                 {
@@ -382,7 +388,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     // values[1] can unlock or clear other fields, and their new marks go into the
                     // same dict before it is written to Word. Needs a dash in fieldCode, since
                     // values[1] is read unguarded.
-                    LinkValueChanged(prjFileInfo, values[0], values[1], wordCacheDict);
+                    LinkValueChanged(prjFileInfo, values[0], value ? values[1] : info.Value, wordCacheDict);
 
                     // All collected marks are written to the document in one call, after linking,
                     // so linked fields appear together with the clicked one.
