@@ -217,10 +217,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 else if (validaionInfo.Type.ToLower() == "quarterdate" && !string.IsNullOrEmpty(cellInfo.Value) &&
                                     DateTime.TryParse(cellInfo.Value, out tempDate))
                                 {
-                                    // Inside a custom DateTime format, 'q' is not a specifier and
-                                    // is copied literally, so this prints the year followed by a
-                                    // literal "第q季度" rather than a quarter number.
-                                    cellTmp.OriginalValue = tempDate.ToString("yyyy年第q季度");
+                                    // The quarter number is computed from the month, since
+                                    // DateTime formats have no quarter specifier.
+                                    cellTmp.OriginalValue = tempDate.ToString("yyyy年第") + ((tempDate.Month - 1) / 3 + 1) + "季度";
                                 }
                                 else
                                 {
