@@ -104,9 +104,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             value = CurrentProjectInfo.ProjectInfoList.Where(t => t.Key == "PackageCode").Select(t => t.Value).FirstOrDefault();
                             break;
                     }
-                    // Column 2 receives the ProjectInfoList key name, not a display caption, so
-                    // the document shows strings like "ProjectName".
-                    cell.OriginalValue = key;
+                    // Column 2 receives the name of the ProjectInfoList entry with that key, or
+                    // the key itself.
+                    cell.OriginalValue = CurrentProjectInfo.ProjectInfoList.Where(t => t.Key == key).Select(t => t.Name).FirstOrDefault() ?? key;
                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
@@ -184,7 +184,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             value = CurrentProjectInfo.ProjectInfoList.Where(t => t.Key == "PackageCode").Select(t => t.Value).FirstOrDefault();
                             break;
                     }
-                    cell.OriginalValue = key;
+                    cell.OriginalValue = CurrentProjectInfo.ProjectInfoList.Where(t => t.Key == key).Select(t => t.Name).FirstOrDefault() ?? key;
                     cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                     row.Cells.Add(cell);
