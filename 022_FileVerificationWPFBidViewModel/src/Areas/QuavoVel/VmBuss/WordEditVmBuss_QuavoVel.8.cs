@@ -200,9 +200,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                 {
                                     cell.OriginalValue = dt1.ToString("yyyy年MM月");
                                 }
-                                else if (validateInfo.Type.ToLower() == "money" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out var dt2))
+                                else if (validateInfo.Type.ToLower() == "money" && !string.IsNullOrEmpty(cellInfo.Value) && decimal.TryParse(cellInfo.Value, out var dt2))
                                 {
-                                    cell.OriginalValue = dt2.ToString("yyyy-MM-dd");
+                                    cell.OriginalValue = cellInfo.Value;
                                 }
                                 else
                                 {
@@ -235,7 +235,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                 for (int i = 0; i < 3; i++)
                 {
                     row = new Row();
-                    foreach (Cell headerCell in headerCellList)
+                    foreach (Cell headerCell in headerCellList.Where(h => h.RowIndex == 2))
                     {
                         cell = new Cell();
                         cell.RowIndex = bodyRowIndex;
