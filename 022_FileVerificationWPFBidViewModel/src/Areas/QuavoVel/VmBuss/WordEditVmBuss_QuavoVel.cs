@@ -128,10 +128,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             //优先按 模版替换域 进行映射
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                         }
-                        // The default value replaces any value set above, keyed by WordFieldName.
+                        // The default value replaces any value set above, under the same key.
                         if (validateInfo.IsInitValueByDefaultValue)
                         {
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(validateInfo.WordFieldName,
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName,
                                 validateInfo.DefaultValue, (key, oldValue) => validateInfo.DefaultValue);
                         }
                     }
@@ -232,7 +232,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                             indexChienese,
                             itemRow.TabRows["ConsortiumMemberName"].Value,
                             Environment.NewLine,
-                            itemRow.TabRows["ConsortiumMemberlegalPerson"].Value);
+                            itemRow.TabRows["ConsortiumMemberCeiling"].Value);
                         // The same short text goes into two lists so that two template fields can
                         // each show it.
                         itemCyjg.Add(itemDesc);
