@@ -118,9 +118,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                 ProjectTable BiDLHTPTable = ProjectEditInfo.AllProjectTableList.FirstOrDefault(a => a.Id == TabId);
                 if (BiDLHTPTable != null)
                 {
-                    // Rows whose "ry_0" differs from its stored OldValue are the ones changed
+                    // Rows with a stored OldValue that differs from "ry_0" are the ones changed
                     // since the last save; only those are carried into the qualification tables.
-                    List<ProjectSpecializedRowInfo> rows = BiDLHTPTable.TabRows.Where(x => x.TabRows["ry_0"].Value != x.TabRows["ry_0"].OldValue).ToList();
+                    List<ProjectSpecializedRowInfo> rows = BiDLHTPTable.TabRows.Where(x => !string.IsNullOrEmpty(x.TabRows["ry_0"].OldValue) && x.TabRows["ry_0"].Value != x.TabRows["ry_0"].OldValue).ToList();
                     foreach (var row in rows)
                     {
                         string oldTyshxydmValue = row.TabRows["ry_0"].OldValue;
