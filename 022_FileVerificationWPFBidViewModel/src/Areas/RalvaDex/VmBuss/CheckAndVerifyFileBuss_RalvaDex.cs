@@ -488,6 +488,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         // without touching the user's chosen target, and it is restored further
                         // down. The package also takes its extension from this path.
                         generateFileViewModel.SavePath = $"{Path.GetTempPath()}{Guid.NewGuid().ToString()}.pdf";
+                        try
+                        {
                         string genFileBeginInfo = "";
                         GenerateFileBegin(false, ref genFileBeginInfo);
 
@@ -578,11 +580,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                             }
                         }
 
+                        }
+                        finally
+                        {
                         // Removes the temporary package and the temporary PDF and puts the user's
-                        // save path back. This is skipped if anything above throws.
+                        // save path back. This also runs if anything above throws.
                         File.Delete(generateFileViewModel.SavePath);
                         generateFileViewModel.SavePath = tempSavePathStr;
                         File.Delete(tempPdfPath);
+                        }
                     }
                 }
 
