@@ -66,7 +66,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                     // The comparison includes the suffix, so a cell that already
                                     // reads name + "（建筑专业）" is left untouched and repeated saves
                                     // do not stack suffixes.
-                                    if (projNum != null && projNum.Value != proj.Value + "（建筑专业）")
+                                    if (projNum != null && proj.Value != projNum.Value + "（建筑专业）")
                                     {
 
                                         // When the table cell still contains the previously saved
