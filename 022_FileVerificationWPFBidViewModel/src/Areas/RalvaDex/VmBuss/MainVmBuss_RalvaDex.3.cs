@@ -253,7 +253,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                     var itemProjectNumber = rowJbxx.TabRows.Values.FirstOrDefault(m => m.ColDef.KeyValue == ProjectTableObjects.TableZbsZbyqswtbProjectNumber);
                                     // Concatenating with "" turns a null number into an empty
                                     // string, so the pre-qualification cell never receives null.
-                                    if (itemProjectNumber != null && itemProjectNumber.Value != "" + numberProjectNumber.Value)
+                                    if (itemProjectNumber != null && numberProjectNumber != null && itemProjectNumber.Value != "" + numberProjectNumber.Value)
                                     {
                                         itemProjectNumber.Value = "" + numberProjectNumber.Value;
                                     }
@@ -300,7 +300,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 {
                     // The first file in enumeration order whose upper-cased name contains "_ZB"
                     // anywhere after the first character wins, whatever its extension.
-                    if (allXmlFile.ToUpper().LastIndexOf("_ZB") > 0)
+                    if (Path.GetFileName(allXmlFile).ToUpper().LastIndexOf("_ZB") > 0)
                     {
                         return allXmlFile;
                     }
