@@ -42,15 +42,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     bidInfo.Value = zbInfo.Value;
             }
 
-            // The consortium field is expected to exist. If it is missing, the next lines throw a
-            // null reference.
+            // The consortium field is expected to exist. If it is missing, it is left untouched.
             var consortName = currentPrjFile.ProjectInfoList.FirstOrDefault(q => q.ValidateName == ProjectInfoConst.ValiName_IsAcceptConsortium);
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (consortName != null && !currentPrjFile.IsAcceptConsortium)
             {
                 consortName.IsHide = true;
                 consortName.Value = "";
             }
-            else
+            else if (consortName != null)
             {
                 consortName.IsHide = false;
                 // When consortiums are accepted, the field shows "是" only if at least one project
