@@ -42,12 +42,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             }
 
             //从1.30升级到1.31版本时，则执行数据升级程序
-            if ((FormatHelper.SortIdxCompare("1.1.30", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false)
+            if ((FormatHelper.SortIdxCompare("1.1.30", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false) &&
+                FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "1.1.30", true)
                 )
                 )
             {
-                // This step is gated only on CurrentUpdateVersion, with no check of
-                // ConfigUpdateVersion, so it runs whenever that first comparison holds.
+                // This step is gated on CurrentUpdateVersion and on ConfigUpdateVersion,
+                // so it runs only when both comparisons hold.
                 TxFileUpdate_RalvaDex.UpdateBidTx_1_30(prjFileInfo);
                 ViewModelExtensions.GetVM<WordEditViewModel>().UpdateAllWord(true);
             }
@@ -75,7 +76,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
             //从1.34升级到1.35版本时，则执行数据升级程序
             if ((FormatHelper.SortIdxCompare("1.1.34", prjFileInfo.UpdateVersionInfo.CurrentUpdateVersion, false) &&
-                FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "1.2.34", false)
+                FormatHelper.SortIdxCompare(prjFileInfo.UpdateVersionInfo.ConfigUpdateVersion, "1.1.34", false)
                 )
             )
             {
