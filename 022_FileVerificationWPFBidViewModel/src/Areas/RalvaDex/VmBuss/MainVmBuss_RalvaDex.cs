@@ -209,7 +209,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                         else if (isPqPro)
                         {
                             //建造师
-                            fileOfOldData = Path.Combine(ConfigInfoManager.PrepareFileTemplateFile(TemplateFileType.QualifyPro + TemplateFileType.PqPro.ToString(), "", ProjectFileManager.CurrentBidderFileInfo.UpdateVersionInfo.CurrentUpdateVersion), ConstString.BidderInfoXml);
+                            fileOfOldData = Path.Combine(ConfigInfoManager.PrepareFileTemplateFile(TemplateFileType.QualifyPro.ToString(), "", ProjectFileManager.CurrentBidderFileInfo.UpdateVersionInfo.CurrentUpdateVersion), ConstString.BidderInfoXml);
                         }
 
                         // fileOfOldData now points at the bidder info XML of the current-version
