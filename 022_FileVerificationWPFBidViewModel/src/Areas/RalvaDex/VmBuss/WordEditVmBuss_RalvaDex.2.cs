@@ -171,13 +171,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     BidWordMarkType.WordMark_SQR_JJZYY,
                     BidWordMarkType.WordMark_SQR_ZYGSGF,
                 };
+                var bidderTableIdList = prjFileInfo.ProjectTableList
+                    .Where(pt => prjFileInfo.TableValidateList.Any(v => v.BookMark == pt.Bookmark && (bidderTableIds.Contains(v.WordMark) || bidderTableIds.Contains(v.BookMark))))
+                    .Select(pt => pt.ID.ToString()).ToList();
                 // If any one of the bidder tables is requested, all five are prepared together; a
                 // request with none of them is left as given.
-                if (prepareTableIds.Any(ipt => bidderTableIds.Contains(ipt)))
+                if (prepareTableIds.Any(ipt => bidderTableIds.Contains(ipt) || bidderTableIdList.Contains(ipt)))
                 {
                     // Union already removes duplicates, so Distinct adds nothing; the result is a
-                    // new list holding the requested ids plus the five bidder ids.
-                    prepareTableIds = prepareTableIds.Union(bidderTableIds).Distinct().ToList();
+                    // new list holding the requested ids plus the table ids of the bidder tables.
+                    prepareTableIds = prepareTableIds.Union(bidderTableIdList).Distinct().ToList();
                 }
                 // Requested ids are matched against the table ID as a string, so ids that match no
                 // table are ignored, and the price and attachment tables are never built on this
