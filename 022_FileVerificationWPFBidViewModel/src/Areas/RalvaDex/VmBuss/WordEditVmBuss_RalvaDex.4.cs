@@ -27,7 +27,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 bookMarkName = bookMarkName.Split(new string[] { "..." }, StringSplitOptions.None)[0];
             }
             // Anything from the first "上传" onward is dropped, so "附件上传1" becomes "附件". The switch
-            // below compares against this trimmed name.
+            // below compares against the name as it was before this trim.
+            var switchName = bookMarkName;
             bookMarkName = bookMarkName.Contains("上传") ? bookMarkName.Split(new string[] { "上传" }, StringSplitOptions.None)[0] : bookMarkName;
             // The lookup order is WordMark, then Name, then Id. The first match wins, so a
             // WordMark hit hides any entry whose Name or Id is the same.
@@ -45,7 +46,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             var frm = ViewModelExtensions.GetNewVM<WordTablesViewModel>(true);
             var editInfo = prjFileInfo.GetEditInfo(true);
             bool? reslut = null;
-            switch (bookMarkName)
+            switch (switchName)
             {
                 case "上传资料文件清单":
                     var attview = VmBussFactory.CreateAttachmentFileUploadViewModel(prjFileInfo.TemplateFileType);
