@@ -61,8 +61,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             // with the looked-up values. Keep this check in all places that output amounts so the
             // table stays consistent.
             string FBHJ = CurrentProjectInfo.ProjectInfoList.Where(e => e.Name.Contains("分包合计")).Select(e => e.Value).FirstOrDefault();
-            // Outlay is what the "小写" row prints, so that row shows the production cost and
-            // management fee value, not the total.
+            // Outlay holds the production cost and management fee value; the "小写" row prints
+            // the total, as the words row does.
             string Outlay = CurrentProjectInfo.ProjectInfoList.Where(e => e.Name.Contains("生产成本及管理费")).Select(e => e.Value).FirstOrDefault();
             if (showhj)
             {
@@ -241,7 +241,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
             cell = new Cell();
             cell.RowIndex = j;
             cell.ColIndex = 3;
-            cell.OriginalValue = "小写：" + (FBHJ == "/" ? "" : Outlay);
+            cell.OriginalValue = "小写：" + (FBHJ == "/" ? "" : FBHJ);
             //设置元格的样式
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalLeft;
             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
