@@ -383,7 +383,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                 for (int i = 0; i < 3; i++)
                 {
                     row = new Row();
-                    foreach (var item2 in cellList)
+                    foreach (var item2 in cellList.GroupBy(m => m.ColIndex).Select(g => g.First()))
                     {
                         cell = new Cell();
                         cell.RowIndex = rowIndex;
