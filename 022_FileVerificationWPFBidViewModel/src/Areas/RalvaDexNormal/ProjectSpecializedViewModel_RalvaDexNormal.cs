@@ -143,10 +143,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
                 var qyTable = ProjectEditInfo.AllProjectTableList.FirstOrDefault(a => a.Id == TabId);
                 if (qyTable != null)
                 {
-                    // A row counts as changed when its DELETENUM value differs from OldValue; rows
-                    // whose OldValue was reset to null count as changed while their value is
-                    // non-null, and then just rewrite matches of null.
-                    var rows = qyTable.TabRows.Where(a => a.TabRows[Consts.DELETENUM].Value != a.TabRows[Consts.DELETENUM].OldValue).ToList();
+                    // A row counts as changed when its DELETENUM value differs from a non-null
+                    // OldValue; rows whose OldValue is null are skipped.
+                    var rows = qyTable.TabRows.Where(a => a.TabRows[Consts.DELETENUM].OldValue != null && a.TabRows[Consts.DELETENUM].Value != a.TabRows[Consts.DELETENUM].OldValue).ToList();
                     foreach (var item in rows)
                     {
                         var oldType = item.TabRows[Consts.DELETENUM].OldValue;
