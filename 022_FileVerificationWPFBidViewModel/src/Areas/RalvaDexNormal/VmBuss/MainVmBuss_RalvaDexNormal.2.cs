@@ -433,7 +433,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                 var currentProjectTableList = projectEditInfo.AllProjectTableList;
                 var currentProjectNumberList = projectEditInfo.AllProjectNumberList;
 
-                if (currentProjectTableList.Any(p => p.Mark == "#BidQuotation"))
+                if (currentProjectTableList != null && currentProjectTableList.Any(p => p.Mark == "#BidQuotation"))
                 {
                     // Rows without cells are skipped before the Colu_2 and ColuValue lookups. Rows
                     // that do have cells must contain both keys.
