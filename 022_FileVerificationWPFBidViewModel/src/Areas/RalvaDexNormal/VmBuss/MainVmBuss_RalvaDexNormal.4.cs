@@ -207,8 +207,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 }
                             }
                             // The first table cell receives a fixed prefix followed by pNum.Value.
-                            // pNum is dereferenced without a null check, so this step needs the
-                            // first numbered field to exist whenever the table and cell exist.
+                            // The cell is left as it is when the first numbered field is missing.
                             var table = projTableList.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12964));
                             if (table != null)
                             {
@@ -216,7 +215,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                 if (cell != null)
                                 {
                                     var celVal = cell.TabRows.Values.FirstOrDefault(r =>r.Name == SettingsHelper.GetString(12970));
-                                    if (celVal != null)
+                                    if (celVal != null && pNum != null)
                                     {
                                         if (celVal.Value != SettingsHelper.GetString(28260) + pNum.Value)
                                         {
@@ -253,13 +252,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             if (money != null)
                             {
                                 var upperMoney = string.Empty;
-                                // validateInfo is used without a null check; its rule must exist
-                                // in ValidateList whenever the money field exists.
+                                // Without the rule in ValidateList there is no capital-amount
+                                // field to fill, so nothing further is written.
                                 var validateInfo = prjFileInfo.ValidateList.Where(v =>v.Name == SettingsHelper.GetString(13486)).FirstOrDefault();
-                                var upperNum = projNumList.Where(t =>t.Name == validateInfo.Name).FirstOrDefault();
+                                var upperNum = validateInfo == null ? null : projNumList.Where(t =>t.Name == validateInfo.Name).FirstOrDefault();
                                 // An empty or blank money value leaves upperMoney empty, which
                                 // clears the capital-amount field instead of leaving it stale.
-                                if ((money.Value ?? "").Trim().Length > 0)
+                                if (upperNum != null && (money.Value ?? "").Trim().Length > 0)
                                 {
                                     // OutUnit scales the stored number before conversion; with no
                                     // unit the factor is 1. Example: a value of 12.5 with an
