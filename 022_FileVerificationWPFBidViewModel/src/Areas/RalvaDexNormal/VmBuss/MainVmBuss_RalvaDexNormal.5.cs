@@ -59,7 +59,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
             //需要合并的信息
             List<ProjectNumberInfo> tenderList = ProjectInfoManager.GetTenderFileInfo(zbXml, currentPrjFile.ValidateList);
             // The list is created empty, so the merge loop below does nothing. The lookup of
-            // "联合体名称" that follows then returns null and throws when IsHide is set.
+            // "联合体名称" that follows then returns null and the consortium settings are skipped.
             if (currentPrjFile.ProjectInfoList == null)
             {
                 currentPrjFile.ProjectInfoList = new ThreadSafeObservableCollection<ProjectNumberInfo>();
@@ -78,13 +78,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
 
             // 是否联合体报价
             var siteIdInfo = currentPrjFile.ProjectInfoList.FirstOrDefault(c => c.Name == "联合体名称");
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (siteIdInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
                 //当前工程不允许接受联合体报价时，不允许接受联合体报价
                 siteIdInfo.IsHide = true;
                 siteIdInfo.Value = "";
             }
-            else
+            else if (siteIdInfo != null)
             {
                 siteIdInfo.IsHide = false;
                 if (currentPrjFile.ProjectTableList.Any(c => c.Name == "联合体信息"))
