@@ -116,10 +116,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                             {
                                 isTender = XmlHelper.GetXmlAttributeValue(configDoc.Element(StringHelper.NodeProjectBuildingCheckingPublishConfig), StringHelper.AttributeIsTender).Contains("true");//判断该bid文件模板类型
                             }
-                            // The bidder node is read without a null check, so a .bdf archive
-                            // lacking that node throws here instead of falling through to the
-                            // error message.
-                            isBid = XmlHelper.GetXmlAttributeValue(configDoc.Element(StringHelper.NodeBidder), StringHelper.AttributeIsTender).Contains("false");
+                            // The bidder node is read only when present, so a .bdf archive
+                            // lacking that node leaves isBid false.
+                            if (configDoc.Element(StringHelper.NodeBidder) != null)
+                            {
+                                isBid = XmlHelper.GetXmlAttributeValue(configDoc.Element(StringHelper.NodeBidder), StringHelper.AttributeIsTender).Contains("false");
+                            }
                         }
 
                         // Only a tender or a bid archive can be imported; anything else ends the
