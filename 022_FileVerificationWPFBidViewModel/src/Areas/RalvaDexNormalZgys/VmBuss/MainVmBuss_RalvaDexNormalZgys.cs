@@ -171,7 +171,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 ProjectInfoManager.GetProjectTableList(zbXml, dataTableT);
                             }
                             //导入指定表格数据选择部分
-                            List<XElement> selectData = dDoc.XPathSelectElements("Element('ExportData').Element('SelectList')").ToList<XElement>();
+                            List<XElement> selectData = dDoc.XPathSelectElements("ExportData/SelectList").ToList<XElement>();
                             if (selectData != null && selectData.Count > 0)
                             {
                                 ProjectReuseManager.SelectListUpdate(selectList, selectData);
@@ -416,7 +416,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
         {
             if (Directory.Exists(fileFolder + @"业务SPECILBIDBOX\"))
             {
-                foreach (string fileInFolder in Directory.EnumerateFiles(fileFolder + @"业务SPECILBIDBOX\"))
+                foreach (string fileInFolder in Directory.EnumerateFiles(fileFolder + @"业务SPECILBIDBOX\", "*", SearchOption.AllDirectories))
                 {
                     // The match must not start at index 0. If no ZBFILE\ZBFILE.XML is found,
                     // default.xml in the same folder is used. When the folder is missing, the
