@@ -34,9 +34,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 foreach (ProjectTable tb in projectTableList)
                 {
                     // A table takes part only if its validation entry matches on both TableID and
-                    // Area and its WordMark contains the qualification-review marker; the first
-                    // such entry wins, and tables without one are skipped entirely.
-                    TableValidate fvs = prjFileInfo.TableValidateList.FirstOrDefault(p => p.TableID == tb.TableID && p.Area == tb.Area && !string.IsNullOrEmpty(p.WordMark) && p.WordMark.Contains("投标人资格审查"));
+                    // Area and its WordMark contains the qualification-review marker or is the
+                    // basic-info marker; the first such entry wins, and tables without one are skipped entirely.
+                    TableValidate fvs = prjFileInfo.TableValidateList.FirstOrDefault(p => p.TableID == tb.TableID && p.Area == tb.Area && !string.IsNullOrEmpty(p.WordMark) && (p.WordMark.Contains("投标人资格审查") || p.WordMark == "基本信息类型"));
                     if (fvs == null)
                     {
                         continue;
@@ -136,7 +136,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
 
                 foreach (ProjectTable tb in projectTables)
                 {
-                    TableValidate fvs = prjFileInfo.TableValidateList.FirstOrDefault(p => p.TableID == tb.TableID && p.Area == tb.Area && !string.IsNullOrEmpty(p.WordMark) && p.WordMark.Contains("投标人资格审查"));
+                    TableValidate fvs = prjFileInfo.TableValidateList.FirstOrDefault(p => p.TableID == tb.TableID && p.Area == tb.Area && !string.IsNullOrEmpty(p.WordMark) && (p.WordMark.Contains("投标人资格审查") || p.WordMark == "基本信息类型"));
                     if (fvs == null)
                     {
                         continue;
