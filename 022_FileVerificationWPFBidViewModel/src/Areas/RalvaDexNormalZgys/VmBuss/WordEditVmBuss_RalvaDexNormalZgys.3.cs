@@ -109,6 +109,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 //单文本框
                 case CustomFieldType.SINGLE_TEXTBOX:
                     {
+                        if (info == null)
+                            return false;
                         var textEdit = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                         textEdit.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         bool? rt2 = WindowManager.ShowDialog(textEdit, null, null);
