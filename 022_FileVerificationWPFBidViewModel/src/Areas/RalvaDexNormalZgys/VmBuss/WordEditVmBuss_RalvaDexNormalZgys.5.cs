@@ -248,9 +248,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
             // does each parent get a title row naming the bidder, which keeps the bidders apart in
             // the Word table.
             bool flag = addTable.Count(e => e.TabRows.Count > 1) > 1;
-            // Tables with no rows are skipped here, so a child table whose source had no rows for
-            // this bidder adds nothing to the output.
-            foreach (var table in addTable.Where(e=>e.TabRows.Count>0))
+            // Tables with no rows are still written, so a child table whose source had no rows for
+            // this bidder gets its title, header and blank placeholder rows.
+            foreach (var table in addTable)
             {
                 colcnt = 1;
               
@@ -289,6 +289,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         foreach (var name in res.Value)
                         {
                             var a1 = vTmRes.FirstOrDefault(e => e.Identity == name);
+                            if (a1 == null)
+                                continue;
                             // Each id takes two cells: c = 0 is the label cell and c = 1 is the
                             // value cell.
                             for (int c = 0; c <= 1; c++)
@@ -319,8 +321,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                 else
                                 {
                                     // The value cell's width comes from the matching validation
-                                    // item. a1 must exist for every id in matchedIds, including
-                                    // ones hidden by IsShowInWordTable.
+                                    // item. Ids hidden by IsShowInWordTable or absent from the
+                                    // validation list are not written.
                                     cell.ColSpan = a1.ColSpan.ToInt();
                                     colcnt += cell.ColSpan;
                                     if (table != null && table.TabRows != null && table.TabRows.Count > 0 && table.TabRows[0].TabRows != null)
