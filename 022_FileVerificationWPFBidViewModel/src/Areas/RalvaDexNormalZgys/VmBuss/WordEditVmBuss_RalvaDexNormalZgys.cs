@@ -138,7 +138,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                         {
                             // A default value overrides whatever was cached above for this field.
                             StaticObj.WordTextFieldValueCache.AddOrUpdate(
-                                validateInfo.WordFieldName
+                                string.IsNullOrEmpty(validateInfo.WordFieldName)
+                                    ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName
                                 , validateInfo.DefaultValue
                                 , (oldKey,oldValue)=>
                                 {
