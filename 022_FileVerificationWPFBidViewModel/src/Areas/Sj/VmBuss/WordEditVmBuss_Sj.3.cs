@@ -245,9 +245,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 				return false;
 			case "Date":
 			{
-				// The value is read without a null check. A Date field needs a project item whose
+				// The click is ignored when no project item matches. A Date field needs a project item whose
 				// UniqueId matches the rule.
 				ProjectNumberInfo projectNumberInfo = prjFileInfo.ProjectInfoList.FirstOrDefault((ProjectNumberInfo x) => x.UniqueId == validate.UniqueId);
+				if (projectNumberInfo == null)
+				{
+					return false;
+				}
 				ThreadSafeObservableCollection<ProjectNumberInfo> projectNumbers2 = new ThreadSafeObservableCollection<ProjectNumberInfo> { projectNumberInfo };
 				WordProjectInfoViewModel wordProjectInfoViewModel = ViewModelExtensions.GetNewVM<WordProjectInfoViewModel>(true);
 				wordProjectInfoViewModel.Init(projectNumberInfo.Name, projectNumbers2);
