@@ -238,9 +238,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
             // This is true only when more than one table in the list has a Pid. The five tables
             // are added per equipment row, so any main table with at least one row makes it true.
             var is3 = tableList.Count(m => !string.IsNullOrEmpty(m.Pid)) > 1;
-            // Only tables with a Pid are laid out here. The machine tables are created with an Id
-            // and no Pid, so the attachment tables are what reach the output.
-            foreach (var table in tableList.Where(m => !string.IsNullOrEmpty(m.Pid)))
+            // Machine tables are created with an Id and no Pid and get the summary layout; the
+            // attachment tables carry a Pid and get the titled table layout.
+            foreach (var table in tableList)
             {
                 colIndex = 1;
                 wordRow = new Row();
