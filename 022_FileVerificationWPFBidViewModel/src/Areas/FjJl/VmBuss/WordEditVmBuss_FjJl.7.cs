@@ -69,7 +69,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                         if (validateInfo.Type == "multiple" && !string.IsNullOrEmpty(validateInfo.CheckBoxType))
                         {
                             // With no select list matching CheckBoxType, no option is cached.
-                            SelectInfo seleteInfo = prjFileInfo.SelectList.Where(q => q.Type == validateInfo.Type).FirstOrDefault();
+                            SelectInfo seleteInfo = prjFileInfo.SelectList.Where(q => q.Type == validateInfo.CheckBoxType).FirstOrDefault();
                             Dictionary<string, string> dic = new Dictionary<string, string>();
                             if (seleteInfo != null)
                             foreach (OptionInfo option in seleteInfo.OptionList)
