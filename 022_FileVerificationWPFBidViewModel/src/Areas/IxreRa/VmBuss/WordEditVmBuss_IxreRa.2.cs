@@ -182,7 +182,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                     // Numbering starts at 2 because the lead bidder counts as member one. Each
                     // non-repeat row then gets the next number.
                     var index = 2;
-                    foreach (var item in itemProject.TabRows.Where(t => t.IsRepeat == false))
+                    foreach (var item in itemProject.TabRows.Where(t => t.IsRepeat == false && t != itemRowRepeat))
                     {
                         var indexChinese = Helper.ToChinese(index);
 
