@@ -183,6 +183,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible
                             });
+                            isPass = false;
                         }
                         else if (isHaveTab == false && name == "$Project_104_0_0")
                         {
@@ -195,6 +196,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                                 Idx = (CheckAndVerifyFileInfoInfoList.Count + 1).ToString(),
                                 IsVisibilityLocation = Visibility.Visible
                             });
+                            isPass = false;
                         }
 
                     }
