@@ -140,16 +140,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                             }
                         }
 
-                        // Runs whether or not a security-check package was found, so the temp
-                        // package never outlives this check.
-                        File.Delete(generateVm.SavePath);
                         }
                         finally
                         {
+                            // Runs whether or not the check got through, so the temp package and
+                            // the backup never outlive this check.
+                            File.Delete(generateVm.SavePath);
                             generateVm.SavePath = path;
+                            File.Delete(DistEvaBidBookPath);
                         }
-
-                        File.Delete(DistEvaBidBookPath);
                     }
                 }
                 // Restores the flag read before GetGenerateFile and the rebuild, so neither of
