@@ -65,6 +65,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                 SelectInfo selectList = prjFileInfo.SelectList.Where(v => v.Type == validateInfo.CheckBoxType)
                                     .FirstOrDefault();
 
+                                if (selectList != null)
                                 foreach (OptionInfo optionInfo in selectList.OptionList)
                                 {
                                     var fieldCode = validateInfo.WordFieldName + "-" + optionInfo.Value;
@@ -479,6 +480,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                 {
                     case "Text":
                         {
+                            if (info == null) return false;
                             var inputTextView = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             inputTextView.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var rs = WindowManager.ShowDialog(inputTextView);
@@ -1233,9 +1235,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                 }
                                 else
                                 {
-                                    tmpCell.ColSpan = Helper.ToInt(info.ColSpan);
+                                    tmpCell.ColSpan = info == null ? tmpCell.ColSpan : Helper.ToInt(info.ColSpan);
                                     curCol += tmpCell.ColSpan;
-                                    if (newInfo != null && newInfo.TabRows != null && newInfo.TabRows.Count > 0 && newInfo.TabRows[0].TabRows != null)
+                                    if (info != null && newInfo != null && newInfo.TabRows != null && newInfo.TabRows.Count > 0 && newInfo.TabRows[0].TabRows != null)
                                         foreach (var pRow in newInfo.TabRows[0].TabRows)
                                         {
                                             if (pRow.Key == info.Id)
