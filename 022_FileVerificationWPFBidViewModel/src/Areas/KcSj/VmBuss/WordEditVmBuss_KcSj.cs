@@ -117,7 +117,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                             StaticObj.WordTextFieldValueCache.TryAdd(validateInfo.WordFieldName, value);
                         //如果指定默认值则使用用户指定的默认值替换
                         if (validateInfo.IsInitValueByDefaultValue)
-                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (u1, u2) => u2);
+                            StaticObj.WordTextFieldValueCache.AddOrUpdate(string.IsNullOrEmpty(validateInfo.WordFieldName) ? (validateInfo.Code ?? info.Name) : validateInfo.WordFieldName, validateInfo.DefaultValue, (u1, u2) => validateInfo.DefaultValue);
                     }
                 }
             }
