@@ -243,7 +243,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     {
                         string cxxsd = FileVerification.Common.Helper.ToChinese(currentIndex);
                         //横座齐全-联合体成员信息
-                        string cyxxString = string.Format("联合体{0}名称：{1}{2}联合体{0}法定代表人{3}，身份证号{4}", cxxsd, item.TabRows["bidderName"].Value, Environment.NewLine, item.TabRows["frdbName"].Value, item.TabRows["frdbshzh"].Value);
+                        string cyxxString = string.Format("联合体{0}名称：{1}{2}联合体{0}法定代表人{3}，身份证号{4}", cxxsd, item.TabRows["bidderName"].Value, Environment.NewLine, item.TabRows["frdbName"].Value, item.TabRows["frdbsfz"].Value);
                         cyxxList.Add(cyxxString);
 
                         //横座齐全-联合体成员信息
