@@ -94,14 +94,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // "无邀请码". Exactly one of the two places must carry a code: the declaration
                         // table or the expert letter field read above.
                         bool iszj = CurrentProjectInfo.ProjectTableList.Any(x => x.Id == TableVersionConstRalvaDexNormal.投标人声明部分_一_投标人声明.Id && x.TabRows != null && x.TabRows.Any(y => y.TabRows.Any(z => z.Value.Name == "邀请码" && z.Value.Value == "无邀请码")));
-                        if (iszj && yxmmzt != "无邀请码")
+                        if (!iszj && yxmmzt != "无邀请码")
                         {
                             // The two branches exclude each other, so at most one row is added
                             // here. Its index continues the base check list, e.g. 5 base results
                             // gives "6".
                             result.Add(new CheckAndVerifyFileInfo() { CheckContent = "检查项目经理是否填写邀请码", WordFieldName = Business_RalvaDexNormalEbid.PROJECT_INF_EXC_SIGN_CODE_LIST, CheckResult = "失败", ErrorInfo = "投标人已在《投标人声明》表中填写了邀请码，专家函中不允许填写邀请码", Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(), IsVisibilityLocation = System.Windows.Visibility.Visible });
                         }
-                        else if (!iszj && yxmmzt == "无邀请码")
+                        else if (iszj && yxmmzt == "无邀请码")
                         {
                             result.Add(new CheckAndVerifyFileInfo() { CheckContent = "检查项目经理是否填写邀请码", WordFieldName = Business_RalvaDexNormalEbid.PROJECT_INF_EXC_SIGN_CODE_LIST, CheckResult = "失败", ErrorInfo = "投标人未在《投标人声明》表中填写了邀请码，专家函中必须填写邀请码", Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(), IsVisibilityLocation = System.Windows.Visibility.Visible });
                         }
@@ -150,6 +150,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                         // trial build does not overwrite the user's chosen path. The old path is
                         // restored afterwards.
                         generateViewModel.SavePath = Path.GetTempPath() + Guid.NewGuid().ToString() + @"\生成的电子标书.zip";
+                        Directory.CreateDirectory(Path.GetDirectoryName(generateViewModel.SavePath));
                         try
                         {
                         string error_message = "";
