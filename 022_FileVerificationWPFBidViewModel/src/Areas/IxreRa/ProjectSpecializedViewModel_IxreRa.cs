@@ -306,8 +306,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa
                                 inRow.TabRows["baf5986b-542f-44de-8bb8-3ec3bfad2560"].Value = value;
                             }
                         }
-                        //变更后把原值置空
-                        yPrrow.TabRows["25cd2bfe-3e95-44d5-add6-5bdefde64f23"].OldValue = null;
+                        //变更后把原值置为当前值
+                        yPrrow.TabRows["25cd2bfe-3e95-44d5-add6-5bdefde64f23"].OldValue = yPrrow.TabRows["25cd2bfe-3e95-44d5-add6-5bdefde64f23"].Value;
                     }
                 }
             }
@@ -344,8 +344,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa
                                 inRow.TabRows["90ca30ba-51bd-4cfa-ab40-b52eca84148c"].Value = value;
                             }
                         }
-                        //变更后把原值置空
-                        yPrrow.TabRows["28ad97db-cb3f-40b6-8004-4b3fe30c2d74"].OldValue = null;
+                        //变更后把原值置为当前值
+                        yPrrow.TabRows["28ad97db-cb3f-40b6-8004-4b3fe30c2d74"].OldValue = yPrrow.TabRows["28ad97db-cb3f-40b6-8004-4b3fe30c2d74"].Value;
                     }
 
                 }

@@ -172,8 +172,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                                 thirdItem.TabRows["row_code_5"].Value = newValue;
                             }
                         }
-                        // Clearing OldValue ends this row's propagation for this switch.
-                        del.TabRows["row_code"].OldValue = null;
+                        // Setting OldValue to the current value ends this row's propagation.
+                        del.TabRows["row_code"].OldValue = newValue;
                     }
                 }
             }

@@ -216,8 +216,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys
                                 item1.TabRows["TableRow_5"].Value = tyshxydmValue;
                             }
                         }
-                        //变更后重置旧值为null,便于做下一次变更判断
-                        item.TabRows["TableRow_CurrentValue"].OldValue = null;
+                        //变更后重置旧值为当前值,便于做下一次变更判断
+                        item.TabRows["TableRow_CurrentValue"].OldValue = tyshxydmValue;
                         
                     }
 

@@ -156,7 +156,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                 if (deltable != null)
                 {
                     // Picks rows whose code differs from OldValue. Each row is handled once,
-                    // because OldValue is cleared at the end of the loop.
+                    // because OldValue is set to the current value at the end of the loop.
                     foreach (var item in deltable.TabRows.Where(x =>
                     x.TabRows["TabCell_4278"].Value != x.TabRows["TabCell_4278"].OldValue).ToList())
                     {
@@ -191,9 +191,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                                 QualificationTable_a.TabRows["TabCell_5622"].Value = tyshxydmValue;
                             }
                         }
-                        // Clearing OldValue keeps a later switch from matching the old code again;
-                        // the row is still picked next time only if Value is non-null.
-                        item.TabRows["TabCell_4278"].OldValue = null;
+                        // Setting OldValue to the current value keeps a later switch from matching
+                        // the old code again; the row is picked again only after a new edit.
+                        item.TabRows["TabCell_4278"].OldValue = tyshxydmValue;
                     }
                 }
             }

@@ -188,10 +188,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia
                                 xNew.TabRows["7260"].Value = newTyshxydmValue;
                             }
                         }
-                        // Clearing OldValue makes this row drop out of the changed-row filter on
-                        // the next save, so the same code is not propagated twice; a later edit
-                        // starts a fresh old/new pair.
-                        item.TabRows["3284"].OldValue = null;
+                        // Setting OldValue to the current value makes this row drop out of the
+                        // changed-row filter on the next save, so the same code is not propagated
+                        // twice; a later edit starts a fresh old/new pair.
+                        item.TabRows["3284"].OldValue = newTyshxydmValue;
                     }
                 }
             }

@@ -188,10 +188,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo
                                 tr.TabRows["水利项目投标信息表-2-11-A-j-row-3-column-16"].Value = tyshxydmValue;
                             }
                         }
-                        // Clearing OldValue means the next save sees Value != null and repeats
-                        // this carry-over from a null old code, so only rows whose reference
-                        // column is also null would be touched.
-                        item.TabRows["水利项目投标信息表-2-11-A-j-row-3-column-1"].OldValue = null;
+                        // Setting OldValue to the current value means the next save sees no
+                        // change, so the carry-over is not repeated.
+                        item.TabRows["水利项目投标信息表-2-11-A-j-row-3-column-1"].OldValue = tyshxydmValue;
                     }
                 }
             }
