@@ -347,14 +347,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
         }
       }
 
-      // This expects a 受让人 item in every project; both branches dereference it.
+      // A project without a 受让人 item is left as it is.
       var companyItem = currentPrjFile.ProjectInfoList.FirstOrDefault(s => s.Name == "受让人");
-      if (!currentPrjFile.IsAcceptConsortium)
+      if (companyItem != null && !currentPrjFile.IsAcceptConsortium)
       {
         companyItem.IsHide = true;
         companyItem.Value = "";
       }
-      else
+      else if (companyItem != null)
       {
         companyItem.IsHide = false;
         //联合体投标工价表有超过1行数据则默认为2个法定代表人

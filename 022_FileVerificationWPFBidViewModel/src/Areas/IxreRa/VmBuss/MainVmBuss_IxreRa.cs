@@ -344,12 +344,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
             var acceptConsortiumModel = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == ProjectNumberNames.IsAcceptConsortium);
             // When consortia are not accepted, the field is hidden and cleared. When they are, "是"
             // means the ZBHL_DWDRJSG table has more than one row; one row or none gives "否".
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (acceptConsortiumModel != null && !currentPrjFile.IsAcceptConsortium)
             {
                 acceptConsortiumModel.IsHide = true;
                 acceptConsortiumModel.Value = "";
             }
-            else
+            else if (acceptConsortiumModel != null)
             {
                 acceptConsortiumModel.IsHide = false;
 

@@ -537,15 +537,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 }
             }
 
-            // The accept-consortium info is expected to exist; if it did not, setting its
-            // properties below would throw.
+            // A missing accept-consortium info is left as it is.
             var isAccept = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == StringResources.ProjectTableGridViewCol_IsAcceptConsortium);
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (isAccept != null && !currentPrjFile.IsAcceptConsortium)
             {
                 isAccept.IsHide = true;
                 isAccept.Value = "";
             }
-            else
+            else if (isAccept != null)
             {
                 isAccept.IsHide = false;
                 // More than one bidder row means a consortium, so Yes is set. For example, 2 rows

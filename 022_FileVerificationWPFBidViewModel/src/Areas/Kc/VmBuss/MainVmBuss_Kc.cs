@@ -389,14 +389,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
 
             // The "工程名称" entry is reused here as a consortium flag: when no consortium is accepted
             // it is hidden and cleared. Otherwise it is "1" when table BBBB has more than one row
-            // and "0" when it does not. This throws if the current file has no such entry.
+            // and "0" when it does not. A file without such an entry is left as it is.
             var zbControlPrice = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == "工程名称");
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (zbControlPrice != null && !currentPrjFile.IsAcceptConsortium)
             {
                 zbControlPrice.IsHide = true;
                 zbControlPrice.Value = "";
             }
-            else
+            else if (zbControlPrice != null)
             {
                 zbControlPrice.IsHide = false;
 

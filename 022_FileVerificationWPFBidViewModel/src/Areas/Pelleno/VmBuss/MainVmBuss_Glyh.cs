@@ -308,14 +308,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                 }
             }
             ProjectNumberInfo acceptPartnershipInfo = currentPrjFile.ProjectInfoList.FirstOrDefault(x => x.Name == "串通投标数据包");
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (acceptPartnershipInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
-                // This throws if the project info list has no entry named 串通投标数据包, so the loaded
-                // config must always supply it.
+                // A project info list without an entry named 串通投标数据包 is left as it is.
                 acceptPartnershipInfo.IsHide = true;
                 acceptPartnershipInfo.Value = "";
             }
-            else
+            else if (acceptPartnershipInfo != null)
             {
                 acceptPartnershipInfo.IsHide = false;
                 //虚拟词条且有多行行数据时 则需要导入数据

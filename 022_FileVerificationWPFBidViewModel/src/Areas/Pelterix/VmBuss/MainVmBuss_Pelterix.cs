@@ -63,12 +63,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
 
             var ChangeModel = bidderFile.ProjectInfoList.FirstOrDefault(p => p.Name == "是否接受联合体投标");
 
-            if (!bidderFile.IsAcceptConsortium)
+            if (ChangeModel != null && !bidderFile.IsAcceptConsortium)
             {
                 ChangeModel.IsHide = true;
                 ChangeModel.Value = "";
             }
-            else
+            else if (ChangeModel != null)
             {
                 ChangeModel.IsHide = false;
             }

@@ -862,14 +862,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                     bidInfo.Value = zbInfo.Value;
             }
             ProjectNumberInfo attachProject = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == DefaultInitProjectInfo.AttachProject);
-            // The bid file must contain an AttachProject item; both branches use it without a null
-            // check.
-            if (!currentPrjFile.IsAcceptConsortium)
+            // A bid file without an AttachProject item is left as it is.
+            if (attachProject != null && !currentPrjFile.IsAcceptConsortium)
             {
                 attachProject.IsHide = true;
                 attachProject.Value = "";
             }
-            else
+            else if (attachProject != null)
             {
                 attachProject.IsHide = false;
                 // "是" needs a consortium table with more than one row. A single row counts as no

@@ -449,13 +449,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 }   
             }
             var consortiumField = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == PrjInfoTotal.IsConsortiumBid);
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (consortiumField != null && !currentPrjFile.IsAcceptConsortium)
             {
-                // This step requires the consortium-bid field to exist in ProjectInfoList.
-                consortiumField.IsHide = true;
+                                consortiumField.IsHide = true;
                 consortiumField.Value = "";
             }
-            else
+            else if (consortiumField != null)
             {
                 consortiumField.IsHide = false;
                 // A consortium table with more than one row means a consortium bid. A single row

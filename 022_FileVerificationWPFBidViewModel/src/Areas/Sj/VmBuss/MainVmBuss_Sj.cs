@@ -380,14 +380,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
         
 
             var isAssociateADProject = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == TenderFieldNameConst.IsAssociateADProject);
-            // Assumes the project info list contains the IsAssociateADProject entry. If it is
-            // missing, FirstOrDefault returns null and the property writes below throw.
-            if (!currentPrjFile.IsAcceptConsortium)
+            // A project info list without the IsAssociateADProject entry is left as it is.
+            if (isAssociateADProject != null && !currentPrjFile.IsAcceptConsortium)
             {
                 isAssociateADProject.IsHide = true;
                 isAssociateADProject.Value = "";
             }
-            else
+            else if (isAssociateADProject != null)
             {
                 isAssociateADProject.IsHide = false;
                 // With consortium bids accepted, the associate field becomes Y only when the

@@ -902,16 +902,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 }
             }
 
-            // The consortium field is expected to exist, because it is used without a null check.
+            // A missing consortium field is left as it is.
             var bizInfo = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == "是否联合体投标");
 
             //接受联合体投标
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (bizInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
                 bizInfo.IsHide = true;
                 bizInfo.Value = "";
             }
-            else
+            else if (bizInfo != null)
             {
                 bizInfo.IsHide = false;
 

@@ -348,12 +348,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             // IsComplete is hidden and cleared when consortiums are not accepted. Otherwise it
             // becomes 补充投标文件 when the AttachmentH table has more than one row, and 完整投标文件 when it
             // has one row or none.
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (isSupplementTenderInfo != null && !currentPrjFile.IsAcceptConsortium)
             {
                 isSupplementTenderInfo.IsHide = true;
                 isSupplementTenderInfo.Value = "";
             }
-            else
+            else if (isSupplementTenderInfo != null)
             {
                 isSupplementTenderInfo.IsHide = false;
                 if (currentPrjFile.ProjectTableList.Any(x => x.Code == "AttachmentH" && x.TabRows != null && x.TabRows.Count > 1))

@@ -540,15 +540,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 }
             }
 
-            // The joint-bid field must exist here; without it, the assignments below throw a
-            // NullReferenceException.
+            // A missing joint-bid field is left as it is.
             var optionalJointBiddings = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == "是否允许联合体投标");
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (optionalJointBiddings != null && !currentPrjFile.IsAcceptConsortium)
             {
                 optionalJointBiddings.IsHide = true;
                 optionalJointBiddings.Value = "";
             }
-            else
+            else if (optionalJointBiddings != null)
             {
                 optionalJointBiddings.IsHide = false;
                 // When consortium bids are accepted, the answer is "是" only when SpecTable8 has

@@ -531,12 +531,12 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             var consortium = currentPrjFile.ProjectInfoList.FirstOrDefault(p => p.Name == "PN004");
             // When consortia are not accepted, PN004 is hidden and blanked. When they are, it
             // reads "是" only if the dsjzzqkb table has more than one row.
-            if (!currentPrjFile.IsAcceptConsortium)
+            if (consortium != null && !currentPrjFile.IsAcceptConsortium)
             {
                 consortium.IsHide = true;
                 consortium.Value = "";
             }
-            else
+            else if (consortium != null)
             {
                 consortium.IsHide = false;
                 //根据分标类型来设定
