@@ -365,6 +365,7 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                 {
                     case "text":
                         {
+                            if (info == null) return false;
                             var win = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             win.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var ok = WindowManager.ShowDialog(win);

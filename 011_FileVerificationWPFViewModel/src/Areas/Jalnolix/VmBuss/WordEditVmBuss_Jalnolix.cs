@@ -366,6 +366,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                 {
                     case Constants.TYPE_TEXT:
                         {
+                            if (info == null) return false;
                             var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             bool? result_1 = WindowManager.ShowDialog(vm);

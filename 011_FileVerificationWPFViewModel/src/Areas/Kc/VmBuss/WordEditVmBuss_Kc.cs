@@ -317,6 +317,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Kc.VmBuss
                                             // The text editor writes into info itself; after OK, a
                                             // blank value is replaced by the field's configured
                                             // empty text before updating the document and cache.
+                                            if (info == null) return false;
                                             WordTextEditViewModel selectorVm =
                                                 ViewModelExtensions.GetVM<WordTextEditViewModel>();
                                             selectorVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);

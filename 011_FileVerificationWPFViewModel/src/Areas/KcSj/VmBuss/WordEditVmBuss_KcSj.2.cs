@@ -178,6 +178,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     #region designation="wordTextEdit" value="1"
                     {
                         //弹出文本编辑窗口
+                        if (info == null) return false;
                         var textInfoDialog = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         textInfoDialog.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (this.WindowManager.ShowDialog(textInfoDialog) == true)
@@ -201,6 +202,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     wordEditView.ShowEditElement(FieldEditElementType.编辑信息, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         //弹出文本编辑窗口
+                        if (info == null) return;
                         var textInfoDialog = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         textInfoDialog.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (this.WindowManager.ShowDialog(textInfoDialog) == true)
@@ -218,6 +220,7 @@ namespace FileVerification.WPF.ViewModel.Areas.KcSj.VmBuss
                     wordEditView.ShowEditElement(FieldEditElementType.DateEditor, new WordEditorViewModel(validate, info, null, (v, i) =>
                     {
                         //弹出日期编辑窗口
+                        if (info == null) return;
                         var textInfoDialog = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         textInfoDialog.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (this.WindowManager.ShowDialog(textInfoDialog) == true)

@@ -339,6 +339,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Normal.VmBuss
                         {
                             // GetVM is used here, unlike GetNewVM elsewhere, so the text editor
                             // view model may be reused between clicks.
+                            if (info == null) return false;
                             WordTextEditViewModel textEditViewModel = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             textEditViewModel.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var result = base.WindowManager.ShowDialog(textEditViewModel);

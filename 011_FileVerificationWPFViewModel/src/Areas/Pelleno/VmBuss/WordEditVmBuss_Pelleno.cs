@@ -390,6 +390,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                     // Multi-line text uses a modal dialog, so the document is updated right away
                     // when the dialog returns true. The method still returns false.
                     case Constants.VALIDATE_TYPE.MULTI_TEXT:
+                        if (info == null) return false;
                         var wt = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         wt.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (WindowManager.ShowDialog(wt) == true)

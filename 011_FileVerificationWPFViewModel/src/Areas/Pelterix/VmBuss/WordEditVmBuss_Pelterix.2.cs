@@ -142,6 +142,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                 switch (validate.Type)
                 {
                     case "PreceTextEdit":
+                        if (info == null) return false;
                         var preceTextEditVm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                         preceTextEditVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (WindowManager.ShowDialog(preceTextEditVm) == true)

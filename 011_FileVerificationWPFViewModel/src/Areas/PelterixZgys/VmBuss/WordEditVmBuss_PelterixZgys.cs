@@ -365,6 +365,7 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 {
                     case Constants.VALIDATE_INPUT:
                         {
+                            if (info == null) return false;
                             var fVm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             fVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             if (WindowManager.ShowDialog(fVm) == true)

@@ -292,6 +292,7 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                         }
                         // GetVM is used here, not GetNewVM. The text editor view model may be
                         // reused across clicks, which is why Init must reset all of its state.
+                        if (info == null) return false;
                         WordTextEditViewModel vm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
 

@@ -326,6 +326,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                 {
                     case Constants.VALIDETE_KEY_TEXT:
                         {
+                            if (info == null) return false;
                             var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var dialogResult = WindowManager.ShowDialog(vm);

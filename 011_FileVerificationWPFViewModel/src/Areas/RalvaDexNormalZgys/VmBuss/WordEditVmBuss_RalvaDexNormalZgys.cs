@@ -307,6 +307,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                 switch (validate.Type)
                 {
                     case Constants.PrjInfoType_Artic:
+                        if (info == null) return false;
                         var dialog = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                         // info is dereferenced here and in later branches, so these paths assume
                         // the validate entry has a matching project info.

@@ -609,9 +609,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                 {
                     case "text"://打开文本编辑弹窗
                         {
+                            if (info == null) return false;
                             var vmc = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
-                            // info is used without a null check, so every validate reaching the
-                            // text editor must have a matching project info.
                             vmc.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
 
                             // The document and cache are updated only when the dialog is

@@ -361,6 +361,7 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                 {
                     case "selectText":
                         {
+                            if (info == null) return false;
                             var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             //弹窗内容

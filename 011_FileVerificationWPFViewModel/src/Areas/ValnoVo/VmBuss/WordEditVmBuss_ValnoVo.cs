@@ -319,6 +319,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     {
                         case "text":
                             {
+                                if (info == null) return false;
                                 var editDialogVm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                                 editDialogVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                                 if (WindowManager.ShowDialog(editDialogVm) == true)

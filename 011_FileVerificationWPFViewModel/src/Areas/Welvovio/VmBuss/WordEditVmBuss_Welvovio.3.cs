@@ -112,6 +112,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                 {
                     case "文本":
                         {
+                            if (info == null) return false;
                             var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var rest = WindowManager.ShowDialog(vm);

@@ -148,6 +148,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                 {
                     case "text": 
                         {
+                            if (info == null) return false;
                             var wordEditorVm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             wordEditorVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
 

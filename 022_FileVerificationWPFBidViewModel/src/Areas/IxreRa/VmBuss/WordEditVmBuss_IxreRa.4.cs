@@ -123,9 +123,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa.VmBuss
                 {
                     case "Text":
                     {
+                        if (info == null) return false;
                         var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
-                        // info is assumed non-null here. A validation with no matching project
-                        // info would throw at this point.
                         vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         bool? num2 = WindowManager.ShowDialog(vm);
                         if ((num2.GetValueOrDefault() == true) & num2.HasValue)

@@ -449,6 +449,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                 {
                     case "text":
                         {
+                            if (info == null) return false;
                             var view1 = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             // The text editor is given info.ToolTip and info.Value, so a
                             // ProjectNumberInfo must exist for this validate.

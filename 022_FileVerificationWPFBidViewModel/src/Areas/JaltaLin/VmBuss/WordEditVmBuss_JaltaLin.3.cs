@@ -121,6 +121,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
                 {
                     case "文本框":
                         {
+                            if (info == null) return false;
                             var showVm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                             // info is dereferenced without a check, so a text-box validation item
                             // needs a matching project item with the same field code.

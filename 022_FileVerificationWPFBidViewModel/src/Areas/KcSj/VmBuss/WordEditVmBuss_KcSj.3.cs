@@ -91,6 +91,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                 switch (validate.Type)
                 {
                     case "文本选择编辑":
+                        if (info == null) return false;
                         var wordText = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                         wordText.Init(validate, info.ToolTip, fieldCode, fieldRangeText,info.Value);
                         var dialogRes = WindowManager.ShowDialog(wordText);

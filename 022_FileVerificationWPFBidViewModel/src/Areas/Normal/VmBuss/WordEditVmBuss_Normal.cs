@@ -267,9 +267,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                 switch (validate.Type)
                 {
                     case "TEXT":
+                        if (info == null) return false;
                         var wordTextEditViewModel = ViewModelExtensions.GetVM<WordTextEditViewModel>();
-                        // This path uses info without a null check, so a TEXT field is assumed to
-                        // have a project info entry.
                         wordTextEditViewModel.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         var showDialogResult = WindowManager.ShowDialog(wordTextEditViewModel);
                         if (showDialogResult == true)

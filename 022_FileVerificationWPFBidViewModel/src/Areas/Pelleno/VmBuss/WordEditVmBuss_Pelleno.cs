@@ -455,6 +455,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                 {
                     case "text_dialog":
                     {
+                        if (info == null) return false;
                         var textVm = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                         // This path reads info.ToolTip and info.Value, so a validate row whose
                         // item is missing would fail here.

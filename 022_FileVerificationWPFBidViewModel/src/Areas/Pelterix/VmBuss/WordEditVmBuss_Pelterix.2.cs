@@ -129,9 +129,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                 switch (validate.Type)
                 {
                     case "WordField":
+                        if (info == null) return false;
                         WordTextEditViewModel wTextEditVm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
-                        // This branch reads info without a null test, so a text field needs a
-                        // matching project entry.
                         wTextEditVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (WindowManager.ShowDialog(wTextEditVm) == true)
                         {

@@ -445,6 +445,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                     switch (validate.Type)
                     {
                         case "text":
+                            if (info == null) return false;
                             var vm = ViewModelExtensions.GetVM<WordTextEditViewModel>();
                             vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                             var dr = WindowManager.ShowDialog(vm);

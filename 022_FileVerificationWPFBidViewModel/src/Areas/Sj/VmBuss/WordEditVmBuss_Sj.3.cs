@@ -208,6 +208,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
 				return false;
 			case "TextField":
 			{
+				if (info == null) return false;
 				WordTextEditViewModel wordTextEditViewModel = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
 				wordTextEditViewModel.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
 				bool? flag2 = base.WindowManager.ShowDialog(wordTextEditViewModel, null, null);

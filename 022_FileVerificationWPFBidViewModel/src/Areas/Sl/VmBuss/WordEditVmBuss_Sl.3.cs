@@ -108,9 +108,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 switch (validate.Type)
                 {
                     case "textfield":
+                        if (info == null) return false;
                         WordTextEditViewModel textVM = ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
-                        // info is dereferenced here without a null check, so a textfield needs a
-                        // matching ProjectInfoList entry.
                         textVM.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         if (WindowManager.ShowDialog(textVM) ?? false)
                         {

@@ -115,9 +115,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             {
                 case BidderValidateTypeConstants.TYPE_TEXTBOX:
                     {
+                        if (info == null) return false;
                         var vm = GetVM<WordTextEditViewModel>(true);
-                        // info is dereferenced without a null check, so this type expects a
-                        // matching project info entry.
                         vm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                         var result = base.WindowManager.ShowDialog(vm);
                         if (result == true)

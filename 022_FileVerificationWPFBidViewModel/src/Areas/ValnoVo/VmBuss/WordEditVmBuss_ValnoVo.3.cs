@@ -109,6 +109,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                 switch (validate.Type)
                 {
                     case "text":
+                        if (info == null) return false;
                         var editVm = GetVM<WordTextEditViewModel>(true);
                         // This assumes a project item exists for a text rule, because info is
                         // dereferenced without a check.

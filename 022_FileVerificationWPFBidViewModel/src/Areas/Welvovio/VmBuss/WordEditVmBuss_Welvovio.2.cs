@@ -72,6 +72,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             string type = validate.Type;
             if (type == ProtectedStrings.Get(26528))
             {
+                if (info == null) return false;
                 var textEditVm = ViewModelBase.ViewModelExtensions.GetVM<WordTextEditViewModel>(true);
                 textEditVm.Init(validate, info.ToolTip, fieldCode, fieldRangeText, info.Value);
                 if (WindowManager.ShowDialog(textEditVm) == true)
