@@ -117,9 +117,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                     // through to the raw text.
                                     cell.OriginalValue = (dt).ToString("yyyy年MM月dd日");
                                 }
-                                else if (valItem.Type.ToLower() == "money" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dt))
+                                else if (valItem.Type.ToLower() == "money" && !string.IsNullOrEmpty(cellInfo.Value) && decimal.TryParse(cellInfo.Value, out _))
                                 {
-                                    cell.OriginalValue = dt.ToString("yyyy-MM-dd");
+                                    cell.OriginalValue = cellInfo.Value;
                                 }
                                 else if (valItem.Type.ToLower() == "number" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out dt))
                                 {
