@@ -174,9 +174,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio
             string text = file != null ? base.CurrentProjectInfo.AttachmentDir + file.RelativePath : null;
             if (file != null && file.FileName != null && File.Exists(text))
             {
-                // This compares with ".PDF", but the upload code stores the format without a dot,
-                // so rows filled in by this class do not take this branch.
-                if (file.FileFormat.ToUpper() == ".PDF")
+                // The upload code stores the format without a dot, so any dot is trimmed before
+                // comparing.
+                if (file.FileFormat.Trim('.').ToUpper() == "PDF")
                 {
                     var pdfVm = base.GetNewVM<PDFPreviewViewModel>();
                     pdfVm.SetPdfPath("", text, true, false);
