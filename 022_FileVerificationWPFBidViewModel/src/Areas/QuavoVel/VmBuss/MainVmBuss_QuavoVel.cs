@@ -377,7 +377,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel.VmBuss
                                     {
                                         if (!string.IsNullOrEmpty(str) && !string.IsNullOrEmpty(colModel.Value) && colModel.Value.Contains(str))
                                         {
-                                            colModel.Value = colModel.Value.Replace(str, prjNumModel.Value);
+                                            int idx = colModel.Value.IndexOf(str, StringComparison.Ordinal);
+                                            colModel.Value = colModel.Value.Remove(idx, str.Length).Insert(idx, prjNumModel.Value);
                                         }
                                         else
                                         {
