@@ -597,8 +597,8 @@ namespace FileVerification.WPF.ViewModel.Areas.IxreRa.VmBuss
                                             // option text that was clicked.
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                dict.AddOrUpdate(item, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (x, y) => y = values[1]);
+                                                dict.AddOrUpdate(item, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (x, y) => y = info.Value);
                                                 continue;
                                             }
 

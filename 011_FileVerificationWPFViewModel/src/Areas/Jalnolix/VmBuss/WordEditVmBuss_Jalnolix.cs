@@ -635,8 +635,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Jalnolix.VmBuss
                                             // value.
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                dic_5.AddOrUpdate(item, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (x, y) => y = values[1]);
+                                                dic_5.AddOrUpdate(item, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (x, y) => y = info.Value);
                                             }
                                             else if (item.Split('-')[0] == values[0])
                                             {

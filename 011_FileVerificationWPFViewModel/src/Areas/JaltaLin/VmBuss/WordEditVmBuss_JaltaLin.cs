@@ -565,8 +565,8 @@ namespace FileVerification.WPF.ViewModel.Areas.JaltaLin.VmBuss
                                         }
                                         if (rangeText == fieldCode.Split('-')[0])
                                         {
-                                            valueDict.AddOrUpdate(rangeText, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeText, values[1], (x, y) => y = values[1]);
+                                            valueDict.AddOrUpdate(rangeText, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeText, info.Value, (x, y) => y = info.Value);
                                         }
                                         else if (rangeText.Split('-')[0] == values[0])
                                         {

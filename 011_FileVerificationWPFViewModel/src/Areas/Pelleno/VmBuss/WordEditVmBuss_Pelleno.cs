@@ -655,8 +655,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelleno.VmBuss
                                         // the option text itself rather than a check mark.
                                         if (v == values[0])
                                         {
-                                            dictionary.AddOrUpdate(v, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(v, values[1], (x, y) => y = values[1]);
+                                            dictionary.AddOrUpdate(v, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(v, info.Value, (x, y) => y = info.Value);
                                         }
                                         else if (v.Split('-')[0] == values[0])
                                         {

@@ -283,8 +283,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Pelterix.VmBuss
                             if (isOtherChange && range == fieldCode) continue;
                             if (range == fieldCode.Split('-')[0])
                             {
-                                changeDict.AddOrUpdate(range, values[1]);
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(range, values[1], (key, oldValue) => values[1]);
+                                changeDict.AddOrUpdate(range, info.Value);
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(range, info.Value, (key, oldValue) => info.Value);
                             }
                             else if (range.Split('-')[0] == values[0])
                             {

@@ -640,8 +640,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                 // value.
                                 if (item == fieldCode.Split('-')[0])
                                 {
-                                    Helper.AddOrUpdate(keyValues, item, values[1]);
-                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (x, y) => { return y = values[1]; });
+                                    Helper.AddOrUpdate(keyValues, item, info.Value);
+                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (x, y) => { return y = info.Value; });
                                 }
                                 else if (item.Split('-')[0] == values[0])
                                 {

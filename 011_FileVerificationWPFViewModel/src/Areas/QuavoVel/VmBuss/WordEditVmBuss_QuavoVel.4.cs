@@ -526,9 +526,9 @@ namespace FileVerification.WPF.ViewModel.Areas.QuavoVel.VmBuss
                                             // behaves like radio buttons.
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                tempDict1.AddOrUpdate(item, values[1]);
+                                                tempDict1.AddOrUpdate(item, info.Value);
                                                 // e.g. 1-1  
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (key, oldValue) => values[1]);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (key, oldValue) => info.Value);
                                             }
                                             else if (item.Split('-')[0] == values[0])
                                             {

@@ -492,10 +492,10 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormal.VmBuss
                                             //选中的值域处理
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                Helper.AddOrUpdate(upddateValues, item, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (k, v) =>
+                                                Helper.AddOrUpdate(upddateValues, item, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (k, v) =>
                                                 {
-                                                    return values[1];
+                                                    return info.Value;
                                                 });
                                             }
                                             //其它项的值域处理

@@ -551,8 +551,8 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     // option's value.
                                     if (tmp == fieldCode.Split('-')[0])
                                     {
-                                        allvalue.AddOrUpdate(tmp, values[1]);
-                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(tmp, values[1], (s1, s2) => { return values[1]; });
+                                        allvalue.AddOrUpdate(tmp, info.Value);
+                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(tmp, info.Value, (s1, s2) => { return info.Value; });
                                     }
                                     else if (tmp.Split('-')[0] == values[0])
                                     {

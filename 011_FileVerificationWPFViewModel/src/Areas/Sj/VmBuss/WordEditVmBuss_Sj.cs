@@ -923,8 +923,8 @@ namespace FileVerification.WPF.ViewModel.Areas.Sj.VmBuss
                                         // value as text.
                                         if (item == fieldCode.Split('-')[0])
                                         {
-                                            keyValuePairs.AddOrUpdate(item, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (x, y) => y = values[1]);
+                                            keyValuePairs.AddOrUpdate(item, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (x, y) => y = info.Value);
 
                                         }
                                         else if (item.Split('-')[0] == values[0])

@@ -666,8 +666,8 @@ namespace FileVerification.WPF.ViewModel.Areas.TalnoVia.VmBuss
                                             // mark.
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                Helper.AddOrUpdate(map, item, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (x, y) => y = values[1]);
+                                                Helper.AddOrUpdate(map, item, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (x, y) => y = info.Value);
                                                 continue;
                                             }
                                             if (item.Split('-')[0] == values[0])

@@ -267,9 +267,9 @@ namespace FileVerification.WPF.ViewModel.Areas.Welvovio.VmBuss
                             // 如果是文本的话
                             if (field == fieldCode.Split(new char[] { '-' })[0])
                             {
-                                dicwordContent.AddOrUpdate(field, values[1]);
+                                dicwordContent.AddOrUpdate(field, info.Value);
 
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(field, values[1], (a, b) => values[1]);
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(field, info.Value, (a, b) => info.Value);
                             }
                             // 如果是选中域的话
                             else if (field.Split(new char[] { '-' })[0] == values[0])

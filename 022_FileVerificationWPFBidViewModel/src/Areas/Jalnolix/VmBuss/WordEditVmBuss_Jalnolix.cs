@@ -679,8 +679,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss
                                             // unticked against the new info.Value.
                                             if (fieldInfo == fieldCode.Split('-')[0])
                                             {
-                                                d.AddOrUpdate(fieldInfo, (values[1]));
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldInfo, values[1], (x, y) => y = values[1]);
+                                                d.AddOrUpdate(fieldInfo, (info.Value));
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldInfo, info.Value, (x, y) => y = info.Value);
                                             }
                                             else if (fieldInfo.Split('-')[0] == values[0])
                                             {

@@ -260,11 +260,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin.VmBuss
 
                                             if (item == fieldCode.Split('-')[0])
                                             {
-                                                Helper.AddOrUpdate(warningFields, item, values[1]);
+                                                Helper.AddOrUpdate(warningFields, item, info.Value);
 
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (m, n) =>
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (m, n) =>
                                                 {
-                                                    return values[1];
+                                                    return info.Value;
                                                 });
 
                                             }

@@ -682,8 +682,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc.VmBuss
                                         //刷新主标题
                                         if (vv == fieldCode.Split('-')[0])
                                         {
-                                            Helper.AddOrUpdate(dicTempContent, vv, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(vv, values[1], (x, y) => y = values[1]);
+                                            Helper.AddOrUpdate(dicTempContent, vv, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(vv, info.Value, (x, y) => y = info.Value);
                                         }
                                         else if (vv.Split('-')[0] == values[0])
                                         {

@@ -229,8 +229,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
 
                                         if (fieldRange == fieldCode.Split('-')[0])
                                         {
-                                            tempDic.AddOrUpdate(fieldRange, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRange, values[1],(x,y) => values[1]);
+                                            tempDic.AddOrUpdate(fieldRange, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldRange, info.Value,(x,y) => info.Value);
                                         }
                                         else if (fieldRange.Split('-')[0] == values[0])
                                         {

@@ -500,8 +500,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal.VmBuss
                             // displayed value.
                             if (f == fieldCode.Split('-')[0])
                             {
-                                Helper.AddOrUpdate(dictSingle, f, values[1]);
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(f, values[1], (x, y) => y = values[1]);
+                                Helper.AddOrUpdate(dictSingle, f, info.Value);
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(f, info.Value, (x, y) => y = info.Value);
                             }
                             else if (f.Split('-')[0] == values[0])
                             {

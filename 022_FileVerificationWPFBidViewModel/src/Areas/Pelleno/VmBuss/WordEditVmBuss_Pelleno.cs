@@ -710,8 +710,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelleno.VmBuss
                                             // option's text.
                                             if (o == fieldCode.Split('-')[0])
                                             {
-                                                Helper.AddOrUpdate(fieldDic, o, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(o, values[1], (x, y) => y = values[1]);
+                                                Helper.AddOrUpdate(fieldDic, o, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(o, info.Value, (x, y) => y = info.Value);
                                             }
                                             else if (o.Split('-')[0] == values[0])
                                             {

@@ -292,9 +292,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix.VmBuss
                                         // receives the option value itself.
                                         if (value == fieldCode.Split('-')[0])
                                         {
-                                            resultDict.AddOrUpdate(value, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(value, values[1],
-                                                (k, vl) => values[1]);
+                                            resultDict.AddOrUpdate(value, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(value, info.Value,
+                                                (k, vl) => info.Value);
                                             continue;
                                         }
                                         if (value.Split('-')[0] == values[0])

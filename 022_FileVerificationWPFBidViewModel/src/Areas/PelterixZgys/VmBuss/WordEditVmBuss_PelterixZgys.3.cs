@@ -309,9 +309,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                                     // option text into the text cache, not the checkbox cache.
                                     if (range == fieldCode.Split('-')[0])
                                     {
-                                        result.AddOrUpdate(range, value[1]);
-                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(range, value[1],
-                                            (key, oldValue) => value[1]);
+                                        result.AddOrUpdate(range, info.Value);
+                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(range, info.Value,
+                                            (key, oldValue) => info.Value);
                                     }
                                     else if (range.Split('-')[0] == value[0])
                                     {

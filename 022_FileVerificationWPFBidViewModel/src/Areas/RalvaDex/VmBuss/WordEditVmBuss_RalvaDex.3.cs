@@ -403,8 +403,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                                         // text, not a check symbol.
                                         if (fieldText == fieldCode.Split('-')[0])
                                         {
-                                            updateFieldDict.AddOrUpdate(fieldText, values[1]);
-                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldText, values[1], (a, b) => values[1]);
+                                            updateFieldDict.AddOrUpdate(fieldText, info.Value);
+                                            StaticObj.WordTextFieldValueCache.AddOrUpdate(fieldText, info.Value, (a, b) => info.Value);
                                         }
                                         else
                                         {

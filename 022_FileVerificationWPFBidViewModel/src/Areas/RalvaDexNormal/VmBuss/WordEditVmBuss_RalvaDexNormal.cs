@@ -642,8 +642,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal.VmBuss
                                             // clicked option text.
                                             if (k == fieldCode.Split('-')[0])
                                             {
-                                                dicCheckboxValue.AddOrUpdate(k, values[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(k, values[1], (x, y) => y = values[1]);
+                                                dicCheckboxValue.AddOrUpdate(k, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(k, info.Value, (x, y) => y = info.Value);
                                             }
                                             else if (k.Split('-')[0] == values[0])
                                             {

@@ -242,8 +242,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys.VmBuss
                                     //如果文案中包括数字及横杆下拉框文案，则替换数字及横杆文案，其余的没点击到的替换成空白文案
                                     if (range == fieldCode.Split('-')[0])
                                     {
-                                        replaceText.AddOrUpdate(range, values[1]);
-                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(range, values[1], (v1, v2) => values[1]);
+                                        replaceText.AddOrUpdate(range, info.Value);
+                                        StaticObj.WordTextFieldValueCache.AddOrUpdate(range, info.Value, (v1, v2) => info.Value);
                                     }
                                     else if (range.Split('-')[0] == values[0])
                                     {

@@ -260,8 +260,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                 // itself, not a check mark.
                                 if (item == fieldCode.Split('-')[0])
                                 {
-                                    dict.AddOrUpdate(item, values[1]);
-                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(item, values[1], (k, v) => values[1]);
+                                    dict.AddOrUpdate(item, info.Value);
+                                    StaticObj.WordTextFieldValueCache.AddOrUpdate(item, info.Value, (k, v) => info.Value);
                                 }
                                 else if (item.Split('-')[0] == values[0])
                                 {

@@ -204,8 +204,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                             // group and receives the option value, not a check mark.
                             if (rangeText == fieldCode.Split('-')[0])
                             {
-                                Helper.AddOrUpdate(changedFields, rangeText, values[1]);
-                                StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeText, values[1], (k, v) => values[1]);
+                                Helper.AddOrUpdate(changedFields, rangeText, info.Value);
+                                StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeText, info.Value, (k, v) => info.Value);
                             }
                             else if (rangeText.Split('-')[0] == values[0])
                             {
