@@ -31,6 +31,17 @@ namespace FileVerification.Tests.Model
             Assert.Equal("基本", field.GroupName);
             Assert.True(field.IsHide);
         }
+
+        [Fact]
+        public void ChapterWithoutDocumentIsSavedWithItsTable()
+        {
+            var chapter = new WordTemplateConfigInfo { Idx = 2, ParentIdx = 1, Name = "附表", TemplateTableId = "t9" };
+            // Reading it back (FormXElment) needs WPF brushes, which Mono lacks; the attributes are what it reads.
+            var saved = chapter.ToXElement();
+            Assert.Equal("附表", (string)saved.Attribute("name"));
+            Assert.Equal("t9", (string)saved.Attribute("templateTableId"));
+            Assert.Null(saved.Attribute("documenturl"));
+        }
     }
 }
 

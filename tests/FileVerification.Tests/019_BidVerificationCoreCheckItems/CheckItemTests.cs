@@ -94,6 +94,9 @@ namespace FileVerification.Tests.BidVerification
             Assert.Equal("不符：异常", resp.Message);
             Assert.Contains("300", resp.TenderContent);
             Assert.Equal("招标文件计划工期要求：365天", resp.BidContent);
+
+            // Without a tender PDF there is nothing to highlight, and the check still answers.
+            Assert.NotNull(new DurationCheckItem(Params("工期", "投标函附录", "计划工期"), NewProject(TenderXml("甲公司"))).Check());
         }
 
         [Fact]

@@ -86,6 +86,10 @@ namespace FileVerification.Tests.AutoUpdate
             Assert.Equal("added.txt", Assert.Single(silent).Name);
             Assert.Equal("1.0.0.1", info.MainVersion);
             Assert.Equal(2, info.ViceVersion);
+
+            // Database scripts are listed in their own section beside the program files.
+            var sql = XDocument.Parse("<AppUpdater><Windows/><SQL><File Name='db.sql' Url='u' Hash='h' /></SQL></AppUpdater>");
+            Assert.True(Assert.Single(ConfigHelper.GetServerFilesInfo(sql, false)).IsSQLFile);
         }
     }
 }

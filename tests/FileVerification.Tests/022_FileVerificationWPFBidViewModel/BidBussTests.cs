@@ -73,6 +73,12 @@ namespace FileVerification.Tests.BidViewModel
             Assert.False(BillFileOperator_Sl.GetBidderBillDataFromBillTbqd(
                 Write("<Root><BuildInfoPackage><FBProjectInfo/><BidInfo><BidProject/></BidInfo></BuildInfoPackage></Root>"), ref items, out detail));
             Assert.False(BillFileOperator_Sl.GetBidderBillDataFromBillTbqd(path + ".none", ref items, out detail));
+
+            // The Jalnolix bill keeps its total in the funding row, three empty cells after the first one.
+            Assert.True(FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix.VmBuss.BillFileOperator_Jalnolix.GetBidderBillDataFromBillTbqd(Write(
+                "<root><资金及时间要求><td textNodeName='第一年(投资静态/动态)'/><td textNodeName='招标范围'/>" +
+                "<td textNodeName=''/><td textNodeName=''/><td textNodeName=''/><td textNodeName=''>88.5</td></资金及时间要求></root>"), out decimal total));
+            Assert.Equal(88.5m, total);
         }
     }
 }
