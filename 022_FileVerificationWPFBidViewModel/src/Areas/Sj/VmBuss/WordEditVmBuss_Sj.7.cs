@@ -90,9 +90,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                         // The validate entry is matched by Id, and the first match wins.
                         ValidateInfo validateInfo = bidderFile.ValidateList.FirstOrDefault(v => v.Id == cellInfo.Value.Id);
                         // Only columns whose validate entry is found and whose IsShowInWordTable
-                        // is not the string "True" produce a cell, so a data row can hold fewer
+                        // is the string "True" produce a cell, so a data row can hold fewer
                         // cells than the header. colIndex advances only for emitted cells.
-                        if (validateInfo != null && validateInfo.IsShowInWordTable != "True")
+                        if (validateInfo != null && validateInfo.IsShowInWordTable == "True")
                         {
                             cell = new Cell();
                             cell.RowIndex = rowIndex;
