@@ -118,7 +118,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 if (vldInfo.IsInitValueByDefaultValue)
                 {
                     StaticObj.WordTextFieldValueCache.AddOrUpdate(
-                        vldInfo.WordFieldName, vldInfo.DefaultValue, (s1, s2) => vldInfo.DefaultValue);
+                        string.IsNullOrEmpty(vldInfo.WordFieldName) ? (vldInfo.Code ?? info.Name) : vldInfo.WordFieldName, vldInfo.DefaultValue, (s1, s2) => vldInfo.DefaultValue);
                 }
             }
 
