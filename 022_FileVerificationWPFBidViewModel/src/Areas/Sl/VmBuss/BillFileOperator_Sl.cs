@@ -84,6 +84,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                             item.IsMatch = Constants.NO;
                                             item.ForeGroundColor = "Red";
                                         }
+                                        else
+                                        {
+                                            item.IsMatch = Constants.YES;
+                                            item.ForeGroundColor = "Black";
+                                        }
                                     }
                                 }
                             }
@@ -113,6 +118,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                         {
                                             item.IsMatch = Constants.NO;
                                             item.ForeGroundColor = "Red";
+                                        }
+                                        else if (billElement.Element("FBProjectInfo").Element(item.CheckBillRelationName) == null)
+                                        {
+                                            item.IsMatch = Constants.YES;
+                                            item.ForeGroundColor = "Black";
                                         }
                                     }
                                 }
