@@ -138,10 +138,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         {
                             // A file with the zxtb extension keeps its data under ProjectData. The
                             // first file whose lower-cased name ends with project_data.xml is
-                            // used. FirstOrDefault yields null when there is none, and
-                            // XDocument.Load then fails on that null path.
-                            hxFile = Directory.GetFiles(zipTempUnZipDir + "\\ProjectData").Where(p => p.ToLower().EndsWith("project_data.xml")).FirstOrDefault();
-                            var versionElement = XDocument.Load(hxFile).Element(Const.e_version);
+                            // used. A missing folder or file leaves hxFile null, and the file
+                            // is then not treated as the standard type.
+                            hxFile = Directory.Exists(zipTempUnZipDir + "\\ProjectData") ? Directory.GetFiles(zipTempUnZipDir + "\\ProjectData").Where(p => p.ToLower().EndsWith("project_data.xml")).FirstOrDefault() : null;
+                            var versionElement = string.IsNullOrEmpty(hxFile) ? null : XDocument.Load(hxFile).Element(Const.e_version);
                             // Here the standard type is detected by the EStandard name appearing
                             // inside the version element's URL attribute, not by an exact match.
                             isEStandard = versionElement != null && XmlHelper.GetXmlAttributeValue(versionElement, Const.projectInfo_Url).Contains(TemplateFileType.EStandard.ToString());
