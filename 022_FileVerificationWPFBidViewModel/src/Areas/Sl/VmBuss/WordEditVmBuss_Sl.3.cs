@@ -222,8 +222,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                                             // rather than a check mark.
                                             if (rangeStr == fieldCode.Split('-')[0])
                                             {
-                                                wordRanges.AddOrUpdate(rangeStr, vcArr[1]);
-                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeStr, vcArr[1], (key, oldValue) => vcArr[1]);
+                                                wordRanges.AddOrUpdate(rangeStr, info.Value);
+                                                StaticObj.WordTextFieldValueCache.AddOrUpdate(rangeStr, info.Value, (key, oldValue) => info.Value);
                                             }
                                             else if (rangeStr.Split('-')[0] == vcArr[0])
                                             {
@@ -303,7 +303,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 foreach (var validateInfoLink in prjFileInfo.ValidateList.Where(p => p.Id == validate.Id).ToList())
                 {
                     var info = prjFileInfo.ProjectInfoList.FirstOrDefault(t => t.Id == validateInfoLink.LinkID);
-                    if (info == null || string.IsNullOrEmpty(info.Value) || !validate.LinkValue.Contains(info.Value))
+                    if (info == null || string.IsNullOrEmpty(info.Value) || !validateInfoLink.LinkValue.Contains(info.Value))
                     {//1落标方式 当前选中的TypeLinkId 2选择框判断 当前的关联项
                         continue;
                     }
