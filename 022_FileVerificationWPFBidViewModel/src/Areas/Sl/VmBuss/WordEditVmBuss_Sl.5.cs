@@ -256,8 +256,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
             // The bold title line above each unit summary is written only when more than one table
             // has rows. A lone table gets no extra title.
             bool hasMoreTable = projectTableList.Count(r => r.TabRows!=null && r.TabRows.Count>0) > 1;
-            // Tables with null or empty TabRows produce no output at all.
-            foreach (ProjectTable pjtb in projectTableList.Where(r => r.TabRows != null && r.TabRows.Count > 0))
+            // Tables with null TabRows produce no output at all.
+            foreach (ProjectTable pjtb in projectTableList.Where(r => r.TabRows != null))
 			{
 				// The column position restarts for each table. The row index keeps counting across
 				// the whole document table.
