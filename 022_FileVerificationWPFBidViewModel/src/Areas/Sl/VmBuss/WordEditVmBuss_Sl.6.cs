@@ -85,7 +85,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
 
 
             // This group header takes ColIndex = i without incrementing, so the first sub-header
-            // in row 2 starts in the same column 6. It spans columns 6 to 8 and is left out of
+            // in row 2 starts in the same column 6. It spans columns 6 to 9 and is left out of
             // initCell, so blank rows get one cell per leaf column, not one for the group.
             cell = new Cell();
             cell.RowIndex = 1;
