@@ -289,7 +289,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                 {
                     row0 = new Row();
 
-                    foreach (var old in headolds)
+                    foreach (var old in headolds.GroupBy(h => h.ColIndex).Select(g => g.First()))
                     {
                         cell = new Cell()
                         {
