@@ -426,7 +426,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl.VmBuss
                         }
                         id = (int) objTag.Tag.Range.ListFormat.ListValue;
                         var tableName = WordeEditVmBussBase.TagNameTableNameCreate[objTag.TagName];
-                        if (CurrentProjectInfo.TableWordInfo.ContainsKey(tableName))
+                        if (i == 0 && CurrentProjectInfo.TableWordInfo.ContainsKey(tableName))
                         {
                             CurrentProjectInfo.TableWordInfo[tableName].RemoveAll(x => x.Id == id);
                         }
