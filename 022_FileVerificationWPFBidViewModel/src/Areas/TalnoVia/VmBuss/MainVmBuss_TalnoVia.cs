@@ -55,9 +55,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
 
         private void IsSupplementTender_Update(BidderFileInfo prjFileInfo)
         {
-            // IsSupplementTender is updated only when a 投标人 entry exists. Otherwise it keeps its
+            // IsSupplementTender is updated only when an IsComplete entry exists. Otherwise it keeps its
             // previous value.
-            var bidder = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.Name == "投标人");
+            var bidder = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.Name == "IsComplete");
             if (bidder != null)
             {
                 prjFileInfo.IsSupplementTender = (bidder.Value == "补充投标文件");
@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                         unzipDir = tmpUnzipDir;
                         bool isBidderPrjInfo = false;
 
-                        if (extension == ".ebid" || extension == ".ornb")
+                        if (extension == ".ebid")
                         {
                             tbInfoXmlPath = tmpUnzipDir + "attachments/504480001/TbInfo.xml";
 
