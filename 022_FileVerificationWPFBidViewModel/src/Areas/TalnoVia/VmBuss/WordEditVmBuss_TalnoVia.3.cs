@@ -52,7 +52,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             }
             // Only validate entries that apply to the current consortium setting are considered. A
             // field with no entry cannot be edited.
-            var validate = prjFileInfo.ValidateList.FirstOrDefault(d => d.Filter(prjFileInfo.IsAcceptConsortium) && d.WordFieldName == fieldCode);
+            var validate = prjFileInfo.ValidateList.FirstOrDefault(d => d.Filter(prjFileInfo.IsAcceptConsortium) && d.WordFieldName == code);
             if (validate == null) { return false; }
             var info = prjFileInfo.ProjectInfoList.FirstOrDefault(d => d.IdCode == validate.Id);
             if (validate.IsEnabled == "NO") { return false; }
@@ -344,12 +344,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
         public override bool TableClick(BidderFileInfo prjFileInfo, string bookMarkName, IWordEditViewModelService wordEditView, IWordOperate wordOperate)
         {
             // Bookmark names are cut to their base type id. Text from "DESCRIBE_" onward is
-            // dropped, then text from the first "_" onward. For example, "T5_2" becomes "T5".
+            // dropped, then text from the first "_" onward, except for "chart_2_33". For example,
+            // "T5_2" becomes "T5".
             if (bookMarkName.Contains("DESCRIBE_"))
             {
                 bookMarkName = bookMarkName.Split(new string[] { "DESCRIBE_" }, StringSplitOptions.None)[0];
             }
-            bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split(new string[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
+            bookMarkName = bookMarkName.Contains("_") && bookMarkName != "chart_2_33" ? bookMarkName.Split(new string[] { "_" }, StringSplitOptions.None)[0] : bookMarkName;
             var tableValidate = prjFileInfo.TableValidateList.FirstOrDefault(d => d.WordTypeId == bookMarkName);
             // When no table matches the base id exactly, the "_11" variant is tried and then the
             // "_12" variant.
