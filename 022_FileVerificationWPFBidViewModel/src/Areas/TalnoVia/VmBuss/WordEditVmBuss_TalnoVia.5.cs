@@ -109,7 +109,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
             headCellList.Add(cell);
 
 
-            // The bank financing group cell spans three columns, but colIndex is not advanced
+            // The bank financing group cell spans four columns, but colIndex is not advanced
             // here, so the row-2 sub-headers start at this same column. It is also kept out of
             // headCellList, so blank rows take their columns from the row-2 cells instead.
             cell = new Cell()
