@@ -251,9 +251,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
           
           // The per-applicant title row is printed only when more than one applicant block exists,
           // so a single applicant gets no extra title.
-          bool hasMoreHzUnit = hzTableList.Count(m => m.TableName == Constants.XMMK_SQR) > 1;//可生成多行表格
+          bool hasMoreHzUnit = hzTableList.Count(m => string.IsNullOrEmpty(m.Pid)) > 1;//可生成多行表格
 
-            foreach (var hzTable in hzTableList.Where(m=>m.TableName == Constants.XMMK_SQR))
+            foreach (var hzTable in hzTableList.Where(m => string.IsNullOrEmpty(m.Pid) || m.TabColumns != null))
             {
                 // Column and row positions are restarted for every block. Only markStartRow
                 // carries over between blocks.
