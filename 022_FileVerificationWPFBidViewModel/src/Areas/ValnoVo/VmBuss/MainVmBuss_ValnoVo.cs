@@ -146,17 +146,17 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                             case ".db":
                                 {
                                     // For .db and .7z files the tender data is the first .db file
-                                    // at the top level of the unpacked folder; LoadXml will fail
-                                    // if none is present.
+                                    // at the top level of the unpacked folder; the file is rejected
+                                    // as the wrong format if none is present.
                                     tenderXmlPath = Directory.GetFiles(outDir).Where(x => x.ToLower().EndsWith(".db")).FirstOrDefault();
-                                    var eleRoot = XDocument.Load(tenderXmlPath).Element("ZBDATAS");
+                                    var eleRoot = tenderXmlPath == null ? null : XDocument.Load(tenderXmlPath).Element("ZBDATAS");
                                     isOldZgysFile = eleRoot != null && XmlHelper.GetXmlAttributeValue(eleRoot, "ProjectType").Contains("预审文件");
                                 }
                                 break;
                             case ".7z":
                                 {
                                     tenderXmlPath = Directory.GetFiles(outDir).Where(x => x.ToLower().EndsWith(".db")).FirstOrDefault();
-                                    var eleRoot = XDocument.Load(tenderXmlPath).Element("ZBDATAS");
+                                    var eleRoot = tenderXmlPath == null ? null : XDocument.Load(tenderXmlPath).Element("ZBDATAS");
                                     // A .7z file whose root ProjectType contains the
                                     // prequalification marker is treated as the older general bid
                                     // format, not as an older prequalification file, so it takes
