@@ -264,8 +264,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 
                             // Manual-value checkboxes use the form "name-value" (for example
                             // "光盘序-①"), and a plain checkbox is just "name". Part [0] is the group
-                            // name and part [1] is the option. Any code without a '-' makes
-                            // infoValues[1] out of range wherever it is read.
+                            // name and part [1] is the option. A code without a '-' has no
+                            // infoValues[1], so each read checks the length first.
                             var infoValues = fieldCode.Split(new char[] { '-' });
                             bool isChange = false;
                             Dictionary<string, string> updataWordFieldValueDict = new Dictionary<string, string>();
@@ -368,7 +368,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 
                             // Linked values are merged last, so one UpdateWordFieldText call
                             // pushes every checkbox, text and linked change together.
-                            LinkValueChanged(prjFileInfo, infoValues[0], infoValues[1], updataWordFieldValueDict);                            
+                            LinkValueChanged(prjFileInfo, infoValues[0], infoValues.Length > 1 ? infoValues[1] : info.Value, updataWordFieldValueDict);                            
                             wordEditView.UpdateWordFieldText(prjFileInfo, updataWordFieldValueDict);
 
                             return true;
