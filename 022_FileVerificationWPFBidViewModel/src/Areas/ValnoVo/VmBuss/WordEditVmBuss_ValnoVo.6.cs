@@ -383,7 +383,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         row = new Row();
                         // Data cells are ordered by the Index of the matching header column, so
                         // cell order follows the headers rather than the row's own key order.
-                        foreach (var column in rows.TabRows.OrderBy(a => tabCols.FirstOrDefault(b => b.Name == a.Value.Name).Index))
+                        foreach (var column in rows.TabRows.Where(a => tabCols.Any(b => b.Name == a.Value.Name)).OrderBy(a => tabCols.FirstOrDefault(b => b.Name == a.Value.Name).Index))
                         {
                             if (!tabCols.Any(a => a.Name == column.Value.Name)) continue;
                             ProjectSpecializedInfo colInfo = column.Value;
