@@ -27,7 +27,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             // only fields whose names begin with that entry's name.
             ProjectNumberInfo i = e.ProjectInfos.FirstOrDefault(x => x.WordFieldName == "{编标段编号}" && x.Value=="无"); ;
 
-            foreach (ProjectNumberInfo p in e.ProjectInfos.Where(x => x.WordFieldName.Contains("{编标段编号}")&&x.WordFieldName.StartsWith(i.WordFieldName)))
+            foreach (ProjectNumberInfo p in e.ProjectInfos.Where(x => i != null && x.WordFieldName.Contains("{编标段编号}")&&x.WordFieldName.StartsWith(i.WordFieldName)))
             {
                 string wordValue = p.Value;
                 // The number marker is stripped from the field name, so the text searched in the
@@ -80,13 +80,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
             // cells within one column, so that column can end up shorter than the others.
             List<List<string>> allRows = tabCols.Select(p => p.Value.Split('$').Select(t =>
             {
-                Debug.WriteLine($"|{t} {numberInfo.WordFieldName} {numberInfo.Value}");
+                Debug.WriteLine($"|{t} {numberInfo?.WordFieldName} {numberInfo?.Value}");
                 string result = t;
-                if (result.Contains(numberInfo.WordFieldName))
+                if (numberInfo != null && result.Contains(numberInfo.WordFieldName))
                 {
                     result = result.Replace(numberInfo.WordFieldName, numberInfo.Value);
                 }
-                if (result.Contains(numberInfo.OrValueWordFieldName))
+                if (numberInfo != null && result.Contains(numberInfo.OrValueWordFieldName))
                 {
                     result = result.Replace(numberInfo.OrValueWordFieldName, numberInfo.OrValue);
                 }
@@ -102,9 +102,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
 
             if (allRows.Count == 0) return;
 
-            // By default the column count comes from the first data column. A supplied title
+            // By default the column count is the number of data columns. A supplied title
             // replaces it below.
-            int columns = allRows[0].Count;
+            int columns = allRows.Count;
 
             if (columns == 0)
             {
@@ -140,7 +140,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                         if (rowIdx < rowCnt)
                         {
                             // allRows is indexed by column first, then by row.
-                            var dict = allRows[i];
+                            var dict = i < allRows.Count ? allRows[i] : new List<string>();
                             if (rowIdx < dict.Count)
                             {
                                 cellValue = dict[rowIdx];
