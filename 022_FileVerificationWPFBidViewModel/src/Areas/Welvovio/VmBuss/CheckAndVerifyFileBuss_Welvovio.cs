@@ -83,6 +83,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         // extension from the last dot of SavePath.
                         gVM.SavePath = System.IO.Path.GetTempPath() + Guid.NewGuid().ToString() + ".zip.exe";
                         string errInfo = "";
+                        try
+                        {
                         // Passing false suppresses message boxes; failures inside are only logged,
                         // so a missing package shows up later as an unpack error rather than here.
                         GenerateFileBegin(false, ref errInfo);
@@ -100,12 +102,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 isPass = false;
                             }
                         }
-                        // The temporary package is deleted and the caller's SavePath restored only
-                        // on this path; an exception before here leaves SavePath pointing at the
-                        // temp file and falls to the catch below.
+                        }
+                        finally
+                        {
+                        // The temporary package is deleted and the caller's SavePath restored
+                        // whether or not the steps above throw.
                         System.IO.File.Delete(gVM.SavePath);
                         gVM.SavePath = x;
                         System.IO.File.Delete(dicTempPath);
+                        }
                     }
                 }
                 // Restores the flag captured before generation, since the steps in between may
