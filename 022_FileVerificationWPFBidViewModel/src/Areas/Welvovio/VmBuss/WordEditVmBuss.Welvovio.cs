@@ -167,7 +167,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     {
                         cymdTableLst.Add(tb);
                     }
-                    else if (sameMarkTable.WordMark == "项目分项投资估算表")
+                    else if (sameMarkTable.Name == "项目分项投资估算表")
                     {
                         WordDataTable wordDataTable = GetXmfxtzgsb(prjFileInfo, tb);
                         if (wordDataTable != null)
