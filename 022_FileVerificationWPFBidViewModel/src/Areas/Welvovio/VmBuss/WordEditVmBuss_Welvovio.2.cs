@@ -231,7 +231,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 }
                 // Linked fields are updated before the document refresh so their changes land in
                 // the same changedFields batch.
-                LinkValueChanged(prjFileInfo, values[0], values[1], changedFields);
+                LinkValueChanged(prjFileInfo, values[0], values.Length > 1 ? values[1] : info.Value, changedFields);
                 // One batched update writes every changed range at once, and true tells the caller
                 // the click changed values directly.
                 wordEditView.UpdateWordFieldText(prjFileInfo, changedFields);
