@@ -83,22 +83,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     foreach (var pair in item.TabRows)
                     {
                         var cellInfo = pair.Value;
-                        // A field with no matching ValidateInfo is dropped without advancing
-                        // cellIndex, so the cells after it shift one column left.
+                        // A field with no matching ValidateInfo is dropped.
                         var vifo = list.FirstOrDefault(p => p.Mark == cellInfo.Mark);
                         if (vifo != null)
                         {
                             // Only fields whose name matches one of the five header names are
-                            // written. Because keys equal values, this is a match by name, but the
-                            // columns come out in the order of the source row, not the header
-                            // order.
+                            // written. Because keys equal values, this is a match by name, and each
+                            // cell takes the column of its header name.
                             if (dicHeader.ContainsValue(vifo.Name) == false)
                             {
                                 continue;
                             }
                             cell = new Cell();
                             cell.RowIndex = startRowIndex;
-                            cell.ColIndex = cellIndex;
+                            cell.ColIndex = dicHeader.Keys.ToList().IndexOf(vifo.Name) + 1;
                             cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                             if (vifo.TypeInword == Tags.FileAppendix)//文件附件,还是用yes或no显示更规范
                             {
