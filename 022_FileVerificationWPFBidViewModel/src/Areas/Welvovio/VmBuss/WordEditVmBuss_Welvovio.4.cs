@@ -87,7 +87,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 #endregion
 
                 //基金管理人登记编号
-                var tempF_glr = validList.FirstOrDefault(w => w.Comments.IndexOf("基金管理人登记编号") > 0);
+                var tempF_glr = validList.FirstOrDefault(w => w.Comments.IndexOf("基金管理人登记编号") >= 0);
                 WordDataTable word;
 
                 word = new WordDataTable();
@@ -210,7 +210,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     // This lookup is used without a null check. The validation list must hold an
                     // item whose Comments contain this label.
                     var tempF_N = validList.FirstOrDefault(w => w.Comments.IndexOf("基金管理人名称") > 0);
-                    if (dicValidName.ContainsKey(tempF_N.Id))
+                    if (tempF_N != null && dicValidName.ContainsKey(tempF_N.Id))
                     {
                         cell.OriginalValue = dicValidName[tempF_N.Id];
                         cell.IsDynamicContent = true;
@@ -279,8 +279,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                         // The same lookup as the mark name at the top, so the value shown here
                         // matches the suffix in that mark name.
-                        var vali_glr = validList.FirstOrDefault(w => w.Comments.IndexOf("基金管理人登记编号") > 0);
-                        if (dicValidName.ContainsKey(vali_glr.Id))
+                        var vali_glr = validList.FirstOrDefault(w => w.Comments.IndexOf("基金管理人登记编号") >= 0);
+                        if (vali_glr != null && dicValidName.ContainsKey(vali_glr.Id))
                         {
                             cell.OriginalValue = dicValidName[vali_glr.Id];
                             cell.IsDynamicContent = true;
@@ -415,8 +415,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell = new Cell();
 
                     cell.RowIndex = rowIdx;
-                    // With RowSpan 1 the contract label covers only this row. The copy row below
-                    // starts at column 2, leaving column 1 free under this label.
+                    // RowSpan 1 adds one row, so the contract label covers this row and the copy
+                    // row below, which starts at column 2, so column 1 there stays under this label.
                     cell.RowSpan = 1;
                     cell.ColIndex = cellIdx;
                     cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
@@ -548,7 +548,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     // This item is found by a fixed Id and not by its label, and it is used
                     // without a null check. The validation list must contain it.
                     var tempFship = validList.FirstOrDefault(w => w.Id == "8b45e1b6dc37a5103f39451ca3eb10c4");
-                    if (dicValidName.ContainsKey(tempFship.Id))
+                    if (tempFship != null && dicValidName.ContainsKey(tempFship.Id))
                     {
                         cell.OriginalValue = dicValidName[tempFship.Id];
                         cell.IsDynamicContent = true;
@@ -827,9 +827,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     cell.Style.Width = 200;
                     rowItem.Cells.Add(cell);
 
-                    // The same Row object is added to word.Rows a second time here, after it was
-                    // already added a few lines above.
-                    word.Rows.Add(rowItem);
                     rowIdx++;
 
                     // One table is added for each fund entry with rows, in source order. Callers
