@@ -116,7 +116,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             };
             firstRow.Cells.Add(cell);
             headerCells.Add(cell);
-            // This parent cell spans three columns but does not advance colIndex. The following
+            // This parent cell spans four columns but does not advance colIndex. The following
             // "总人数" child therefore shares its ColIndex, and it is intentionally not added to
             // headerCells.
             cell = new Cell
@@ -282,9 +282,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                                 }
                                 else if (valdateInfo.Type.ToLower() == "datetime" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out temp))
                                 {
-                                    // "h" is the 12-hour clock without AM/PM, so 14:05 renders as
-                                    // "2时5分".
-                                    cell.OriginalValue = temp.ToString("yyyy年M月d日h时m分");
+                                    // "H" is the 24-hour clock, so 14:05 renders as
+                                    // "14时5分".
+                                    cell.OriginalValue = temp.ToString("yyyy年M月d日H时m分");
                                 }
                                 else if (valdateInfo.Type.ToLower() == "stringdatetime" && !string.IsNullOrEmpty(cellInfo.Value) && DateTime.TryParse(cellInfo.Value, out temp))
                                 {
