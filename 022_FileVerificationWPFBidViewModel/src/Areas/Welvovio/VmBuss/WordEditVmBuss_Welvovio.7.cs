@@ -20,7 +20,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
             // Only more than one row makes the bookmark names row-specific. A single row keeps the
             // plain bookmark, the same as the empty case.
             var isDynamicRows = tb.TabRows != null && tb.TabRows.Count > 1;
-            var columns = tb.TabColumns.Where(m => m.Name != "投标人主体资格文件” ").OrderBy(x => x.ColumnId).ToList();
+            var columns = tb.TabColumns.Where(m => m.Name != "投标人主体资格文件").OrderBy(x => x.ColumnId).ToList();
             if (tb.TabRows != null && tb.TabRows.Count > 0)
             {
                 foreach (var itemRow in tb.TabRows)
