@@ -88,7 +88,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             // If selected_relation contains "yes", the mode is fixed to non-normal
                             // and the user gets no choice. Otherwise the choice is shown, with
                             // non-normal as the starting value.
-                            if (isFjsb11.Contains("yes"))
+                            if (isFjsb11 != null && isFjsb11.Contains("yes"))
                             {
                                 this.IsEditTypeVisible = Visibility.Collapsed;
                                 this.IsNormalEditType = false;
@@ -121,7 +121,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             // FJSB03 reads a fixed record path instead of looking up a row by id.
                             // Only the first matching node counts.
                             var isFjsb31 = CurrentProjectInfo.ZbDocument.SelectSingleNode("//Table_Root_Data_FJSB/Record_FJSB03_24/selected_relation")?.InnerText;
-                            if (isFjsb31.Contains("yes"))
+                            if (isFjsb31 != null && isFjsb31.Contains("yes"))
                             {
                                 this.IsEditTypeVisible = Visibility.Collapsed;
                                 this.IsNormalEditType = false;
@@ -151,7 +151,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         {
                             // FJSB05 follows the same rule as FJSB03, but reads its own record.
                             var isFjsb51 = CurrentProjectInfo.ZbDocument.SelectSingleNode("//Table_Root_Data_FJSB/Record_FJSB05_09/selected_relation")?.InnerText;
-                            if (isFjsb51.Contains("yes"))
+                            if (isFjsb51 != null && isFjsb51.Contains("yes"))
                             {
                                 this.IsEditTypeVisible = Visibility.Collapsed;
                                 this.IsNormalEditType = false;
