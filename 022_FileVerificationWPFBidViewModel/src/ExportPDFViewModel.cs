@@ -239,9 +239,9 @@ namespace FileVerification.WPF.Bid.ViewModel
                                         }
 
                                         // Volumes are generated one after another. A missing
-                                        // output resets the success flag, but a later volume that
-                                        // succeeds sets it back to true, so the final flag
-                                        // reflects only the last volume.
+                                        // output resets the success flag, and a later volume that
+                                        // succeeds keeps it false, so the final flag is true only
+                                        // when every volume was generated.
                                         _pdfOperate.GenerateProjectToPdf(CurrentProjectInfo, word_childs, filePath,
                                                                          PDFIsCompress, BaseEnv.IsGenPDFFooter, false);
                                         if (File.Exists(filePath))
@@ -251,7 +251,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                                             // without calling Init adds these paths after the
                                             // earlier ones.
                                             PdfPaths.Add(filePath);
-                                            _PdfExportSuccess = true;
+                                            _PdfExportSuccess = wordInfo == wordConfigs[0] || _PdfExportSuccess;
                                         }
                                         else
                                         {
