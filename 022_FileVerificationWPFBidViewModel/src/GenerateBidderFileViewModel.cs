@@ -370,6 +370,8 @@ namespace FileVerification.WPF.Bid.ViewModel
             ImgIsVisible = Visibility.Visible;
             CurrentPageIdx--;
             NextButtonContent = "下一步";
+            GenerateFileButtonIsHidden = Visibility.Collapsed;
+            GenerateFileAndSignButtonIsHidden = Visibility.Collapsed;
             CreateTabItem(true);
             PreviousButtonEnabled = false;
             NextButtonEnabled = false;
