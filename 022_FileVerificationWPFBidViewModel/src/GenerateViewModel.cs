@@ -157,9 +157,8 @@ namespace FileVerification.WPF.Bid.ViewModel
                 dlg.InitialDirectory = Path.GetDirectoryName(_clientFilePath);
             }
             string projectCode = CurrentProjectInfo.ProjectCode;
-            // The filter follows the template type. The suggested name does not always follow it:
-            // most branches suggest a ".xlsx" name even when the filter is ppm, sml, db, iq or
-            // XML, and the zip branch suggests a ".xml" name.
+            // The filter follows the template type. The suggested name uses the extension of the
+            // filter.
             switch (CurrentProjectInfo.TemplateFileType)
             {
                 case TemplateFileType.Excel:
@@ -189,28 +188,28 @@ namespace FileVerification.WPF.Bid.ViewModel
                     dlg.Filter = "ppm文件(*.ppm)|*.ppm";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.ppm";
                     }
                     break;
                 case TemplateFileType.YAMDWJ:
                     dlg.Filter = "文件(*.ppm,*.dwj)|*.ppm;*.dwj";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.ppm";
                     }
                     break;
                 case TemplateFileType.WisdomEvalXml:
                     dlg.Filter = "XML文件(*.XML)|*.XML";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.XML";
                     }
                     break;
                 case TemplateFileType.SMLYBB:
                     dlg.Filter = "sml文件(*.sml)|*.sml";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.sml";
                     }
                     break;
                 // Same filter and suggested name as SMLYBB.
@@ -218,28 +217,28 @@ namespace FileVerification.WPF.Bid.ViewModel
                     dlg.Filter = "sml文件(*.sml)|*.sml";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.sml";
                     }
                     break;
                 case TemplateFileType.JSGC:
                     dlg.Filter = "db文件(*.db)|*.db";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.db";
                     }
                     break;
                 case TemplateFileType.NanjingYJ:
                     dlg.Filter = "iq文件(*.iq)|*.iq";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "-定标辅助表.xlsx";
+                        dlg.FileName = projectCode + "-定标辅助表.iq";
                     }
                     break;
                 case TemplateFileType.XingMuYanDiGongCheng:
                     dlg.Filter = "zip文件(*.zip)|*.zip";
                     if (!string.IsNullOrEmpty(projectCode))
                     {
-                        dlg.FileName = projectCode + "追加投资招标投标汇总.xml";
+                        dlg.FileName = projectCode + "追加投资招标投标汇总.zip";
                     }
                     break;
                 // Unlisted template types accept any extension, but the suggested name still ends
