@@ -152,11 +152,10 @@ namespace FileVerification.WPF.Bid.ViewModel
             var tableCode = JsbTable.Code.Split('/').LastOrDefault().Replace('_', '.');
             var title = _g_dic_titleName_byJsbTableName[JsbTable.Name];
             List<string> list = new List<string>();
-            // Matches a chapter name of the form title, two to four whitespace characters, one
-            // digit 1-9, two to four whitespace characters. Only names that match exactly once are
-            // renumbered; a chapter numbered 10 or above no longer matches because only a single
-            // digit is accepted.
-            var regexStr = title + @"\s{2,4}[1-9]{1}\s{2,4}";
+            // Matches a chapter name of the form title, two to four whitespace characters, a
+            // number starting with 1-9, two to four whitespace characters. Only names that match
+            // exactly once are renumbered.
+            var regexStr = title + @"\s{2,4}[1-9][0-9]*\s{2,4}";
             var reindex = 1;
             foreach (var item in JsbList)
             {
@@ -971,15 +970,18 @@ namespace FileVerification.WPF.Bid.ViewModel
             }
             try
             {
-                // This uses wordvm.WordEditView even when no edit view exists. Any exception is
+                // This updates wordvm.WordEditView only when an edit view exists. Any exception is
                 // shown as a message and the dialog still closes.
-                wordvm.WordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList,
-                    WPF.ViewModelBase.Common.StaticObj.WordTextFieldValueCache,
-                    WPF.ViewModelBase.Common.StaticObj.WordCheckBoxValueCache,
-                    WPF.ViewModelBase.Common.StaticObj.WordTextFieldEmptyValueCache,
-                    WPF.ViewModelBase.Common.StaticObj.WordTableCache,
-                    WPF.ViewModelBase.Common.StaticObj.DiabledWordFields,
-                    WPF.ViewModelBase.Common.StaticObj.SyncCanEditWordFieldDict);
+                if (ishave_jsbedit)
+                {
+                    wordvm.WordEditView.UpdateAllWord(CurrentProjectInfo.ValidateList,
+                        WPF.ViewModelBase.Common.StaticObj.WordTextFieldValueCache,
+                        WPF.ViewModelBase.Common.StaticObj.WordCheckBoxValueCache,
+                        WPF.ViewModelBase.Common.StaticObj.WordTextFieldEmptyValueCache,
+                        WPF.ViewModelBase.Common.StaticObj.WordTableCache,
+                        WPF.ViewModelBase.Common.StaticObj.DiabledWordFields,
+                        WPF.ViewModelBase.Common.StaticObj.SyncCanEditWordFieldDict);
+                }
             }
             catch (Exception ep)
             {
