@@ -146,7 +146,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             // only tables named there can be opened in this view.
             string codeText = commonChapter[JsbTable.Name];
             List<string> titles = new List<string>();
-            string regText = codeText + "\\d";
+            string regText = codeText + "_\\d";
             int emptyCount = 1;
             foreach (var item in JsbList)
             {
@@ -485,7 +485,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         }
                         file.Value.Value = string.Join("<ch0x0>", files);
                     }
-                    else if (!string.IsNullOrEmpty(file.Value.Value))
+                    else if (file.Value != null && !string.IsNullOrEmpty(file.Value.Value))
                     {
                         var resDir = CurrentProjectInfo.BaseDir + "\\Resource\\" + selectRow.RowId;
                         if (Directory.Exists(resDir))
