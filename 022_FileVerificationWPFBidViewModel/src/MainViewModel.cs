@@ -736,13 +736,15 @@ namespace FileVerification.WPF.Bid.ViewModel
         }
 
         /// <summary>
-        /// Always returns true. Failures surface only through the error box in AutoSaveOp.
+        /// Returns whether AutoSaveOp saved the project. Failures are also shown through the error
+        /// box in AutoSaveOp.
         /// </summary>
         private bool SaveProjectWithProgress()
         {
+            _isAutoSaveOpSuccess = false;
             ShowSubBaseForm(AutoSaveOp, "保存...."
             );
-            return true;
+            return _isAutoSaveOpSuccess;
         }
 
         /// <summary>
@@ -788,6 +790,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 if (!ZipHelper.UnZipFiles(_baseDir + Path.GetFileName(dataFilePath), _baseDir))
                 {
                     MessageBoxService.Error("打开数据文件发生错误！");
+                    ProjectFileManager.CurrentBidderFileInfo = _prePF;
                     return;
                 }
                 // Extensions are matched case-insensitively by upper-casing the whole path. The
@@ -844,6 +847,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         if (!ZipHelper.UnZipFiles(_baseDir + Constants.FjZipTempName, _baseDir))
                         {
                             MessageBoxService.Error("打开数据文件发生错误！");
+                            ProjectFileManager.CurrentBidderFileInfo = _prePF;
                             return;
                         }
                         _tenderXml.Load(_baseDir + "分段信息.xml");
@@ -856,7 +860,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     string _customCode = _tenderXml.DocumentElement.GetAttribute("厂家");
 
                     // When no standard version is given, the template type is derived from 类型 and
-                    // 来源, and for 不合并 also from the first eight characters of 厂家. A combination
+                    // 来源, and for 不合并 also from the part of 厂家 after its "-". A combination
                     // not listed here leaves the value empty, which ends in the "模板类型错误" warning.
                     if (string.IsNullOrEmpty(_stdTemplateVeriSion))
                     {
@@ -865,7 +869,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         string _mergeTypeStr = _tenderXml.DocumentElement.GetAttribute("合并类型");
                         if (_type == "不合并")
                         {
-                            var _key = _customCode.Substring(0, 8);
+                            var _key = _customCode.Substring(_customCode.IndexOf('-') + 1).TrimEnd('）', ')');
                             // Under 不合并, 来源 is matched with Contains, while the other types
                             // compare 来源 for exact equality.
                             if (_sourceInfo.Contains("招标投标方案"))
@@ -967,6 +971,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     if (string.IsNullOrEmpty(_stdTemplateVeriSion))
                     {
                         MessageBoxService.Warning("模板类型错误");
+                        ProjectFileManager.CurrentBidderFileInfo = _prePF;
                         return;
                     }
                     // Enum.Parse throws on a name that is not a member. That exception is reported
@@ -1059,8 +1064,8 @@ namespace FileVerification.WPF.Bid.ViewModel
 
                     var _vm = GetVM<MembersBidViewModel>();
                     _vm.Init();
-                    // Cancelling the member dialog restores the previous project. Cancelling the
-                    // later create dialog does not, so the new empty project stays current.
+                    // Cancelling the member dialog or the later create dialog restores the
+                    // previous project.
                     if (WindowManager.ShowDialog(_vm) == true)
                     {
                         var _createFileVm = GetNewVM<CreateFileViewModel>();
@@ -1089,6 +1094,11 @@ namespace FileVerification.WPF.Bid.ViewModel
                                 ProjectFileManager.Instance.SaveBidderFileInfo(CurrentProjectInfo);
                             }, "正在创建文件...."
                             );
+                        }
+                        else
+                        {
+                            //取消引用指向
+                            ProjectFileManager.CurrentBidderFileInfo = _prePF;
                         }
                     }
                     else
@@ -1407,6 +1417,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 // The current project is saved before anything changes, so the old working
                 // directory that the update reads from holds the latest edits.
                 ProjectFileManager.Instance.SaveBidderFileInfo(CurrentProjectInfo);
+                BidderFileInfo _prePF = ProjectFileManager.CurrentBidderFileInfo;
                 BidderFileInfo _newPrjFile;
 
                 // The update is built into a fresh BidderFileInfo with its own working directory.
@@ -1532,7 +1543,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             
                             if (_type == "不合并" )
                             {
-                                var _key = _customCode.Substring(0, 8);
+                                var _key = _customCode.Substring(_customCode.IndexOf('-') + 1).TrimEnd('）', ')');
                                 if (_sourceInfo.Contains("招标投标方案"))
                                 {
                                     switch (_key)
@@ -1843,6 +1854,20 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
                 catch (Exception _ex)
                 {
+                    if (ProjectFileManager.CurrentBidderFileInfo != _prePF)
+                    {
+                        //取消引用指向
+                        ProjectFileManager.CurrentBidderFileInfo = _prePF;
+                        StaticObj.MainBuss = VmBussFactory.CreateBidderMainBuss(_prePF.TemplateFileType, WindowManager, MessageBoxService);
+                        try
+                        {
+                            ProjectFileManager.Instance.SaveBidderFileInfo(_prePF);
+                        }
+                        catch (Exception _saveEx)
+                        {
+                            LogHelper.WriteLog("恢复原文件失败：" + _saveEx);
+                        }
+                    }
                     if (_ex is CustomError)
                     {
                         MessageBoxService.Error(_ex.Message);
@@ -2291,8 +2316,8 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             _vm.WordEditView.SaveCurrentWord();
                         }
-                        // SaveProjectWithProgress always returns true, so a failed save still lets
-                        // the app exit. AutoSaveOp reports that failure with an error box.
+                        // A failed save returns false, which cancels the exit. AutoSaveOp reports
+                        // that failure with an error box.
                         if (SaveProjectWithProgress())
                         {
                             _askRes = MsgBoxResult.Yes;
@@ -2479,7 +2504,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     switch (_fileExt)
                     {
                         case Constants.RalvaDexTxFileExtDy:
-                            var _ralvadexFile = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _ralvadexFile = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_ralvadexFile != null)
                             {
                                 XmlDocument _ralvadexXML = new XmlDocument();
@@ -2490,7 +2515,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                                 if (_ralvadexXML.SelectSingleNode("投标文件格式/是否分包")?.InnerText == "1")
                                 {
                                     _biddingDocProConfigName = "_分包";
-                                    _ralvadexFile = Directory.GetFiles(_tempFileName + "//data//分包", ".xml").FirstOrDefault();
+                                    _ralvadexFile = Directory.GetFiles(_tempFileName + "//data//分包", "*.xml").FirstOrDefault();
                                     if (!string.IsNullOrEmpty(_ralvadexFile))
                                     {
                                         _ralvadexXML = new XmlDocument();
@@ -2516,7 +2541,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.JaltaLinDyFileExt:
-                            var _fjkcFile = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjkcFile = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjkcFile != null)
                             {
                                 XmlDocument _fjkcXML = new XmlDocument();
@@ -2540,7 +2565,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.FjKcDyFileExt:
-                            var _fjsjFile = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjsjFile = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjsjFile != null)
                             {
                                 XmlDocument _fjsjXML = new XmlDocument();
@@ -2564,7 +2589,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.Pelterix_ZBTxDyFileExt:
-                            var _fjjlFile7 = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjjlFile7 = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjjlFile7 != null)
                             {
                                 XmlDocument _fjjlFile7XML = new XmlDocument();
@@ -2588,7 +2613,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.FjJlTxDyFileExt:
-                            var _fjjlFile6 = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjjlFile6 = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjjlFile6 != null)
                             {
                                 XmlDocument _fjjlFile6XML = new XmlDocument();
@@ -2612,7 +2637,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.FjSjXzDyFileExt:
-                            var _fjzgjFile = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjzgjFile = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjzgjFile != null)
                             {
                                 XmlDocument _fjzgjXML = new XmlDocument();
@@ -2640,7 +2665,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.FjJlZFgysDyFileExt:
-                            var _fjjlFile2 = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjjlFile2 = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjjlFile2 != null)
                             {
                                 XmlDocument _fjjlFile2XML = new XmlDocument();
@@ -2665,7 +2690,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.ClsbTxDyFileExt:
-                            var _fjjlFile3 = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjjlFile3 = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjjlFile3 != null)
                             {
                                 XmlDocument _fjjlFile3XML = new XmlDocument();
@@ -2676,7 +2701,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                                 if (_fjjlFile3XML.SelectSingleNode("投标文件格式/是否分包")?.InnerText == "1")
                                 {
                                     _biddingDocProConfigName = "_分包";
-                                    _fjjlFile3 = Directory.GetFiles(_tempFileName + "//data//分包", ".xml").FirstOrDefault();
+                                    _fjjlFile3 = Directory.GetFiles(_tempFileName + "//data//分包", "*.xml").FirstOrDefault();
                                     if (!string.IsNullOrEmpty(_fjjlFile3))
                                     {
                                         _fjjlFile3XML = new XmlDocument();
@@ -2699,7 +2724,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                             }
                             break;
                         case Constants.FjKcSjDyFileExt:
-                            var _fjjlFile5 = Directory.GetFiles(_tempFileName + "//data", ".xml").FirstOrDefault();
+                            var _fjjlFile5 = Directory.GetFiles(_tempFileName + "//data", "*.xml").FirstOrDefault();
                             if (_fjjlFile5 != null)
                             {
                                 XmlDocument _fjjlFile5XML = new XmlDocument();
@@ -2933,6 +2958,8 @@ namespace FileVerification.WPF.Bid.ViewModel
             return null;
         }
 
+        private bool _isAutoSaveOpSuccess;
+
         private void AutoSaveOp()
         {
             if (!DataManager.ProjectFileManager.Instance.SaveBidderFileInfo(CurrentProjectInfo))
@@ -2940,6 +2967,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 MessageBoxService.Error("保存备份信息发生错误，文件保存失败");
                 return;
             }
+            _isAutoSaveOpSuccess = true;
         }
     }
 }
