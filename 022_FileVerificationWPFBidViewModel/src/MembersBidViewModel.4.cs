@@ -264,10 +264,9 @@ namespace FileVerification.WPF.Bid.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeleteProjectData()
         {
-            // The selection is checked against the whole manager list, not just the filtered
-            // ProjectList. Projects of other companies that are still selected count here, and
-            // they are deleted too.
-            var biddersInfoArr = BidderMemberManager.BiddersProjectInfoList.ToArray();
+            // The selection is checked against the filtered ProjectList only. Projects of other
+            // companies that are still selected are not counted and are kept.
+            var biddersInfoArr = ProjectList.ToArray();
             if (!biddersInfoArr.Any(p => p.IsSelected))
             {
                 MessageBoxService.Warning("请选择至少一条在建工程，进行删除！");
@@ -280,7 +279,7 @@ namespace FileVerification.WPF.Bid.ViewModel
 
             // A fresh snapshot is taken after the confirmation dialog. Removing from the live list
             // while enumerating it would throw.
-            var deleteSelected = BidderMemberManager.BiddersProjectInfoList.ToArray();
+            var deleteSelected = ProjectList.ToArray();
             foreach (var item in deleteSelected)
             {
                 if (item.IsSelected == true)
