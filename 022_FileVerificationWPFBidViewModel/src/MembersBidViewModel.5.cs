@@ -36,7 +36,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// <summary>
         /// Returns the cell's text, or "" when the cell is null. Mode 0 passes the text through
         /// unchanged. Mode 1 is used for the selection flags: an empty value becomes "0", and the
-        /// text "true" becomes "1".
+        /// text "true" in any case, or "是", becomes "1".
         /// </summary>
         string GetSpecializedValue(ProjectSpecializedInfo info, int mode = 0)
         {
@@ -53,9 +53,9 @@ namespace FileVerification.WPF.Bid.ViewModel
             }
             if (mode == 1)
             {
-                if (result == "true" || result == "是")
+                if (result.ToLower() == "true" || result == "是")
                 {
-                    result = result == "true" ? "1" : "0";
+                    result = "1";
                 }
             }
             return result;
@@ -95,7 +95,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     biddersquaInfo.OrganizationDate = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_3").Value, 0);
                     biddersquaInfo.OrganizationName = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_4").Value, 0);
                     biddersquaInfo.QualificationLicense = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_5").Value, 0);
-                    biddersquaInfo.IsSelected = bool.Parse(GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_6").Value, 1));
+                    biddersquaInfo.IsSelected = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_6").Value, 1) == "1";
                     biddersquaInfo.QualificationRank = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_2").Value, 0);
                     biddersquaInfo.OrganizationCode = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.1_7").Value, 0);
                     // A qualification counts as a repeat when both the organization name and the
@@ -147,7 +147,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     biddersHonorInfo.HonorName = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_5").Value, 0);
                     biddersHonorInfo.BidderName = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_1").Value, 0);
                     biddersHonorInfo.HonorProject = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_3").Value, 0);
-                    biddersHonorInfo.IsSelected = bool.Parse(GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_6").Value, 1));
+                    biddersHonorInfo.IsSelected = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_6").Value, 1) == "1";
                     biddersHonorInfo.OrganizationCode = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.2_7").Value, 0);
                     // The match is on RowId, and the new RowId is always the list size plus one.
                     // With 3 entries numbered 1 to 3, the new row is "4", so an existing entry is
@@ -199,7 +199,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     biddersPerforInfo.CompletionDate = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_2").Value, 0);
                     biddersPerforInfo.ConstructionArea = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_3").Value, 0);
                     biddersPerforInfo.ContractSum = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_4").Value, 0);
-                    biddersPerforInfo.IsSelected = bool.Parse(GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_5").Value, 1));
+                    biddersPerforInfo.IsSelected = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_5").Value, 1) == "1";
                     biddersPerforInfo.FbPerson = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_8").Value, 0);
                     biddersPerforInfo.PerformanceName = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_7").Value, 0);
                     biddersPerforInfo.OrganizationCode = GetSpecializedValue(projectSpecializedRowInfo.TabRows.FirstOrDefault(p => p.Key == "2.1.3_10").Value, 0);
