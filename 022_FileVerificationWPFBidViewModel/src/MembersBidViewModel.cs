@@ -97,8 +97,8 @@ namespace FileVerification.WPF.Bid.ViewModel
             // current working directory.
             configPath = AppDomain.CurrentDomain.BaseDirectory + @"bid\config.xml";
             membersBidPath = AppDomain.CurrentDomain.BaseDirectory + @"bid\config.xml";
-            // Import staging file. Plain .xml imports repoint this field at the chosen file, and
-            // later imports decrypt into that path.
+            // Import staging file. Plain .xml imports read the chosen file directly, and other
+            // imports decrypt into this path.
             biddersBidEtuPath = AppDomain.CurrentDomain.BaseDirectory + @"temp\biddersBidTemp.xml";
             IsSelectedAllBidders = false;
             if (!File.Exists(configPath))
@@ -479,6 +479,7 @@ namespace FileVerification.WPF.Bid.ViewModel
             if (listFiles.Length > 0)
             {
                 var fileName = openFileDialog.FileName;
+                var importPath = biddersBidEtuPath;
                 // A readable XML file is used in place as the import source. Any other .xml file
                 // is treated as encrypted and decrypted into the staging file, and a return of
                 // -404 aborts the import.
@@ -486,7 +487,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                 {
                     if (XmlHelper.IsXmlFile(fileName))
                     {
-                        biddersBidEtuPath = fileName;
+                        importPath = fileName;
                     }
                     else
                     {
@@ -517,8 +518,11 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
                 // Current edits are saved before the merge, because UpdateAllMembersBidToXml reads
                 // configPath.
-                SaveData();             
-                BidderMemberManager.UpdateAllMembersBidToXml(biddersBidEtuPath, configPath);
+                if (!SaveData())
+                {
+                    return;
+                }
+                BidderMemberManager.UpdateAllMembersBidToXml(importPath, configPath);
                 // The merged file is reloaded so the lists match what was written.
                 mebersBidElement = XElement.Load(configPath);
                 LoadbiddersInfoListData();
