@@ -578,17 +578,18 @@ namespace FileVerification.WPF.Bid.ViewModel
                 else
                 {
                     JObject linkValues = JObject.Parse(linkInfo.ComboxLinkValue);
-                    // An unknown value is replaced in the shared variable, so every later field in
-                    // this loop also uses the replacement key.
+                    // An unknown value is replaced with the fallback key for this field only, so
+                    // later fields in this loop still look up the original value.
+                    string linkKey = value;
                     if (!linkValues.ContainsKey(value) && !string.IsNullOrEmpty(value))
                     {
-                        value = "";
+                        linkKey = "";
                     }
-                    if (linkValues.ContainsKey(value))
+                    if (linkValues.ContainsKey(linkKey))
                     {
                         // The mapped value becomes the field's LinkDefaultValue, its Value, and,
                         // after inclusion processing, its DefaultValue.
-                        linkInfo.LinkDefaultValue = linkValues[value].ToString();
+                        linkInfo.LinkDefaultValue = linkValues[linkKey].ToString();
                         linkInfo.Value = linkInfo.LinkDefaultValue;
                         bool isInclude = ProjectEditInfo.SetProjectNumberInfoIncludeProjectNumber(this, linkInfo, ProjectEditInfo.ValidateList, true);
                         linkInfo.DefaultValue = linkInfo.Value;
@@ -654,14 +655,15 @@ namespace FileVerification.WPF.Bid.ViewModel
 
                     // A blank or whitespace value writes an empty string to the linked text field,
                     // so the words are cleared with the amount.
-                    if (( project.Value??"").Trim().Length>0)
+                    decimal amount;
+                    if (( project.Value??"").Trim().Length>0 && decimal.TryParse(project.Value, out amount))
                     {
 
 
                         // Without OutUnit the amount is used as entered. For example, a value of
                         // "1.5" with OutUnit 10000 converts "15000.0".
                         decimal unit =  !vInfo.OutUnit.HasValue ? decimal.One : Convert.ToDecimal(vInfo.OutUnit);
-                         moneyText = Helper.MoneyToChinese(Convert.ToString(Convert.ToDecimal(project.Value) * unit));
+                         moneyText = Helper.MoneyToChinese(Convert.ToString(amount * unit));
                        var  VInfo = CurrentProjectInfo.ProjectInfoList.FirstOrDefault(a =>a.Id == vInfo.LinkTextId);
                         if (VInfo!=null)
                         {
@@ -687,12 +689,13 @@ namespace FileVerification.WPF.Bid.ViewModel
                 {
                     var vInfo = validateList.Where(v => v.Id == textId.ToString()).FirstOrDefault();
                     string moneyText = string.Empty;
-                    if ((project.Value ?? "").Trim().Length > 0)
+                    decimal amount;
+                    if ((project.Value ?? "").Trim().Length > 0 && decimal.TryParse(project.Value, out amount))
                     {
                         // Same conversion as the live branch: value times OutUnit, or times one
                         // when unset, then converted to Chinese capital words.
                         decimal unit = vInfo.OutUnit == null ? decimal.One : Convert.ToDecimal(vInfo.OutUnit);
-                        moneyText = Helper.MoneyToChinese(Convert.ToString(Convert.ToDecimal(project.Value) * unit));
+                        moneyText = Helper.MoneyToChinese(Convert.ToString(amount * unit));
                         var VInfo = ProjectEditInfo.AllProjectNumberList.FirstOrDefault(a=> a.Id == vInfo.LinkTextId);
                         if (VInfo!=null)
                         {
@@ -734,7 +737,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     string template = rowInfo.TemplateTableId;
                     WordEditViewModel wordVM = GetVM<WordEditViewModel>();
                     wordVM.WordEditBuss.PrepareWordTable(CurrentProjectInfo, new List<string> { template });
-                    wordVM.WordEditView.UpdateTable(StaticObj.WordTableCache);
+                    if (wordVM.WordEditView != null) wordVM.WordEditView.UpdateTable(StaticObj.WordTableCache);
 
                 }
             }
