@@ -571,7 +571,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                     var prjInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(x => x.Id == item.linkId);
                     if (prjInfo == null) continue;
                     //隐藏的项目信息对应需判断的联动的下拉框的具体值
-                    var hideTabIds = linkTableInfos.Where(x => x.linkValue != prjInfo.Value && (string.IsNullOrEmpty(prjInfo.Value) || !string.IsNullOrEmpty(x.linkValue) && (!prjInfo.Value.Split(',', '|').Contains(x.linkValue) && !x.linkValue.Split(',', '|').Contains(prjInfo.Value))))
+                    var hideTabIds = linkTableInfos.Where(x => x.linkId == item.linkId && x.linkValue != prjInfo.Value && (string.IsNullOrEmpty(prjInfo.Value) || !string.IsNullOrEmpty(x.linkValue) && (!prjInfo.Value.Split(',', '|').Contains(x.linkValue) && !x.linkValue.Split(',', '|').Contains(prjInfo.Value))))
                           .Select(x => x.id).ToList();
 
 
