@@ -106,10 +106,10 @@ namespace FileVerification.WPF.Bid.ViewModel {
         /// </summary>
         public void RefreshTable()
         {
-            // When TempId is empty, every table whose Pid matches is shown. Otherwise only the
-            // single table whose Id equals TabId is kept. Either way a new collection is built, so
-            // the bound view is replaced rather than edited in place.
-            ProjectTabList = string.IsNullOrEmpty(TempId) ? new ThreadSafeObservableCollection<ProjectTable>(_projectEditInfo.AllProjectTableList.Where(a => a.Pid == TempId).ToList()) :
+            // When TabId is empty, every table whose Pid matches TempId is shown. Otherwise only
+            // the single table whose Id equals TabId is kept. Either way a new collection is built,
+            // so the bound view is replaced rather than edited in place.
+            ProjectTabList = string.IsNullOrEmpty(TabId) ? new ThreadSafeObservableCollection<ProjectTable>(_projectEditInfo.AllProjectTableList.Where(a => a.Pid == TempId).ToList()) :
                 new ThreadSafeObservableCollection<ProjectTable>(_projectEditInfo.AllProjectTableList.Where(a => a.Pid == TempId && a.Id == TabId).ToList());
         }
 
@@ -143,6 +143,10 @@ namespace FileVerification.WPF.Bid.ViewModel {
             }
 
             var contentStr = textVM.TextContent;
+            if (currTable.TabRows == null)
+            {
+                currTable.TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>();
+            }
 
             // Old rows are cleared only when some exist and the user confirms. If the user answers
             // No, the pasted rows are appended after the existing ones.
