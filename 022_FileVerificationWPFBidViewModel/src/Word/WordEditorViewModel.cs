@@ -112,8 +112,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
             _modalValue = "";
             Validate = validate;
             Model = model;
-            // modelBack keeps the value from construction and is never updated here, so every
-            // later comparison is against that first value, not the last saved one.
+            // modelBack starts with the value from construction and is moved to each value once it
+            // is synced, so later comparisons are against the last synced one.
             modelBack = model.Value;
             _valueChanageAction = valueChanageAction;
             // Type "date" gets the short date pattern "d"; every other type, including null, gets
@@ -157,7 +157,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                     vm._valueChanageAction(vm.Validate, vm.Model);
                 }
                 // The property list and required count are synced only when the value differs from
-                // the one at construction; Model.Value must be set before this runs, since the
+                // the last synced one; Model.Value must be set before this runs, since the
                 // linked update above may be skipped.
                 if (vm.modelBack != vm.Model.Value)
                 {
@@ -175,6 +175,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                     // The count is recomputed from the whole project edit info, so it must follow
                     // the value copy above.
                     baseInfoVm.isRequiredCount = disNaviInfoVM.GetisRequiredFieldsCount(baseInfoVm.ProjectEditInfo).Count();
+                    vm.modelBack = vm.Model.Value;
 
                 }
             }
@@ -207,6 +208,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                         }
                         var disNaviInfoVM = ViewModelExtensions.GetVM<ProjectInfoTextViewModel>(false);
                         baseInfoVm.isRequiredCount = disNaviInfoVM.GetisRequiredFieldsCount(baseInfoVm.ProjectEditInfo).Count();
+                        vm.modelBack = vm.Model.Value;
                     }
                 }
                 else if (e == null && vm.modelBack != vm.Model.Value)
@@ -215,7 +217,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                     vm._valueChanageAction(vm.Validate, vm.Model);
                     ModelValue = vm.Model.Value;
                     // Checked again because the linked update may have set the value back to the
-                    // one from construction.
+                    // last synced one.
                     if (vm.modelBack != vm.Model.Value)
                     {
                         //属性信息列表同步
@@ -227,6 +229,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                         }
                         var disNaviInfoVM = ViewModelExtensions.GetVM<ProjectInfoTextViewModel>(false);
                         baseInfoVm.isRequiredCount = disNaviInfoVM.GetisRequiredFieldsCount(baseInfoVm.ProjectEditInfo).Count();
+                        vm.modelBack = vm.Model.Value;
                     }
                 }
             }
@@ -236,7 +239,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
         {
             if (vm != null)
             {
-                // Text equal to the value from construction changes nothing and runs no update.
+                // Text equal to the last synced value changes nothing and runs no update.
                 if (vm.modelBack != text)
                 {
                     //many checks may cause problem.we do not know which property the input string is for
@@ -256,6 +259,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Word
                         }
                         var disNaviInfoVM = ViewModelExtensions.GetVM<ProjectInfoTextViewModel>(false);
                         baseInfoVm.isRequiredCount = disNaviInfoVM.GetisRequiredFieldsCount(baseInfoVm.ProjectEditInfo).Count();
+                        vm.modelBack = vm.Model.Value;
                     }
                 }
             }
