@@ -976,7 +976,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         {
                             textJsonDict.Add(para.BookmarkName, url);
                             wordEditBuss.PrepareWordFieldText(CurrentProjectInfo);
-                            var tables = CurrentProjectInfo.TableValidateList.Where(x => chapter.ContainwordFieldName.Split(',').Distinct().Contains(x.Code)).Select(x => x.Id).ToList();
+                            var tables = CurrentProjectInfo.TableValidateList.Where(x => (chapter.ContainwordFieldName ?? string.Empty).Split(',').Distinct().Contains(x.Code)).Select(x => x.Id).ToList();
                             wordEditBuss.PrepareWordTable(CurrentProjectInfo, tables);
                             // The table cache is passed as null here. Tables are written by the
                             // UpdateAllWord call that follows, which uses the table cache prepared
