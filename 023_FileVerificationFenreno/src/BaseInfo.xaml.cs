@@ -25,7 +25,7 @@ namespace FileVerification.Fenreno
         /// <param name="e"></param>
         private void Scrollviwer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            // The wheel event is re-raised as a plain MouseWheelEvent from this ScrollViewer so it
+            // The wheel event is re-raised as a plain MouseWheelEvent on this ScrollViewer's parent so it
             // bubbles to the outer scroll viewer, letting the main view scroll while the pointer
             // is over this page.
             var eventArg =
@@ -35,7 +35,12 @@ namespace FileVerification.Fenreno
                     Source = sender
                 };
             var iss = (ScrollViewer)sender;
-            iss.RaiseEvent(eventArg);
+            var parent = iss.Parent as UIElement;
+            if (parent != null)
+            {
+                e.Handled = true;
+                parent.RaiseEvent(eventArg);
+            }
         }
 
         /// <summary>
