@@ -67,9 +67,9 @@ namespace FileVerification.Fenreno
                 // 绑定子项
                 root.ForEach(p =>
                 {
-                    // Only rows of this type are re-parented to the synthetic root, and each one's
-                    // parent totals are recalculated as it is attached.
-                    if (p.EqdFileType == GlyhqdFileType.专业工程暂估价表)
+                    // Only rows whose parent is not among these rows are re-parented to the synthetic
+                    // root, and each one's parent totals are recalculated as it is attached.
+                    if (p.EqdFileType == GlyhqdFileType.专业工程暂估价表 && !root.Any(x => x.Id == p.Pid))
                         p.Pid = rootId.ToString();
                     this.CalZgc(p);
                 });
@@ -260,12 +260,18 @@ namespace FileVerification.Fenreno
             {
                 return;
             }
-            foreach (var child in this.eQDFileInfo.ZgjList.Where(x => x.Pid == currentId).ToArray())
+            var removeIds = new List<string> { currentId };
+            for (int i = 0; i < removeIds.Count; i++)
+            {
+                var parentId = removeIds[i];
+                removeIds.AddRange(this.eQDFileInfo.ZgjList.Where(x => x.Pid == parentId).Select(x => x.Id).ToArray());
+            }
+            foreach (var child in this.eQDFileInfo.ZgjList.Where(x => x.Pid != null && removeIds.Contains(x.Pid)).ToArray())
             {
                 this.eQDFileInfo.ZgjList.Remove(child);
             }
             this.eQDFileInfo.ZgjList.Remove(currentZgj);
-            foreach (var child in this.viewRoot.Where(x => x.Pid == currentId).ToArray())
+            foreach (var child in this.viewRoot.Where(x => x.Pid != null && removeIds.Contains(x.Pid)).ToArray())
             {
                 this.viewRoot.Remove(child);
             }
@@ -287,7 +293,8 @@ namespace FileVerification.Fenreno
             MouseWheelEventArgs eventArg = new MouseWheelEventArgs(p.MouseDevice, p.Timestamp, p.Delta);
             eventArg.RoutedEvent = MouseWheelEvent;
             eventArg.Source = o;
-            (o as ScrollViewer).RaiseEvent(eventArg);
+            p.Handled = true;
+            (VisualTreeHelper.GetParent(o as DependencyObject) as UIElement)?.RaiseEvent(eventArg);
         }
 
         /// <summary>
