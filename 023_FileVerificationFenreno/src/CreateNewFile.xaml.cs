@@ -111,8 +111,8 @@ namespace FileVerification.Fenreno
         private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
-            // The offered filter follows the template type, but either choice is accepted only if
-            // it ends with AppConst.NewFileExtension.
+            // The offered filter follows the template type, and the chosen file is accepted only if
+            // it ends with that type's extension.
             dialog.Filter = _templateFileType == TemplateFileType.SZXmlFile
                 ? "常压源项（*.szxmlbak）|*.szxmlbak"
                 : "常减压（*.csyzip）|*.csyzip";
@@ -120,13 +120,13 @@ namespace FileVerification.Fenreno
             {
                 // ToLower makes the extension test case-insensitive; on a mismatch the previous
                 // path is kept.
-                if (dialog.FileName.ToLower().EndsWith(AppConst.NewFileExtension))
+                if (dialog.FileName.ToLower().EndsWith(_templateFileType == TemplateFileType.SZXmlFile ? AppConst.NewFileExtension : ".csyzip"))
                 {
                     txtBrowseFilePath.Text = dialog.FileName;
                 }
                 else
                 {
-                    MessageBoxX.Warning("请选择(*.szxmlbak)文件", null);
+                    MessageBoxX.Warning(_templateFileType == TemplateFileType.SZXmlFile ? "请选择(*.szxmlbak)文件" : "请选择(*.csyzip)文件", null);
                 }
             }
         }
@@ -186,10 +186,24 @@ namespace FileVerification.Fenreno
 
                     // Project info is looked for as info.xml first, then infoXY.xml, inside the
                     // archive's 项目信息 folder.
+                    if (!Directory.Exists(tempDir + "\\项目信息"))
+                    {
+                        MessageBoxX.Warning("选择得数据模板文件错误", null);
+                        txtSourceFile.Text = "";
+                        return;
+                    }
+
                     string projectInfoFile = Directory.EnumerateFiles(tempDir + "\\项目信息", "info.xml").FirstOrDefault();
                     if (string.IsNullOrEmpty(projectInfoFile))
                     {
                         projectInfoFile = Directory.EnumerateFiles(tempDir + "\\项目信息", "infoXY.xml").FirstOrDefault();
+                    }
+
+                    if (string.IsNullOrEmpty(projectInfoFile))
+                    {
+                        MessageBoxX.Warning("选择得数据模板文件错误", null);
+                        txtSourceFile.Text = "";
+                        return;
                     }
 
                     string templateType = XmlHelper.GetXmlAttributeValue(XElement.Load(projectInfoFile), "type");
@@ -215,16 +229,33 @@ namespace FileVerification.Fenreno
 
                     // Project name is read from 单位信息.xml; the element name differs by template
                     // type, ProjectName for SZXmlFile and 项目名称 otherwise.
-                    XElement bgdInfo = XElement.Load(Directory.EnumerateFiles(tempDir + "\\单位信息", "单位信息.xml").FirstOrDefault());
+                    string bgdInfoFile = Directory.Exists(tempDir + "\\单位信息")
+                        ? Directory.EnumerateFiles(tempDir + "\\单位信息", "单位信息.xml").FirstOrDefault()
+                        : null;
+                    if (string.IsNullOrEmpty(bgdInfoFile))
+                    {
+                        MessageBoxX.Warning("选择得数据模板文件错误", null);
+                        txtSourceFile.Text = "";
+                        return;
+                    }
+
+                    XElement bgdInfo = XElement.Load(bgdInfoFile);
 
                     string projectName;
                     if (_templateFileType == TemplateFileType.SZXmlFile)
                     {
-                        projectName = bgdInfo.XPathSelectElement("ProjectName").Value;
+                        projectName = (string)bgdInfo.XPathSelectElement("ProjectName");
                     }
                     else
                     {
-                        projectName = bgdInfo.XPathSelectElement("项目名称").Value;
+                        projectName = (string)bgdInfo.XPathSelectElement("项目名称");
+                    }
+
+                    if (projectName == null)
+                    {
+                        MessageBoxX.Warning("选择得数据模板文件错误", null);
+                        txtSourceFile.Text = "";
+                        return;
                     }
 
                     // For archives the name field is filled from the template and can still be
