@@ -104,22 +104,23 @@ namespace FileVerification.Fenreno
         private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
-            // The offered filter follows the template type, but either choice is accepted only if
-            // it ends with AppConst.NewFileExtension.
+            // The offered filter follows the template type, and the choice is accepted only if
+            // it ends with that filter's extension.
             dialog.Filter = _templateFileType == TemplateFileType.SZXmlFile
                 ? "常压源项（*.szxmlbak）|*.szxmlbak"
                 : "常减压（*.csyzip）|*.csyzip";
+            string expectedExtension = _templateFileType == TemplateFileType.SZXmlFile ? ".szxmlbak" : ".csyzip";
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // ToLower makes the extension test case-insensitive; on a mismatch the previous
                 // path is kept.
-                if (dialog.FileName.ToLower().EndsWith(AppConst.NewFileExtension))
+                if (dialog.FileName.ToLower().EndsWith(expectedExtension))
                 {
                     txtBrowseFilePath.Text = dialog.FileName;
                 }
                 else
                 {
-                    MessageBoxX.Warning("请选择(*.szxmlbak)文件", null);
+                    MessageBoxX.Warning("请选择(*" + expectedExtension + ")文件", null);
                 }
             }
         }
