@@ -158,7 +158,7 @@ namespace FileVerification.BillOfQuantities.Tools
             }
             else if (idx > 9 && idx < 99)
             {
-                jgCode = jgCode + "0" + idx;
+                jgCode += idx;
             }
             else
             {
@@ -384,9 +384,9 @@ namespace FileVerification.BillOfQuantities.Tools
             {
                 if (item.EqdFileType == GlyhqdFileType.工程量清单单价分析表 || item.EqdFileType == GlyhqdFileType.工程量清单表_001)
                 {
-                    // The leaf test is applied to the source row against qdList, not to the
-                    // candidate x, so a row whose Id is a Pid in qdList never matches.
-                    var qdinfo = qdList.FirstOrDefault(x => IsLastLevelQd(item, qdList) && IsMatchedQd(x, item.SubId));
+                    // The leaf test is applied to the candidate x against qdList, so a bill item
+                    // whose Id is a Pid in qdList never matches.
+                    var qdinfo = qdList.FirstOrDefault(x => IsLastLevelQd(x, qdList) && IsMatchedQd(x, item.SubId));
                     if (qdinfo != null)
                     {
                         getQdId = item.Id;
