@@ -425,6 +425,8 @@ namespace FileVerification.BillOfQuantities.Tools
 				}
 				ICellStyle cellStyle = cell.CellStyle;
 				string text = cell.Sheet.Workbook.CreateDataFormat().GetFormat(cellStyle.DataFormat);
+				if (string.Equals(text, "General", StringComparison.OrdinalIgnoreCase))
+					text = "G";
 				// Excel formats pad with "_x" for alignment, which .NET format strings do not
 				// understand. "0.00_ " becomes "0.00".
 				int num = text.IndexOf('_');
