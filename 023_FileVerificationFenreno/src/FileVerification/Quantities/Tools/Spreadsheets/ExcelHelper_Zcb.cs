@@ -421,6 +421,8 @@ namespace FileVerification.Quantities.Tools.Spreadsheets
                             var style = cell.CellStyle;
                             // Builds the numeric text from the cell's own display format code.
                             var dataFormatting = cell.Sheet.Workbook.CreateDataFormat().GetFormat(style.DataFormat);
+                            if (string.Equals(dataFormatting, "General", StringComparison.OrdinalIgnoreCase))
+                                dataFormatting = "G";
                             // A format such as 0.00_);[Red](0.00) is cut at the first underscore,
                             // giving 0.00, because .NET cannot read the padding and colour
                             // sections; an underscore at position 0 is left as is.
