@@ -220,8 +220,8 @@ namespace FileVerification.Fenreno
                 addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4410), StringTable.StringLookup.Get(6278), ((CellRange)sheet.Rows[rowindex][3]).Value.ToString(), sheetinfo);
                 addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4418), StringTable.StringLookup.Get(6290), ((CellRange)sheet.Rows[rowindex][4]).Value.ToString(), sheetinfo);
                 addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4426), StringTable.StringLookup.Get(5018), ((CellRange)sheet.Rows[rowindex][5]).Value.ToString(), sheetinfo);
-                addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4552), StringTable.StringLookup.Get(5098), ((CellRange)sheet.Rows[rowindex][4]).Value.ToString(), sheetinfo);
-                addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4560), StringTable.StringLookup.Get(6412), ((CellRange)sheet.Rows[rowindex][5]).Value.ToString(), sheetinfo);
+                addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4552), StringTable.StringLookup.Get(5098), ((CellRange)sheet.Rows[rowindex][6]).Value.ToString(), sheetinfo);
+                addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4560), StringTable.StringLookup.Get(6412), ((CellRange)sheet.Rows[rowindex][7]).Value.ToString(), sheetinfo);
                 addLeafnode(xmldoc, eachrow, lx + StringTable.StringLookup.Get(4568), StringTable.StringLookup.Get(6242), guidByKey.ContainsKey(((CellRange)sheet.Rows[rowindex][1]).Value.ToString()) ? guidByKey[((CellRange)sheet.Rows[rowindex][1]).Value.ToString()] : "", sheetinfo);
 
 
