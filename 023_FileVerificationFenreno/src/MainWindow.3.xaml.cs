@@ -167,7 +167,7 @@ namespace FileVerification.Fenreno
             dlg.Filter = (this.mTemplateFileType == TemplateFileType.Yg) ? "预估清单编制文件(*.glyhqdYG)|*glyhqdYG" : "概算清单编制文件(*.glyhqdXM)|*glyhqdXM";
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (dlg.FileName.ToLower().EndsWith(".glyhqdxm"))
+                if (dlg.FileName.ToLower().EndsWith((this.mTemplateFileType == TemplateFileType.Yg) ? ".glyhqdyg" : ".glyhqdxm"))
                 {
                     this.mQdFile.SaveProjectInfo(dlg.FileName, true);
                     MessageBoxX.Info("保存成功！", null);
@@ -201,7 +201,7 @@ namespace FileVerification.Fenreno
             }
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (!dlg.FileName.ToLower().EndsWith(".glyhqdyg"))
+                if (!dlg.FileName.ToLower().EndsWith((this.mTemplateFileType == TemplateFileType.Yg) ? ".glyhqdyg" : ((this.mQdFile.FileType == 1) ? ".glyhqdzc" : ".glyhqdsc")))
                 {
                     MessageBoxX.Warning("只能保存为.GLYHQDXM文件", null);
                 }
