@@ -84,10 +84,10 @@ namespace FileVerification.Fenreno
                 {
                     // The check looks at everything after the first dot, so "12.3456" has length 7
                     // and the dot at 4, giving 7 - 4 = 3 digits after the dot... plus the dot
-                    // itself, a difference of 4 or more means four or more decimals. A leading dot
+                    // itself, a difference of 5 or more means four or more decimals. A leading dot
                     // (index 0) is not checked, and this works on the text form of the cell, not
                     // on its numeric value.
-                    if (countValue.IndexOf('.') > 0 && (countValue.Length - countValue.IndexOf('.')) >= 4)  //数量值中,"."的位置>0, 且距第一个"."的位置>=4
+                    if (countValue.IndexOf('.') > 0 && (countValue.Length - countValue.IndexOf('.')) >= 5)  //数量值中,"."的位置>0, 且距第一个"."的位置>=5
                     {
                         workSheet.Rows[rowindex][sheetInfo.countIndex].FillColor = Color.Red;  //数量索引行背景颜色为红色
 
@@ -111,7 +111,7 @@ namespace FileVerification.Fenreno
 
                 if (!string.IsNullOrEmpty(djValue))  //单价值不为空
                 {
-                    if (djValue.IndexOf('.') > 0 && (djValue.Length - djValue.IndexOf('.')) >= 4)  //单价值中,"."的位置>0, 且距第一个"."的位置>=4
+                    if (djValue.IndexOf('.') > 0 && (djValue.Length - djValue.IndexOf('.')) >= 5)  //单价值中,"."的位置>0, 且距第一个"."的位置>=5
                     {
                         workSheet.Rows[rowindex][sheetInfo.djIndex].FillColor = Color.Red;  //单价索引行背景颜色为红色
 
@@ -133,7 +133,7 @@ namespace FileVerification.Fenreno
 
                 if (!string.IsNullOrEmpty(totalValue))  //合计值不为空
                 {
-                    if (totalValue.IndexOf('.') > 0 && (totalValue.Length - totalValue.IndexOf('.')) >= 4)  //合计值中,"."的位置>0, 且距第一个"."的位置>=4
+                    if (totalValue.IndexOf('.') > 0 && (totalValue.Length - totalValue.IndexOf('.')) >= 5)  //合计值中,"."的位置>0, 且距第一个"."的位置>=5
                     {
                         workSheet.Rows[rowindex][sheetInfo.hjIndex].FillColor = Color.Red;  //合计索引行背景颜色为红色
 
@@ -157,7 +157,7 @@ namespace FileVerification.Fenreno
                 // Rounding to two places means a total given to three decimals can never match, so
                 // such a row is always flagged. Example: 1.5 × 2.333 = 3.4995, which rounds to
                 // 3.50, and the row passes only if the total cell reads 3.5.
-                decimal total = Math.Round(f1 * f2, 2);  //计算总价，结果为四舍五入，保留2位小数位
+                decimal total = Math.Round(f1 * f2, 2, MidpointRounding.AwayFromZero);  //计算总价，结果为四舍五入，保留2位小数位
                 if (total != f3)  //不等于合计值,则表示错误
                 {
                     workSheet.Rows[rowindex][sheetInfo.hjIndex].FillColor = Color.Red;  //合计索引行背景红色
