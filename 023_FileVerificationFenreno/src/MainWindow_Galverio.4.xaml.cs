@@ -223,7 +223,7 @@ namespace FileVerification.Fenreno
                     AddData(doc, dataNode, headers + "(所在地区)", "被执行人", (sheet.Rows[rowindex][4] as CellRange).Value.ToString(), last);
                     AddData(doc, dataNode, headers + "(备注)", "执行案件执行标的额", (sheet.Rows[rowindex][5] as CellRange).Value.ToString(), last);
                     AddData(doc, dataNode, headers + "(已执行到位执行标的额（万元）)", "已执行到位万元", (sheet.Rows[rowindex][6] as CellRange).Value.ToString(), last);
-                    AddData(doc, dataNode, headers + "(结案日期)", "结案日期", (sheet.Rows[rowindex][7] as CellRange).Value.ToString(), last);
+                    AddData(doc, dataNode, headers + "(结案日期)", "到位执行标的额万元", (sheet.Rows[rowindex][7] as CellRange).Value.ToString(), last);
                     AddData(doc, dataNode, headers + "(执行法官)", "结案日期", (sheet.Rows[rowindex][8] as CellRange).Value.ToString(), last);
                     AddData(doc, dataNode, headers + "(执行未完毕原因)", "执行法官", (sheet.Rows[rowindex][9] as CellRange).Value.ToString(), last);
                     // When this check passes, the lookup column is not read and the entry is
