@@ -55,37 +55,37 @@ namespace FileVerification.Fenreno
 
             if (hasExtendedColumns)
             {   // 检查表头
-                // Replace(@"\n", "") removes the two-character text backslash-n, not a real line
-                // break. A header cell holding an actual newline therefore fails this match.
-                if (worksheet.Rows[rowindex][0].Value.ToString().Replace(@"\n", "") != "编号"
-                    || worksheet.Rows[rowindex][1].Value.ToString().Replace(@"\n", "") != "父类编号"
-                    || worksheet.Rows[rowindex][2].Value.ToString().Replace(@"\n", "") != "零部件名称"
-                    || worksheet.Rows[rowindex][3].Value.ToString().Replace(@"\n", "") != "层级"
-                    || worksheet.Rows[rowindex][4].Value.ToString().Replace(@"\n", "") != "编号编制依据"
-                    || worksheet.Rows[rowindex][5].Value.ToString().Replace(@"\n", "") != "编号顺序号"
-                    || worksheet.Rows[rowindex][6].Value.ToString().Replace(@"\n", "") != "CAD文件名"
-                    || worksheet.Rows[rowindex][7].Value.ToString().Replace(@"\n", "") != "投影"
-                    || worksheet.Rows[rowindex][8].Value.ToString().Replace(@"\n", "") != "数量"
-                    || worksheet.Rows[rowindex][9].Value.ToString().Replace(@"\n", "") != "重量(kg)"
-                    || worksheet.Rows[rowindex][10].Value.ToString().Replace(@"\n", "") != "备注"
-                    || worksheet.Rows[rowindex][11].Value.ToString().Replace(@"\n", "") != "位置信息")
+                // Both the two-character text backslash-n and a real line break are removed
+                // before the header text is matched.
+                if (worksheet.Rows[rowindex][0].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号"
+                    || worksheet.Rows[rowindex][1].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "父类编号"
+                    || worksheet.Rows[rowindex][2].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "零部件名称"
+                    || worksheet.Rows[rowindex][3].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "层级"
+                    || worksheet.Rows[rowindex][4].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号编制依据"
+                    || worksheet.Rows[rowindex][5].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号顺序号"
+                    || worksheet.Rows[rowindex][6].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "CAD文件名"
+                    || worksheet.Rows[rowindex][7].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "投影"
+                    || worksheet.Rows[rowindex][8].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "数量"
+                    || worksheet.Rows[rowindex][9].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "重量(kg)"
+                    || worksheet.Rows[rowindex][10].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "备注"
+                    || worksheet.Rows[rowindex][11].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "位置信息")
                 {
                     throw new Exception("Excel中的数据加载失败！" + lSheetName + "工作表中数据格式不正确,零件信息表需符合表中所列的各项信息,请检查相应信息是否完整或正确。");
                 }
             }
             else
             {  //编号	父类编号	零部件名称	层级	编号编制依据	编号顺序号	CAD文件名	投影	数量	重量(kg) 备注
-                if (worksheet.Rows[rowindex][0].Value.ToString().Replace(@"\n", "") != "编号"
-                    || worksheet.Rows[rowindex][1].Value.ToString().Replace(@"\n", "") != "父类编号"
-                    || worksheet.Rows[rowindex][2].Value.ToString().Replace(@"\n", "") != "零部件名称"
-                    || worksheet.Rows[rowindex][3].Value.ToString().Replace(@"\n", "") != "层级"
-                    || worksheet.Rows[rowindex][4].Value.ToString().Replace(@"\n", "") != "编号编制依据"
-                    || worksheet.Rows[rowindex][5].Value.ToString().Replace(@"\n", "") != "编号顺序号"
-                    || worksheet.Rows[rowindex][6].Value.ToString().Replace(@"\n", "") != "CAD文件名"
-                    || worksheet.Rows[rowindex][7].Value.ToString().Replace(@"\n", "") != "投影"
-                    || worksheet.Rows[rowindex][8].Value.ToString().Replace(@"\n", "") != "数量"
-                    || worksheet.Rows[rowindex][9].Value.ToString().Replace(@"\n", "") != "重量(kg)"
-                    || worksheet.Rows[rowindex][10].Value.ToString().Replace(@"\n", "") != "备注")
+                if (worksheet.Rows[rowindex][0].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号"
+                    || worksheet.Rows[rowindex][1].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "父类编号"
+                    || worksheet.Rows[rowindex][2].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "零部件名称"
+                    || worksheet.Rows[rowindex][3].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "层级"
+                    || worksheet.Rows[rowindex][4].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号编制依据"
+                    || worksheet.Rows[rowindex][5].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "编号顺序号"
+                    || worksheet.Rows[rowindex][6].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "CAD文件名"
+                    || worksheet.Rows[rowindex][7].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "投影"
+                    || worksheet.Rows[rowindex][8].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "数量"
+                    || worksheet.Rows[rowindex][9].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "重量(kg)"
+                    || worksheet.Rows[rowindex][10].Value.ToString().Replace(@"\n", "").Replace("\n", "") != "备注")
                 {
                     throw new Exception("Excel中的数据加载失败！" + lSheetName + "工作表中数据格式不正确,零件信息表需符合表中所列的各项信息,请检查相应信息是否完整或正确。");
                 }
