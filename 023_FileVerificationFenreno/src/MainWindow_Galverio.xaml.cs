@@ -192,11 +192,11 @@ namespace FileVerification.Fenreno
                     AppendCellElement(xmlDoc, node2Child1, "PAYDATE", "价款", sheet.Rows[rowindex][4].Value.ToString(), currentSheetInfo);
 
                     //判断是否合并单元格，是的话进入这一行。因为合并单元格后指向单元格第一列的坐标
-                    if (sheet.Rows[rowindex][3].RowCount > 0)
+                    if (sheet.Rows[rowindex][5].RowCount > 0)
                     {
-                        // The start row comes from mergedRowCount, which is measured on column 2,
-                        // while the condition above tests column 3.
-                        var srowindex = rowindex - mergedRowCount + 1;
+                        // The start row comes from the merged span measured on column 5, the same
+                        // column the condition above tests.
+                        var srowindex = rowindex - sheet.Rows[rowindex][5].RowCount + 1;
                         AppendCellElement(xmlDoc, node2Child1, "PAYSTATUS", "付款日期", sheet.Rows[srowindex][5].Value.ToString(), currentSheetInfo);
                     }
                     else
