@@ -27,7 +27,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
             // The getter never returns null: an unset or null amount reads as 0, so a bound column
             // shows 0 instead of blank.
             get { return _qdTotal_All.GetValueOrDefault(); }
-            set { _qdTotal_All = value;RaisePropertyChanged(() => QdTotal_All); }
+            set { _qdTotal_All = value;RaisePropertyChanged(() => QdTotal_All); RaisePropertyChanged(() => TbbjTotal); }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         [ZcbqdInfo("计日工合计金额（元）", "20200129093304", "QD120041,")]
         public decimal? JrgTotal {
             get { return _jrgTotal.GetValueOrDefault(); }
-            set { _jrgTotal = value;RaisePropertyChanged(() => JrgTotal); }
+            set { _jrgTotal = value;RaisePropertyChanged(() => JrgTotal); RaisePropertyChanged(() => TbbjTotal); }
         }
 
         public decimal? _zlTotal_LostJrgTotal;
@@ -67,7 +67,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         [ZcbqdInfo("暂列金额（不含计日工总额）金额（元）",  "20200129093305", "QD120042,")]
         public decimal? ZlTotal_LostJrgTotal {
             get { return _zlTotal_LostJrgTotal.GetValueOrDefault(); }
-            set { _zlTotal_LostJrgTotal = value;RaisePropertyChanged(() => ZlTotal_LostJrgTotal); }
+            set { _zlTotal_LostJrgTotal = value;RaisePropertyChanged(() => ZlTotal_LostJrgTotal); RaisePropertyChanged(() => TbbjTotal); }
         }
 
         public decimal? _sgfTotal;
@@ -85,7 +85,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         [ZcbqdInfo("勘察费", "20200129093307", "KcTotal,")]
         public decimal? KcTotal {
             get { return _kcTotal.GetValueOrDefault(); }
-            set { _kcTotal = value;RaisePropertyChanged(() => KcTotal); }
+            set { _kcTotal = value;RaisePropertyChanged(() => KcTotal); RaisePropertyChanged(() => KcSjTotal); RaisePropertyChanged(() => TbbjTotal); }
         }
         
         public decimal? _sjTotal;
@@ -94,7 +94,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         [ZcbqdInfo("设计费",  "20200129093308", "SjTotal,")]
         public decimal? SjTotal {
             get { return _sjTotal.GetValueOrDefault(); }
-            set { _sjTotal = value;RaisePropertyChanged(() => SjTotal); }
+            set { _sjTotal = value;RaisePropertyChanged(() => SjTotal); RaisePropertyChanged(() => KcSjTotal); RaisePropertyChanged(() => TbbjTotal); }
         }
 
         /// <summary>
@@ -104,8 +104,8 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         /// <summary>   勘察费加设计费 </summary>
         public decimal? KcSjTotal {
             // Never null, since both operands already read as 0 when unset. With KcTotal 1200 and
-            // SjTotal 800 this is 2000. No notification is raised when KcTotal or SjTotal changes,
-            // so a binding keeps the old sum until refreshed.
+            // SjTotal 800 this is 2000. A notification is raised when KcTotal or SjTotal changes,
+            // so a binding shows the new sum.
             get {  return (KcTotal + SjTotal).GetValueOrDefault(); }
         }
 
@@ -114,7 +114,7 @@ namespace FileVerification.Fenreno.Model.ZcbGclqd
         public decimal? TbbjTotal {
             // Sums survey plus design, the bill total, day-work and contingency. For example, 2000
             // + 100000 + 5000 + 3000 = 110000. SgfTotal and the estimate fields are not added.
-            // Like KcSjTotal, it raises no change event when its inputs change.
+            // Like KcSjTotal, a change event is raised when its inputs change through their setters.
             get {  return (KcSjTotal+QdTotal_All+JrgTotal+ZlTotal_LostJrgTotal).GetValueOrDefault(); }
         }
     }
