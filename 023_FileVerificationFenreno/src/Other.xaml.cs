@@ -64,10 +64,10 @@ namespace FileVerification.Fenreno
                 EqdFileType = _qdList.Where(_ => _.Id == currentQd?.Pid).Select(_ => _.EqdFileType).FirstOrDefault(),
 
             };
-            // The next code follows the highest sibling code. The sort is an ordinal string sort,
-            // not a numeric one. With no siblings, the code is derived from the clicked row's own
-            // code.
-            var maxCode = _qdList.Where(_ => _.Pid == currentQd?.Pid).OrderByDescending(_ => _.Code).Select(_ => _.Code).FirstOrDefault();
+            // The next code follows the highest sibling code. The sort ranks longer codes first and
+            // then sorts by string, so numeric codes compare by value. With no siblings, the code
+            // is derived from the clicked row's own code.
+            var maxCode = _qdList.Where(_ => _.Pid == currentQd?.Pid).OrderByDescending(_ => _.Code?.Length ?? 0).ThenByDescending(_ => _.Code).Select(_ => _.Code).FirstOrDefault();
             if (!string.IsNullOrEmpty(maxCode))
                 newDt.Code = Helper.GetNextCode(maxCode, false);
             else
@@ -99,7 +99,7 @@ namespace FileVerification.Fenreno
 
             };
             // Same code rule as for a sibling, but among the clicked row's children.
-            var maxCode = _qdList.Where(_ => _.Pid == datId).OrderByDescending(_ => _.Code).Select(_ => _.Code).FirstOrDefault();
+            var maxCode = _qdList.Where(_ => _.Pid == datId).OrderByDescending(_ => _.Code?.Length ?? 0).ThenByDescending(_ => _.Code).Select(_ => _.Code).FirstOrDefault();
             if (!string.IsNullOrEmpty(maxCode))
                 newDt.Code = Helper.GetNextCode(maxCode, false);
             else
@@ -173,7 +173,7 @@ namespace FileVerification.Fenreno
                         {
                             if (model.Price != null)
                             {
-                                model.Total = CalcHlp.Det2(model.Price.Value * model.ShortNum.Value);
+                                model.Total = CalcHlp.Det2(model.Price.Value * model.ShortNum.GetValueOrDefault());
                                 PeizhiPid(model);
                                 tlOther.RefreshData();
                             }
@@ -184,7 +184,7 @@ namespace FileVerification.Fenreno
                         {
                             if (model.ShortNum != null)
                             {
-                                model.Total = CalcHlp.Det2(model.Price.Value * model.ShortNum.Value);
+                                model.Total = CalcHlp.Det2(model.Price.GetValueOrDefault() * model.ShortNum.Value);
                                 PeizhiPid(model);
                                 tlOther.RefreshData();
                             }
