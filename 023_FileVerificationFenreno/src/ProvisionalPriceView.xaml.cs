@@ -57,9 +57,9 @@ namespace FileVerification.Fenreno
                 else
                 {
                     // The two root rows get fresh ids on every call and exist only in the grid
-                    // source, never in fileInfo.ZgjList. Loaded rows are re-parented to them
-                    // below, so each load overwrites the stored Pid of material and equipment
-                    // rows.
+                    // source, never in fileInfo.ZgjList. Loaded rows whose parent is not among the
+                    // loaded rows are re-parented to them below, so each load overwrites the
+                    // stored Pid of top-level material and equipment rows.
                     clfzgjRootId = Guid.NewGuid().ToString();
                     gczbzgjRootId = Guid.NewGuid().ToString();
 
@@ -69,6 +69,7 @@ namespace FileVerification.Fenreno
                     this.zgjTableSource.AddRange(zgjList);
                     zgjList.ForEach(o =>
                     {
+                        if (!zgjList.Any(x => x.Id == o.Pid))
                         switch (o.EqdFileType)
                         {
                             case Model.GlyhqdFileType.材料暂估价表:
@@ -310,7 +311,7 @@ namespace FileVerification.Fenreno
                     // Total is recomputed only when both Number and Price are present. It is
                     // rounded by Det2, and for professional-project rows Money is kept equal to
                     // Total.
-                    if (detailInfo.Price.HasValue)
+                    if (detailInfo.Price.HasValue && detailInfo.Number.HasValue)
                     {
                         detailInfo.Total = FileVerification.Common.CalcHlp.Det2(detailInfo.Price.Value * (decimal)detailInfo.Number.Value);
                         if (detailInfo.EqdFileType == Model.GlyhqdFileType.专业工程暂估价表)
@@ -322,7 +323,7 @@ namespace FileVerification.Fenreno
                     }
                     break;
                 case "Price":
-                    if (detailInfo.Number.HasValue)
+                    if (detailInfo.Number.HasValue && detailInfo.Price.HasValue)
                     {
                         detailInfo.Total = FileVerification.Common.CalcHlp.Det2(detailInfo.Price.Value * (decimal)detailInfo.Number.Value);
                         if (detailInfo.EqdFileType == Model.GlyhqdFileType.专业工程暂估价表)
@@ -374,7 +375,7 @@ namespace FileVerification.Fenreno
                 // example, Total 100 and Number 3 give Price 33.33 and then Total 99.99.
                 if (num != 0)
                 {
-                    parentInfo.Price = CalcHlp.Det2((decimal)parentInfo.Total / (decimal)parentInfo.Number);
+                    parentInfo.Price = CalcHlp.Det2(totalTemp / (decimal)num);
                     parentInfo.Total = CalcHlp.Det2((decimal)parentInfo.Price * num);
                 }
                 else
