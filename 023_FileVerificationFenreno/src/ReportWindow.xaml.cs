@@ -448,7 +448,7 @@ namespace FileVerification.Fenreno
                             cell.OriginalValue = !isZb ? item.Price?.ToString() : "";
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
-                        case "合价":
+                        case "合价(元)":
                             cell.OriginalValue = !isZb ? item.Total?.ToString() : "";
                             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalRight;
                             break;
@@ -475,8 +475,8 @@ namespace FileVerification.Fenreno
             // When isZb is true, the footer only has its prefix and the dictionary is not read.
             cell.OriginalValue =
                 $"工程完整-{markName}汇总表尾-" +
-                (isZb ? "" : dic[
-                    $"{(IsV19 ? "合计-" : "合计&")}{markName.First().ToString()}"]);
+                (isZb ? "" : dic.TryGetValue(
+                    $"{(IsV19 ? "合计-" : "合计&")}{markName.First().ToString()}", out var footerTotal) ? footerTotal : "");
             cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
             row.Cells.Add(cell);
 
