@@ -66,7 +66,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
         {
             var dialog = new System.Windows.Forms.SaveFileDialog
             {
-                Filter = "|*.zjzb"
+                Filter = "|*.zcbgl"
             };
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -93,9 +93,20 @@ namespace FileVerification.Fenreno.ZcbGclqd
             {
                 if (dialog.FileName.ToLower().EndsWith(".zjsb"))
                 {
-                    // XElement.Load throws if the file is not well-formed XML, and nothing here
-                    // catches it.
-                    XElement rootElement = XElement.Load(dialog.FileName);
+                    // XElement.Load throws if the file is not well-formed XML; such a file is
+                    // rejected with a warning.
+                    XElement rootElement;
+                    try
+                    {
+                        rootElement = XElement.Load(dialog.FileName);
+                    }
+                    catch (Exception)
+                    {
+                        FileVerification.WPFBase.UserControls.MessageBoxX.Warning("来源工程文件格式不正确！");
+                        txtSourceFile.Text = "";
+                        _importXmlPath = null;
+                        return;
+                    }
                     string typeName = XmlHelper.GetXmlAttributeValue(rootElement, "ftype");
                     // With a template other than BwZsGclqd, ftype must be BwGcl or ZsGcl. With
                     // BwZsGclqd, any ftype passes.
@@ -103,6 +114,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                     { 
                         FileVerification.WPFBase.UserControls.MessageBoxX.Warning("只允许选择土建、保温和装饰的工程工程量文件！");
                         txtSourceFile.Text = "";
+                        _importXmlPath = null;
                         return;
                     }
                     // This is set only after the type check passes, so the path always refers to a
@@ -113,6 +125,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 else if (!dialog.FileName.ToLower().EndsWith(".zip"))
                 {
                     txtSourceFile.Text = "";
+                    _importXmlPath = null;
                     FileVerification.WPFBase.UserControls.MessageBoxX.Warning("来源工程文件为工程量清单管理软件工程，只允许选择龙源PMS或海创工程量软件导出的土建、保温和装饰工程量文件！");
                 }
             }
