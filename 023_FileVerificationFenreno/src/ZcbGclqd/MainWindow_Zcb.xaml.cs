@@ -364,6 +364,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
         [MethodImpl(MethodImplOptions.NoInlining)]
         void Window_Closing(object o, CancelEventArgs p)
         {
+            this.SetFocus();
             if (this.fileData != null && this.fileData.IsNeedSave)
             {
                 MsgBoxResult result = MessageBox.YesNoCancel("当前文件已更新，是否保存？", null);
