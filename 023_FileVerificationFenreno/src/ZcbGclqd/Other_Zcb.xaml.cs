@@ -129,6 +129,17 @@ namespace FileVerification.Fenreno.ZcbGclqd
             }
         }
 
+        private List<ZcbqdProjectTable> GetDescendants(string pid)
+        {
+            var result = new List<ZcbqdProjectTable>();
+            foreach (var child in this.otherList.Where(x => x.Pid == pid).ToArray())
+            {
+                result.Add(child);
+                result.AddRange(GetDescendants(child.Id));
+            }
+            return result;
+        }
+
         private void DelButton_Click(object sender, RoutedEventArgs e)
         {
             if (FileVerification.WPFBase.UserControls.MessageBoxX.YesNo("删除当前行吗？") == MsgBoxResult.Yes)
@@ -141,7 +152,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                     return;
                 }
                 //遍历删除所有子节点
-                foreach (var item in this.otherList.Where(x => x.Pid == currentId).ToArray())
+                foreach (var item in GetDescendants(currentId).ToArray())
                 {
                     otherList.Remove(item);
                 }
