@@ -1114,8 +1114,8 @@ namespace FileVerification.Fenreno.ZcbGclqd
         {
             analysisList.Remove(o);
             currentAnalysisList.Remove(o);
-            DeleteQdDjfxRgByFxid(o.Fxid);
-            DeleteQdDjfxZcByFxid(o.Fxid);
+            DeleteQdDjfxRgByFxid(o.Id);
+            DeleteQdDjfxZcByFxid(o.Id);
         }
         private void DeleteQdLinkData(string id)
         {
