@@ -85,10 +85,11 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 using (System.IO.FileStream fs = new System.IO.FileStream(path,
                     System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite))
                 {
-                    // The copied .docx is loaded in the control's internal format and later saved
-                    // back to the same path in that format. Only "Save as Word" converts it to
+                    // The copied .docx is loaded as WordprocessingML (or, with no template, the
+                    // earlier working copy in the control's internal format) and later saved back
+                    // to the same path in the internal format. Only "Save as Word" converts it to
                     // WordprocessingML.
-                    textControl.Load(fs, TXTextControl.StreamType.InternalUnicodeFormat);
+                    textControl.Load(fs, System.IO.File.Exists(filePath) ? TXTextControl.StreamType.WordprocessingML : TXTextControl.StreamType.InternalUnicodeFormat);
                     fs.Close();
                 }
 
