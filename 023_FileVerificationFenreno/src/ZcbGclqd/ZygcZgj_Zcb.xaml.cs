@@ -50,13 +50,13 @@ namespace FileVerification.Fenreno.ZcbGclqd
             if (EQdFileInfo.FileType != ZcbQdFileType.智能建造投标工程量 || thisData.Count > 0)
             {
                 nTopId = Guid.NewGuid().ToString();
-                // The top row gets a fresh Guid on every load, so loaded rows are re-parented to
-                // it below and never keep a stored parent id.
+                // The top row gets a fresh Guid on every load, so loaded rows whose parent is not
+                // another loaded row are re-parented to it below.
                 zgjList.Add(new ZcbqdProjectTable() { Id = nTopId.ToString(), ColumnName = "专业工程暂估价表", IsTopNode = true, EqdFileType = ZcbqdFileType.价格清单三专业工程暂估价表 });
                 zgjList.AddRange(thisData);
                 thisData.ForEach(x =>
                 {
-                    if (x.EqdFileType == ZcbqdFileType.价格清单三专业工程暂估价表)
+                    if (x.EqdFileType == ZcbqdFileType.价格清单三专业工程暂估价表 && !thisData.Any(p => p.Id == x.Pid))
                     {
                         x.Pid = nTopId;
                     }
@@ -202,15 +202,15 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 var currentzgj = EQdFileInfo.ZgjList.FirstOrDefault(x => x.Id == currentId);
                 if (currentzgj == null)
                     return;
-                // Only rows whose Pid equals currentId are removed here, together with the row
+                // Every row below currentId, at any depth, is removed here, together with the row
                 // itself.
-                foreach (var item in EQdFileInfo.ZgjList.Where(x => x.Pid == currentId).ToArray())
+                foreach (var item in GetDescendants(currentId, EQdFileInfo.ZgjList))
                 {
                     EQdFileInfo.ZgjList.Remove(item);
                 }
                 EQdFileInfo.ZgjList.Remove(currentzgj);
 
-                foreach (var item in zgjList.Where(x => x.Pid == currentId).ToArray())
+                foreach (var item in GetDescendants(currentId, zgjList))
                 {
                     zgjList.Remove(item);
                 }
@@ -221,6 +221,16 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 DataGrid.RefreshData();
             }
 
+        }
+        private List<ZcbqdProjectTable> GetDescendants(string id, List<ZcbqdProjectTable> list)
+        {
+            var result = new List<ZcbqdProjectTable>();
+            foreach (var child in list.Where(x => x.Pid == id).ToArray())
+            {
+                result.Add(child);
+                result.AddRange(GetDescendants(child.Id, list));
+            }
+            return result;
         }
         //专业工程暂估价表滚动事件
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
