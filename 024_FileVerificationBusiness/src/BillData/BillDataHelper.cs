@@ -137,7 +137,7 @@ namespace FileVerification.Business.BillData
                     {
                         //规定责任主体及规划实现部门
                         var attributestr = item.Attribute("zOrder").Value;
-                        allstr1 += "<td><accessDepartmentCode >" + attributestr + "</accessDepartmentCode>"  + sdsf + "</datas>" + "<accessDepartmentCode >" + attributestr + "</accessDepartmentCode>";
+                        allstr1 += "<td><accessDepartmentCode >" + attributestr + "</accessDepartmentCode>"  + sdsf + "</td>" + "<accessDepartmentCode >" + attributestr + "</accessDepartmentCode>";
                     }
                 }
                
