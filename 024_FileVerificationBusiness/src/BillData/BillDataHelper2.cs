@@ -234,13 +234,13 @@ namespace FileVerification.Business.BillData
                     {
                         xmlpath = nodetreetext.Split('_')[1];
                         var xmlpath2 = nodetreetext.Split('_')[2];
-                        return xmldoc.XPathSelectElement(@"/propertyDefinitionList/wFBSTable[" + xmlpath + "]").XPathSelectElement(@"/wFBSTable").ToString();
+                        return xmldoc.XPathSelectElement(@"wFBSTable[" + xmlpath + "]").XPathSelectElement(@"wFBSTable").ToString();
                     }
 
                     xmlpath = nodetreetext.Split('_')[1];
                     // XPath positions are one-based, while the index in the overload above is
                     // zero-based.
-                    var xelement = xmldoc.XPathSelectElement(@"/propertyDefinitionList/wFBSTable[" + xmlpath + "]");
+                    var xelement = xmldoc.XPathSelectElement(@"wFBSTable[" + xmlpath + "]");
                     if (string.IsNullOrEmpty(uncode))
                     {
                         return xelement.Parent.Element(sncode).ToString();
@@ -253,11 +253,11 @@ namespace FileVerification.Business.BillData
                     {
                         xmlpath = nodetreetext.Split('_')[1];
                         var xmlpath2 = nodetreetext.Split('_')[2];
-                        return xmldoc.XPathSelectElement(@"/propertyDefinitionList/wFBSTable[" + xmlpath + "]").XPathSelectElement(@"/wFBSTable[" + xmlpath2 + "]").XPathSelectElement(@"/wFBSTable").ToString();
+                        return xmldoc.XPathSelectElement(@"wFBSTable[" + xmlpath + "]").XPathSelectElement(@"wFBSTable[" + xmlpath2 + "]").XPathSelectElement(@"wFBSTable").ToString();
                     }
                     xmlpath = nodetreetext.Split('_')[1];
                     var xmlpath2s = nodetreetext.Split('_')[2];
-                    var xelement = xmldoc.XPathSelectElement(@"/propertyDefinitionList/wFBSTable[" + xmlpath + "]").XPathSelectElement(@"/wFBSTable[" + xmlpath2s + "]");
+                    var xelement = xmldoc.XPathSelectElement(@"wFBSTable[" + xmlpath + "]").XPathSelectElement(@"wFBSTable[" + xmlpath2s + "]");
                     if (string.IsNullOrEmpty(uncode))
                     {
                         return xelement.Parent.Element(sncode).ToString();
@@ -766,6 +766,7 @@ namespace FileVerification.Business.BillData
             string sCurEleName = "";
             string sChildEleName = "";
             string sNode = "";
+            bool bSkipRead = false;
 
             StreamReader sr = new StreamReader(srcName, Encoding.GetEncoding("utf-8"));
             // The main output is built by backslash concatenation, so this path form assumes
@@ -782,8 +783,9 @@ namespace FileVerification.Business.BillData
 
                 //主Xml
                 reader.ResetState();
-                while (reader.Read())
+                while ((bSkipRead && !reader.EOF) || reader.Read())
                 {
+                    bSkipRead = false;
                     if (reader.NodeType == XmlNodeType.Element)
                     {
                         sCurEleName = reader.LocalName;
@@ -826,9 +828,10 @@ namespace FileVerification.Business.BillData
                     {
                         // ReadOuterXml consumes the whole subtree and leaves the reader on the
                         // node after it. That node is not seen by the earlier checks in this pass.
-                        // The outer loop's next Read then moves past it, so a sibling that follows
-                        // directly may be skipped.
+                        // The outer loop then handles that node without a further Read, so a
+                        // sibling that follows directly is still processed.
                         sNode = reader.ReadOuterXml();
+                        bSkipRead = true;
                         XmlTextReader reader2 = new XmlTextReader(sNode, XmlNodeType.Document, null);
                         // This is reset per fragment so an element name from the previous fragment
                         // cannot drive the checks below.
