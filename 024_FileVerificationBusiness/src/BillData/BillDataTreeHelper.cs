@@ -97,9 +97,8 @@ namespace FileVerification.Business.BillData
                 return xml.OuterXml;
             }
 
-            // Because the second argument starts with a backslash, Path.Combine treats it as
-            // rooted and discards subpath.
-            XElement hbqdtemplate = XElement.Load(Path.Combine(subpath, "\\temp\\fileContent.bin"));
+            // The second argument is relative, so Path.Combine keeps subpath as its base.
+            XElement hbqdtemplate = XElement.Load(Path.Combine(subpath, "temp\\fileContent.bin"));
             if (nodetreetext.Contains("清单项目"))
             {
                 // This selects every Tr row that has an Item child which is the last Item among
@@ -111,9 +110,10 @@ namespace FileVerification.Business.BillData
             else
             {
                 // This matches the first element, in document order, whose full string value
-                // contains the text, so an outer element whose descendants hold the text can match
-                // before the inner one.
-                XElement xElement = hbqdtemplate.XPathSelectElement("//*[contains(string()," + ToXPathLiteral(nodetreetext) + ")]");
+                // contains the text while no child element's value does, so the innermost holder
+                // is chosen rather than an outer one.
+                string literal = ToXPathLiteral(nodetreetext);
+                XElement xElement = hbqdtemplate.XPathSelectElement("//*[contains(string()," + literal + ") and not(*[contains(string()," + literal + ")])]");
                 if (xElement != null)
                 {
                     // The parent of the match is returned so the caller receives the whole
@@ -239,13 +239,15 @@ namespace FileVerification.Business.BillData
                     //带名空间
                     if (srcReader.IsEmptyElement)
                     {
-                        // For an empty element the reader's value is an empty string, so an empty
-                        // element is written; its attributes are not copied on this branch.
-                        dstWriter.WriteElementString(
+                        // For an empty element an element with no content is written, and its
+                        // attributes are copied before it is closed.
+                        dstWriter.WriteStartElement(
+                            srcReader.Prefix,
                             ConvertElement(srcReader.LocalName),
-                            srcReader.NamespaceURI,
-                            srcReader.Value
+                            srcReader.NamespaceURI
                         );
+                        dstWriter.WriteAttributes(srcReader, true);
+                        dstWriter.WriteEndElement();
                     }
                     else
                     {
