@@ -84,9 +84,9 @@ namespace FileVerification.Business.BillData {
                 foreach (var item in xmlElementList)
                 {
                     var valuestr = "";
-                    foreach (var items in item.XPathSelectElements("//量测数据/数据/行").ToList())
+                    foreach (var items in item.XPathSelectElements(".//量测数据/数据/行").ToList())
                     {
-                        if (items.XPathSelectElements("//量测.序号").Any(x => x.LastAttribute.Value == "序号" && x.Value == Xh))
+                        if (items.XPathSelectElements(".//量测.序号").Any(x => x.LastAttribute.Value == "序号" && x.Value == Xh))
                         {
                             valuestr += items.ToString();
                         }
@@ -196,8 +196,10 @@ namespace FileVerification.Business.BillData {
 
 				// 读取第一个XML
 				srcReader.ResetState();
-				while (srcReader.Read())
+				bool advanced = false;
+				while (advanced || srcReader.Read())
 				{
+					advanced = false;
 					// 寻找元素
 					if (srcReader.NodeType == XmlNodeType.Element)
 					{
@@ -243,11 +245,14 @@ namespace FileVerification.Business.BillData {
 					if (((srcReader.NodeType == XmlNodeType.Element) && (element == "单据")) || ((srcReader.NodeType == XmlNodeType.Element) && (element == "量测数据")))
 					{
 						qdxm = srcReader.ReadOuterXml();
+						advanced = true;
 
 						XmlTextReader srcReaderTemp = new XmlTextReader(qdxm, XmlNodeType.Document, null);
 						nodeType = "";
-						while (srcReaderTemp.Read())
+						bool tempAdvanced = false;
+						while (tempAdvanced || srcReaderTemp.Read())
 						{
+							tempAdvanced = false;
 							if (srcReaderTemp.NodeType == XmlNodeType.Element)
 							{
 								nodeType = srcReaderTemp.LocalName;
@@ -263,6 +268,7 @@ namespace FileVerification.Business.BillData {
 							{
 								// 跳出
 								srcReaderTemp.ReadOuterXml();
+								tempAdvanced = true;
 							}
 							else
 							{
@@ -306,7 +312,16 @@ namespace FileVerification.Business.BillData {
 				case XmlNodeType.Element:
 					if (srcReader.IsEmptyElement)
 					{
-						dstWriter.WriteElementString(ConvertElement(srcReader.LocalName), srcReader.NamespaceURI, srcReader.Value);
+						string emptyNs = srcReader.NamespaceURI;
+						dstWriter.WriteStartElement(srcReader.Prefix, ConvertElement(srcReader.LocalName), emptyNs);
+						for (int i = 0; i < srcReader.AttributeCount; i++)
+						{
+							srcReader.MoveToAttribute(i);
+							if (!((emptyNs != "") && (emptyNs == srcReader.Value)))
+								dstWriter.WriteAttributeString(srcReader.Name, srcReader.Value);
+						}
+						srcReader.MoveToElement();
+						dstWriter.WriteEndElement();
 					}
 					else
 					{
