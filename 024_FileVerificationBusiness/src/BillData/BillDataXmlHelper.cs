@@ -277,12 +277,12 @@ namespace FileVerification.Business.BillData
                 {
                     var index1 = nodetreetext.Split('_')[1];
                     var index2 = nodetreetext.Split('_')[2];
-                    return xmlElement.XPathSelectElement("差异信息集_行" + index1 + "/").XPathSelectElement("金属材料明细信息集").ToString();
+                    return xmlElement.XPathSelectElement("差异信息集_行" + index1).XPathSelectElement("金属材料明细信息集").ToString();
                 }
                 var index = nodetreetext.Split('_')[1];
                 // The row is found by XPath built from the row name and the index text, and its
                 // parent is then searched for nodename.
-                var currentxmlelement = xmlElement.XPathSelectElement("差异信息集_行" + index + "/");
+                var currentxmlelement = xmlElement.XPathSelectElement("差异信息集_行" + index);
                 if (string.IsNullOrEmpty(son))
                 {
                     return currentxmlelement.Parent.Element(nodename).ToString();
@@ -298,11 +298,11 @@ namespace FileVerification.Business.BillData
                 {
                     var index1 = nodetreetext.Split('_')[1];
                     var index2 = nodetreetext.Split('_')[2];
-                    return xmlElement.XPathSelectElement("差异信息集_行" + index1 + "/").XPathSelectElement("Body_" + index2 + "/").XPathSelectElement("金属材料明细信息集").ToString();
+                    return xmlElement.XPathSelectElement("差异信息集_行" + index1).XPathSelectElement("Body_" + index2).XPathSelectElement("金属材料明细信息集").ToString();
                 }
                 var index3 = nodetreetext.Split('_')[1];
                 var index4 = nodetreetext.Split('_')[2];
-                var currentxmlelement1 = xmlElement.XPathSelectElement("差异信息集_行" + index3 + "/").XPathSelectElement("Body_" + index4 + "/");
+                var currentxmlelement1 = xmlElement.XPathSelectElement("差异信息集_行" + index3).XPathSelectElement("Body_" + index4);
                 if (string.IsNullOrEmpty(son))
                 {
                     return currentxmlelement1.Parent.Element(nodename).ToString();
@@ -608,7 +608,7 @@ namespace FileVerification.Business.BillData
                 if (HASPARENT) 
                 {
                     xmldoc.LoadXml(dwgcxn.ToString());
-                    if (xmldoc.SelectSingleNode("datatablerow/单文件") != null)
+                    if (xmldoc.SelectSingleNode("差异信息集_行/单文件") != null)
                     {
                         var dw = new treexml()
                         {
@@ -686,7 +686,7 @@ namespace FileVerification.Business.BillData
                     {
                          
                         xmldoc.LoadXml(jxgcxn.ToString());
-                        if (xmldoc.SelectSingleNode("datatablerow/金属材料明细信息集") != null)
+                        if (xmldoc.SelectSingleNode("Body_/金属材料明细信息集") != null)
                         {
                             var jscl = new treexml()
                             {
@@ -751,7 +751,7 @@ namespace FileVerification.Business.BillData
         public void AddDjcs(List<treexml> treexmls, treexml dqcs, XElement xmlElement, string path, string text)
         {
             // Each measure row becomes a leaf whose path is the prefix, then "_", then its 专业编码,
-            // then ".xml".
+            // then "措施项目费.xml", the name FileSplit writes it under.
             foreach (var dwg in xmlElement.Element(text).Element("单位工程分部分项清单_行").Elements("措施项目清单_行"))
             {
                 treexmls.Add(new treexml()
@@ -759,7 +759,7 @@ namespace FileVerification.Business.BillData
                     nodetxt = dwg.Element("分部分项清单项目名称").Value,
                     text = "措施项目清单_行",
                     parenttext = dqcs.text,
-                    path = path + "_" + dwg.Element("专业编码").Value + ".xml"
+                    path = path + "_" + dwg.Element("专业编码").Value + "措施项目费.xml"
                 });
             }
         }
@@ -803,9 +803,11 @@ namespace FileVerification.Business.BillData
                 dstXmlWriter.IndentChar = (char)' ';
 
                 reader.ResetState();
+                bool t_atNext = false;
 
-                while (reader.Read())
+                while (t_atNext || reader.Read())
                 {
+                    t_atNext = false;
                   
                     //区分Element的不同节点名称
                     if (reader.NodeType == XmlNodeType.Element)
@@ -849,6 +851,7 @@ namespace FileVerification.Business.BillData
                     if ((reader.NodeType == XmlNodeType.Element && t_tag == "分部分项清单_行") || (reader.NodeType == XmlNodeType.Element && t_tag == "措施项目清单_行"))
                     {
                         t_Node = reader.ReadOuterXml();
+                        t_atNext = !reader.EOF;
                         // Create a document from that node  
                         XmlDocument oNewDoc = new XmlDocument();
 
@@ -1009,7 +1012,7 @@ namespace FileVerification.Business.BillData
             if (!File.Exists(dstPath + @"\" + fName))
                 return "";
 
-            StreamReader sr = new StreamReader(dstPath + @"\" + fName, Encoding.GetEncoding("UTF-8"));
+            StreamReader sr = new StreamReader(dstPath + @"\" + fName, Encoding.GetEncoding("gb2312"));
             try
             {
 

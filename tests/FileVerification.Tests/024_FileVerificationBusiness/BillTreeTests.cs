@@ -33,11 +33,11 @@ namespace FileVerification.Tests.Business
             Assert.Equal("一号楼", section.text);
             var sectionLeaf = section.nodes.Single(n => n.nodevalue == "单位工程分部分项清单A").nodes.Single();
             Assert.Equal("脚手架", sectionLeaf.text);
-            Assert.Equal("A__02.xml", sectionLeaf.path);
+            Assert.Equal("A__02措施项目费.xml", sectionLeaf.path);
             Assert.Null(sectionLeaf.nodes);
 
             var leaves = helper.GetLeafnodes(root);
-            Assert.Contains(leaves, l => l.nodetxt == "安全文明施工" && l.path == "__01.xml");
+            Assert.Contains(leaves, l => l.nodetxt == "安全文明施工" && l.path == "__01措施项目费.xml");
             Assert.Contains(leaves, l => l.nodetxt == "脚手架");
         }
 
