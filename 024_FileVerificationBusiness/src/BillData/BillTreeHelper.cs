@@ -37,7 +37,7 @@ namespace FileVerification.Business.BillData
             // chapterTwo only exists after FileSplit.
             string srcName = Reflection.GetXmlPath();
             string dstPath = Reflection.GetQdDirPath();
-            FileSplit(srcName, dstPath);
+            FileSplit(srcName, dstPath + @"\chapterTwo");
             string path = Reflection.GetQdDirPath()+@"\chapterTwo\tyqd.xml";
             LoadBillTreeFromFile(path);
         }
@@ -210,7 +210,7 @@ namespace FileVerification.Business.BillData
                 // The second and third "_" parts give the GDZYJS position and the unit position
                 // within it, both zero-based.
                 int index = Convert.ToInt32(treexml.text.Split('_')[1]); var indexdanyuan = Convert.ToInt32(treexml.text.Split('_')[2]);
-                var danyuanjsgl = xml.Elements("GDZYJS").ToList()[index].Elements("").ToList()[indexdanyuan];
+                var danyuanjsgl = xml.Elements("GDZYJS").ToList()[index].Elements("DYSYJS").ToList()[indexdanyuan];
                 if (string.IsNullOrEmpty(nodeChildval))
                 {
                     return danyuanjsgl.Element(nodeval).ToString();
@@ -260,7 +260,7 @@ namespace FileVerification.Business.BillData
 
                 if (nodetreetext.Contains("SGZZDW"))
                 {
-                    return doc.SelectSingleNode("SGZDZYS").OuterXml.ToString();
+                    return doc.SelectSingleNode("SGZZDW/SGZDZYS").OuterXml.ToString();
                 }
                 else
                 {
@@ -925,6 +925,19 @@ namespace FileVerification.Business.BillData
             return fullPath;
         }
 
+        private static string ToXPathLiteral(string value)
+        {
+            if (!value.Contains("'"))
+            {
+                return "'" + value + "'";
+            }
+            if (!value.Contains("\""))
+            {
+                return "\"" + value + "\"";
+            }
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+        }
+
         /// <summary>
         /// 清单指标转换
         /// </summary>
@@ -989,7 +1002,7 @@ namespace FileVerification.Business.BillData
                 // The chosen element's content is rewrapped under LDXXCX so the template sees one
                 // fixed root name for all three forms.
                 xmldoc.LoadXml("<LDXXCX>" + navigatorsf.InnerXml + "</LDXXCX>");
-                XmlNode node = xmldoc.SelectSingleNode("LDXXCX/SGGC");
+                XmlNode node = xmldoc.SelectSingleNode("LDXXCX/*/SGGC");
                 XmlNode retnode = null;
                 // Each pass takes the first remaining SGGC, removes it from its parent and inserts
                 // it right after the previously moved node, or after the old parent for the first
@@ -1006,9 +1019,9 @@ namespace FileVerification.Business.BillData
                     }
                     grandpa.InsertAfter(node, retnode);
                     retnode = node;
-                    node = xmldoc.SelectSingleNode("LDXXCX/SGGC");
+                    node = xmldoc.SelectSingleNode("LDXXCX/*/SGGC");
                 }
-                node = xmldoc.SelectSingleNode("LDXXCX/ZJDJF");
+                node = xmldoc.SelectSingleNode("LDXXCX/*/ZJDJF");
                 retnode = null;
                 while (node != null)
                 {
@@ -1025,7 +1038,7 @@ namespace FileVerification.Business.BillData
                     nodene.InnerXml = node.InnerXml;
                     grandpa.InsertAfter(nodene, retnode);
                     retnode = nodene;
-                    node = xmldoc.SelectSingleNode("LDXXCX/ZJDJF");
+                    node = xmldoc.SelectSingleNode("LDXXCX/*/ZJDJF");
                 }
                 navigatorsf = xmldoc.CreateNavigator();
                 using (StringWriter w = new StringWriter())
@@ -1321,7 +1334,7 @@ namespace FileVerification.Business.BillData
             var qdxmlpath = Encoding.UTF8.GetString(Convert.FromBase64String(qdPath));
             var dstPath = System.IO.Path.Combine(projectTempPath, System.IO.Path.GetDirectoryName(qdxmlpath), System.IO.Path.GetFileNameWithoutExtension(qdxmlpath), "chapterTwo");
             // qdbj on the export root decides below which helper reads item files; if the
-            // attribute is missing its Value is read from null.
+            // attribute is missing this class reads them.
             XAttribute qdbjXml = XDocument.Load(qdxmlpath).Root?.Attribute("qdbj");
             foreach (var item in tree)
             {
@@ -1342,7 +1355,7 @@ namespace FileVerification.Business.BillData
                         doc.LoadXml(str);
 
                         //搜索节点内容包含关键词的节点
-                        searchrsnodes = doc.SelectNodes("JSD/MX/SJ/*[contains(text(), '" + keyWord + "')]");
+                        searchrsnodes = doc.SelectNodes("JSD/MX/SJ/*[contains(text(), " + ToXPathLiteral(keyWord) + ")]");
                         if (searchrsnodes.Count > 0)
                         {
                             var grsum = 0;
@@ -1353,7 +1366,7 @@ namespace FileVerification.Business.BillData
                                 // adds 2.
                                 if (!node.OfType<XmlNode>().Any(x => x.NodeType != XmlNodeType.Text))
                                 {
-                                    grsum += Regex.Matches(node.InnerText, keyWord).Count;
+                                    grsum += Regex.Matches(node.InnerText, Regex.Escape(keyWord)).Count;
                                 }
                             }
                             // searchpath joins each key and count with a full-width colon, and
@@ -1451,7 +1464,7 @@ namespace FileVerification.Business.BillData
                             {
                                 // Exports with qdbj "32" or "319" read item files through
                                 // BillDataXmlHelper, others through this class.
-                                if (qdbjXml.Value == "32" || qdbjXml.Value == "319")
+                                if (qdbjXml?.Value == "32" || qdbjXml?.Value == "319")
                                 {
                                     var res = new BillDataXmlHelper();
                                     var qdmx1 = res.GetLeafnodecontent(dstPath, treeNode.path, "");
@@ -1478,7 +1491,7 @@ namespace FileVerification.Business.BillData
                                         {
                                             var result = new XmlDocument();
                                             result.LoadXml("<msdoc>" + xPath.InnerXml + "</msdoc>");
-                                            XmlNodeList  gsfxs = result.SelectNodes("/gcl/ms/jsxmgs/gs[contains(text(), '" + keyWord + "')]");
+                                            XmlNodeList  gsfxs = result.SelectNodes("/msdoc/ms/jsxmgs/gs[contains(text(), '" + keyWord + "')]");
                                             int jsgsNum=0;
                                             foreach (XmlNode gsfx in gsfxs)
                                             {
@@ -1635,7 +1648,7 @@ namespace FileVerification.Business.BillData
                                     {
                                         xmldoc = new XmlDocument();
                                         xmldoc.LoadXml("<LDXXCX>" + csItem.InnerXml + "</LDXXCX>");
-                                        XmlNodeList gsfxs = xmldoc.SelectNodes("/gcl/ms/jsxmgs/gs[contains(text(), '" + keyWord + "')]");
+                                        XmlNodeList gsfxs = xmldoc.SelectNodes("/LDXXCX/ms/jsxmgs/gs[contains(text(), '" + keyWord + "')]");
                                         int csNum = 0;
                                         foreach (XmlNode gsfx in gsfxs)
                                         {
@@ -1822,7 +1835,7 @@ namespace FileVerification.Business.BillData
                     // before its descendants in searchFileList.
                     if (treeNode.nodes != null && treeNode.nodes.Count >0)
                 {
-                    GetSearchFile(searchFileList, dstPath, qdPath, treeNode.nodes, keyWord);
+                    GetSearchFile(searchFileList, projectTempPath, qdPath, treeNode.nodes, keyWord, projectName);
                 }
             }
 
