@@ -30,8 +30,8 @@ namespace FileVerification.Business.BillData
                 case "jpg":
                 case "bmp":
                 case "png":
-                // Only the listed spellings are matched, so "jpeg" and "gif" fall through to 0.
-                case "jpge":
+                // Only the listed spellings are matched, so "gif" falls through to 0.
+                case "jpeg":
                 case "dds":
                     return 4;
                 default:
