@@ -144,8 +144,8 @@ namespace FileVerification.Business.CustomTemplate
             ret.FieldList.ResetList(GetFields(xmlElement));
             ret.SelectInfos.ResetList(GetTemplateFileSelects(xmlElement));
             ret.TableList.ResetList(GetTables(xmlElement));
-            // Unlike the overload below, this overload does not fill AttachFileTypeList.
-            ret.TableList.ResetList(GetTables(xmlElement));
+            // Like the overload below, this overload also fills AttachFileTypeList.
+            ret.AttachFileTypeList.ResetList(GetAttachFileType(xmlElement));
             // WaterMark and TemplateShowName are root attributes of bill_config.xml.
             ret.WaterMark = XmlHelper.GetXmlAttributeValue(xmlElement, "WaterMark");
             return ret;
@@ -168,7 +168,7 @@ namespace FileVerification.Business.CustomTemplate
             templateFileInfo.FieldList.ResetList(GetFields(xmlElement));
             templateFileInfo.SelectInfos.ResetList(GetTemplateFileSelects(xmlElement));
             templateFileInfo.TableList.ResetList(GetTables(xmlElement));
-            // Only this overload loads attachment file types.
+            // Both overloads load attachment file types.
             templateFileInfo.AttachFileTypeList.ResetList(GetAttachFileType(xmlElement));
             return templateFileInfo;
         }
