@@ -117,7 +117,7 @@ namespace FileVerification.Business.DataManager
             {
                 XElement mType = expMem.Elements(FieldConst.Entity_Int).FirstOrDefault(e => e.Attribute(FieldConst.Attribute_Value) != null
                     && e.Attribute(FieldConst.Attribute_Value).Value == FieldConst.Entity_BidMember);
-                if (mType != null)
+                if (mType == null)
                 {
                     expMem.Remove();
                 }
@@ -162,7 +162,7 @@ namespace FileVerification.Business.DataManager
                 foreach (XElement expMem in nobidsExpMemListEle.Elements(FieldConst.Entity_Member_Element).ToArray())
                 {
                     if (expMem.Elements(FieldConst.Entity_Int).FirstOrDefault(
-                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeIntnobids) != null)
+                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeIntnobids) == null)
                     {
                         expMem.Remove();
                     }
@@ -178,10 +178,11 @@ namespace FileVerification.Business.DataManager
                         }
                     }
                 }
-                // This takes the first MemberList with any name attribute across all List
-                // elements, which can be a list appended by an earlier step.
+                // This takes the first MemberList named as the nobids list across all List
+                // elements, so the target does not hold two of them.
                 XElement removeBitMemListEle = target.Elements(FieldConst.Entity_List).Elements(FieldConst.Entity_MemberList)
-                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name) != null);
+                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name) != null
+                        && m.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_NobidsBidMembers);
                 if (removeBitMemListEle != null)
                 {
                     removeBitMemListEle.Remove();
@@ -199,7 +200,7 @@ namespace FileVerification.Business.DataManager
                 foreach (XElement itemMemListEle in bidOpenMemListEle.Elements(FieldConst.Entity_Member_Element).ToArray())
                 {
                     if (itemMemListEle.Elements(FieldConst.Entity_Int).FirstOrDefault(
-                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) != null)
+                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) == null)
                     {
                         itemMemListEle.Remove();
                     }
@@ -216,10 +217,11 @@ namespace FileVerification.Business.DataManager
                         }
                     }
                 }
-                // This removes the first named MemberList found in the target, the same rule as in
-                // the nobids step.
+                // This removes the first MemberList in the target with the same name, the same rule
+                // as in the nobids step.
                 XElement removeBitMemListEle = target.Elements(FieldConst.Entity_List).Elements(FieldConst.Entity_MemberList)
-                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name)!=null);
+                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name)!=null
+                        && m.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_BidOpenMemberList);
                 if (removeBitMemListEle != null)
                 {
                     removeBitMemListEle.Remove();
@@ -235,7 +237,7 @@ namespace FileVerification.Business.DataManager
                 foreach (XElement itemMemListEle in bidNotOpenMemListEle.Elements(FieldConst.Entity_Member_Element).ToArray())
                 {
                     if (itemMemListEle.Elements(FieldConst.Entity_Int).FirstOrDefault(
-                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) != null)
+                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) == null)
                     {
                         itemMemListEle.Remove();
                     }
@@ -250,9 +252,10 @@ namespace FileVerification.Business.DataManager
                         }
                     }
                 }
-                // This removes the first named MemberList found in the target before the append.
+                // This removes the first MemberList with the same name found in the target before the append.
                 XElement removeBitMemListEle = target.Elements(FieldConst.Entity_List).Elements(FieldConst.Entity_MemberList)
-                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name)!=null);
+                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name)!=null
+                        && m.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_BidNotOpenMemberList);
                 if (removeBitMemListEle != null)
                 {
                     removeBitMemListEle.Remove();
@@ -267,7 +270,7 @@ namespace FileVerification.Business.DataManager
                 foreach (XElement itemMemListEle in onlyBidMemListEle.Elements(FieldConst.Entity_Member_Element).ToArray())
                 {
                     if (itemMemListEle.Elements(FieldConst.Entity_Int).FirstOrDefault(
-                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) != null)
+                            e => e.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_AttitudeInt) == null)
                     {
                         itemMemListEle.Remove();
                     }
@@ -282,9 +285,10 @@ namespace FileVerification.Business.DataManager
                         }
                     }
                 }
-                // This removes the first named MemberList found in the target before the append.
+                // This removes the first MemberList with the same name found in the target before the append.
                 XElement removeBitMemListEle = target.Elements(FieldConst.Entity_List).Elements(FieldConst.Entity_MemberList)
-                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name) != null);
+                    .FirstOrDefault(m => m.Attribute(FieldConst.Attribute_Name) != null
+                        && m.Attribute(FieldConst.Attribute_Name).Value == FieldConst.Entity_OnlyBidMemberList);
                 if (removeBitMemListEle != null)
                 {
                     removeBitMemListEle.Remove();
