@@ -56,9 +56,8 @@ namespace FileVerification.Business.DataManager
                     if (!projectType.Contains(","))
                     {
                         // A single requested type matches if it is one of the listed types, or if
-                        // the entry is "建设工程" and the request is "dyi". The "建设工程" check only runs
-                        // when that value contains a comma, so a bare "建设工程" falls to the
-                        // exact-match branch.
+                        // the entry is "建设工程" and the request is "dyi". A bare "建设工程" has no
+                        // comma, so it is matched in the branch for entries without a comma.
                         if (projectTypeArray.Contains(projectType) || (projectTypeAttribute == "建设工程" && projectType == "dyi"))  //(包含）或 (项目类型为通用）
                         {
                             targetUserInfo = item;
@@ -81,7 +80,8 @@ namespace FileVerification.Business.DataManager
                 {
                     // Entries without a comma, including a missing attribute read as "", need an
                     // exact match, so an empty projectType matches an entry with no ProjectType.
-                    if (projectType == projectTypeAttribute)
+                    // The generic "建设工程" entry also matches a "dyi" request.
+                    if (projectType == projectTypeAttribute || (projectTypeAttribute == "建设工程" && projectType == "dyi"))  //(相等）或 (项目类型为通用）
                     {
                         targetUserInfo = item;
                         break;
