@@ -91,14 +91,14 @@ namespace FileVerification.Business.DataManager
                         }
                     }
 
-                    var bidderCondElms = dataDoc.XPathSelectElements("//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='{memberType}']/MemberTypeBidderConditionGroup");
+                    var bidderCondElms = dataDoc.XPathSelectElements($"//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='1004']/MemberTypeBidderConditionGroup");
 
                     XElement cCond = null;
                     cCond = curMem.Elements("MemberMemberTypeGroup").FirstOrDefault(src => (src.Attribute("MemberTypeId").Value == "1004"));
 
                     if (cCond != null)
                     {
-                        var cCondElms = cCond.Elements("MemberTypeDocumentGroup");
+                        var cCondElms = cCond.Elements("MemberTypeBidderConditionGroup");
                         foreach (var elm in bidderCondElms)
                         {
                             var bidderStatus = elm.Elements("TemplateId").FirstOrDefault(src => (src.Attribute("Value").Value == "1001")).Attribute("Value").Value;
@@ -122,7 +122,7 @@ namespace FileVerification.Business.DataManager
                         }
                     }
 
-                    var bidderFillSettingElms = dataDoc.XPathSelectElements("//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='{memberType}']/BidderFillSettingGroup");
+                    var bidderFillSettingElms = dataDoc.XPathSelectElements($"//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='1004']/BidderFillSettingGroup");
 
                     XElement cFill = null;
                     cFill = curMem.Elements("MemberMemberTypeGroup").FirstOrDefault(src => (src.Attribute("MemberTypeId").Value == "1004"));
@@ -152,7 +152,7 @@ namespace FileVerification.Business.DataManager
                         }
                     }
 
-                    var auditInfoElms = dataDoc.XPathSelectElements("//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='{memberType}']/MemberOperateSetting/CommonAuditInfo");
+                    var auditInfoElms = dataDoc.XPathSelectElements($"//Member[@Id='{memberId}']/MemberMemberTypeGroup[@MemberTypeId='1004']/MemberOperateSetting/CommonAuditInfo");
 
                     XElement cAudit = null;
                     cAudit = curMem.Elements("MemberMemberTypeGroup").FirstOrDefault(src => (src.Attribute("MemberTypeId").Value == "1004"));
