@@ -48,7 +48,7 @@ namespace FileVerification.Business.DataManager
         {
             // An empty working list is replaced by the full list itself, not a copy. Any later Add
             // then appends to the full list.
-            if (projectList == null || projectList.Count == 0)
+            if ((projectList == null || projectList.Count == 0) && allProjectList != null)
                 projectList = allProjectList;
             foreach (var item in validateList)
             {
@@ -109,12 +109,12 @@ namespace FileVerification.Business.DataManager
                             // A field is added only when its own parent is already present. After
                             // adding it, its children are re-evaluated so that the whole chain of
                             // descendants appears with it.
+                            projectInfoNo.IsHide = false;
                             if (addIfNotExist && !projectList.Any(x => x.Id == projectInfoNo.Id) && projectList.Any(x => x.Id == projectInfoNo.LinkID))
                             {
                                 projectList.Add(projectInfoNo);
                                 SetChildVisible(projectInfoNo, validateList, projectList, allProjectList);
                             }
-                            projectInfoNo.IsHide = false;
                         }
                     }
                     else
