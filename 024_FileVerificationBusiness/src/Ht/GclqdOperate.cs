@@ -90,7 +90,8 @@ namespace FileVerification.Business.Ht
                         {
                             // Each coltite is used as an XPath relative to the row, and the value
                             // found in the sheet is kept except in the sequence column.
-                            string value = rowNode.SelectSingleNode(tableFiled.coltite, nsMager).InnerText;
+                            XmlNode valueNode = rowNode.SelectSingleNode(tableFiled.coltite, nsMager);
+                            string value = valueNode != null ? valueNode.InnerText : "";
                             // For the "序号" column the sheet's own number is replaced by the
                             // running counter, so the numbering is continuous even when sheets
                             // restart or leave cells blank.
@@ -144,9 +145,10 @@ namespace FileVerification.Business.Ht
                 var rowNodes = doc.SelectNodes(@"//ss:Worksheet[@ss:Name='单位工程费汇总']//ss:Table//ss:Row[child::ss:Cell//ss:Data[text()='（一）、安全、文明施工费']]", nsMager);
                 foreach (XmlNode rowNode in rowNodes)
                 {
-                    if (!string.IsNullOrEmpty(rowNode.Attributes["ss:Cell"].Value))
+                    XmlNode cellNode = rowNode.SelectSingleNode("ss:Cell[last()]", nsMager);
+                    if (cellNode != null && !string.IsNullOrEmpty(cellNode.InnerText))
                     {
-                        return rowNode.Attributes["ss:Cell"].Value;
+                        return cellNode.InnerText;
                     }
                 }
             }
@@ -177,10 +179,10 @@ namespace FileVerification.Business.Ht
             //先分离整数和小数部分
             string strNum = "";
             string strPro = "";
-            intNum = Num.ToString();
+            intNum = Math.Round(Num, 2).ToString();
             fraNum = intNum;
-            // Only a value whose default text has a decimal point gets the jiao and fen part, and
-            // that part is rounded to two places first.
+            // Only a value whose text, once rounded to two places, has a decimal point gets the
+            // jiao and fen part.
             if (fraNum.Contains("."))
             {
                 //取两位小数
@@ -201,31 +203,18 @@ namespace FileVerification.Business.Ht
                 int intTemp = int.Parse(fraNum.Substring(i, 1));
                 if (intTemp != 0)//分离为单个字符处理
                 {
-                    strPro = strPro + oddornumber[intTemp] + writting[fraNum.Length - i - 1]; flag = false;
+                    strPro = strPro + (flag ? "零" : "") + oddornumber[intTemp] + writting[fraNum.Length - i - 1]; flag = false;
                 }
                 else if (intTemp == 0)
                 {
                     inOrPro++;
-                    // flag makes a run of zeros print a single 零, and a zero in the last place
-                    // prints none.
-                    if (!flag && fraNum.Length != (i + 1))//遇到一个零打印一个零,当数字为零的时候跳过
+                    // flag makes a run of zeros print a single 零 before the next non-zero digit,
+                    // and trailing zeros print none.
+                    flag = true;
+                    // 万 or 亿 is kept when its group of four digits has a non-zero digit.
+                    if (fraNum.Length - i - 1 > 0 && (fraNum.Length - i - 1) % 4 == 0 && fraNum.Substring(Math.Max(0, i - 3), i - Math.Max(0, i - 3) + 1).Trim('0').Length > 0)
                     {
-                        //这里的 if else 语句是控制 001 结果为零一还是零零一
-                        //只有4位数，只显示一个零壹，如1001，显示零壹
-                        if (fraNum.Length - i - 1 >= 4 && fraNum.Length - i - 1 <= 6)
-                        {
-                            strPro = strPro + writting[4] + "零";//基数为万
-                        }
-                        //大于7位数，显示两个零壹，如1000001，显示零零壹
-                        else if (fraNum.Length - i - 1 > 7)
-                        {
-                            strPro = strPro + writting[8] + "零";
-                        }
-                        else
-                        {
-                            strPro += "零";//基数为个
-                        }
-                        flag = true;
+                        strPro += writting[fraNum.Length - i - 1];
                     }
                     // A trailing zero still needs its unit, so 10 ends with "元".
                     if (fraNum.Length == (i + 1))
@@ -235,7 +224,7 @@ namespace FileVerification.Business.Ht
                 }
             }
             //除首位外全为零时去掉多余的零
-            if (fraNum.Length > 2 && (inOrPro == fraNum.Length - 1))
+            if (fraNum.Length > 2 && (inOrPro == fraNum.Length - 1) && strPro.IndexOf('零') >= 0)
             {
                 //过滤到只有一位含零及其以下的字符时只有一个零，不更改
                 strPro = strPro.Remove(strPro.IndexOf('零'), 1);//过虑到含零壹，替换成壹不受连续零的影响
@@ -273,6 +262,8 @@ namespace FileVerification.Business.Ht
         public static string GetQtPrice(XElement gclqdDoc,int jelb)
         {
             List<string> classPath = new List<string>();
+            XmlNamespaceManager nsMager = new XmlNamespaceManager(new NameTable());
+            nsMager.AddNamespace("ss", @"urn:schemas-microsoft-com:office:spreadsheet");
             switch (jelb)
             {
                 //其他费
@@ -285,7 +276,7 @@ namespace FileVerification.Business.Ht
                     decimal QTjine = 0;
                     foreach (string tempPath in classPath)
                     {
-                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath);
+                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath, nsMager);
                         // A label that is not found adds nothing, so an absent row is treated the
                         // same as a zero amount.
                         if (rows != null && rows.Count() > 0)
@@ -307,7 +298,7 @@ namespace FileVerification.Business.Ht
                     decimal GFjine = 0;
                     foreach (string tempPath in classPath)
                     {
-                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath);
+                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath, nsMager);
                         if (rows != null && rows.Count() > 0)
                         {
                             foreach (XElement row in rows)
@@ -325,7 +316,7 @@ namespace FileVerification.Business.Ht
                     decimal SFjine = 0;
                     foreach (string tempPath in classPath)
                     {
-                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath);
+                        IEnumerable<XElement> rows = gclqdDoc.XPathSelectElements(tempPath, nsMager);
                         if (rows != null && rows.Count() > 0)
                         {
                             foreach (XElement row in rows)
