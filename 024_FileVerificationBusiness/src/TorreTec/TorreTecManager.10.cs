@@ -73,10 +73,9 @@ namespace FileVerification.Business.TorreTec
                             if (str.StartsWith("中标方式"))
                             {
                                 // GetNextCell can return null when the neighbouring cell is
-                                // missing; reading CellType then throws, and the outer catch turns
-                                // the whole read into a null result with the exception message.
+                                // missing; the field is then left unset.
                                 zbfsCell = GetNextCell(cell);
-                                if (zbfsCell.CellType == CellType.String)
+                                if (zbfsCell?.CellType == CellType.String)
                                 {
                                     info.Zbfs = zbfsCell.StringCellValue?.TrimAll();
                                 }
@@ -84,7 +83,7 @@ namespace FileVerification.Business.TorreTec
                             else if (str.Contains("项目名称"))
                             {
                                 zbfsCell = GetNextCell(cell);
-                                if (zbfsCell.CellType == CellType.String)
+                                if (zbfsCell?.CellType == CellType.String)
                                 {
                                     info.Xmmc = zbfsCell.StringCellValue?.TrimAll();
                                 }
@@ -92,7 +91,7 @@ namespace FileVerification.Business.TorreTec
                             else if (str.Contains("中标人名称"))
                             {
                                 zbfsCell = GetNextCell(cell);
-                                if (zbfsCell.CellType == CellType.String)
+                                if (zbfsCell?.CellType == CellType.String)
                                 {
                                     info.Zbr = zbfsCell.StringCellValue?.TrimAll();
                                 }
@@ -100,7 +99,7 @@ namespace FileVerification.Business.TorreTec
                             else if (str.Contains("中标人"))
                             {
                                 zbfsCell = GetNextCell(cell);
-                                if (zbfsCell.CellType == CellType.String)
+                                if (zbfsCell?.CellType == CellType.String)
                                 {
                                     info.Zhongbr = zbfsCell.StringCellValue?.TrimAll();
                                 }
@@ -108,13 +107,13 @@ namespace FileVerification.Business.TorreTec
                             else if (str.Contains("中标时间"))
                             {
                                 zbfsCell = GetNextCell(cell);
-                                if (zbfsCell.CellType == CellType.Numeric)
+                                if (zbfsCell?.CellType == CellType.Numeric)
                                 {
                                     // Numeric cells are read as Excel date serials and formatted
                                     // as dates only.
                                     info.Zhongbrq = zbfsCell.DateCellValue?.ToString("yyyy-MM-dd");
                                 }
-                                else if (zbfsCell.CellType == CellType.String)
+                                else if (zbfsCell?.CellType == CellType.String)
                                 {
                                     DateTime dt;
                                     // Parsing uses the current culture, so which text dates are
@@ -129,11 +128,11 @@ namespace FileVerification.Business.TorreTec
                             {
                                 zbfsCell = GetNextCell(cell);
                                 string value = "";
-                                if (zbfsCell.CellType == CellType.Numeric)
+                                if (zbfsCell?.CellType == CellType.Numeric)
                                 {
                                     value = zbfsCell.NumericCellValue.ToString();
                                 }
-                                else if (zbfsCell.CellType == CellType.String)
+                                else if (zbfsCell?.CellType == CellType.String)
                                 {
                                     value = zbfsCell.StringCellValue?.TrimAll();
                                 }
@@ -164,10 +163,10 @@ namespace FileVerification.Business.TorreTec
                                 // 仅含一个百分号时按下浮率处理
                                 if (value.Count(c => c == '%') == 1)
                                 {
-                                    // Strips everything except digits, '+' and '%', so "下浮3.5%"
-                                    // becomes "35%" because the decimal point is dropped too; the
-                                    // pattern below then sees an integer.
-                                    var typedValue = Regex.Replace(value, @"[^\d+%]", "");
+                                    // Strips everything except digits, '+', '.' and '%', so
+                                    // "下浮3.5%" becomes "3.5%" before the pattern below is
+                                    // checked.
+                                    var typedValue = Regex.Replace(value, @"[^\d+.%]", "");
                                     if (Regex.IsMatch(typedValue, @"^(\+)?\d+(\.\d+)?[%]?$"))
                                     {
                                         d = Helper.ToDecimal(typedValue);
