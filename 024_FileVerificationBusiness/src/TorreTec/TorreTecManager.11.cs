@@ -73,7 +73,7 @@ namespace FileVerification.Business.TorreTec
                 {
                     //打开投标保证金文件，获取保函/保险单id
                     var tbbdid = XmlHelper.GetXmlAttributeValue(tbGclqdEle.XPathSelectElement("/data"), "tbbdid");
-                    if (!string.IsNullOrEmpty(tbbdid))
+                    if (item.FileCode == "18" && !string.IsNullOrEmpty(tbbdid))
                     {
                         item.value = tbbdid;
                     }
