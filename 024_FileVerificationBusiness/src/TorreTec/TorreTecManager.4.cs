@@ -24,12 +24,16 @@ namespace FileVerification.Business.TorreTec
             requestJson.Add("OperationType", "AI");
             // An empty userId falls back to "AI", so CG_USER_NAME is never sent empty.
             if (string.IsNullOrEmpty(userId)) userId = "AI";
-            var jsonData = JToken.Parse(@"{
-                                          ""CG_KEY"": """ + packageId + @""",
-                                          ""BDBH"": """ + zbjgggInfo.Bjbh + @""",
-                                          ""BDDW_ID"": """ + zbjgggInfo.Bdh + @""",
-                                          ""CG_USER_NAME"": """ + userId + @""",
-                                        }");
+            var jsonData = new JObject
+            {
+                { "CG_KEY", packageId ?? "" },
+                { "BDBH", zbjgggInfo.Bjbh ?? "" },
+                { "BDDW_ID", zbjgggInfo.Bdh ?? "" },
+                { "CG_USER_NAME", userId },
+                { "ENTITY", new JObject() },
+                { "FILE_LIST1", new JObject() },
+                { "FILE_LIST2", new JObject() }
+            };
             var entity = jsonData["ENTITY"];
             decimal money;
             // ZhongbjDx is refreshed only when Zhongbj parses as a decimal. Otherwise it keeps
