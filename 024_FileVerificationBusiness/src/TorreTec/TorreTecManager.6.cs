@@ -164,6 +164,7 @@ namespace FileVerification.Business.TorreTec
                                                         if (projectInfo.IsDeletedWithEmpty)//刪欄位
                                                         {
                                                             newGTTC.ApplicationFields.Remove(field);
+                                                            continue;
                                                         }
                                                         else
                                                         {
