@@ -139,6 +139,7 @@ namespace FileVerification.Business.TorreTec
                                                 if (jsPrjTemp.IsDeletedWithEmpty)
                                                 {
                                                     server.ApplicationFields.Remove(appField);
+                                                    continue;
                                                 }
                                                 else
                                                 {
