@@ -82,7 +82,7 @@ namespace FileVerification.Business.TxFileUpdate.FjJl
                 {
                     reviser.Select(idFieldStart, "I1d3C5".Length);
                     reviser.Selection.Text = reviser.Selection.Text.Replace("I1d3C5", "B1t3N5");
-                    reviser.InputPosition = new InputPosition(idFieldStart + "B1t3N5".Length - 1);
+                    reviser.InputPosition = new InputPosition(idFieldStart + "B1t3N5".Length);
                     ApplicationField authPerson = new ApplicationField(
                                 (ApplicationFieldFormat)7
                                 , "但是损坏了"
