@@ -79,13 +79,15 @@ namespace FileVerification.Business.TxFileUpdate.Glyh
                     if (forbid != null)
                     {
                         var mark_bidinfo = tx.DocumentTargets.Cast<DocumentTarget>().FirstOrDefault(x => x.TargetName == "注释");
-                        // Assumes a target named "注释" exists whenever older content is available;
-                        // otherwise mark_bidinfo is null here.
-                        tx.InputPosition = new InputPosition(mark_bidinfo.Start);
-                        // The section break puts the copied content on its own new line ahead of
-                        // the 注释 target.
-                        tx.Sections.Add(SectionBreakKind.BeginAtNewLine);
-                        tx.Selection.Load(forbid, BinaryStreamType.InternalUnicodeFormat);
+                        // The older content is inserted only when a target named "注释" exists.
+                        if (mark_bidinfo != null)
+                        {
+                            tx.InputPosition = new InputPosition(mark_bidinfo.Start);
+                            // The section break puts the copied content on its own new line ahead of
+                            // the 注释 target.
+                            tx.Sections.Add(SectionBreakKind.BeginAtNewLine);
+                            tx.Selection.Load(forbid, BinaryStreamType.InternalUnicodeFormat);
+                        }
                     }
                     var end_ = tx.Find("所有规费、税金应由投标人自行考虑。");
                     // The marker and hint text go two characters before the fee sentence, and this
