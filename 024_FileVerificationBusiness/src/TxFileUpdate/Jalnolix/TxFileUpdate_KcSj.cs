@@ -76,15 +76,20 @@ namespace FileVerification.Business.TxFileUpdate.Jalnolix
                 //替换投标人代表、投标人代表职务、公司名称
                 var placeHolder1 = "投标人代表：（参加开标人，签字）";
                 int ph1 = tx.Find(placeHolder1);
-                // No check on Find here; if the text is absent, ph1 is -1 and the Select call
-                // receives that value.
-                tx.Select(ph1, placeHolder1.Length);
-                tx.Selection.Text = "投标人代表：（参加开标人，签字）_____" + Environment.NewLine + "             职务：_________";
+                // The replacement is made only when Find locates the text.
+                if (ph1 != -1)
+                {
+                    tx.Select(ph1, placeHolder1.Length);
+                    tx.Selection.Text = "投标人代表：（参加开标人，签字）_____" + Environment.NewLine + "             职务：_________";
+                }
 
                 var placeHolder2 = "投    标    人：";
                 int ph2 = tx.Find(placeHolder2);
-                tx.Select(ph2, placeHolder2.Length);
-                tx.Selection.Text = "投    标    人：__________";
+                if (ph2 != -1)
+                {
+                    tx.Select(ph2, placeHolder2.Length);
+                    tx.Selection.Text = "投    标    人：__________";
+                }
                 tx.Save(prjFileInfo.BaseDir + "投标文件-1-5、技术标工程量及单价清单(固定综合单价清单).tx", TXTextControl.StreamType.InternalUnicodeFormat);
             }
         }
