@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using TXTextControl;
 
 namespace FileVerification.Business.TxFileUpdate.JaltaLin
@@ -104,9 +105,9 @@ namespace FileVerification.Business.TxFileUpdate.JaltaLin
                 if (projInfoTarget_bid != null)
                 {
                     string key_bid = "法定代表人姓名*MERGEFIELD";
-                    // With UseRegularExpressions, "*" after "名" means zero or more of that
-                    // character, so this can also match text other than the literal field name.
-                    int idx_bid = txDoc_bid.Find(key_bid, projInfoTarget_bid.Start, FindOptions.UseRegularExpressions);
+                    // The key is escaped, so with UseRegularExpressions the "*" is matched
+                    // literally and only the literal field name is found.
+                    int idx_bid = txDoc_bid.Find(Regex.Escape(key_bid), projInfoTarget_bid.Start, FindOptions.UseRegularExpressions);
                     if (idx_bid != -1)
                     {
                         int len_bid = key_bid.Length;
@@ -125,9 +126,9 @@ namespace FileVerification.Business.TxFileUpdate.JaltaLin
                 if (gysfjqz_bid != null)
                 {
                     string key_bid = "供应商单位名称（盖章）******";
-                    // In a regex the trailing "******" repeats the ")" quantifier rather than
-                    // matching asterisks, so the match length can differ from key_bid.Length.
-                    int idx_bid = txDoc_bid.Find(key_bid, gysfjqz_bid.Start, FindOptions.UseRegularExpressions);
+                    // The key is escaped, so the trailing "******" matches literal asterisks
+                    // and the match length equals key_bid.Length.
+                    int idx_bid = txDoc_bid.Find(Regex.Escape(key_bid), gysfjqz_bid.Start, FindOptions.UseRegularExpressions);
                     if (idx_bid != -1)
                     {
                         int len_bid = key_bid.Length;
@@ -202,9 +203,9 @@ namespace FileVerification.Business.TxFileUpdate.JaltaLin
                     // The replacement has the same length, so idx_bid stays valid for placing the
                     // field.
                     txDoc_bid.Selection.Text = txDoc_bid.Selection.Text.Replace("保证期内", "质保期内");
-                    // This is idx_bid + 3, which is before the last character of "质保期内", so the
-                    // field is inserted inside the word and not after it.
-                    txDoc_bid.InputPosition = new InputPosition(idx_bid + "质保期内".Length - 1);
+                    // This is the position just after the last character of "质保期内", so the
+                    // field is inserted after the word.
+                    txDoc_bid.InputPosition = new InputPosition(idx_bid + "质保期内".Length);
                     var textField_bjsj_bid = new ApplicationField(ApplicationFieldFormat.MSWord, "MERGEFIELD", "保证金金额3*MERGEFIELD", new string[] { "投保金额3", "保证金金额3*MERGEFIELD" });
                     textField_bjsj_bid.Editable = false;
                     textField_bjsj_bid.Name = "投保金额3";
