@@ -149,17 +149,23 @@ namespace FileVerification.Business.TxFileUpdate.KcSj
                 var findDelStr1Position = serverTextControl.Find(findDelStr1);
                 {
                     int findDelStr1Position_length = findDelStr1.Length;
-                    serverTextControl.Select(findDelStr1Position, findDelStr1Position_length);
-                    // The inserted text contains a line break, so the single found line becomes
-                    // two paragraphs.
-                    serverTextControl.Selection.Text = "开原市矿山地质环境恢复治理费代缴款" + Environment.NewLine + "（30,000楼23X-TEST-GHZXL-0219-8888)";
+                    if (findDelStr1Position != -1)
+                    {
+                        serverTextControl.Select(findDelStr1Position, findDelStr1Position_length);
+                        // The inserted text contains a line break, so the single found line becomes
+                        // two paragraphs.
+                        serverTextControl.Selection.Text = "开原市矿山地质环境恢复治理费代缴款" + Environment.NewLine + "（30,000楼23X-TEST-GHZXL-0219-8888)";
+                    }
 
                     var findDelStr2 = "old.contact@mail.example";
                     var findDelStr2Position = serverTextControl.Find(findDelStr2);
                     {
                         int findDelStr2Position_length = findDelStr2.Length;
-                        serverTextControl.Select(findDelStr2Position, findDelStr2Position_length);
-                        serverTextControl.Selection.Text = "new.contact@mail.example";
+                        if (findDelStr2Position != -1)
+                        {
+                            serverTextControl.Select(findDelStr2Position, findDelStr2Position_length);
+                            serverTextControl.Selection.Text = "new.contact@mail.example";
+                        }
 
                         // Save only after both replacements, so the file is written once with both
                         // changes.
