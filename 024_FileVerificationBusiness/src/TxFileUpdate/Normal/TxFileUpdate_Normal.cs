@@ -309,11 +309,11 @@ namespace FileVerification.Business.TxFileUpdate.Normal
                     {
                         var removeStart = DocTX.Find("安装工程专业定额计价费、市场价查询、施工图纸、施工方案等", templateName.Start, FindOptions.NoMessageBox);
                         var removeEndText = "施工方案等。";
-                        var removeEnd = DocTX.Find(removeEndText, templateName.Start, FindOptions.NoMessageBox);
+                        var removeEnd = removeStart == -1 ? -1 : DocTX.Find(removeEndText, removeStart, FindOptions.NoMessageBox);
                         // Removal happens only when both phrases are found and the end phrase lies
                         // before the "template_end" target. The cut runs from the start phrase
                         // through the end of "施工方案等。". Because the end phrase is searched from the
-                        // field start, the first occurrence after the field is used.
+                        // start phrase, the first occurrence after the start phrase is used.
                         if (removeStart != -1 && removeEnd != -1 && removeEnd < endTarget.Start)
                         {
                             DocTX.Select(removeStart, removeEnd - removeStart + removeEndText.Length);
@@ -323,7 +323,7 @@ namespace FileVerification.Business.TxFileUpdate.Normal
                 }
 
                 var projectRF = DocTX.ApplicationFields.Cast<ApplicationField>().FirstOrDefault(x => x.Parameters != null && x.Parameters.Length > 1 && FormatHelper.GetSourceFieldCode(x.Parameters[1]) == "xx_rfdf_1");
-                if (projectRF != null)
+                if (projectRF != null && templateName != null)
                 {
                     projectRF.Text = "擅自";
                     // The first parameter is taken from the template-name field, so this line
