@@ -151,6 +151,7 @@ namespace FileVerification.Business.TxFileUpdate.Pelterix
                 // space. The same text is written back, so the length is unchanged.
                 string srcText1 = "\t编制人： ";
                 int pubStart = tx.Find(srcText1);
+                if (pubStart != -1)
                 {
                     int length = srcText1.Length;
                     tx.Select(pubStart, length);
@@ -161,6 +162,7 @@ namespace FileVerification.Business.TxFileUpdate.Pelterix
                 string srcText2 = @"		/ / 
 ";
                 int dateStart = tx.Find(srcText2);
+                if (dateStart != -1)
                 {
                     int length = srcText2.Length;
                     tx.Select(dateStart, length);
@@ -169,6 +171,7 @@ namespace FileVerification.Business.TxFileUpdate.Pelterix
                 }
                 string srcText3 = "\t法定代表人或单位负责人： ";
                 int dsgStart = tx.Find(srcText3);
+                if (dsgStart != -1)
                 {
                     int length = srcText3.Length;
                     tx.Select(dsgStart, length);
