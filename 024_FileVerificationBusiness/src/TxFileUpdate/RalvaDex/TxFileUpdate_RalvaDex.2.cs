@@ -47,7 +47,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                 #endregion
                 #region 1.37 法人代表身份证2
                 //重置文档查询起始位置
-                tx.InputPosition = new InputPosition(0);
+                tx.InputPosition = new InputPosition(pos != -1 ? pos + replaceText1.Length : 0);
                 var find2 = "身份证复印件";
                 pos = tx.Find(find2);
                 var findEnd = "[结束文本]";
