@@ -535,7 +535,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                         // Selects from the first line up to just before the last line's start. The
                         // Selection is then saved in TX's own format so formatting and fields
                         // survive the copy.
-                        textControl.Select(startLine.Start, endLine.Start - 1 - startLine.Start);
+                        textControl.Select(startLine.Start - 1, endLine.Start - startLine.Start);
                         byte[] docData;
                         textControl.Selection.Save(out docData, BinaryStreamType.InternalUnicodeFormat);
                         ss17pdf.Clear();
