@@ -200,9 +200,9 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                             // The selection starts one position before the border paragraph, so
                             // the whole border line goes into the image with the table.
                             selstart = para.Start - 1;
-                            // For example, a border at 100 and a table ending at 500 give a length
-                            // of 400, counted from the border to the start of the last cell.
-                            sellength = matcher.tableEnd - para.Start;
+                            // The length runs from selstart to the end of the table's last cell,
+                            // so the last cell's content is included.
+                            sellength = matcher.tableEnd + table.Cells[table.Rows.Count, table.Columns.Count].Length - selstart;
                             break;
                         }
                     }
