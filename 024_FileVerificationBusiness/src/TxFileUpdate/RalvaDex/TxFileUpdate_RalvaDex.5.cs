@@ -598,7 +598,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                             // The selection runs from the first body line to just before the end
                             // line's start. The chapter is saved as Word data and loaded into the
                             // temporary control, so the edits below never touch the main document.
-                            textControl.Select(startLn.Start, endLn.Start - 1 - startLn.Start);
+                            textControl.Select(startLn.Start - 1, endLn.Start - startLn.Start);
                             byte[] chapterData;
                             textControl.Selection.Save(out chapterData, BinaryStreamType.MSWord);
                             tempTextControl.Clear();
@@ -964,8 +964,8 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                                                 }
                                                 using (MemoryStream ms = new MemoryStream())
                                                 {
-                                                    ms.Position = 0;
                                                     ximage.Save(ms);
+                                                    ms.Position = 0;
                                                     using (Bitmap image0 = new Bitmap(System.Drawing.Image.FromStream(ms)))
                                                     using (MemoryStream ms2 = new MemoryStream(TxFileUpdateBase.ConvertImageToGrayscale(image0, 90, 256000, !IsZhpgf)))
                                                     {
