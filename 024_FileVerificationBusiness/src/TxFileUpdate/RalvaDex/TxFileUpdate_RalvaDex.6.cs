@@ -67,7 +67,7 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
             {
                 var table = textControl.Tables[i];
                 var tableStart = table.Cells[1, 1].Start;
-                var startPos = tableStart;
+                var startPos = tableStart - 1;
                 var length = -1;
                 var tableEnd = table.Cells[table.Rows.Count, table.Columns.Count].Start;
 
@@ -93,14 +93,14 @@ namespace FileVerification.Business.TxFileUpdate.RalvaDex
                             break;
                         }
                         var text = preData.Text.Trim();
-                        if (text.StartsWith($@"{{image}}表格") || text.EndsWith($@"{{image}}表格"))
+                        if (text.StartsWith(@"{{image}}表格") || text.EndsWith(@"{{image}}表格"))
                         {
                             find = true;
                             // The selection starts one position before the caption paragraph. With
                             // a caption starting at 101 and tableEnd 500, this selects from 100
-                            // with length 399.
+                            // through the end of the last cell.
                             startPos = preData.Start - 1;
-                            length = tableEnd - preData.Start;
+                            length = tableEnd + table.Cells[table.Rows.Count, table.Columns.Count].Length - preData.Start;
                             break;
                         }
                     }
