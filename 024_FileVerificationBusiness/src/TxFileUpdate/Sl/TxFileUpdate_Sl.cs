@@ -1029,7 +1029,7 @@ namespace FileVerification.Business.TxFileUpdate.Sl
                                 // The selection runs from the start of the first body line up to
                                 // just before the end line, so the next chapter's heading line is
                                 // left out.
-                                textControl.Select(startLine.Start, endLine.Start - 1 - startLine.Start);
+                                textControl.Select(startLine.Start - 1, endLine.Start - startLine.Start);
 
                                 byte[] bb;
                                 // The chapter is copied into the separate tempTextControl, so
@@ -1223,7 +1223,7 @@ namespace FileVerification.Business.TxFileUpdate.Sl
                                 foreach (Image image in tempTextControl.Images)
                                 {
                                     var imagePosition = image.TextPosition;
-                                    var pageItem = pages.FirstOrDefault(x => x.Start >= imagePosition);
+                                    var pageItem = pages.LastOrDefault(x => x.Start - 1 <= imagePosition);
                                     if (pageItem == null) continue;
                                     // Images wider than the page text area are scaled down to 50
                                     // less than that width, keeping the aspect ratio. For example,
@@ -1251,7 +1251,7 @@ namespace FileVerification.Business.TxFileUpdate.Sl
                                 }
 
                                 var textImageFieldList = tempTextControl.ApplicationFields.Cast<ApplicationField>().ToList();
-                                var appFieldsTwo = (from a in textImageFieldList where (a.Parameters[0] != null && a.Parameters[0] == FileVerification.Common.Entities.Constants.AttachmentFileType) select a).ToList();
+                                var appFieldsTwo = (from a in textImageFieldList where (a.Parameters != null && a.Parameters.Length > 0 && a.Parameters[0] != null && a.Parameters[0] == FileVerification.Common.Entities.Constants.AttachmentFileType) select a).ToList();
                                 var targetListTwo = tempTextControl.DocumentTargets.Cast<DocumentTarget>().ToList();
                                 foreach (var item in appFieldsTwo)
                                 {
