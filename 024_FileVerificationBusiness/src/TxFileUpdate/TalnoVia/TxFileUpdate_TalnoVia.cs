@@ -231,12 +231,12 @@ namespace FileVerification.Business.TxFileUpdate.TalnoVia
                 if (dt1 != null && dt2 != null)
                 {
                     string find = "可乐销售公司";
-                    var idx = tx.Find(find);
+                    var idx = tx.Find(find, dt1.Start, TXTextControl.FindOptions.NoMessageBox);
                     if (idx != -1)
                     {
-                        // The search begins at the start of the document, so only its first hit is
-                        // tested; if that hit lies outside the 7.1 to 7.32 range, nothing in this
-                        // method replaces an occurrence inside it.
+                        // The search begins at target 7.1, so its first hit after that target is
+                        // tested; if that hit lies at or beyond 7.32, nothing in this method
+                        // replaces it.
                         if (idx > dt1.Start && idx < dt2.Start)
                         {
                             var len = find.Length;
