@@ -50,10 +50,11 @@ namespace FileVerification.Business.TxFileUpdate.ValnoVo
                 {
                     //获取
                     tamRn.Text = string.IsNullOrEmpty(prjRnCode) ? "请上传投标时的招标项目表" : prjRnCode;
-                    // The second parameter is changed from the field key to a status value ("1").
+                    // The second parameter is changed from the field key to a status value ("1")
+                    // when a random number was found; otherwise the key is kept.
                     // Once updated, the field no longer matches the "prjrnCode" filter, so a later
                     // run leaves it alone.
-                    tamRn.Parameters = new[] { tamRn.Parameters[0], "1" };
+                    tamRn.Parameters = new[] { tamRn.Parameters[0], string.IsNullOrEmpty(prjRnCode) ? tamRn.Parameters[1] : "1" };
                 }
 
                 //将已更新完的TX文档输出到文件内
