@@ -22,6 +22,7 @@ serverTextControl.Load(fileStream, TXTextControl.StreamType.InternalUnicodeForma
 fileStream.Close();
 }
 var firstFindNumber = serverTextControl.Find("Attachment 16: Performance Statement ");
+serverTextControl.InputPosition = new TXTextControl.InputPosition(0);
 var secondFindNumber = serverTextControl.Find("APPENDIX A:");
 
 // The field is added only when the attachment heading exists and no "APPENDIX A:" text is present
@@ -72,17 +73,25 @@ serverTextControl.Load(fileStream, TXTextControl.StreamType.InternalUnicodeForma
 fileStream.Close();
 }
 var findText = "7.5	Warranties";
-// These Find results are not checked. If the text is missing, -1 is passed to Select, unlike the
-// later steps, which guard every Find.
+// Each Find result is checked, and the placeholder is inserted only when it is not already present.
+var placeholderNumber = serverTextControl.Find("[Appendix A will be inserted here after Part A is fully completed - please wait]");
+serverTextControl.InputPosition = new TXTextControl.InputPosition(0);
 var findSelectionNumber = serverTextControl.Find(findText);
 var findLength = findText.Length;
+if (findSelectionNumber > -1 && placeholderNumber == -1)
+{
 serverTextControl.Select(findSelectionNumber, findLength);
 serverTextControl.Selection.Text = "7.5	Warranties " + System.Environment.NewLine + "[Appendix A will be inserted here after Part A is fully completed - please wait]";
+}
 var findText2 = "(A document of Schedule 3.14 needs to be signed by authorized person)";
+serverTextControl.InputPosition = new TXTextControl.InputPosition(0);
 var findSelectionNumber2 = serverTextControl.Find(findText2);
 var findLength2 = findText2.Length;
+if (findSelectionNumber2 > -1)
+{
 serverTextControl.Select(findSelectionNumber2, findLength2);
 serverTextControl.Selection.Text = "";
+}
 
 serverTextControl.Save(prjFileInfo.BaseDir + "\\BidderInfo\\III BIDDING TENDER DOCUMENTS (Part A).tx", TXTextControl.StreamType.InternalUnicodeFormat);
 }
@@ -262,6 +271,7 @@ serverTextControl.Select(pos1, "written consent of the Project Owner".Length);
 serverTextControl.Selection.Text = "written consent of the QUAVITIX";
 }
 
+serverTextControl.InputPosition = new TXTextControl.InputPosition(0);
 var pos2 = serverTextControl.Find(@"The Project Owner shall");
 if(pos2 > -1)
 {
@@ -269,6 +279,7 @@ serverTextControl.Select(pos2, "The Project Owner shall".Length);
 serverTextControl.Selection.Text = "The QUAVITIX shall";
 }
 
+serverTextControl.InputPosition = new TXTextControl.InputPosition(0);
 var pos3 = serverTextControl.Find(@"The Project Owner can reject");
 if(pos3 > -1)
 {
