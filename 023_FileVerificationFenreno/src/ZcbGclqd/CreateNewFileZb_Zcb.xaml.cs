@@ -87,7 +87,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
         {
             var dialog = new System.Windows.Forms.OpenFileDialog
             {
-                Filter = "|*.zjsb|*.zip|*.zcbgl"
+                Filter = "|*.zjsb;*.zip"
             };
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {

@@ -106,6 +106,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                         { 
                             FileVerification.WPFBase.UserControls.MessageBoxX.Warning("只允许选择土建、保温和装饰的工程工程量文件！");
                             txtSourceFile.Text = "";
+                            _importXmlPath = null;
                             return;
                         }
                     }
@@ -115,6 +116,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                         { 
                             FileVerification.WPFBase.UserControls.MessageBoxX.Warning("只允许选择土建、保温和装饰的工程工程量文件！");
                             txtSourceFile.Text = "";
+                            _importXmlPath = null;
                             return;
                         }
                     }
@@ -134,6 +136,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                     {
                         FileVerification.WPFBase.UserControls.MessageBoxX.Warning("只允许选择土建、保温和装饰的工程工程量文件！");
                         txtSourceFile.Text = "";
+                        _importXmlPath = null;
                         return;
                     }
                     // The first .xml file in Haec\GcInfo is preferred, with any file there as the
@@ -151,6 +154,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                     {
                         FileVerification.WPFBase.UserControls.MessageBoxX.Warning("只允许选择土建、保温和装饰的工程工程量文件！");
                         txtSourceFile.Text = "";
+                        _importXmlPath = null;
                         return;
                     }
                     // The project name comes from the Haec/ei element of the first .xml in
@@ -165,6 +169,7 @@ namespace FileVerification.Fenreno.ZcbGclqd
                 else
                 {
                     txtSourceFile.Text = "";
+                    _importXmlPath = null;
                     FileVerification.WPFBase.UserControls.MessageBoxX.Warning("来源工程文件为工程量清单管理软件工程，只允许选择龙源PMS或海创工程量软件导出的土建、保温和装饰工程量文件！");
                 }
             }
