@@ -231,9 +231,8 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo.VmBuss
                     foreach (var p in firstProject.TabRows.Where(p => p.Code == StaticObj.牵头人代理协议_联合协议_成员及分工详细情况))
                     {
                         var x1 = Helper.ToChinese(i);
-                        // The third placeholder is labelled as an ID number but is filled from the
-                        // fdzs column.
-                        var v1 = String.Format("第{0}成员：{1}{2}法定代表：{3}{2}身份证号码：{4}", x1, p.TabRows["bidderName"].Value, Environment.NewLine, p.TabRows["frdbName"].Value, p.TabRows["fdzs"].Value);
+                        // The ID-number placeholder is filled from the frdbsfz column.
+                        var v1 = String.Format("第{0}成员：{1}{2}法定代表：{3}{2}身份证号码：{4}", x1, p.TabRows["bidderName"].Value, Environment.NewLine, p.TabRows["frdbName"].Value, p.TabRows["frdbsfz"].Value);
                         lsvalue.Add(v1);
                         var v2 = String.Format("第{0}成员：{1}{2}法定代表：{3}", x1, p.TabRows["bidderName"].Value, Environment.NewLine, p.TabRows["frdbName"].Value);
                         lsvalue2.Add(v2);
