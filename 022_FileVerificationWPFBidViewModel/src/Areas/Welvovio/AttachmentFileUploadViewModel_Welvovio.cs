@@ -83,17 +83,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio
                         base.MessageBoxService.Warning(Constant.文件为空提示语);
                         return;
                     }
-                    // A row that already has a file has its old copy removed before the new one is
-                    // copied in. This runs before the PDF check, so a failed check still leaves
-                    // the row without its old file.
-                    if (!string.IsNullOrWhiteSpace(attachmentFileInfo.FileName))
-                    {
-                        var filePath = CurrentProjectInfo.AttachmentDir + attachmentFileInfo.RelativePath;
-                        if (System.IO.File.Exists(filePath))
-                        {
-                            System.IO.File.Delete(filePath);
-                        }
-                    }
                     string extension = Path.GetExtension(text);
                     // Only files with a .pdf extension get the content check; other extensions are
                     // copied without it.
@@ -101,6 +90,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio
                     {
                         base.MessageBoxService.Warning("请上传PDF格式文件");
                         return;
+                    }
+                    // A row that already has a file has its old copy removed before the new one is
+                    // copied in. This runs after the PDF check, so a failed check keeps the old file.
+                    if (!string.IsNullOrWhiteSpace(attachmentFileInfo.FileName))
+                    {
+                        var filePath = CurrentProjectInfo.AttachmentDir + attachmentFileInfo.RelativePath;
+                        if (System.IO.File.Exists(filePath))
+                        {
+                            System.IO.File.Delete(filePath);
+                        }
                     }
                     FileHelper.FileCopy(text, text2 + Path.GetFileName(text));
                     attachmentFileInfo.IsValueChange = true;
