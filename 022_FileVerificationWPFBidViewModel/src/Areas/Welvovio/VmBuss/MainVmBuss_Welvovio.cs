@@ -479,7 +479,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
         /// <returns></returns>
         public static string GetZbXmlFile(string fileFolder)
         {
-            // The first file in the folder whose upper-cased path contains "ZB" after position 0
+            // The first file in the folder whose upper-cased file name contains "ZB" after position 0
             // is taken. The "*.ZB" search is used only when none qualifies. A missing folder
             // raises CustomError rather than returning null.
             if (Directory.Exists(fileFolder + "\\工程量清单ZB"))
@@ -487,7 +487,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                 var oldTenderXml = Directory.EnumerateFiles(fileFolder + "\\工程量清单ZB");
                 foreach (var file in oldTenderXml)
                 {
-                    if (file.ToUpper().LastIndexOf("ZB") > 0)
+                    if (Path.GetFileName(file).ToUpper().LastIndexOf("ZB") > 0)
                     {
                         return file;
                     }
@@ -648,7 +648,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Welvovio.VmBuss
                     // With a consortium, one row is created per project node under 同意推荐投标人信息.
                     // Without one, a single row is built from the bid's own amount and decryption
                     // time indicators.
-                    if (currentPrjFile.ProjectInfoList.Any(p => p.WordFieldName == "PN004" && p.Value == "是"))
+                    if (currentPrjFile.ProjectInfoList.Any(p => p.Name == "PN004" && p.Value == "是"))
                     {
                         var tenderRowNodes = zbXml.SelectNodes("//Report/Page/同意推荐投标人信息/项目负责人信息/工程项目基本信息/*");
                         foreach (XmlNode tenderRowEle in tenderRowNodes)
