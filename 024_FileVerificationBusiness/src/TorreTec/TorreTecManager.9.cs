@@ -77,7 +77,7 @@ namespace FileVerification.Business.TorreTec
             var sendInfoJson = JObject.Parse(ConstManager.GTSendInfoTemplate);
             // bdbh is the plain concatenation of the two numbers, with no separator.
             sendInfoJson["bdbh"] = zbjgggInfo.Bjbh + zbjgggInfo.Bdh;
-            // This pattern uses "hh", a 12-hour clock with no AM/PM marker.
+            // This pattern uses "HH", a 24-hour clock.
             sendInfoJson["postime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             sendInfoJson["PackageType"] = zbjgggInfo.TemplateType; // 标段分类
             sendInfoJson["postInfo"] = postZbInfo;
