@@ -165,11 +165,11 @@ namespace FileVerification.Business.TorreTec
                                 {
                                     // Strips everything except digits, '+', '.' and '%', so
                                     // "下浮3.5%" becomes "3.5%" before the pattern below is
-                                    // checked.
+                                    // checked, and the rate 3.5 is read without its "%".
                                     var typedValue = Regex.Replace(value, @"[^\d+.%]", "");
                                     if (Regex.IsMatch(typedValue, @"^(\+)?\d+(\.\d+)?[%]?$"))
                                     {
-                                        d = Helper.ToDecimal(typedValue);
+                                        d = Helper.ToDecimal(typedValue.TrimEnd('%'));
                                         if (d != 0)
                                         {
                                             info.ZhongbiaoXfl = d.ToString("f4");
