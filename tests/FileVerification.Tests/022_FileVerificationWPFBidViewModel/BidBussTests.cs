@@ -55,8 +55,8 @@ namespace FileVerification.Tests.BidViewModel
                 "</ZbFee></BuildInfoPackage></Root>");
             var items = new List<CheckBillFileDataInfo>
             {
-                new CheckBillFileDataInfo { CheckBillRelationName = "ZbName", Content = "甲公司" },
-                new CheckBillFileDataInfo { CheckBillRelationName = "TbName", Content = "丙公司" },
+                new CheckBillFileDataInfo { CheckBillRelationName = "ZbName", Content = "甲公司", IsMatch = FileVerification.Common.Entities.Constants.NO },
+                new CheckBillFileDataInfo { CheckBillRelationName = "TbName", Content = "丙公司", IsMatch = FileVerification.Common.Entities.Constants.NO },
             };
 
             Assert.True(BillFileOperator_Sl.GetBidderBillDataFromBillTbqd(path, ref items, out BillFileTbqdDetailInfo detail));
@@ -65,7 +65,7 @@ namespace FileVerification.Tests.BidViewModel
             Assert.Equal(10, detail.ZengZhiShuiTotal);
             Assert.Equal(5, detail.FangHuWenMingCuoShiTotal);
             Assert.Equal(7.5, detail.SheHuiBaoXianFei);
-            Assert.NotEqual(FileVerification.Common.Entities.Constants.NO, items[0].IsMatch);
+            Assert.Equal(FileVerification.Common.Entities.Constants.YES, items[0].IsMatch);
             Assert.Equal("乙公司", items[1].ContentInFxzb);
             Assert.Equal(FileVerification.Common.Entities.Constants.NO, items[1].IsMatch);
 

@@ -49,6 +49,28 @@ namespace FileVerification.Tests.Business
         }
 
         [Fact]
+        public void RateKeepsItsDecimalsAndABlankNeighbourIsSkipped()
+        {
+            string path = WriteSheet(
+                new[] { "中标方式" },
+                new[] { "中标价", "下浮3.5%" });
+
+            var info = TorreTecManager.GetZbjgggInfoFormXls(path, out string error);
+
+            Assert.Equal("", error);
+            Assert.Null(info.Zbfs);
+            Assert.Equal("3.5000", info.ZhongbiaoXfl);
+        }
+
+        [Fact]
+        public void ContractAmountsAreWrittenInCapitalWords()
+        {
+            Assert.Equal("壹仟伍佰元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(1500));
+            Assert.Equal("壹拾万零伍仟元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(105000));
+            Assert.Equal("叁元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(2.999));
+        }
+
+        [Fact]
         public void SheetWithoutAwardFieldsOrMissingFileGivesNull()
         {
             Assert.Null(TorreTecManager.GetZbjgggInfoFormXls(WriteSheet(new[] { "备注", "无" }), out string error));
