@@ -81,7 +81,7 @@ namespace FileVerification.Common.Cpm
 namespace FileVerification.Common.Logger
 {
     /// <summary>
-    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.2.cs.
+    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.PrepareWordTable.cs.
     /// </summary>
     public static class TableCon
     {
@@ -99,7 +99,7 @@ namespace FileVerification.Common.Logger
     }
 
     /// <summary>
-    /// Names read by Areas/RalvaDex/VmBuss/MainVmBuss_RalvaDex.2.cs.
+    /// Names read by Areas/RalvaDex/VmBuss/MainVmBuss_RalvaDex.CheckOtherMustDo.cs.
     /// </summary>
     public static class FileStructureConfigAttName
     {
@@ -108,7 +108,7 @@ namespace FileVerification.Common.Logger
     }
 
     /// <summary>
-    /// Names read by Areas/RalvaDex/VmBuss/MainVmBuss_RalvaDex.2.cs.
+    /// Names read by Areas/RalvaDex/VmBuss/MainVmBuss_RalvaDex.CheckOtherMustDo.cs.
     /// </summary>
     public static class FileStructureConfigAttValue
     {
@@ -124,7 +124,7 @@ namespace FileVerification.Common.Logger
 namespace FileVerification.Common.Utils
 {
     /// <summary>
-    /// Names read by Areas/RalvaDexNormal/VmBuss/WordEditVmBuss_RalvaDexNormal.5.cs.
+    /// Names read by Areas/RalvaDexNormal/VmBuss/WordEditVmBuss_RalvaDexNormal.DetailTables.cs.
     /// </summary>
     public static class ConstConfig
     {
@@ -177,7 +177,7 @@ namespace FileVerification.Common.Enums
     }
 
     /// <summary>
-    /// Names read by Areas/IxreRa/VmBuss/WordEditVmBuss_IxreRa.8.cs.
+    /// Names read by Areas/IxreRa/VmBuss/WordEditVmBuss_IxreRa.GetZrjzstdzyrySqrSituation.cs.
     /// </summary>
     public static class DictConstants
     {

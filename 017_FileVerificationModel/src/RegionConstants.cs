@@ -4,7 +4,7 @@
 namespace FileVerification.Model.TableGenerator
 {
     /// <summary>
-    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.10.cs.
+    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.DocumentFields.cs.
     /// </summary>
     public static class TableGeneratorConstants
     {
@@ -27,7 +27,7 @@ namespace FileVerification.Model.TableGenerator
     }
 
     /// <summary>
-    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.10.cs.
+    /// Names read by Areas/KcSj/VmBuss/WordEditVmBuss_KcSj.DocumentFields.cs.
     /// </summary>
     public static class CellNamePrefix
     {
@@ -53,7 +53,7 @@ namespace FileVerification.Model.TableGenerator
 namespace FileVerification.Model.MetaData
 {
     /// <summary>
-    /// Names read by Areas/QuavoVel/VmBuss/WordEditVmBuss_QuavoVel.5.cs.
+    /// Names read by Areas/QuavoVel/VmBuss/WordEditVmBuss_QuavoVel.TableClick.cs.
     /// </summary>
     public static class QuavoVelConstants
     {

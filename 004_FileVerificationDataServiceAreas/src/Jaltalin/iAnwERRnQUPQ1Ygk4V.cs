@@ -1,5 +1,5 @@
-// Hidden-string stand-in: the obfuscator's string table that DataGenerateService_Jaltalin.6.cs
-// and DataGenerateService_Jaltalin.3.cs call. No string is decoded here; every call returns null.
+// Hidden-string stand-in: the obfuscator's string table that DataGenerateService_Jaltalin.Readers.cs
+// and DataGenerateService_Jaltalin.CreateTbxxNode.cs call. No string is decoded here; every call returns null.
 namespace iAnwERRnQUPQ1Ygk4V
 {
     public class kmsEaUhWlbjJUTPVq2

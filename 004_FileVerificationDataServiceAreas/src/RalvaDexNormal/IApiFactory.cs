@@ -1,4 +1,4 @@
-// Hidden-string stand-in: the obfuscator's string table that DataGenerateService_RalvaDexNormal.5.cs
+// Hidden-string stand-in: the obfuscator's string table that DataGenerateService_RalvaDexNormal.GenerateFileBid.cs
 // calls as IApiFactory.Api.Get(id). No string is decoded here; every call returns null.
 namespace FileVerification.DataService
 {

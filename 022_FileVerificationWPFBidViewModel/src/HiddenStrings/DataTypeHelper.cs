@@ -1,4 +1,4 @@
-// Hidden-string stand-in: the obfuscator's string table that MembersBidViewModel.2 calls as
+// Hidden-string stand-in: the obfuscator's string table that MembersBidViewModel.GetEtuBaseData calls as
 // DataTypeHelper.GetValue(n) (element/attribute names of the member XML it builds). The
 // strings are not decoded; every call returns null, so that XML cannot be built.
 namespace FileVerification.WPF.Bid.ViewModel

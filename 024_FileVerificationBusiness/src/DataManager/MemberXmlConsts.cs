@@ -3,7 +3,7 @@ namespace FileVerification.Business
     /// <summary>
     /// Element, attribute and XPath names of the bidder member XML read by BidderMemberManager.
     /// No writer in the suite fixes these values, so each value is the member's own name, except the cells of a row: they take
-    /// the names that the same file's performance and project rows are read with (Cell, its Id and Value; BidderMemberManager.2).
+    /// the names that the same file's performance and project rows are read with (Cell, its Id and Value; BidderMemberManager.ReadXmlTabs).
     /// </summary>
     public static class ProjectMemberXmlConst
     {

@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Ralvadex/DataGenerateService_Ralvadex.2.cs.
+    /// XML node, attribute and text names read by Ralvadex/DataGenerateService_Ralvadex.GenerateFile.cs.
     /// No writer elsewhere fixes these values, so each value is the member's own name.
     /// </summary>
     public static class AttchVersion

@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Sl/DataGenerateService_Sl.2.cs.
+    /// XML node, attribute and text names read by Sl/DataGenerateService_Sl.GenerateFile.cs.
     /// No writer elsewhere fixes these names, so each name is the member's own; date formats,
     /// flags and yes/no texts hold the values the callers format or compare with.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Jalnolix/DataGenerateService_Jalnolix.2.cs.
+    /// XML node, attribute and text names read by Jalnolix/DataGenerateService_Jalnolix.GenerateFile.cs.
     /// No writer elsewhere fixes these names, so each name is the member's own; date formats,
     /// flags and yes/no texts hold the values the callers format or compare with.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Welvovio/DataGenerateService_Welvovio.3.cs.
+    /// XML node, attribute and text names read by Welvovio/DataGenerateService_Welvovio.SaveRewriteSynthDelXmlInfo.cs.
     /// No writer elsewhere fixes these values, so each value is the member's own name, except the
     /// template file copied from the template folder (the zbwj.xml the Welvovio check unzips there).
     /// </summary>

@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// Flags that RalvaDexNormal/DataGenerateService_RalvaDexNormal.2.cs writes as numbers into the
+    /// Flags that RalvaDexNormal/DataGenerateService_RalvaDexNormal.GenerateFile.cs writes as numbers into the
     /// InfoTag and QSVersion nodes.
     /// </summary>
     public static class IsPass

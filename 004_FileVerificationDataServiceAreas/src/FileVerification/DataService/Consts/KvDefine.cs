@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Jaltalin/DataGenerateService_Jaltalin.2.cs.
+    /// XML node, attribute and text names read by Jaltalin/DataGenerateService_Jaltalin.GenerateFile.cs.
     /// No writer elsewhere fixes these values, so each value is the member's own name.
     /// </summary>
     public static class KvDefine

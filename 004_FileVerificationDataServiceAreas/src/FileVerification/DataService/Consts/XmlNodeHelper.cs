@@ -1,7 +1,7 @@
 namespace FileVerification.DataService
 {
     /// <summary>
-    /// XML node, attribute and text names read by Jalnolix/DataGenerateService_Jalnolix.4.cs.
+    /// XML node, attribute and text names read by Jalnolix/DataGenerateService_Jalnolix.GenerateFileBid.cs.
     /// No writer elsewhere fixes these values, so each value is the member's own name.
     /// </summary>
     public static class XmlNodeHelper

@@ -1,8 +1,0 @@
-using FileVerification.WPF.ViewModelBase.Buss;
-
-namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
-{
-    public partial class WordEditVmBuss_FjJl : WordeEditVmBussBase
-    {
-    }
-}
