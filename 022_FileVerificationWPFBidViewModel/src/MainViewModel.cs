@@ -60,7 +60,7 @@ namespace FileVerification.WPF.Bid.ViewModel
         /// Title format takes the entry assembly version. OpenFilePath switches to the second
         /// format, which also includes the path.
         /// </summary>
-        private string _mainTitle = string.Format(Buss.Buss_7c2dCommon.C1c0bBuss1.OutZbVersion1, Assembly.GetEntryAssembly().GetName().Version);
+        private string _mainTitle = string.Format(Buss.MainTitleFormats.OutZbVersion1, Assembly.GetEntryAssembly().GetName().Version);
         public string MainTitle
         {
             get
@@ -206,11 +206,11 @@ namespace FileVerification.WPF.Bid.ViewModel
                 }
                 if (string.IsNullOrEmpty(value))
                 {
-                    MainTitle = string.Format(Buss.Buss_7c2dCommon.C1c0bBuss1.OutZbVersion1, Assembly.GetEntryAssembly().GetName().Version);
+                    MainTitle = string.Format(Buss.MainTitleFormats.OutZbVersion1, Assembly.GetEntryAssembly().GetName().Version);
                 }
                 else
                 {
-                    MainTitle = string.Format(Buss.Buss_7c2dCommon.C1c0bBuss1.OutZbVersion2, Assembly.GetEntryAssembly().GetName().Version,value);
+                    MainTitle = string.Format(Buss.MainTitleFormats.OutZbVersion2, Assembly.GetEntryAssembly().GetName().Version,value);
                        
                 }
                 HistoryFileOp(value);

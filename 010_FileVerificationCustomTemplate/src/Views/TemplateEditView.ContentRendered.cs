@@ -16,9 +16,9 @@ namespace FileVerification.CustomTemplate.Views
     public partial class TemplateEditView : WindowBase, ITemplateEditView
     {
         // Set while a tree selection moves the caret, so SelectChapter does not select back.
-        private bool j9FMLwvUcy;
+        private bool isMovingToChapter;
         // Set while SelectChapter selects a tree node, so tvNav_SelectedItemChanged does not move the caret.
-        private bool vrlMgiipMG;
+        private bool isSelectingChapterNode;
 
         // Header and footer positions as HeaderFooterEditView stores them (HLastRowPosition, FLastRowPosition).
         private const string HEADER_FOOTER_POSITION_LEFT = "左对齐";

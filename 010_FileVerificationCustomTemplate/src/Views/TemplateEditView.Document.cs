@@ -341,7 +341,7 @@ namespace FileVerification.CustomTemplate.Views
         {
             // The handler only reacts to events raised by tvNav itself and skips them while the
             // flag field is set.
-            if (e.Source == e.OriginalSource && this.tvNav.SelectedItem != null && !this.vrlMgiipMG)
+            if (e.Source == e.OriginalSource && this.tvNav.SelectedItem != null && !this.isSelectingChapterNode)
             {
                 WordTemplateConfigInfo temp = this.tvNav.SelectedItem as WordTemplateConfigInfo;
                 // In a bid template, a split-built chapter lives in its own file. Any unsaved
@@ -367,12 +367,12 @@ namespace FileVerification.CustomTemplate.Views
                 }
                 if (bookmark != null)
                 {
-                    this.j9FMLwvUcy = true;
+                    this.isMovingToChapter = true;
                     this.textControl1.TextControl.InputPosition = new InputPosition(bookmark.Start);
                     // The view scrolls so the bookmark sits 600 units below the top. For example,
                     // a bookmark at Y = 900 gives a scroll position of 300.
                     this.textControl1.TextControl.ScrollLocation = new System.Drawing.Point(0, this.textControl1.TextControl.InputPosition.Location.Y - 600);
-                    this.j9FMLwvUcy = false;
+                    this.isMovingToChapter = false;
                 }
             }
         }

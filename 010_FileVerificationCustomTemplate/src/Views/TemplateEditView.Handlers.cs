@@ -31,14 +31,14 @@ namespace FileVerification.CustomTemplate.Views
         /// <param name="bookmark"></param>
         void SelectChapter(DocumentTarget bookmark)
         {
-            if (bookmark == null || j9FMLwvUcy)
+            if (bookmark == null || isMovingToChapter)
                 return;
             var chapter = TemplateFileInfo.ChapterList.FirstOrDefault(x => x.BookMark == bookmark.TargetName);
             if (chapter != null)
             {
-                vrlMgiipMG = true;
+                isSelectingChapterNode = true;
                 ControlExtession.SelectObject(this.tvNav, chapter);
-                vrlMgiipMG = false;
+                isSelectingChapterNode = false;
             }
         }
 

@@ -85,14 +85,14 @@ namespace FileVerification.WPFBase.UserControls
         /// <summary>
         /// Handles shortcut and editing keys before the text control acts on them. Setting
         /// e.Handled stops the key. Any key that is not stopped here reaches TextControl_KeyPress,
-        /// which also checks qU7axEjcxn.
+        /// which also checks isKeyAccepted.
         /// </summary>
         private void TextControl_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             baseTextControl.SetFontSizeCmoboxValue();
             // Character input is allowed by default. Only Backspace over a bookmark clears this
             // flag, so that KeyPress also drops the character that follows.
-            qU7axEjcxn = true;
+            isKeyAccepted = true;
             switch (e.KeyCode)
             {
                 case System.Windows.Forms.Keys.A: if (e.Control && !e.Alt && !e.Shift)
@@ -258,7 +258,7 @@ namespace FileVerification.WPFBase.UserControls
                     if (AllBookmarkList.Any(b => b.Start + b.Length >= currentStart && b.Start <= currentStart))
                     {
                         e.Handled = true;
-                        qU7axEjcxn = false;
+                        isKeyAccepted = false;
                         return;
                     }
                     else
@@ -266,7 +266,7 @@ namespace FileVerification.WPFBase.UserControls
                         // The key is not handled here, so the text control does the deletion
                         // itself. The content is marked as changed before it happens.
                         IsContentChanged = true;
-                        qU7axEjcxn = true;
+                        isKeyAccepted = true;
                         return;
                     }
                 case System.Windows.Forms.Keys.Delete:
@@ -323,13 +323,13 @@ namespace FileVerification.WPFBase.UserControls
         }
 
         /// <summary>
-        /// Drops the typed character when editing is not allowed or when KeyDown cleared qU7axEjcxn
+        /// Drops the typed character when editing is not allowed or when KeyDown cleared isKeyAccepted
         /// for Backspace over a bookmark.
         /// </summary>
         private void TextControl_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
             baseTextControl.SetFontSizeCmoboxValue();
-            if (!isEditable || !qU7axEjcxn)
+            if (!isEditable || !isKeyAccepted)
             {
                 e.Handled = true;
             }

@@ -8,15 +8,15 @@ namespace FileVerification.WPFBase.UserControls;
 public partial class CusTextControl : UserControl
 {
     // Fields the other parts use under these names and the main file does not declare.
-    private bool OshFmCciIm; // the caret stands in a marked table bookmark
-    private bool qU7axEjcxn; // KeyDown let the key through; KeyPress drops the character otherwise
-    private bool M8NaweW6LM; // IsCanDeleleteField
-    private bool jmxFKMw25c; // InitializeComponent has run
-    private bool hRoaW2kGUq; // IsDocumentLoaded
-    private int HOEFtET0jU; // LogCurrentPosition nesting count
-    private int GSkFdFe5Y5; // logged scroll location, x
-    private int M01F054sEj; // logged scroll location, y
-    private int xNdFJk5Vr3; // logged caret text position
+    private bool isInTableBookmark; // the caret stands in a marked table bookmark
+    private bool isKeyAccepted; // KeyDown let the key through; KeyPress drops the character otherwise
+    private bool isCanDeleleteField; // backs IsCanDeleleteField
+    private bool contentLoaded; // InitializeComponent has run
+    private bool isDocumentLoaded; // backs IsDocumentLoaded
+    private int recordCount; // LogCurrentPosition nesting count
+    private int recordScrollX; // logged scroll location, x
+    private int recordScrollY; // logged scroll location, y
+    private int recordTextPosition; // logged caret text position
 }
 
 /// <summary>

@@ -27,11 +27,11 @@ namespace FileVerification.WPFBase.UserControls
 
         public void InitializeComponent()
         {
-            if (jmxFKMw25c)
+            if (contentLoaded)
             {
                 return;
             }
-            jmxFKMw25c = true;
+            contentLoaded = true;
             var rootGrid = new Grid();
             baseTextControl = new BaseTextControl();
             rootGrid.Children.Add(new WindowsFormsHost { Child = baseTextControl });

@@ -79,7 +79,7 @@ namespace FileVerification.WPFBase.UserControls
         /// <summary>
         /// 是否已文件已加载到文本控件
         /// </summary>
-       public bool IsDocumentLoaded { get => hRoaW2kGUq; set => hRoaW2kGUq = value; }
+       public bool IsDocumentLoaded { get => isDocumentLoaded; set => isDocumentLoaded = value; }
 
         #endregion
 
@@ -222,7 +222,7 @@ namespace FileVerification.WPFBase.UserControls
         /// <summary>
         /// 是否可以删除域
         /// </summary>
-        public bool IsCanDeleleteField { get => M8NaweW6LM; set => M8NaweW6LM = value; }
+        public bool IsCanDeleleteField { get => isCanDeleleteField; set => isCanDeleleteField = value; }
 
         /// <summary>
         /// 添加文件后的之后事件
@@ -327,7 +327,7 @@ namespace FileVerification.WPFBase.UserControls
             // Standard formatting applies only to tables created by the user, not while navigating
             // with the update flag set, and only when the table has cells. Row height and cell
             // distances are in twips, so 500 is about 0.35 inch.
-            if (!OshFmCciIm && !IsUpdateBehind && e.Table.Cells.Count > 0)
+            if (!isInTableBookmark && !IsUpdateBehind && e.Table.Cells.Count > 0)
             {
                 foreach (TableRow row in e.Table.Rows)
                 {

@@ -32,7 +32,7 @@ namespace FileVerification.WPFBase.UserControls
                 return;
             }
             baseTextControl.SetFontSizeCmoboxValue();
-            OshFmCciIm = false;
+            isInTableBookmark = false;
             m_bMultiSelectionChanged = false;
             bool canEdit = true;
 
@@ -264,8 +264,8 @@ namespace FileVerification.WPFBase.UserControls
                     }
                     // A table bookmark marks the position for the checks below. The mark is
                     // cleared when the bookmark's base name belongs to a project table.
-                    OshFmCciIm = !String.IsNullOrEmpty(tableBookmark);
-                    if (OshFmCciIm && ProjectFile != null)
+                    isInTableBookmark = !String.IsNullOrEmpty(tableBookmark);
+                    if (isInTableBookmark && ProjectFile != null)
                     {
                         var noCustBmk = tableBookmark;
                         if (noCustBmk.Contains("_"))
@@ -276,7 +276,7 @@ namespace FileVerification.WPFBase.UserControls
                         }
                         if (ProjectFile.ProjectTableList.Any(a => a.BookmarkName == noCustBmk))
                         {
-                            OshFmCciIm = false;  //页眉，页脚，可换行表格中存在自定义标签时取消自定义标签
+                            isInTableBookmark = false;  //页眉，页脚，可换行表格中存在自定义标签时取消自定义标签
                         }
                     }
                 }
@@ -288,7 +288,7 @@ namespace FileVerification.WPFBase.UserControls
                 {
                     // With no editable bookmarks, or with a marked table bookmark at the caret,
                     // the position is read-only and input-method input is switched off.
-                    if (CanEditBookmarks == null || CanEditBookmarks.Count == 0 || OshFmCciIm) //模块定义为空
+                    if (CanEditBookmarks == null || CanEditBookmarks.Count == 0 || isInTableBookmark) //模块定义为空
                     {
                         baseTextControl.TextControl.ImeMode = System.Windows.Forms.ImeMode.Disable;
                         canEdit = false;
@@ -405,8 +405,8 @@ namespace FileVerification.WPFBase.UserControls
                         }
                         isHasTable = true;
                     }
-                    OshFmCciIm = !String.IsNullOrEmpty(tableBookmark);
-                    if (OshFmCciIm && ProjectFile != null)
+                    isInTableBookmark = !String.IsNullOrEmpty(tableBookmark);
+                    if (isInTableBookmark && ProjectFile != null)
                     {
                         var noCustBmk = tableBookmark;
                         if (noCustBmk.Contains("_"))
@@ -415,7 +415,7 @@ namespace FileVerification.WPFBase.UserControls
                         }
                         if (ProjectFile.ProjectTableList.Any(a => a.BookmarkName == noCustBmk))
                         {
-                            OshFmCciIm = false;  //页眉，页脚，可换行表格中存在自定义标签时取消自定义标签
+                            isInTableBookmark = false;  //页眉，页脚，可换行表格中存在自定义标签时取消自定义标签
                         }
                     }
                 }
@@ -485,7 +485,7 @@ namespace FileVerification.WPFBase.UserControls
 
             // Dragging is switched off at a marked table bookmark. Nothing here switches it back
             // on.
-            if (OshFmCciIm && baseTextControl.TextControl.AllowDrag)
+            if (isInTableBookmark && baseTextControl.TextControl.AllowDrag)
             {
                 baseTextControl.TextControl.AllowDrag = false;
             }

@@ -525,17 +525,17 @@ namespace FileVerification.WPFBase.UserControls
         {
             if (isResetCount)
             {
-                HOEFtET0jU = 0;
+                recordCount = 0;
             }
-            if (HOEFtET0jU == 0)
+            if (recordCount == 0)
             {
-                GSkFdFe5Y5 = TextControl.ScrollLocation.X;
-                M01F054sEj = TextControl.ScrollLocation.Y;
-                xNdFJk5Vr3 = TextControl.InputPosition.TextPosition;
+                recordScrollX = TextControl.ScrollLocation.X;
+                recordScrollY = TextControl.ScrollLocation.Y;
+                recordTextPosition = TextControl.InputPosition.TextPosition;
                 recordStart = TextControl.Selection.Start;
                 recordLength = TextControl.Selection.Length;
             }
-            HOEFtET0jU++;
+            recordCount++;
         }
         /// <summary>
         /// Only the outermost call, with the count at 1 or below, applies the snapshot and resets
@@ -544,16 +544,16 @@ namespace FileVerification.WPFBase.UserControls
         /// </summary>
         public void RestorePosition()
         {
-            if (HOEFtET0jU <= 1)
+            if (recordCount <= 1)
             {
-                TextControl.InputPosition = new InputPosition(xNdFJk5Vr3);
+                TextControl.InputPosition = new InputPosition(recordTextPosition);
                 TextControl.Selection = new Selection(recordStart, recordLength);
-                TextControl.ScrollLocation = new System.Drawing.Point(GSkFdFe5Y5, M01F054sEj);
-                HOEFtET0jU = 0;
+                TextControl.ScrollLocation = new System.Drawing.Point(recordScrollX, recordScrollY);
+                recordCount = 0;
             }
             else
             {
-                HOEFtET0jU--;
+                recordCount--;
             }
         }
         public void LogTrackChangesEnabled()

@@ -38,25 +38,25 @@ namespace FileVerification.Business.TxFileUpdate.BidUpdates1
                 DocumentTarget bookmark_4_end = docTargets.FirstOrDefault(x => x.TargetName == "bookmark_4_end");
                 if (bookmark_4_begin != null && bookmark_4_end != null)
                 {
-                    string phrAw7qCM = "4P行4设i";
-                    int PaT7eBDA = reviser.Find(phrAw7qCM);
+                    string phrase = "4P行4设i";
+                    int phrasePosition = reviser.Find(phrase);
                     // The phrase is replaced only when its first match lies strictly between the
                     // start positions of the two bookmarks. A match elsewhere in the document is
                     // left alone, even when another match lies inside the range.
-                    if (PaT7eBDA != -1 && PaT7eBDA > bookmark_4_begin.Start && PaT7eBDA < bookmark_4_end.Start)
+                    if (phrasePosition != -1 && phrasePosition > bookmark_4_begin.Start && phrasePosition < bookmark_4_end.Start)
                     {
-                        int length = phrAw7qCM.Length;
-                        reviser.Select(PaT7eBDA, length);
+                        int length = phrase.Length;
+                        reviser.Select(phrasePosition, length);
                         reviser.Selection.Text = "除4已5明i" + Environment.NewLine + "（4附5件4下4载4后4编4辑4滤4掉4“2*5*5*5*4填4表4要4求4为4“5不4偏4离4或4正4偏4离4”5并5按5照5响5应5表5中5承5诺5的5内5容5作5出5响5应5”4的4内4容4）4";
                     }
                     // Like the first phrase, this one is replaced only when its first match lies
                     // strictly between the start positions of the two bookmarks.
-                    string wYwLauw0ij = "4投4标4货4物4及4货4物4要4求4偏4差4响4应4表4";
-                    int FTwaJSPhA = reviser.Find(wYwLauw0ij);
-                    if (FTwaJSPhA != -1 && FTwaJSPhA > bookmark_4_begin.Start && FTwaJSPhA < bookmark_4_end.Start)
+                    string tableTitle = "4投4标4货4物4及4货4物4要4求4偏4差4响4应4表4";
+                    int tableTitlePosition = reviser.Find(tableTitle);
+                    if (tableTitlePosition != -1 && tableTitlePosition > bookmark_4_begin.Start && tableTitlePosition < bookmark_4_end.Start)
                     {
-                        int bD7FDM3uv = wYwLauw0ij.Length;
-                        reviser.Select(FTwaJSPhA, bD7FDM3uv);
+                        int tableTitleLength = tableTitle.Length;
+                        reviser.Select(tableTitlePosition, tableTitleLength);
                         reviser.Selection.Text = "供5应5商5提5供5的5文5件5出5现5偏5移5、5修5改5原5文5件5、5虚5假5承5诺5、5不5完5整5提5供5、5填6报6参6变6数6及6不6提6供6有6关6证6明6文6件6等6情7形7时7，5磋6商8响8应9文8件9无8效8。";
                     }
                 }
