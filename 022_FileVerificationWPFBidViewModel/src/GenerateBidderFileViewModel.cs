@@ -350,7 +350,7 @@ namespace FileVerification.WPF.Bid.ViewModel
                         }
                         catch (Exception)
                         {
-                            FileVerification.Common.Helper.ShellExecute(0, "open", url, "", "", 1);
+                            FileVerification.Common.Helper.ShellExecute(0, "open", url, "", "", (int)FileVerification.Common.Helper.ShowWindowCommands.SW_NORMAL);
                         }
                     }
                 }

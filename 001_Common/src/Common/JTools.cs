@@ -145,7 +145,7 @@ namespace Common
 
         public static double ToDouble(object obj)
         {
-            return ToDouble(obj, (double)0);
+            return ToDouble(obj, 0);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace FileVerification.WPF.Views
         private void hrBzrRegister_Click(object sender, RoutedEventArgs e)
         {
 
-            Helper.ShellExecute(0, "open", "https://register.example/", null, null, 1);
+            Helper.ShellExecute(0, "open", "https://register.example/", null, null, (int)Helper.ShowWindowCommands.SW_NORMAL);
         }
         /// <summary>
         /// 根据保存的登录结果进行自动登录
@@ -149,7 +149,7 @@ namespace FileVerification.WPF.Views
         /// <param name="e"></param>
         private void hrGsRegister_Click(object sender, RoutedEventArgs e)
         {
-            Helper.ShellExecute(0, "open", "https://portal.example/register", null, null, 1);
+            Helper.ShellExecute(0, "open", "https://portal.example/register", null, null, (int)Helper.ShowWindowCommands.SW_NORMAL);
 
         }
         /// <summary>

@@ -132,7 +132,7 @@ namespace FileVerification.WPFBase.UserControls
                     {
                         //不安装检查，先提示安装WebView2
                         MessageBox.Show("请安装WebView2组件，安装完成后继续操作！");
-                        FileVerification.Common.Helper.ShellExecute(0, "https://go.microsoft.com/fwlink/p/?LinkId=2124703", "", null, null, 1);
+                        FileVerification.Common.Helper.ShellExecute(0, "https://go.microsoft.com/fwlink/p/?LinkId=2124703", "", null, null, (int)FileVerification.Common.Helper.ShowWindowCommands.SW_NORMAL);
                     }
                 }
             }

@@ -31,7 +31,7 @@ namespace FileVerification.WPF.Bid.Views
             string strSendParameter = string.Format("{0}.shtml", FriendUrl);
             // Final argument 1 is the show-window mode for the launched program; an empty verb or
             // missing file fails inside ShellExecute without an exception here.
-            Helper.ShellExecute(0, "open", strSendParameter, "", "", 1);
+            Helper.ShellExecute(0, "open", strSendParameter, "", "", (int)Helper.ShowWindowCommands.SW_NORMAL);
         }
         /// <summary>
         /// 使用浏览器打开互助QQ群
@@ -42,7 +42,7 @@ namespace FileVerification.WPF.Bid.Views
         {
             string FriendUrl = "WCMAServiceQQ";
             string strSendParameter = string.Format("{0}.shtml", FriendUrl);
-            Helper.ShellExecute(0, "open", strSendParameter, "", "", 1);
+            Helper.ShellExecute(0, "open", strSendParameter, "", "", (int)Helper.ShowWindowCommands.SW_NORMAL);
         }
         /// <summary>
         /// 让QQ打开添加开发者qq窗口
@@ -54,7 +54,7 @@ namespace FileVerification.WPF.Bid.Views
             // The mqqwpa scheme only works where a handler for that protocol is registered;
             // otherwise the shell call does nothing visible.
             string strSendParameter = "mqqwpa://im/chat?chat_type=wpa&uin=10000&version=1&src_type=web&web_src=http://clientdownload.example/";
-            Helper.ShellExecute(0, "open", strSendParameter, null, null, 1);
+            Helper.ShellExecute(0, "open", strSendParameter, null, null, (int)Helper.ShowWindowCommands.SW_NORMAL);
 
         }
         /// <summary>
@@ -64,7 +64,7 @@ namespace FileVerification.WPF.Bid.Views
         /// <param name="e"></param>
         private void WxSkpGH_Click(object sender, RoutedEventArgs e)
         {
-            Helper.ShellExecute(0, "open", "https://mp.weixin.qq.com/s/example", null, null, 1);
+            Helper.ShellExecute(0, "open", "https://mp.weixin.qq.com/s/example", null, null, (int)Helper.ShowWindowCommands.SW_NORMAL);
 
         }
 

@@ -60,7 +60,7 @@ namespace FileVerification.WPF.Bid.Views
         //使用向导
         private void btnUserGuide_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/article/43", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/article/43", null, null, (int)FileVerification.Common.Helper.ShowWindowCommands.SW_NORMAL);
 
         }
 
@@ -71,13 +71,13 @@ namespace FileVerification.WPF.Bid.Views
             string formPageUrl = System.Configuration.ConfigurationManager.AppSettings["FormPageUrl"];
             string url = string.Format("{0}#/form/UserForm", formPageUrl);
 
-            FileVerification.Common.Helper.ShellExecute(0, "Open", url, "", "", (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", url, "", "", (int)FileVerification.Common.Helper.ShowWindowCommands.SW_NORMAL);
         }
 
         //软件帮助
         private void HelpMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)1);
+            FileVerification.Common.Helper.ShellExecute(0, "Open", "https://help-portal.example/video/jxl7zebgqqqdu0um", null, null, (int)FileVerification.Common.Helper.ShowWindowCommands.SW_NORMAL);
         }
 
         #endregion

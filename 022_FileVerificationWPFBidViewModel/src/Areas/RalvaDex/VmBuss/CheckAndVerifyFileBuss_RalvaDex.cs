@@ -54,7 +54,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
                     // The installer is started from the Setup folder, with the path relative to
                     // the working directory. Which of the two packages is used depends only on
                     // whether the OS is 64-bit.
-                    Helper.ShellExecute(0, "open", @"Setup\" + (System.Environment.Is64BitOperatingSystem ? "NDP461-KB3102438-x64.exe" : "NDP461-KB3102438-x86-x64-AllOS-ENU.exe"), null, null, 1);
+                    Helper.ShellExecute(0, "open", @"Setup\" + (System.Environment.Is64BitOperatingSystem ? "NDP461-KB3102438-x64.exe" : "NDP461-KB3102438-x86-x64-AllOS-ENU.exe"), null, null, (int)Helper.ShowWindowCommands.SW_NORMAL);
                     checkAndVerifyFileInfoList.Add(new CheckAndVerifyFileInfo
                     {
                         Idx = (checkAndVerifyFileInfoList.Count + 1).ToString(),
