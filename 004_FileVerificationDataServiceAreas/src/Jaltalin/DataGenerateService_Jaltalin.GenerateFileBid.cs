@@ -175,8 +175,7 @@ namespace FileVerification.DataService.Areas.Jaltalin
 					// rebuilt under qtxxgl and the work year is written into the DEF and EDS
 					// nodes. Otherwise the graduation record under ZRRJZS, the JZZCYXX names and
 					// the FJ attachment list are rebuilt instead.
-					bool flag = FormatHelper.SortIdxCompare(currentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "2024.09.28.29.00");
-					if (flag)
+					if (FormatHelper.SortIdxCompare(currentProjectInfo.UpdateVersionInfo.CurrentUpdateVersion, "2024.09.28.29.00"))
 					{
 						XmlNode node9 = xmlDoc.SelectSingleNode("/root/qtxxgl");
 						if (node9 != null)

@@ -29,8 +29,7 @@ namespace FileVerification.DataService.Areas.KcSj
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.Load(strBidderXml_ServiceID);
 			XmlNode xmlNode = xmlDocument.SelectSingleNode("/std/base/basic");
-			bool flag2 = xmlNode != null;
-			if (flag2)
+			if (xmlNode != null)
 			{
 				XmlDocument xmlDocument2 = new XmlDocument();
 				xmlDocument2.AppendChild(xmlDocument2.CreateXmlDeclaration("1.0", "UTF-8", ""));
@@ -48,18 +47,15 @@ namespace FileVerification.DataService.Areas.KcSj
 					// duplicates are ignored. Projects with no match, or whose IsEvaluate is not
 					// "是", write nothing.
 					ValidateInfo validateInfo_KcSj = validateInfo.FirstOrDefault((ValidateInfo e) => e.Identity == projectNumberInfo_.Identity);
-					bool flag3 = validateInfo_KcSj != null && validateInfo_KcSj.IsEvaluate == "是";
-					if (flag3)
+					if (validateInfo_KcSj != null && validateInfo_KcSj.IsEvaluate == "是")
 					{
 						string xmlNodePath = validateInfo_KcSj.XmlNodePath;
-						bool flag4 = !string.IsNullOrEmpty(xmlNodePath);
-						if (flag4)
+						if (!string.IsNullOrEmpty(xmlNodePath))
 						{
 							// A path that selects nothing in the new document is skipped silently,
 							// and the template value stays.
 							XmlNode xmlNode_Temp = xmlDocument2.SelectSingleNode(xmlNodePath);
-							bool flag5 = xmlNode_Temp != null;
-							if (flag5)
+							if (xmlNode_Temp != null)
 							{
 								XmlHelper.WriteNodeValue(xmlNode_Temp, projectNumberInfo_.Value);
 							}
@@ -71,28 +67,24 @@ namespace FileVerification.DataService.Areas.KcSj
 				// and bidtype keeps its template text.
 				strBidType = bidderFileInfo.ProjectInfoList.Where((ProjectNumberInfo e) => e.ItemName == "投标方式").Select((ProjectNumberInfo e) => e.Value).FirstOrDefault<string>();
 				XmlNode xmlNode2 = xmlDocument2.SelectSingleNode("/std/bidinfo/biddocinfo/bidtype");
-				bool flag6 = xmlNode2 != null;
-				if (flag6)
+				if (xmlNode2 != null)
 				{
 					// Only "主体工程" gets a fixed code. The other two known types store a measured
 					// value (area or length) taken from a separate item instead of a code. Any
 					// other type leaves the node unchanged.
-					bool flag7 = strBidType == "主体工程";
-					if (flag7)
+					if (strBidType == "主体工程")
 					{
 						xmlNode2.InnerText = "1";
 					}
 					else
 					{
-						bool flag8 = strBidType == "沿街综合管线";
-						if (flag8)
+						if (strBidType == "沿街综合管线")
 						{
 							xmlNode2.InnerText = bidderFileInfo.ProjectInfoList.Where((ProjectNumberInfo e) => e.ItemName == "沿街综合管线投标施工面积").Select((ProjectNumberInfo e) => e.Value).FirstOrDefault<string>();
 						}
 						else
 						{
-							bool flag9 = strBidType == "非开挖";
-							if (flag9)
+							if (strBidType == "非开挖")
 							{
 								xmlNode2.InnerText = bidderFileInfo.ProjectInfoList.Where((ProjectNumberInfo e) => e.ItemName == "非开挖投标施工长度").Select((ProjectNumberInfo e) => e.Value).FirstOrDefault<string>();
 							}
@@ -100,8 +92,7 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				XmlNode xmlNode3 = xmlDocument2.SelectSingleNode("/std/bidinfo/psimjino");
-				bool flag10 = xmlNode3 != null;
-				if (flag10)
+				if (xmlNode3 != null)
 				{
 					// Template children are cleared first, so the output holds only the generated
 					// items and never mixes them with template rows.
@@ -158,8 +149,7 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				xmlNode3 = xmlDocument2.SelectSingleNode("/std/bidinfo/xxcyjcrjino");
-				bool flag11 = xmlNode3 != null;
-				if (flag11)
+				if (xmlNode3 != null)
 				{
 					xmlNode3.InnerXml = string.Empty;
 					int num2 = 1;
@@ -214,15 +204,13 @@ namespace FileVerification.DataService.Areas.KcSj
 				// option.
 				string strEvaluateMethod = bidderFileInfo.ProjectInfoList.Where((ProjectNumberInfo e) => e.ItemName == "评标办法名称").Select((ProjectNumberInfo e) => e.Value).FirstOrDefault<string>();
 				XmlNode xmlNode5 = xmlDocument2.SelectSingleNode("/std/bidinfo/techjino");
-				bool flag12 = xmlNode5 != null;
-				if (flag12)
+				if (xmlNode5 != null)
 				{
 					xmlNode5.InnerXml = string.Empty;
 					// By default every entry in TechArticlesListSwb is written unfiltered. A
 					// filter applies only when the version flag is false.
 					List<TechReviewArticles> list = bidderFileInfo.TechArticlesListSwb.ToList<TechReviewArticles>();
-					bool flag13 = !flag;
-					if (flag13)
+					if (!flag)
 					{
 						// "A" maps to group "7", "CSM" to "8", and any other value, including
 						// null, to "9".
@@ -293,16 +281,14 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				xmlNode3 = xmlDocument2.SelectSingleNode("/std/bidinfo/xxcyjsgjino");
-				bool flag15 = xmlNode3 != null;
-				if (flag15)
+				if (xmlNode3 != null)
 				{
 					xmlNode3.InnerXml = string.Empty;
 					// "A" maps to group "2", "CSM" to "4" and anything else to "6". Method "B"
 					// combined with project type "管线" overrides the group to "8" below.
 					string currentGroup = (strEvaluateMethod == "A") ? "2" : ((strEvaluateMethod == "CSM") ? "4" : "6");
 					string strProjectType = bidderFileInfo.ProjectInfoList.Where((ProjectNumberInfo e) => e.ItemName == "工程类型").Select((ProjectNumberInfo e) => e.Value).FirstOrDefault<string>();
-					bool flag16 = strEvaluateMethod == "B" && strProjectType == "管线";
-					if (flag16)
+					if (strEvaluateMethod == "B" && strProjectType == "管线")
 					{
 						currentGroup = "8";
 					}
@@ -367,8 +353,7 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				xmlNode3 = xmlDocument2.SelectSingleNode("/std/bidinfo/techjino_sg");
-				bool flag14 = xmlNode3 != null;
-				if (flag14)
+				if (xmlNode3 != null)
 				{
 					xmlNode3.InnerXml = string.Empty;
 					int num4 = 1;
@@ -438,8 +423,7 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				xmlNode3 = xmlDocument2.SelectSingleNode("/std/bidinfo/swbtechjino");
-				bool flag17 = xmlNode3 != null;
-				if (flag17)
+				if (xmlNode3 != null)
 				{
 					xmlNode3.InnerXml = string.Empty;
 					int num6 = 1;
@@ -510,15 +494,13 @@ namespace FileVerification.DataService.Areas.KcSj
 					}
 				}
 				XmlNode xmlNode6 = xmlDocument2.SelectSingleNode("/std/bidinfo/tablejino");
-				bool flag18 = xmlNode6 != null;
-				if (flag18)
+				if (xmlNode6 != null)
 				{
 					xmlNode6.InnerXml = string.Empty;
 					// Only the first table with this exact name is written. If there is none,
 					// tablejino stays empty after being cleared.
 					ProjectTable projectTable = bidderFileInfo.ProjectTableList.FirstOrDefault((ProjectTable e) => e.Name == "市政-投标综合单价清单");
-					bool flag19 = projectTable != null;
-					if (flag19)
+					if (projectTable != null)
 					{
 						// rowIndex advances for every row, including rows with no columns. Those
 						// rows still produce an empty row element, which keeps jcuid in step with
@@ -535,8 +517,7 @@ namespace FileVerification.DataService.Areas.KcSj
 							// used in the blocks above.
 							string rowCode = CheckAndGenerateUtil.GetJGCode(rowIndex);
 							XmlHelper.WriteAttribute(xmlDocument2, rowCode, rowNode, "code");
-							bool flag20 = projectSpecializedRowInfo.TabRows != null;
-							if (flag20)
+							if (projectSpecializedRowInfo.TabRows != null)
 							{
 								int columnIndex = 1;
 								foreach (KeyValuePair<string, ProjectSpecializedInfo> columnInfo in projectSpecializedRowInfo.TabRows)
@@ -545,12 +526,10 @@ namespace FileVerification.DataService.Areas.KcSj
 									// match wins. Columns with no match or with an empty
 									// XmlNodePath are skipped entirely.
 									ValidateInfo columnValidate = validateInfo.FirstOrDefault((ValidateInfo e) => e.Name == columnInfo.Key);
-									bool flag21 = columnValidate != null;
-									if (flag21)
+									if (columnValidate != null)
 									{
 										string columnNodeName = columnValidate.XmlNodePath;
-										bool flag22 = !string.IsNullOrEmpty(columnNodeName);
-										if (flag22)
+										if (!string.IsNullOrEmpty(columnNodeName))
 										{
 											XmlNode columnNode = xmlDocument2.CreateElement(columnNodeName);
 											// A checkbox column always writes "√" or "×". Anything
