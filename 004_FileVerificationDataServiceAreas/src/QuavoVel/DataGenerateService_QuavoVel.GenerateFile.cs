@@ -640,11 +640,11 @@ namespace FileVerification.DataService.Areas.QuavoVel
                         var agreeValue = currentProjectInfo.ProjectInfoList.Where(p => p.WordFieldName == Fve_Auth_QuavoVel_ProjectNumber_Name.Agree).Select(p => p.Value).FirstOrDefault();
                         if (agreeValue == ValidateMarkConst.AgreeYes)
                         {
-                            XmlHelper.WriteNodeValue(agreeNode, ValidateMarkConst.AgreeNo);
+                            XmlHelper.WriteNodeValue(agreeNode, ValidateMarkConst.AgreeYes);
                         }
                         else if (agreeValue == ValidateMarkConst.AgreeNo)
                         {
-                            XmlHelper.WriteNodeValue(agreeNode, ValidateMarkConst.AgreeYes);
+                            XmlHelper.WriteNodeValue(agreeNode, ValidateMarkConst.AgreeNo);
                         }
                     }
 

@@ -231,8 +231,8 @@ namespace FileVerification.DataService.Areas.Ralvadex
                 if(listdesignbid!=null)
                 {
                     // Passing requires at least one cell named "进度计划" whose value is "true",
-                    // ignoring case. A null value counts as empty and does not pass.
-                    if (!listdesignbid.TabRows.Any(x => x.TabRows.Any(y => y.Value.Name == "进度计划" && (y.Value.Value ?? "").ToLower() == "true")))
+                    // ignoring case. A null value counts as empty and does not pass, and so do null rows.
+                    if (listdesignbid.TabRows?.Any(x => x.TabRows.Any(y => y.Value.Name == "进度计划" && (y.Value.Value ?? "").ToLower() == "true")) != true)
                     {
                         listxml.Add(CheckAndGenerateUtil.GetErrorData(listdesignbid.Name, listdesignbid.Code, "", "没有找到进度计划", VerificationCheckResult.BidCheckFailures));
                     }

@@ -166,7 +166,7 @@ namespace FileVerification.DataService.Areas.Sl
                             XmlNode tableXmlNode = xDoc.SelectSingleNode(tableXmlNodePath);
                             if (tableXmlNode == null)
                             {
-                                tableXmlNode = xDoc.CreateElement(tableItem.Name);
+                                tableXmlNode = XmlHelper.MakeXPath(xDoc, null, tableXmlNodePath);
                             }
                             // The node is emptied only the first time its path appears in this
                             // run. Later tables mapped to the same path append their rows after

@@ -259,14 +259,14 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDex
                                 result += tbStr + "、";
                             }
                         }
-                        // The trailing "、" is trimmed per table, so a second matching table
-                        // appends directly after the first with no separator.
-                        result = Helper.TrimEnd(result, "、");
                     }
                 }
             }
 
 
+            // The trailing "、" is trimmed once after all matching tables, so rows from several
+            // tables keep single separators.
+            result = Helper.TrimEnd(result, "、");
             return result;
         }
 

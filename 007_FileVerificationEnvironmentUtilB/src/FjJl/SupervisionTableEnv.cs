@@ -336,11 +336,11 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.FjJl
                             }
                         }
                     }
-                    // This trims inside the table loop, so entries from several tables are joined
-                    // directly with no separator between them.
-                    content = Helper.TrimEnd(content, "；");
                 }
             }
+            // Trimmed once after all matching tables, so entries from several tables keep their
+            // separators.
+            content = Helper.TrimEnd(content, "；");
             return content;
         }
 

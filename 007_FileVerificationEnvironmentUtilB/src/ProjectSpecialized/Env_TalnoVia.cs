@@ -39,7 +39,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.TalnoVia
         public const string BidderZzInfoTableCode = "CS03040014";   //投标人资质信息
         public const string BidderZyjxhryTableCode = "CS03040015";   //主要技术和管理人员汇总表
         public const string BidderXmyjTableCode = "CS03040016";   //项目业绩
-        public const string BidderZyzjxmqkTableCode = "CS0304017"; //主要在建项目情况
+        public const string BidderZyzjxmqkTableCode = "CS03040017";//主要在建项目情况
         #endregion
 
         #endregion

@@ -281,11 +281,11 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.RalvaDexNormal
                             }
                         }
                     }
-                    // Trimmed after every matching table, so rows from several tables run on with
-                    // single separators and nothing trails at the end.
-                    content = Helper.TrimEnd(content, "<w:p></w:p>");
                 }
             }
+            // Trimmed once after all matching tables, so rows from several tables keep single
+            // separators and nothing trails at the end.
+            content = Helper.TrimEnd(content, "<w:p></w:p>");
             return content;
         }
 

@@ -245,7 +245,7 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                                 }
                                 // This takes the second non-deleted value of each row. The rows
                                 // are joined with "<br>" and the trailing one is trimmed after
-                                // each table.
+                                // all tables.
                                 if (valueList.Count < 2)
                                 {
                                     continue;
@@ -256,9 +256,9 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Sl
                             }
                         }
                     }
-                    res = res.TrimEnd("<br>");
                 }
             }
+            res = res.TrimEnd("<br>");
             return res;
         }
 

@@ -207,12 +207,11 @@ namespace FileVerification.EnvironmentUtil.BaseEnv.Areas.Welvovio
                             }
                         }
                     }
-                    // The trailing "、" is trimmed after each table, but no separator is added
-                    // between tables. Names from a following table are appended directly after the
-                    // previous table's last name.
-                    retVal = Helper.TrimEnd(retVal, "、");
                 }
             }
+            // The trailing "、" is trimmed once after all tables, so names from several tables keep
+            // their separators.
+            retVal = Helper.TrimEnd(retVal, "、");
             return retVal;
         }
 

@@ -26,6 +26,7 @@ namespace FileVerification.CustomTemplate.ViewModel
         private ThreadSafeObservableCollection<SelectInfo> _SelectList;
         private TemplateFileInfo _TemplateFileInfo;
         private System.Action _RefreshTableList;
+        private System.Action _ChapterEdits;
 
         public Visibility TabHeaderVisibility
         {
@@ -146,23 +147,28 @@ namespace FileVerification.CustomTemplate.ViewModel
                 if (table != null)
                 {
                     TableList.Remove(table);
-                    // The Contains filter is only a substring test, so a code "A1" also matches
-                    // "A12"; the split below removes only exact entries, leaving such chapters
-                    // unchanged apart from being rejoined.
-                    foreach (var config in _TemplateFileInfo.ChapterList.Where(x => !string.IsNullOrEmpty(x.ContainwordFieldName)&&x.ContainwordFieldName.Contains(table.Code)))
+                    // The chapters are template state outside the private copies, so their edit waits
+                    // for Confirm and a cancelled dialog leaves them as they were.
+                    _ChapterEdits += () =>
                     {
-                        // ContainwordFieldName is a comma-joined list of codes, e.g. "T1,T2,T3"
-                        // becomes "T1,T3" after deleting T2.
-                        var lst = config.ContainwordFieldName.Split(',').ToList();
-                        // List.Remove drops only the first occurrence, so a code listed twice
-                        // keeps one entry.
-                        if (lst.Contains(table.Code))
+                        // The Contains filter is only a substring test, so a code "A1" also matches
+                        // "A12"; the split below removes only exact entries, leaving such chapters
+                        // unchanged apart from being rejoined.
+                        foreach (var config in _TemplateFileInfo.ChapterList.Where(x => !string.IsNullOrEmpty(x.ContainwordFieldName)&&x.ContainwordFieldName.Contains(table.Code)))
                         {
-                            lst.Remove(table.Code);
-                        }
+                            // ContainwordFieldName is a comma-joined list of codes, e.g. "T1,T2,T3"
+                            // becomes "T1,T3" after deleting T2.
+                            var lst = config.ContainwordFieldName.Split(',').ToList();
+                            // List.Remove drops only the first occurrence, so a code listed twice
+                            // keeps one entry.
+                            if (lst.Contains(table.Code))
+                            {
+                                lst.Remove(table.Code);
+                            }
 
-                        config.ContainwordFieldName = string.Join(",",lst);
-                    }
+                            config.ContainwordFieldName = string.Join(",",lst);
+                        }
+                    };
                 }
             }
         }
@@ -182,6 +188,8 @@ namespace FileVerification.CustomTemplate.ViewModel
 
             #region 应用至界面
 
+            _ChapterEdits?.Invoke();
+            _ChapterEdits = null;
             // Apply to the template in place with ResetList rather than replacing the lists, so
             // other holders of those list instances see the change.
             _TemplateFileInfo.TableList.ResetList(TableList);

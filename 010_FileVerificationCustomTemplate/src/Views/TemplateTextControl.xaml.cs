@@ -160,7 +160,7 @@ namespace FileVerification.CustomTemplate.Views
                             var item = new ToolStripMenuItem();
                             item.Tag = selectField;
                             item.Text = "修改段落样式";
-                            item.Click += OnDeleteFieldAndFileClick;
+                            item.Click += OnModifyFileClick;
                             jhTextControl.FieldMenu.Items.Add(item);
                         }
 
@@ -168,7 +168,7 @@ namespace FileVerification.CustomTemplate.Views
                             var item = new ToolStripMenuItem();
                             item.Tag = selectField;
                             item.Text = "删除光标下段落样式";
-                            item.Click += OnModifyFileClick;
+                            item.Click += OnDeleteFieldAndFileClick;
                             jhTextControl.FieldMenu.Items.Add(item);
                         }
 

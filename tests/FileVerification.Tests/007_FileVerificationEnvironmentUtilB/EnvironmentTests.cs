@@ -41,6 +41,17 @@ namespace FileVerification.Tests.EnvironmentUtil
             Assert.EndsWith("资质等级：丙，有效期：2031-01-01。", staff);
         }
 
+        [Fact]
+        public void GetContent_KeepsTheSeparatorBetweenTablesOfOneCode()
+        {
+            var tables = new List<ProjectTable>
+            {
+                Table(Env_RalvaDex.QyzzTableCode, Row(("行号", "1"), ("类别", "工程勘察"), ("等级", "乙级"))),
+                Table(Env_RalvaDex.QyzzTableCode, Row(("行号", "1"), ("类别", "工程设计"), ("等级", "甲级"))),
+            };
+            Assert.Equal("乙级、甲级", Env_RalvaDex.GetContent(tables, Env_RalvaDex.QyzzTableCode));
+        }
+
         private static ProjectTable Table(string code, params ProjectSpecializedRowInfo[] rows)
         {
             var table = new ProjectTable { Code = code, TabRows = new ThreadSafeObservableCollection<ProjectSpecializedRowInfo>() };

@@ -162,7 +162,7 @@ namespace FileVerification.WPF.Areas.Kc
                             isUseNumber++;
                         }
                     }
-                    else if (string.IsNullOrEmpty(validate.Type) || validate.Type == "fcx")
+                    else if (string.IsNullOrEmpty(validate?.Type) || validate.Type == "fcx")
                     {
                         int itemtColSpan = numister;
                         // Indexes the mapping by grid column. A table with more columns than

@@ -266,10 +266,10 @@ namespace FileVerification.WPF.Areas.Kc
             }
             //添加子系统
             TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
-            // detailTable[0] requires at least one record. Its Group is added to the "AddNewRow-"
+            // The first record's Group, or nothing for an empty table, is added to the "AddNewRow-"
             // tag so the handler knows which group receives the new record. The button sits in
             // header row 0, one column past the data columns.
-            var bd1 = TableHelper.CreateButton("新增", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            var bd1 = TableHelper.CreateButton("新增", 0, table.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable.FirstOrDefault()?.Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(bd1);
 
             gridTb.EndInit();

@@ -91,9 +91,9 @@ namespace FileVerification.WPF.Areas.Kc
             if (detailTable != null)
             {
                 // The trailing button column, width 100, gets a header cell only when at least one
-                // row is read-only. Button and placeholder cells still go into column
+                // row is editable. Button and placeholder cells still go into column
                 // TabColumns.Count either way.
-                if (detailTable.Any(x => !x.IsCanEdit))
+                if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
                     var border = TableHelper.CreateTextBlock("", 0, inRow - 1, 1, 1, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
@@ -319,7 +319,7 @@ namespace FileVerification.WPF.Areas.Kc
             }
             if (detailTable != null)
             {
-                if (detailTable.Any(x => !x.IsCanEdit))
+                if (detailTable.Any(x => x.IsCanEdit))
                 {
                     TableHelper.InitColumns(1, 100, gridTb, GridUnitType.Pixel);
                     var border = TableHelper.CreateTextBlock("", 0, inRow - 1, 1, 1, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
@@ -454,8 +454,8 @@ namespace FileVerification.WPF.Areas.Kc
 
             // The button goes in header row 0 at column TabColumns.Count + 1, just after the
             // row-button column. Its parameter is "AddNewRow-" followed by the first row's
-            // Group, so at least one row is required here.
-            var tempCol1 = TableHelper.CreateButton("添加", 0, projectSpecialized.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            // Group, or just "AddNewRow-" when the table is empty.
+            var tempCol1 = TableHelper.CreateButton("添加", 0, projectSpecialized.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "AddNewRow-" + detailTable.FirstOrDefault()?.Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(tempCol1);
             gridTb.EndInit();
             gridTb.UpdateLayout();

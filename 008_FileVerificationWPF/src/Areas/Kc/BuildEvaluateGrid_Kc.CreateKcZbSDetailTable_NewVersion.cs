@@ -265,8 +265,8 @@ namespace FileVerification.WPF.Areas.Kc
             TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
             // The header add button sits one column past the data columns and tags its command
             // with the first row's Group, so every row is expected to share one group; an empty
-            // list was already rejected at the top.
-            var tb2 = TableHelper.CreateButton(ButtonBind.Add, 0, projectTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"AddNewRow-{detailTable[0].Group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            // list gives no group.
+            var tb2 = TableHelper.CreateButton(ButtonBind.Add, 0, projectTable.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, $"AddNewRow-{detailTable.FirstOrDefault()?.Group}", HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(tb2);
             gridTb.EndInit();
             // UpdateLayout forces an immediate measure so the rebuilt grid shows at once.

@@ -270,10 +270,10 @@ namespace FileVerification.WPF.Areas.KcSj
 
             //全局的新增按钮
             TableHelper.InitColumns(1, 30, gridTb, GridUnitType.Auto);
-            // The header insert button takes its tag from the first article's Group, so
-            // detailTable must hold at least one article. It sits at column TabColumns.Count + 1
+            // The header insert button takes its tag from the first article's Group, with no
+            // group when detailTable is empty. It sits at column TabColumns.Count + 1
             // of row 0.
-            var addButtonBorder = TableHelper.CreateButton("插入", 0, curPrjTab.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group-" + detailTable[0].Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
+            var addButtonBorder = TableHelper.CreateButton("插入", 0, curPrjTab.TabColumns.Count + 1, 1, 1, 60, addProjectSpecialized, "Group-" + detailTable.FirstOrDefault()?.Group, HorizontalAlignment.Center, 1, 1, TableHelper.TabHaedBackground);
             gridTb.Children.Add(addButtonBorder);
             // Closes the BeginInit above, so layout runs once for all the cells added.
             gridTb.EndInit();
