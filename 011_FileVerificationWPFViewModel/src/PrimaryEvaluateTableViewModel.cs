@@ -320,11 +320,9 @@ namespace FileVerification.WPF.ViewModel
                         // CurrentProjectInfo.SwbPrimaryEvaluateInfoList, so edits in the grid do
                         // not change the stored list until SaveData copies them back.
                         this.PrimaryEvaluateInfoList.ResetList(JsonHelper.Deserialize<ThreadSafeObservableCollection<PrimaryEvaluateInfo>>(JsonHelper.Serialize(this.CurrentProjectInfo.SwbPrimaryEvaluateInfoList)));
-                        // The remark values below are written onto rows of
-                        // CurrentProjectInfo.SwbPrimaryEvaluateInfoList, not onto the copy just
-                        // loaded into PrimaryEvaluateInfoList, so the displayed rows show these
-                        // values only on a later load.
-                        var sBZ = this.CurrentProjectInfo.SwbPrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_4/1-3/14");
+                        // The remark values below are written onto the copy just loaded into
+                        // PrimaryEvaluateInfoList, so they reach the stored list only on save.
+                        var sBZ = this.PrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_4/1-3/14");
                         if (sBZ != null)
                         {
                             // Rows take their remark template from a From_1 element with a
@@ -333,13 +331,13 @@ namespace FileVerification.WPF.ViewModel
                             var value = xport.Elements("From_1").Where(a => a.Attribute("FieldCode") != null && a.Attribute("FieldCode").Value == "MP_4/1-3/14").Select(x => x.Attribute("SPF板材").Value).FirstOrDefault();
                             if (value != null) sBZ.PSBZ = string.Format(value, psbz4, psbz5);
                         }
-                        var c1 = this.CurrentProjectInfo.SwbPrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_5/1-3/15");
+                        var c1 = this.PrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_5/1-3/15");
                         if (c1 != null)
                         {
                             var value = xport.Elements("From_1").Where(a => a.Attribute("FieldCode") != null && a.Attribute("FieldCode").Value == "MP_5/1-3/15").Select(x => x.Attribute("SPF板材").Value).FirstOrDefault();
                             if (value != null) c1.PSBZ = string.Format(value, psbzA);
                         }
-                        var b21 = this.CurrentProjectInfo.SwbPrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_B1/1-3/22");
+                        var b21 = this.PrimaryEvaluateInfoList.FirstOrDefault(x => x.FieldCode == "MP_B1/1-3/22");
                         if (b21 != null)
                         {
                             b21.PSBZ = psbz;

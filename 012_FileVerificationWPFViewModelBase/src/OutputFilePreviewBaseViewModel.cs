@@ -325,7 +325,7 @@ namespace FileVerification.WPF.ViewModelBase
                     // none of the lists below.
                     if (File.Exists(_tbqdXmlPath))
                     {
-                        var doc = XElement.Load(_tbqdXmlPath);
+                        var doc = _tbqdXmlPath.ToLower().EndsWith(".json") ? JsonHelper.DeserializeXNode(File.ReadAllText(_tbqdXmlPath), "root").Root : XElement.Load(_tbqdXmlPath);
                         var _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "fmzb");
                         if (string.IsNullOrEmpty(_tbqdType))
                             _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "appversion");
@@ -529,7 +529,7 @@ namespace FileVerification.WPF.ViewModelBase
 
                     if (File.Exists(_tbqdXmlPath))
                     {
-                        var doc = XElement.Load(_tbqdXmlPath);
+                        var doc = _tbqdXmlPath.ToLower().EndsWith(".json") ? JsonHelper.DeserializeXNode(File.ReadAllText(_tbqdXmlPath), "root").Root : XElement.Load(_tbqdXmlPath);
                         var _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "fmzb");
                         if (string.IsNullOrEmpty(_tbqdType))
                             _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "appversion");
@@ -706,8 +706,8 @@ namespace FileVerification.WPF.ViewModelBase
                 }
             }
 
-            // The lowercased extension picks the branch; anything that isn't a Word file is loaded
-            // as XML, JSON included.
+            // The lowercased extension picks the branch; a JSON file is read through its XML form,
+            // anything else that isn't a Word file is loaded as XML.
             if (File.Exists(filePath))
             {
                 var lowFileName = filePath.ToLower();
@@ -729,7 +729,7 @@ namespace FileVerification.WPF.ViewModelBase
                 }
                 else
                 {
-                    var doc = XElement.Load(filePath);
+                    var doc = lowFileName.EndsWith(".json") ? JsonHelper.DeserializeXNode(File.ReadAllText(filePath), "root").Root : XElement.Load(filePath);
                     var _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "fmzb");
                     if (string.IsNullOrEmpty(_tbqdType))
                         _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "appversion");
@@ -1113,7 +1113,7 @@ namespace FileVerification.WPF.ViewModelBase
 
             if (File.Exists(filePath))
             {
-                var doc = XElement.Load(filePath);
+                var doc = filePath.ToLower().EndsWith(".json") ? JsonHelper.DeserializeXNode(File.ReadAllText(filePath), "root").Root : XElement.Load(filePath);
                 var _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "fmzb");
                 if (string.IsNullOrEmpty(_tbqdType))
                     _tbqdType = XmlHelper.GetXmlAttributeValue(doc, "appversion");

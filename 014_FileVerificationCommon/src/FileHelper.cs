@@ -239,7 +239,7 @@ namespace FileVerification.Common
             iHeight = size2.Height;
 
             // The new bitmap has the same pixel size as the source, so this overload never shrinks
-            // dimensions; only re-saving can reduce the byte count.
+            // dimensions; only re-saving at a lower quality reduces the byte count.
             Bitmap ob = new Bitmap(iWidth, iHeight);
 
             Graphics g = Graphics.FromImage(ob);
@@ -277,16 +277,15 @@ namespace FileVerification.Common
                 {
                     using (var ms = new MemoryStream())
                     {
-                        // Saved in the original RawFormat, not JPEG, so the quality parameters
-                        // built above are not applied here.
-                        ob.Save(ms, format);
-                        var imageResult = Image.FromStream(ms);
+                        // Saved with the JPEG codec and the quality built above.
+                        ob.Save(ms, jpegICI, ep);
+                        // The image reads from its own copy, since ms is closed below.
+                        var imageResult = Image.FromStream(new MemoryStream(ms.ToArray()));
                         ms.Close();
                         if (GetImageMemorySize(imageResult) > size)
                         {
-                            // Recursion always uses the default quality and limit, not the
-                            // caller's flag and size.
-                            return CompressImage(imageResult, 90, 1024, true);
+                            // Still over the caller's limit: again at a lower quality.
+                            return flag > 5 ? CompressImage(imageResult, flag - 5, size, true) : imageResult;
                         }
                         return imageResult;
                     }

@@ -111,13 +111,12 @@ namespace BidVerificationCore.CheckItems
                     throw new InvalidOperationException("无法启动进程。请检查路径和参数是否正确。");
                 }
 
-                // WaitForExit runs before ReadToEnd, so very large output could fill the pipe
-                // before the process exits.
-                process.WaitForExit();
-
+                // ReadToEnd runs before WaitForExit, so output larger than the pipe buffer
+                // cannot block the calculator.
                 using (StreamReader reader = process.StandardOutput)
                 {
                     string result = reader.ReadToEnd();
+                    process.WaitForExit();
                     return result;
                 }
             }

@@ -31,9 +31,8 @@ namespace BidVerificationCore.CheckItems
             }
             var cel = Project.GetTenderDataByColumn(CheckItemParamsDto.Ext1);
             // Order in CCertificateLevel decides: the check fails when the bidder's level comes
-            // later in the list than the required one. A level not in the list has index -1, so it
-            // always passes.
-            if (Constant.CCertificateLevel.IndexOf(certificateLevel) < Constant.CCertificateLevel.IndexOf(cel))
+            // later in the list than the required one, or is not in the list at all.
+            if (Constant.CCertificateLevel.IndexOf(cel) < 0 || Constant.CCertificateLevel.IndexOf(certificateLevel) < Constant.CCertificateLevel.IndexOf(cel))
             {
                 var responseInfo = Project.TenderMainTextPdfOperate?.HighlightText(CheckItemParamsDto.Pattern, certificateLevel, pageNums);
                 // Without a tender PDF reader the check is reported as abnormal.

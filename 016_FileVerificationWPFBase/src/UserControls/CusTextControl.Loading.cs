@@ -215,6 +215,9 @@ namespace FileVerification.WPFBase.UserControls
         private static void Gridview_Loaded(object sender, RoutedEventArgs e)
         {
             var wordView = sender as CusTextControl;
+            // Loaded is raised again each time the control re-enters the tree, so the file is
+            // loaded once and later edits are kept.
+            wordView.Loaded -= Gridview_Loaded;
             wordView.LoadFile(wordView.openFileName);
         }
         #endregion

@@ -173,9 +173,8 @@ namespace FileVerification.WPFBase.UserControls
                         ToolStripMenuItem editAttachmentMenu = new ToolStripMenuItem();
                         editAttachmentMenu.Tag = applicationField;
                         editAttachmentMenu.Text = TextResource.TxTextControlMenuEditAttachment;
-                        // The "edit attachment" entry is wired to 删除附件元素_Click (DeleteField), the same handler
-                        // used by the delete-field entry.
-                        editAttachmentMenu.Click += 删除附件元素_Click;
+                        // The "edit attachment" entry replaces the attachment's file.
+                        editAttachmentMenu.Click += 替换附件_Click;
                         baseTextControl.FieldMenu.Items.Add(editAttachmentMenu);
                         ToolStripMenuItem openAttachmentMenu = new ToolStripMenuItem();
                         openAttachmentMenu.Tag = applicationField;

@@ -195,13 +195,13 @@ namespace FileVerification.WPFBase.Word
         }
 
         /// <summary>
-        /// Replaces both corners with those of the added chunk, so the area always covers only the
-        /// last chunk added, while the text accumulates.
+        /// The top-left corner stays that of the first chunk and the bottom-right moves to the
+        /// added chunk, so the area covers all the text accumulated.
         /// </summary>
         public void AppendText(TextChunkEx additionalXTextChunk)
         {
             BottomRight = additionalXTextChunk.DecentLine.GetEndPoint();
-            TopLeft = additionalXTextChunk.AscentLine.GetStartPoint();
+            TopLeft = TopLeft ?? additionalXTextChunk.AscentLine.GetStartPoint();
             Text += additionalXTextChunk.Text;
         }
     }

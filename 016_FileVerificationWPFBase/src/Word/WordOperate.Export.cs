@@ -70,7 +70,7 @@ namespace FileVerification.WPFBase.Word
                 if (string.IsNullOrEmpty(bookmark))
                 {
                     tx.Save(targetName, docType == DocType.Word ? StreamType.WordProcessingML :
-                        docType == DocType.Word ? StreamType.AdobePDF :
+                        docType == DocType.PDF ? StreamType.AdobePDF :
                         StreamType.InternalUnicodeFormat);
                     return true;
                 }
@@ -93,14 +93,14 @@ namespace FileVerification.WPFBase.Word
                             newT.Load(a, BinaryStreamType.WordProcessingML);
                             RemovePage(newT, 1, false);
                             newT.Save(targetName, docType == DocType.Word? StreamType.WordProcessingML:
-                                docType == DocType.Word?  StreamType.AdobePDF:
+                                docType == DocType.PDF?  StreamType.AdobePDF:
                                 StreamType.InternalUnicodeFormat);
                         }
                     }
                     else
                     {
                         tx.Selection.Save(targetName, docType == DocType.Word ?  StreamType.WordProcessingML : 
-                                 docType == DocType.Word?StreamType.AdobePDF : 
+                                 docType == DocType.PDF?StreamType.AdobePDF : 
                                  StreamType.InternalUnicodeFormat);
                     }
 

@@ -33,6 +33,25 @@ namespace FileVerification.Tests.CommonHelpers
         }
 
         [Fact]
+        public void ImagesOverTheLimitAreSavedAtLowerQualityUntilTheyFit()
+        {
+            var random = new System.Random(1);
+            var bitmap = new System.Drawing.Bitmap(600, 600);
+            for (int y = 0; y < 600; y++)
+                for (int x = 0; x < 600; x++)
+                {
+                    int n = random.Next(60);
+                    bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb((x + n) % 256, (y + n) % 256, (x + y) % 256));
+                }
+            var photo = new System.IO.MemoryStream();
+            bitmap.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            var image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(photo.ToArray()));
+            Assert.True(FileHelper.GetImageMemorySize(image) > 100);
+
+            Assert.True(FileHelper.GetImageMemorySize(FileHelper.CompressImage(image, 90, 100)) <= 100);
+        }
+
+        [Fact]
         public void XmlAttributesAndChildValuesReadBlankWhenMissing()
         {
             var e = XElement.Parse("<Row No=\"1\"><Name>桩基</Name><Price>12.5</Price></Row>");

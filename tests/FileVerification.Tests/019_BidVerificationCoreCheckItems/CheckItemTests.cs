@@ -178,6 +178,24 @@ namespace FileVerification.Tests.BidVerification
             return path;
         }
 
+        [Fact]
+        public void CertificateLevelPassesOnlyABidderLevelInTheListAndNotBelowTheRequiredOne()
+        {
+            var bidXml = BidXml.Replace("</正文>", "<数据列子目 数据列代码=\"ZS\">中华人民共和国二级建造师执业资格证书</数据列子目></正文>");
+            ResponseInfoDto Run(string bidderLevel)
+            {
+                var project = NewProject(TenderXml("甲公司").Replace("</正文>", $"<数据列子目 数据列代码=\"DJ\">{bidderLevel}</数据列子目></正文>"));
+                project.BidMainBody = XElement.Parse(bidXml).Element("正文");
+                return new CertificateLevelCheckItem(new CheckItemParamsDto { Guid = "zs", CheckItemName = "资质", CategoryRange = "投标函", CheckContent = "ZS", Ext1 = "DJ" }, project).Check();
+            }
+
+            Assert.True(Run("一级").IsSuccess);
+            Assert.True(Run("二级").IsSuccess);
+            Assert.False(Run("三级").IsSuccess);
+            Assert.False(Run("").IsSuccess);
+            Assert.False(Run("未知").IsSuccess);
+        }
+
         private class FakePdf : IPDFOperate
         {
             public ResponseInfoDto Result;

@@ -66,17 +66,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 					}
 					else
 					{
-						// A row that already holds a file has its old copy removed before the new
-						// one is copied in, so replacing a file leaves no stray copy in the
-						// attachment folder.
-						if (!string.IsNullOrWhiteSpace(attachmentFileInfo.FileName))
-						{
-							string path = base.CurrentProjectInfo.AttachmentDir + attachmentFileInfo.RelativePath;
-							if (File.Exists(path))
-							{
-								FileHelper.DeleteFile(path);
-							}
-						}
 						if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
 						{
 							base.MessageBoxService.Warning("Pdf文件类型无效");
@@ -84,6 +73,17 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl
 						}
 						else
 						{
+							// A row that already holds a file has its old copy removed, once the new
+							// file has passed the check, before the new one is copied in, so replacing a
+							// file leaves no stray copy in the attachment folder.
+							if (!string.IsNullOrWhiteSpace(attachmentFileInfo.FileName))
+							{
+								string path = base.CurrentProjectInfo.AttachmentDir + attachmentFileInfo.RelativePath;
+								if (File.Exists(path))
+								{
+									FileHelper.DeleteFile(path);
+								}
+							}
 							FileHelper.FileCopy(filePath, text + Path.GetFileName(filePath));
 							attachmentFileInfo.IsValueChange = true;
 							attachmentFileInfo.FilePath = "./AttachmentData";

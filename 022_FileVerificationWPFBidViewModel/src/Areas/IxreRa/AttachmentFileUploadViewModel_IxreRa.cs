@@ -79,24 +79,24 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.IxreRa
                     return;
                 }
 
-                //如果是重新上传文件,则需要先清理旧文件
-                if (!string.IsNullOrWhiteSpace(file.FileName))
-                {
-                    // On re-upload the previous copy is deleted before the PDF check, so a
-                    // rejected corrupt PDF still leaves the row's old file removed.
-                    var oldFile = this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
-                    if (File.Exists(oldFile))
-                    {
-                        FileHelper.DeleteFile(oldFile);
-                    }
-                }
-
                 // Only files with a .pdf extension are content-checked; images are copied
                 // unchecked.
                 if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath)) //是pdf文件,需要检查文件是否为有效的PDF
                 {
                     MessageBoxService.Warning("该文件已被损坏,请重新选择");
                     return;
+                }
+
+                //如果是重新上传文件,则需要先清理旧文件
+                if (!string.IsNullOrWhiteSpace(file.FileName))
+                {
+                    // On re-upload the previous copy is deleted after the PDF check, so a
+                    // rejected corrupt PDF keeps the row's old file.
+                    var oldFile = this.CurrentProjectInfo.AttachmentDir + file.RelativePath;
+                    if (File.Exists(oldFile))
+                    {
+                        FileHelper.DeleteFile(oldFile);
+                    }
                 }
 
                 FileHelper.FileCopy(filePath, saveDir + Path.GetFileName(filePath));

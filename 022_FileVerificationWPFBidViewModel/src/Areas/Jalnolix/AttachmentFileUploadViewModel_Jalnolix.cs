@@ -95,6 +95,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix
                         return;
                     }
 
+                    // This check runs before the old copy is deleted, so a rejected PDF keeps the
+                    // existing attachment.
+                    if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
+                    {
+                        MessageBoxService.Warning("选择的PDF 文件格式可能存在问题，请检查");
+                        return;
+                    }
+
                     //如果已经存在
                     if (!string.IsNullOrWhiteSpace(file.FileName))
                     {
@@ -105,14 +113,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Jalnolix
                         {
                             File.Delete(destFilePath);
                         }
-                    }
-
-                    // This check runs after the old copy was deleted, so a rejected PDF here
-                    // leaves the row pointing to a file that no longer exists.
-                    if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
-                    {
-                        MessageBoxService.Warning("选择的PDF 文件格式可能存在问题，请检查");
-                        return;
                     }
 
                     // Files are copied by their original name into the shared 附件 folder;

@@ -62,6 +62,18 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin
                     this.MessageBoxService.Warning("打开的文件为空文件，请重新打开！");
                     return;
                 }
+                // Only a ".pdf" selection goes through the PDF content check; ".doc" and ".docx"
+                // skip it. The old file is deleted only after this point, so a rejection here
+                // keeps the row's file.
+                if (System.IO.Path.GetExtension(filePath).ToLower() == ".pdf")
+                {
+                    if (!FileHelper.IsPdfFile(filePath))
+                    {
+                        this.MessageBoxService.Warning("请选择Pdf类型文件对应doc.docx的文件");
+                        return;
+                    }
+                }
+
                 // Re-picking a file for an already filled row first removes the earlier copy from
                 // the attachment folder.
                 if (!string.IsNullOrWhiteSpace(info.FileName))
@@ -70,18 +82,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.JaltaLin
                     if (File.Exists(filePath1))
                     {
                         FileHelper.DeleteFile(filePath1);
-                    }
-                }
-
-                // Only a ".doc" selection goes through the PDF content check; ".docx" and ".pdf"
-                // skip it. The old file is already deleted by this point, so a rejection here
-                // leaves the row pointing at a removed file.
-                if (System.IO.Path.GetExtension(filePath).ToLower() == ".doc")
-                {
-                    if (!FileHelper.IsPdfFile(filePath))
-                    {
-                        this.MessageBoxService.Warning("请选择Pdf类型文件对应doc.docx的文件");
-                        return;
                     }
                 }
                 FileHelper.FileCopy(filePath, fileDir + System.IO.Path.GetFileName(filePath));

@@ -87,6 +87,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         return;
                     }
 
+                    // An .ebid file is accepted only when its content is a PDF. Plain .pdf files
+                    // are not checked here.
+                    if (Path.GetExtension(fileName).ToLower() == ".ebid" && !FileHelper.IsPdfFile(fileName))
+                    {
+                        MessageBoxService.Warning("上传文件与选择类型不一致，请重新操作");
+                        return;
+                    }
+
                     //替换已有文件
                     if (!string.IsNullOrWhiteSpace(fileInfo.FileName))
                     {
@@ -95,14 +103,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         {
                             FileHelper.DeleteFile(delFilePath);
                         }
-                    }
-
-                    // An .ebid file is accepted only when its content is a PDF. Plain .pdf files
-                    // are not checked here.
-                    if (Path.GetExtension(fileName).ToLower() == ".ebid" && !FileHelper.IsPdfFile(fileName))
-                    {
-                        MessageBoxService.Warning("上传文件与选择类型不一致，请重新操作");
-                        return;
                     }
 
                     FileHelper.FileCopy(fileName, dir + Path.GetFileName(fileName));

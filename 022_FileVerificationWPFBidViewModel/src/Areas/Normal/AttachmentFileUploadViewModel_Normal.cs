@@ -90,24 +90,24 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Normal
                     MessageBoxService.Warning("所打开的文件不存在或为空！"); return;
                 }
 
-                //修改
-                if (!string.IsNullOrWhiteSpace(fileInfo.FileName))
-                {
-                    // When the row already holds a file, that file is removed before the format
-                    // check, so a later failed check leaves the row with no file on disk.
-                    string disFile = CurrentProjectInfo.AttachmentDir + fileInfo.RelativePath;
-                    if (File.Exists(disFile))
-                    {
-                        FileHelper.DeleteFile(disFile);
-                    }
-                }
-
                 // Only files ending in .pdf get the content check; other extensions are copied as
                 // they are.
                 if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
                 {
                     MessageBoxService.Warning("上传文件格式有问题，请重新播放并选择！");
                     return;
+                }
+
+                //修改
+                if (!string.IsNullOrWhiteSpace(fileInfo.FileName))
+                {
+                    // When the row already holds a file, that file is removed after the format
+                    // check, so a failed check keeps the row's file on disk.
+                    string disFile = CurrentProjectInfo.AttachmentDir + fileInfo.RelativePath;
+                    if (File.Exists(disFile))
+                    {
+                        FileHelper.DeleteFile(disFile);
+                    }
                 }
 
                 // The copy keeps the source file name, which is why the name-based duplicate check

@@ -159,6 +159,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 						return;
 					}
 
+					// This check runs before the old file is deleted. A rejected PDF therefore
+					// keeps the row's file.
+					if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
+					{
+						MessageBoxService.Warning("请选择一个正确的pdf文件");
+						return;
+					}
+
 					if (!string.IsNullOrWhiteSpace(file.FileName))
 					{
 						string oldfile = CurrentProjectInfo.AttachmentDir + file.RelativePath;
@@ -166,14 +174,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Pelterix
 						{
 							FileHelper.DeleteFile(oldfile);
 						}
-					}
-
-					// This check runs after the old file was deleted. A rejected PDF therefore
-					// leaves the row pointing at a file that no longer exists.
-					if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
-					{
-						MessageBoxService.Warning("请选择一个正确的pdf文件");
-						return;
 					}
 
 					FileHelper.FileCopy(filePath, fileSaveDir + Path.GetFileName(filePath));

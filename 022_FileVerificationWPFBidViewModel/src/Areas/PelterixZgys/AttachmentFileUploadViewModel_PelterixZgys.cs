@@ -57,20 +57,20 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys
                     return;
                 }
 
+                if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
+                {
+                    MessageBoxService.Warning("不支持受保护的PDF文件");
+                    return;
+                }
                 if (!string.IsNullOrWhiteSpace(model.FileName))
                 {
-                    // The row's previous file is deleted before the PDF check, so a rejected
-                    // protected PDF still leaves the row without its earlier file on disk.
+                    // The row's previous file is deleted after the PDF check, so a rejected
+                    // protected PDF keeps the row's earlier file on disk.
                     var delPath = CurrentProjectInfo.AttachmentDir + model.RelativePath;
                     if (System.IO.File.Exists(delPath))
                     {
                         FileHelper.DeleteFile(delPath);
                     }
-                }
-                if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
-                {
-                    MessageBoxService.Warning("不支持受保护的PDF文件");
-                    return;
                 }
                 FileHelper.FileCopy(filePath, attDir + Path.GetFileName(filePath));
 

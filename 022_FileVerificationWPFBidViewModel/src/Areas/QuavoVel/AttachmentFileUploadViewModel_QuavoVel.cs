@@ -139,6 +139,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
                         return;
                     }
 
+                    // A file with a .pdf extension must also pass the content check. The extension
+                    // alone is not trusted.
+                    if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
+                    {
+                        MessageBoxService.Warning("请选择PDF格式文件!");
+                        return;
+                    }
                     if (!string.IsNullOrWhiteSpace(fileInfo.FileName))
                     {
                         string old = CurrentProjectInfo.AttachmentDir + fileInfo.RelativePath;
@@ -146,13 +153,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.QuavoVel
                         {
                             FileHelper.DeleteFile(old);
                         }
-                    }
-                    // A file with a .pdf extension must also pass the content check. The extension
-                    // alone is not trusted.
-                    if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
-                    {
-                        MessageBoxService.Warning("请选择PDF格式文件!");
-                        return;
                     }
                     FileHelper.FileCopy(filePath, rootPath + Path.GetFileName(filePath));
                     fileInfo.IsValueChange = true;

@@ -143,6 +143,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                         MessageBoxService.Warning("所选文件是空文件，请重新选择");
                         return;
                     }
+                    string ext = Path.GetExtension(filePath);
+
+                    if (ext.ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
+                    {
+                        MessageBoxService.Warning("扩展名与文件内容不匹配的非法pdf文件，请重新选择");
+                        return;
+                    }
+
                     if (!string.IsNullOrWhiteSpace(fileInfo.FileName))
                     {
                         string d = CurrentProjectInfo.AttachmentDir + fileInfo.RelativePath;
@@ -150,14 +158,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex
                         {
                             FileHelper.DeleteFile(d);
                         }
-                    }
-
-                    string ext = Path.GetExtension(filePath);
-
-                    if (ext.ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
-                    {
-                        MessageBoxService.Warning("扩展名与文件内容不匹配的非法pdf文件，请重新选择");
-                        return;
                     }
 
                     FileHelper.FileCopy(filePath, attachmentFolder + Path.GetFileName(filePath));

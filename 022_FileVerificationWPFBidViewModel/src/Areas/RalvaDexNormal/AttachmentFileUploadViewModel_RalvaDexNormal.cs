@@ -89,6 +89,13 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
                         this.MessageBoxService.Warning("该文件为空，不允许上传");
                         return;
                     }
+                    // The extension compare ignores case, so .PDF is also checked for being a
+                    // readable PDF.
+                    if (System.IO.Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))//判断是否是正常的pdf文件
+                    {
+                        this.MessageBoxService.Warning("选择文件为加密\\损坏的PDF文件，请重新选择！");
+                        return;
+                    }
                     // Replacing a row removes the file it pointed to before the new one is copied
                     // in.
                     if (!String.IsNullOrWhiteSpace(item.FileName))
@@ -98,13 +105,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormal
                         {
                             FileHelper.DeleteFile(ms_fileName);
                         }
-                    }
-                    // The extension compare ignores case, so .PDF is also checked for being a
-                    // readable PDF.
-                    if (System.IO.Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))//判断是否是正常的pdf文件
-                    {
-                        this.MessageBoxService.Warning("选择文件为加密\\损坏的PDF文件，请重新选择！");
-                        return;
                     }
                     FileHelper.FileCopy(filePath, targetPath + System.IO.Path.GetFileName(filePath));
                     item.IsValueChange = true;

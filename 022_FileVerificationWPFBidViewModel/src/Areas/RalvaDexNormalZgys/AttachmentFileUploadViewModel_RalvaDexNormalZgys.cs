@@ -67,16 +67,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys
                     MessageBoxService.Warning($"上传的文件大小为0kb 请重新选择文件！");
                     return;
                 }
-                //如果文件名不为空 说明之前已经上传过相关文件了-》随后的操作就是删除这个文件
-                if (!string.IsNullOrWhiteSpace(bidInfoItem.FileName))
-                {
-                    var absoluteFilePath = CurrentProjectInfo.AttachmentDir + bidInfoItem.RelativePath;
-                    if (File.Exists(absoluteFilePath))
-                    {
-                        FileHelper.DeleteFile(absoluteFilePath);
-                    }
-                }
-
                 // Only files with a .pdf extension are checked for content; other extensions are
                 // copied as they are.
                 if (Path.GetExtension(filePath).ToLower() == ".pdf")
@@ -87,6 +77,16 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDexNormalZgys
                         return;
                     }
                 };
+
+                //如果文件名不为空 说明之前已经上传过相关文件了-》随后的操作就是删除这个文件
+                if (!string.IsNullOrWhiteSpace(bidInfoItem.FileName))
+                {
+                    var absoluteFilePath = CurrentProjectInfo.AttachmentDir + bidInfoItem.RelativePath;
+                    if (File.Exists(absoluteFilePath))
+                    {
+                        FileHelper.DeleteFile(absoluteFilePath);
+                    }
+                }
                 //将文件拷贝到保存的文件夹中，并修改情况
                 FileHelper.FileCopy(filePath, absoluteFolderPath + Path.GetFileName(filePath));
                 bidInfoItem.IsValueChange = true;

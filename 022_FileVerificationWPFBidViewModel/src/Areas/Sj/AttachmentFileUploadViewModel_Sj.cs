@@ -60,9 +60,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj
                     MessageBoxService.Warning("文件有错误");
                     return;
                 }
+                if (System.IO.Path.GetExtension(filePath).ToLower() == ".pdf" && !FileVerification.Common.FileHelper.IsPdfFile(filePath))
+                {
+                    MessageBoxService.Warning("PDF文件已加密不支持此操作，请检查文件是否正确");
+                    return;
+                }
+
                 // An already-filled row is being replaced, so its old file is deleted first; this
-                // happens before the PDF check, so a rejected PDF still leaves the row without its
-                // old file on disk.
+                // happens after the PDF check, so a rejected PDF keeps the row's old file on disk.
                 if (!string.IsNullOrWhiteSpace(file.FileName))
                 {
                     var src = CurrentProjectInfo.AttachmentDir + file.RelativePath;
@@ -70,12 +75,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj
                     {
                         FileVerification.Common.FileHelper.DeleteFile(src);
                     }
-                }
-
-                if (System.IO.Path.GetExtension(filePath).ToLower() == ".pdf" && !FileVerification.Common.FileHelper.IsPdfFile(filePath))
-                {
-                    MessageBoxService.Warning("PDF文件已加密不支持此操作，请检查文件是否正确");
-                    return;
                 }
 
                 // The copy keeps the picked file's own name, which is why the same-name check

@@ -150,6 +150,17 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                         return;
                     }
 
+                    //判断是否含有非法字符，如果有，就提示失败
+                    string extension = System.IO.Path.GetExtension(filePath).ToLower();
+                    // Only files with a .pdf extension get the content check. The original file
+                    // is deleted only after this point, so a file that fails keeps the row's file
+                    // on disk.
+                    if (extension == ".pdf" && !FileHelper.IsPdfFile(filePath))
+                    {
+                        MessageBoxService.Warning("该文件可能感染病毒或外部恶意侵入，建议用户删除，重新使用官方版Word生成文件！");
+                        return;
+                    }
+
                     //删除原来的文件，更新文件相关信息
                     if (!string.IsNullOrWhiteSpace(currentAttachmentInfo.FileName))
                     {
@@ -158,17 +169,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sl
                         {
                             FileHelper.DeleteFile(originalFileFullPaths);
                         }
-                    }
-
-                    //判断是否含有非法字符，如果有，就提示失败
-                    string extension = System.IO.Path.GetExtension(filePath).ToLower();
-                    // Only files with a .pdf extension get the content check. The original file
-                    // has already been deleted by this point, so a file that fails leaves the row
-                    // without its file on disk.
-                    if (extension == ".pdf" && !FileHelper.IsPdfFile(filePath))
-                    {
-                        MessageBoxService.Warning("该文件可能感染病毒或外部恶意侵入，建议用户删除，重新使用官方版Word生成文件！");
-                        return;
                     }
 
                     FileHelper.FileCopy(filePath, fi + System.IO.Path.GetFileName(filePath));

@@ -74,6 +74,14 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia
                 }
 
 
+                // Only files with a .pdf extension get the content check; Word and text files are
+                // copied unchecked.
+                if (Path.GetExtension(filePath).ToLower() == ".pdf" && (!FileHelper.IsPdfFile(filePath)))
+                {
+                    MessageBoxService.Warning("Pdf格式无法打开,请确认pdf是否损坏");
+                    return;
+                }
+
                 //如果文件名字不为空，说明是修改上传；先将原来的文件删除
                 if (!string.IsNullOrWhiteSpace(file.FileName))
                 {
@@ -82,14 +90,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia
                     {
                         FileHelper.DeleteFile(destFileName);
                     }
-                }
-
-                // Only files with a .pdf extension get the content check; Word and text files are
-                // copied unchecked.
-                if (Path.GetExtension(filePath).ToLower() == ".pdf" && (!FileHelper.IsPdfFile(filePath)))
-                {
-                    MessageBoxService.Warning("Pdf格式无法打开,请确认pdf是否损坏");
-                    return;
                 }
                 // The copy keeps the source file name, so the duplicate-name check above is what
                 // prevents two rows sharing one file in the attachment directory.

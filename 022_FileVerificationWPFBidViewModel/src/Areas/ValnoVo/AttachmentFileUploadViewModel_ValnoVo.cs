@@ -63,15 +63,6 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo
                     this.MessageBoxService.Warning($"该压缩包是一个空文件，请勿上传空文件!");
                     return;
                 }
-                // The previously uploaded file for this row is deleted before the new file is
-                // validated, so a later rejection leaves the row pointing at a deleted file.
-                if (!string.IsNullOrWhiteSpace(file.FileName))
-                {
-                    string old_attatch = CurrentProjectInfo.AttachmentDir + file.RelativePath;
-                    if (File.Exists(old_attatch))
-                        FileHelper.DeleteFile(old_attatch);
-                }
-
                 if (Path.GetExtension(filePath).ToLower() == ".pdf")
                 {
                     
@@ -82,6 +73,15 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.ValnoVo
                         this.MessageBoxService.Warning($"非法的转换文件！");
                         return;
                     }
+                }
+
+                // The previously uploaded file for this row is deleted after the new file is
+                // validated, so a rejection keeps the row's file.
+                if (!string.IsNullOrWhiteSpace(file.FileName))
+                {
+                    string old_attatch = CurrentProjectInfo.AttachmentDir + file.RelativePath;
+                    if (File.Exists(old_attatch))
+                        FileHelper.DeleteFile(old_attatch);
                 }
 
                 // The copy keeps the source file name under AttachmentDir\{FileType}\; FilePath

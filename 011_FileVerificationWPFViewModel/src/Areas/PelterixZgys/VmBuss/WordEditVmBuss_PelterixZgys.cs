@@ -1091,13 +1091,13 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.RowIndex = i++;
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
-                                        cell.OriginalValue = techArticles1.ScoreLow;
+                                        cell.OriginalValue = techArticles1.ScoreHeight;
                                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         newRow.Cells.Add(cell);
                                         // This accumulates the value written into this column, and
                                         // it is later shown in column 7 of the totals row.
-                                        scoreLowSum += techArticles1.ScoreLow.ToDecimal();
+                                        scoreHeightSum += techArticles1.ScoreHeight.ToDecimal();
                                     }
                                     currentColIndex++;
                                     break;
@@ -1111,13 +1111,13 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                                         cell.RowIndex = i++;
                                         cell.ColIndex = currentColIndex;
                                         cell.Style.Width = Width[currentColIndex - 1];
-                                        cell.OriginalValue = techArticles1.ScoreHeight;
+                                        cell.OriginalValue = techArticles1.ScoreLow;
                                         cell.Style.HorizontalAlignment = WdHorizontalAlignment.wdAlignHorizontalCenter;
                                         cell.Style.VerticalAlignment = WdVerticalAlignment.wdAlignVerticalCenter;
                                         newRow.Cells.Add(cell);
                                         // This accumulates the value written into this column, and
                                         // it is later shown in column 8 of the totals row.
-                                        scoreHeightSum += techArticles1.ScoreHeight.ToDecimal();
+                                        scoreLowSum += techArticles1.ScoreLow.ToDecimal();
                                     }
                                     currentColIndex++;
                                     break;
@@ -1162,8 +1162,8 @@ namespace FileVerification.WPF.ViewModel.Areas.PelterixZgys.VmBuss
                 sumValues.Add(new KeyValuePair<string, int>("", 0));
                 sumValues.Add(new KeyValuePair<string, int>("", 0));
                 sumValues.Add(new KeyValuePair<string, int>("", 0));
-                sumValues.Add(new KeyValuePair<string, int>(scoreLowSum.ToString("F0"), 0));
                 sumValues.Add(new KeyValuePair<string, int>(scoreHeightSum.ToString("F0"), 0));
+                sumValues.Add(new KeyValuePair<string, int>(scoreLowSum.ToString("F0"), 0));
 
                 currentColIndex = 1;
                 foreach (KeyValuePair<string, int> sum in sumValues)

@@ -154,12 +154,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                             rcount = prjinfo.ProjectInfoList.Where(p => p.Code == "jphcxrcnum").Select(p => p.Value).FirstOrDefault();
                             acount = prjinfo.ProjectInfoList.Where(p => p.Code == "jphcxacnum").Select(p => p.Value).FirstOrDefault();
                         }
-                        else if (prjnum == "1")
+                        else if (prjnum == "2")
                         {
                             rcount = prjinfo.ProjectInfoList.Where(p => p.Code == "cqrcnum").Select(p => p.Value).FirstOrDefault();
                             acount = prjinfo.ProjectInfoList.Where(p => p.Code == "cqacnum").Select(p => p.Value).FirstOrDefault();
                         }
-                        else if (prjnum == "2")
+                        else if (prjnum == "1")
                         {
                             rcount = prjinfo.ProjectInfoList.Where(p => p.Code == "jpshrcnum").Select(p => p.Value).FirstOrDefault();
                             acount = prjinfo.ProjectInfoList.Where(p => p.Code == "jpshacnum").Select(p => p.Value).FirstOrDefault();

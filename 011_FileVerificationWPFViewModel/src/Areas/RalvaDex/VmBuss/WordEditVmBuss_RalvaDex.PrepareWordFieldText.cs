@@ -713,9 +713,12 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
             {
                 content_pjbhg = Env_RalvaDex.GetContent(prjFileInfo.ProjectTableList, "Z007");
                 // This writes back into the caller's project info, so the change outlives the
-                // call. A COM_ARTICLES item must exist, since the result of FirstOrDefault is
-                // dereferenced without a check.
-                prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.Code == "COM_ARTICLES").Value = content_pjbhg;
+                // call. A project without a COM_ARTICLES item keeps the text in the cache only.
+                var articlesInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(p => p.Code == "COM_ARTICLES");
+                if (articlesInfo != null)
+                {
+                    articlesInfo.Value = content_pjbhg;
+                }
                 StaticObj.WordTextFieldValueCache.AddOrUpdate("Z007", content_pjbhg, (key, value2) =>
                 {
                     return content_pjbhg;

@@ -26,7 +26,7 @@ namespace FileVerification.WPF.ViewModel.Areas.RalvaDex.VmBuss
                     var prjval = prjFileInfo.ProjectInfoList.FirstOrDefault(m=>m.Id== item.SpNo);
                     if (fieldCode.Contains("subpac_VerticalHeading"))
                     {
-                        return fieldCode == "subpac_VerticalHeading" + prjval.Value;
+                        return prjval != null && fieldCode == "subpac_VerticalHeading" + prjval.Value;
                     }
                     else if (prjval != null && !string.IsNullOrEmpty(prjval.Value) && validate.LinkValue.Contains(prjval.Value))
                     {

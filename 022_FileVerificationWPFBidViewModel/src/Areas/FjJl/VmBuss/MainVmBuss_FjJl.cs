@@ -162,7 +162,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
           {
             unzipDir = UnzipDir;
             bool isBid = false; //是否投标文件
-            if (extension == ".ydsbb" || extension == ".zip")
+            if (extension == ".ydsbb" || extension == ".ydsb" || extension == ".zip")
             {
               //数据模板文件检查
               string dataXmlPath = UnzipDir + "data.xml";

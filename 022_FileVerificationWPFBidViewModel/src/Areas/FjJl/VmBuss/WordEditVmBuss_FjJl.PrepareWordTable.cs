@@ -290,10 +290,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.FjJl.VmBuss
                 bookMarkName = bookMarkName.Split('-')[0];//取标识名称
             }
 
-            // The name is cut again at the first underscore. A name such as "Bidder_Sqr_Situation"
-            // therefore arrives at the switch as "Bidder", while names without "-" or "_" pass
-            // through unchanged.
-            bookMarkName = bookMarkName.Contains("_") ? bookMarkName.Split('_')[0] : bookMarkName;//取标识名称
+            // The name is cut again at the first underscore, which drops the row id of a dynamic
+            // table such as "SupervisingEngineer_<RowId>". The table names handled below that hold
+            // an underscore themselves are kept whole.
+            bookMarkName = bookMarkName.Contains("_") && !new[] { "Prj_Meas", "Bidder_Sqr_Situation", "Bidder_Price_Summary", "Bidder_price_limit", "Bidder_Price", "Bidder_Price_Total" }.Contains(bookMarkName) ? bookMarkName.Split('_')[0] : bookMarkName;//取标识名称
 
             // The table is looked up by BookMark first, then by WordMark, then by Id. The first
             // match wins, so a name that is the BookMark of one table and the WordMark of another
