@@ -897,10 +897,11 @@ namespace FileVerification.WPF.ViewModelBase.Buss
             catch (Exception ex)
             {
                 // Any failure after the backup folder exists leaves the partly upgraded state in
-                // place. The method does not rethrow, so callers such as UpdateFile continue and
-                // report success.
+                // place. The error is rethrown, so callers such as UpdateFile stop and the open
+                // fails instead of marking the versions current.
                 LogHelper.WriteLog("UpgradeOldArchives 升级兼容失败"+ex.ToString()+"\n"+ex.StackTrace);
                 MessageBoxService.Error("升级兼容失败：" + ex.Message);
+                throw;
             }
         }
         #endregion

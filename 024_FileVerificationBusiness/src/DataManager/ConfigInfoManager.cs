@@ -388,11 +388,11 @@ namespace FileVerification.Business.DataManager
             decimal idx)
         {
             // The search walks forward from idx with GetDecimalNextNu for as long as some item
-            // already holds the current value. It returns the step after the first value in that
-            // chain that no item holds.
+            // already holds the next value. It returns the first value in that chain that no item
+            // holds.
             decimal nextIdx = Helper.GetDecimalNextNu(idx);
             //存在此元素
-            if (templateList.Any(x => x.Idx == idx))
+            if (templateList.Any(x => x.Idx == nextIdx))
             {
                 // Each occupied value costs one more recursion level, so a long run of taken Idx
                 // values means a deep call stack.

@@ -247,11 +247,12 @@ namespace FileVerification.Business.Ht
         /// </summary>
         public static string ConvertToChinese(decimal number)
         {
-            // The format string places a letter marker after each digit place. Digits and "." are
-            // then mapped to capitals, and every other character picks its unit from the second
-            // string at index (char code - 45).
+            // The format string places a letter marker after each digit place. Leading zeros and
+            // runs of zeros with their markers are then cut to one 零, and every character left picks
+            // its capital or unit at index (char code - '-'): "." is 元, A 分, B 角, C 拾 and so on.
             return (Regex.Replace(Regex.Replace(number.ToString("#L#E#D#C#K#E#D#C#J#E#D#C#I#E#D#C#H#E#D#C#G#E#D#C#F#E#D#C#.0B0A"),
-                "[\\d.]", m => "零壹贰叁肆伍陆柒捌玖"[(m.Value[0] - '0')].ToString()), ".", m => "\0分角B\0B\0B元A\0B\0B\0B万\0B\0B\0B亿\0B\0B\0B兆".Substring(m.Value[0] - 45, 1)));
+                @"((?<=-|^)[^1-9]*)|((?'z'0)[0A-E]*((?=[1-9])|(?'-z'(?=[F-L\.]|$))))|((?'b'[F-L])(?'z'0)[0A-L]*((?=[1-9])|(?'-z'(?=[\.]|$))))", "${b}${z}"),
+                ".", m => "负元空零壹贰叁肆伍陆柒捌玖空空空空空空空分角拾佰仟万亿兆京垓秭穰"[m.Value[0] - '-'].ToString()));
         }
         /// <summary>
         /// 取得其他费用定额金额

@@ -57,5 +57,18 @@ namespace FileVerification.Tests.Business
             Assert.Equal(template, XmlHelper.GetXmlAttributeValue(XElement.Load(openedDir + Consts.FILE_SRC_XML), Consts.XML_ATRRIBUTE_CONFIGNAME));
             Assert.Equal("正文", File.ReadAllText(openedDir + @"word\a.txt"));
         }
+
+        [Fact]
+        public void AnAddedChapterTakesTheFirstIndexThatNoChapterHolds()
+        {
+            // WordEditViewModel asks for the next index when the one it built is taken: 2 is free here, 3 is not.
+            var chapters = new ThreadSafeObservableCollection<FileVerification.Model.WordTemplateConfigInfo>
+            {
+                new FileVerification.Model.WordTemplateConfigInfo { Idx = 1 },
+                new FileVerification.Model.WordTemplateConfigInfo { Idx = 3 },
+            };
+            Assert.Equal(2m, ConfigInfoManager.GetNextTemplateConfigIdx(chapters, 1));
+            Assert.Equal(4m, ConfigInfoManager.GetNextTemplateConfigIdx(chapters, 2));
+        }
     }
 }

@@ -68,6 +68,7 @@ namespace FileVerification.Tests.Business
             Assert.Equal("壹仟伍佰元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(1500));
             Assert.Equal("壹拾万零伍仟元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(105000));
             Assert.Equal("叁元整", FileVerification.Business.Ht.GclqdOperate.NumGetStr(2.999));
+            Assert.Equal("壹拾万零伍佰元伍角", FileVerification.Business.Ht.GclqdOperate.ConvertToChinese(100500.5m));
         }
 
         [Fact]

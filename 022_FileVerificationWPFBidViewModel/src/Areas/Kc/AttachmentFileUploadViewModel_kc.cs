@@ -87,9 +87,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Kc
                         return;
                     }
 
-                    // An .ebid file is accepted only when its content is a PDF. Plain .pdf files
-                    // are not checked here.
-                    if (Path.GetExtension(fileName).ToLower() == ".ebid" && !FileHelper.IsPdfFile(fileName))
+                    // A .pdf file is accepted only when its content is a PDF. .ebid files are not
+                    // checked here.
+                    if (Path.GetExtension(fileName).ToLower() == ".pdf" && !FileHelper.IsPdfFile(fileName))
                     {
                         MessageBoxService.Warning("上传文件与选择类型不一致，请重新操作");
                         return;

@@ -70,23 +70,23 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj
 
 
 
-                //先删除
-                if (!string.IsNullOrWhiteSpace(uploadFile.FileName))
-                {
-                    // The old file is removed before the PDF content check, so a rejected upload
-                    // still leaves this row without its previous file on disk.
-                    string oldFilePath = base.CurrentProjectInfo.AttachmentDir + uploadFile.RelativePath;
-                    if (File.Exists(oldFilePath))
-                    {
-                        File.Delete(oldFilePath);
-                    }
-                }
-
                 //判断路径是否是pdf
                 if (Path.GetExtension(filePath).ToLower() == ".pdf" && !FileHelper.IsPdfFile(filePath))
                 {
                     MessageBoxService.Warning("系统当前支持Pdf格式文件上传");
                     return;
+                }
+
+                //先删除
+                if (!string.IsNullOrWhiteSpace(uploadFile.FileName))
+                {
+                    // The old file is removed after the PDF content check, so a rejected upload
+                    // keeps this row's previous file on disk.
+                    string oldFilePath = base.CurrentProjectInfo.AttachmentDir + uploadFile.RelativePath;
+                    if (File.Exists(oldFilePath))
+                    {
+                        File.Delete(oldFilePath);
+                    }
                 }
 
 

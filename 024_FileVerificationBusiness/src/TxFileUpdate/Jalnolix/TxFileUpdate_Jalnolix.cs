@@ -172,6 +172,7 @@ namespace FileVerification.Business.TxFileUpdate.Jalnolix
                 var targetStr1 = "网络图及说明";
 
                 var startIndex = tx.Find(targetStr1);
+                if (startIndex > -1 && tx.Find("（四）评标办法及评审标准") == -1)
                 {
                     // 选定文本
                     tx.Select(startIndex, targetStr1.Length);//查找到需要更正的内容
@@ -182,6 +183,7 @@ namespace FileVerification.Business.TxFileUpdate.Jalnolix
                     var targetStr2 = "附件2-1：进度计划";
 
                     var startIndex2 = tx.Find(targetStr2);
+                    if (startIndex2 > -1)
                     {
                         // 选定文本
                         tx.Select(startIndex2, targetStr2.Length);//查找到需要更正的内容

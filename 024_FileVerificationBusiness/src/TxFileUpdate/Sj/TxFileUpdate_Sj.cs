@@ -100,6 +100,7 @@ namespace FileVerification.Business.TxFileUpdate.Sj
                 var targetStr1 = "施工进度计划或施工网络图及说明";
 
                 var startIndex = tx.Find(targetStr1);
+                if (startIndex > -1 && tx.Find("（四）评标办法及评审标准") == -1)
                 {
                     // 选定文本
                     tx.Select(startIndex, targetStr1.Length);//查找到需要更正的内容
@@ -111,6 +112,7 @@ namespace FileVerification.Business.TxFileUpdate.Sj
                     var targetStr2 = "表1-2：施工进度计划";
 
                     var startIndex2 = tx.Find(targetStr2);
+                    if (startIndex2 > -1)
                     {
                         // 选定文本
                         tx.Select(startIndex2, targetStr2.Length);//查找到需要更正的内容

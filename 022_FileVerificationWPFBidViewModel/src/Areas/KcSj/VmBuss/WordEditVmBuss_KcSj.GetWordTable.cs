@@ -122,11 +122,11 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.KcSj.VmBuss
                                     {
                                         if (cellInfo.Value.ToLower() == FileVerification.Common.YesOrNo.是.ToString() || cellInfo.Value == FileVerification.Common.YesOrNo.是.ToString())
                                         {
-                                            cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
+                                            cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
                                         }
                                         else
                                         {
-                                            cell.OriginalValue = FileVerification.Common.YesOrNo.是.ToString();
+                                            cell.OriginalValue = FileVerification.Common.YesOrNo.否.ToString();
                                         }
                                     }
                                     else

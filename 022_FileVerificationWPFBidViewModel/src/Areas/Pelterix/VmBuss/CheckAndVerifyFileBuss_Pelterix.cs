@@ -504,9 +504,10 @@ mac地址信息：{string.Join(";", HardwareHelper.GetAllMacInfo())}
                     {
                         genVM.MessageBoxService.Error("文件压缩失败：" + ex.Message);
                     }
+                    return;
                 }
 
-                // "生成完成!" is shown even after a compression failure.
+                // "生成完成!" is shown only when compression succeeded.
                 if (isShowMsg)
                 {
                     genVM.MessageBoxService.Info("生成完成!");

@@ -441,6 +441,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.PelterixZgys.VmBuss
                     {
                         generateM.MessageBoxService.Error(@"生成EBID文件出错：" + ex.Message);
                     }
+                    return;
                 }
 
                 if (isShowMsg)

@@ -69,10 +69,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.RalvaDex.VmBuss
 
                         foreach (var cellInfo in item2.TabRows)
                         {
-                            // Only cells other than "jldw" and "qtnr" produce a row here. Each
+                            // Only cells other than "jldw" produce a row here. Each
                             // such cell becomes its own one-column row, so rowIndex advances once
                             // per emitted cell.
-                            if (cellInfo.Value.Name != "jldw" && cellInfo.Value.Name != "qtnr")
+                            if (cellInfo.Value.Name != "jldw")
                             {
                                 row = new Row();
                                 row.RowIndex = rowIndex;

@@ -283,9 +283,10 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.Sj.VmBuss
                 {
                     if (isShowMsg)
                         genVm.MessageBoxService.Error("生成投标文件时出错：" + e.Message);
+                    return;
                 }
 
-                // The success message is shown even after the catch above has reported an error.
+                // The success message is shown only when the catch above did not run.
                 if (isShowMsg)
                     genVm.MessageBoxService.Info("投标文件生成成功");
             }

@@ -406,6 +406,7 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                     {
                         vm.MessageBoxService.Error("压缩失败，原因是：" + ex.Message);
                     }
+                    return;
                 }
                 if (isShowMsg)
                 {

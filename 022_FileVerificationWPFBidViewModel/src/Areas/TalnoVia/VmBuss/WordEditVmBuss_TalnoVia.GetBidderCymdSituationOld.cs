@@ -220,9 +220,9 @@ namespace FileVerification.WPF.Bid.ViewModel.Areas.TalnoVia.VmBuss
                                 ColIndex = index,
                             };
 
-                            // Under this type the cell is written as 是 or 否. "true" in any letter
+                            // A yes/no column is written as 是 or 否. "true" in any letter
                             // case, or "是", gives 是. Any other text, and a null value, give 否.
-                            if (validateInfor.TypeInword == "数字")
+                            if (validateInfor.TypeInword == dataConstBase.Yesorno)
                             {
                                 if (cellInfo.Value != null)
                                 {
