@@ -165,9 +165,8 @@ namespace FileVerification.WPF.ViewModel
 				bool flag;
 				if (base.CurrentProjectInfo.IsCustEditTemplate || base.CurrentProjectInfo.TemplateFileType == global::FileVerification.Common.TemplateFileType.自制模板)
 				{
-					// This reads WordEditView without the null check used for vM above, so the
-					// custom-template path assumes the editor view exists.
-					List<string> allFileldIdList = GetVM<WordEditViewModel>().WordEditView.GetExistFieldCodes();
+					// Without an open editor view no field list is passed, so every field is checked.
+					List<string> allFileldIdList = GetVM<WordEditViewModel>().WordEditView?.GetExistFieldCodes();
 					list2 = _checkVmBuss.GetCheckAndVerifyFileInfoInfoListWithCustEditTemplate(base.CurrentProjectInfo, out flag, isCheckBuildFile, allFileldIdList)?.ToList() ?? new List<CheckAndVerifyFileInfo>();
 				}
 				else

@@ -295,7 +295,7 @@ namespace FileVerification.Common
                     using (var ms = new MemoryStream())
                     {
                         ob.Save(ms, format);
-                        var imageResult = Image.FromStream(ms);
+                        var imageResult = Image.FromStream(new MemoryStream(ms.ToArray()));
                         ms.Close();
                         return imageResult;
                     }

@@ -45,7 +45,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
                 // before the detail rows, it then takes number 1 and the details start at 2.
                 if (!resultTmp.Any(x => x.CheckResult == CheckAndVerifyFileCheckResult.验证失败.ToString()))
                 {
-                    resultInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.校验信息.ToString(), "", (index++).ToString(), "", "项目信息校验检测未通过"));
+                    resultInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.校验信息.ToString(), "", (index++).ToString(), "", "项目信息校验检测通过"));
                 }
 
                 foreach (CheckAndVerifyFileInfo item in resultTmp)
@@ -327,7 +327,7 @@ namespace FileVerification.DataService.Areas.Jalnolix
 
                 if (!resultTmp.Any(x => x.CheckResult == CheckAndVerifyFileCheckResult.验证失败.ToString()))
                 {
-                    resultInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.校验信息.ToString(), "", (index++).ToString(), "", "项目信息校验检测未通过"));
+                    resultInfoList.Add(CheckAndGenerateUtil.GetErrorData(CheckAndVerifyFileType.校验信息.ToString(), "", (index++).ToString(), "", "项目信息校验检测通过"));
                 }
 
                 foreach (CheckAndVerifyFileInfo item in resultTmp)

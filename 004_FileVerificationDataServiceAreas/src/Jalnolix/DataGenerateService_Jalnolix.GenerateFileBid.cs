@@ -209,8 +209,8 @@ namespace FileVerification.DataService.Areas.Jalnolix
                     if (tag_node == null)
                     {
                         // When the path is not found, an element named after the table is created
-                        // to hold the rows.
-                        tag_node = xmlDoc.CreateElement(tableInfo.Name);
+                        // under the root to hold the rows.
+                        tag_node = xmlDoc.DocumentElement.AppendChild(xmlDoc.CreateElement(tableInfo.Name));
                     }
 
                     // Several tables can share one tag path. The node is cleared only the first

@@ -216,9 +216,9 @@ namespace FileVerification.DataService.Areas.QuavoVel
                             XmlNode bodyNode = xmlDocument.SelectSingleNode(bodyPath);
                             if (bodyNode == null)
                             {
-                                // When the body path is absent, a detached element is created.
-                                // Rows appended to it never reach the saved document.
-                                bodyNode = xmlDocument.CreateElement(tableInfo.Name);
+                                // When the body path is absent, an element named after the table
+                                // is created under the root to hold the rows.
+                                bodyNode = xmlDocument.DocumentElement.AppendChild(xmlDocument.CreateElement(tableInfo.Name));
                             }
 
                             // Each body path is emptied only once. Several tables mapped to the

@@ -140,9 +140,9 @@ namespace FileVerification.DataService.Areas.Sj
                         XmlNode tableNodeArticles = xmlDoc.SelectSingleNode(tablenodePath);
                         if (tableNodeArticles == null)
                         {
-                            // When the tag path is not found, a detached element is created. Rows
-                            // appended to it never reach the saved document.
-                            tableNodeArticles = xmlDoc.CreateElement(tableInfo.Name);
+                            // When the tag path is not found, an element named after the table is
+                            // created under the root to hold the rows.
+                            tableNodeArticles = xmlDoc.DocumentElement.AppendChild(xmlDoc.CreateElement(tableInfo.Name));
                         }
                         // A table node is emptied only the first time its path is met in this run.
                         // Later tables mapped to the same tag append to it instead of wiping rows
@@ -805,7 +805,7 @@ namespace FileVerification.DataService.Areas.Sj
                     XmlNode tableNodeArticles = xmlDoc.SelectSingleNode(tablenodePath);
                     if (tableNodeArticles == null)
                     {
-                        tableNodeArticles = xmlDoc.CreateElement(tableInfo.Name);
+                        tableNodeArticles = xmlDoc.DocumentElement.AppendChild(xmlDoc.CreateElement(tableInfo.Name));
                     }
                     // Only the first table mapped to a tag clears that node, so several tables can
                     // share one output node.

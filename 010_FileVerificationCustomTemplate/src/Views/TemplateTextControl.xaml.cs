@@ -884,7 +884,7 @@ namespace FileVerification.CustomTemplate.Views
                     // Outside a field the IME is put back to the saved mode. If nothing usable was
                     // saved and the IME is still disabled, it falls back to NoControl so typing is
                     // not left blocked.
-                    jhTextControl.TextControl.EditMode = EditMode.ReadAndSelect;
+                    jhTextControl.TextControl.EditMode = EditMode.Edit;
                     if (ImeModebeforeChange != jhTextControl.TextControl.ImeMode &&
                         ImeModebeforeChange != ImeMode.Disable)
                     {

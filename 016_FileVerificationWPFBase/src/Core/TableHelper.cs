@@ -1222,10 +1222,7 @@ namespace FileVerification.WPFBase.Core
                 }
                 if (!string.IsNullOrWhiteSpace(commandName))
                 {
-                    // This branch listens to TextChanged, which is raised by the editable text
-                    // part, instead of SelectionChanged. A non-editable box may therefore never
-                    // call the commands from here.
-                    combobox.AddHandler(System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) =>
+                    combobox.AddHandler(System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) =>
                     {
                         var combox = s as ComboBox;
                         if (combox.IsLoaded)

@@ -48,5 +48,18 @@ namespace FileVerification.Tests.DataServiceAreas
             Assert.DoesNotContain(list, x => x.Value == a);
             Assert.Equal(b, service.GetHistoryFileInfo().First().Value);
         }
+
+        [Fact]
+        public void EveryConfiguredFieldIsWrittenEvenWithoutAWordFieldName()
+        {
+            var root = System.Xml.Linq.XElement.Parse("<root><BaseInfo code='input'/></root>");
+            var fields = new List<ValidateInfo>
+            {
+                new ValidateInfo { Id = "a", Name = "A", Type = "text" },
+                new ValidateInfo { Id = "b", Name = "B", Type = "text" }
+            };
+            ConfigInfoService.BuildField(root, fields);
+            Assert.Equal(new[] { "a", "b" }, root.Element("BaseInfo").Elements("item").Select(e => (string)e.Attribute("Id")));
+        }
     }
 }

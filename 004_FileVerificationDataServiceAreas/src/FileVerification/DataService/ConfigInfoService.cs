@@ -344,9 +344,9 @@ namespace FileVerification.DataService
             SetLinkCommandNames(fields);
             foreach (var field in fields)
             {
-                // Items are matched by wordfieldname, not by Id; a match is emptied and rewritten,
-                // so attributes not written below are dropped from it.
-                var configEle = configRootEle.XPathSelectElement($"./item[@wordfieldname='{field.WordFieldName }']");
+                // When appending, items are matched by wordfieldname, not by Id; a match is emptied
+                // and rewritten, so attributes not written below are dropped from it.
+                var configEle = isAddOrUpdate ? configRootEle.XPathSelectElement($"./item[@wordfieldname='{field.WordFieldName }']") : null;
                 if (configEle == null)
                 {
                     configEle = new XElement("item");

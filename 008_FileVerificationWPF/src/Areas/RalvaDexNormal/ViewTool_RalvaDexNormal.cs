@@ -207,7 +207,7 @@ namespace FileVerification.WPF.Areas.RalvaDexNormal
                                 tb7.Text = "－";
                                 dp.Children.Add(tb7);
 
-                                var CodeFenxiang = prjEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "工程编号１节点");
+                                var CodeFenxiang = prjEditInfo.AllProjectNumberList.FirstOrDefault(x => x.WordFieldName == "工程编号３节点");
                                 FieldTextBox textbox3 = new FieldTextBox
                                 {
                                     HorizontalAlignment = HorizontalAlignment.Stretch,

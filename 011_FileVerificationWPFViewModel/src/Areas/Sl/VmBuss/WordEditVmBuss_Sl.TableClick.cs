@@ -195,7 +195,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             if (tb.Id == "p0e0200")
             {
                 var view = projectInfoList.FirstOrDefault(p => p.InfoKey == "工程建设项目评标办法");
-                if (view.Value != "6.1.3通用评估法")
+                if (view?.Value != "6.1.3通用评估法")
                 {
                     tb.TabRows.Clear(); ret = true;
                 }
@@ -203,7 +203,7 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
             if (tb.Id == "p050100")
             {
                 var view = projectInfoList.FirstOrDefault(p => p.InfoKey == "工程建设项目评标办法");
-                if (view.Value != "6.1.3通用评估法")
+                if (view?.Value != "6.1.3通用评估法")
                 {
                     tb.TabRows.Clear(); ret = true;
                 }

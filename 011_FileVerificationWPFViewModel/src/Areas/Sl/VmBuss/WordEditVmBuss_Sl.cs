@@ -179,18 +179,17 @@ namespace FileVerification.WPF.ViewModel.Areas.Sl.VmBuss
 
 
             //根据变更标志位赋值
-            if (prjFileInfo.ProjectInfoList.Where(o => o.Code == "CODE_HTBZ1").Select(o => o.Value).FirstOrDefault() == "EnumValue613")
+            if (prjFileInfo.ProjectInfoList.Where(o => o.Code == "CODE_HTBZ1").Select(o => o.Value).FirstOrDefault() != null)
             {
                 //获取商务合同价格-是否有修改
                 string modifiedAmountPrice = prjFileInfo.ProjectInfoList.Where(o => o.Code == "XGHTJE").Select(o => o.Value).FirstOrDefault();
-                // This line is only reached when the CODE_HTBZ1 item has the value EnumValue613.
                 string newAmountPrice = prjFileInfo.ProjectInfoList.Where(o => o.Code == "XZHTJE").Select(o => o.Value).FirstOrDefault();
 
                 var tedBookInfo = prjFileInfo.ProjectInfoList.FirstOrDefault(o => o.Code == "CODE_HTBZ1");
                 if (tedBookInfo != null)
                 {
-                    // Inside this branch the flag is EnumValue613, so the modified amount is the
-                    // one written.
+                    // The flag EnumValue613 writes the modified amount; any other value writes the
+                    // new amount.
                     string hlzdjContent = tedBookInfo.Value == "EnumValue613" ? modifiedAmountPrice : newAmountPrice;
 
                     StaticObj.WordTextFieldValueCache.AddOrUpdate("HLZDJgeZ", hlzdjContent, (key, value) =>

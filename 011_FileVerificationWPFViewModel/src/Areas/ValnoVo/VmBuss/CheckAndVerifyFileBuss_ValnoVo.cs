@@ -241,7 +241,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                     }
                 }
                 if (questionStartTime2 != null && BaoJiaTTEnd != null
-                    && questionStartTime2.Value <= BaoJiaTTEnd.Value)
+                    && questionStartTime2.Value >= BaoJiaTTEnd.Value)
                 {
                     thObCollection.Add(new CheckAndVerifyFileInfo()
                     {
@@ -281,7 +281,7 @@ namespace FileVerification.WPF.ViewModel.Areas.ValnoVo.VmBuss
                         });
                     }
                 }
-                if (BaoXianQiEnd != null && ShiJianZuiZao != null && ShiJianZuiZao.Value <= BaoXianQiEnd.Value)
+                if (BaoXianQiEnd != null && ShiJianZuiZao != null && ShiJianZuiZao.Value >= BaoXianQiEnd.Value)
                 {
                     thObCollection.Add(new CheckAndVerifyFileInfo()
                     {
